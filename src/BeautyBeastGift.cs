@@ -1,0 +1,9 @@
+/// <summary>
+/// Has no overrides, so all behaviour comes from EquipmentScriptBase.
+/// </summary>
+public class BeautyBeastGift : EquipmentScriptBase
+{
+	public BeautyBeastGift()
+	{
+	}
+}

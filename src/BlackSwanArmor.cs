@@ -1,0 +1,17 @@
+/*
+ * Armor equipment script with a logging helper gated by _LOG_STATE.
+ */
+using Battle.DiceAttackEffect;
+using UnityEngine;
+
+public class BlackSwanArmor : EquipmentScriptBase
+{
+	private readonly bool _LOG_STATE;
+	private void PrintLog(string s)
+	{
+		if (_LOG_STATE)
+		{
+			Debug.LogError(s);
+		}
+	}
+}

@@ -1,0 +1,33 @@
+/// <summary>
+/// Condition kinds covering work, agents, creatures, clears, overloads and equipment; values run
+/// from WORK_RESULT (0) to DESTROY_CORE (25), and inserting a member renumbers every later one.
+/// </summary>
+public enum ConditionType
+{
+		WORK_RESULT,
+		WORK_TYPE,
+		AGENT_STAT,
+		AGENT_LEVEL,
+		EGO_GIFT_COUNT,
+		CREATURE_LEVEL,
+		CREATURE_OBSERVATION,
+		AGENT_DEAD,
+		AGENT_PANIC,
+		WORK_BAD,
+		WORK,
+		SUPPRESS_CREATURE_BY_KIND,
+		PROMOTE_AGENT,
+		CLEAR_DAY,
+		CLEAR_TIME,
+		SUPPRESS_CREATURE,
+		QLIPHOTH_OVERLOAD,
+		WORK_TO_OVERLOADED,
+		ORDEAL_END,
+		AGENT_PER_SEFIRA,
+		CLEAR_WITH_AGENT_BY_CONDITION,
+		MAKE_EQUIPMENT,
+		ISOLATE_OVERLOAD,
+		CREATURES_IN_CONDITION_ALL,
+		EQUIPMENTS_IN_CONDITION,
+		DESTROY_CORE
+}

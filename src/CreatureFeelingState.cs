@@ -1,0 +1,10 @@
+/// <summary>
+/// Creature feeling levels; NONE (0) comes before GOOD, NORM and BAD.
+/// </summary>
+public enum CreatureFeelingState
+{
+		NONE,
+		GOOD,
+		NORM,
+		BAD
+}

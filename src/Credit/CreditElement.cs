@@ -1,0 +1,9 @@
+/*
+ * Holds a single name string for the credits data.
+ */
+namespace Credit {
+    public class CreditElement
+    {
+        public string name;
+    }
+}

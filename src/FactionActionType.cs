@@ -1,0 +1,8 @@
+/// <summary>
+/// Faction action type: HOSTILE (0) or FRIENDLY (1).
+/// </summary>
+public enum FactionActionType
+{
+		HOSTILE,
+		FRIENDLY
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Run state: PLAYING (0), STOP (1) or PAUSE (2).
+/// </summary>
+public enum GameState
+{
+		PLAYING,
+		STOP,
+		PAUSE
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Message contract with a single parameterless Enable call.
+/// </summary>
+public interface IEnableMessage
+{
+		void Enable();
+}

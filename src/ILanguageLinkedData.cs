@@ -1,0 +1,7 @@
+/// <summary>
+/// Callback invoked when the language changes, for language-linked data.
+/// </summary>
+public interface ILanguageLinkedData
+{
+		void OnLanguageChanged();
+}

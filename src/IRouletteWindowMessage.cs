@@ -1,0 +1,9 @@
+/// <summary>
+/// Roulette window hooks for opening and cancelling.
+/// </summary>
+public interface IRouletteWindowMessage
+{
+		void RouletteOpen();
+
+		void RouletteCancel();
+}

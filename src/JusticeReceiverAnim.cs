@@ -1,0 +1,7 @@
+/*
+ * Adds nothing of its own; all behaviour comes from CreatureAnimScript.
+ */
+using UnityEngine;
+
+public class JusticeReceiverAnim : CreatureAnimScript {
+}

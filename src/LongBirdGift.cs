@@ -1,0 +1,14 @@
+/// <summary>
+/// Returns a special work bonus of 6 when the skill id is 4; any other skill gets the base value.
+/// </summary>
+public class LongBirdGift : EquipmentScriptBase
+{
+    public override float GetWorkProbSpecialBonus(UnitModel actor, SkillTypeInfo skill)
+    {
+        if (skill.id == 4L)
+        {
+            return 6f;
+        }
+        return base.GetWorkProbSpecialBonus(actor, skill);
+    }
+}

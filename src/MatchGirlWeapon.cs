@@ -1,0 +1,10 @@
+/*
+ * Adds no behaviour of its own, so every weapon hook falls through to EquipmentScriptBase.
+ */
+using UnityEngine;
+
+public class MatchGirlWeapon : EquipmentScriptBase
+{
+
+
+}

@@ -1,0 +1,9 @@
+/*
+ * Adds no behaviour of its own, so every weapon hook falls through to EquipmentScriptBase.
+ */
+using UnityEngine;
+
+public class OldLadyWeapon : EquipmentScriptBase
+{
+  
+}

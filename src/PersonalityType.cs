@@ -1,0 +1,7 @@
+public enum PersonalityType
+{
+		D,
+		I,
+		S,
+		C
+}

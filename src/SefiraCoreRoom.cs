@@ -1,0 +1,9 @@
+/*
+ * Holds a private SefiraObject reference and adds no behaviour.
+ */
+using UnityEngine;
+
+public class SefiraCoreRoom : MonoBehaviour
+{
+    private SefiraObject sefira;
+}

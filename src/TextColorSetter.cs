@@ -1,0 +1,16 @@
+/*
+ * Applies textColor to the attached Text component's material at start.
+ */
+using UnityEngine;
+using UnityEngine.UI;
+
+public class TextColorSetter : MonoBehaviour
+{
+	public Color textColor = Color.white;
+
+	// Use this for initialization
+	void Start ()
+	{
+		gameObject.GetComponent<Text> ().material.color = textColor;
+	}
+}

@@ -1,0 +1,101 @@
+// Stand-in for the engine's art assets: blank placeholders that hold the values set on them.
+using System;
+
+namespace UnityEngine
+{
+    public enum TextureFormat { Alpha8 = 1, ARGB4444, RGB24, RGBA32, ARGB32, RGB565 = 7, R16 = 9, DXT1, DXT5 = 12, RGBA4444, BGRA32 }
+    public enum FilterMode { Point, Bilinear, Trilinear }
+    public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
+
+    public class Texture : Object
+    {
+        public virtual int width { get; set; } = 1;
+        public virtual int height { get; set; } = 1;
+        public FilterMode filterMode { get; set; }
+        public TextureWrapMode wrapMode { get; set; }
+        public int anisoLevel { get; set; }
+    }
+
+    public class Texture2D : Texture
+    {
+        Color[] pixels;
+        public TextureFormat format { get; }
+        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, false) { }
+        public Texture2D(int width, int height, TextureFormat format, bool mipChain)
+        {
+            this.width = width; this.height = height; this.format = format;
+            pixels = new Color[Math.Max(1, width * height)];
+        }
+        internal Texture2D() : this(1, 1) { }
+        public static Texture2D whiteTexture { get { var t = new Texture2D(4, 4); for (int i = 0; i < t.pixels.Length; i++) t.pixels[i] = Color.white; return t; } }
+        public static Texture2D blackTexture => new Texture2D(4, 4);
+        public Color GetPixel(int x, int y) => pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
+        public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
+        public Color[] GetPixels() => (Color[])pixels.Clone();
+        public void SetPixels(Color[] colors) => pixels = (Color[])colors.Clone();
+        public void Apply() { }
+        public void Apply(bool updateMipmaps) { }
+        public bool LoadImage(byte[] data) => data != null && data.Length > 0;
+        public byte[] EncodeToPNG() => new byte[0];
+        public bool Resize(int w, int h) { width = w; height = h; pixels = new Color[Math.Max(1, w * h)]; return true; }
+    }
+}
+
+namespace UnityEngine
+{
+    public class Sprite : Object
+    {
+        public Texture2D texture { get; internal set; } = new Texture2D(1, 1);
+        public Rect rect { get; internal set; } = new Rect(0, 0, 1, 1);
+        public Rect textureRect => rect;
+        public Vector2 pivot { get; internal set; }
+        public float pixelsPerUnit { get; internal set; } = 100f;
+        public Bounds bounds => new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0f));
+        public Vector4 border { get; internal set; }
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) => new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture?.name ?? "" };
+    }
+
+    public class Shader : Object
+    {
+        public static Shader Find(string name) => new Shader { name = name };
+        public static int PropertyToID(string name) => name.GetHashCode();
+    }
+
+    public class Material : Object
+    {
+        readonly System.Collections.Generic.Dictionary<string, object> props = new System.Collections.Generic.Dictionary<string, object>();
+        public Shader shader { get; set; }
+        public Material(Shader shader) { this.shader = shader; name = shader?.name ?? ""; }
+        public Material(Material source) { shader = source.shader; name = source.name; foreach (var kv in source.props) props[kv.Key] = kv.Value; }
+        internal Material() { }
+        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
+        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
+        public int renderQueue { get; set; }
+        public bool HasProperty(string name) => props.ContainsKey(name);
+        public void SetFloat(string name, float value) => props[name] = value;
+        public float GetFloat(string name) => props.TryGetValue(name, out var v) && v is float f ? f : 0f;
+        public void SetInt(string name, int value) => props[name] = value;
+        public int GetInt(string name) => props.TryGetValue(name, out var v) && v is int i ? i : 0;
+        public void SetColor(string name, Color value) => props[name] = value;
+        public Color GetColor(string name) => props.TryGetValue(name, out var v) && v is Color c ? c : Color.white;
+        public void SetVector(string name, Vector4 value) => props[name] = value;
+        public Vector4 GetVector(string name) => props.TryGetValue(name, out var v) && v is Vector4 c ? c : Vector4.zero;
+        public void SetTexture(string name, Texture value) => props[name] = value;
+        public Texture GetTexture(string name) => props.TryGetValue(name, out var v) ? v as Texture : null;
+    }
+
+    public class Font : Object
+    {
+        public Font() { }
+        public Font(string name) { this.name = name; }
+        public Material material { get; set; }
+        public int fontSize => 14;
+        public bool dynamic => true;
+        public string[] fontNames { get; set; } = new string[0];
+        public static Font CreateDynamicFontFromOSFont(string fontname, int size) => new Font(fontname);
+        public static Font CreateDynamicFontFromOSFont(string[] fontnames, int size) => new Font(fontnames.Length > 0 ? fontnames[0] : "");
+        public static string[] GetOSInstalledFontNames() => new[] { "Arial" };
+        public bool HasCharacter(char c) => true;
+    }
+}

@@ -1,0 +1,210 @@
+// Stand-in for the engine's Transform and RectTransform: a real hierarchy with local and world values.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum Space { World, Self }
+
+    public class Transform : Component, IEnumerable
+    {
+        internal Transform m_parent;
+        internal readonly List<Transform> children = new List<Transform>();
+        Vector3 m_localPosition = Vector3.zero;
+        Quaternion m_localRotation = Quaternion.identity;
+        Vector3 m_localScale = Vector3.one;
+        public bool hasChanged { get; set; }
+
+        internal void TakeOver(Transform old)
+        {
+            m_localPosition = old.m_localPosition; m_localRotation = old.m_localRotation; m_localScale = old.m_localScale;
+            m_parent = old.m_parent;
+            if (m_parent != null) m_parent.children[m_parent.children.IndexOf(old)] = this;
+            children.AddRange(old.children);
+            foreach (var c in children) c.m_parent = this;
+            old.children.Clear();
+            old.destroyed = true;
+        }
+
+        public Vector3 localPosition { get => m_localPosition; set { m_localPosition = value; hasChanged = true; } }
+        public Quaternion localRotation { get => m_localRotation; set { m_localRotation = value; hasChanged = true; } }
+        public Vector3 localScale { get => m_localScale; set { m_localScale = value; hasChanged = true; } }
+        public Vector3 localEulerAngles { get => m_localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
+
+        public Vector3 position
+        {
+            get => m_parent == null ? m_localPosition : m_parent.TransformPoint(m_localPosition);
+            set => localPosition = m_parent == null ? value : m_parent.InverseTransformPoint(value);
+        }
+        public Quaternion rotation
+        {
+            get => m_parent == null ? m_localRotation : m_parent.rotation * m_localRotation;
+            set => localRotation = m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value;
+        }
+        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+        public Vector3 lossyScale => m_parent == null ? m_localScale : Vector3.Scale(m_parent.lossyScale, m_localScale);
+        public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
+        public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
+        public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
+        public Matrix4x4 localToWorldMatrix => Matrix4x4.TRS(position, rotation, lossyScale);
+
+        public Vector3 TransformPoint(Vector3 p)
+        {
+            Vector3 local = m_localRotation * Vector3.Scale(m_localScale, p) + m_localPosition;
+            return m_parent == null ? local : m_parent.TransformPoint(local);
+        }
+        public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
+        public Vector3 InverseTransformPoint(Vector3 p)
+        {
+            Vector3 inParent = m_parent == null ? p : m_parent.InverseTransformPoint(p);
+            Vector3 v = Quaternion.Inverse(m_localRotation) * (inParent - m_localPosition);
+            return new Vector3(Div(v.x, m_localScale.x), Div(v.y, m_localScale.y), Div(v.z, m_localScale.z));
+        }
+        public Vector3 InverseTransformPoint(float x, float y, float z) => InverseTransformPoint(new Vector3(x, y, z));
+        public Vector3 TransformDirection(Vector3 d) => rotation * d;
+        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
+        public Vector3 TransformVector(Vector3 v) => TransformPoint(v) - TransformPoint(Vector3.zero);
+        public Vector3 InverseTransformVector(Vector3 v) => InverseTransformPoint(v) - InverseTransformPoint(Vector3.zero);
+        static float Div(float a, float b) => b == 0f ? 0f : a / b;
+
+        public Transform parent { get => m_parent; set => SetParent(value, true); }
+        public Transform root { get { var t = this; while (t.m_parent != null) t = t.m_parent; return t; } }
+        public int childCount => children.Count;
+        public Transform GetChild(int index) => children[index];
+        public void SetParent(Transform p) => SetParent(p, true);
+        public void SetParent(Transform p, bool worldPositionStays)
+        {
+            if (p == this || ReferenceEquals(p, m_parent)) return;
+            Vector3 pos = position; Quaternion rot = rotation; Vector3 scale = lossyScale;
+            var before = Runtime.Snapshot(gameObject);
+            m_parent?.children.Remove(this);
+            m_parent = p;
+            p?.children.Add(this);
+            if (worldPositionStays)
+            {
+                position = pos; rotation = rot;
+                Vector3 ps = p == null ? Vector3.one : p.lossyScale;
+                m_localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
+            }
+            Runtime.ApplyActivation(before);
+        }
+        public void DetachChildren() { foreach (var c in children.ToArray()) c.SetParent(null); }
+        public void SetAsLastSibling() { if (m_parent == null) return; m_parent.children.Remove(this); m_parent.children.Add(this); }
+        public void SetAsFirstSibling() { if (m_parent == null) return; m_parent.children.Remove(this); m_parent.children.Insert(0, this); }
+        public int GetSiblingIndex() => m_parent == null ? 0 : m_parent.children.IndexOf(this);
+        public void SetSiblingIndex(int index)
+        {
+            if (m_parent == null) return;
+            m_parent.children.Remove(this);
+            m_parent.children.Insert(Mathf.Clamp(index, 0, m_parent.children.Count), this);
+        }
+        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.m_parent) if (t == p) return true; return false; }
+        public Transform Find(string n)
+        {
+            Transform cur = this;
+            foreach (var part in n.Split('/'))
+            {
+                if (part.Length == 0) continue;
+                Transform next = null;
+                foreach (var c in cur.children) if (c.gameObject.name == part) { next = c; break; }
+                if (next == null) return null;
+                cur = next;
+            }
+            return cur;
+        }
+        public Transform FindChild(string n) => Find(n);
+        public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
+
+        public void Translate(Vector3 t) => Translate(t, Space.Self);
+        public void Translate(Vector3 t, Space relativeTo) => position += relativeTo == Space.World ? t : TransformDirection(t);
+        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z), Space.Self);
+        public void Translate(float x, float y, float z, Space relativeTo) => Translate(new Vector3(x, y, z), relativeTo);
+        public void Translate(Vector3 t, Transform relativeTo) => position += relativeTo == null ? t : relativeTo.TransformDirection(t);
+        public void Rotate(Vector3 euler) => Rotate(euler, Space.Self);
+        public void Rotate(Vector3 euler, Space relativeTo)
+        {
+            Quaternion q = Quaternion.Euler(euler);
+            if (relativeTo == Space.Self) localRotation = m_localRotation * q;
+            else rotation = q * rotation;
+        }
+        public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z), Space.Self);
+        public void Rotate(float x, float y, float z, Space relativeTo) => Rotate(new Vector3(x, y, z), relativeTo);
+        public void Rotate(Vector3 axis, float angle) => Rotate(axis, angle, Space.Self);
+        public void Rotate(Vector3 axis, float angle, Space relativeTo)
+        {
+            Quaternion q = Quaternion.AngleAxis(angle, axis);
+            if (relativeTo == Space.Self) localRotation = m_localRotation * q; else rotation = q * rotation;
+        }
+        public void RotateAround(Vector3 point, Vector3 axis, float angle)
+        {
+            Quaternion q = Quaternion.AngleAxis(angle, axis);
+            position = point + q * (position - point);
+            rotation = q * rotation;
+        }
+        public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
+        public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
+        public void LookAt(Vector3 worldPosition, Vector3 worldUp) => rotation = Quaternion.LookRotation(worldPosition - position, worldUp);
+    }
+
+    public class RectTransform : Transform
+    {
+        public enum Axis { Horizontal, Vertical }
+        public enum Edge { Left, Right, Top, Bottom }
+        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
+        public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
+        public Vector3 anchoredPosition3D { get => localPosition; set => localPosition = value; }
+        public Vector2 offsetMin
+        {
+            get => anchoredPosition - Vector2.Scale(sizeDelta, pivot);
+            set { Vector2 d = value - offsetMin; sizeDelta -= d; anchoredPosition += Vector2.Scale(d, Vector2.one - pivot); }
+        }
+        public Vector2 offsetMax
+        {
+            get => anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot);
+            set { Vector2 d = value - offsetMax; sizeDelta += d; anchoredPosition += Vector2.Scale(d, pivot); }
+        }
+        Vector2 ParentSize => m_parent is RectTransform p ? p.rect.size : Vector2.zero;
+        public Rect rect
+        {
+            get
+            {
+                Vector2 size = sizeDelta + Vector2.Scale(anchorMax - anchorMin, ParentSize);
+                return new Rect(-pivot.x * size.x, -pivot.y * size.y, size.x, size.y);
+            }
+        }
+        public void SetSizeWithCurrentAnchors(Axis axis, float size)
+        {
+            Vector2 parent = ParentSize, sd = sizeDelta;
+            int i = (int)axis;
+            sd[i] = size - parent[i] * (anchorMax[i] - anchorMin[i]);
+            sizeDelta = sd;
+        }
+        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
+        {
+            int axis = edge == Edge.Top || edge == Edge.Bottom ? 1 : 0;
+            bool end = edge == Edge.Top || edge == Edge.Right;
+            Vector2 amin = anchorMin, amax = anchorMax; amin[axis] = amax[axis] = end ? 1 : 0; anchorMin = amin; anchorMax = amax;
+            Vector2 sd = sizeDelta; sd[axis] = size; sizeDelta = sd;
+            Vector2 ap = anchoredPosition; ap[axis] = end ? -inset - size * (1 - pivot[axis]) : inset + size * pivot[axis]; anchoredPosition = ap;
+        }
+        public void GetWorldCorners(Vector3[] corners)
+        {
+            Rect r = rect;
+            corners[0] = TransformPoint(new Vector3(r.xMin, r.yMin));
+            corners[1] = TransformPoint(new Vector3(r.xMin, r.yMax));
+            corners[2] = TransformPoint(new Vector3(r.xMax, r.yMax));
+            corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin));
+        }
+        public void GetLocalCorners(Vector3[] corners)
+        {
+            Rect r = rect;
+            corners[0] = new Vector3(r.xMin, r.yMin); corners[1] = new Vector3(r.xMin, r.yMax);
+            corners[2] = new Vector3(r.xMax, r.yMax); corners[3] = new Vector3(r.xMax, r.yMin);
+        }
+        public void ForceUpdateRectTransforms() { }
+    }
+}

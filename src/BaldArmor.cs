@@ -1,7 +1,6 @@
 /*
  * Armor equipment script with a logging helper gated by _LOG_STATE.
  */
-using Battle.DiceAttackEffect;
 using UnityEngine;
 
 public class BaldArmor : EquipmentScriptBase

@@ -3,8 +3,6 @@
  * current passage, as long as the wearer can act. OnStageStart caches the wearer, and
  * OnFixedUpdate runs the timer and triggers MpHeal.
  */
-using Battle.DiceAttackEffect;
-using Battle.AttackEffects;
 using UnityEngine;
 
 public class BlueStarArmor : EquipmentScriptBase

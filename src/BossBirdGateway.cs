@@ -8,9 +8,7 @@
  */
 using System.Collections.Generic;
 using UnityEngine;
-using Assets.Scripts.IngameSystem;
 using MovementSystem;
-using GameDataEditor;
 
 public class BossBirdGateway : StandingItemScriptBase
 {

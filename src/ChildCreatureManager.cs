@@ -4,9 +4,6 @@
  * GetAttackType is called, while ChildCreatureData carries its name and code id.
  */
 using UnityEngine;
-using Assets.Scripts.DB;
-using Assets.Scripts.Map.Creatures;
-using Assets.Scripts.Map.Creatures.BaseMetas;
 using Assets.Scripts.UI.Utils;
 
 public class ChildCreatureTypeInfo : CreatureTypeInfo

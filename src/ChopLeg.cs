@@ -8,7 +8,6 @@
  */
 using System.Collections.Generic;
 using UnityEngine;
-using Assets.Scripts.IngameSystem;
 using MovementSystem;
 using UI;
 using System.Linq;

@@ -7,7 +7,6 @@
  */
 using System.Collections.Generic;
 using UnityEngine;
-using Assets.Scripts.DB;
 
 public class CreatureMaxObserve
 {

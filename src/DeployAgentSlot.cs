@@ -8,7 +8,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using Assets.Scripts.UI.Prefabs;
 
 public class DeployAgentSlot : MonoBehaviour, IDraggableObject, IDeployResetCalled
 {

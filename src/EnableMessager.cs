@@ -5,11 +5,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public interface IEnableMessage
-{
-    void Enable();
-}
-
 public class EnableMessager : MonoBehaviour
 {
     public List<MonoBehaviour> reciever = new List<MonoBehaviour>();

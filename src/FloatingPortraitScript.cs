@@ -2,7 +2,6 @@
  * Fills the floating drag portrait from an agent's model and always turns its outline on.
  */
 using UnityEngine;
-using Assets.Scripts.UI.Prefabs;
 using UI;
 using UnityEngine.UI;
 

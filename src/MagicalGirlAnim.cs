@@ -828,7 +828,7 @@ public class MagicalGirlAnim : CreatureAnimEventCalled
     {
         // Sounds are only played while the game state is PLAY. This overload plays once at the
         // unit's current position.
-        if (GameManager.currentGameManager.state != GameManager.GameState.PLAY)
+        if (GameManager.currentGameManager.state != GameState.PLAYING)
             return null;
 
         string path = GetSoundSrc(src);
@@ -844,7 +844,7 @@ public class MagicalGirlAnim : CreatureAnimEventCalled
     /// </summary>
     SoundEffectPlayer MakeSound(string src, Vector3 position)
     {
-        if (GameManager.currentGameManager.state != GameManager.GameState.PLAY)
+        if (GameManager.currentGameManager.state != GameState.PLAYING)
             return null;
 
         string path = GetSoundSrc(src);
@@ -861,7 +861,7 @@ public class MagicalGirlAnim : CreatureAnimEventCalled
     /// </summary>
     SoundEffectPlayer MakeSoundLoop(string src)
     {
-        if (GameManager.currentGameManager.state != GameManager.GameState.PLAY)
+        if (GameManager.currentGameManager.state != GameState.PLAYING)
             return null;
 
         string path = GetSoundSrc(src);

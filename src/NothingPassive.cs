@@ -3,7 +3,6 @@
  * every healFreq seconds, restarting its timer after each firing.
  */
 using ComputerConsoleSpace;
-using Git.Script;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -6,7 +6,6 @@
  * not counted. If the counter is at zero when a worker enters, that worker gets OldLadySpecialBuf,
  * the work is cancelled and the counter is reset.
  */
-using LOR_DiceSystem;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

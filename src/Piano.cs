@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using ExtensionMethods;
 using Assets.Scripts.UI.Utils;
 
 public class Piano : CreatureBase

@@ -2,7 +2,6 @@
  * Keeps a static reference to the SefiraController whose Awake ran most recently, so instance
  * stays null until one has woken in the scene.
  */
-using GameDataEditor;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-public delegate void Callback();
 public class TimerCallback : MonoBehaviour
 {
     float elapsedTime;

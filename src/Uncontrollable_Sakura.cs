@@ -97,7 +97,7 @@ public class Uncontrollable_Sakura : UncontrollableAction
 	/// </summary>
 	public override void OnClick()
 	{
-		if (!wakeUp && GameManager.currentGameManager.state == GameState.PLAY)
+		if (!wakeUp && GameManager.currentGameManager.state == GameState.PLAYING)
 		{
 			remainClicked--;
 			model.movementMul = 0.2f;

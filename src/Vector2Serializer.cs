@@ -2,7 +2,6 @@
  * Stores a 2D position as two plain floats so it can be serialized.
  */
 using UnityEngine;
-using Assets.Scripts.DB;
 
 [System.Serializable]
 public class Vector2Serializer

@@ -7,7 +7,6 @@
  */
 using UnityEngine;
 using UnityEngine.UI;
-using MonoSingleton;
 
 public class ShockwaveEffect : EffectInvoker {
 	public float MaximumShockwaveSize = 10.0f;

@@ -9,7 +9,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Workshop;
 namespace Inventory
 {
     public class InventorySefiraController : MonoBehaviour

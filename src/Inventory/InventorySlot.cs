@@ -7,7 +7,6 @@
  * InventoryUI.CurrentWindow.
  */
 using System;
-using Workshop;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

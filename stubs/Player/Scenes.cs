@@ -1,0 +1,106 @@
+// Stand-in for the engine's scene files: each scene the game loads is known only by the list of its
+// root components. Building a scene makes one GameObject per root component, named after it, and
+// gives the component what the engine's serializer gives a component of a scene: no null lists,
+// arrays, curves or serializable classes, and a child object for each referenced component.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+namespace Player
+{
+    public static class Scenes
+    {
+        /// <summary>The boot scene: static data and the map load here, then the intro plays.</summary>
+        public const string Boot = "Intro";
+
+        public static readonly Dictionary<string, string[]> Roots = new Dictionary<string, string[]>
+        {
+            ["Intro"] = new[] { "StartSceneRoot", "GlobalGameManager", "GlobalAudioManager", "IntroPlayer" },
+            ["PAXIntro"] = new[] { "IntroPlayer" },
+            ["NewTitleScene"] = new[] { "TitleCameraAnim" },
+            ["AlterTitleScene"] = new[] { "TitleCameraAnim" },
+            ["StoryV2"] = new[] { "StoryUI" },
+            ["Main"] = new[] { "GameManager", "LoadingMap" },
+            ["Credit"] = new[] { "CreditSceneController" },
+        };
+
+        static Assembly game;
+        static Assembly Game => game ?? (game = AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => a.GetName().Name == "Assembly-CSharp") ?? Assembly.Load("Assembly-CSharp"));
+
+        /// <summary>Installs the scene table into the engine stand-in.</summary>
+        public static void Install()
+        {
+            Runtime.SceneBuilder = Build;
+            UnityEngine.SceneManagement.SceneManager.BuildScenes = Roots.Keys.ToArray();
+        }
+
+        public static bool Build(string scene)
+        {
+            if (!Roots.TryGetValue(scene, out var roots)) return false;
+            foreach (var typeName in roots)
+            {
+                Type t = Game.GetType(typeName);
+                if (t == null) { Debug.LogWarning("[Scene] root component " + typeName + " is not in the build"); continue; }
+                CreateRoot(t);
+            }
+            return true;
+        }
+
+        /// <summary>Makes a root object carrying one component, wired as a scene would hold it.</summary>
+        public static Component CreateRoot(Type type)
+        {
+            var go = new GameObject(type.Name);
+            go.SetActive(false);
+            var c = go.AddComponent(type);
+            Wire(c, 0);
+            if (type.Name == "TitleCameraAnim" || type.GetField("camera") != null) go.tag = "MainCamera";
+            go.SetActive(true);
+            return c;
+        }
+
+        const int MaxDepth = 2;
+        static bool Serialized(FieldInfo f) =>
+            !f.IsStatic && !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.GetCustomAttribute<SerializeField>() != null) && f.GetCustomAttribute<HideInInspector>() == null;
+
+        static void Wire(object target, int depth)
+        {
+            for (var t = target.GetType(); t != null && t.Assembly == Game; t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!Serialized(f) || f.GetValue(target) != null) continue;
+                    object v = Default(f.FieldType, target as Component, f.Name, depth);
+                    if (v != null) f.SetValue(target, v);
+                }
+        }
+
+        static object Default(Type type, Component owner, string name, int depth)
+        {
+            if (type == typeof(string)) return "";
+            if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
+            if (type == typeof(AnimationCurve)) return new AnimationCurve();
+            if (type == typeof(Gradient)) return new Gradient();
+            if (typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject))
+            {
+                if (owner == null || depth >= MaxDepth || type.IsAbstract || type == typeof(Component) || type == typeof(Transform) || type == typeof(MonoBehaviour)) return null;
+                var child = new GameObject(name);
+                child.transform.SetParent(owner.transform, false);
+                if (type == typeof(GameObject)) return child;
+                var c = type == typeof(RectTransform) ? child.AddComponent<RectTransform>() : child.AddComponent(type);
+                Wire(c, depth + 1);
+                return c;
+            }
+            if (typeof(UnityEngine.Object).IsAssignableFrom(type)) return null;
+            if (type.IsClass && !type.IsAbstract && type.IsSerializable && type.Assembly == Game && type.GetConstructor(Type.EmptyTypes) != null)
+            {
+                var o = Activator.CreateInstance(type);
+                if (depth < MaxDepth) Wire(o, depth + 1);
+                return o;
+            }
+            return null;
+        }
+    }
+}

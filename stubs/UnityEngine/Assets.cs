@@ -18,8 +18,12 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        Color[] pixels;
-        public TextureFormat format { get; }
+        Color[] m_pixels;
+        OwnerMark pixelsOwner;
+        /// <summary>The pixels, copied on first write by a copy of this texture (Instantiate copies fields by reference).</summary>
+        Color[] pixels { get => m_pixels; set { m_pixels = value; pixelsOwner = new OwnerMark(this); } }
+        Color[] Writable { get { if (!OwnerMark.Is(pixelsOwner, this)) pixels = (Color[])m_pixels.Clone(); return m_pixels; } }
+        public TextureFormat format { get; private set; }
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, false) { }
         public Texture2D(int width, int height, TextureFormat format, bool mipChain)
         {
@@ -27,10 +31,10 @@ namespace UnityEngine
             pixels = new Color[Math.Max(1, width * height)];
         }
         internal Texture2D() : this(1, 1) { }
-        public static Texture2D whiteTexture { get { var t = new Texture2D(4, 4); for (int i = 0; i < t.pixels.Length; i++) t.pixels[i] = Color.white; return t; } }
+        public static Texture2D whiteTexture { get { var t = new Texture2D(4, 4); var px = t.Writable; for (int i = 0; i < px.Length; i++) px[i] = Color.white; return t; } }
         public static Texture2D blackTexture => new Texture2D(4, 4);
         public Color GetPixel(int x, int y) => pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
-        public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
+        public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) Writable[y * width + x] = c; }
         public Color[] GetPixels() => (Color[])pixels.Clone();
         public void SetPixels(Color[] colors) => pixels = (Color[])colors.Clone();
         public void Apply() { }
@@ -64,7 +68,10 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        readonly System.Collections.Generic.Dictionary<string, object> props = new System.Collections.Generic.Dictionary<string, object>();
+        Owned<System.Collections.Generic.Dictionary<string, object>> m_props;
+        /// <summary>The property values, copied on first use by a copy of this material (Instantiate copies fields by reference).</summary>
+        System.Collections.Generic.Dictionary<string, object> props => Owned<System.Collections.Generic.Dictionary<string, object>>.Get(ref m_props, this,
+            () => new System.Collections.Generic.Dictionary<string, object>(), d => new System.Collections.Generic.Dictionary<string, object>(d));
         public Shader shader { get; set; }
         public Material(Shader shader) { this.shader = shader; name = shader?.name ?? ""; }
         public Material(Material source) { shader = source.shader; name = source.name; foreach (var kv in source.props) props[kv.Key] = kv.Value; }

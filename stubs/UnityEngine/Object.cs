@@ -142,7 +142,7 @@ namespace UnityEngine
             components.Add(c);
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (var rtyp in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (rtyp != null && GetComponent(rtyp) == null) AddComponent(rtyp);
+                    if (rtyp != null && !rtyp.IsAbstract && GetComponent(rtyp) == null) AddComponent(rtyp);
             Runtime.OnComponentAdded(c);
             return c;
         }

@@ -256,6 +256,7 @@ namespace UnityEngine
                 Time.inFixed = true;
                 Time.fixedTime += Time.fixedDeltaTime;
                 foreach (var mb in Live()) if (mb.started) Call(mb, "FixedUpdate");
+                if (Physics2D.autoSimulation) Physics2D.Simulate(Time.fixedDeltaTime);
                 RunCoroutines(Phase.Fixed);
                 Time.inFixed = false;
             }
@@ -296,7 +297,11 @@ namespace UnityEngine
             if (srcGo == null)
             {
                 var copy = (Object)Activator.CreateInstance(original.GetType(), true);
-                CopyFields(original, copy, new Dictionary<object, object>());
+                if (original.GetType().Namespace?.StartsWith("UnityEngine") == true)
+                    for (var t = original.GetType(); t != typeof(Object); t = t.BaseType)
+                        foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                            if (!f.IsInitOnly) f.SetValue(copy, f.GetValue(original));
+                else CopyFields(original, copy, new Dictionary<object, object>());
                 copy.name = original.name + "(Clone)";
                 return copy;
             }
@@ -345,30 +350,63 @@ namespace UnityEngine
             if (s is RectTransform sr && d is RectTransform dr) { dr.anchorMin = sr.anchorMin; dr.anchorMax = sr.anchorMax; dr.pivot = sr.pivot; dr.sizeDelta = sr.sizeDelta; }
         }
         static readonly HashSet<Type> engineBases = new HashSet<Type> { typeof(Object), typeof(Component), typeof(Behaviour), typeof(MonoBehaviour), typeof(Transform), typeof(RectTransform) };
+
+        /// <summary>Whether the engine's serializer keeps a field: public or [SerializeField], not [NonSerialized], of a type it can hold.</summary>
+        public static bool IsSerialized(FieldInfo f) =>
+            !f.IsStatic && !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && SerializableType(f.FieldType);
+        static bool SerializableType(Type t)
+        {
+            if (t.IsArray) return t.GetArrayRank() == 1 && SerializableElement(t.GetElementType());
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return SerializableElement(t.GetGenericArguments()[0]);
+            return SerializableElement(t);
+        }
+        static bool SerializableElement(Type t) =>
+            t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.Namespace == "UnityEngine" && t.IsValueType
+            || (t.IsSerializable || t.Namespace != null && t.Namespace.StartsWith("UnityEngine")) && !typeof(Delegate).IsAssignableFrom(t) && !t.IsGenericType && !t.IsAbstract && !t.IsInterface;
+
+        /// <summary>Copies the serialized fields as the engine's serializer does: objects in the copied tree are remapped, lists, arrays and serializable classes are copied deeply.</summary>
         static void CopyFields(object src, object dst, Dictionary<object, object> map)
         {
             for (var t = src.GetType(); t != null && !engineBases.Contains(t); t = t.BaseType)
+            {
+                // The engine's own components keep all their state; the game's keep what the serializer keeps.
+                bool engine = t.Namespace?.StartsWith("UnityEngine") == true;
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    f.SetValue(dst, Remap(f.GetValue(src), map));
+                {
+                    if (engine && !f.IsInitOnly) f.SetValue(dst, f.GetValue(src) is object v && map.TryGetValue(v, out var m) ? m : f.GetValue(src));
+                    else if (!engine && IsSerialized(f)) f.SetValue(dst, CopyValue(f.GetValue(src), f.FieldType, map, 0));
+                }
+            }
         }
-        static object Remap(object v, Dictionary<object, object> map)
+        static object CopyValue(object v, Type declared, Dictionary<object, object> map, int depth)
         {
-            if (v == null) return null;
-            if (map.TryGetValue(v, out var mapped)) return mapped;
-            if (v is Array arr && arr.GetType().GetElementType() != null && typeof(Object).IsAssignableFrom(arr.GetType().GetElementType()))
+            if (typeof(Object).IsAssignableFrom(declared)) return v == null ? null : map.TryGetValue(v, out var mapped) ? mapped : v;
+            if (depth > 7) return v;
+            if (declared.IsArray)
             {
-                var copy = Array.CreateInstance(arr.GetType().GetElementType(), arr.Length);
-                for (int i = 0; i < arr.Length; i++) copy.SetValue(Remap(arr.GetValue(i), map), i);
+                var et = declared.GetElementType();
+                var arr = v as Array;
+                var copy = Array.CreateInstance(et, arr?.Length ?? 0);
+                for (int i = 0; i < copy.Length; i++) copy.SetValue(CopyValue(arr.GetValue(i), et, map, depth + 1), i);
                 return copy;
             }
-            if (v is IList list && v.GetType().IsGenericType && v.GetType().GetGenericTypeDefinition() == typeof(List<>)
-                && typeof(Object).IsAssignableFrom(v.GetType().GetGenericArguments()[0]))
+            if (declared.IsGenericType && declared.GetGenericTypeDefinition() == typeof(List<>))
             {
-                var copy = (IList)Activator.CreateInstance(v.GetType());
-                foreach (var e in list) copy.Add(Remap(e, map));
+                var et = declared.GetGenericArguments()[0];
+                var copy = (IList)Activator.CreateInstance(declared);
+                if (v is IList list) foreach (var e in list) copy.Add(CopyValue(e, et, map, depth + 1));
                 return copy;
             }
-            return v;
+            if (declared.IsValueType || declared == typeof(string)) return v ?? (declared == typeof(string) ? "" : v);
+            // A serializable class: a new instance with its serialized fields copied (never null).
+            object inst;
+            try { inst = Activator.CreateInstance(v?.GetType() ?? declared, true); }
+            catch (MissingMethodException) { inst = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(v?.GetType() ?? declared); }
+            if (v != null)
+                for (var t = v.GetType(); t != null && t != typeof(object); t = t.BaseType)
+                    foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if (IsSerialized(f)) f.SetValue(inst, CopyValue(f.GetValue(v), f.FieldType, map, depth + 1));
+            return inst;
         }
     }
 

@@ -1,0 +1,722 @@
+// Stand-in for the engine's animation: Animator parameters and current state kept for real (no state machine), legacy Animation timing, placeholder clips, real AnimationCurve/Gradient interpolation.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
+    public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
+    public enum AnimatorCullingMode { AlwaysAnimate, CullUpdateTransforms, CullCompletely, BasedOnRenderers = 1 }
+    public enum AnimatorRecorderMode { Offline, Playback, Record }
+    public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
+    public enum PlayMode { StopSameLayer, StopAll = 4 }
+    public enum QueueMode { CompleteOthers, PlayNow = 2 }
+    public enum AnimationBlendMode { Blend, Additive }
+    public enum AnimationCullingType { AlwaysAnimate, BasedOnRenderers, BasedOnClipBounds, BasedOnUserBounds }
+    public enum GradientMode { Blend, Fixed }
+
+    public class AnimatorControllerParameter
+    {
+        public string name { get; set; } = "";
+        public int nameHash => Animator.StringToHash(name);
+        public AnimatorControllerParameterType type { get; set; }
+        public float defaultFloat { get; set; }
+        public int defaultInt { get; set; }
+        public bool defaultBool { get; set; }
+        public override bool Equals(object o) => o is AnimatorControllerParameter p && p.name == name && p.type == type && p.defaultFloat == defaultFloat && p.defaultInt == defaultInt && p.defaultBool == defaultBool;
+        public override int GetHashCode() => name.GetHashCode();
+    }
+
+    public class Motion : Object
+    {
+        public float averageDuration => 0f;
+        public bool isLooping { get; set; }
+        public bool legacy { get; set; }
+    }
+
+    /// <summary>A placeholder clip: a length (1 second unless set), a frame rate and the events added to it.</summary>
+    public sealed class AnimationClip : Motion
+    {
+        AnimationEvent[] m_events = new AnimationEvent[0];
+        public AnimationClip() { }
+        public float length { get; set; } = 1f;
+        public float frameRate { get; set; } = 60f;
+        public WrapMode wrapMode { get; set; }
+        public Bounds localBounds { get; set; }
+        public bool empty => false;
+        public bool humanMotion => false;
+        public AnimationEvent[] events { get => (AnimationEvent[])m_events.Clone(); set => m_events = value == null ? new AnimationEvent[0] : value.Where(e => e != null).ToArray(); }
+        public void AddEvent(AnimationEvent evt) { if (evt != null) m_events = m_events.Concat(new[] { evt }).ToArray(); }
+        public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve) { }
+        public void ClearCurves() { }
+        public void EnsureQuaternionContinuity() { }
+        public void SampleAnimation(GameObject go, float time) { }
+    }
+
+    public struct AnimatorClipInfo
+    {
+        internal AnimationClip m_clip;
+        internal float m_weight;
+        public AnimationClip clip => m_clip;
+        public float weight => m_weight;
+    }
+
+    public sealed class AnimationEvent
+    {
+        public string stringParameter { get; set; } = "";
+        public float floatParameter { get; set; }
+        public int intParameter { get; set; }
+        public Object objectReferenceParameter { get; set; }
+        public string functionName { get; set; } = "";
+        public float time { get; set; }
+        public SendMessageOptions messageOptions { get; set; }
+        public bool isFiredByLegacy => false;
+        public bool isFiredByAnimator => false;
+        public AnimationState animationState => null;
+        public AnimatorStateInfo animatorStateInfo => default(AnimatorStateInfo);
+        public AnimatorClipInfo animatorClipInfo => default(AnimatorClipInfo);
+        [Obsolete] public string data { get => stringParameter; set => stringParameter = value; }
+    }
+
+    /// <summary>The state an Animator last played (or its controller's default state) on one layer.</summary>
+    public struct AnimatorStateInfo
+    {
+        internal string m_name;
+        internal int m_fullPathHash, m_shortNameHash;
+        internal float m_normalizedTime, m_length, m_speed, m_speedMultiplier;
+        internal bool m_loop;
+        internal int m_tagHash;
+        public bool IsName(string name)
+        {
+            if (string.IsNullOrEmpty(name)) return false;
+            int h = Animator.StringToHash(name);
+            return h == m_fullPathHash || h == m_shortNameHash;
+        }
+        public bool IsTag(string tag) => Animator.StringToHash(tag) == m_tagHash;
+        public int fullPathHash => m_fullPathHash;
+        public int shortNameHash => m_shortNameHash;
+        public int nameHash => m_fullPathHash;
+        public float normalizedTime => m_normalizedTime;
+        public float length => m_length;
+        public float speed => m_speed;
+        public float speedMultiplier => m_speedMultiplier;
+        public int tagHash => m_tagHash;
+        public bool loop => m_loop;
+    }
+
+    public struct AnimatorTransitionInfo
+    {
+        public bool IsName(string name) => false;
+        public bool IsUserName(string name) => false;
+        public int fullPathHash => 0;
+        public int nameHash => 0;
+        public int userNameHash => 0;
+        public float normalizedTime => 0f;
+        public bool anyState => false;
+    }
+
+    /// <summary>A placeholder controller. The player or a test may declare its parameters (with their defaults),
+    /// its default state, its clips and the behaviours on its states; a placeholder declares none.</summary>
+    public class RuntimeAnimatorController : Object
+    {
+        internal readonly List<AnimatorControllerParameter> declared = new List<AnimatorControllerParameter>();
+        internal readonly List<Type> behaviourTypes = new List<Type>();
+        internal readonly Dictionary<string, AnimationClip> stateClips = new Dictionary<string, AnimationClip>();
+        public RuntimeAnimatorController() { }
+        public virtual AnimationClip[] animationClips => stateClips.Values.Distinct().ToArray();
+        /// <summary>The state that an Animator is in before anything is played (stand-in extension).</summary>
+        public string defaultState { get; set; } = "";
+        /// <summary>Declares a parameter with its default (stand-in extension).</summary>
+        public void AddParameter(string name, AnimatorControllerParameterType type, float defaultValue = 0f) =>
+            declared.Add(new AnimatorControllerParameter { name = name, type = type, defaultFloat = defaultValue, defaultInt = (int)defaultValue, defaultBool = defaultValue != 0f });
+        /// <summary>Declares the clip a state plays, giving the state its length (stand-in extension).</summary>
+        public void AddState(string state, AnimationClip clip) => stateClips[state] = clip;
+        /// <summary>Declares a state machine behaviour carried by the controller (stand-in extension).</summary>
+        public void AddBehaviour(Type behaviourType) { if (!behaviourTypes.Contains(behaviourType)) behaviourTypes.Add(behaviourType); }
+        internal virtual IEnumerable<AnimatorControllerParameter> Parameters => declared;
+        internal virtual RuntimeAnimatorController Base => this;
+    }
+
+    public class AnimatorOverrideController : RuntimeAnimatorController
+    {
+        readonly Dictionary<string, AnimationClip> overrides = new Dictionary<string, AnimationClip>();
+        public AnimatorOverrideController() { }
+        public AnimatorOverrideController(RuntimeAnimatorController controller) { runtimeAnimatorController = controller; }
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        public AnimationClip this[string name]
+        {
+            get => overrides.TryGetValue(name, out var c) ? c : runtimeAnimatorController?.animationClips.FirstOrDefault(x => x.name == name);
+            set => overrides[name] = value;
+        }
+        public AnimationClip this[AnimationClip clip] { get => clip == null ? null : this[clip.name]; set { if (clip != null) this[clip.name] = value; } }
+        public int overridesCount => runtimeAnimatorController?.animationClips.Length ?? 0;
+        public override AnimationClip[] animationClips => (runtimeAnimatorController?.animationClips ?? new AnimationClip[0]).Select(c => this[c] ?? c).ToArray();
+        public void GetOverrides(List<KeyValuePair<AnimationClip, AnimationClip>> overridesList)
+        {
+            overridesList.Clear();
+            foreach (var c in runtimeAnimatorController?.animationClips ?? new AnimationClip[0])
+                overridesList.Add(new KeyValuePair<AnimationClip, AnimationClip>(c, overrides.TryGetValue(c.name, out var o) ? o : null));
+        }
+        public void ApplyOverrides(IList<KeyValuePair<AnimationClip, AnimationClip>> overridesList)
+        {
+            foreach (var kv in overridesList) if (kv.Key != null) overrides[kv.Key.name] = kv.Value;
+        }
+        internal override IEnumerable<AnimatorControllerParameter> Parameters => runtimeAnimatorController?.Parameters ?? declared;
+        internal override RuntimeAnimatorController Base => runtimeAnimatorController?.Base ?? this;
+    }
+
+    public abstract class StateMachineBehaviour : ScriptableObject
+    {
+        public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+        public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+        public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+        public virtual void OnStateMove(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+        public virtual void OnStateIK(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+        public virtual void OnStateMachineEnter(Animator animator, int stateMachinePathHash) { }
+        public virtual void OnStateMachineExit(Animator animator, int stateMachinePathHash) { }
+    }
+
+    /// <summary>An Animator without a state machine: parameters hold their values, Play/CrossFade set the current state.</summary>
+    public class Animator : Behaviour
+    {
+        sealed class State
+        {
+            internal readonly Dictionary<int, AnimatorControllerParameter> meta = new Dictionary<int, AnimatorControllerParameter>();
+            internal readonly List<int> order = new List<int>();
+            internal readonly Dictionary<int, float> values = new Dictionary<int, float>();
+            internal readonly Dictionary<int, string> hashNames = new Dictionary<int, string>();
+            internal string stateName;
+            internal int stateHash, stateFullHash;
+            internal float stateTime, clockAt = float.NaN;
+            internal readonly List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
+            internal readonly Dictionary<int, float> layerWeights = new Dictionary<int, float>();
+            internal State Copy()
+            {
+                var s = new State { stateName = stateName, stateHash = stateHash, stateFullHash = stateFullHash, stateTime = stateTime, clockAt = clockAt };
+                foreach (var kv in meta) s.meta[kv.Key] = kv.Value;
+                s.order.AddRange(order);
+                foreach (var kv in values) s.values[kv.Key] = kv.Value;
+                foreach (var kv in hashNames) s.hashNames[kv.Key] = kv.Value;
+                foreach (var kv in layerWeights) s.layerWeights[kv.Key] = kv.Value;
+                return s;
+            }
+        }
+
+        Owned<State> m_state;
+        RuntimeAnimatorController m_controller;
+        float m_speed = 1f;
+        State S => Owned<State>.Get(ref m_state, this, () => Fresh(m_controller), s => s.Copy());
+
+        // ---- hashing ------------------------------------------------------------------------------
+        static readonly uint[] crcTable = MakeCrcTable();
+        static uint[] MakeCrcTable()
+        {
+            var t = new uint[256];
+            for (uint i = 0; i < 256; i++)
+            {
+                uint c = i;
+                for (int k = 0; k < 8; k++) c = (c & 1) != 0 ? 0xEDB88320u ^ (c >> 1) : c >> 1;
+                t[i] = c;
+            }
+            return t;
+        }
+        /// <summary>The CRC-32 of the name's UTF-8 bytes, as an int.</summary>
+        public static int StringToHash(string name)
+        {
+            uint crc = 0xFFFFFFFFu;
+            foreach (byte b in System.Text.Encoding.UTF8.GetBytes(name ?? "")) crc = crcTable[(crc ^ b) & 0xFF] ^ (crc >> 8);
+            return unchecked((int)(crc ^ 0xFFFFFFFFu));
+        }
+
+        // ---- controller ---------------------------------------------------------------------------
+        static State Fresh(RuntimeAnimatorController controller)
+        {
+            var s = new State();
+            if (controller != null)
+            {
+                foreach (var p in controller.Parameters)
+                {
+                    int h = StringToHash(p.name);
+                    if (!s.meta.ContainsKey(h)) s.order.Add(h);
+                    s.meta[h] = p; s.hashNames[h] = p.name;
+                    s.values[h] = p.type == AnimatorControllerParameterType.Float ? p.defaultFloat : p.type == AnimatorControllerParameterType.Int ? p.defaultInt : (p.defaultBool ? 1f : 0f);
+                }
+                if (!string.IsNullOrEmpty(controller.defaultState)) SetState(s, controller.defaultState, StringToHash(controller.defaultState));
+            }
+            return s;
+        }
+        public RuntimeAnimatorController runtimeAnimatorController
+        {
+            get => m_controller;
+            set { m_controller = value; m_state = null; }
+        }
+        public bool hasBoundPlayables => m_controller != null;
+        public bool isInitialized => m_controller != null;
+        public void Rebind() { m_state = null; }
+
+        // ---- settings -----------------------------------------------------------------------------
+        public float speed { get => m_speed; set { Fold(S); m_speed = value; } }
+        public AnimatorUpdateMode updateMode { get; set; }
+        public AnimatorCullingMode cullingMode { get; set; }
+        public bool applyRootMotion { get; set; }
+        public bool fireEvents { get; set; } = true;
+        public bool logWarnings { get; set; } = true;
+        public bool keepAnimatorControllerStateOnDisable { get; set; }
+        public bool stabilizeFeet { get; set; }
+        public bool layersAffectMassCenter { get; set; }
+        public float playbackTime { get; set; }
+        public AnimatorRecorderMode recorderMode => AnimatorRecorderMode.Offline;
+        public bool isHuman => false;
+        public bool hasRootMotion => false;
+        public bool isOptimizable => false;
+        public float humanScale => 1f;
+        public Vector3 deltaPosition => Vector3.zero;
+        public Quaternion deltaRotation => Quaternion.identity;
+        public Vector3 velocity => Vector3.zero;
+        public Vector3 rootPosition { get => transform.position; set => transform.position = value; }
+        public Quaternion rootRotation { get => transform.rotation; set => transform.rotation = value; }
+        public void StartPlayback() { }
+        public void StopPlayback() { }
+        public void StartRecording(int frameCount) { }
+        public void StopRecording() { }
+
+        // ---- parameters ---------------------------------------------------------------------------
+        public AnimatorControllerParameter[] parameters => S.order.Select(h => S.meta[h]).ToArray();
+        public int parameterCount => S.order.Count;
+        public AnimatorControllerParameter GetParameter(int index) => parameters[index];
+
+        int Hash(string name, AnimatorControllerParameterType type)
+        {
+            int h = StringToHash(name);
+            Ensure(h, name, type);
+            return h;
+        }
+        void Ensure(int h, string name, AnimatorControllerParameterType type)
+        {
+            var s = S;
+            if (s.meta.ContainsKey(h)) return;
+            if (name == null && !s.hashNames.TryGetValue(h, out name)) name = "#" + h;
+            s.meta[h] = new AnimatorControllerParameter { name = name, type = type };
+            s.hashNames[h] = name;
+            s.order.Add(h);
+        }
+        float Get(int h) => S.values.TryGetValue(h, out float v) ? v : 0f;
+        void Set(int h, float v) => S.values[h] = v;
+
+        public void SetFloat(string name, float value) => Set(Hash(name, AnimatorControllerParameterType.Float), value);
+        public void SetFloat(string name, float value, float dampTime, float deltaTime) => SetFloat(name, value);
+        public void SetFloat(int id, float value) { Ensure(id, null, AnimatorControllerParameterType.Float); Set(id, value); }
+        public void SetFloat(int id, float value, float dampTime, float deltaTime) => SetFloat(id, value);
+        public float GetFloat(string name) => Get(StringToHash(name));
+        public float GetFloat(int id) => Get(id);
+        public void SetInteger(string name, int value) => Set(Hash(name, AnimatorControllerParameterType.Int), value);
+        public void SetInteger(int id, int value) { Ensure(id, null, AnimatorControllerParameterType.Int); Set(id, value); }
+        public int GetInteger(string name) => (int)Get(StringToHash(name));
+        public int GetInteger(int id) => (int)Get(id);
+        public void SetBool(string name, bool value) => Set(Hash(name, AnimatorControllerParameterType.Bool), value ? 1f : 0f);
+        public void SetBool(int id, bool value) { Ensure(id, null, AnimatorControllerParameterType.Bool); Set(id, value ? 1f : 0f); }
+        public bool GetBool(string name) => Get(StringToHash(name)) != 0f;
+        public bool GetBool(int id) => Get(id) != 0f;
+        /// <summary>Sets the trigger; with no state machine to consume it, it stays set until ResetTrigger.</summary>
+        public void SetTrigger(string name) => Set(Hash(name, AnimatorControllerParameterType.Trigger), 1f);
+        public void SetTrigger(int id) { Ensure(id, null, AnimatorControllerParameterType.Trigger); Set(id, 1f); }
+        public void ResetTrigger(string name) => Set(Hash(name, AnimatorControllerParameterType.Trigger), 0f);
+        public void ResetTrigger(int id) { Ensure(id, null, AnimatorControllerParameterType.Trigger); Set(id, 0f); }
+        public bool IsParameterControlledByCurve(string name) => false;
+        public bool IsParameterControlledByCurve(int id) => false;
+
+        // ---- states -------------------------------------------------------------------------------
+        const string BaseLayer = "Base Layer";
+        float Clock => updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledTime : Time.time;
+        void Fold(State s)
+        {
+            float now = Clock;
+            if (!float.IsNaN(s.clockAt) && isActiveAndEnabled) s.stateTime += (now - s.clockAt) * m_speed;
+            s.clockAt = now;
+        }
+        static void SetState(State s, string name, int hash)
+        {
+            string shortName = name;
+            if (name != null && name.StartsWith(BaseLayer + ".")) shortName = name.Substring(BaseLayer.Length + 1);
+            s.stateName = shortName;
+            s.stateHash = shortName != null ? StringToHash(shortName) : hash;
+            s.stateFullHash = shortName != null ? StringToHash(BaseLayer + "." + shortName) : hash;
+            s.stateTime = 0f;
+            s.clockAt = float.NaN;
+        }
+        void Enter(string name, int hash, float normalizedTime)
+        {
+            var s = S;
+            if (name == null && s.hashNames.TryGetValue(hash, out var known)) name = known;
+            if (name == null && m_controller != null)
+                name = m_controller.Base.stateClips.Keys.FirstOrDefault(k => StringToHash(k) == hash || StringToHash(BaseLayer + "." + k) == hash);
+            if (name != null && normalizedTime == float.NegativeInfinity && s.stateName == StripLayer(name)) return;
+            SetState(s, name, hash);
+            if (name != null) { s.hashNames[s.stateHash] = s.stateName; s.hashNames[s.stateFullHash] = BaseLayer + "." + s.stateName; }
+            s.stateTime = normalizedTime == float.NegativeInfinity ? 0f : normalizedTime * StateLength(s);
+            s.clockAt = Clock;
+        }
+        static string StripLayer(string name) => name.StartsWith(BaseLayer + ".") ? name.Substring(BaseLayer.Length + 1) : name;
+        AnimationClip StateClip(State s)
+        {
+            if (m_controller == null || s.stateName == null) return null;
+            m_controller.Base.stateClips.TryGetValue(s.stateName, out var clip);
+            if (clip != null && m_controller is AnimatorOverrideController o) clip = o[clip] ?? clip;
+            return clip;
+        }
+        float StateLength(State s) { var c = StateClip(s); return c != null && c.length > 0f ? c.length : 1f; }
+
+        public void Play(string stateName) => Play(stateName, -1, float.NegativeInfinity);
+        public void Play(string stateName, int layer) => Play(stateName, layer, float.NegativeInfinity);
+        public void Play(string stateName, int layer, float normalizedTime) => Enter(stateName, StringToHash(stateName), normalizedTime);
+        public void Play(int stateNameHash) => Play(stateNameHash, -1, float.NegativeInfinity);
+        public void Play(int stateNameHash, int layer) => Play(stateNameHash, layer, float.NegativeInfinity);
+        public void Play(int stateNameHash, int layer, float normalizedTime) => Enter(null, stateNameHash, normalizedTime);
+        public void PlayInFixedTime(string stateName, int layer = -1, float fixedTime = float.NegativeInfinity) => Play(stateName, layer, fixedTime == float.NegativeInfinity ? fixedTime : 0f);
+        public void CrossFade(string stateName, float normalizedTransitionDuration) => CrossFade(stateName, normalizedTransitionDuration, -1, float.NegativeInfinity);
+        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer) => CrossFade(stateName, normalizedTransitionDuration, layer, float.NegativeInfinity);
+        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer, float normalizedTimeOffset) => Enter(stateName, StringToHash(stateName), normalizedTimeOffset == float.NegativeInfinity ? 0f : normalizedTimeOffset);
+        public void CrossFade(int stateHashName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity) => Enter(null, stateHashName, normalizedTimeOffset == float.NegativeInfinity ? 0f : normalizedTimeOffset);
+        public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration, int layer = -1, float fixedTimeOffset = 0f) => CrossFade(stateName, fixedTransitionDuration, layer, 0f);
+        public void CrossFadeInFixedTime(int stateHashName, float fixedTransitionDuration, int layer = -1, float fixedTimeOffset = 0f) => CrossFade(stateHashName, fixedTransitionDuration, layer, 0f);
+        /// <summary>Advances the current state's time by deltaTime (times speed).</summary>
+        public void Update(float deltaTime) { var s = S; Fold(s); s.stateTime += deltaTime * m_speed; }
+        public bool HasState(int layerIndex, int stateID) => m_controller != null && m_controller.Base.stateClips.Keys.Any(k => StringToHash(k) == stateID || StringToHash(BaseLayer + "." + k) == stateID);
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            var s = S;
+            Fold(s);
+            var clip = StateClip(s);
+            float length = StateLength(s);
+            return new AnimatorStateInfo
+            {
+                m_name = s.stateName, m_fullPathHash = s.stateFullHash, m_shortNameHash = s.stateHash,
+                m_normalizedTime = s.stateName == null && s.stateHash == 0 ? 0f : s.stateTime / length, m_length = length,
+                m_speed = 1f, m_speedMultiplier = m_speed, m_loop = clip != null && (clip.isLooping || clip.wrapMode == WrapMode.Loop)
+            };
+        }
+        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) => default(AnimatorStateInfo);
+        public AnimatorTransitionInfo GetAnimatorTransitionInfo(int layerIndex) => default(AnimatorTransitionInfo);
+        public bool IsInTransition(int layerIndex) => false;
+        public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
+        {
+            var clip = StateClip(S);
+            return clip == null ? new AnimatorClipInfo[0] : new[] { new AnimatorClipInfo { m_clip = clip, m_weight = 1f } };
+        }
+        public AnimatorClipInfo[] GetNextAnimatorClipInfo(int layerIndex) => new AnimatorClipInfo[0];
+        public int GetCurrentAnimatorClipInfoCount(int layerIndex) => GetCurrentAnimatorClipInfo(layerIndex).Length;
+        public int GetNextAnimatorClipInfoCount(int layerIndex) => 0;
+
+        // ---- layers -------------------------------------------------------------------------------
+        public int layerCount => 1;
+        public string GetLayerName(int layerIndex) => layerIndex == 0 ? BaseLayer : null;
+        public int GetLayerIndex(string layerName) => layerName == BaseLayer ? 0 : -1;
+        public float GetLayerWeight(int layerIndex) => layerIndex == 0 ? 1f : S.layerWeights.TryGetValue(layerIndex, out float w) ? w : 0f;
+        public void SetLayerWeight(int layerIndex, float weight) => S.layerWeights[layerIndex] = weight;
+
+        // ---- behaviours ---------------------------------------------------------------------------
+        /// <summary>The behaviours of this animator's controller, one instance per animator. A placeholder controller
+        /// carries whatever behaviour type a script asks for, so GetBehaviour makes one on first request.</summary>
+        public T GetBehaviour<T>() where T : StateMachineBehaviour
+        {
+            var s = S;
+            if (m_controller != null)
+                foreach (var t in m_controller.Base.behaviourTypes)
+                    if (typeof(T).IsAssignableFrom(t) && !s.behaviours.Any(b => b.GetType() == t)) s.behaviours.Add((StateMachineBehaviour)ScriptableObject.CreateInstance(t));
+            var found = s.behaviours.OfType<T>().FirstOrDefault();
+            if (found == null && !typeof(T).IsAbstract) { found = ScriptableObject.CreateInstance<T>(); s.behaviours.Add(found); }
+            return found;
+        }
+        public T[] GetBehaviours<T>() where T : StateMachineBehaviour { GetBehaviour<T>(); return S.behaviours.OfType<T>().ToArray(); }
+
+        // ---- targets and IK (no skeleton) -------------------------------------------------------
+        public Transform GetBoneTransform(HumanBodyBones humanBoneId) => null;
+        public void SetTarget(AvatarTarget targetIndex, float targetNormalizedTime) { }
+        public void MatchTarget(Vector3 matchPosition, Quaternion matchRotation, AvatarTarget targetBodyPart, MatchTargetWeightMask weightMask, float startNormalizedTime, float targetNormalizedTime = 1f) { }
+        public void InterruptMatchTarget(bool completeMatch = true) { }
+        public bool isMatchingTarget => false;
+    }
+
+    public enum HumanBodyBones { Hips, LeftUpperLeg, RightUpperLeg, LeftLowerLeg, RightLowerLeg, LeftFoot, RightFoot, Spine, Chest, Neck, Head }
+    public enum AvatarTarget { Root, Body, LeftFoot, RightFoot, LeftHand, RightHand }
+    public struct MatchTargetWeightMask
+    {
+        public Vector3 positionXYZWeight { get; set; }
+        public float rotationWeight { get; set; }
+        public MatchTargetWeightMask(Vector3 positionXYZWeight, float rotationWeight) { this.positionXYZWeight = positionXYZWeight; this.rotationWeight = rotationWeight; }
+    }
+
+    // ---- legacy Animation ---------------------------------------------------------------------------
+
+    public class TrackedReference
+    {
+        public static bool operator ==(TrackedReference x, TrackedReference y) => ReferenceEquals(x, y);
+        public static bool operator !=(TrackedReference x, TrackedReference y) => !ReferenceEquals(x, y);
+        public override bool Equals(object o) => ReferenceEquals(this, o);
+        public override int GetHashCode() => base.GetHashCode();
+        public static implicit operator bool(TrackedReference exists) => !ReferenceEquals(exists, null);
+    }
+
+    /// <summary>One clip of a legacy Animation: it plays for the clip's length at its speed, looping if its wrap mode loops.</summary>
+    public sealed class AnimationState : TrackedReference
+    {
+        internal Animation owner;
+        internal float startedAt = float.NaN, timeAtStart;
+        public AnimationClip clip { get; internal set; }
+        public string name { get; set; }
+        public bool enabled { get; set; }
+        public float weight { get; set; } = 1f;
+        public WrapMode wrapMode { get; set; }
+        public float speed { get; set; } = 1f;
+        public int layer { get; set; }
+        public AnimationBlendMode blendMode { get; set; }
+        public float length => clip != null ? clip.length : 0f;
+        internal bool Loops => wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong || wrapMode == WrapMode.ClampForever
+                          || (wrapMode == WrapMode.Default && owner != null && (owner.wrapMode == WrapMode.Loop || owner.wrapMode == WrapMode.PingPong || owner.wrapMode == WrapMode.ClampForever));
+        public float time
+        {
+            get => float.IsNaN(startedAt) ? timeAtStart : timeAtStart + (Time.time - startedAt) * speed;
+            set { timeAtStart = value; if (!float.IsNaN(startedAt)) startedAt = Time.time; }
+        }
+        public float normalizedTime { get => length > 0f ? time / length : 0f; set => time = value * length; }
+        internal bool Playing
+        {
+            get
+            {
+                if (!enabled) return false;
+                if (!Loops && length > 0f && time >= length) { enabled = false; startedAt = float.NaN; timeAtStart = 0f; return false; }
+                return true;
+            }
+        }
+        internal void Start() { enabled = true; startedAt = Time.time; timeAtStart = 0f; }
+        internal void Halt() { enabled = false; startedAt = float.NaN; timeAtStart = 0f; }
+        public void AddMixingTransform(Transform mix) { }
+        public void AddMixingTransform(Transform mix, bool recursive) { }
+        public void RemoveMixingTransform(Transform mix) { }
+    }
+
+    public sealed class Animation : Behaviour, IEnumerable
+    {
+        Owned<List<AnimationState>> m_states;
+        List<AnimationState> States => Owned<List<AnimationState>>.Get(ref m_states, this, () => new List<AnimationState>(), l => l.Select(s => new AnimationState { owner = this, clip = s.clip, name = s.name, wrapMode = s.wrapMode, speed = s.speed, layer = s.layer, weight = s.weight }).ToList());
+        AnimationClip m_clip;
+        public AnimationClip clip { get => m_clip; set { m_clip = value; if (value != null && this[value.name] == null) AddClip(value, value.name); } }
+        public bool playAutomatically { get; set; } = true;
+        public WrapMode wrapMode { get; set; }
+        public bool animatePhysics { get; set; }
+        public AnimationCullingType cullingType { get; set; }
+        public Bounds localBounds { get; set; }
+        public bool isPlaying => States.Any(s => s.Playing);
+        public AnimationState this[string name] => States.FirstOrDefault(s => s.name == name);
+        public IEnumerator GetEnumerator() => States.ToArray().GetEnumerator();
+        public int GetClipCount() => States.Count;
+        public AnimationClip GetClip(string name) => this[name]?.clip;
+        public void AddClip(AnimationClip clip, string newName)
+        {
+            if (clip == null) return;
+            var existing = this[newName];
+            if (existing != null) { existing.clip = clip; return; }
+            States.Add(new AnimationState { owner = this, clip = clip, name = newName, wrapMode = clip.wrapMode });
+        }
+        public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame) => AddClip(clip, newName);
+        public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame, bool addLoopFrame) => AddClip(clip, newName);
+        public void RemoveClip(string clipName) => States.RemoveAll(s => s.name == clipName);
+        public void RemoveClip(AnimationClip clip) => States.RemoveAll(s => s.clip == clip);
+        public bool IsPlaying(string name) => this[name]?.Playing ?? false;
+        public bool Play() => Play(PlayMode.StopSameLayer);
+        public bool Play(PlayMode mode) => m_clip != null ? Play(m_clip.name, mode) : (States.Count > 0 && Play(States[0].name, mode));
+        public bool Play(string animation) => Play(animation, PlayMode.StopSameLayer);
+        public bool Play(string animation, PlayMode mode)
+        {
+            var st = this[animation];
+            if (st == null) { Debug.LogWarning("The animation state " + animation + " could not be played because it couldn't be found!"); return false; }
+            foreach (var o in States) if (o != st && (mode == PlayMode.StopAll || o.layer == st.layer)) o.Halt();
+            st.Start();
+            return true;
+        }
+        public void CrossFade(string animation) => Play(animation);
+        public void CrossFade(string animation, float fadeLength) => Play(animation);
+        public void CrossFade(string animation, float fadeLength, PlayMode mode) => Play(animation, mode);
+        public void Blend(string animation) { this[animation]?.Start(); }
+        public void Blend(string animation, float targetWeight) => Blend(animation);
+        public void Blend(string animation, float targetWeight, float fadeLength) => Blend(animation);
+        public AnimationState PlayQueued(string animation) => PlayQueued(animation, QueueMode.CompleteOthers, PlayMode.StopSameLayer);
+        public AnimationState PlayQueued(string animation, QueueMode queue) => PlayQueued(animation, queue, PlayMode.StopSameLayer);
+        public AnimationState PlayQueued(string animation, QueueMode queue, PlayMode mode) { Play(animation, mode); return this[animation]; }
+        public AnimationState CrossFadeQueued(string animation) => PlayQueued(animation);
+        public AnimationState CrossFadeQueued(string animation, float fadeLength) => PlayQueued(animation);
+        public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue) => PlayQueued(animation, queue);
+        public void Stop() { foreach (var s in States) s.Halt(); }
+        public void Stop(string name) => this[name]?.Halt();
+        public void Rewind() { foreach (var s in States) s.time = 0f; }
+        public void Rewind(string name) { var s = this[name]; if (s != null) s.time = 0f; }
+        public void Sample() { }
+        public void SyncLayer(int layer) { }
+    }
+
+    // ---- curves ---------------------------------------------------------------------------------------
+
+    public enum WeightedMode { None, In, Out, Both }
+    public struct Keyframe
+    {
+        public float time { get; set; }
+        public float value { get; set; }
+        public float inTangent { get; set; }
+        public float outTangent { get; set; }
+        public float inWeight { get; set; }
+        public float outWeight { get; set; }
+        public WeightedMode weightedMode { get; set; }
+        public int tangentMode { get; set; }
+        public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
+        public Keyframe(float time, float value, float inTangent, float outTangent) : this()
+        {
+            this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent;
+            inWeight = outWeight = 1f / 3f;
+        }
+        public Keyframe(float time, float value, float inTangent, float outTangent, float inWeight, float outWeight) : this(time, value, inTangent, outTangent)
+        {
+            this.inWeight = inWeight; this.outWeight = outWeight;
+        }
+    }
+
+    /// <summary>A curve of keys: cubic Hermite between keys using their tangents, wrapped outside the keys.</summary>
+    [Serializable]
+    public class AnimationCurve
+    {
+        // Serialized fields, replaced (never changed in place) so that copies never share them.
+        [SerializeField] Keyframe[] m_Curve = new Keyframe[0];
+        [SerializeField] WrapMode m_PreInfinity = WrapMode.ClampForever, m_PostInfinity = WrapMode.ClampForever;
+        public AnimationCurve() { }
+        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
+        public WrapMode preWrapMode { get => m_PreInfinity; set => m_PreInfinity = value; }
+        public WrapMode postWrapMode { get => m_PostInfinity; set => m_PostInfinity = value; }
+        public Keyframe[] keys { get => (Keyframe[])m_Curve.Clone(); set => m_Curve = value == null ? new Keyframe[0] : value.OrderBy(k => k.time).ToArray(); }
+        public int length => m_Curve.Length;
+        public Keyframe this[int index] => m_Curve[index];
+
+        public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
+        public int AddKey(Keyframe key)
+        {
+            if (m_Curve.Any(k => k.time == key.time)) return -1;
+            var l = m_Curve.ToList();
+            int i = 0;
+            while (i < l.Count && l[i].time < key.time) i++;
+            l.Insert(i, key);
+            m_Curve = l.ToArray();
+            return i;
+        }
+        public int MoveKey(int index, Keyframe key)
+        {
+            if (index < 0 || index >= m_Curve.Length) return -1;
+            RemoveKey(index);
+            return AddKey(key);
+        }
+        public void RemoveKey(int index) { if (index >= 0 && index < m_Curve.Length) { var l = m_Curve.ToList(); l.RemoveAt(index); m_Curve = l.ToArray(); } }
+        public void SmoothTangents(int index, float weight)
+        {
+            if (index <= 0 || index >= m_Curve.Length - 1) return;
+            var l = (Keyframe[])m_Curve.Clone();
+            Keyframe a = l[index - 1], k = l[index], b = l[index + 1];
+            float slope = (b.value - a.value) / (b.time - a.time);
+            k.inTangent = k.outTangent = slope;
+            l[index] = k;
+            m_Curve = l;
+        }
+
+        public float Evaluate(float time)
+        {
+            int n = m_Curve.Length;
+            if (n == 0) return 0f;
+            if (n == 1) return m_Curve[0].value;
+            float first = m_Curve[0].time, last = m_Curve[n - 1].time, span = last - first;
+            if (span > 0f)
+            {
+                if (time < first) time = Wrap(time, first, span, preWrapMode);
+                else if (time > last) time = Wrap(time, first, span, postWrapMode);
+            }
+            if (time <= first) return m_Curve[0].value;
+            if (time >= last) return m_Curve[n - 1].value;
+            int i = 1;
+            while (m_Curve[i].time < time) i++;
+            return Segment(m_Curve[i - 1], m_Curve[i], time);
+        }
+        static float Wrap(float t, float first, float span, WrapMode mode)
+        {
+            switch (mode)
+            {
+                case WrapMode.Loop: return first + Mathf.Repeat(t - first, span);
+                case WrapMode.PingPong: return first + Mathf.PingPong(t - first, span);
+                default: return t;
+            }
+        }
+        static float Segment(Keyframe a, Keyframe b, float t)
+        {
+            float dt = b.time - a.time;
+            if (dt <= 0f) return b.value;
+            if (float.IsInfinity(a.outTangent) || float.IsInfinity(b.inTangent)) return a.value;
+            float s = (t - a.time) / dt, s2 = s * s, s3 = s2 * s;
+            float m0 = a.outTangent * dt, m1 = b.inTangent * dt;
+            return (2f * s3 - 3f * s2 + 1f) * a.value + (s3 - 2f * s2 + s) * m0 + (-2f * s3 + 3f * s2) * b.value + (s3 - s2) * m1;
+        }
+
+        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
+        {
+            if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
+            float slope = (valueEnd - valueStart) / (timeEnd - timeStart);
+            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, slope), new Keyframe(timeEnd, valueEnd, slope, 0f));
+        }
+        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
+        {
+            if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
+            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
+        }
+        public static AnimationCurve Constant(float timeStart, float timeEnd, float value) => Linear(timeStart, value, timeEnd, value);
+    }
+
+    public struct GradientColorKey
+    {
+        public Color color;
+        public float time;
+        public GradientColorKey(Color col, float time) { color = col; this.time = time; }
+    }
+    public struct GradientAlphaKey
+    {
+        public float alpha;
+        public float time;
+        public GradientAlphaKey(float alpha, float time) { this.alpha = alpha; this.time = time; }
+    }
+
+    /// <summary>Colour and alpha keys over 0..1, blended linearly (or held, in Fixed mode). White and opaque by default.</summary>
+    [Serializable]
+    public class Gradient
+    {
+        [SerializeField] GradientColorKey[] m_colorKeys = { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };
+        [SerializeField] GradientAlphaKey[] m_alphaKeys = { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
+        [SerializeField] GradientMode m_Mode;
+        public GradientMode mode { get => m_Mode; set => m_Mode = value; }
+        public GradientColorKey[] colorKeys { get => (GradientColorKey[])m_colorKeys.Clone(); set => m_colorKeys = value == null ? new GradientColorKey[0] : value.OrderBy(k => k.time).ToArray(); }
+        public GradientAlphaKey[] alphaKeys { get => (GradientAlphaKey[])m_alphaKeys.Clone(); set => m_alphaKeys = value == null ? new GradientAlphaKey[0] : value.OrderBy(k => k.time).ToArray(); }
+        public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys) { this.colorKeys = colorKeys; this.alphaKeys = alphaKeys; }
+
+        public Color Evaluate(float time)
+        {
+            Color c = Pick(m_colorKeys.Length, i => m_colorKeys[i].time, i => m_colorKeys[i].color, time, Color.white);
+            float a = Pick(m_alphaKeys.Length, i => m_alphaKeys[i].time, i => new Color(0, 0, 0, m_alphaKeys[i].alpha), time, Color.white).a;
+            return new Color(c.r, c.g, c.b, a);
+        }
+        Color Pick(int n, Func<int, float> timeOf, Func<int, Color> valueOf, float t, Color none)
+        {
+            if (n == 0) return none;
+            if (t <= timeOf(0)) return valueOf(0);
+            if (t >= timeOf(n - 1)) return valueOf(n - 1);
+            int i = 1;
+            while (timeOf(i) < t) i++;
+            if (mode == GradientMode.Fixed) return valueOf(i);
+            float t0 = timeOf(i - 1), t1 = timeOf(i);
+            return Color.LerpUnclamped(valueOf(i - 1), valueOf(i), t1 > t0 ? (t - t0) / (t1 - t0) : 1f);
+        }
+    }
+}

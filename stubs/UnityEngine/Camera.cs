@@ -1,0 +1,136 @@
+// Stand-in for the engine's cameras: values held, and real projection math against Screen.width/height.
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
+    public enum TransparencySortMode { Default, Perspective, Orthographic, CustomAxis }
+    public enum OpaqueSortMode { Default, FrontToBack, NoDistanceSort }
+    public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2, MotionVectors = 4 }
+    public enum RenderingPath { UsePlayerSettings = -1, VertexLit, Forward, DeferredLighting, DeferredShading }
+
+    public class Camera : Behaviour
+    {
+        float m_aspect = -1f;
+
+        public float orthographicSize { get; set; } = 5f;
+        /// <summary>Orthographic unless set otherwise: this is a 2D game.</summary>
+        public bool orthographic { get; set; } = true;
+        public float fieldOfView { get; set; } = 60f;
+        public float nearClipPlane { get; set; } = 0.3f;
+        public float farClipPlane { get; set; } = 1000f;
+        public Color backgroundColor { get; set; } = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
+        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
+        public int cullingMask { get; set; } = -1;
+        public int eventMask { get; set; } = -1;
+        public float depth { get; set; }
+        public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
+        public RenderTexture targetTexture { get; set; }
+        public int targetDisplay { get; set; }
+        public bool allowHDR { get; set; }
+        public bool allowMSAA { get; set; }
+        public bool useOcclusionCulling { get; set; } = true;
+        public TransparencySortMode transparencySortMode { get; set; }
+        public Vector3 transparencySortAxis { get; set; } = Vector3.forward;
+        public OpaqueSortMode opaqueSortMode { get; set; }
+        public DepthTextureMode depthTextureMode { get; set; }
+        public RenderingPath renderingPath { get; set; } = RenderingPath.UsePlayerSettings;
+        public bool hdr { get => allowHDR; set => allowHDR = value; }
+
+        public float aspect { get => m_aspect > 0f ? m_aspect : (pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f); set => m_aspect = value; }
+        public void ResetAspect() => m_aspect = -1f;
+
+        // ---- pixel size ---------------------------------------------------------------------------
+        float TargetWidth => targetTexture != null ? targetTexture.width : Screen.width;
+        float TargetHeight => targetTexture != null ? targetTexture.height : Screen.height;
+        public Rect pixelRect
+        {
+            get { Rect r = rect; float w = TargetWidth, h = TargetHeight; return new Rect(r.x * w, r.y * h, r.width * w, r.height * h); }
+            set { float w = TargetWidth, h = TargetHeight; rect = new Rect(value.x / w, value.y / h, value.width / w, value.height / h); }
+        }
+        public int pixelWidth => (int)pixelRect.width;
+        public int pixelHeight => (int)pixelRect.height;
+        public int scaledPixelWidth => pixelWidth;
+        public int scaledPixelHeight => pixelHeight;
+
+        // ---- the cameras in the scene ---------------------------------------------------------------
+        static Camera[] Enabled() => FindObjectsOfType<Camera>().OrderBy(c => c.depth).ToArray();
+        /// <summary>The first enabled camera tagged "MainCamera".</summary>
+        public static Camera main => Enabled().FirstOrDefault(c => c.CompareTag("MainCamera"));
+        public static Camera current { get; internal set; }
+        public static Camera[] allCameras => Enabled();
+        public static int allCamerasCount => Enabled().Length;
+        public static int GetAllCameras(Camera[] cameras)
+        {
+            var all = Enabled();
+            int n = System.Math.Min(all.Length, cameras.Length);
+            for (int i = 0; i < n; i++) cameras[i] = all[i];
+            return n;
+        }
+
+        // ---- matrices -------------------------------------------------------------------------------
+        public Matrix4x4 worldToCameraMatrix { get; set; } = Matrix4x4.identity;
+        public Matrix4x4 projectionMatrix { get; set; } = Matrix4x4.identity;
+        public Matrix4x4 cameraToWorldMatrix => transform.localToWorldMatrix;
+        public void ResetWorldToCameraMatrix() { }
+        public void ResetProjectionMatrix() { }
+
+        // ---- projection -----------------------------------------------------------------------------
+        /// <summary>A world point in camera space: x right, y up, z forward (distance in front).</summary>
+        Vector3 ToCamera(Vector3 world) => Quaternion.Inverse(transform.rotation) * (world - transform.position);
+        Vector3 FromCamera(Vector3 local) => transform.position + transform.rotation * local;
+        float HalfHeightAt(float z) => orthographic ? orthographicSize : z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+
+        public Vector3 WorldToViewportPoint(Vector3 position)
+        {
+            Vector3 p = ToCamera(position);
+            float hh = HalfHeightAt(p.z), hw = hh * aspect;
+            if (Mathf.Abs(hh) < 1e-12f) return new Vector3(0.5f, 0.5f, p.z);
+            return new Vector3(0.5f + p.x / (2f * hw), 0.5f + p.y / (2f * hh), p.z);
+        }
+        public Vector3 ViewportToWorldPoint(Vector3 position)
+        {
+            float hh = HalfHeightAt(position.z), hw = hh * aspect;
+            return FromCamera(new Vector3((position.x - 0.5f) * 2f * hw, (position.y - 0.5f) * 2f * hh, position.z));
+        }
+        public Vector3 ViewportToScreenPoint(Vector3 position)
+        {
+            Rect r = pixelRect;
+            return new Vector3(r.x + position.x * r.width, r.y + position.y * r.height, position.z);
+        }
+        public Vector3 ScreenToViewportPoint(Vector3 position)
+        {
+            Rect r = pixelRect;
+            return new Vector3(r.width != 0f ? (position.x - r.x) / r.width : 0f, r.height != 0f ? (position.y - r.y) / r.height : 0f, position.z);
+        }
+        public Vector3 WorldToScreenPoint(Vector3 position) => ViewportToScreenPoint(WorldToViewportPoint(position));
+        public Vector3 ScreenToWorldPoint(Vector3 position) => ViewportToWorldPoint(ScreenToViewportPoint(position));
+
+        public Ray ViewportPointToRay(Vector3 position)
+        {
+            if (orthographic)
+            {
+                Vector3 origin = ViewportToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
+                return new Ray(origin, transform.forward);
+            }
+            Vector3 far = ViewportToWorldPoint(new Vector3(position.x, position.y, 1f));
+            return new Ray(transform.position, far - transform.position);
+        }
+        public Ray ScreenPointToRay(Vector3 position) => ViewportPointToRay(ScreenToViewportPoint(position));
+
+        // ---- rendering (nothing is drawn) ---------------------------------------------------------
+        public void Render() { }
+        public void RenderWithShader(Shader shader, string replacementTag) { }
+        public void SetReplacementShader(Shader shader, string replacementTag) { }
+        public void ResetReplacementShader() { }
+        public void CopyFrom(Camera other)
+        {
+            if (other == null) return;
+            orthographicSize = other.orthographicSize; orthographic = other.orthographic; fieldOfView = other.fieldOfView;
+            nearClipPlane = other.nearClipPlane; farClipPlane = other.farClipPlane; backgroundColor = other.backgroundColor;
+            clearFlags = other.clearFlags; cullingMask = other.cullingMask; depth = other.depth; rect = other.rect;
+            targetTexture = other.targetTexture; m_aspect = other.m_aspect;
+            transform.position = other.transform.position; transform.rotation = other.transform.rotation;
+        }
+    }
+}

@@ -1,0 +1,618 @@
+// Stand-in for the engine's particle systems: module settings held as values and a particle count worked out from rate, bursts and lifetime; nothing is simulated or drawn.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum ParticleSystemCurveMode { Constant, Curve, TwoCurves, TwoConstants }
+    public enum ParticleSystemGradientMode { Color, Gradient, TwoColors, TwoGradients, RandomColor }
+    public enum ParticleSystemSimulationSpace { Local, World, Custom }
+    public enum ParticleSystemScalingMode { Hierarchy, Local, Shape }
+    public enum ParticleSystemStopBehavior { StopEmittingAndClear, StopEmitting }
+    public enum ParticleSystemStopAction { None, Disable, Destroy, Callback }
+    public enum ParticleSystemEmitterVelocityMode { Transform, Rigidbody }
+    public enum ParticleSystemShapeType { Sphere, SphereShell, Hemisphere, HemisphereShell, Cone, Box, Mesh, ConeShell, ConeVolume, ConeVolumeShell, Circle, CircleEdge, SingleSidedEdge, MeshRenderer, SkinnedMeshRenderer, BoxShell, BoxEdge, Donut, Rectangle, Sprite, SpriteRenderer }
+    public enum ParticleSystemShapeMultiModeValue { Random, Loop, PingPong, BurstSpread }
+    public enum ParticleSystemRenderMode { Billboard, Stretch, HorizontalBillboard, VerticalBillboard, Mesh, None }
+    public enum ParticleSystemSortMode { None, Distance, OldestInFront, YoungestInFront }
+    public enum ParticleSystemRenderSpace { View, World, Local, Facing, Velocity }
+    public enum ParticleSystemAnimationMode { Grid, Sprites }
+    public enum ParticleSystemAnimationType { WholeSheet, SingleRow }
+    public enum ParticleSystemCollisionType { Planes, World }
+    public enum ParticleSystemCollisionMode { Collision3D, Collision2D }
+    public enum ParticleSystemNoiseQuality { Low, Medium, High }
+    public enum ParticleSystemInheritVelocityMode { Initial, Current }
+    public enum ParticleSystemTrailMode { PerParticle, Ribbon }
+    public enum ParticleSystemTrailTextureMode { Stretch, Tile, DistributePerSegment, RepeatPerSegment }
+    public enum ParticleSystemSubEmitterType { Birth, Collision, Death, Trigger, Manual }
+    public enum ParticleSystemSubEmitterProperties { InheritNothing = 0, InheritEverything = 31, InheritColor = 1, InheritSize = 2, InheritRotation = 4, InheritLifetime = 8, InheritDuration = 16 }
+
+    public sealed class ParticleSystem : Component
+    {
+        // ---- values -------------------------------------------------------------------------------
+        public struct MinMaxCurve
+        {
+            ParticleSystemCurveMode m_Mode;
+            float m_CurveMultiplier, m_ConstantMin, m_ConstantMax;
+            AnimationCurve m_CurveMin, m_CurveMax;
+            public MinMaxCurve(float constant) : this() { m_Mode = ParticleSystemCurveMode.Constant; m_ConstantMin = m_ConstantMax = constant; m_CurveMultiplier = 1f; }
+            public MinMaxCurve(float min, float max) : this() { m_Mode = ParticleSystemCurveMode.TwoConstants; m_ConstantMin = min; m_ConstantMax = max; m_CurveMultiplier = 1f; }
+            public MinMaxCurve(float multiplier, AnimationCurve curve) : this() { m_Mode = ParticleSystemCurveMode.Curve; m_CurveMultiplier = multiplier; m_CurveMax = curve; }
+            public MinMaxCurve(float multiplier, AnimationCurve min, AnimationCurve max) : this() { m_Mode = ParticleSystemCurveMode.TwoCurves; m_CurveMultiplier = multiplier; m_CurveMin = min; m_CurveMax = max; }
+            public ParticleSystemCurveMode mode { get => m_Mode; set => m_Mode = value; }
+            public float curveMultiplier { get => m_CurveMultiplier; set => m_CurveMultiplier = value; }
+            public float constant { get => m_ConstantMax; set => m_ConstantMax = value; }
+            public float constantMin { get => m_ConstantMin; set => m_ConstantMin = value; }
+            public float constantMax { get => m_ConstantMax; set => m_ConstantMax = value; }
+            public AnimationCurve curve { get => m_CurveMax; set => m_CurveMax = value; }
+            public AnimationCurve curveMin { get => m_CurveMin; set => m_CurveMin = value; }
+            public AnimationCurve curveMax { get => m_CurveMax; set => m_CurveMax = value; }
+            public float Evaluate(float time) => Evaluate(time, 1f);
+            public float Evaluate(float time, float lerpFactor)
+            {
+                switch (m_Mode)
+                {
+                    case ParticleSystemCurveMode.Constant: return m_ConstantMax;
+                    case ParticleSystemCurveMode.TwoConstants: return Mathf.Lerp(m_ConstantMin, m_ConstantMax, lerpFactor);
+                    case ParticleSystemCurveMode.Curve: return (m_CurveMax?.Evaluate(time) ?? 0f) * m_CurveMultiplier;
+                    default: return Mathf.Lerp(m_CurveMin?.Evaluate(time) ?? 0f, m_CurveMax?.Evaluate(time) ?? 0f, lerpFactor) * m_CurveMultiplier;
+                }
+            }
+            /// <summary>The largest value the curve can give (for counting particles).</summary>
+            internal float Max
+            {
+                get
+                {
+                    switch (m_Mode)
+                    {
+                        case ParticleSystemCurveMode.Constant: return m_ConstantMax;
+                        case ParticleSystemCurveMode.TwoConstants: return Math.Max(m_ConstantMin, m_ConstantMax);
+                        default:
+                            float m = 0f;
+                            foreach (var c in new[] { m_CurveMin, m_CurveMax }) if (c != null) foreach (var k in c.keys) m = Math.Max(m, k.value);
+                            return m * m_CurveMultiplier;
+                    }
+                }
+            }
+            public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
+        }
+
+        public struct MinMaxGradient
+        {
+            ParticleSystemGradientMode m_Mode;
+            Gradient m_GradientMin, m_GradientMax;
+            Color m_ColorMin, m_ColorMax;
+            public MinMaxGradient(Color color) : this() { m_Mode = ParticleSystemGradientMode.Color; m_ColorMin = m_ColorMax = color; }
+            public MinMaxGradient(Gradient gradient) : this() { m_Mode = ParticleSystemGradientMode.Gradient; m_GradientMax = gradient; }
+            public MinMaxGradient(Color min, Color max) : this() { m_Mode = ParticleSystemGradientMode.TwoColors; m_ColorMin = min; m_ColorMax = max; }
+            public MinMaxGradient(Gradient min, Gradient max) : this() { m_Mode = ParticleSystemGradientMode.TwoGradients; m_GradientMin = min; m_GradientMax = max; }
+            public ParticleSystemGradientMode mode { get => m_Mode; set => m_Mode = value; }
+            public Color color { get => m_ColorMax; set => m_ColorMax = value; }
+            public Color colorMin { get => m_ColorMin; set => m_ColorMin = value; }
+            public Color colorMax { get => m_ColorMax; set => m_ColorMax = value; }
+            public Gradient gradient { get => m_GradientMax; set => m_GradientMax = value; }
+            public Gradient gradientMin { get => m_GradientMin; set => m_GradientMin = value; }
+            public Gradient gradientMax { get => m_GradientMax; set => m_GradientMax = value; }
+            public Color Evaluate(float time) => Evaluate(time, 1f);
+            public Color Evaluate(float time, float lerpFactor)
+            {
+                switch (m_Mode)
+                {
+                    case ParticleSystemGradientMode.Color: return m_ColorMax;
+                    case ParticleSystemGradientMode.TwoColors: return Color.Lerp(m_ColorMin, m_ColorMax, lerpFactor);
+                    case ParticleSystemGradientMode.TwoGradients: return Color.Lerp(m_GradientMin?.Evaluate(time) ?? Color.white, m_GradientMax?.Evaluate(time) ?? Color.white, lerpFactor);
+                    default: return m_GradientMax?.Evaluate(time) ?? Color.white;
+                }
+            }
+            public static implicit operator MinMaxGradient(Color color) => new MinMaxGradient(color);
+            public static implicit operator MinMaxGradient(Gradient gradient) => new MinMaxGradient(gradient);
+        }
+
+        public struct Burst
+        {
+            float m_Time, m_Probability, m_RepeatInterval;
+            MinMaxCurve m_Count;
+            int m_CycleCount;
+            public Burst(float _time, short _count) : this(_time, new MinMaxCurve(_count), 1, 0.01f) { }
+            public Burst(float _time, short _minCount, short _maxCount) : this(_time, new MinMaxCurve(_minCount, _maxCount), 1, 0.01f) { }
+            public Burst(float _time, short _minCount, short _maxCount, int _cycleCount, float _repeatInterval) : this(_time, new MinMaxCurve(_minCount, _maxCount), _cycleCount, _repeatInterval) { }
+            public Burst(float _time, MinMaxCurve _count) : this(_time, _count, 1, 0.01f) { }
+            public Burst(float _time, MinMaxCurve _count, int _cycleCount, float _repeatInterval) { m_Time = _time; m_Count = _count; m_CycleCount = _cycleCount; m_RepeatInterval = _repeatInterval; m_Probability = 1f; }
+            public float time { get => m_Time; set => m_Time = value; }
+            public MinMaxCurve count { get => m_Count; set => m_Count = value; }
+            public short minCount { get => (short)m_Count.constantMin; set => m_Count.constantMin = value; }
+            public short maxCount { get => (short)m_Count.constantMax; set => m_Count.constantMax = value; }
+            public int cycleCount { get => m_CycleCount; set => m_CycleCount = value; }
+            public float repeatInterval { get => m_RepeatInterval; set => m_RepeatInterval = value; }
+            public float probability { get => m_Probability; set => m_Probability = value; }
+        }
+
+        public struct Particle
+        {
+            public Vector3 position { get; set; }
+            public Vector3 velocity { get; set; }
+            public Vector3 animatedVelocity => Vector3.zero;
+            public Vector3 totalVelocity => velocity;
+            public float remainingLifetime { get; set; }
+            public float startLifetime { get; set; }
+            public Color32 startColor { get; set; }
+            public float startSize { get; set; }
+            public Vector3 startSize3D { get; set; }
+            public float rotation { get; set; }
+            public Vector3 rotation3D { get; set; }
+            public float angularVelocity { get; set; }
+            public uint randomSeed { get; set; }
+            public Vector3 axisOfRotation { get; set; }
+            public Color32 GetCurrentColor(ParticleSystem system) => startColor;
+            public float GetCurrentSize(ParticleSystem system) => startSize;
+        }
+
+        public struct EmitParams
+        {
+            public Vector3 position { get; set; }
+            public Vector3 velocity { get; set; }
+            public float startLifetime { get; set; }
+            public float startSize { get; set; }
+            public Color32 startColor { get; set; }
+            public bool applyShapeToPosition { get; set; }
+            public void ResetPosition() { }
+            public void ResetVelocity() { }
+        }
+
+        // ---- the settings (one store of values per module property) -------------------------------
+        internal sealed class Store
+        {
+            internal readonly Dictionary<string, object> values = new Dictionary<string, object>();
+            internal readonly List<Burst> bursts = new List<Burst>();
+            internal Store Copy() { var s = new Store(); foreach (var kv in values) s.values[kv.Key] = kv.Value; s.bursts.AddRange(bursts); return s; }
+        }
+        sealed class Playback
+        {
+            internal float playStart = float.NaN, stopAt = float.NaN, pausedAt = float.NaN, pausedTotal, clearedAt = float.NegativeInfinity;
+            internal readonly List<KeyValuePair<float, int>> emitted = new List<KeyValuePair<float, int>>();
+            internal bool everStarted;
+        }
+        Owned<Store> m_store;
+        Owned<Playback> m_play;
+        internal Store Settings => Owned<Store>.Get(ref m_store, this, () => new Store(), s => s.Copy());
+        Playback P => Owned<Playback>.Get(ref m_play, this, () => new Playback(), p => new Playback());
+        internal T Get<T>(string key, T fallback) => Settings.values.TryGetValue(key, out var v) && v is T t ? t : fallback;
+        internal void Put<T>(string key, T value) => Settings.values[key] = value;
+
+        public MainModule main => new MainModule(this);
+        public EmissionModule emission => new EmissionModule(this);
+        public ShapeModule shape => new ShapeModule(this);
+        public VelocityOverLifetimeModule velocityOverLifetime => new VelocityOverLifetimeModule(this);
+        public LimitVelocityOverLifetimeModule limitVelocityOverLifetime => new LimitVelocityOverLifetimeModule(this);
+        public ForceOverLifetimeModule forceOverLifetime => new ForceOverLifetimeModule(this);
+        public ColorOverLifetimeModule colorOverLifetime => new ColorOverLifetimeModule(this);
+        public SizeOverLifetimeModule sizeOverLifetime => new SizeOverLifetimeModule(this);
+        public RotationOverLifetimeModule rotationOverLifetime => new RotationOverLifetimeModule(this);
+        public NoiseModule noise => new NoiseModule(this);
+        public TextureSheetAnimationModule textureSheetAnimation => new TextureSheetAnimationModule(this);
+        public CollisionModule collision => new CollisionModule(this);
+        public TrailModule trails => new TrailModule(this);
+        public SubEmittersModule subEmitters => new SubEmittersModule(this);
+
+        // ---- legacy shortcuts onto the modules ----------------------------------------------------
+        public float duration => main.duration;
+        public bool loop { get => main.loop; set { var m = main; m.loop = value; } }
+        public bool playOnAwake { get => main.playOnAwake; set { var m = main; m.playOnAwake = value; } }
+        public float startDelay { get => main.startDelay.constant; set { var m = main; m.startDelay = value; } }
+        public float startLifetime { get => main.startLifetime.constant; set { var m = main; m.startLifetime = value; } }
+        public float startSpeed { get => main.startSpeed.constant; set { var m = main; m.startSpeed = value; } }
+        public float startSize { get => main.startSize.constant; set { var m = main; m.startSize = value; } }
+        public Color startColor { get => main.startColor.color; set { var m = main; m.startColor = value; } }
+        public float startRotation { get => main.startRotation.constant; set { var m = main; m.startRotation = value; } }
+        public float gravityModifier { get => main.gravityModifier.constant; set { var m = main; m.gravityModifier = value; } }
+        public int maxParticles { get => main.maxParticles; set { var m = main; m.maxParticles = value; } }
+        public float playbackSpeed { get => main.simulationSpeed; set { var m = main; m.simulationSpeed = value; } }
+        public ParticleSystemSimulationSpace simulationSpace { get => main.simulationSpace; set { var m = main; m.simulationSpace = value; } }
+        public bool enableEmission { get => emission.enabled; set { var e = emission; e.enabled = value; } }
+        public float emissionRate { get => emission.rateOverTime.constant; set { var e = emission; e.rateOverTime = value; } }
+        public uint randomSeed { get => Get("seed", 0u); set => Put("seed", value); }
+        public bool useAutoRandomSeed { get => Get("autoSeed", true); set => Put("autoSeed", value); }
+
+        // ---- playback -----------------------------------------------------------------------------
+        float Clock => (main.useUnscaledTime ? Time.unscaledTime : Time.time);
+        float Elapsed(Playback p) => float.IsNaN(p.playStart) ? 0f : ((float.IsNaN(p.pausedAt) ? Clock : p.pausedAt) - p.playStart - p.pausedTotal) * main.simulationSpeed;
+        bool AutoStarted(Playback p)
+        {
+            if (!p.everStarted && main.playOnAwake && gameObject != null && gameObject.activeInHierarchy) { p.everStarted = true; p.playStart = Clock; }
+            return p.everStarted;
+        }
+        float Lifetime => Math.Max(0f, main.startLifetime.Max);
+        float EmitEnd(Playback p)
+        {
+            float end = float.PositiveInfinity;
+            if (!main.loop) end = main.duration + main.startDelay.Max;
+            if (!float.IsNaN(p.stopAt)) end = Math.Min(end, (p.stopAt - p.playStart - p.pausedTotal) * main.simulationSpeed);
+            return end;
+        }
+        IEnumerable<ParticleSystem> Family(bool withChildren) => withChildren && gameObject != null
+            ? gameObject.GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
+
+        public bool isPlaying
+        {
+            get
+            {
+                var p = P;
+                if (!AutoStarted(p) || float.IsNaN(p.playStart) || !float.IsNaN(p.pausedAt)) return false;
+                float t = Elapsed(p);
+                return t < EmitEnd(p) || CountAt(p, t) > 0;
+            }
+        }
+        public bool isEmitting { get { var p = P; return AutoStarted(p) && !float.IsNaN(p.playStart) && float.IsNaN(p.pausedAt) && Elapsed(p) < EmitEnd(p); } }
+        public bool isPaused => !float.IsNaN(P.pausedAt);
+        public bool isStopped => !isPlaying && !isPaused;
+        public float time
+        {
+            get { var p = P; if (!AutoStarted(p)) return 0f; float t = Elapsed(p); float d = main.duration; return main.loop && d > 0f ? t % d : Math.Min(t, d); }
+            set { var p = P; p.everStarted = true; if (float.IsNaN(p.playStart)) p.playStart = Clock; p.playStart = Clock - value / Math.Max(1e-6f, main.simulationSpeed); p.pausedTotal = 0f; if (!float.IsNaN(p.pausedAt)) p.pausedAt = Clock; }
+        }
+        public int particleCount { get { var p = P; return AutoStarted(p) && !float.IsNaN(p.playStart) ? CountAt(p, Elapsed(p)) : 0; } }
+
+        /// <summary>Particles alive at time t (seconds since play, simulation time): the rate over the last lifetime of
+        /// the emission window, the bursts fired in it and the particles emitted by hand, at most maxParticles.</summary>
+        int CountAt(Playback p, float t)
+        {
+            float life = Lifetime;
+            if (life <= 0f) return 0;
+            float from = Math.Max(Math.Max(0f, t - life), p.clearedAt), to = Math.Min(t, EmitEnd(p));
+            double n = 0;
+            var em = emission;
+            if (em.enabled)
+            {
+                float delay = main.startDelay.Max;
+                float a = Math.Max(from, delay), b = to;
+                if (b > a) n += em.rateOverTime.Max * em.rateOverTimeMultiplierValue * (b - a);
+                float d = main.duration;
+                foreach (var burst in Settings.bursts)
+                {
+                    int cycles = burst.cycleCount <= 0 ? int.MaxValue : burst.cycleCount;
+                    for (float loopStart = delay; loopStart <= to; loopStart += d > 0f ? d : float.PositiveInfinity)
+                    {
+                        for (int c = 0; c < cycles; c++)
+                        {
+                            float bt = loopStart + burst.time + c * Math.Max(0.01f, burst.repeatInterval);
+                            if (bt > to || (d > 0f && bt >= loopStart + d)) break;
+                            if (bt >= from) n += burst.count.Max;
+                        }
+                        if (!main.loop || d <= 0f) break;
+                    }
+                }
+            }
+            foreach (var kv in p.emitted) if (kv.Key > t - life && kv.Key >= p.clearedAt && kv.Key <= t) n += kv.Value;
+            return (int)Math.Min(main.maxParticles, Math.Floor(n + 1e-4));
+        }
+
+        public void Play() => Play(true);
+        public void Play(bool withChildren)
+        {
+            foreach (var ps in Family(withChildren))
+            {
+                var p = ps.P;
+                p.everStarted = true;
+                if (!float.IsNaN(p.pausedAt)) { p.pausedTotal += ps.Clock - p.pausedAt; p.pausedAt = float.NaN; continue; }
+                if (!float.IsNaN(p.playStart) && float.IsNaN(p.stopAt) && ps.isPlaying) continue;
+                p.playStart = ps.Clock; p.stopAt = float.NaN; p.pausedTotal = 0f; p.emitted.Clear(); p.clearedAt = float.NegativeInfinity;
+            }
+        }
+        public void Stop() => Stop(true, ParticleSystemStopBehavior.StopEmitting);
+        public void Stop(bool withChildren) => Stop(withChildren, ParticleSystemStopBehavior.StopEmitting);
+        public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior)
+        {
+            foreach (var ps in Family(withChildren))
+            {
+                var p = ps.P;
+                p.everStarted = true;
+                if (float.IsNaN(p.playStart)) continue;
+                if (!float.IsNaN(p.pausedAt)) { p.pausedTotal += ps.Clock - p.pausedAt; p.pausedAt = float.NaN; }
+                if (float.IsNaN(p.stopAt)) p.stopAt = ps.Clock;
+                if (stopBehavior == ParticleSystemStopBehavior.StopEmittingAndClear) { p.playStart = float.NaN; p.emitted.Clear(); }
+            }
+        }
+        public void Pause() => Pause(true);
+        public void Pause(bool withChildren)
+        {
+            foreach (var ps in Family(withChildren)) { var p = ps.P; if (ps.AutoStarted(p) && !float.IsNaN(p.playStart) && float.IsNaN(p.pausedAt)) p.pausedAt = ps.Clock; }
+        }
+        public void Clear() => Clear(true);
+        public void Clear(bool withChildren)
+        {
+            foreach (var ps in Family(withChildren))
+            {
+                var p = ps.P;
+                p.emitted.Clear();
+                if (!float.IsNaN(p.playStart)) p.clearedAt = ps.Elapsed(p);
+            }
+        }
+        public bool IsAlive() => IsAlive(true);
+        public bool IsAlive(bool withChildren) => Family(withChildren).Any(ps => ps.isPlaying || ps.particleCount > 0);
+        public void Emit(int count)
+        {
+            var p = P;
+            p.everStarted = true;
+            if (float.IsNaN(p.playStart)) { p.playStart = Clock; p.stopAt = Clock; }
+            p.emitted.Add(new KeyValuePair<float, int>(Elapsed(p), count));
+        }
+        public void Emit(EmitParams emitParams, int count) => Emit(count);
+        public void Simulate(float t) => Simulate(t, true, true, true);
+        public void Simulate(float t, bool withChildren) => Simulate(t, withChildren, true, true);
+        public void Simulate(float t, bool withChildren, bool restart) => Simulate(t, withChildren, restart, true);
+        public void Simulate(float t, bool withChildren, bool restart, bool fixedTimeStep)
+        {
+            foreach (var ps in Family(withChildren))
+            {
+                var p = ps.P;
+                p.everStarted = true;
+                float now = ps.Clock;
+                float elapsed = restart || float.IsNaN(p.playStart) ? 0f : ps.Elapsed(p);
+                p.playStart = now - (elapsed + t) / Math.Max(1e-6f, ps.main.simulationSpeed); p.pausedTotal = 0f; p.pausedAt = now; p.stopAt = float.NaN;
+                if (restart) { p.emitted.Clear(); p.clearedAt = float.NegativeInfinity; }
+            }
+        }
+        public int GetParticles(Particle[] particles)
+        {
+            int n = Math.Min(particles?.Length ?? 0, particleCount);
+            for (int i = 0; i < n; i++) particles[i] = new Particle { position = transform.position, startLifetime = Lifetime, remainingLifetime = Lifetime, startSize = main.startSize.constant, startColor = main.startColor.color };
+            return n;
+        }
+        public void SetParticles(Particle[] particles, int size) { }
+        public void SetParticles(Particle[] particles) { }
+        public void TriggerSubEmitter(int subEmitterIndex) { }
+
+        // ---- modules ------------------------------------------------------------------------------
+        public struct MainModule
+        {
+            readonly ParticleSystem ps;
+            internal MainModule(ParticleSystem ps) { this.ps = ps; }
+            public float duration { get => ps.Get("main.duration", 5f); set => ps.Put("main.duration", value); }
+            public bool loop { get => ps.Get("main.loop", true); set => ps.Put("main.loop", value); }
+            public bool prewarm { get => ps.Get("main.prewarm", false); set => ps.Put("main.prewarm", value); }
+            public bool playOnAwake { get => ps.Get("main.playOnAwake", true); set => ps.Put("main.playOnAwake", value); }
+            public MinMaxCurve startDelay { get => ps.Get("main.startDelay", new MinMaxCurve(0f)); set => ps.Put("main.startDelay", value); }
+            public float startDelayMultiplier { get => ps.Get("main.startDelayMultiplier", 1f); set => ps.Put("main.startDelayMultiplier", value); }
+            public MinMaxCurve startLifetime { get => ps.Get("main.startLifetime", new MinMaxCurve(5f)); set => ps.Put("main.startLifetime", value); }
+            public float startLifetimeMultiplier { get => ps.Get("main.startLifetimeMultiplier", 1f); set => ps.Put("main.startLifetimeMultiplier", value); }
+            public MinMaxCurve startSpeed { get => ps.Get("main.startSpeed", new MinMaxCurve(5f)); set => ps.Put("main.startSpeed", value); }
+            public float startSpeedMultiplier { get => ps.Get("main.startSpeedMultiplier", 1f); set => ps.Put("main.startSpeedMultiplier", value); }
+            public bool startSize3D { get => ps.Get("main.startSize3D", false); set => ps.Put("main.startSize3D", value); }
+            public MinMaxCurve startSize { get => ps.Get("main.startSize", new MinMaxCurve(1f)); set => ps.Put("main.startSize", value); }
+            public float startSizeMultiplier { get => ps.Get("main.startSizeMultiplier", 1f); set => ps.Put("main.startSizeMultiplier", value); }
+            public MinMaxCurve startSizeX { get => ps.Get("main.startSize", new MinMaxCurve(1f)); set => ps.Put("main.startSize", value); }
+            public float startSizeXMultiplier { get => ps.Get("main.startSizeMultiplier", 1f); set => ps.Put("main.startSizeMultiplier", value); }
+            public MinMaxCurve startSizeY { get => ps.Get("main.startSizeY", new MinMaxCurve(1f)); set => ps.Put("main.startSizeY", value); }
+            public float startSizeYMultiplier { get => ps.Get("main.startSizeYMultiplier", 1f); set => ps.Put("main.startSizeYMultiplier", value); }
+            public MinMaxCurve startSizeZ { get => ps.Get("main.startSizeZ", new MinMaxCurve(1f)); set => ps.Put("main.startSizeZ", value); }
+            public float startSizeZMultiplier { get => ps.Get("main.startSizeZMultiplier", 1f); set => ps.Put("main.startSizeZMultiplier", value); }
+            public bool startRotation3D { get => ps.Get("main.startRotation3D", false); set => ps.Put("main.startRotation3D", value); }
+            public MinMaxCurve startRotation { get => ps.Get("main.startRotation", new MinMaxCurve(0f)); set => ps.Put("main.startRotation", value); }
+            public float startRotationMultiplier { get => ps.Get("main.startRotationMultiplier", 1f); set => ps.Put("main.startRotationMultiplier", value); }
+            public MinMaxCurve startRotationX { get => ps.Get("main.startRotationX", new MinMaxCurve(0f)); set => ps.Put("main.startRotationX", value); }
+            public MinMaxCurve startRotationY { get => ps.Get("main.startRotationY", new MinMaxCurve(0f)); set => ps.Put("main.startRotationY", value); }
+            public MinMaxCurve startRotationZ { get => ps.Get("main.startRotation", new MinMaxCurve(0f)); set => ps.Put("main.startRotation", value); }
+            public float flipRotation { get => ps.Get("main.flipRotation", 0f); set => ps.Put("main.flipRotation", value); }
+            public MinMaxGradient startColor { get => ps.Get("main.startColor", new MinMaxGradient(Color.white)); set => ps.Put("main.startColor", value); }
+            public MinMaxCurve gravityModifier { get => ps.Get("main.gravityModifier", new MinMaxCurve(0f)); set => ps.Put("main.gravityModifier", value); }
+            public float gravityModifierMultiplier { get => ps.Get("main.gravityModifierMultiplier", 1f); set => ps.Put("main.gravityModifierMultiplier", value); }
+            public ParticleSystemSimulationSpace simulationSpace { get => ps.Get("main.simulationSpace", ParticleSystemSimulationSpace.Local); set => ps.Put("main.simulationSpace", value); }
+            public Transform customSimulationSpace { get => ps.Get<Transform>("main.customSimulationSpace", null); set => ps.Put("main.customSimulationSpace", value); }
+            public float simulationSpeed { get => ps.Get("main.simulationSpeed", 1f); set => ps.Put("main.simulationSpeed", value); }
+            public bool useUnscaledTime { get => ps.Get("main.useUnscaledTime", false); set => ps.Put("main.useUnscaledTime", value); }
+            public ParticleSystemScalingMode scalingMode { get => ps.Get("main.scalingMode", ParticleSystemScalingMode.Local); set => ps.Put("main.scalingMode", value); }
+            public int maxParticles { get => ps.Get("main.maxParticles", 1000); set => ps.Put("main.maxParticles", value); }
+            public ParticleSystemEmitterVelocityMode emitterVelocityMode { get => ps.Get("main.emitterVelocityMode", ParticleSystemEmitterVelocityMode.Transform); set => ps.Put("main.emitterVelocityMode", value); }
+            public ParticleSystemStopAction stopAction { get => ps.Get("main.stopAction", ParticleSystemStopAction.None); set => ps.Put("main.stopAction", value); }
+        }
+
+        public struct EmissionModule
+        {
+            readonly ParticleSystem ps;
+            internal EmissionModule(ParticleSystem ps) { this.ps = ps; }
+            public bool enabled { get => ps.Get("emission.enabled", true); set => ps.Put("emission.enabled", value); }
+            public MinMaxCurve rateOverTime { get => ps.Get("emission.rateOverTime", new MinMaxCurve(10f)); set => ps.Put("emission.rateOverTime", value); }
+            public float rateOverTimeMultiplier { get => rateOverTime.constant; set { var c = rateOverTime; c.constant = value; if (c.mode == ParticleSystemCurveMode.TwoConstants) c.constantMin = value; else if (c.mode != ParticleSystemCurveMode.Constant) c.curveMultiplier = value; rateOverTime = c; } }
+            internal float rateOverTimeMultiplierValue => 1f;
+            public MinMaxCurve rateOverDistance { get => ps.Get("emission.rateOverDistance", new MinMaxCurve(0f)); set => ps.Put("emission.rateOverDistance", value); }
+            public float rateOverDistanceMultiplier { get => rateOverDistance.constant; set { var c = rateOverDistance; c.constant = value; rateOverDistance = c; } }
+            public int burstCount { get => ps.Settings.bursts.Count; set { var b = ps.Settings.bursts; while (b.Count < value) b.Add(new Burst(0f, 30)); if (b.Count > value) b.RemoveRange(value, b.Count - value); } }
+            public void SetBursts(Burst[] bursts) => SetBursts(bursts, bursts?.Length ?? 0);
+            public void SetBursts(Burst[] bursts, int size) { var b = ps.Settings.bursts; b.Clear(); if (bursts != null) b.AddRange(bursts.Take(size)); }
+            public int GetBursts(Burst[] bursts) { var b = ps.Settings.bursts; int n = Math.Min(b.Count, bursts.Length); b.CopyTo(0, bursts, 0, n); return n; }
+            public void SetBurst(int index, Burst burst) { var b = ps.Settings.bursts; if (index >= 0 && index < b.Count) b[index] = burst; else if (index == b.Count) b.Add(burst); }
+            public Burst GetBurst(int index) { var b = ps.Settings.bursts; return index >= 0 && index < b.Count ? b[index] : default(Burst); }
+            [Obsolete] public MinMaxCurve rate { get => rateOverTime; set => rateOverTime = value; }
+            [Obsolete] public float rateMultiplier { get => rateOverTimeMultiplier; set => rateOverTimeMultiplier = value; }
+        }
+
+        public struct ShapeModule
+        {
+            readonly ParticleSystem ps;
+            internal ShapeModule(ParticleSystem ps) { this.ps = ps; }
+            public bool enabled { get => ps.Get("shape.enabled", true); set => ps.Put("shape.enabled", value); }
+            public ParticleSystemShapeType shapeType { get => ps.Get("shape.shapeType", ParticleSystemShapeType.Cone); set => ps.Put("shape.shapeType", value); }
+            public float radius { get => ps.Get("shape.radius", 1f); set => ps.Put("shape.radius", value); }
+            public float radiusThickness { get => ps.Get("shape.radiusThickness", 1f); set => ps.Put("shape.radiusThickness", value); }
+            public float angle { get => ps.Get("shape.angle", 25f); set => ps.Put("shape.angle", value); }
+            public float length { get => ps.Get("shape.length", 5f); set => ps.Put("shape.length", value); }
+            public float arc { get => ps.Get("shape.arc", 360f); set => ps.Put("shape.arc", value); }
+            public ParticleSystemShapeMultiModeValue arcMode { get => ps.Get("shape.arcMode", ParticleSystemShapeMultiModeValue.Random); set => ps.Put("shape.arcMode", value); }
+            public Vector3 boxThickness { get => ps.Get("shape.boxThickness", Vector3.zero); set => ps.Put("shape.boxThickness", value); }
+            public Vector3 position { get => ps.Get("shape.position", Vector3.zero); set => ps.Put("shape.position", value); }
+            public Vector3 rotation { get => ps.Get("shape.rotation", Vector3.zero); set => ps.Put("shape.rotation", value); }
+            public Vector3 scale { get => ps.Get("shape.scale", Vector3.one); set => ps.Put("shape.scale", value); }
+            public bool alignToDirection { get => ps.Get("shape.alignToDirection", false); set => ps.Put("shape.alignToDirection", value); }
+            public float randomDirectionAmount { get => ps.Get("shape.randomDirectionAmount", 0f); set => ps.Put("shape.randomDirectionAmount", value); }
+            public float sphericalDirectionAmount { get => ps.Get("shape.sphericalDirectionAmount", 0f); set => ps.Put("shape.sphericalDirectionAmount", value); }
+            public float randomPositionAmount { get => ps.Get("shape.randomPositionAmount", 0f); set => ps.Put("shape.randomPositionAmount", value); }
+            public Mesh mesh { get => ps.Get<Mesh>("shape.mesh", null); set => ps.Put("shape.mesh", value); }
+            public MeshRenderer meshRenderer { get => ps.Get<MeshRenderer>("shape.meshRenderer", null); set => ps.Put("shape.meshRenderer", value); }
+            public Sprite sprite { get => ps.Get<Sprite>("shape.sprite", null); set => ps.Put("shape.sprite", value); }
+            public SpriteRenderer spriteRenderer { get => ps.Get<SpriteRenderer>("shape.spriteRenderer", null); set => ps.Put("shape.spriteRenderer", value); }
+            [Obsolete] public Vector3 box { get => scale; set => scale = value; }
+        }
+
+        public struct VelocityOverLifetimeModule
+        {
+            readonly ParticleSystem ps;
+            internal VelocityOverLifetimeModule(ParticleSystem ps) { this.ps = ps; }
+            public bool enabled { get => ps.Get("vol.enabled", false); set => ps.Put("vol.enabled", value); }
+            public MinMaxCurve x { get => ps.Get("vol.x", new MinMaxCurve(0f)); set => ps.Put("vol.x", value); }
+            public MinMaxCurve y { get => ps.Get("vol.y", new MinMaxCurve(0f)); set => ps.Put("vol.y", value); }
+            public MinMaxCurve z { get => ps.Get("vol.z", new MinMaxCurve(0f)); set => ps.Put("vol.z", value); }
+            public float xMultiplier { get => x.constant; set { var c = x; c.constant = value; x = c; } }
+            public float yMultiplier { get => y.constant; set { var c = y; c.constant = value; y = c; } }
+            public float zMultiplier { get => z.constant; set { var c = z; c.constant = value; z = c; } }
+            public MinMaxCurve speedModifier { get => ps.Get("vol.speedModifier", new MinMaxCurve(1f)); set => ps.Put("vol.speedModifier", value); }
+            public float speedModifierMultiplier { get => speedModifier.constant; set { var c = speedModifier; c.constant = value; speedModifier = c; } }
+            public ParticleSystemSimulationSpace space { get => ps.Get("vol.space", ParticleSystemSimulationSpace.Local); set => ps.Put("vol.space", value); }
+        }
+
+        public struct LimitVelocityOverLifetimeModule
+        {
+            readonly ParticleSystem ps;
+            internal LimitVelocityOverLifetimeModule(ParticleSystem ps) { this.ps = ps; }
+            public bool enabled { get => ps.Get("lvol.enabled", false); set => ps.Put("lvol.enabled", value); }
+            public MinMaxCurve limit { get => ps.Get("lvol.limit", new MinMaxCurve(1f)); set => ps.Put("lvol.limit", value); }
+            public float limitMultiplier { get => limit.constant; set { var c = limit; c.constant = value; limit = c; } }
+            public float dampen { get => ps.Get("lvol.dampen", 0f); set => ps.Put("lvol.dampen", value); }
+            public float drag { get => ps.Get("lvol.drag", 0f); set => ps.Put("lvol.drag", value); }
+        }
+
+        public struct ForceOverLifetimeModule
+        {
+            readonly ParticleSystem ps;
+            internal ForceOverLifetimeModule(ParticleSystem ps) { this.ps = ps; }
+            public bool enabled { get => ps.Get("fol.enabled", false); set => ps.Put("fol.enabled", value); }
+            public MinMaxCurve x { get => ps.Get("fol.x", new MinMaxCurve(0f)); set => ps.Put("fol.x", value); }
+            public MinMaxCurve y { get => ps.Get("fol.y", new MinMaxCurve(0f)); set => ps.Put("fol.y", value); }
+            public MinMaxCurve z { get => ps.Get("fol.z", new MinMaxCurve(0f)); set => ps.Put("fol.z", value); }
+            public float xMultiplier { get => x.constant; set { var c = x; c.constant = value; x = c; } }
+            public float yMultiplier { get => y.constant; set { var c = y; c.constant = value; y = c; } }
+            public float zMultiplier { get => z.constant; set { var c = z; c.constant = value; z = c; } }
+            public ParticleSystemSimulationSpace space { get => ps.Get("fol.space", ParticleSystemSimulationSpace.Local); set => ps.Put("fol.space", value); }
+            public bool randomized { get => ps.Get("fol.randomized", false); set => ps.Put("fol.randomized", value); }
+        }
+
+        public struct ColorOverLifetimeModule
+        {
+            readonly ParticleSystem ps;
+            internal ColorOverLifetimeModule(ParticleSystem ps) { this.ps = ps; }
+            public bool enabled { get => ps.Get("col.enabled", false); set => ps.Put("col.enabled", value); }
+            public MinMaxGradient color { get => ps.Get("col.color", new MinMaxGradient(Color.white)); set => ps.Put("col.color", value); }
+        }
+
+        public struct SizeOverLifetimeModule
+        {
+            readonly ParticleSystem ps;
+            internal SizeOverLifetimeModule(ParticleSystem ps) { this.ps = ps; }
+            public bool enabled { get => ps.Get("sol.enabled", false); set => ps.Put("sol.enabled", value); }
+            public MinMaxCurve size { get => ps.Get("sol.size", new MinMaxCurve(1f, AnimationCurve.Linear(0f, 0f, 1f, 1f))); set => ps.Put("sol.size", value); }
+            public float sizeMultiplier { get => size.curveMultiplier; set { var c = size; c.curveMultiplier = value; size = c; } }
+            public bool separateAxes { get => ps.Get("sol.separateAxes", false); set => ps.Put("sol.separateAxes", value); }
+        }
+
+        public struct RotationOverLifetimeModule
+        {
+            readonly ParticleSystem ps;
+            internal RotationOverLifetimeModule(ParticleSystem ps) { this.ps = ps; }
+            public bool enabled { get => ps.Get("rol.enabled", false); set => ps.Put("rol.enabled", value); }
+            public MinMaxCurve x { get => ps.Get("rol.x", new MinMaxCurve(0f)); set => ps.Put("rol.x", value); }
+            public MinMaxCurve y { get => ps.Get("rol.y", new MinMaxCurve(0f)); set => ps.Put("rol.y", value); }
+            public MinMaxCurve z { get => ps.Get("rol.z", new MinMaxCurve(0.7853982f)); set => ps.Put("rol.z", value); }
+            public float zMultiplier { get => z.constant; set { var c = z; c.constant = value; z = c; } }
+            public bool separateAxes { get => ps.Get("rol.separateAxes", false); set => ps.Put("rol.separateAxes", value); }
+        }
+
+        public struct NoiseModule
+        {
+            readonly ParticleSystem ps;
+            internal NoiseModule(ParticleSystem ps) { this.ps = ps; }
+            public bool enabled { get => ps.Get("noise.enabled", false); set => ps.Put("noise.enabled", value); }
+            public MinMaxCurve strength { get => ps.Get("noise.strength", new MinMaxCurve(1f)); set => ps.Put("noise.strength", value); }
+            public float strengthMultiplier { get => strength.constant; set { var c = strength; c.constant = value; strength = c; } }
+            public float frequency { get => ps.Get("noise.frequency", 0.5f); set => ps.Put("noise.frequency", value); }
+            public MinMaxCurve scrollSpeed { get => ps.Get("noise.scrollSpeed", new MinMaxCurve(0f)); set => ps.Put("noise.scrollSpeed", value); }
+            public bool damping { get => ps.Get("noise.damping", true); set => ps.Put("noise.damping", value); }
+            public int octaveCount { get => ps.Get("noise.octaveCount", 1); set => ps.Put("noise.octaveCount", value); }
+            public ParticleSystemNoiseQuality quality { get => ps.Get("noise.quality", ParticleSystemNoiseQuality.High); set => ps.Put("noise.quality", value); }
+        }
+
+        public struct TextureSheetAnimationModule
+        {
+            readonly ParticleSystem ps;
+            internal TextureSheetAnimationModule(ParticleSystem ps) { this.ps = ps; }
+            public bool enabled { get => ps.Get("tsa.enabled", false); set => ps.Put("tsa.enabled", value); }
+            public ParticleSystemAnimationMode mode { get => ps.Get("tsa.mode", ParticleSystemAnimationMode.Grid); set => ps.Put("tsa.mode", value); }
+            public int numTilesX { get => ps.Get("tsa.numTilesX", 1); set => ps.Put("tsa.numTilesX", value); }
+            public int numTilesY { get => ps.Get("tsa.numTilesY", 1); set => ps.Put("tsa.numTilesY", value); }
+            public ParticleSystemAnimationType animation { get => ps.Get("tsa.animation", ParticleSystemAnimationType.WholeSheet); set => ps.Put("tsa.animation", value); }
+            public MinMaxCurve frameOverTime { get => ps.Get("tsa.frameOverTime", new MinMaxCurve(1f, AnimationCurve.Linear(0f, 0f, 1f, 1f))); set => ps.Put("tsa.frameOverTime", value); }
+            public MinMaxCurve startFrame { get => ps.Get("tsa.startFrame", new MinMaxCurve(0f)); set => ps.Put("tsa.startFrame", value); }
+            public int cycleCount { get => ps.Get("tsa.cycleCount", 1); set => ps.Put("tsa.cycleCount", value); }
+            public int rowIndex { get => ps.Get("tsa.rowIndex", 0); set => ps.Put("tsa.rowIndex", value); }
+            public int spriteCount => ps.Get("tsa.sprites", new List<Sprite>()).Count;
+            public void AddSprite(Sprite sprite) { var l = new List<Sprite>(ps.Get("tsa.sprites", new List<Sprite>())) { sprite }; ps.Put("tsa.sprites", l); }
+            public Sprite GetSprite(int index) { var l = ps.Get("tsa.sprites", new List<Sprite>()); return index >= 0 && index < l.Count ? l[index] : null; }
+            public void SetSprite(int index, Sprite sprite) { var l = new List<Sprite>(ps.Get("tsa.sprites", new List<Sprite>())); if (index >= 0 && index < l.Count) l[index] = sprite; ps.Put("tsa.sprites", l); }
+        }
+
+        public struct CollisionModule
+        {
+            readonly ParticleSystem ps;
+            internal CollisionModule(ParticleSystem ps) { this.ps = ps; }
+            public bool enabled { get => ps.Get("collision.enabled", false); set => ps.Put("collision.enabled", value); }
+            public ParticleSystemCollisionType type { get => ps.Get("collision.type", ParticleSystemCollisionType.Planes); set => ps.Put("collision.type", value); }
+            public ParticleSystemCollisionMode mode { get => ps.Get("collision.mode", ParticleSystemCollisionMode.Collision3D); set => ps.Put("collision.mode", value); }
+            public MinMaxCurve dampen { get => ps.Get("collision.dampen", new MinMaxCurve(0f)); set => ps.Put("collision.dampen", value); }
+            public MinMaxCurve bounce { get => ps.Get("collision.bounce", new MinMaxCurve(1f)); set => ps.Put("collision.bounce", value); }
+            public LayerMask collidesWith { get => ps.Get("collision.collidesWith", (LayerMask)(-1)); set => ps.Put("collision.collidesWith", value); }
+            public bool sendCollisionMessages { get => ps.Get("collision.sendCollisionMessages", false); set => ps.Put("collision.sendCollisionMessages", value); }
+        }
+
+        public struct TrailModule
+        {
+            readonly ParticleSystem ps;
+            internal TrailModule(ParticleSystem ps) { this.ps = ps; }
+            public bool enabled { get => ps.Get("trails.enabled", false); set => ps.Put("trails.enabled", value); }
+            public ParticleSystemTrailMode mode { get => ps.Get("trails.mode", ParticleSystemTrailMode.PerParticle); set => ps.Put("trails.mode", value); }
+            public float ratio { get => ps.Get("trails.ratio", 1f); set => ps.Put("trails.ratio", value); }
+            public MinMaxCurve lifetime { get => ps.Get("trails.lifetime", new MinMaxCurve(1f)); set => ps.Put("trails.lifetime", value); }
+            public MinMaxGradient colorOverLifetime { get => ps.Get("trails.colorOverLifetime", new MinMaxGradient(Color.white)); set => ps.Put("trails.colorOverLifetime", value); }
+            public MinMaxCurve widthOverTrail { get => ps.Get("trails.widthOverTrail", new MinMaxCurve(1f)); set => ps.Put("trails.widthOverTrail", value); }
+        }
+
+        public struct SubEmittersModule
+        {
+            readonly ParticleSystem ps;
+            internal SubEmittersModule(ParticleSystem ps) { this.ps = ps; }
+            public bool enabled { get => ps.Get("sub.enabled", false); set => ps.Put("sub.enabled", value); }
+            List<ParticleSystem> List => ps.Get("sub.list", new List<ParticleSystem>());
+            public int subEmittersCount => List.Count;
+            public void AddSubEmitter(ParticleSystem subEmitter, ParticleSystemSubEmitterType type, ParticleSystemSubEmitterProperties properties) { var l = new List<ParticleSystem>(List) { subEmitter }; ps.Put("sub.list", l); }
+            public void RemoveSubEmitter(int index) { var l = new List<ParticleSystem>(List); if (index >= 0 && index < l.Count) l.RemoveAt(index); ps.Put("sub.list", l); }
+            public ParticleSystem GetSubEmitterSystem(int index) { var l = List; return index >= 0 && index < l.Count ? l[index] : null; }
+        }
+    }
+
+    public sealed class ParticleSystemRenderer : Renderer
+    {
+        public ParticleSystemRenderMode renderMode { get; set; }
+        public ParticleSystemSortMode sortMode { get; set; }
+        public ParticleSystemRenderSpace alignment { get; set; }
+        public float lengthScale { get; set; } = 2f;
+        public float velocityScale { get; set; }
+        public float cameraVelocityScale { get; set; }
+        public float normalDirection { get; set; } = 1f;
+        public float sortingFudge { get; set; }
+        public float minParticleSize { get; set; }
+        public float maxParticleSize { get; set; } = 0.5f;
+        public Vector3 pivot { get; set; }
+        public Mesh mesh { get; set; }
+        public Material trailMaterial { get; set; }
+        public SpriteMaskInteraction maskInteraction { get; set; }
+        public bool enableGPUInstancing { get; set; }
+    }
+}

@@ -1,0 +1,360 @@
+// Stand-in for the engine's renderers, meshes and sorting layers: components that hold their values; nothing is drawn.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum SpriteDrawMode { Simple, Sliced, Tiled }
+    public enum SpriteMaskInteraction { None, VisibleInsideMask, VisibleOutsideMask }
+    public enum SpriteTileMode { Continuous, Adaptive }
+    public enum SpriteSortPoint { Center, Pivot }
+    public enum LineAlignment { View, TransformZ, Local = 1 }
+    public enum LineTextureMode { Stretch, Tile, DistributePerSegment, RepeatPerSegment }
+    public enum MotionVectorGenerationMode { Camera, Object, ForceNoMotion }
+
+    /// <summary>Copies a reference-held state on first use by a clone (Instantiate copies fields by reference).</summary>
+    internal sealed class Owned<T> where T : class
+    {
+        internal object owner;
+        internal T value;
+        internal static T Get(ref Owned<T> slot, object self, Func<T> create, Func<T, T> copy)
+        {
+            if (slot == null) slot = new Owned<T> { owner = self, value = create() };
+            else if (!ReferenceEquals(slot.owner, self)) slot = new Owned<T> { owner = self, value = copy(slot.value) };
+            return slot.value;
+        }
+    }
+
+    /// <summary>Marks which component made a copy of its own (a clone's copied mark names the original, so it copies again).</summary>
+    internal sealed class OwnerMark
+    {
+        readonly object who;
+        internal OwnerMark(object who) { this.who = who; }
+        internal static bool Is(OwnerMark mark, object self) => mark != null && ReferenceEquals(mark.who, self);
+    }
+
+    public class Renderer : Component
+    {
+        Material[] m_materials = { new Material(Shader.Find("Sprites-Default")) };
+        int m_layerId;
+        public bool enabled { get; set; } = true;
+        public bool isVisible => enabled && gameObject != null && gameObject.activeInHierarchy;
+        public int sortingOrder { get; set; }
+        public int sortingLayerID { get => m_layerId; set => m_layerId = value; }
+        public string sortingLayerName { get => SortingLayer.IDToName(m_layerId); set => m_layerId = SortingLayer.NameToID(value); }
+        public Rendering.ShadowCastingMode shadowCastingMode { get; set; }
+        public bool receiveShadows { get; set; }
+        public Rendering.ReflectionProbeUsage reflectionProbeUsage { get; set; }
+        public Rendering.LightProbeUsage lightProbeUsage { get; set; }
+        public MotionVectorGenerationMode motionVectorGenerationMode { get; set; }
+        public bool allowOcclusionWhenDynamic { get; set; } = true;
+        public int rendererPriority { get; set; }
+        public uint renderingLayerMask { get; set; } = 1;
+        public Material sharedMaterial { get => m_materials.Length > 0 ? m_materials[0] : null; set { var m = m_materials.Length == 0 ? new Material[1] : (Material[])m_materials.Clone(); m[0] = value; m_materials = m; } }
+        public Material[] sharedMaterials { get => (Material[])m_materials.Clone(); set => m_materials = value == null ? new Material[0] : (Material[])value.Clone(); }
+        /// <summary>The renderer's own copy of its first material (made on first use, as the engine does).</summary>
+        public Material material
+        {
+            get { var m = sharedMaterial; if (m != null && !OwnerMark.Is(materialOwner, this)) { m = new Material(m); m_materials = (Material[])m_materials.Clone(); m_materials[0] = m; materialOwner = new OwnerMark(this); } return m; }
+            set { sharedMaterial = value; materialOwner = new OwnerMark(this); }
+        }
+        OwnerMark materialOwner;
+        public Material[] materials { get => sharedMaterials; set => sharedMaterials = value; }
+        public virtual Bounds bounds => new Bounds(transform != null ? transform.position : Vector3.zero, Vector3.zero);
+        public Matrix4x4 localToWorldMatrix => transform.localToWorldMatrix;
+        public void GetPropertyBlock(MaterialPropertyBlock properties) { properties?.CopyFrom(block); }
+        public void SetPropertyBlock(MaterialPropertyBlock properties) { block = new MaterialPropertyBlock(); if (properties != null) block.CopyFrom(properties); }
+        MaterialPropertyBlock block = new MaterialPropertyBlock();
+        public bool HasPropertyBlock() => !block.isEmpty;
+    }
+
+    public class MaterialPropertyBlock
+    {
+        readonly Dictionary<string, object> props = new Dictionary<string, object>();
+        public bool isEmpty => props.Count == 0;
+        public void Clear() => props.Clear();
+        internal void CopyFrom(MaterialPropertyBlock o) { props.Clear(); foreach (var kv in o.props) props[kv.Key] = kv.Value; }
+        public void SetFloat(string name, float value) => props[name] = value;
+        public void SetColor(string name, Color value) => props[name] = value;
+        public void SetVector(string name, Vector4 value) => props[name] = value;
+        public void SetTexture(string name, Texture value) => props[name] = value;
+        public float GetFloat(string name) => props.TryGetValue(name, out var v) && v is float f ? f : 0f;
+        public Color GetColor(string name) => props.TryGetValue(name, out var v) && v is Color c ? c : Color.clear;
+        public Vector4 GetVector(string name) => props.TryGetValue(name, out var v) && v is Vector4 c ? c : Vector4.zero;
+        public Texture GetTexture(string name) => props.TryGetValue(name, out var v) ? v as Texture : null;
+    }
+
+    public sealed class SpriteRenderer : Renderer
+    {
+        public Sprite sprite { get; set; }
+        public Color color { get; set; } = Color.white;
+        public bool flipX { get; set; }
+        public bool flipY { get; set; }
+        public SpriteDrawMode drawMode { get; set; }
+        public Vector2 size { get; set; } = Vector2.one;
+        public SpriteTileMode tileMode { get; set; }
+        public float adaptiveModeThreshold { get; set; } = 0.5f;
+        public SpriteMaskInteraction maskInteraction { get; set; }
+        public SpriteSortPoint spriteSortPoint { get; set; }
+        public override Bounds bounds
+        {
+            get
+            {
+                if (sprite == null || transform == null) return base.bounds;
+                Bounds b = sprite.bounds;
+                Vector3 s = transform.lossyScale;
+                return new Bounds(transform.TransformPoint(b.center), new Vector3(Mathf.Abs(b.size.x * s.x), Mathf.Abs(b.size.y * s.y), Mathf.Abs(b.size.z * s.z)));
+            }
+        }
+    }
+
+    public class MeshRenderer : Renderer
+    {
+        public Mesh additionalVertexStreams { get; set; }
+    }
+
+    public enum SkinQuality { Auto, Bone1, Bone2, Bone4 = 4 }
+    public class SkinnedMeshRenderer : Renderer
+    {
+        public Mesh sharedMesh { get; set; }
+        public Transform[] bones { get; set; } = new Transform[0];
+        public Transform rootBone { get; set; }
+        public SkinQuality quality { get; set; }
+        public bool updateWhenOffscreen { get; set; }
+        public Bounds localBounds { get; set; }
+        public float GetBlendShapeWeight(int index) => 0f;
+        public void SetBlendShapeWeight(int index, float value) { }
+        public void BakeMesh(Mesh mesh) { }
+    }
+
+    public sealed class MeshFilter : Component
+    {
+        Mesh m_shared;
+        OwnerMark owner;
+        bool own => OwnerMark.Is(owner, this);
+        public Mesh sharedMesh { get => m_shared; set { m_shared = value; owner = null; } }
+        /// <summary>The filter's own copy of its mesh (made on first use, as the engine does).</summary>
+        public Mesh mesh
+        {
+            get
+            {
+                if (m_shared == null) { m_shared = new Mesh(); owner = new OwnerMark(this); }
+                else if (!own) { m_shared = Object.Instantiate(m_shared); owner = new OwnerMark(this); }
+                return m_shared;
+            }
+            set { m_shared = value; owner = new OwnerMark(this); }
+        }
+    }
+
+    public enum MeshTopology { Triangles = 0, Quads = 2, Lines = 3, LineStrip = 4, Points = 5 }
+    public struct BoneWeight
+    {
+        public float weight0, weight1, weight2, weight3;
+        public int boneIndex0, boneIndex1, boneIndex2, boneIndex3;
+    }
+
+    public sealed class Mesh : Object
+    {
+        Vector3[] m_vertices = new Vector3[0];
+        Vector3[] m_normals = new Vector3[0];
+        Vector4[] m_tangents = new Vector4[0];
+        Vector2[] m_uv = new Vector2[0], m_uv2 = new Vector2[0];
+        Color[] m_colors = new Color[0];
+        int[] m_triangles = new int[0];
+        static T[] Copy<T>(T[] a) => a == null ? new T[0] : (T[])a.Clone();
+
+        public Mesh() { name = ""; }
+        public Vector3[] vertices { get => Copy(m_vertices); set => m_vertices = Copy(value); }
+        public Vector3[] normals { get => Copy(m_normals); set => m_normals = Copy(value); }
+        public Vector4[] tangents { get => Copy(m_tangents); set => m_tangents = Copy(value); }
+        public Vector2[] uv { get => Copy(m_uv); set => m_uv = Copy(value); }
+        public Vector2[] uv2 { get => Copy(m_uv2); set => m_uv2 = Copy(value); }
+        public Color[] colors { get => Copy(m_colors); set => m_colors = Copy(value); }
+        public Color32[] colors32 { get => m_colors.Select(c => (Color32)c).ToArray(); set => m_colors = value == null ? new Color[0] : value.Select(c => (Color)c).ToArray(); }
+        public int[] triangles { get => Copy(m_triangles); set => m_triangles = Copy(value); }
+        public BoneWeight[] boneWeights { get; set; } = new BoneWeight[0];
+        public Matrix4x4[] bindposes { get; set; } = new Matrix4x4[0];
+        public int vertexCount => m_vertices.Length;
+        public int subMeshCount { get; set; } = 1;
+        public Bounds bounds { get; set; }
+        public void Clear() => Clear(true);
+        public void Clear(bool keepVertexLayout)
+        {
+            m_vertices = new Vector3[0]; m_normals = new Vector3[0]; m_tangents = new Vector4[0];
+            m_uv = new Vector2[0]; m_uv2 = new Vector2[0]; m_colors = new Color[0]; m_triangles = new int[0];
+        }
+        public void SetVertices(List<Vector3> inVertices) => vertices = inVertices.ToArray();
+        public void SetColors(List<Color> inColors) => colors = inColors.ToArray();
+        public void SetUVs(int channel, List<Vector2> uvs) { if (channel == 0) uv = uvs.ToArray(); else uv2 = uvs.ToArray(); }
+        public void SetTriangles(int[] tris, int submesh) => triangles = tris;
+        public void SetTriangles(List<int> tris, int submesh) => triangles = tris.ToArray();
+        public int[] GetTriangles(int submesh) => triangles;
+        public void SetIndices(int[] indices, MeshTopology topology, int submesh) => triangles = indices;
+        public void GetVertices(List<Vector3> result) { result.Clear(); result.AddRange(m_vertices); }
+        public void RecalculateBounds()
+        {
+            if (m_vertices.Length == 0) { bounds = new Bounds(); return; }
+            var b = new Bounds(m_vertices[0], Vector3.zero);
+            foreach (var v in m_vertices) b.Encapsulate(v);
+            bounds = b;
+        }
+        public void RecalculateNormals() { m_normals = Enumerable.Repeat(Vector3.back, m_vertices.Length).ToArray(); }
+        public void RecalculateTangents() { m_tangents = Enumerable.Repeat(new Vector4(1f, 0f, 0f, -1f), m_vertices.Length).ToArray(); }
+        public void MarkDynamic() { }
+        public void UploadMeshData(bool markNoLongerReadable) { }
+        public void Optimize() { }
+    }
+
+    public class LineRenderer : Renderer
+    {
+        Owned<List<Vector3>> m_points;
+        List<Vector3> Points => Owned<List<Vector3>>.Get(ref m_points, this, () => new List<Vector3> { Vector3.zero, Vector3.zero }, p => new List<Vector3>(p));
+        public bool useWorldSpace { get; set; } = true;
+        public bool loop { get; set; }
+        public float startWidth { get; set; } = 1f;
+        public float endWidth { get; set; } = 1f;
+        public float widthMultiplier { get; set; } = 1f;
+        public AnimationCurve widthCurve { get; set; } = AnimationCurve.Linear(0f, 1f, 1f, 1f);
+        public Color startColor { get; set; } = Color.white;
+        public Color endColor { get; set; } = Color.white;
+        public Gradient colorGradient { get; set; } = new Gradient();
+        public int numCornerVertices { get; set; }
+        public int numCapVertices { get; set; }
+        public LineAlignment alignment { get; set; }
+        public LineTextureMode textureMode { get; set; }
+        public int positionCount
+        {
+            get => Points.Count;
+            set { var p = Points; while (p.Count < value) p.Add(Vector3.zero); if (p.Count > value) p.RemoveRange(value, p.Count - value); }
+        }
+        public int numPositions { get => positionCount; set => positionCount = value; }
+        public void SetVertexCount(int count) => positionCount = count;
+        public void SetPosition(int index, Vector3 position) { var p = Points; if (index >= 0 && index < p.Count) p[index] = position; }
+        public Vector3 GetPosition(int index) { var p = Points; return index >= 0 && index < p.Count ? p[index] : Vector3.zero; }
+        public void SetPositions(Vector3[] positions) { var p = Points; p.Clear(); p.AddRange(positions); }
+        public int GetPositions(Vector3[] positions) { var p = Points; int n = Math.Min(p.Count, positions.Length); p.CopyTo(0, positions, 0, n); return n; }
+        public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
+        public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
+        public void Simplify(float tolerance) { }
+    }
+
+    public sealed class TrailRenderer : Renderer
+    {
+        public float time { get; set; } = 5f;
+        public float startWidth { get; set; } = 1f;
+        public float endWidth { get; set; } = 1f;
+        public float widthMultiplier { get; set; } = 1f;
+        public Color startColor { get; set; } = Color.white;
+        public Color endColor { get; set; } = Color.white;
+        public Gradient colorGradient { get; set; } = new Gradient();
+        public float minVertexDistance { get; set; } = 0.1f;
+        public bool autodestruct { get; set; }
+        public bool emitting { get; set; } = true;
+        public int positionCount => 0;
+        public void Clear() { }
+    }
+
+    public sealed class SpriteMask : Renderer
+    {
+        public Sprite sprite { get; set; }
+        public float alphaCutoff { get; set; } = 0.2f;
+        public bool isCustomRangeActive { get; set; }
+        public int frontSortingOrder { get; set; }
+        public int backSortingOrder { get; set; }
+        public int frontSortingLayerID { get; set; }
+        public int backSortingLayerID { get; set; }
+    }
+
+    public enum TextAlignment { Left, Center, Right }
+    public sealed class TextMesh : Component
+    {
+        public string text { get; set; } = "";
+        public Font font { get; set; }
+        public int fontSize { get; set; }
+        public FontStyle fontStyle { get; set; }
+        public float offsetZ { get; set; }
+        public TextAlignment alignment { get; set; }
+        public TextAnchor anchor { get; set; }
+        public float characterSize { get; set; } = 1f;
+        public float lineSpacing { get; set; } = 1f;
+        public float tabSize { get; set; } = 4f;
+        public bool richText { get; set; } = true;
+        public Color color { get; set; } = Color.white;
+    }
+
+    /// <summary>The project's sorting layers: "Default" (id 0) and any name asked for, each given an id in order of first use
+    /// (the player may declare them in order with <see cref="Define"/>).</summary>
+    public struct SortingLayer
+    {
+        static readonly List<string> names = new List<string> { "Default" };
+        readonly int m_id;
+        SortingLayer(int id) { m_id = id; }
+        public int id => m_id;
+        public string name => IDToName(m_id);
+        public int value => GetLayerValueFromID(m_id);
+        public static SortingLayer[] layers => Enumerable.Range(0, names.Count).Select(i => new SortingLayer(i)).ToArray();
+        /// <summary>Declares the sorting layers, back to front (replaces any declared before).</summary>
+        public static void Define(params string[] layerNames) { names.Clear(); names.Add("Default"); foreach (var n in layerNames) if (!names.Contains(n)) names.Add(n); }
+        public static int NameToID(string name)
+        {
+            if (string.IsNullOrEmpty(name)) return 0;
+            int i = names.IndexOf(name);
+            if (i < 0) { names.Add(name); i = names.Count - 1; }
+            return i;
+        }
+        public static string IDToName(int id) => id >= 0 && id < names.Count ? names[id] : "<unknown layer>";
+        public static int GetLayerValueFromID(int id) => id;
+        public static int GetLayerValueFromName(string name) => NameToID(name);
+        public static bool IsValid(int id) => id >= 0 && id < names.Count;
+    }
+
+    public enum RenderTextureFormat { ARGB32, Depth, ARGBHalf, Shadowmap, RGB565, ARGB4444, ARGB1555, Default, ARGB2101010, DefaultHDR, ARGB64, ARGBFloat, RGFloat, RGHalf, RFloat, RHalf, R8 }
+    public enum RenderTextureReadWrite { Default, Linear, sRGB }
+    public class RenderTexture : Texture
+    {
+        public int depth { get; set; }
+        public RenderTextureFormat format { get; set; }
+        public int antiAliasing { get; set; } = 1;
+        public bool useMipMap { get; set; }
+        public bool autoGenerateMips { get; set; } = true;
+        public bool enableRandomWrite { get; set; }
+        bool created;
+        public static RenderTexture active { get; set; }
+        public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
+        public RenderTexture(int width, int height, int depth, RenderTextureFormat format) { this.width = width; this.height = height; this.depth = depth; this.format = format; }
+        public RenderTexture(int width, int height, int depth, RenderTextureFormat format, RenderTextureReadWrite readWrite) : this(width, height, depth, format) { }
+        public RenderTexture(RenderTexture other) : this(other.width, other.height, other.depth, other.format) { }
+        internal RenderTexture() : this(256, 256, 24) { }
+        public bool Create() { created = true; return true; }
+        public void Release() => created = false;
+        public bool IsCreated() => created;
+        public void DiscardContents() { }
+        public static RenderTexture GetTemporary(int width, int height) => new RenderTexture(width, height, 0);
+        public static RenderTexture GetTemporary(int width, int height, int depthBuffer) => new RenderTexture(width, height, depthBuffer);
+        public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format) => new RenderTexture(width, height, depthBuffer, format);
+        public static void ReleaseTemporary(RenderTexture temp) { }
+    }
+
+    /// <summary>A movie that plays for <see cref="duration"/> seconds of game time once started (nothing is decoded).</summary>
+    public sealed class MovieTexture : Texture
+    {
+        float startedAt = -1f, pausedAt = -1f;
+        public float duration { get; set; } = 1f;
+        public bool loop { get; set; }
+        public AudioClip audioClip { get; internal set; } = new AudioClip();
+        public bool isReadyToPlay => true;
+        public bool isPlaying
+        {
+            get
+            {
+                if (startedAt < 0f || pausedAt >= 0f) return false;
+                if (!loop && Time.time - startedAt >= duration) { startedAt = -1f; return false; }
+                return true;
+            }
+        }
+        public void Play() { if (pausedAt >= 0f) { startedAt += Time.time - pausedAt; pausedAt = -1f; } else if (startedAt < 0f) startedAt = Time.time; }
+        public void Pause() { if (startedAt >= 0f && pausedAt < 0f) pausedAt = Time.time; }
+        public void Stop() { startedAt = -1f; pausedAt = -1f; }
+    }
+}

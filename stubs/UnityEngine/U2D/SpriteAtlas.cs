@@ -1,0 +1,34 @@
+// Stand-in for the engine's 2D namespace (UnityEngine.U2D): sprite atlases that hand out placeholder sprites by name.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine.U2D
+{
+    public class SpriteAtlas : Object
+    {
+        readonly List<Sprite> sprites = new List<Sprite>();
+        public SpriteAtlas() { }
+        public bool isVariant => false;
+        public string tag => name;
+        public int spriteCount => sprites.Count;
+        public bool CanBindTo(Sprite sprite) => sprite != null && sprites.Contains(sprite);
+        /// <summary>The sprite of that name (a blank placeholder made on first request).</summary>
+        public Sprite GetSprite(string name)
+        {
+            var s = sprites.FirstOrDefault(x => x.name == name);
+            if (s == null) { s = Sprite.Create(new Texture2D(1, 1) { name = name }, new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f)); s.name = name; sprites.Add(s); }
+            return s;
+        }
+        public int GetSprites(Sprite[] sprites) { int n = Math.Min(sprites.Length, this.sprites.Count); for (int i = 0; i < n; i++) sprites[i] = this.sprites[i]; return n; }
+        public int GetSprites(Sprite[] sprites, string name) => GetSprites(sprites);
+    }
+
+    public static class SpriteAtlasManager
+    {
+        public static event Action<string, Action<SpriteAtlas>> atlasRequested;
+        public static event Action<SpriteAtlas> atlasRegistered;
+        internal static void Raise(SpriteAtlas a) => atlasRegistered?.Invoke(a);
+        internal static bool Request(string tag, Action<SpriteAtlas> back) { if (atlasRequested == null) return false; atlasRequested(tag, back); return true; }
+    }
+}

@@ -1,0 +1,155 @@
+// Stand-in for the engine's UI types: VertexHelper and the mesh effects (BaseMeshEffect, Shadow, Outline, PositionAsUV1).
+using System;
+using System.Collections.Generic;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    /// <summary>Vertex and index lists of a UI mesh being built.</summary>
+    public class VertexHelper : IDisposable
+    {
+        readonly List<UIVertex> m_Verts = new List<UIVertex>();
+        readonly List<int> m_Indices = new List<int>();
+
+        public VertexHelper() { }
+        public int currentVertCount => m_Verts.Count;
+        public int currentIndexCount => m_Indices.Count;
+        public void Clear() { m_Verts.Clear(); m_Indices.Clear(); }
+        public void Dispose() => Clear();
+
+        public void PopulateUIVertex(ref UIVertex vertex, int i) => vertex = m_Verts[i];
+        public void SetUIVertex(UIVertex vertex, int i) => m_Verts[i] = vertex;
+
+        public void AddVert(Vector3 position, Color32 color, Vector4 uv0, Vector4 uv1, Vector4 uv2, Vector4 uv3, Vector3 normal, Vector4 tangent) =>
+            m_Verts.Add(new UIVertex { position = position, color = color, uv0 = uv0, uv1 = uv1, uv2 = uv2, uv3 = uv3, normal = normal, tangent = tangent });
+        public void AddVert(Vector3 position, Color32 color, Vector4 uv0, Vector4 uv1, Vector3 normal, Vector4 tangent) =>
+            AddVert(position, color, uv0, uv1, Vector4.zero, Vector4.zero, normal, tangent);
+        public void AddVert(Vector3 position, Color32 color, Vector4 uv0) =>
+            AddVert(position, color, uv0, Vector4.zero, Vector3.back, new Vector4(1f, 0f, 0f, -1f));
+        public void AddVert(UIVertex v) => m_Verts.Add(v);
+        public void AddTriangle(int idx0, int idx1, int idx2) { m_Indices.Add(idx0); m_Indices.Add(idx1); m_Indices.Add(idx2); }
+        public void AddUIVertexQuad(UIVertex[] verts)
+        {
+            int start = currentVertCount;
+            for (int i = 0; i < 4; i++) AddVert(verts[i]);
+            AddTriangle(start, start + 1, start + 2);
+            AddTriangle(start + 2, start + 3, start);
+        }
+        public void AddUIVertexStream(List<UIVertex> verts, List<int> indices)
+        {
+            if (verts != null) m_Verts.AddRange(verts);
+            if (indices != null) m_Indices.AddRange(indices);
+        }
+        public void AddUIVertexTriangleStream(List<UIVertex> verts)
+        {
+            if (verts == null) return;
+            int start = currentVertCount;
+            m_Verts.AddRange(verts);
+            for (int i = 0; i < verts.Count; i++) m_Indices.Add(start + i);
+        }
+        /// <summary>The mesh as a triangle list (three vertices per triangle).</summary>
+        public void GetUIVertexStream(List<UIVertex> stream)
+        {
+            stream.Clear();
+            foreach (int i in m_Indices) stream.Add(m_Verts[i]);
+        }
+    }
+
+    [ExecuteAlways]
+    public abstract class BaseMeshEffect : UIBehaviour, IMeshModifier
+    {
+        protected Graphic graphic => GetComponent<Graphic>();
+        protected override void OnEnable() { base.OnEnable(); graphic?.SetVerticesDirty(); }
+        protected override void OnDisable() { graphic?.SetVerticesDirty(); base.OnDisable(); }
+        protected override void OnDidApplyAnimationProperties() { graphic?.SetVerticesDirty(); base.OnDidApplyAnimationProperties(); }
+        public abstract void ModifyMesh(VertexHelper vh);
+    }
+
+    /// <summary>Adds a copy of the mesh behind it, offset by effectDistance, in effectColor.</summary>
+    public class Shadow : BaseMeshEffect
+    {
+        public const float kMaxEffectDistance = 600f;
+        [SerializeField] Color m_EffectColor = new Color(0f, 0f, 0f, 0.5f);
+        [SerializeField] Vector2 m_EffectDistance = new Vector2(1f, -1f);
+        [SerializeField] bool m_UseGraphicAlpha = true;
+
+        protected Shadow() { }
+        public Color effectColor { get => m_EffectColor; set { m_EffectColor = value; graphic?.SetVerticesDirty(); } }
+        public Vector2 effectDistance
+        {
+            get => m_EffectDistance;
+            set
+            {
+                value.x = Mathf.Clamp(value.x, -kMaxEffectDistance, kMaxEffectDistance);
+                value.y = Mathf.Clamp(value.y, -kMaxEffectDistance, kMaxEffectDistance);
+                m_EffectDistance = value;
+                graphic?.SetVerticesDirty();
+            }
+        }
+        public bool useGraphicAlpha { get => m_UseGraphicAlpha; set { m_UseGraphicAlpha = value; graphic?.SetVerticesDirty(); } }
+
+        protected void ApplyShadowZeroAlloc(List<UIVertex> verts, Color32 color, int start, int end, float x, float y)
+        {
+            for (int i = start; i < end; i++)
+            {
+                var v = verts[i];
+                verts.Add(v);
+                v.position = v.position + new Vector3(x, y, 0f);
+                Color32 c = color;
+                if (m_UseGraphicAlpha) c.a = (byte)(c.a * verts[i].color.a / 255);
+                v.color = c;
+                verts[i] = v;
+            }
+        }
+        protected void ApplyShadow(List<UIVertex> verts, Color32 color, int start, int end, float x, float y) => ApplyShadowZeroAlloc(verts, color, start, end, x, y);
+
+        public override void ModifyMesh(VertexHelper vh)
+        {
+            if (!IsActive()) return;
+            var output = new List<UIVertex>();
+            vh.GetUIVertexStream(output);
+            ApplyShadow(output, effectColor, 0, output.Count, effectDistance.x, effectDistance.y);
+            vh.Clear();
+            vh.AddUIVertexTriangleStream(output);
+        }
+    }
+
+    /// <summary>A shadow in the four diagonal directions.</summary>
+    public class Outline : Shadow
+    {
+        protected Outline() { }
+        public override void ModifyMesh(VertexHelper vh)
+        {
+            if (!IsActive()) return;
+            var verts = new List<UIVertex>();
+            vh.GetUIVertexStream(verts);
+            int count = verts.Count;
+            int start = 0, end = count;
+            ApplyShadowZeroAlloc(verts, effectColor, start, end, effectDistance.x, effectDistance.y);
+            start = end; end = verts.Count;
+            ApplyShadowZeroAlloc(verts, effectColor, start, end, effectDistance.x, -effectDistance.y);
+            start = end; end = verts.Count;
+            ApplyShadowZeroAlloc(verts, effectColor, start, end, -effectDistance.x, effectDistance.y);
+            start = end; end = verts.Count;
+            ApplyShadowZeroAlloc(verts, effectColor, start, end, -effectDistance.x, -effectDistance.y);
+            vh.Clear();
+            vh.AddUIVertexTriangleStream(verts);
+        }
+    }
+
+    /// <summary>Writes each vertex's position into its second UV channel.</summary>
+    public class PositionAsUV1 : BaseMeshEffect
+    {
+        protected PositionAsUV1() { }
+        public override void ModifyMesh(VertexHelper vh)
+        {
+            var v = new UIVertex();
+            for (int i = 0; i < vh.currentVertCount; i++)
+            {
+                vh.PopulateUIVertex(ref v, i);
+                v.uv1 = new Vector2(v.position.x, v.position.y);
+                vh.SetUIVertex(v, i);
+            }
+        }
+    }
+}

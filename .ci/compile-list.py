@@ -18,7 +18,6 @@ reasons, order = {}, []
 while True:
     args = ["dotnet", GAPS, "--errors"]
     for s in stubs: args += ["--src", s]
-    listing = "/tmp/compile-list.rsp"
     for f in files: args += ["--src", f]
     out = subprocess.run(args, capture_output=True, text=True).stdout
     bad = collections.defaultdict(list)
@@ -32,12 +31,20 @@ while True:
     if not bad:
         break
     for f, errs in bad.items():
-        names = [n for c, msg in errs for n in re.findall(r"name '([^']+)'|definition for '([^']+)'", msg) for n in n if n]
+        names = []
+        for code, msg in errs:
+            t = re.search(r"type or namespace name '([^']+)'|name '([^']+)' does not exist in the current context", msg)
+            d = re.search(r"^'([^']+)' does not contain a definition", msg)
+            if t: names.append(t.group(1) or t.group(2))
+            elif d: names.append(d.group(1).split("<")[0] + " members")
         reasons[f] = names
         order.append(f)
     files = [f for f in files if f not in bad]
     print(f"left out {len(bad)} more; {len(files)} compile so far", file=sys.stderr)
 
+declared = set()
+for f in glob.glob("src/**/*.cs", recursive=True):
+    declared.update(re.findall(r"\b(?:class|struct|interface|enum|delegate\s+\w+)\s+(\w+)", open(f, encoding="utf-8", errors="replace").read()))
 count = collections.Counter(n for f in order for n in set(reasons[f]))
 groups = collections.defaultdict(list)
 for f in order:
@@ -46,7 +53,10 @@ for f in order:
     groups[key].append(f)
 lines = []
 for key, fs in sorted(groups.items(), key=lambda kv: (-len(kv[1]), str(kv[0]))):
-    why = f"uses {key}, which is missing" if key else "uses files left out above, or other compile errors"
+    if key is None: why = "other compile errors"
+    elif key.endswith(" members"): why = f"uses {key} that are missing"
+    elif key in declared: why = f"uses {key}, which does not compile yet"
+    else: why = f"uses {key}, which is missing"
     lines.append(f"    <!-- {why} -->")
     lines += [f'    <Compile Remove="{f}" />' for f in sorted(fs)]
 block = "<!-- not-yet -->\n" + "\n".join(lines) + "\n    <!-- /not-yet -->"

@@ -70,6 +70,14 @@ public class GlobalGameManager : MonoBehaviour
         playTime += Time.unscaledDeltaTime;
     }
 
+    /// <summary>
+    /// Starts a story-mode game.
+    /// </summary>
+    public void InitStoryMode()
+    {
+        gameMode = GameMode.STORY_MODE;
+    }
+
     public string GetCurrentLanguage()
     {
         return language;

@@ -23,7 +23,7 @@ namespace Player
             ["NewTitleScene"] = new[] { "TitleCameraAnim" },
             ["AlterTitleScene"] = new[] { "TitleCameraAnim" },
             ["StoryV2"] = new[] { "StoryUI" },
-            ["Main"] = new[] { "GameManager", "LoadingMap" },
+            ["Main"] = new[] { "GameManager", "SefiraMapLayer", "LoadingMap" },
             ["Credit"] = new[] { "CreditSceneController" },
         };
 

@@ -1,0 +1,92 @@
+/*
+ * Holds the departments in a lazily created singleton, MALKUT to DAAT in enum order, each named by
+ * SefiraName with its numeric code as index string. Lookups by enum or by name or index string
+ * give null for a department that is not held (such as DUMMY).
+ */
+using System.Collections.Generic;
+
+public class SefiraManager
+{
+    private static SefiraManager _instance;
+
+    public static SefiraManager instance
+    {
+        get
+        {
+            if (_instance == null)
+            {
+                _instance = new SefiraManager();
+            }
+            return _instance;
+        }
+    }
+
+    private static readonly string[] indexStrings = { "1", "4", "3", "2", "5", "6", "7", "8", "9", "10", "11", "12" };
+
+    public List<Sefira> sefiraList = new List<Sefira>();
+    private Dictionary<SefiraEnum, Sefira> sefiraDic = new Dictionary<SefiraEnum, Sefira>();
+
+    private SefiraManager()
+    {
+        for (SefiraEnum e = SefiraEnum.MALKUT; e <= SefiraEnum.DAAT; e++)
+        {
+            Sefira sefira = new Sefira(e, SefiraName.GetSefiraByEnum(e), indexStrings[(int)e]);
+            sefiraList.Add(sefira);
+            sefiraDic.Add(e, sefira);
+        }
+    }
+
+    /// <summary>
+    /// The number of departments held.
+    /// </summary>
+    public int sefiraIndexMax
+    {
+        get { return sefiraList.Count; }
+    }
+
+    public Sefira GetSefira(SefiraEnum sefira)
+    {
+        Sefira result;
+        if (sefiraDic.TryGetValue(sefira, out result))
+        {
+            return result;
+        }
+        return null;
+    }
+
+    /// <summary>
+    /// Accepts an internal name ("Malkut") or an index string ("1"), as SefiraName.GetSefiraEnum
+    /// reads them.
+    /// </summary>
+    public Sefira GetSefira(string name)
+    {
+        return GetSefira(SefiraName.GetSefiraEnum(name));
+    }
+
+    public int GetSefiraOpenLevel(SefiraEnum sefira)
+    {
+        Sefira result = GetSefira(sefira);
+        return result == null ? 0 : result.openLevel;
+    }
+
+    public bool IsOpened(SefiraEnum sefira)
+    {
+        return GetSefiraOpenLevel(sefira) > 0;
+    }
+
+    /// <summary>
+    /// The departments whose open level is above zero, in list order.
+    /// </summary>
+    public Sefira[] GetOpendSefiraList()
+    {
+        List<Sefira> list = new List<Sefira>();
+        foreach (Sefira sefira in sefiraList)
+        {
+            if (sefira.openLevel > 0)
+            {
+                list.Add(sefira);
+            }
+        }
+        return list.ToArray();
+    }
+}

@@ -1,0 +1,75 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// The map's view layer in the Main scene. LoadLayerAsync makes one PassageObject for each passage
+/// of MapGraph, a few each frame, and nowLoading stays true until all are made.
+/// </summary>
+public class SefiraMapLayer : MonoBehaviour
+{
+    private static SefiraMapLayer _instance;
+
+    public int passagesPerFrame = 8;
+
+    private bool _nowLoading = false;
+    private Dictionary<PassageObjectModel, PassageObject> passageObjects = new Dictionary<PassageObjectModel, PassageObject>();
+
+    public static SefiraMapLayer instance
+    {
+        get { return _instance; }
+    }
+
+    public bool nowLoading
+    {
+        get { return _nowLoading; }
+    }
+
+    void Awake()
+    {
+        _instance = this;
+    }
+
+    public void LoadLayerAsync()
+    {
+        if (_nowLoading)
+        {
+            return;
+        }
+        _nowLoading = true;
+        StartCoroutine(LoadLayer());
+    }
+
+    IEnumerator LoadLayer()
+    {
+        int made = 0;
+        foreach (PassageObjectModel model in MapGraph.instance.GetPassageObjectList())
+        {
+            if (passageObjects.ContainsKey(model))
+            {
+                continue;
+            }
+            GameObject obj = new GameObject("Passage " + model.GetId());
+            obj.transform.SetParent(transform, false);
+            PassageObject passage = obj.AddComponent<PassageObject>();
+            passage.Init(model);
+            passageObjects.Add(model, passage);
+            if (++made % passagesPerFrame == 0)
+            {
+                yield return null;
+            }
+        }
+        Debug.Log("[MapLayer] passages: " + passageObjects.Count);
+        _nowLoading = false;
+    }
+
+    public PassageObject GetPassageObject(PassageObjectModel model)
+    {
+        PassageObject passage;
+        if (model != null && passageObjects.TryGetValue(model, out passage))
+        {
+            return passage;
+        }
+        return null;
+    }
+}

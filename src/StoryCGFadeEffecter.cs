@@ -10,6 +10,7 @@ public enum StoryCGFadeEffect
     HORIZON,
     VERTICAL,
     NONE,
+    DEFAULT,
 }
 public class StoryCGFadeEffecter : MonoBehaviour
 {

@@ -42,7 +42,7 @@ public class BigBirdAttractBuf : UnitBuf
 	public BigBirdAttractBuf(BigBird script)
 	{
 		this.type = UnitBufType.BIGBIRD_ATTRACT;
-		this.duplicateType = UnitBuf.BufDuplicateType.ONLY_ONE;
+		this.duplicateType = BufDuplicateType.ONLY_ONE;
 		this.script = script;
 	}
 

@@ -26,7 +26,7 @@ public class EtcUnit : MonoBehaviour
     void UpdateViewPosition()
     {
         float sScale = model.GetMovableNode().currentScale;
-        if (model.GetMovableNode().GetDirection() == MovableNode.DIRECTION.LEFT)
+        if (model.GetMovableNode().GetDirection() == UnitDirection.LEFT)
         {
             sScale *= -1;
         }

@@ -62,4 +62,41 @@ public class MapNode
     {
         return a.position.x.CompareTo(b.position.x);
     }
+
+    private List<MapNode> teleportNodes;
+    private UnitDirection teleportDirection = UnitDirection.OTHER;
+
+    /// <summary>
+    /// Makes the node send units that reach it walking the given way (OTHER: any way) to one of
+    /// targets, as MovableObjectNode does.
+    /// </summary>
+    public void SetTeleport(List<MapNode> targets, UnitDirection direction)
+    {
+        teleportNodes = targets;
+        teleportDirection = direction;
+    }
+
+    public void ClearTeleportNode()
+    {
+        teleportNodes = null;
+        teleportDirection = UnitDirection.OTHER;
+    }
+
+    /// <summary>
+    /// Where the node sends units, or null when it sends none.
+    /// </summary>
+    public List<MapNode> GetTeleportNodes()
+    {
+        return teleportNodes;
+    }
+
+    public UnitDirection GetTeleportDirection()
+    {
+        return teleportDirection;
+    }
+
+    /// <summary>
+    /// The creature whose containment room opens onto this node, or null.
+    /// </summary>
+    public CreatureModel connectedCreature;
 }

@@ -62,7 +62,7 @@ public class PanicViolence : PanicAction
         }
         // A new target is searched for only while waiting and not already running a pursue
         // command, so an ongoing chase is not restarted every tick.
-        if (actor.GetState() == MovableObjectNode.EMovableState.WAIT
+        if (actor.GetMovableNode().GetState() == MovableState.WAIT
             && !(actor.GetCurrentCommand() is PanicPursueWorkerCommand)
             )
         {
@@ -101,7 +101,7 @@ public class PanicViolence : PanicAction
         }
         // If no pursuit started, an idle agent walks to a random node of its Sefira and keeps
         // roaming until someone enters its passage.
-        if(!actor.GetMovableNode().IsMoving() && actor.GetState() == MovableObjectNode.EMovableState.WAIT)
+        if(!actor.GetMovableNode().IsMoving() && actor.GetMovableNode().GetState() == MovableState.WAIT)
         {
             actor.MoveToNode(MapGraph.instance.GetSepiraNodeByRandom(actor.currentSefira));
         }

@@ -2,9 +2,11 @@
  * One space of the facility map (a department's main room, a work room, a hallway, an elevator
  * shaft or a containment room) with the nodes that stand in it. position is its centre; width and
  * height are its size and scaleFactor the size units are drawn at inside it. The department is kept
- * as its index string (Sefira.indexString), as GetSefiraName returns it.
+ * as its index string (Sefira.indexString), as GetSefiraName returns it. The passage also lists the
+ * units standing in it (entered) and those removed while in it (deleted).
  */
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using UnityEngine;
 
 public class PassageObjectModel
@@ -124,5 +126,104 @@ public class PassageObjectModel
     {
         left = position.x - width / 2f;
         right = position.x + width / 2f;
+    }
+
+    private List<MovableObjectNode> enteredList = new List<MovableObjectNode>();
+    private List<MovableObjectNode> deletedList = new List<MovableObjectNode>();
+
+    /// <summary>
+    /// Lists a unit that came in; MovableObjectNode calls it.
+    /// </summary>
+    public void EnterUnit(MovableObjectNode node)
+    {
+        deletedList.Remove(node);
+        if (!enteredList.Contains(node))
+        {
+            enteredList.Add(node);
+        }
+    }
+
+    /// <summary>
+    /// Takes a unit off the list; deleted marks one that was removed here (a unit that died or
+    /// left the map) rather than one that walked out, and keeps it among the deleted units.
+    /// </summary>
+    public void ExitUnit(MovableObjectNode node, bool deleted)
+    {
+        enteredList.Remove(node);
+        if (deleted && !deletedList.Contains(node))
+        {
+            deletedList.Add(node);
+        }
+    }
+
+    /// <summary>
+    /// Forgets every unit, at the end of a day.
+    /// </summary>
+    public void ClearUnits()
+    {
+        enteredList.Clear();
+        deletedList.Clear();
+    }
+
+    public ReadOnlyCollection<MovableObjectNode> GetEnteredTargets()
+    {
+        return enteredList.AsReadOnly();
+    }
+
+    /// <summary>
+    /// The units in the passage other than self.
+    /// </summary>
+    public MovableObjectNode[] GetEnteredTargets(MovableObjectNode self)
+    {
+        List<MovableObjectNode> list = new List<MovableObjectNode>(enteredList);
+        list.Remove(self);
+        return list.ToArray();
+    }
+
+    public MovableObjectNode[] GetEnteredTargetsAsArray()
+    {
+        return enteredList.ToArray();
+    }
+
+    public MovableObjectNode[] GetDeletedUnits()
+    {
+        return deletedList.ToArray();
+    }
+
+    /// <summary>
+    /// Forgets a deleted unit (a body that was taken away).
+    /// </summary>
+    public void RemoveDeletedUnit(MovableObjectNode node)
+    {
+        deletedList.Remove(node);
+    }
+
+    /// <summary>
+    /// Whether a unit other than self stands in the passage.
+    /// </summary>
+    public bool isAreaHasOtherMov(MovableObjectNode self)
+    {
+        foreach (MovableObjectNode node in enteredList)
+        {
+            if (node != self)
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    /// <summary>
+    /// A marker on a random node of the passage, or null for a passage without nodes.
+    /// </summary>
+    public MovableObjectNode GetRandomMovableNode()
+    {
+        if (nodeList.Count == 0)
+        {
+            return null;
+        }
+        MovableObjectNode node = new MovableObjectNode(false);
+        node.SetCurrentNode(nodeList[Random.Range(0, nodeList.Count)]);
+        return node;
     }
 }

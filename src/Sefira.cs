@@ -3,6 +3,7 @@
  * numeric code SefiraName.GetSefiraEnum reads back) and the map passages MapGraph.LoadMap gives it.
  * sefiraPassage is its main room; departPassageList holds the main room first, then its work
  * rooms; passageList holds every passage of the department. openLevel is 0 while closed.
+ * agentList and officerList hold the department's staff.
  */
 using System.Collections.Generic;
 
@@ -68,4 +69,162 @@ public class Sefira
     {
         return MapGraph.instance.GetRoamingNodeByRandom(indexString);
     }
+
+    #region Staff
+
+    /// <summary>
+    /// Seconds a department may stay without an agent in control before its officers panic.
+    /// </summary>
+    public const float agentEmptyPanicTime = 30f;
+
+    public List<AgentModel> agentList = new List<AgentModel>();
+    public List<OfficerModel> officerList = new List<OfficerModel>();
+
+    /// <summary>
+    /// True while the department is in use and has no agent in control; agentEmptyElapsedTime
+    /// counts the seconds since (see UpdateAgentEmpty).
+    /// </summary>
+    public bool activatedEmptyCounter;
+    public float agentEmptyElapsedTime;
+
+    /// <summary>
+    /// The department is in use (opened).
+    /// </summary>
+    public bool activated
+    {
+        get { return openLevel > 0; }
+    }
+
+    public int index
+    {
+        get { return (int)sefiraEnum; }
+    }
+
+    /// <summary>
+    /// The department's opened work rooms.
+    /// </summary>
+    public List<PassageObjectModel> openedDepartmentList
+    {
+        get
+        {
+            List<PassageObjectModel> list = new List<PassageObjectModel>();
+            foreach (PassageObjectModel passage in departPassageList)
+            {
+                if (passage.type == PassageType.DEPARTMENT && passage.isActivate)
+                {
+                    list.Add(passage);
+                }
+            }
+            return list;
+        }
+    }
+
+    public void AddAgent(AgentModel agent)
+    {
+        if (!agentList.Contains(agent))
+        {
+            agentList.Add(agent);
+        }
+    }
+
+    public void RemoveAgent(AgentModel agent)
+    {
+        agentList.Remove(agent);
+    }
+
+    /// <summary>
+    /// Whether one of the department's agents is alive and in control.
+    /// </summary>
+    public bool CheckAgentControll()
+    {
+        foreach (AgentModel agent in agentList)
+        {
+            if (!agent.IsDead() && !agent.CannotControll())
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    /// <summary>
+    /// Whether one of the department's officers is alive and in control.
+    /// </summary>
+    public bool CheckOfficerControll()
+    {
+        foreach (OfficerModel officer in officerList)
+        {
+            if (!officer.IsDead() && !officer.CannotControll())
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    /// <summary>
+    /// One of the department's agents was lost to a creature: the empty count starts at once if
+    /// no agent is left in control.
+    /// </summary>
+    public void OnAgentCannotControll(AgentModel agent)
+    {
+        if (activated && !CheckAgentControll())
+        {
+            activatedEmptyCounter = true;
+        }
+    }
+
+    /// <summary>
+    /// One fixed step of the department's watch: while it is in use and no agent is in control
+    /// the empty time runs, and after agentEmptyPanicTime seconds its officers panic.
+    /// </summary>
+    public void UpdateAgentEmpty()
+    {
+        if (!activated || CheckAgentControll())
+        {
+            activatedEmptyCounter = false;
+            agentEmptyElapsedTime = 0f;
+            return;
+        }
+        activatedEmptyCounter = true;
+        agentEmptyElapsedTime += UnityEngine.Time.deltaTime;
+        if (agentEmptyElapsedTime >= agentEmptyPanicTime)
+        {
+            foreach (OfficerModel officer in new List<OfficerModel>(officerList))
+            {
+                if (!officer.IsDead() && !officer.IsPanic())
+                {
+                    officer.mental = 0f;
+                    officer.Panic();
+                }
+            }
+            activatedEmptyCounter = false;
+            agentEmptyElapsedTime = 0f;
+        }
+    }
+
+    #endregion
+
+    #region Creatures
+
+    /// <summary>
+    /// The creatures whose containment rooms are in this department.
+    /// </summary>
+    public List<CreatureModel> creatureList
+    {
+        get
+        {
+            List<CreatureModel> list = new List<CreatureModel>();
+            foreach (CreatureModel creature in CreatureManager.instance.GetCreatureList())
+            {
+                if (creature.sefiraOrigin == this)
+                {
+                    list.Add(creature);
+                }
+            }
+            return list;
+        }
+    }
+
+    #endregion
 }

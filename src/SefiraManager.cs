@@ -89,4 +89,73 @@ public class SefiraManager
         }
         return list.ToArray();
     }
+
+    /// <summary>
+    /// The departments in use.
+    /// </summary>
+    public Sefira[] GetActivatedSefiras()
+    {
+        List<Sefira> list = new List<Sefira>();
+        foreach (Sefira sefira in sefiraList)
+        {
+            if (sefira.activated)
+            {
+                list.Add(sefira);
+            }
+        }
+        return list.ToArray();
+    }
+
+    /// <summary>
+    /// One fixed step of every department's watch over its agents (Sefira.UpdateAgentEmpty).
+    /// </summary>
+    public void OnFixedUpdate()
+    {
+        foreach (Sefira sefira in sefiraList)
+        {
+            sefira.UpdateAgentEmpty();
+        }
+    }
+
+    #region Creatures
+
+    /// <summary>
+    /// The creatures that are out of their rooms, or whose children are.
+    /// </summary>
+    public List<CreatureModel> GetEscapedCreatures()
+    {
+        List<CreatureModel> list = new List<CreatureModel>();
+        foreach (CreatureModel creature in CreatureManager.instance.GetCreatureList())
+        {
+            bool childEscaped = false;
+            foreach (ChildCreatureModel child in creature.GetAliveChilds())
+            {
+                childEscaped |= child.IsEscapedOnlyEscape();
+            }
+            if (creature.IsEscaped() || childEscaped)
+            {
+                list.Add(creature);
+            }
+        }
+        return list;
+    }
+
+    /// <summary>
+    /// True when every creature is contained.
+    /// </summary>
+    public bool CheckEscapedState()
+    {
+        return GetEscapedCreatures().Count == 0;
+    }
+
+    /// <summary>
+    /// Opens the department one level further and puts a new creature in one of its free rooms.
+    /// </summary>
+    public void OpenSefiraWithCreature(SefiraEnum sefira)
+    {
+        PlayerModel.instance.OpenArea(sefira);
+        CreatureManager.instance.AddGeneratedCreature(GetSefira(sefira));
+    }
+
+    #endregion
 }

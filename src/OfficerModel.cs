@@ -1,0 +1,114 @@
+/*
+ * An officer: a worker of a department that the player does not command. Officers wander about
+ * their department (WANDER), resting a few seconds between walks (IDLE), until something else
+ * takes them: an attack order, a special action, panic, a creature's hold, death.
+ */
+using UnityEngine;
+
+public class OfficerModel : WorkerModel
+{
+    public OfficerAIState state = OfficerAIState.IDLE;
+
+    private OfficerUnit _unit;
+    private float _idleTime;
+
+    public OfficerModel(long instanceId, string sefira)
+    {
+        this.instanceId = instanceId;
+        baseMaxHp = 50;
+        baseMaxMental = 50;
+        hp = maxHp;
+        mental = maxMental;
+        SetCurrentSefira(sefira);
+    }
+
+    /// <summary>
+    /// The officer's state; out of control overrides what it is doing.
+    /// </summary>
+    public OfficerAIState GetState()
+    {
+        if (IsDead())
+        {
+            return OfficerAIState.DEAD;
+        }
+        if (IsPanic())
+        {
+            return OfficerAIState.PANIC;
+        }
+        if (CannotControll())
+        {
+            return OfficerAIState.CANNOT_CONTROLL;
+        }
+        return state;
+    }
+
+    public OfficerUnit GetUnit()
+    {
+        return _unit;
+    }
+
+    public void SetUnit(OfficerUnit unit)
+    {
+        _unit = unit;
+        SetWorkerUnit(unit);
+    }
+
+    public override void OnFixedUpdate()
+    {
+        base.OnFixedUpdate();
+        if (IsDead() || haltUpdate || CannotControll() || GetCurrentCommand() != null)
+        {
+            return;
+        }
+        if (state == OfficerAIState.WANDER && !movableNode.IsMoving())
+        {
+            state = OfficerAIState.IDLE;
+            _idleTime = Random.Range(2f, 6f);
+        }
+        if (state == OfficerAIState.IDLE || state == OfficerAIState.START)
+        {
+            _idleTime -= Time.deltaTime;
+            if (_idleTime <= 0f)
+            {
+                Sefira sefira = GetCurrentSefira();
+                MapNode node = sefira == null ? null : sefira.GetRandomWayPoint();
+                if (node != null)
+                {
+                    movableNode.MoveToNode(node, false);
+                    state = OfficerAIState.WANDER;
+                }
+                else
+                {
+                    _idleTime = 5f;
+                }
+            }
+        }
+    }
+
+    protected override void OnPanicStarted()
+    {
+        state = OfficerAIState.PANIC;
+        Notice.instance.Send(NoticeName.OnOfficerPanic, this);
+    }
+
+    public override void StopPanic()
+    {
+        if (!IsPanic())
+        {
+            return;
+        }
+        base.StopPanic();
+        state = OfficerAIState.IDLE;
+    }
+
+    protected override void OnDead()
+    {
+        state = OfficerAIState.DEAD;
+        Sefira sefira = GetCurrentSefira();
+        if (sefira != null)
+        {
+            sefira.officerList.Remove(this);
+        }
+        Notice.instance.Send(NoticeName.OnOfficerDie, this);
+    }
+}

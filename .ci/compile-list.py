@@ -11,12 +11,14 @@ csproj = open("Assembly-CSharp.csproj", encoding="utf-8").read()
 m = re.search(r"<!-- keep-out -->(.*?)<!-- /keep-out -->", csproj, re.S)
 if m:
     KEEP_OUT = set(re.findall(r'Remove="([^"]+)"', m.group(1)))
+# Packages that Assembly-CSharp takes from NuGet (restored by any build of it).
+REFS = glob.glob(os.path.expanduser("~/.nuget/packages/litjson/0.19.0/lib/net48/*.dll"))
 stubs = [d for d in glob.glob("stubs/*") if os.path.isdir(d) and not d.endswith("Player")]
 files = sorted(f for f in glob.glob("src/**/*.cs", recursive=True) if f not in KEEP_OUT)
 err = re.compile(r"^(.*?)\((\d+),(\d+)\): (CS\d+): (.*)$")
 reasons, order = {}, []
 while True:
-    args = ["dotnet", GAPS, "--errors"]
+    args = ["dotnet", GAPS, "--errors"] + [a for dll in REFS for a in ("--ref", dll)]
     for s in stubs: args += ["--src", s]
     for f in files: args += ["--src", f]
     out = subprocess.run(args, capture_output=True, text=True).stdout

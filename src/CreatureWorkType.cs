@@ -1,8 +1,9 @@
 /// <summary>
-/// Creature work kind: NORMAL (0) or KIT (1).
+/// Creature work kind: NORMAL (0), KIT (1) or ORDEAL (2).
 /// </summary>
 public enum CreatureWorkType
 {
 		NORMAL,
-		KIT
+		KIT,
+		ORDEAL
 }

@@ -1,8 +1,6 @@
 /*
  * Component on the elevator visual, which ElevatorPassageObject repositions every physics step.
  */
-using CoronalFieldUI;
-using Opening;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -2,8 +2,6 @@
  * Places an elevator passage under its passage object and moves the elevator visual each physics
  * step to match the model.
  */
-using CoronalFieldUI;
-using Opening;
 using UnityEngine;
 
 public class ElevatorPassageObject : MonoBehaviour

@@ -884,7 +884,7 @@ public class MagicalGirl : CreatureBase, IObserver
             return;
         if (model.IsWorkingState())
             return;
-        if (PlayerModel.emergencyController.currentLevel < EmergencyLevel.TWO)
+        if (PlayerModel.emergencyController.currentLevel < EmergencyLevel.LEVEL2)
             return;
         if (GetEscapedCreatures().Count <= 0)
             return;

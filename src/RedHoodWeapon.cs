@@ -176,8 +176,8 @@ public class RedHoodWeapon : EquipmentScriptBase
     {
         base.OnFixedUpdate();
 
-        // Aura and iff stay as they are outside the RUNNING state.
-        if(GameManager.currentGameManager.state != STATE.RUNNING)
+        // Aura and iff stay as they are outside the PLAYING state.
+        if(GameManager.currentGameManager.state != GameState.PLAYING)
         {
             return;
         }

@@ -72,4 +72,33 @@ public class SefiraMapLayer : MonoBehaviour
         }
         return null;
     }
+    private Dictionary<string, SefiraObject> sefiraObjects = new Dictionary<string, SefiraObject>();
+
+    /// <summary>
+    /// The view of the department with that index string, made on first request; null for an
+    /// unknown department.
+    /// </summary>
+    public SefiraObject GetSefiraObject(string indexString)
+    {
+        SefiraObject sefiraObject;
+        if (indexString == null)
+        {
+            return null;
+        }
+        if (sefiraObjects.TryGetValue(indexString, out sefiraObject))
+        {
+            return sefiraObject;
+        }
+        Sefira sefira = SefiraManager.instance.sefiraList.Find(x => x.indexString == indexString);
+        if (sefira == null)
+        {
+            return null;
+        }
+        GameObject obj = new GameObject("Sefira " + sefira.name);
+        obj.transform.SetParent(transform, false);
+        sefiraObject = obj.AddComponent<SefiraObject>();
+        sefiraObject.Init(sefira);
+        sefiraObjects.Add(indexString, sefiraObject);
+        return sefiraObject;
+    }
 }

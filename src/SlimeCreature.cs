@@ -339,7 +339,7 @@ public class SlimeCreature : CreatureBase
             }
         }
 
-        List<CreatureModel> creatures = CreatureManager.instance.GetCreatureList();
+        List<CreatureModel> creatures = new List<CreatureModel>(CreatureManager.instance.GetCreatureList());
 
         foreach (CreatureModel creature in creatures)
         {

@@ -14,9 +14,9 @@ public class TempGameController : MonoBehaviour {
 
 	// Use this for initialization
 	public void Start() {
-        WorkerSprite_WorkerSpriteManager.instance.Print();
-		bCtrl = WorkerSprite_WorkerSpriteManager.instance.basicData;
-		eCtrl = WorkerSprite_WorkerSpriteManager.instance.equipData;
+        WorkerSpriteManager.instance.Print();
+		bCtrl = WorkerSpriteManager.instance.basicData;
+		eCtrl = WorkerSpriteManager.instance.equipData;
 	}
 
 	// Update is called once per frame
@@ -37,10 +37,10 @@ public class ClothesSetter : MonoBehaviour {
 	/// </summary>
 	void Start() {
 		changer = GetComponent<WorkerSpine.AgentSpriteChanger>();
-		loadedData = WorkerSprite_WorkerSpriteManager.instance.GetClothesSet(clothesId);
+		loadedData = WorkerSpriteManager.instance.GetClothesSet(clothesId);
 		if(loadedData == null)
 			return;
-        if(loadedData.type != SpriteLoadType.ATLAS) {
+        if(loadedData.type != SpriteResourceType.ATLAS) {
 			Debug.Log("Clothes should be clothes");
 			return;
 		}

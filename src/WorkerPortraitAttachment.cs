@@ -24,7 +24,7 @@ public class WorkerPortraitAttachment : MonoBehaviour
         Sprite sprite = null;
         if(EGOGiftRegionKey.ParseRegion(gift.metaInfo.attachPos, out region))
         {
-            sprite = WorkerSpriteManager.instance.GetAttachmentSprite(region, gift.metaInfo.sprite);
+            sprite = WorkerSprite.WorkerSpriteManager.instance.GetAttachmentSprite(region, gift.metaInfo.sprite);
             if(sprite != null)
             {
                 Image.enabled = true;

@@ -189,7 +189,7 @@ public class Wraith : CreatureBase
         {
             switch (this.model.state)
             {
-                case CreatureState.IDLE:
+                case CreatureState.WAIT:
                     this._readyForEscape = false;
                     Escape();
                     break;

@@ -153,7 +153,7 @@ namespace CreatureInfo
             Sprite sprite = null;
             // The picture is looked up by the region from attachPos together with the sprite name,
             // and preserveAspect keeps its proportions.
-            sprite = WorkerSpriteManager.instance.GetAttachmentSprite(EGOGiftRegionKey.GetRegion(info.attachPos), info.sprite);
+            sprite = WorkerSprite.WorkerSpriteManager.instance.GetAttachmentSprite(EGOGiftRegionKey.GetRegion(info.attachPos), info.sprite);
            
             ItemImage.sprite = sprite;
             ItemImage.preserveAspect = true;

@@ -40,7 +40,7 @@ namespace WhiteNightSpace
             _eventHandler.SetDamageEvent(OnGiveDamage);
 
             // hair
-            HairRenderer.sprite = WorkerSpriteManager.instance.LoadBasicData(WorkerSprite.BasicSpriteRegion.HAIR_FRONT, apostle.data.hairData);
+            HairRenderer.sprite = WorkerSprite.WorkerSpriteManager.instance.LoadBasicData(WorkerSprite.BasicSpriteRegion.HAIR_FRONT, apostle.data.hairData);
             WorkerSprite.WorkerSpriteSaveData.ColorData hairColor = apostle.data.hairColor;
             HairRenderer.color = new Color(hairColor.r, hairColor.g, hairColor.b, hairColor.a);
 

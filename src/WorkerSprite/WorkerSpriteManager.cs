@@ -12,12 +12,12 @@ namespace WorkerSprite {
 	/// <summary>
 	/// Proxy of worker default face.
 	/// </summary>
-	public class WorkerSprite_WorkerSpriteManager {
-		static WorkerSprite_WorkerSpriteManager _instance;
+	public class WorkerSpriteManager {
+		static WorkerSpriteManager _instance;
 		public WorkerBasicSpriteController basicData;
 		public WorkerEquipmentSpriteController equipData;
 
-		private WorkerSprite_WorkerSpriteManager() {
+		private WorkerSpriteManager() {
 			basicData = WorkerSpriteDataLoader.Loader.basic;
 			equipData = WorkerSpriteDataLoader.Loader.equip;
 			//Initialize weapon Sprite Resource to Controller as a Single Sprite Type, Doesn't need to use Atlas Now.
@@ -48,10 +48,10 @@ namespace WorkerSprite {
 		/// Created on first read, so WorkerSpriteDataLoader.Loader must already hold its data by
 		/// then.
 		/// </summary>
-		public static WorkerSprite_WorkerSpriteManager instance {
+		public static WorkerSpriteManager instance {
 			get {
 				if(_instance == null) {
-					_instance = new WorkerSprite_WorkerSpriteManager();
+					_instance = new WorkerSpriteManager();
 				}
 
 				return _instance;
@@ -88,7 +88,7 @@ namespace WorkerSprite {
 				// null comes back when there is no data.
 				if((sprs = ws.GetData((int)type)) != null) {
 					SpriteResourceLoadData loaded = sprs[Random.Range(0, sprs.Count)];
-					if(loaded.type == SpriteLoadType.ATLAS) {
+					if(loaded.type == SpriteResourceType.ATLAS) {
 						AtlasLoadData atlas = loaded as AtlasLoadData;
 						return atlas.sprites[Random.Range(0, atlas.sprites.Count)];
 					} else {
@@ -108,7 +108,7 @@ namespace WorkerSprite {
 				List<SpriteResourceLoadData> sprs;
 				if((sprs = ws.GetData((int)WeaponClassType.FIST)) != null) {
 					SpriteResourceLoadData loaded = sprs[Random.Range(0, sprs.Count)];
-					if(loaded.type == SpriteLoadType.ATLAS) {
+					if(loaded.type == SpriteResourceType.ATLAS) {
 						AtlasLoadData atlas = loaded as AtlasLoadData;
 						// Sprites are read as consecutive pairs. With count 6, cnt is 3 and idx is
 						// 0–2, so idx 1 returns sprites 2 and 3. An odd last sprite is never
@@ -137,7 +137,7 @@ namespace WorkerSprite {
 					// nothing is found.
 					try {
 						SpriteResourceLoadData loaded = sprs[0];
-						if(loaded.type == SpriteLoadType.ATLAS) {
+						if(loaded.type == SpriteResourceType.ATLAS) {
 							AtlasLoadData atlas = loaded as AtlasLoadData;
 							sprites[0] = atlas.sprites[id * 2];
 							sprites[1] = atlas.sprites[id * 2 + 1];
@@ -165,6 +165,107 @@ namespace WorkerSprite {
 				}
 			}
 			return atlas;
+		}
+
+		/// <summary>
+		/// The sprite a saved pair names in a face or hair region: the load entry with id pair.a
+		/// (or the region's first entry), sprite pair.b inside it. Null when the region, the pair
+		/// or the entry's sprites are missing.
+		/// </summary>
+		public Sprite LoadBasicData(BasicSpriteRegion region, WorkerSpriteSaveData.Pair pair) {
+			WorkerBasicSprite data;
+			if(pair == null || !basicData.GetData(region, out data) || data.loadedData.Count == 0) {
+				return null;
+			}
+			SpriteResourceLoadData entry = data.GetData(pair.a);
+			if(entry.count == 0) {
+				return null;
+			}
+			return entry.GetSprite(pair.b);
+		}
+
+		WorkerAttachmentSprite _attachments;
+
+		/// <summary>
+		/// The gift attachment sprite of that name. Attachment entries are grouped by id / 100,
+		/// which is the EGOgiftAttachRegion value they belong to.
+		/// </summary>
+		public Sprite GetAttachmentSprite(EGOgiftAttachRegion region, string spriteName) {
+			if(_attachments == null) {
+				WorkerEquipmentSprite spr;
+				if(!equipData.GetData(EquipmentSpriteRegion.ATTACHMENTS, out spr)) {
+					return null;
+				}
+				_attachments = new WorkerAttachmentSprite() {
+					subRegion = spr.subRegion,
+					loadedData = spr.loadedData
+				};
+				_attachments.Init();
+			}
+			Sprite sprite = null;
+			WorkerAttachmentSprite.AttachDatabase db = _attachments.GetDb((int)region);
+			if(spriteName == null || db == null || !db.GetSprite(spriteName, out sprite)) {
+				return null;
+			}
+			return sprite;
+		}
+
+		/// <summary>
+		/// Gives a worker a new look: a weighted random entry and sprite for every face and hair
+		/// region, a hair and an eye colour from the colour presets, all recorded in saveData, and
+		/// then the sprites themselves through LoadSaveData.
+		/// </summary>
+		public void SetRandomSprite(WorkerSprite set) {
+			foreach(WorkerBasicSprite region in basicData.list) {
+				SpriteResourceLoadData data = region.GetRandomData();
+				if(data == null) {
+					continue;
+				}
+				int index = data.count > 1 ? Random.Range(0, data.count) : 0;
+				set.saveData.SetPair(region.subRegion, new WorkerSpriteSaveData.Pair(data.id, index));
+			}
+			List<WorkerSpine.WorkerColorPreset> presets = WorkerSpriteDataLoader.Loader.colorLoaded;
+			if(presets.Count > 0) {
+				set.saveData.HairColor = new WorkerSpriteSaveData.ColorData(presets[Random.Range(0, presets.Count)].color);
+				set.saveData.EyeColor = new WorkerSpriteSaveData.ColorData(presets[Random.Range(0, presets.Count)].color);
+			}
+			LoadSaveData(set);
+		}
+
+		/// <summary>
+		/// Sets the sprites, colours and clothes of a look from its saveData.
+		/// </summary>
+		public void LoadSaveData(WorkerSprite set) {
+			WorkerSpriteSaveData save = set.saveData;
+			foreach(WorkerBasicSprite region in basicData.list) {
+				WorkerSpriteSaveData.Pair pair = save.GetPair(region.subRegion);
+				if(pair == null) {
+					continue;
+				}
+				Sprite s = LoadBasicData(region.subRegion, pair);
+				switch(region.subRegion) {
+				case BasicSpriteRegion.HAIR_FRONT: set.FrontHair = s; break;
+				case BasicSpriteRegion.HAIR_REAR: set.RearHair = s; break;
+				case BasicSpriteRegion.HAIR_ATTACH: set.AttachmentHair = s; break;
+				case BasicSpriteRegion.EYE_DEFAULT: set.Eye = s; break;
+				case BasicSpriteRegion.EYE_CLOSED: set.EyeClose = s; break;
+				case BasicSpriteRegion.EYE_PANIC: set.EyePanic = s; break;
+				case BasicSpriteRegion.EYE_DEAD: set.EyeDead = s; break;
+				case BasicSpriteRegion.EYEBROW: set.EyeBrow = s; break;
+				case BasicSpriteRegion.EYEBROW_BATTLE: set.BattleEyeBrow = s; break;
+				case BasicSpriteRegion.EYEBROW_PANIC: set.PanicEyeBrow = s; break;
+				case BasicSpriteRegion.MOUTH: set.Mouth = s; break;
+				case BasicSpriteRegion.MOUTH_BATTLE: set.BattleMouth = s; break;
+				case BasicSpriteRegion.MOUTH_PANIC: set.PanicMouth = s; break;
+				}
+			}
+			set.HairColor = save.HairColor.GetColor();
+			set.EyeColor = save.EyeColor.GetColor();
+			// An atlas that loaded no sprites leaves the armour as it was.
+			SpriteResourceLoadData clothes = GetClothesSet(save.ClothesId);
+			if(clothes != null && clothes.count > 0) {
+				set.Armor.SetSprite(clothes);
+			}
 		}
 	}
 

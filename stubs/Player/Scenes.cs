@@ -18,7 +18,7 @@ namespace Player
 
         public static readonly Dictionary<string, string[]> Roots = new Dictionary<string, string[]>
         {
-            ["Intro"] = new[] { "StartSceneRoot", "GlobalGameManager", "GlobalAudioManager", "IntroPlayer" },
+            ["Intro"] = new[] { "GlobalGameManager", "GlobalAudioManager", "StartSceneRoot", "IntroPlayer" },
             ["PAXIntro"] = new[] { "IntroPlayer" },
             ["NewTitleScene"] = new[] { "TitleCameraAnim" },
             ["AlterTitleScene"] = new[] { "TitleCameraAnim" },
@@ -62,15 +62,12 @@ namespace Player
         }
 
         const int MaxDepth = 2;
-        static bool Serialized(FieldInfo f) =>
-            !f.IsStatic && !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.GetCustomAttribute<SerializeField>() != null) && f.GetCustomAttribute<HideInInspector>() == null;
-
         static void Wire(object target, int depth)
         {
             for (var t = target.GetType(); t != null && t.Assembly == Game; t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (!Serialized(f) || f.GetValue(target) != null) continue;
+                    if (!Runtime.IsSerialized(f) || f.GetValue(target) != null) continue;
                     object v = Default(f.FieldType, target as Component, f.Name, depth);
                     if (v != null) f.SetValue(target, v);
                 }

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class AgentLayer : MonoBehaviour
+{
+    public static AgentLayer currentLayer;
+}

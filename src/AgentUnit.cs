@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class AgentUnit : WorkerUnit
+{
+    public AgentModel model;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class CreatureLayer : MonoBehaviour
+{
+    public static CreatureLayer currentLayer;
+}

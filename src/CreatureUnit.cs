@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class CreatureUnit : MonoBehaviour
+{
+    public CreatureModel model;
+    public CreatureAnimScript animTarget;
+}

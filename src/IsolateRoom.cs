@@ -1,0 +1,168 @@
+/*
+ * The view of a containment room: the creature's room sprite and its overlay filters (state,
+ * special ability, escape), the damage flash, the work progress bar and work descriptions, the
+ * counter and overload displays. Init binds it to the creature's view and lets the creature's
+ * script dress the room. Clicking the room with TargetClick opens the work window of the
+ * creature (tool creatures get the tool window).
+ */
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Assets.Scripts.UI.Isolate;
+
+public class IsolateRoom : MonoBehaviour, IPointerClickHandler
+{
+    /// <summary>
+    /// Seconds the room stays dark after TurnOffRoomLight.
+    /// </summary>
+    public const float lightOffTime = 3f;
+
+    /// <summary>
+    /// Seconds the damage flash stays.
+    /// </summary>
+    public const float damageFlashTime = 0.5f;
+
+    public SpriteRenderer RoomSpriteRenderer;
+    public GameObject RoomLight;
+
+    public IsolateFilter StateFilter;
+    public IsolateFilter SkillFilter;
+    public IsolateFilter EscapeFilter;
+    public SpriteRenderer DamageFilter;
+
+    public ProgressBar ProgressBar;
+    public IsolateDescController descController;
+    public GameObject CurrentWorkRoot;
+    public GameObject CounterActiveControl;
+    public Text CumlativeCubeCount;
+    public GameObject overloadUI;
+
+    public Canvas ClickIsolateArea;
+    public Canvas ClickNameArea;
+    public PointerEventData.InputButton TargetClick = PointerEventData.InputButton.Left;
+
+    private CreatureUnit _unit;
+    private System.Collections.Generic.HashSet<int> _shownDesc = new System.Collections.Generic.HashSet<int>();
+
+    public CreatureModel model
+    {
+        get { return _unit == null ? null : _unit.model; }
+    }
+
+    public void Init(CreatureUnit unit)
+    {
+        _unit = unit;
+        if (descController != null)
+        {
+            descController.Init(this);
+        }
+        unit.model.script.RoomSpriteInit();
+    }
+
+    /// <summary>
+    /// A second filter drawn like origin (same place and parent), for a creature's own overlay.
+    /// </summary>
+    public IsolateFilter AddFilter(IsolateFilter origin)
+    {
+        IsolateFilter filter = Instantiate(origin);
+        filter.transform.SetParent(origin.transform.parent, false);
+        filter.transform.localPosition = origin.transform.localPosition;
+        filter.transform.localScale = origin.transform.localScale;
+        filter.Activated = false;
+        return filter;
+    }
+
+    public void TurnOffRoomLight()
+    {
+        if (RoomLight == null)
+        {
+            return;
+        }
+        RoomLight.SetActive(false);
+        CancelInvoke("TurnOnRoomLight");
+        Invoke("TurnOnRoomLight", lightOffTime);
+    }
+
+    public void TurnOnRoomLight()
+    {
+        if (RoomLight != null)
+        {
+            RoomLight.SetActive(true);
+        }
+    }
+
+    /// <summary>
+    /// Flashes the damage filter (whose sprite the caller chose for the damage type).
+    /// </summary>
+    public void OnDamageInvoked(DamageInfo damage)
+    {
+        if (DamageFilter == null)
+        {
+            return;
+        }
+        DamageFilter.gameObject.SetActive(true);
+        CancelInvoke("HideDamageFilter");
+        Invoke("HideDamageFilter", damageFlashTime);
+    }
+
+    private void HideDamageFilter()
+    {
+        DamageFilter.gameObject.SetActive(false);
+    }
+
+    /// <summary>
+    /// Clears the work descriptions shown in the room.
+    /// </summary>
+    public void StopWorkDesc()
+    {
+        if (descController != null)
+        {
+            descController.Teriminate();
+        }
+        _shownDesc.Clear();
+    }
+
+    /// <summary>
+    /// Shows a work description, unless the same text is already on display.
+    /// </summary>
+    public void DisplayWorkDesc(string text, int textId)
+    {
+        if (descController == null || _shownDesc.Contains(textId))
+        {
+            return;
+        }
+        _shownDesc.Add(textId);
+        descController.Display(text, textId);
+    }
+
+    public void OnDescriptionUnitEnded(int textId)
+    {
+        _shownDesc.Remove(textId);
+    }
+
+    public void OnPointerClick(PointerEventData eventData)
+    {
+        if (eventData.button != TargetClick || model == null)
+        {
+            return;
+        }
+        CommandType type = model.metaInfo.creatureWorkType == CreatureWorkType.KIT ? CommandType.KitCreature : CommandType.Management;
+        CommandWindow.CommandWindow.CreateWindow(type, model);
+    }
+
+    private void FixedUpdate()
+    {
+        if (model == null)
+        {
+            return;
+        }
+        if (CounterActiveControl != null)
+        {
+            CounterActiveControl.SetActive(model.script.HasRoomCounter() || model.script.GetQliphothCounterMax() > 0);
+        }
+        if (overloadUI != null)
+        {
+            overloadUI.SetActive(model.isOverloaded);
+        }
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class OfficerLayer : MonoBehaviour
+{
+    public static OfficerLayer currentLayer;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class OfficerUnit : WorkerUnit
+{
+    public OfficerModel model;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class RabbitUnit : WorkerUnit
+{
+    public RabbitModel model;
+}

@@ -17,7 +17,7 @@ public class AudioSlider : MonoBehaviour, IEnableMessage {
             case AudioSliderType.BGM:
                 slider.value = BgmManager.instance.currentBgmVolume;
                 break;
-            case AudioSliderType.GLOBALVOLUME:
+            case AudioSliderType.MASTER:
                 slider.value = BgmManager.instance.currentMasterVolume;
                 break;
         }

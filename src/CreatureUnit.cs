@@ -1,7 +1,209 @@
+/*
+ * The view of a creature. Init puts together what the prefab does not bring: the animated object
+ * (the prefab Unit/CreatureAnimator/<name>) with its animation script animTarget, and a canvas
+ * over the creature holding the area the camera senses, a debug text and the speech bubble. When
+ * the animated object carries no animation script, the one named after the creature's script
+ * (<script>Anim) is put on it, or the plain CreatureAnimScript. The object must be inactive while
+ * Init runs, so that the parts wake up together once it is switched on.
+ *
+ * Each frame the view stands where the creature stands and faces its way. Sounds are played by
+ * the keys of the creature's sound table.
+ */
 using UnityEngine;
+using UnityEngine.UI;
 
 public class CreatureUnit : MonoBehaviour
 {
+    public const string animPrefabSrc = "Unit/CreatureAnimator/";
+
     public CreatureModel model;
     public CreatureAnimScript animTarget;
+    public IsolateRoom room;
+
+    public Canvas currentCreatureCanvas;
+    public RectTransform cameraSensingArea;
+    public Text debugText;
+    public UnitSpeech speech;
+
+    public float zValue;
+
+    /// <summary>
+    /// animName: the animated object's prefab under animPrefabSrc and the animation script's
+    /// name less "Anim".
+    /// </summary>
+    public void Init(CreatureModel model, string animName)
+    {
+        this.model = model;
+        if (animTarget == null)
+        {
+            GameObject anim = Prefab.LoadPrefab(animPrefabSrc + animName) ?? new GameObject(animName);
+            anim.transform.SetParent(transform, false);
+            anim.transform.localPosition = Vector3.zero;
+            animTarget = AddAnimScript(anim, animName);
+        }
+        if (currentCreatureCanvas == null)
+        {
+            GameObject canvas = new GameObject("CreatureCanvas", typeof(RectTransform));
+            canvas.transform.SetParent(transform, false);
+            currentCreatureCanvas = canvas.AddComponent<Canvas>();
+            currentCreatureCanvas.renderMode = RenderMode.WorldSpace;
+            currentCreatureCanvas.worldCamera = Camera.main;
+        }
+        if (cameraSensingArea == null)
+        {
+            GameObject area = new GameObject("CameraSensingArea", typeof(RectTransform));
+            area.transform.SetParent(currentCreatureCanvas.transform, false);
+            cameraSensingArea = (RectTransform)area.transform;
+        }
+        if (debugText == null)
+        {
+            GameObject text = new GameObject("DebugText", typeof(RectTransform));
+            text.transform.SetParent(currentCreatureCanvas.transform, false);
+            debugText = text.AddComponent<Text>();
+        }
+        if (speech == null)
+        {
+            speech = UnitSpeech.Make(currentCreatureCanvas.transform, 3f);
+        }
+    }
+
+    private static CreatureAnimScript AddAnimScript(GameObject anim, string animName)
+    {
+        CreatureAnimScript script = anim.GetComponent<CreatureAnimScript>();
+        if (script == null)
+        {
+            System.Type type = System.Type.GetType(animName + "Anim");
+            if (type == null || !typeof(CreatureAnimScript).IsAssignableFrom(type))
+            {
+                type = typeof(CreatureAnimScript);
+            }
+            script = (CreatureAnimScript)anim.AddComponent(type);
+        }
+        if (script.animator == null)
+        {
+            script.animator = anim.GetComponent<Animator>() ?? anim.AddComponent<Animator>();
+        }
+        return script;
+    }
+
+    protected virtual void Update()
+    {
+        if (model == null)
+        {
+            return;
+        }
+        UpdateViewPosition();
+        UpdateDirection();
+    }
+
+    private void UpdateViewPosition()
+    {
+        MovableObjectNode node = model.GetMovableNode();
+        transform.localScale = new Vector3(node.currentScale, node.currentScale, transform.localScale.z);
+        Vector3 position = model.GetCurrentViewPosition();
+        position.z = zValue;
+        transform.localPosition = position;
+    }
+
+    /// <summary>
+    /// Facing right is a negative x scale of the animated object; only the sign is changed.
+    /// </summary>
+    private void UpdateDirection()
+    {
+        if (animTarget == null)
+        {
+            return;
+        }
+        Transform anim = animTarget.transform;
+        Vector3 scale = anim.localScale;
+        bool right = model.GetDirection() == UnitDirection.RIGHT;
+        if (right == scale.x > 0f)
+        {
+            scale.x = -scale.x;
+            anim.localScale = scale;
+        }
+    }
+
+    /// <summary>
+    /// Puts the view where the creature stands now, without waiting for the next frame.
+    /// </summary>
+    public void TempUpdateViewPos()
+    {
+        UpdateViewPosition();
+    }
+
+    public void ShowSpeech(string text, float time)
+    {
+        speech.Show(text, time);
+    }
+
+    private string GetSoundPath(string key)
+    {
+        string path;
+        if (model.metaInfo.soundTable.TryGetValue(key, out path))
+        {
+            return path;
+        }
+        Debug.LogWarning("[Creature] no sound " + key + " for " + model.metaInfo.name);
+        return null;
+    }
+
+    /// <summary>
+    /// Plays the sound of key once where the creature stands.
+    /// </summary>
+    public SoundEffectPlayer PlaySound(string key)
+    {
+        return PlaySound(key, 1f);
+    }
+
+    public SoundEffectPlayer PlaySound(string key, float volume)
+    {
+        string path = GetSoundPath(key);
+        return path == null ? null : SoundEffectPlayer.PlayOnce(path, transform.position, volume);
+    }
+
+    public SoundEffectPlayer PlaySound(string key, AudioRolloffMode mode)
+    {
+        SoundEffectPlayer player = PlaySound(key);
+        if (player != null)
+        {
+            player.src.rolloffMode = mode;
+        }
+        return player;
+    }
+
+    /// <summary>
+    /// Plays the sound of key on a loop, following the creature, until it is stopped.
+    /// </summary>
+    public SoundEffectPlayer PlaySoundLoop(string key)
+    {
+        return PlaySoundLoop(key, 1f);
+    }
+
+    public SoundEffectPlayer PlaySoundLoop(string key, float volume)
+    {
+        string path = GetSoundPath(key);
+        return path == null ? null : SoundEffectPlayer.Play(path, transform, volume);
+    }
+
+    /// <summary>
+    /// Plays the sound of key once, heard the same wherever the camera is.
+    /// </summary>
+    public SoundEffectPlayer PlaySoundMono(string key)
+    {
+        SoundEffectPlayer player = PlaySound(key);
+        if (player != null)
+        {
+            player.src.spatialBlend = 0f;
+        }
+        return player;
+    }
+
+    void OnDestroy()
+    {
+        if (room != null)
+        {
+            Destroy(room.gameObject);
+        }
+    }
 }

@@ -60,4 +60,16 @@ public class EquipmentTypeInfo
     {
         get { return grade; }
     }
+
+    /// <summary>
+    /// An armour's defence and a gift's stat bonus; null when the data gives none.
+    /// </summary>
+    public DefenseInfo defenseInfo;
+    public EGObonusInfo bonus;
+
+    /// <summary>
+    /// How a weapon's hits reach units besides its target; the levels an agent needs to wear it.
+    /// </summary>
+    public SplashInfo splashInfo = new SplashInfo();
+    public EgoRequire[] requires = new EgoRequire[0];
 }

@@ -3,8 +3,9 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The map's view layer in the Main scene. LoadLayerAsync makes one PassageObject for each passage
-/// of MapGraph, a few each frame, and nowLoading stays true until all are made.
+/// The map's view layer in the Main scene. LoadLayerAsync makes one PassageObject (for a hallway,
+/// a PassageWayObject) for each passage of MapGraph, a few each frame, and nowLoading stays true
+/// until all are made. GetSefiraObject makes a department's view when first asked.
 /// </summary>
 public class SefiraMapLayer : MonoBehaviour
 {
@@ -51,7 +52,8 @@ public class SefiraMapLayer : MonoBehaviour
             }
             GameObject obj = new GameObject("Passage " + model.GetId());
             obj.transform.SetParent(transform, false);
-            PassageObject passage = obj.AddComponent<PassageObject>();
+            // Hallways show the alarm frame of an escaped creature inside them.
+            PassageObject passage = model.GetPassageType() == PassageType.HORIZONTAL ? obj.AddComponent<PassageWayObject>() : obj.AddComponent<PassageObject>();
             passage.Init(model);
             passageObjects.Add(model, passage);
             if (++made % passagesPerFrame == 0)

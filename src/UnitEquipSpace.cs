@@ -24,4 +24,25 @@ public class UnitEquipSpace
         }
         return gifts != null && gifts.HasEquipment(id);
     }
+
+    /// <summary>
+    /// The gear worn, in the order its hooks are called: weapon, armour, then the gifts.
+    /// </summary>
+    public System.Collections.Generic.List<EquipmentModel> GetAll()
+    {
+        System.Collections.Generic.List<EquipmentModel> list = new System.Collections.Generic.List<EquipmentModel>();
+        if (weapon != null)
+        {
+            list.Add(weapon);
+        }
+        if (armor != null)
+        {
+            list.Add(armor);
+        }
+        if (gifts != null)
+        {
+            list.AddRange(gifts.gifts);
+        }
+        return list;
+    }
 }

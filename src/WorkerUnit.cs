@@ -1,5 +1,311 @@
+/*
+ * The view of a worker (AgentUnit, OfficerUnit). Build puts together what the prefab does not
+ * bring: the root (this object) holds the UnitAnimatorController and the shadow; animRoot, turned
+ * to the way the worker faces, holds the puppet (Animator, skeleton, AgentSpriteChanger,
+ * AnimatorEventHandler, WorkerSpriteSetter, WorkerAnimatorChanger); uiRoot holds the status
+ * effect icons and the speech bubble. The object must be inactive while Build runs, so that the
+ * parts wake up together once it is switched on.
+ *
+ * Each frame the view stands where the model stands (unless blockMoving: a creature holds the
+ * body) and faces its way (unless blockRotation), and follows what the model keeps for it: the
+ * walk, panicAnim, animatorName, and once it is dead, its death (the special dead scene, or the
+ * dead motion of its DeadType).
+ */
+using Spine.Unity;
 using UnityEngine;
+using WorkerSprite;
 
 public class WorkerUnit : MonoBehaviour
 {
+    /// <summary>
+    /// The z a view takes on a door edge, behind everything.
+    /// </summary>
+    private const float hiddenZ = 100000f;
+    private const float recoilTime = 0.2f;
+    private const float recoilDistance = 0.05f;
+
+    public WorkerModel workerModel;
+
+    public Transform animRoot;
+    public UnitAnimatorController animController;
+    public WorkerAnimatorChanger animChanger;
+    public AnimatorEventHandler animEventHandler;
+    public WorkerSpriteSetter spriteSetter;
+
+    public GameObject uiRoot;
+    public BufStateUI bufUI;
+    public UnitSpeech showSpeech;
+    public SpriteRenderer shadow;
+    public BoxCollider2D clickArea;
+
+    public bool blockMoving;
+    public bool blockRotation;
+    public float zValue;
+
+    private string _shownAnimator = string.Empty;
+    private bool _shownPanic;
+    private bool _deadShown;
+    private float _recoilRemain;
+    private int _recoilLevel = 1;
+
+    /// <summary>
+    /// Binds the view to model and makes the parts it lacks; animatorName names the worker's own
+    /// animator (under WorkerAnimatorChanger.animatorSrc).
+    /// </summary>
+    protected void Build(WorkerModel model, string animatorName)
+    {
+        workerModel = model;
+        if (animRoot == null)
+        {
+            animRoot = MakeChild("AnimRoot", transform).transform;
+        }
+        if (animChanger == null)
+        {
+            GameObject puppet = MakeChild("Puppet", animRoot);
+            Animator animator = puppet.AddComponent<Animator>();
+            animator.runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>(WorkerAnimatorChanger.animatorSrc + animatorName);
+            puppet.AddComponent<SkeletonAnimator>();
+            WorkerSpine.AgentSpriteChanger spriteChanger = puppet.AddComponent<WorkerSpine.AgentSpriteChanger>();
+            animEventHandler = puppet.AddComponent<AnimatorEventHandler>();
+            spriteSetter = puppet.AddComponent<WorkerSpriteSetter>();
+            spriteSetter.spriteChanger = spriteChanger;
+            animChanger = puppet.AddComponent<WorkerAnimatorChanger>();
+            animChanger.animator = animator;
+            animChanger.setter = spriteSetter;
+        }
+        if (animController == null)
+        {
+            animController = gameObject.AddComponent<UnitAnimatorController>();
+            animController.anim = animChanger.GetComponent<Animator>();
+        }
+        if (shadow == null)
+        {
+            shadow = MakeChild("Shadow", transform).AddComponent<SpriteRenderer>();
+        }
+        if (clickArea == null)
+        {
+            clickArea = gameObject.AddComponent<BoxCollider2D>();
+        }
+        if (uiRoot == null)
+        {
+            uiRoot = MakeChild("UI", transform);
+        }
+        if (bufUI == null)
+        {
+            GameObject buf = new GameObject("BufUI", typeof(RectTransform));
+            buf.transform.SetParent(uiRoot.transform, false);
+            bufUI = buf.AddComponent<BufStateUI>();
+            bufUI.parent = (RectTransform)buf.transform;
+        }
+        if (showSpeech == null)
+        {
+            showSpeech = UnitSpeech.Make(uiRoot.transform, 3f);
+        }
+        model.workerAnimator = animChanger.GetComponent<Animator>();
+        spriteSetter.Init(model);
+        spriteSetter.UpdateBasicSpriteSet();
+        spriteSetter.Reskin();
+    }
+
+    protected static GameObject MakeChild(string name, Transform parent)
+    {
+        GameObject obj = new GameObject(name);
+        obj.transform.SetParent(parent, false);
+        return obj;
+    }
+
+    protected virtual void Update()
+    {
+        if (workerModel == null)
+        {
+            return;
+        }
+        if (!blockMoving)
+        {
+            UpdateViewPosition();
+        }
+        if (!blockRotation)
+        {
+            UpdateDirection();
+        }
+        UpdateAnimator();
+        UpdateRecoil();
+    }
+
+    private void UpdateViewPosition()
+    {
+        MovableObjectNode node = workerModel.GetMovableNode();
+        transform.localScale = new Vector3(node.currentScale, node.currentScale, transform.localScale.z);
+        Vector3 position = workerModel.GetCurrentViewPosition();
+        MapEdge edge = node.GetCurrentEdge();
+        position.z = edge != null && edge.type == "door" ? hiddenZ : zValue;
+        transform.localPosition = position;
+    }
+
+    /// <summary>
+    /// Facing right is a negative x scale of animRoot; only the sign is changed.
+    /// </summary>
+    private void UpdateDirection()
+    {
+        Vector3 scale = animRoot.localScale;
+        bool right = workerModel.GetMovableNode().GetDirection() == UnitDirection.RIGHT;
+        if (right == scale.x > 0f)
+        {
+            scale.x = -scale.x;
+            animRoot.localScale = scale;
+        }
+    }
+
+    private void UpdateAnimator()
+    {
+        if (workerModel.IsDead())
+        {
+            if (!_deadShown)
+            {
+                ShowDeath();
+            }
+            return;
+        }
+        animController.SetMove(workerModel.GetMovableNode().IsMoving());
+        if (workerModel.panicAnim != _shownPanic)
+        {
+            SetPanic(workerModel.panicAnim);
+        }
+        if (workerModel.animatorName != _shownAnimator)
+        {
+            _shownAnimator = workerModel.animatorName;
+            animChanger.ChangeAnimator(_shownAnimator, false);
+        }
+    }
+
+    private void ShowDeath()
+    {
+        _deadShown = true;
+        if (workerModel.specialDeadScene)
+        {
+            if (_shownAnimator != workerModel.specialDeadSceneName)
+            {
+                _shownAnimator = workerModel.specialDeadSceneName;
+                animChanger.ChangeAnimator(_shownAnimator, false);
+            }
+            if (!workerModel.specialDeadSceneMotion)
+            {
+                animChanger.animator.speed = 0f;
+            }
+        }
+        else
+        {
+            animController.SetDeadType(workerModel.DeadType);
+            animController.OnDie();
+        }
+        DisableUI();
+    }
+
+    private void UpdateRecoil()
+    {
+        if (_recoilRemain <= 0f)
+        {
+            return;
+        }
+        _recoilRemain -= Time.deltaTime;
+        Vector3 offset = Vector3.zero;
+        if (_recoilRemain > 0f)
+        {
+            offset = Random.insideUnitCircle * recoilDistance * _recoilLevel;
+        }
+        animChanger.transform.localPosition = offset;
+    }
+
+    /// <summary>
+    /// Shakes the worker's body for a moment; level makes the shake wider.
+    /// </summary>
+    public void CharRecoilInput(int level = 1)
+    {
+        _recoilLevel = Mathf.Max(1, level);
+        _recoilRemain = recoilTime;
+    }
+
+    public virtual void SetPanic(bool panic)
+    {
+        _shownPanic = panic;
+        animController.SetPanic(panic);
+    }
+
+    /// <summary>
+    /// The death the worker will show: kept on the model too, which the view follows when it dies.
+    /// </summary>
+    public void SetDeadType(DeadType type)
+    {
+        workerModel.SetDeadType(type);
+        animController.SetDeadType(type);
+    }
+
+    public BufStateUI.BufData AddUnitBuf(UnitBuf buf, Sprite sprite)
+    {
+        return bufUI.AddBuf(buf, sprite);
+    }
+
+    public BufStateUI.BufData AddUnitBuf(UnitBuf buf, BufRenderer renderer, bool shouldCopy = false)
+    {
+        return bufUI.AddBuf(buf, renderer, shouldCopy);
+    }
+
+    public void RemoveUnitBuf(UnitBuf buf)
+    {
+        bufUI.RemoveBuf(buf.type);
+    }
+
+    /// <summary>
+    /// Makes the effect prefab src and hangs it on parent.
+    /// </summary>
+    public GameObject MakeEffectAttach(string src, Transform parent)
+    {
+        GameObject effect = Prefab.LoadPrefab(src);
+        if (effect != null)
+        {
+            effect.transform.SetParent(parent, false);
+            effect.transform.localPosition = Vector3.zero;
+        }
+        return effect;
+    }
+
+    public virtual void DisableUI()
+    {
+        uiRoot.SetActive(false);
+    }
+
+    /// <summary>
+    /// Hangs a UI object on the worker, outside uiRoot, so it shows even when DisableUI hid the rest.
+    /// </summary>
+    public void AttachUI(GameObject ui)
+    {
+        ui.transform.SetParent(transform, false);
+    }
+
+    public void SetClickArea(bool enabled)
+    {
+        clickArea.enabled = enabled;
+    }
+
+    public Transform GetHairTransform()
+    {
+        return spriteSetter.FrontHairRenderer.transform;
+    }
+
+    public void DisableShadow()
+    {
+        if (shadow != null)
+        {
+            shadow.enabled = false;
+        }
+    }
+
+    public void RemoveShadow()
+    {
+        if (shadow != null)
+        {
+            Destroy(shadow.gameObject);
+            shadow = null;
+        }
+    }
 }

@@ -20,10 +20,10 @@ namespace Player
         {
             ["Intro"] = new[] { "GlobalGameManager", "GlobalAudioManager", "StartSceneRoot", "IntroPlayer" },
             ["PAXIntro"] = new[] { "IntroPlayer" },
-            ["NewTitleScene"] = new[] { "TitleCameraAnim" },
-            ["AlterTitleScene"] = new[] { "TitleCameraAnim" },
+            ["NewTitleScene"] = new[] { "Camera,TitleCameraAnim" },
+            ["AlterTitleScene"] = new[] { "Camera,TitleCameraAnim" },
             ["StoryV2"] = new[] { "StoryUI" },
-            ["Main"] = new[] { "GameManager", "SefiraMapLayer", "LoadingMap" },
+            ["Main"] = new[] { "Camera,CameraMover", "GameManager", "SefiraMapLayer", "UIEffectManager", "EffectLayer", "ExplodeGutManager", "BackgroundLayer", "LoadingMap" },
             ["Credit"] = new[] { "CreditSceneController" },
         };
 
@@ -40,23 +40,28 @@ namespace Player
         public static bool Build(string scene)
         {
             if (!Roots.TryGetValue(scene, out var roots)) return false;
-            foreach (var typeName in roots)
+            foreach (var root in roots)
             {
-                Type t = Game.GetType(typeName);
-                if (t == null) { Debug.LogWarning("[Scene] root component " + typeName + " is not in the build"); continue; }
-                CreateRoot(t);
+                // "A,B" is one object carrying both components (e.g. the camera and its mover).
+                var types = root.Split(',').Select(n => Game.GetType(n) ?? typeof(Camera).Assembly.GetType("UnityEngine." + n)).ToArray();
+                if (types.Any(t => t == null)) { Debug.LogWarning("[Scene] root component " + root + " is not in the build"); continue; }
+                CreateRoot(types);
             }
             return true;
         }
 
-        /// <summary>Makes a root object carrying one component, wired as a scene would hold it.</summary>
-        public static Component CreateRoot(Type type)
+        /// <summary>Makes a root object carrying the components, wired as a scene would hold them.</summary>
+        public static Component CreateRoot(params Type[] types)
         {
-            var go = new GameObject(type.Name);
+            var go = new GameObject(types[types.Length - 1].Name);
             go.SetActive(false);
-            var c = go.AddComponent(type);
-            Wire(c, 0);
-            if (type.Name == "TitleCameraAnim" || type.GetField("camera") != null) go.tag = "MainCamera";
+            if (types.Contains(typeof(Camera))) go.tag = "MainCamera";
+            Component c = null;
+            foreach (var type in types)
+            {
+                c = go.AddComponent(type);
+                Wire(c, 0);
+            }
             go.SetActive(true);
             return c;
         }

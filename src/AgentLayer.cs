@@ -1,9 +1,10 @@
 /*
  * Holds the views of the agents (AgentUnit), one for each agent of AgentManager. When the day is
  * set up (OnInitGameManager) and when it starts (OnStageStart) it makes the views the agents lack
- * and drops those of agents that are gone; when the day is released the views go. Each view is
- * made from the prefab Unit/AgentUnit, linked both ways with its agent, and given a slightly lower
- * z so that overlapping agents stack in a stable order. The last layer woken is currentLayer.
+ * and drops those of agents that are gone; an agent's view goes with it (RemoveAgent), and all go
+ * when the day is released or the agents are cleared (ClearAgent). Each view is made from the
+ * prefab Unit/AgentUnit, linked both ways with its agent, and given a slightly lower z so that
+ * overlapping agents stack in a stable order. The last layer woken is currentLayer.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -39,6 +40,8 @@ public class AgentLayer : MonoBehaviour, IObserver
         Notice.instance.Observe(NoticeName.OnInitGameManager, this);
         Notice.instance.Observe(NoticeName.OnStageStart, this);
         Notice.instance.Observe(NoticeName.OnReleaseGameManager, this);
+        Notice.instance.Observe(NoticeName.RemoveAgent, this);
+        Notice.instance.Observe(NoticeName.ClearAgent, this);
     }
 
     void OnDisable()
@@ -46,6 +49,8 @@ public class AgentLayer : MonoBehaviour, IObserver
         Notice.instance.Remove(NoticeName.OnInitGameManager, this);
         Notice.instance.Remove(NoticeName.OnStageStart, this);
         Notice.instance.Remove(NoticeName.OnReleaseGameManager, this);
+        Notice.instance.Remove(NoticeName.RemoveAgent, this);
+        Notice.instance.Remove(NoticeName.ClearAgent, this);
     }
 
     public AgentUnit AddAgent(AgentModel agent)
@@ -126,7 +131,14 @@ public class AgentLayer : MonoBehaviour, IObserver
         {
             UpdateUnits();
         }
-        else if (notice == NoticeName.OnReleaseGameManager)
+        else if (notice == NoticeName.RemoveAgent)
+        {
+            foreach (object obj in param)
+            {
+                RemoveAgent((AgentModel)obj);
+            }
+        }
+        else if (notice == NoticeName.OnReleaseGameManager || notice == NoticeName.ClearAgent)
         {
             Clear();
         }

@@ -236,7 +236,7 @@ public class AgentModel : WorkerModel
     {
         get
         {
-            DefenseInfo result = _equipment.armor != null && _equipment.armor.metaInfo.defenseInfo != null ? _equipment.armor.metaInfo.defenseInfo.Copy() : base.defense.Copy();
+            DefenseInfo result = _equipment.armor != null ? _equipment.armor.script.GetDefense(this) : base.defense.Copy();
             result.R *= additionalDef.R;
             result.W *= additionalDef.W;
             result.B *= additionalDef.B;
@@ -340,11 +340,15 @@ public class AgentModel : WorkerModel
 
     public void SetArmor(ArmorModel armor)
     {
-        if (armor != null)
+        if (_equipment.armor != null)
         {
-            armor.owner = this;
+            _equipment.armor.OnRelease();
         }
         _equipment.armor = armor;
+        if (armor != null)
+        {
+            armor.OnEquip(this);
+        }
     }
 
     public void AttachEGOgift(EGOgiftModel gift)
@@ -358,7 +362,10 @@ public class AgentModel : WorkerModel
             _equipment.gifts = new UnitEGOgiftSpace();
         }
         gift.owner = this;
-        _equipment.gifts.AttachGift(gift);
+        if (!_equipment.gifts.AttachGift(gift))
+        {
+            gift.owner = null;
+        }
     }
 
     public void AddSpecialSkill(long skillId)
@@ -663,7 +670,7 @@ public class AgentModel : WorkerModel
 
     /// <summary>
     /// The start of a day: a deployed, living agent stands in its department with a full body and
-    /// mind.
+    /// mind, and its gear hears the start.
     /// </summary>
     public void OnStageStart()
     {
@@ -672,6 +679,10 @@ public class AgentModel : WorkerModel
         _state = AgentAIState.IDLE;
         activated = !IsDead() && GetCurrentSefira() != null;
         movableNode.SetActive(activated);
+        foreach (EquipmentModel equipment in _equipment.GetAll())
+        {
+            equipment.script.OnStageStart();
+        }
     }
 
     /// <summary>

@@ -4,7 +4,7 @@ using UnityEngine.EventSystems;
 
 /// <summary>
 /// Points at the first creature's head and room, and completes when the command window opens as
-/// Management1.
+/// Suppress.
 /// </summary>
 public class ClickEscapedCreatureTutorial : Tutorial
 {
@@ -44,7 +44,7 @@ public class ClickEscapedCreatureTutorial : Tutorial
 		if (this.creature != null)
 		{
 			CommandWindow.CommandWindow currentWindow = CommandWindow.CommandWindow.CurrentWindow;
-			if (currentWindow != null && currentWindow.IsEnabled && currentWindow.CurrentWindowType == CommandType.Management1)
+			if (currentWindow != null && currentWindow.IsEnabled && currentWindow.CurrentWindowType == CommandType.Suppress)
 			{
 				this.CompleteTutorial();
 			}

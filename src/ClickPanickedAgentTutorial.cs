@@ -40,8 +40,8 @@ public class ClickPanickedAgentTutorial : Tutorial
 	{
 		base.CheckIfHappening();
 		CommandWindow.CommandWindow currentWindow = CommandWindow.CommandWindow.CurrentWindow;
-		// Completes when the command window opens as Management1, whichever agent was clicked.
-		if (currentWindow != null && currentWindow.IsEnabled && currentWindow.CurrentWindowType == CommandType.Management1)
+		// Completes when the command window opens as Suppress, whichever agent was clicked.
+		if (currentWindow != null && currentWindow.IsEnabled && currentWindow.CurrentWindowType == CommandType.Suppress)
 		{
 			this.CompleteTutorial();
 		}

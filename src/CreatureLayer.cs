@@ -132,8 +132,8 @@ public class CreatureLayer : MonoBehaviour, IObserver
     }
 
     /// <summary>
-    /// Makes the views the creatures of CreatureManager lack and drops those of creatures no
-    /// longer there, children with their makers.
+    /// Makes the views the creatures of CreatureManager and their living children lack, and drops
+    /// those of creatures no longer there, children with their makers.
     /// </summary>
     public void UpdateUnits()
     {
@@ -151,6 +151,14 @@ public class CreatureLayer : MonoBehaviour, IObserver
             if (GetCreature(creature.instanceId) == null)
             {
                 AddCreature(creature);
+            }
+            foreach (ChildCreatureModel child in creature.GetAliveChilds())
+            {
+                if (GetCreature(child.instanceId) == null)
+                {
+                    // Made before the layer was there: its maker has placed it long ago.
+                    AddChildCreature(child).init = true;
+                }
             }
         }
     }

@@ -56,7 +56,7 @@ public class FreischutzWeapon : EquipmentScriptBase
 			FreischutzWeaponBullet component = gameObject.GetComponent<FreischutzWeaponBullet>();
 			// Facing left sets dir to -1 and aims at the east bound from GetVerticalRange;
 			// otherwise dir is 1 and the aim is the west bound.
-			if (actor.GetMovableNode().GetDirection() == Direction.LEFT)
+			if (actor.GetMovableNode().GetDirection() == UnitDirection.LEFT)
 			{
 				num2 = -1f;
 				component.dir = num2;

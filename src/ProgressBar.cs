@@ -23,6 +23,23 @@ public class ProgressBar : MonoBehaviour
     public Sprite unitSprite;
     public GridLayoutGroup gridParent;
     public RectTransform failureBar;
+    /// <summary>
+    /// The bar's visible frame, which the tutorial arrow points at.
+    /// </summary>
+    public GameObject ActiveContorl;
+
+    /// <summary>
+    /// The success units now shown, oldest first; failure units are the ones under failureBar.
+    /// </summary>
+    public List<GameObject> SuccessObject
+    {
+        get { return list.FindAll(o => o.transform.parent != failureBar); }
+    }
+
+    public List<GameObject> FailObject
+    {
+        get { return list.FindAll(o => o.transform.parent == failureBar); }
+    }
     public float delayForDisable;
     /// <summary>
     /// Flags gathered since the last added unit, emptied whenever a unit is added.

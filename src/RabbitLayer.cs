@@ -97,13 +97,13 @@ public class RabbitLayer : MonoBehaviour, IObserver
                 AddRabbit((RabbitModel)obj);
             }
         }
-        else if(notice == NoticeName.RemoveAgent)
+        else if(notice == NoticeName.RemoveRabbit)
         {
             foreach (System.Object obj in param)
             {
                 RemoveAgent((RabbitModel)obj);
             }
-        }else if(notice == NoticeName.ClearAgent)
+        }else if(notice == NoticeName.ClearRabbit)
         {
             Clear();
         }

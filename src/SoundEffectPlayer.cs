@@ -30,6 +30,19 @@ public class SoundEffectPlayer : MonoBehaviour
         return player;
     }
 
+    /// <summary>
+    /// Plays at a position with the given fall-off of the volume over distance.
+    /// </summary>
+    public static SoundEffectPlayer PlayOnce(string src, Vector3 position, AudioRolloffMode rolloffMode)
+    {
+        SoundEffectPlayer player = PlayOnce(src, position, 1f);
+        if (player != null)
+        {
+            player.src.rolloffMode = rolloffMode;
+        }
+        return player;
+    }
+
     public static SoundEffectPlayer Play(string src, Transform parent)
     {
         return Play(src, parent, 1f);

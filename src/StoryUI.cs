@@ -497,7 +497,7 @@ public class StoryUI : MonoBehaviour {
     private int GetConstantValue(StoryScriptValue v) {
         // A VARIABLE reads the current story variable by id. Anything else is treated as a literal
         // and uses v.value.
-        if (v.valueType == StoryScriptValueType.VARIABLE) {
+        if (v.valueType == StoryScriptValue.ValueType.VARIABLE) {
             return StoryVariablesModel.instance.GetVariable(v.id);
         }
         return v.value;

@@ -106,10 +106,14 @@ public class UnitModel
     }
 
     /// <summary>
-    /// The end of the day: each buf hears OnStageRelease and all are dropped.
+    /// The end of the day: the gear and each buf hear OnStageRelease, and the bufs are dropped.
     /// </summary>
     public virtual void OnStageRelease()
     {
+        foreach (EquipmentModel equipment in _equipment.GetAll())
+        {
+            equipment.script.OnStageRelease();
+        }
         foreach (UnitBuf buf in new List<UnitBuf>(_bufList))
         {
             buf.OnStageRelease();
@@ -196,12 +200,24 @@ public class UnitModel
         {
             return;
         }
+        info = info.Copy();
+        foreach (EquipmentModel equipment in _equipment.GetAll())
+        {
+            if (!equipment.script.OnTakeDamage(attacker, ref info) || info == null)
+            {
+                return;
+            }
+        }
         float amount = info.GetDamage() * GetBufDamageMultiplier(attacker, info) * defense.GetMultiplier(info.type);
         if (attacker != null)
         {
             amount *= GetDmgMultiplierByEgoLevel(attacker.GetAttackLevel(), GetDefenseLevel());
         }
         ApplyDamage(info.type, amount);
+        foreach (EquipmentModel equipment in _equipment.GetAll())
+        {
+            equipment.script.OnTakeDamage_After(amount, info.type);
+        }
     }
 
     /// <summary>
@@ -304,8 +320,8 @@ public class UnitModel
     }
 
     /// <summary>
-    /// Strikes target once with the weapon's damage (or the bare damage), faces it, and waits the
-    /// attack delay before the next strike.
+    /// Faces target and strikes it once, through the weapon and its script when the unit carries
+    /// one (else with the bare damage), then waits the attack delay before the next strike.
     /// </summary>
     public virtual void Attack(UnitModel target)
     {
@@ -317,9 +333,15 @@ public class UnitModel
         {
             movableNode.SetDirection(target.GetCurrentViewPosition().x < GetCurrentViewPosition().x ? UnitDirection.LEFT : UnitDirection.RIGHT);
         }
-        DamageInfo info = GetAttackDamage();
         target.UnderAttack(this);
-        target.TakeDamage(this, info);
+        if (_equipment.weapon != null)
+        {
+            _equipment.weapon.Attack(this, target, GetEGObonus().damage);
+        }
+        else
+        {
+            target.TakeDamage(this, GetAttackDamage());
+        }
         SetAttackDelay();
     }
 
@@ -335,6 +357,10 @@ public class UnitModel
     public virtual void CancelWeapon()
     {
         remainAttackDelay = 0f;
+        foreach (EquipmentModel equipment in _equipment.GetAll())
+        {
+            equipment.script.OnCancelWeapon(this);
+        }
     }
 
     /// <summary>
@@ -356,11 +382,39 @@ public class UnitModel
 
     public void SetWeapon(WeaponModel weapon)
     {
-        if (weapon != null)
+        if (_equipment.weapon != null)
         {
-            weapon.owner = this;
+            _equipment.weapon.OnRelease();
         }
         _equipment.weapon = weapon;
+        if (weapon != null)
+        {
+            weapon.OnEquip(this);
+        }
+    }
+
+    /// <summary>
+    /// The sum of the stats the worn gear adds.
+    /// </summary>
+    public EGObonusInfo GetEGObonus()
+    {
+        EGObonusInfo result = new EGObonusInfo();
+        foreach (EquipmentModel equipment in _equipment.GetAll())
+        {
+            result = result + equipment.script.GetBonus(this);
+        }
+        return result;
+    }
+
+    /// <summary>
+    /// Each fixed step of the worn gear.
+    /// </summary>
+    protected void UpdateEquipment()
+    {
+        foreach (EquipmentModel equipment in _equipment.GetAll())
+        {
+            equipment.OnFixedUpdate();
+        }
     }
 
     public virtual bool HasEquipment(int id)

@@ -90,23 +90,23 @@ public class WorkerModel : UnitModel
 
     public override int maxHp
     {
-        get { return baseMaxHp + GetStatBufList(b => b.maxHp); }
+        get { return baseMaxHp + GetStatBufList(b => b.maxHp) + GetEGObonus().hp; }
     }
 
     public override int maxMental
     {
-        get { return baseMaxMental + GetStatBufList(b => b.maxMental); }
+        get { return baseMaxMental + GetStatBufList(b => b.maxMental) + GetEGObonus().mental; }
     }
 
     /// <summary>
-    /// The walking speed: the base speed, the worker's multiplier, the stat bufs and the panic
-    /// action's factor.
+    /// The walking speed: the base speed, the worker's multiplier, the stat bufs, the gear's bonus
+    /// (percent) and the panic action's factor.
     /// </summary>
     public override float movement
     {
         get
         {
-            float result = (baseMovement + GetStatBufFloat(b => b.movementSpeed)) * movementMul;
+            float result = (baseMovement + GetStatBufFloat(b => b.movementSpeed)) * movementMul * (1f + GetEGObonus().movement / 100f);
             if (_panicAction != null)
             {
                 result *= _panicAction.GetMovementMultiplier();
@@ -689,16 +689,20 @@ public class WorkerModel : UnitModel
     }
 
     /// <summary>
-    /// Takes out the weapon for a fight: the attack delay starts empty.
+    /// Takes out the weapon for a fight: the attack delay starts empty and the gear hears it.
     /// </summary>
     public void PrepareWeapon()
     {
         remainAttackDelay = 0f;
+        foreach (EquipmentModel equipment in _equipment.GetAll())
+        {
+            equipment.script.OnPrepareWeapon(this);
+        }
     }
 
     public override void SetAttackDelay()
     {
-        float speed = 1f + GetStatBufList(b => (int)b.attackSpeed) / 100f;
+        float speed = 1f + (GetStatBufList(b => (int)b.attackSpeed) + GetEGObonus().attackSpeed) / 100f;
         if (_panicAction != null)
         {
             speed *= _panicAction.GetAttackSpeedMultiplier();
@@ -882,6 +886,7 @@ public class WorkerModel : UnitModel
             return;
         }
         UpdateBufState();
+        UpdateEquipment();
         if (returnPanic)
         {
             _returnPanicTime -= Time.deltaTime;

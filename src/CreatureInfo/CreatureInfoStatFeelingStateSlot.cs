@@ -2,7 +2,6 @@
  * Fills one creature mood row with a localized label, its range text and an icon, colouring the
  * icon, range and label with the colour looked up for that mood.
  */
-using CreatureLayer;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,14 +1,15 @@
 /*
  * The deployment window shown before the day's management: the spare agents on one side
  * (agentList), the department panels on the other (sefiraList). Agents are dragged into a
- * department panel to deploy them; the start button begins the day. The window also holds the
+ * department panel to deploy them; the start button begins the day. The window fills itself when
+ * the GameManager has set up the day (OnInitGameManager). The window also holds the
  * shared colours of the deployment screens, the grade sprites of agents and the colours of the
  * creature risk levels.
  */
 using System.Collections.Generic;
 using UnityEngine;
 
-public class DeployUI : MonoBehaviour
+public class DeployUI : MonoBehaviour, IObserver
 {
     private static DeployUI _instance;
 
@@ -20,6 +21,7 @@ public class DeployUI : MonoBehaviour
     public Canvas canvas;
     public DeployAgentList agentList;
     public DeploySefiraList sefiraList;
+    public ResearchWindow researchWindow;
 
     public Color UIDefaultBlack = Color.black;
     public Color UIDefaultFill = Color.white;
@@ -67,13 +69,25 @@ public class DeployUI : MonoBehaviour
     void Awake()
     {
         _instance = this;
+        GameManager.deployByWindow = true;
+        Notice.instance.Observe(NoticeName.OnInitGameManager, this);
     }
 
     void OnDestroy()
     {
+        Notice.instance.Remove(NoticeName.OnInitGameManager, this);
         if (_instance == this)
         {
             _instance = null;
+            GameManager.deployByWindow = false;
+        }
+    }
+
+    public void OnNotice(string notice, params object[] param)
+    {
+        if (notice == NoticeName.OnInitGameManager)
+        {
+            Init();
         }
     }
 

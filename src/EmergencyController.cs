@@ -2,8 +2,7 @@
  * The facility's emergency score (PlayerModel.emergencyController). An escape adds the score of
  * the creature's risk level, and so do events through AddScore; the level rises as the score
  * passes each threshold and falls again as the score drains away while nothing is escaped. Each
- * change of level is sent as OnEmergencyLevelChanged with the new level, and a rise shows the
- * emergency alert.
+ * change of level is sent as OnEmergencyLevelChanged with the new level.
  */
 using UnityEngine;
 
@@ -94,13 +93,8 @@ public class EmergencyController : IObserver
         {
             return;
         }
-        bool rising = level > currentLevel;
         currentLevel = level;
         Notice.instance.Send(NoticeName.OnEmergencyLevelChanged, level);
-        if (rising && GameStatusUI.GameStatusUI.Window != null)
-        {
-            GameStatusUI.GameStatusUI.Window.EmergencyActivate((int)level);
-        }
     }
 
     public void OnNotice(string notice, params object[] param)

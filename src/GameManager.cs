@@ -27,6 +27,13 @@ public class GameManager : MonoBehaviour
     /// </summary>
     private const int startingAgentCount = 5;
 
+    /// <summary>
+    /// Set while a deployment window is in the scene: the player deploys the agents there and the
+    /// window starts the day; else both happen on their own.
+    /// </summary>
+    public static bool deployByWindow = false;
+
+    private GameSceneController _sceneController;
     private PAUSECALL _pauseCaller = PAUSECALL.NONE;
     private float _timeScaleBeforePause = 1f;
 
@@ -63,7 +70,7 @@ public class GameManager : MonoBehaviour
         {
             _loadingEnded = true;
             Notice.instance.Send(NoticeName.OnLoadingEnd);
-            if (DeployUI.instance == null)
+            if (!deployByWindow)
             {
                 StartGame();
             }
@@ -92,7 +99,6 @@ public class GameManager : MonoBehaviour
         {
             creature.OnFixedUpdate();
         }
-        RabbitManager.instance.OnFixedUpdate();
         PlayerModel.emergencyController.OnFixedUpdate(IsAnyCreatureEscaped());
         Notice.instance.Send(NoticeName.FixedUpdate);
         CheckStageState();
@@ -157,14 +163,13 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The deployment window, when there is one, lets the player deploy the agents without a
-    /// department; with none they are deployed to the opened departments in turn.
+    /// With no deployment window, the agents without a department are deployed to the opened
+    /// departments in turn.
     /// </summary>
     private void DeployAgents()
     {
-        if (DeployUI.instance != null)
+        if (deployByWindow)
         {
-            DeployUI.instance.Init();
             return;
         }
         Sefira[] opened = PlayerModel.instance.GetOpenedAreaList();
@@ -206,10 +211,10 @@ public class GameManager : MonoBehaviour
         }
         _manageStarted = true;
         state = GameState.PLAYING;
+        _sceneController = FindObjectOfType<GameSceneController>();
 
         GlobalHistory.instance.OnStageStart();
         PlayerModel.emergencyController.OnStageStart();
-        RabbitManager.instance.OnStageStart();
         CreatureManager.instance.OnStageStart();
         AgentManager.instance.OnStageStart();
         Notice.instance.Send(NoticeName.OnStageStart);
@@ -222,7 +227,7 @@ public class GameManager : MonoBehaviour
     /// </summary>
     private void CheckStageState()
     {
-        GameSceneController scene = GetSceneController();
+        GameSceneController scene = _sceneController;
         if (!_energyFilled && EnergyModel.instance.GetEnergy() >= StageTypeInfo.instnace.GetEnergyNeed(PlayerModel.instance.GetDay()))
         {
             _energyFilled = true;
@@ -245,12 +250,6 @@ public class GameManager : MonoBehaviour
                 scene.IsAgentAlldead = allDead;
             }
         }
-    }
-
-    private GameSceneController GetSceneController()
-    {
-        GameStatusUI.GameStatusUI window = GameStatusUI.GameStatusUI.Window;
-        return window == null ? null : window.sceneController;
     }
 
     public bool IsAnyCreatureEscaped()
@@ -356,7 +355,6 @@ public class GameManager : MonoBehaviour
         state = GameState.STOP;
         _pauseCaller = PAUSECALL.NONE;
         Time.timeScale = 1f;
-        RabbitManager.instance.OnStageRelease();
         CreatureManager.instance.OnStageRelease();
         AgentManager.instance.OnStageRelease();
         Notice.instance.Send(NoticeName.OnReleaseGameManager);

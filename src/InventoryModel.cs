@@ -51,4 +51,12 @@ public class InventoryModel
         Notice.instance.Send(NoticeName.MakeEquipment, equipment);
         return equipment;
     }
+
+    /// <summary>
+    /// Every piece of gear in the stock, worn or not.
+    /// </summary>
+    public List<EquipmentModel> GetAllEquipmentList()
+    {
+        return new List<EquipmentModel>(equipList);
+    }
 }

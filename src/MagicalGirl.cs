@@ -873,7 +873,7 @@ public class MagicalGirl : CreatureBase, IObserver
 
     /// <summary>
     /// The hero leaves her cell only once per overload level. She needs a full counter, must not be
-    /// working, the emergency must be at level TWO or higher, and there must be at least one
+    /// working, the emergency must be at LEVEL2 or higher, and there must be at least one
     /// escaped creature.
     /// </summary>
     void CheckOutside()

@@ -17,7 +17,10 @@ public class PlaySpeedSettingBlockedUI : MonoBehaviour
 
     protected virtual void Awake()
     {
-        PlaySpeedSettingUI.instance.AddBlockedUI(this);
+        if (PlaySpeedSettingUI.instance != null)
+        {
+            PlaySpeedSettingUI.instance.AddBlockedUI(this);
+        }
     }
 
     public void AddAction(PlaySpeedSettingBlockFunction function, Action action)
@@ -32,9 +35,10 @@ public class PlaySpeedSettingBlockedUI : MonoBehaviour
     }
 
     /// <summary>
-    /// The player tried function: the actions hung on it run.
+    /// The player tried function (isOnCheck: the control only asks, as it does before a try):
+    /// the actions hung on it run.
     /// </summary>
-    public void OnTryFunction(PlaySpeedSettingBlockFunction function)
+    public virtual void OnTryFunction(PlaySpeedSettingBlockFunction function, bool isOnCheck = false)
     {
         Action action;
         if (_actions.TryGetValue(function, out action))

@@ -20,16 +20,12 @@ public class PlaySpeedSettingUI : MonoBehaviour
 
     private static PlaySpeedSettingUI _instance;
 
+    /// <summary>
+    /// The control of the day's screen (the status HUD holds it); null where there is none.
+    /// </summary>
     public static PlaySpeedSettingUI instance
     {
-        get
-        {
-            if (_instance == null)
-            {
-                _instance = WindowBuilder.FindOrCreate<PlaySpeedSettingUI>();
-            }
-            return _instance;
-        }
+        get { return _instance; }
     }
 
     public float[] speedMultipliers = { 1f, 2f, 3f };

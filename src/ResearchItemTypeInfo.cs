@@ -15,4 +15,22 @@ public class ResearchItemTypeInfo
     {
         return a.id.CompareTo(b.id);
     }
+
+    /// <summary>
+    /// The texts of the research in the current language (the data gives their text ids).
+    /// </summary>
+    public ResearchItemDesc GetDesc()
+    {
+        ResearchItemDesc result = new ResearchItemDesc();
+        result.name = LocalizeTextDataModel.instance.GetText(desc.name);
+        result.shortDesc = LocalizeTextDataModel.instance.GetText(desc.shortDesc);
+        result.desc = LocalizeTextDataModel.instance.GetText(desc.desc);
+        result.next = desc.next;
+        return result;
+    }
+
+    public UnityEngine.Sprite GetIcon()
+    {
+        return UnityEngine.Resources.Load<UnityEngine.Sprite>(iconSrc);
+    }
 }

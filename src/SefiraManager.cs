@@ -158,4 +158,27 @@ public class SefiraManager
     }
 
     #endregion
+
+    /// <summary>
+    /// How many of a department's officers live, as a level: 0 with none (or no officers), 1 with
+    /// some, 2 with at least half, 3 with all.
+    /// </summary>
+    public int GetOfficerAliveLevel(SefiraEnum sefira)
+    {
+        Sefira department = GetSefira(sefira);
+        if (department == null || department.officerList.Count == 0)
+        {
+            return 0;
+        }
+        int alive = department.officerList.FindAll(x => !x.IsDead()).Count;
+        if (alive == department.officerList.Count)
+        {
+            return 3;
+        }
+        if (alive * 2 >= department.officerList.Count)
+        {
+            return 2;
+        }
+        return alive > 0 ? 1 : 0;
+    }
 }

@@ -5,9 +5,10 @@
  * whom it fights, the gear it carries, and the bufs that act on it. Subclasses run OnFixedUpdate
  * from their manager each fixed step; UpdateBufState ages the bufs there.
  *
- * Damage: TakeDamage(attacker, info) draws an amount from info, scales it by the bufs
- * (UnitBuf.OnTakeDamage), the defence against info.type and the attacker's level against this
- * unit's, then takes it from hp (R), mental (W), both (B) or a share of the maximum hp (P).
+ * Damage: TakeDamage(attacker, info) lets the worn gear change or stop the hit (its scripts'
+ * OnTakeDamage), draws an amount from info, scales it by the bufs (UnitBuf.OnTakeDamage), the
+ * defence against info.type and the attacker's level against this unit's, takes it from hp (R),
+ * mental (W), both (B) or a share of the maximum hp (P), and tells the gear (OnTakeDamage_After).
  */
 using System.Collections.Generic;
 using UnityEngine;

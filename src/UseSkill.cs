@@ -13,7 +13,8 @@
  *     (OnReleaseWork) starts its cool time. What the feeling does to the qliphoth counter is the
  *     creature script's own.
  * CancelWork ends the work at once (the agent died, panicked, got another order, or the creature
- * broke out): the creature is released with no feeling and no energy is gathered.
+ * broke out): the creature is released with no feeling and no energy is gathered. A tool creature
+ * is not worked on but used (InitKitUseAction): the agent enters and takes the kit up.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -113,12 +114,35 @@ public class UseSkill
                 skill = replaced;
             }
         }
-        UseSkill result = new UseSkill(skill, agent, creature);
+        return Order(new UseSkill(skill, agent, creature));
+    }
+
+    /// <summary>
+    /// Orders agent to take up a tool creature: it walks into the room and uses the kit (an EQUIP
+    /// kit goes with it until it is given back). Null when the tool is taken or the agent already
+    /// carries one.
+    /// </summary>
+    public static UseSkill InitKitUseAction(AgentModel agent, CreatureModel creature)
+    {
+        if (agent == null || creature == null || agent.IsDead() || !agent.CheckWorkCommand())
+        {
+            return null;
+        }
+        if (creature.metaInfo.creatureWorkType != CreatureWorkType.KIT || creature.kitEquipOwner != null
+            || agent.Equipment.kitCreature != null || IsWorkReserved(creature, agent))
+        {
+            return null;
+        }
+        return Order(new UseSkill(null, agent, creature));
+    }
+
+    private static UseSkill Order(UseSkill skill)
+    {
         // The command goes first: it ends the agent's former work, which clears currentSkill.
-        agent.SetAgentCommand(new ManageCreatureAgentCommand(result));
-        agent.currentSkill = result;
-        agent.target = creature;
-        return result;
+        skill.agent.SetAgentCommand(new ManageCreatureAgentCommand(skill));
+        skill.agent.currentSkill = skill;
+        skill.agent.target = skill.targetCreature;
+        return skill;
     }
 
     /// <summary>
@@ -237,30 +261,21 @@ public class UseSkill
 
     private List<EquipmentModel> GetGear()
     {
-        List<EquipmentModel> result = new List<EquipmentModel>();
-        UnitEquipSpace equipment = agent.Equipment;
-        if (equipment.weapon != null)
-        {
-            result.Add(equipment.weapon);
-        }
-        if (equipment.armor != null)
-        {
-            result.Add(equipment.armor);
-        }
-        if (equipment.gifts != null)
-        {
-            foreach (EGOgiftModel gift in equipment.gifts.gifts)
-            {
-                result.Add(gift);
-            }
-        }
-        return result.FindAll(g => g.script != null);
+        return agent.Equipment.GetAll().FindAll(g => g.script != null);
     }
 
     #region process
 
     /// <summary>
-    /// The agent has reached the room: the work begins.
+    /// A kit use (InitKitUseAction) has no work type.
+    /// </summary>
+    public bool IsKitUse()
+    {
+        return skillTypeInfo == null;
+    }
+
+    /// <summary>
+    /// The agent has reached the room: the work begins, or the kit is used at once.
     /// </summary>
     public void OnEnterRoom()
     {
@@ -269,6 +284,11 @@ public class UseSkill
             return;
         }
         creatureFaced = true;
+        if (IsKitUse())
+        {
+            UseKit();
+            return;
+        }
         elapsedTime = 0f;
         _tickTimer = 0f;
         if (room != null && room.ProgressBar != null)
@@ -282,6 +302,22 @@ public class UseSkill
             kit.script.kitEvent.OnEnterRoom(agent, this);
         }
         targetCreature.ShowNarrationText("start", agent.name);
+    }
+
+    private void UseKit()
+    {
+        _finished = true;
+        if (targetCreature.metaInfo.creatureKitType == CreatureKitType.EQUIP)
+        {
+            agent.Equipment.kitCreature = targetCreature;
+            targetCreature.kitEquipOwner = agent;
+        }
+        targetCreature.observeInfo.totalKitUseCount++;
+        if (targetCreature.script.kitEvent != null)
+        {
+            targetCreature.script.kitEvent.OnUseKit(agent);
+        }
+        Close();
     }
 
     /// <summary>

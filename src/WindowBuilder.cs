@@ -11,7 +11,7 @@ using UnityEngine;
 
 public static class WindowBuilder
 {
-    private const int MaxDepth = 3;
+    private const int MaxDepth = 4;
 
     /// <summary>
     /// The window of type T already in the scene, else a new one built with its parts. The window
@@ -53,8 +53,12 @@ public static class WindowBuilder
         T component = go.GetComponent<T>();
         if (component == null)
         {
+            // Woken only once its parts are there, as a scene's component is.
+            bool active = go.activeSelf;
+            go.SetActive(false);
             component = go.AddComponent<T>();
             Wire(component, component, 1);
+            go.SetActive(active);
         }
         return component;
     }

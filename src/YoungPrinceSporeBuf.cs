@@ -1,7 +1,7 @@
 /*
  * Spore infection from a YoungPrince: for 10 seconds a worker takes 1 to 3 W damage every 2
  * seconds outside elevators and carries a spore particle on its hair. If the worker panics while
- * the prince is in its NORMAL phase, the prince attracts the worker and the buf ends early.
+ * the prince is in its DEFAULT phase, the prince attracts the worker and the buf ends early.
  * Destroy, used on panic and on death, removes the particle before the base cleanup.
  */
 using UnityEngine;
@@ -65,7 +65,7 @@ public class YoungPrinceSporeBuf : UnitBuf
     }
     public override void OnUnitPanic()
     {
-        if (!model.GetMovableNode().InElevator() && !worker.IsDead() && prince.GetPhase() == YoungPrince.Phase.NORMAL)
+        if (!model.GetMovableNode().InElevator() && !worker.IsDead() && prince.GetPhase() == YoungPrince.YoungPricePhase.DEFAULT)
         {
             prince.Attract(worker);
             Destroy();

@@ -19,7 +19,8 @@ namespace CommandWindow
         public GameObject ActiveControl;
 
         /// <summary>
-        /// The four work buttons: button i chooses the work type of id i + 1.
+        /// The work buttons: button i chooses the work type of id i + 1; a fifth one, the
+        /// creature's own work (GetSpecialSkill).
         /// </summary>
         public Button[] WorkButton = new Button[0];
 
@@ -52,7 +53,7 @@ namespace CommandWindow
         private bool _isEnabled;
         private CommandType _currentWindowType;
         private UnitModel _currentTarget;
-        private int _selectedWork = -1;
+        private SkillTypeInfo _selectedSkill;
         private SefiraEnum _currentSefira = SefiraEnum.DUMMY;
         private List<AgentSlot> _slots = new List<AgentSlot>();
 
@@ -81,7 +82,7 @@ namespace CommandWindow
         /// </summary>
         public int SelectedWork
         {
-            get { return _selectedWork; }
+            get { return _selectedSkill == null ? -1 : (int)_selectedSkill.id; }
         }
 
         public SefiraEnum CurrentSefira
@@ -101,7 +102,14 @@ namespace CommandWindow
                 int workId = i + 1;
                 if (WorkButton[i] != null)
                 {
-                    WorkButton[i].onClick.AddListener(() => OnWorkSelected(workId));
+                    if (i < 4)
+                    {
+                        WorkButton[i].onClick.AddListener(() => OnWorkSelected(workId));
+                    }
+                    else
+                    {
+                        WorkButton[i].onClick.AddListener(OnSpecialWorkSelected);
+                    }
                 }
             }
             SetEnabled(false);
@@ -137,7 +145,7 @@ namespace CommandWindow
             }
             _currentWindowType = type;
             _currentTarget = target;
-            _selectedWork = -1;
+            _selectedSkill = null;
             SetEnabled(true);
             SetRegion(type, target);
             if (type == CommandType.Management && creature != null)
@@ -205,7 +213,7 @@ namespace CommandWindow
             SetEnabled(false);
             ClearSlots();
             _currentTarget = null;
-            _selectedWork = -1;
+            _selectedSkill = null;
         }
 
         /// <summary>
@@ -234,6 +242,10 @@ namespace CommandWindow
                 if (management != null && _currentTarget is CreatureModel)
                 {
                     management.SetCreature((CreatureModel)_currentTarget);
+                    if (_selectedSkill != null)
+                    {
+                        management.OnSelectWork(_selectedSkill);
+                    }
                 }
                 _slots.Add(slot);
             }
@@ -304,12 +316,28 @@ namespace CommandWindow
                 CloseWindow();
                 return;
             }
-            SkillTypeInfo skill = SkillTypeList.instance.GetData(workId);
+            SelectSkill(SkillTypeList.instance.GetData(workId));
+        }
+
+        /// <summary>
+        /// The creature's own work, when it offers one now.
+        /// </summary>
+        public void OnSpecialWorkSelected()
+        {
+            CreatureModel creature = _currentTarget as CreatureModel;
+            if (_isEnabled && creature != null)
+            {
+                SelectSkill(creature.script.GetSpecialSkill());
+            }
+        }
+
+        private void SelectSkill(SkillTypeInfo skill)
+        {
             if (skill == null)
             {
                 return;
             }
-            _selectedWork = workId;
+            _selectedSkill = skill;
             foreach (AgentSlot slot in _slots)
             {
                 ManagementSlot management = slot as ManagementSlot;
@@ -321,8 +349,9 @@ namespace CommandWindow
         }
 
         /// <summary>
-        /// Gives agent the window's order: the chosen work (the window closes once the agent
-        /// takes it) or the suppression of the target (the window stays for more agents).
+        /// Gives agent the window's order: the chosen work or the tool (the window closes once
+        /// the agent takes it), or the suppression of the target (the window stays for more
+        /// agents).
         /// </summary>
         public void OnAgentSelected(AgentModel agent)
         {
@@ -336,10 +365,16 @@ namespace CommandWindow
                 return;
             }
             CreatureModel creature = _currentTarget as CreatureModel;
-            if (_currentWindowType == CommandType.Management && creature != null && _selectedWork >= 0)
+            if (_currentWindowType == CommandType.KitCreature && creature != null)
             {
-                SkillTypeInfo skill = SkillTypeList.instance.GetData(_selectedWork);
-                if (UseSkill.InitUseSkillAction(skill, agent, creature) != null)
+                if (UseSkill.InitKitUseAction(agent, creature) != null)
+                {
+                    CloseWindow();
+                }
+            }
+            else if (_currentWindowType == CommandType.Management && creature != null && _selectedSkill != null)
+            {
+                if (UseSkill.InitUseSkillAction(_selectedSkill, agent, creature) != null)
                 {
                     CloseWindow();
                 }

@@ -82,7 +82,7 @@ namespace CommandWindow
             }
             // Selectors from the opened count up to position 9 get the disabled colour.
             for (int i = Opened.Count; i < 10; i++)
-                SefiraColor[i].color = CurrentWindow.SefiraDisabledColor;
+                SefiraColor[i].color = CommandWindow.CurrentWindow.SefiraDisabledColor;
         }
 
         public bool MovePrevSefira(SefiraEnum current, out SefiraEnum moved)

@@ -1,0 +1,4 @@
+namespace BinahBoss
+{
+    public delegate void BinahIntegerAction(int index);
+}

@@ -1,0 +1,8 @@
+namespace BinahBoss
+{
+    public enum BinahMoveState
+    {
+        STOP,
+        MOVE
+    }
+}

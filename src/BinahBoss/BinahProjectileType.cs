@@ -1,0 +1,10 @@
+namespace BinahBoss
+{
+    public enum BinahProjectileType
+    {
+        THORN,
+        COLUMN,
+        BLACKTHORN,
+        WAVE
+    }
+}

@@ -1,0 +1,126 @@
+/*
+ * The customizing window of the agent window: hiring a new agent (GENERATE) or raising the stats
+ * of one already hired (REVISE). The stat panel (StatUI) lets the player add levels; each added
+ * level costs LOB (StatUI's cost tables). Confirm pays the cost from MoneyModel and writes the
+ * result into the agent: a hired agent joins the spare agents of the deployment window.
+ */
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Customizing
+{
+    public class CustomizingWindow : MonoBehaviour
+    {
+        private static CustomizingWindow _currentWindow;
+
+        public static CustomizingWindow CurrentWindow
+        {
+            get { return _currentWindow; }
+        }
+
+        public Color Normal = Color.white;
+        public Color Blue = new Color(0.3f, 0.6f, 1f);
+        public StatUI statUI;
+        public InputField NameInput;
+        public Text CostText;
+
+        private bool _isEnabled;
+        private bool _statUIReady;
+        private CustomizingType _currentType = CustomizingType.GENERATE;
+        private AgentData _currentData;
+        private AgentModel _currentAgent;
+
+        public bool IsEnabled
+        {
+            get { return _isEnabled; }
+        }
+
+        public CustomizingType CurrentType
+        {
+            get { return _currentType; }
+        }
+
+        public AgentData CurrentData
+        {
+            get { return _currentData; }
+        }
+
+        /// <summary>
+        /// LOB the confirm takes: the added stat levels.
+        /// </summary>
+        public int CurrentCost
+        {
+            get { return statUI.CurrentAdditionalCost; }
+        }
+
+        private void Awake()
+        {
+            _currentWindow = this;
+        }
+
+        private void OnDestroy()
+        {
+            if (_currentWindow == this)
+            {
+                _currentWindow = null;
+            }
+        }
+
+        /// <summary>
+        /// Opens the window to hire (agent null) or to revise agent.
+        /// </summary>
+        public void Open(CustomizingType type, AgentModel agent)
+        {
+            _currentWindow = this;
+            _currentType = type;
+            _currentAgent = type == CustomizingType.REVISE ? agent : null;
+            _currentData = _currentAgent == null ? new AgentData() : new AgentData(_currentAgent);
+            if (!_statUIReady)
+            {
+                statUI.Init();
+                _statUIReady = true;
+            }
+            statUI.Init(_currentData, type == CustomizingType.GENERATE);
+            NameInput.text = _currentData.name;
+            _isEnabled = true;
+            gameObject.SetActive(true);
+        }
+
+        public void Close()
+        {
+            _isEnabled = false;
+            gameObject.SetActive(false);
+        }
+
+        private void Update()
+        {
+            CostText.text = CurrentCost.ToString();
+        }
+
+        /// <summary>
+        /// Pays and hires or revises. False, and nothing changes, when LOB is short.
+        /// </summary>
+        public bool OnClickConfirm()
+        {
+            if (!_isEnabled || !MoneyModel.instance.Sub(CurrentCost))
+            {
+                return false;
+            }
+            _currentData.statBonus = statUI.GetBonus();
+            _currentData.name = NameInput.text;
+            AgentModel agent = _currentAgent;
+            if (_currentType == CustomizingType.GENERATE)
+            {
+                agent = AgentManager.instance.AddSpareAgentModel();
+                if (DeployUI.instance != null)
+                {
+                    DeployUI.instance.agentList.AddAgent(agent);
+                }
+            }
+            _currentData.Apply(agent);
+            Notice.instance.Send(NoticeName.InitAgent, agent);
+            Close();
+            return true;
+        }
+    }
+}

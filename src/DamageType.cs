@@ -1,0 +1,7 @@
+/// <summary>
+/// How an attack reaches its target.
+/// </summary>
+public enum DamageType
+{
+    RANGED
+}

@@ -1,0 +1,4 @@
+namespace GeburahBoss
+{
+    public delegate void GeburahEventCalled(int index);
+}

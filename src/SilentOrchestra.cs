@@ -1,0 +1,3 @@
+public class SilentOrchestra : CreatureBase
+{
+}

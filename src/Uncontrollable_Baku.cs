@@ -1,0 +1,3 @@
+public class Uncontrollable_Baku : UncontrollableAction
+{
+}

@@ -1,0 +1,6 @@
+namespace WhiteNightSpace
+{
+    public class DeathAngel : CreatureBase
+    {
+    }
+}

@@ -29,9 +29,12 @@ public class CreatureInfoWindow : MonoBehaviour
 
     private static CreatureInfoWindow _currentWindow;
 
+    /// <summary>
+    /// The window, closed until a creature's record is opened; the day's screen always holds it.
+    /// </summary>
     public static CreatureInfoWindow CurrentWindow
     {
-        get { return _currentWindow; }
+        get { return GetWindow(); }
     }
 
     public AudioClipPlayer audioClipPlayer;

@@ -2,11 +2,12 @@ using UnityEngine;
 
 /// <summary>
 /// A panel of the loading screen. LoadingScreen waits while isLoading is set; loadingScene is the
-/// panel's own hold flag, and layerInited tells whether it has started the map layer's load.
+/// hold flag that the panels share, and layerInited tells whether a panel has started the map
+/// layer's load.
 /// </summary>
 public class LoadingScene : MonoBehaviour
 {
     public bool isLoading = false;
-    protected bool loadingScene = true;
+    protected static bool loadingScene = true;
     protected bool layerInited = false;
 }

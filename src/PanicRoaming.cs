@@ -68,8 +68,8 @@ public class PanicRoaming : PanicAction
 		}
 		if (!this.actor.GetMovableNode().IsMoving())
 		{
-			// A new roaming move is issued only when the agent is idle and in WorkerState.NONE.
-			if (this.actor.GetState() == WorkerState.NONE)
+			// A new roaming move is issued only when the agent is idle and in AgentAIState.IDLE.
+			if (this.actor.GetState() == AgentAIState.IDLE)
 			{
 				this.actor.MoveToNode(MapGraph.instance.GetCreatureRoamingPoint());
 			}

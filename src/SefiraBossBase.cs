@@ -8,6 +8,7 @@
  */
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 
 public class SefiraBossBase
 {
@@ -239,6 +240,35 @@ public class SefiraBossBase
         core.SetUnit(unit);
         _cores.Add(core);
         return core;
+    }
+
+    /// <summary>
+    /// A panel of the play-speed control that vetoes what the boss forbids, with the group it fades
+    /// and the text it shows; null when the day's screen has no play-speed control.
+    /// </summary>
+    protected static T MakeBlockUI<T>(out CanvasGroup group, out Text text) where T : PlaySpeedSettingBlockedUI
+    {
+        group = null;
+        text = null;
+        if (PlaySpeedSettingUI.instance == null)
+        {
+            return null;
+        }
+        GameObject obj = new GameObject(typeof(T).Name, typeof(RectTransform));
+        obj.transform.SetParent(PlaySpeedSettingUI.instance.transform, false);
+        group = obj.AddComponent<CanvasGroup>();
+        GameObject textObj = new GameObject("Text", typeof(RectTransform));
+        textObj.transform.SetParent(obj.transform, false);
+        text = textObj.AddComponent<Text>();
+        return obj.AddComponent<T>();
+    }
+
+    /// <summary>
+    /// Fades in, holds, and fades out over the panel's show time.
+    /// </summary>
+    protected static AnimationCurve BlockUICurve
+    {
+        get { return new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.2f, 1f), new Keyframe(0.8f, 1f), new Keyframe(1f, 0f)); }
     }
 
     /// <summary>

@@ -309,7 +309,15 @@ public class SefiraBossManager : IObserver
         {
             return;
         }
-        _currentBossBase.FixedUpdate();
+        // A fault of the boss is logged and does not stop the rest of the day's step.
+        try
+        {
+            _currentBossBase.FixedUpdate();
+        }
+        catch (System.Exception e)
+        {
+            Debug.LogException(e);
+        }
         if (!_cleared && _currentBossBase.IsCleared())
         {
             _cleared = true;

@@ -37,6 +37,11 @@ namespace CommandWindow
         /// </summary>
         public Color imageColor = Color.white;
 
+        /// <summary>
+        /// The colour of the department strip's unopened departments.
+        /// </summary>
+        public Color SefiraDisabledColor = Color.gray;
+
         public CommandWindowRegion ManagementRegion;
         public KitCreatureRegion KitRegion;
         public CreatureSuppressRegion SuppressRegion;

@@ -1,0 +1,296 @@
+/*
+ * Presents the Binah core: turns the core's requests into animator parameters (AttackType and
+ * the Attack trigger, Groggy, the casting triggers, Dead), shows the glow of each overload the
+ * core has cast on its body and the colour of the attack it readies, and places its lines on its
+ * own canvas. The animator's events (damage, attack end, numbered events) go back to the core.
+ * The points the core's effects start from (heart, hand, the eight column pivots) and the effect
+ * templates are the prefab's; missing ones are made on SetScrpt, the pivots in a ring around the
+ * core.
+ */
+using System.Collections.Generic;
+using BinahBoss;
+using UnityEngine;
+
+public class BinahCoreAnim : CreatureAnimEventCalled
+{
+    public const int columnCount = 8;
+    public const float columnPivotRadius = 3f;
+
+    private BinahCoreScript _script;
+
+    public AnimatorEventHandler _eventHandler;
+
+    [Header("Followers")]
+    public Transform HeartFollower;
+    public Transform HandFollower;
+    public Transform[] ColumnPivots;
+
+    [Header("Effects")]
+    public GameObject BinahCastDefaultOverload;
+    public GameObject BinahArrived;
+    public GameObject BinahOverloadClearExplode;
+    public GameObject BinahBladeAttackParticle;
+    public GameObject attackTypeEffect;
+    public GameObject[] bodyEffects;
+
+    public AnimationCurve ColumnCurve;
+    public Color defaultColorMax = Color.white;
+
+    [Header("Text")]
+    public Canvas BinahCanvas;
+    public Color _textInner = Color.black;
+    public Color _textOutter = Color.white;
+
+    public BinahCoreScript Script
+    {
+        get { return _script; }
+    }
+
+    public void SetScrpt(BinahCoreScript script)
+    {
+        _script = script;
+        MakeMissingParts();
+        _eventHandler.SetDamageEvent(script.OnGiveDamage);
+        _eventHandler.SetAttackEndEvent(script.OnAttackEnd);
+        _eventHandler.SetAnimEvent(script.OnAnimEventCalled);
+        TurnOffAttackType();
+    }
+
+    private void MakeMissingParts()
+    {
+        if (_eventHandler == null)
+        {
+            _eventHandler = gameObject.GetComponent<AnimatorEventHandler>() ?? gameObject.AddComponent<AnimatorEventHandler>();
+        }
+        if (HeartFollower == null)
+        {
+            HeartFollower = MakeChild("HeartFollower", new Vector3(0f, 3f, 0f)).transform;
+        }
+        if (HandFollower == null)
+        {
+            HandFollower = MakeChild("HandFollower", new Vector3(1.5f, 2f, 0f)).transform;
+        }
+        if (ColumnPivots == null || ColumnPivots.Length == 0)
+        {
+            ColumnPivots = new Transform[columnCount];
+            for (int i = 0; i < columnCount; i++)
+            {
+                float angle = 360f * i / columnCount;
+                float rad = angle * Mathf.Deg2Rad;
+                Transform pivot = MakeChild("ColumnPivot" + i, new Vector3(Mathf.Cos(rad), Mathf.Sin(rad), 0f) * columnPivotRadius).transform;
+                pivot.localRotation = Quaternion.Euler(0f, 0f, angle);
+                ColumnPivots[i] = pivot;
+            }
+        }
+        if (ColumnCurve == null || ColumnCurve.length == 0)
+        {
+            ColumnCurve = AnimationCurve.Linear(0f, 1f, 1f, 1f);
+        }
+        if (BinahCastDefaultOverload == null)
+        {
+            BinahCastDefaultOverload = MakeTemplate("BinahCastDefaultOverload");
+        }
+        if (BinahArrived == null)
+        {
+            BinahArrived = MakeTemplate("BinahArrived");
+        }
+        if (BinahOverloadClearExplode == null)
+        {
+            BinahOverloadClearExplode = MakeTemplate("BinahOverloadClearExplode");
+        }
+        if (BinahBladeAttackParticle == null)
+        {
+            BinahBladeAttackParticle = MakeTemplate("BinahBladeAttackParticle");
+            BinahBladeAttackParticle.AddComponent<ParticleSystem>();
+        }
+        if (attackTypeEffect == null)
+        {
+            attackTypeEffect = MakeChild("AttackTypeEffect", Vector3.zero);
+            attackTypeEffect.AddComponent<SpriteRenderer>();
+        }
+        if (bodyEffects == null || bodyEffects.Length == 0)
+        {
+            OverloadType[] types = (OverloadType[])System.Enum.GetValues(typeof(OverloadType));
+            bodyEffects = new GameObject[types.Length];
+            foreach (OverloadType type in types)
+            {
+                GameObject effect = MakeChild("BodyEffect " + type, Vector3.zero);
+                effect.AddComponent<SpriteRenderer>().color = GetOverloadTypeColor(type);
+                effect.SetActive(false);
+                bodyEffects[(int)type] = effect;
+            }
+        }
+        if (BinahCanvas == null)
+        {
+            GameObject canvas = new GameObject("BinahCanvas", typeof(RectTransform));
+            canvas.transform.SetParent(transform, false);
+            BinahCanvas = canvas.AddComponent<Canvas>();
+            BinahCanvas.renderMode = RenderMode.WorldSpace;
+        }
+    }
+
+    private GameObject MakeChild(string name, Vector3 localPosition)
+    {
+        GameObject obj = new GameObject(name);
+        obj.transform.SetParent(transform, false);
+        obj.transform.localPosition = localPosition;
+        return obj;
+    }
+
+    /// <summary>
+    /// An inactive object the core copies for an effect.
+    /// </summary>
+    private GameObject MakeTemplate(string name)
+    {
+        GameObject obj = MakeChild(name, Vector3.zero);
+        obj.SetActive(false);
+        return obj;
+    }
+
+    public Color GetOverloadTypeColor(OverloadType type)
+    {
+        switch (type)
+        {
+            case OverloadType.GOLDEN:
+                return Color.yellow;
+            case OverloadType.BLACKFOG:
+                return new Color(0.2f, 0.2f, 0.2f);
+            case OverloadType.WAVE:
+                return new Color(0.3f, 0.5f, 1f);
+            case OverloadType.COLUMN:
+                return Color.red;
+            default:
+                return Color.white;
+        }
+    }
+
+    private static Color GetRwbpColor(RwbpType type)
+    {
+        switch (type)
+        {
+            case RwbpType.R:
+                return Color.red;
+            case RwbpType.W:
+                return Color.white;
+            case RwbpType.B:
+                return new Color(0.6f, 0.2f, 0.8f);
+            case RwbpType.P:
+                return Color.cyan;
+            default:
+                return Color.gray;
+        }
+    }
+
+    public void OnStartAttack(BinahAttackType type)
+    {
+        animator.SetInteger("AttackType", (int)type);
+        animator.SetTrigger("Attack");
+    }
+
+    /// <summary>
+    /// Shows the readied attack, in the colour of its damage type when it has one.
+    /// </summary>
+    public void TurnOnAttackTypeEffect()
+    {
+        attackTypeEffect.SetActive(true);
+    }
+
+    public void TurnOnAttackTypeEffect(RwbpType type)
+    {
+        attackTypeEffect.GetComponent<SpriteRenderer>().color = GetRwbpColor(type);
+        attackTypeEffect.SetActive(true);
+    }
+
+    public void TurnOffAttackType()
+    {
+        animator.SetInteger("AttackType", 0);
+        if (attackTypeEffect != null)
+        {
+            attackTypeEffect.SetActive(false);
+        }
+    }
+
+    /// <summary>
+    /// The glow of an overload cast on the body; its Phase parameter follows the core's phase.
+    /// </summary>
+    public void TurnOnBodyEffect(OverloadType type, BinahPhase phase)
+    {
+        GameObject effect = bodyEffects[(int)type];
+        effect.SetActive(true);
+        Animator effectAnimator = effect.GetComponent<Animator>();
+        if (effectAnimator != null)
+        {
+            effectAnimator.SetInteger("Phase", (int)phase);
+        }
+    }
+
+    public void TurnOffBodyEffect(OverloadType type)
+    {
+        bodyEffects[(int)type].SetActive(false);
+    }
+
+    public void OnCastingEnd()
+    {
+        animator.SetTrigger("CastingEnd");
+    }
+
+    public void OnCastingCancel()
+    {
+        animator.SetTrigger("CastingCancel");
+    }
+
+    public void OnGroggy()
+    {
+        animator.SetBool("Groggy", true);
+    }
+
+    public void OnGroggyEnd()
+    {
+        animator.SetBool("Groggy", false);
+    }
+
+    /// <summary>
+    /// The core is beaten: its glows and readied attack go out and it falls.
+    /// </summary>
+    public void OnPrevSuppressed()
+    {
+        foreach (GameObject effect in bodyEffects)
+        {
+            effect.SetActive(false);
+        }
+        TurnOffAttackType();
+        animator.SetTrigger("Dead");
+    }
+
+    public override bool HasDeadMotion()
+    {
+        return true;
+    }
+
+    public override void PlayDeadMotion()
+    {
+        animator.SetTrigger("Dead");
+    }
+
+    public void MakeBinahText(string text)
+    {
+        Debug.Log("[SefiraBoss] " + text);
+        try
+        {
+            SefiraBossDescUI desc = SefiraBossDescUI.GenDesc(text, _textInner, _textOutter, BinahCanvas, 0.1f);
+            desc.baseScript = _script.BossBase;
+            desc.SetEnableTime(1.2f);
+            desc.SetActivateTime(0.5f);
+            desc.transform.localScale = new Vector3(0.5f, 0.5f, 1f);
+        }
+        catch (System.Exception e)
+        {
+            Debug.LogWarning("[SefiraBoss] line not shown: " + e.Message);
+        }
+    }
+
+    public override void SoundMake(string src)
+    {
+        _script.MakeSound(src);
+    }
+}

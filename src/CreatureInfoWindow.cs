@@ -202,8 +202,8 @@ public class CreatureInfoWindow : MonoBehaviour
     }
 
     /// <summary>
-    /// Names each section after its region of the record, and makes the work and caretaking rows
-    /// a scene would hold.
+    /// Names each section after its region of the record, and makes the rows a scene would hold
+    /// (feeling states, defense, works, caretaking notes).
     /// </summary>
     private void BuildParts()
     {
@@ -224,6 +224,15 @@ public class CreatureInfoWindow : MonoBehaviour
             {
                 caretakingRoot.slots[i].PrevSlot = caretakingRoot.slots[i - 1];
             }
+        }
+        if (statRoot.slots.Count == 0)
+        {
+            statRoot.slots.AddRange(WindowBuilder.Parts<CreatureInfoStatFeelingStateSlot>(statRoot.transform, "FeelingStateSlot", 3));
+        }
+        if (escapeRoot.DefenseType.Length == 0)
+        {
+            escapeRoot.DefenseType = WindowBuilder.Parts<Text>(escapeRoot.transform, "DefenseType", 4);
+            escapeRoot.DefenseFactor = WindowBuilder.Parts<Text>(escapeRoot.transform, "DefenseFactor", 4);
         }
         statRoot.SetArea(CreatureModel.regionName[0]);
         kitStatRoot.SetArea(CreatureModel.regionName[0]);

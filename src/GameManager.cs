@@ -128,6 +128,7 @@ public class GameManager : MonoBehaviour
             HireAgents(startingAgentCount);
         }
         AgentManager.instance.OnStageInit();
+        SefiraBossManager.Instance.OnStageInit();
         DeployAgents();
         GlobalGameManager.instance.SaveData();
 

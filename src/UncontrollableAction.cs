@@ -4,9 +4,10 @@
  * fixed step in place of the worker's own commands, OnClick when the player clicks the worker,
  * OnKillTarget when the worker's attack kills its target, OnPrevDie then OnDie when the worker
  * dies, OnStageEnd when the day ends, OnDestroy when the action is taken away. Every hook does
- * nothing here.
+ * nothing here. An action ranks among the others by its HierarchicalData index (the area
+ * HierarchicalDataManager.Uncon), which the actions set in Init.
  */
-public class UncontrollableAction
+public class UncontrollableAction : HierarchicalData
 {
     public virtual void Init()
     {

@@ -42,7 +42,7 @@ public class AttackCommand_cosmos : AttackCommand_creature
 		{
 			// Facing RIGHT uses the right effect; any other direction falls through to the left
 			// one.
-			if (actor.GetMovableNode().GetDirection() == MentalLibrary.Direction.RIGHT)
+			if (actor.GetMovableNode().GetDirection() == UnitDirection.RIGHT)
 			{				
 				GameObject effectObj = Prefab.LoadPrefab(hitRightUpEffect);
 				effectObj.transform.localPosition = target.GetCurrentViewPosition();
@@ -61,7 +61,7 @@ public class AttackCommand_cosmos : AttackCommand_creature
 		}
 		else	
 		{
-			if (actor.GetMovableNode().GetDirection() == MentalLibrary.Direction.RIGHT)
+			if (actor.GetMovableNode().GetDirection() == UnitDirection.RIGHT)
 			{
 				GameObject effectObj = Prefab.LoadPrefab(hitRightEffect);
 				effectObj.transform.localPosition = target.GetCurrentViewPosition();

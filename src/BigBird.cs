@@ -1199,7 +1199,7 @@ public class BigBird : BirdCreatureBase, IBirdControl, IObserver
         // passes.
         if (hasDir)
         {
-            if (model.GetDirection() == Direction.LEFT)
+            if (model.GetDirection() == UnitDirection.LEFT)
             {
                 if (x > birdX)
                 {

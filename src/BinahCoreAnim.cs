@@ -5,7 +5,8 @@
  * own canvas. The animator's events (damage, attack end, numbered events) go back to the core.
  * The points the core's effects start from (heart, hand, the eight column pivots) and the effect
  * templates are the prefab's; missing ones are made on SetScrpt, the pivots in a ring around the
- * core.
+ * core. Each attack clip's events (and those of the clip that ends the eight-column cast) are
+ * played on the clip's timeline (GetClip), from the start of the clip.
  */
 using System.Collections.Generic;
 using BinahBoss;
@@ -16,7 +17,15 @@ public class BinahCoreAnim : CreatureAnimEventCalled
     public const int columnCount = 8;
     public const float columnPivotRadius = 3f;
 
+    /// <summary>
+    /// Clip event codes beside the numbered events: the damage event and the attack-end event.
+    /// </summary>
+    private const int clipDamage = int.MinValue;
+    private const int clipAttackEnd = int.MaxValue;
+
     private BinahCoreScript _script;
+    private Queue<KeyValuePair<float, int>> _clipEvents = new Queue<KeyValuePair<float, int>>();
+    private float _clipTime;
 
     public AnimatorEventHandler _eventHandler;
 
@@ -185,6 +194,63 @@ public class BinahCoreAnim : CreatureAnimEventCalled
     {
         animator.SetInteger("AttackType", (int)type);
         animator.SetTrigger("Attack");
+        PlayClip(GetClip(type));
+    }
+
+    /// <summary>
+    /// The events of the clip of an attack, as (seconds from its start, event) in time order.
+    /// The eight-column cast has none: it lasts until its end clip (OnCastingEnd).
+    /// </summary>
+    private static KeyValuePair<float, int>[] GetClip(BinahAttackType type)
+    {
+        switch (type)
+        {
+            case BinahAttackType.FIRST_BLADE:
+                return new[] { Clip(0.5f, 200), Clip(1f, clipDamage), Clip(1.2f, -100), Clip(1.5f, clipAttackEnd) };
+            case BinahAttackType.SECOND_BLACKTHORN:
+                return new[] { Clip(0.3f, 50), Clip(0.6f, 200), Clip(1f, clipDamage), Clip(1.3f, 51), Clip(2f, -100) };
+            case BinahAttackType.THIRD_COLUMN:
+                return new[] { Clip(0.3f, 0), Clip(0.6f, 200), Clip(1f, clipDamage), Clip(1.2f, -100), Clip(1.5f, clipAttackEnd) };
+            default:
+                return new KeyValuePair<float, int>[0];
+        }
+    }
+
+    private static KeyValuePair<float, int> Clip(float time, int index)
+    {
+        return new KeyValuePair<float, int>(time, index);
+    }
+
+    private void PlayClip(KeyValuePair<float, int>[] clip)
+    {
+        _clipEvents = new Queue<KeyValuePair<float, int>>(clip);
+        _clipTime = 0f;
+    }
+
+    protected override void FixedUpdate()
+    {
+        base.FixedUpdate();
+        if (_clipEvents.Count == 0 || _script == null)
+        {
+            return;
+        }
+        _clipTime += Time.deltaTime;
+        while (_clipEvents.Count > 0 && _clipEvents.Peek().Key <= _clipTime)
+        {
+            int index = _clipEvents.Dequeue().Value;
+            if (index == clipDamage)
+            {
+                _script.OnGiveDamage();
+            }
+            else if (index == clipAttackEnd)
+            {
+                _script.OnAttackEnd();
+            }
+            else
+            {
+                _script.OnAnimEventCalled(index);
+            }
+        }
     }
 
     /// <summary>
@@ -232,11 +298,13 @@ public class BinahCoreAnim : CreatureAnimEventCalled
     public void OnCastingEnd()
     {
         animator.SetTrigger("CastingEnd");
+        PlayClip(new[] { Clip(0.3f, 201), Clip(0.6f, clipDamage), Clip(1.5f, 300) });
     }
 
     public void OnCastingCancel()
     {
         animator.SetTrigger("CastingCancel");
+        _clipEvents.Clear();
     }
 
     public void OnGroggy()
@@ -259,6 +327,7 @@ public class BinahCoreAnim : CreatureAnimEventCalled
             effect.SetActive(false);
         }
         TurnOffAttackType();
+        _clipEvents.Clear();
         animator.SetTrigger("Dead");
     }
 

@@ -5,7 +5,6 @@
  * makes repeated break-down calls do nothing.
  */
 using UnityEngine;
-using MovementSystem;
 using UI;
 using UnityEngine.Serialization;
 using UnityEngine.UI;

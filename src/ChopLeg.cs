@@ -8,7 +8,6 @@
  */
 using System.Collections.Generic;
 using UnityEngine;
-using MovementSystem;
 using UI;
 using System.Linq;
 using UnityEngine.Serialization;

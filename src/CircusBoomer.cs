@@ -7,7 +7,6 @@
  * deals the explosion to nearby units and gibs workers it would kill. Every tick the canvas gets a
  * y offset chosen by passage type and a z value set from index.
  */
-using MovementSystem;
 using UnityEngine.UI;
 using UnityEngine;
 using System.Collections.Generic;

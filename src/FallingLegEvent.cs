@@ -83,7 +83,7 @@ public class FallingLegEvent : RandomEventBase
                 PassageObjectModel passage = checker[t];
                 PassageType passageType = passage.GetPassageType();
                 // Only main and department passages get a leg.
-                if (passageType == PassageType.MAIN || passageType == PassageType.DEPARTMENT)
+                if (passageType == PassageType.SEFIRA || passageType == PassageType.DEPARTMENT)
                 {
                     passages.Add(passage);
                 }

@@ -48,9 +48,9 @@ public class FixerCreature : CreatureBase
     /// Returns null when no target qualifies. The 10000 start value also drops any target whose
     /// scaled distance is 10000 or more.
     /// </summary>
-    protected virtual UnitModel GetNearest(float range, bool needDir = true)
+    protected virtual UnitModel GetNearest(float range, bool isSign = true)
     {
-        List<UnitModel> list = GetTargets(range, needDir);
+        List<UnitModel> list = GetTargets(range, isSign);
         UnitModel result = null;
         float distMin = 10000f;
 
@@ -66,7 +66,7 @@ public class FixerCreature : CreatureBase
         return result;
     }
 
-    protected virtual List<UnitModel> GetTargets(float range, bool needDir = true)
+    protected virtual List<UnitModel> GetTargets(float range, bool isSign = true)
     {
         List<UnitModel> list = new List<UnitModel>();
         // Outside a passage (for example in an elevator) there are no targets at all.
@@ -85,9 +85,9 @@ public class FixerCreature : CreatureBase
             {
                 continue;
             }
-            // With needDir false, units behind the creature also count, so callers can target both
+            // With isSign false, units behind the creature also count, so callers can target both
             // sides.
-            if (needDir && !IsInView(unit))
+            if (isSign && !IsInView(unit))
             {
                 continue;
             }

@@ -226,19 +226,20 @@ public class GeburahCoreScript : CreatureBase
             return;
         }
         _phaseExecution.FixedUpdate();
-        if (_currentAction == null)
-        {
-            _currentAction = _actionQueue.Count > 0 ? _actionQueue.Dequeue() : _phaseExecution.GetNextAction(GetNearUnits());
-            if (_currentAction == null)
-            {
-                return;
-            }
-            Log("Next Action : " + _currentAction.GetType().Name);
-        }
         GeburahAction action = _currentAction;
         // A failing action is logged and ended, so that the core goes on to the next one.
         try
         {
+            if (action == null)
+            {
+                action = _actionQueue.Count > 0 ? _actionQueue.Dequeue() : _phaseExecution.GetNextAction(GetNearUnits());
+                if (action == null)
+                {
+                    return;
+                }
+                _currentAction = action;
+                Log("Next Action : " + action.GetType().Name);
+            }
             switch (action.actionState)
             {
                 case GeburahActionState.START:
@@ -255,9 +256,12 @@ public class GeburahCoreScript : CreatureBase
         }
         catch (Exception e)
         {
-            Log("Action Error, State : " + action.actionState + ", ActionType : " + action.GetType().Name, true);
+            Log("Action Error : " + (action == null ? "choosing the next action" : action.actionState + " " + action.GetType().Name), true);
             Debug.LogException(e);
-            action.EndAction();
+            if (action != null)
+            {
+                action.EndAction();
+            }
         }
     }
 

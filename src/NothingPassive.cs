@@ -2,7 +2,6 @@
  * A buff that never expires and, from FixedUpdate, calls the linked Nothing script's Heal once
  * every healFreq seconds, restarting its timer after each firing.
  */
-using ComputerConsoleSpace;
 using UnityEngine;
 using UnityEngine.UI;
 

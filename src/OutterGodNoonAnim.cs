@@ -169,12 +169,12 @@ public class OutterGodNoonAnim : CreatureAnimEventCalled
 
 	private void DownAttack()
 	{
-		_script.GiveAttackDmg(RwbpType.R, 100f, Random.Range(100, 100), makeSound: true);
+		_script.GiveAttackDmg(RwbpType.R, 100f, Random.Range(100, 100), isDownAtk: true);
 	}
 
 	private void DefaultDamage()
 	{
-		_script.GiveAttackDmg(RwbpType.B, 7f, Random.Range(1, 2), makeSound: false);
+		_script.GiveAttackDmg(RwbpType.B, 7f, Random.Range(1, 2), isDownAtk: false);
 		SoundEffectPlayer.PlayOnce(_SOUND_SRC + _SOUND_ATTACK, (Vector2)transform.position);
 	}
 

@@ -1,5 +1,7 @@
 /// <summary>
-/// Passage kinds; NONE comes last (5) and is not the zero default.
+/// Passage kinds; NONE (5) is not the zero default. The kinds after NONE (lifts, elevators, hubs,
+/// staff rooms, rest areas) are named by the game's scripts but come in no map
+/// data, so a test for one of them is always false.
 /// </summary>
 public enum PassageType
 {
@@ -8,5 +10,10 @@ public enum PassageType
 		VERTICAL,
 		HORIZONTAL,
 		ISOLATEROOM,
-		NONE
+		NONE,
+		LIFT,
+		ELEVATOR,
+		HUB,
+		EMPLOYEE,
+		RIST
 }

@@ -4,7 +4,6 @@
  * closes the damage window, after which a five-second disable timer hides it and notifies the
  * owner.
  */
-using Sound;
 using UnityEngine;
 
 public class RedHoodThrowedAxe : MonoBehaviour

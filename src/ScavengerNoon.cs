@@ -570,7 +570,7 @@ public class ScavengerNoon : ScavengerOrdealCreature
         if (unit == null)
             return;
 
-		if(ExplodeGutManager.instance.MakeEffects(unit.gameObject.transform.position, out _gut))
+		if(ExplodeGutManager.instance.MakeEffects(unit.gameObject.transform.position, ref _gut))
 		{
 			_gut.particleCount = UnityEngine.Random.Range(1,4);
 			_gut.ground = target.GetMovableNode().GetCurrentViewPosition().y;
@@ -583,7 +583,7 @@ public class ScavengerNoon : ScavengerOrdealCreature
 
 			if(target.GetMovableNode().GetPassage() != null)
 			{
-				target.GetMovableNode().GetPassage().GetVerticalRange(out top, out bottom);
+				target.GetMovableNode().GetPassage().GetVerticalRange(ref top, ref bottom);
 				_gut.SetCurrentPassage(target.GetMovableNode().GetPassage());
 			}
 		}

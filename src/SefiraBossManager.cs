@@ -235,7 +235,17 @@ public class SefiraBossManager : IObserver
         _bossBgm.Clear();
         _currentBossBase = GenBossBase(sefira, _reservedKetherType);
         Debug.Log("[SefiraBoss] core suppression of " + sefira + " started");
-        _currentBossBase.OnStageStart();
+        // A suppression that cannot start on this day is given up, and the day goes on.
+        try
+        {
+            _currentBossBase.OnStageStart();
+        }
+        catch (System.Exception e)
+        {
+            Debug.LogException(e);
+            EndSession();
+            return;
+        }
         if (_currentBossBase.IsStartEmergencyBgm())
         {
             PlayBossBgm(0);
@@ -343,6 +353,14 @@ public class SefiraBossManager : IObserver
         if (!_cleared)
         {
             Debug.Log("[SefiraBoss] core suppression of " + _currentBossBase.sefiraEnum + " failed");
+        }
+        KetherBoss.KetherBossBase kether = _currentBossBase as KetherBoss.KetherBossBase;
+        if (kether != null)
+        {
+            foreach (SefiraBossBase boss in kether.bossBaseList)
+            {
+                boss.OnStageRelease();
+            }
         }
         _currentBossBase.OnStageRelease();
         _currentBossBase = null;

@@ -3,7 +3,6 @@
  * LoadUnlimit instead loads the unlimited data and then the Main scene. nowLoading lets only the
  * first of these requests start a scene load.
  */
-using MovementEffect;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.SceneManagement;

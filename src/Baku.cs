@@ -490,7 +490,7 @@ public class Baku : CreatureBase
 		}
 
 		//Sleep worker
-		CorridorPassage currentPassage0 = currentPassage;
+		PassageObjectModel currentPassage0 = currentPassage;
 		if (currentPassage0 != null)
 		{
 			// Sleep is applied only to workers that pass CheckSleep. Anyone already
@@ -558,7 +558,7 @@ public class Baku : CreatureBase
 
 	public void OnCryDamage()
 	{
-		CorridorPassage currentPassage0 = currentPassage;
+		PassageObjectModel currentPassage0 = currentPassage;
 		if (currentPassage0 == null)
 		{
 			return;

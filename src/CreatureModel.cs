@@ -98,7 +98,7 @@ public class CreatureModel : UnitModel
     public CreatureModel(long instanceId)
     {
         this.instanceId = instanceId;
-        movableNode = new MovableObjectNode(this);
+        movableNode = new CreatureMovableObjectNode(this);
         commandQueue = new CreatureCommandQueue(this);
         tempAnim = new AnimMessageBuffer(this);
     }

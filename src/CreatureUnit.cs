@@ -206,4 +206,10 @@ public class CreatureUnit : MonoBehaviour
             Destroy(room.gameObject);
         }
     }
+
+    /// <summary>
+    /// The object that takes the clicks on this creature, when its prefab has one; a creature's
+    /// look may size its collider.
+    /// </summary>
+    public UnitMouseEventTarget _unitMouseEventTarget;
 }

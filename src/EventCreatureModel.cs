@@ -52,7 +52,7 @@ public class EventCreatureModel : CreatureModel
 	public void OnDestroy()
 	{
 		ClearCommand();
-		GetMovableNode().SetActive(isActive: false);
+		GetMovableNode().SetActive(false);
 	}
 
 	public override void OnFixedUpdate()

@@ -434,7 +434,7 @@ public class ExplodeGutEffect : MonoBehaviour
     /// LoadGuts must run first, because the velocity below divides by each piece's weight. Example:
     /// a drawn vector (4, 6), forceFactor 1 and weight 2 give a starting velocity of (2, 3).
     /// </summary>
-    public void Shoot(Directional type, System.Object param) {
+    public void Shoot(Directional type, System.Object param = null) {
 
         LoadGuts();
         particleController.gameObject.SetActive(true);

@@ -4,7 +4,7 @@ using UnityEngine.Audio;
 
 /// <summary>
 /// Falling legs: every opened sefira gets one leg per main or department passage. Legs drop for two
-/// minutes, and the event ends once every leg has exited.
+/// minutes, and the event ends once every leg has finished its attack.
 /// </summary>
 public class FallingLegEvent : RandomEventBase
 {
@@ -29,7 +29,7 @@ public class FallingLegEvent : RandomEventBase
 
     /// <summary>
     /// Per-sefira state. activated means legs may still drop; isEnabled stays true until every leg
-    /// has reached EXIT after deactivation.
+    /// is between attacks (IDLE) after deactivation.
     /// </summary>
     public class SefiraManagement
     {
@@ -106,14 +106,14 @@ public class FallingLegEvent : RandomEventBase
 
         public void FixedUpdate()
         {
-            // Once deactivated, legs that have reached EXIT are hidden, and the sefira is marked
-            // finished only when all of them have.
+            // Once deactivated, legs that are between attacks (IDLE) are hidden, and the sefira is
+            // marked finished only when all of them are.
             if(!activated && isEnabled)
             {
                 bool disableCheck = true;
                 foreach(ChopLeg leg in Legs)
                 {
-                    if(leg.phase != ChopLeg.LegMovePhase.EXIT)
+                    if(leg.phase != ChopLeg.LegPhase.IDLE)
                     {
                         disableCheck = false;
                     }

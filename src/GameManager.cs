@@ -99,6 +99,10 @@ public class GameManager : MonoBehaviour
         {
             creature.OnFixedUpdate();
         }
+        OrdealManager.instance.OnFixedUpdate();
+        SpecialEventManager.instance.OnFixedUpdate();
+        RandomEventManager.instance.OnFixedUpdate();
+        RabbitManager.instance.OnFixedUpdate();
         PlayerModel.emergencyController.OnFixedUpdate(IsAnyCreatureEscaped());
         Notice.instance.Send(NoticeName.FixedUpdate);
         CheckStageState();
@@ -218,6 +222,15 @@ public class GameManager : MonoBehaviour
         PlayerModel.emergencyController.OnStageStart();
         CreatureManager.instance.OnStageStart();
         AgentManager.instance.OnStageStart();
+        OrdealManager.instance.OnStageStart();
+        SpecialEventManager.instance.OnStageStart();
+        RabbitManager.instance.OnStageStart();
+        RandomEventDataLoader.Load();
+        RandomEventManager.instance.UpdateDay();
+        if (RandomEventLayer.currentLayer != null)
+        {
+            RandomEventManager.instance.OnStageStart();
+        }
         Notice.instance.Send(NoticeName.OnStageStart);
         Debug.Log("[GameManager] day " + (PlayerModel.instance.GetDay() + 1) + " started");
     }
@@ -356,6 +369,13 @@ public class GameManager : MonoBehaviour
         state = GameState.STOP;
         _pauseCaller = PAUSECALL.NONE;
         Time.timeScale = 1f;
+        OrdealManager.instance.OnStageEnd();
+        SpecialEventManager.instance.OnStageEnd();
+        RabbitManager.instance.OnStageRelease();
+        if (RandomEventLayer.currentLayer != null)
+        {
+            RandomEventManager.instance.OnStageEnd();
+        }
         CreatureManager.instance.OnStageRelease();
         AgentManager.instance.OnStageRelease();
         Notice.instance.Send(NoticeName.OnReleaseGameManager);

@@ -559,7 +559,7 @@ public class MagicalGirlAnim : CreatureAnimEventCalled
     public void TeleportEffect(MagicalGirl.Camp camp, Vector3 position, bool isAppear)
     {
         string src = _teleportSrc;
-        if (camp == MagicalGirl.Camp.Hero)
+        if (camp == MagicalGirl.Camp.HERO)
             src += "_Hero";
         else
             src += "_Villain";
@@ -587,7 +587,7 @@ public class MagicalGirlAnim : CreatureAnimEventCalled
     public void OnMakeDamageEffect(MagicalGirl.Camp camp, Vector3 position)
     {
         string src = _dmgEffectSrc;
-        if (camp == MagicalGirl.Camp.Hero)
+        if (camp == MagicalGirl.Camp.HERO)
             src += "_Hero";
         else
             src += "_Villain";

@@ -68,6 +68,10 @@ public class OfficerModel : WorkerModel
         if (state == OfficerAIState.IDLE || state == OfficerAIState.START)
         {
             _idleTime -= Time.deltaTime;
+            if (_idleTime <= 0f && TryStartSpecialAction())
+            {
+                return;
+            }
             if (_idleTime <= 0f)
             {
                 Sefira sefira = GetCurrentSefira();
@@ -110,5 +114,31 @@ public class OfficerModel : WorkerModel
             sefira.officerList.Remove(this);
         }
         Notice.instance.Send(NoticeName.OnOfficerDie, this);
+    }
+
+    /// <summary>
+    /// Percent chance that an idle officer goes to do one of its department's idle gestures
+    /// instead of walking on.
+    /// </summary>
+    public const int specialActionProb = 20;
+
+    /// <summary>
+    /// Now and then an idle officer takes a free gesture of its department and goes to do it.
+    /// </summary>
+    public bool TryStartSpecialAction()
+    {
+        Sefira sefira = GetCurrentSefira();
+        if (sefira == null || Random.Range(0, 100) >= specialActionProb)
+        {
+            return false;
+        }
+        OfficerSpecialAction action = sefira.GetSpecialAction();
+        if (action == null)
+        {
+            return false;
+        }
+        SetAgentCommand(new SpecialActionOfficerCommand(action));
+        state = OfficerAIState.SPECIALACTION;
+        return true;
     }
 }

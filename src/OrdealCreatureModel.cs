@@ -62,7 +62,6 @@ public class OrdealCreatureModel : CreatureModel
         }
         base.Suppressed();
         suppressReturnTimer = 0f;
-        deadTimer = deadRemoveTime;
         _ordealBase.OnDie(this);
     }
 

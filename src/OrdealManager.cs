@@ -169,20 +169,38 @@ public class OrdealManager
         _elapsed += Time.deltaTime;
         foreach (OrdealBase ordeal in _ordealList)
         {
-            if (!ordeal.IsStarted && _elapsed >= GetStartTime(ordeal.level))
+            if (!ordeal.IsStarted && !_activatedList.Contains(ordeal) && _elapsed >= GetStartTime(ordeal.level))
             {
                 ActivateOrdeal(ordeal);
             }
         }
+        // A fault in one ordeal or creature is logged and keeps neither the others nor the day
+        // from running.
         foreach (OrdealBase ordeal in new List<OrdealBase>(_activatedList))
         {
-            ordeal.FixedUpdate();
+            try
+            {
+                ordeal.FixedUpdate();
+            }
+            catch (System.Exception e)
+            {
+                Debug.LogError("[Ordeal] " + ordeal.OrdealName + ": " + e);
+            }
         }
         foreach (OrdealCreatureModel creature in new List<OrdealCreatureModel>(_creatureList))
         {
-            creature.OnFixedUpdate();
+            try
+            {
+                creature.OnFixedUpdate();
+            }
+            catch (System.Exception e)
+            {
+                Debug.LogError("[Ordeal] " + creature.metaInfo.script + ": " + e);
+            }
             if (creature.IsDead())
             {
+                // Beaten without a word from its script: its ordeal hears it now.
+                creature.OrdealBase.OnDie(creature);
                 creature.deadTimer -= Time.deltaTime;
                 if (creature.deadTimer <= 0f)
                 {
@@ -194,12 +212,19 @@ public class OrdealManager
 
     public void ActivateOrdeal(OrdealBase ordeal)
     {
-        if (ordeal.IsStarted)
+        if (ordeal.IsStarted || _activatedList.Contains(ordeal))
         {
             return;
         }
         _activatedList.Add(ordeal);
-        ordeal.OnOrdealStart();
+        try
+        {
+            ordeal.OnOrdealStart();
+        }
+        catch (System.Exception e)
+        {
+            Debug.LogError("[Ordeal] " + ordeal.OrdealName + " start: " + e);
+        }
         // An ordeal that could place no creature is over at once.
         if (ordeal.GetOrdealCreatureList().Count == 0 && !ordeal.IsEnded)
         {

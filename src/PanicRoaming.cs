@@ -68,8 +68,8 @@ public class PanicRoaming : PanicAction
 		}
 		if (!this.actor.GetMovableNode().IsMoving())
 		{
-			// A new roaming move is issued only when the agent is idle and in AgentAIState.IDLE.
-			if (this.actor.GetState() == AgentAIState.IDLE)
+			// A new roaming move is issued only when the agent stands idle with no command left.
+			if (this.actor.GetCurrentCommand() == null)
 			{
 				this.actor.MoveToNode(MapGraph.instance.GetCreatureRoamingPoint());
 			}

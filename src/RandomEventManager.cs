@@ -198,7 +198,8 @@ public class RandomEventManager : IObserver
     
     /// <summary>
     /// The energy target is read before the timers start, because CheckEnergy divides by it. The
-    /// OnFailStage subscription lets a failed stage switch off the midnight event.
+    /// OnFailStage subscription lets a failed stage switch off the midnight event. The day's events
+    /// are made here, after UpdateDay has opened the slots.
     /// </summary>
     public void OnStageStart()
     {
@@ -207,6 +208,7 @@ public class RandomEventManager : IObserver
         timer.StartTimer();
         Notice.instance.Observe(NoticeName.OnFailStage, this);
 
+        GenerateDayEvents();
         RandomEventLayer.currentLayer.StartMidnightTimer();
     }
 
@@ -633,8 +635,76 @@ public class RandomEventManager : IObserver
         }
     }
 
+    /// <summary>
+    /// Each fixed step of the day: the day's clock runs, rising energy opens the slots, open slots
+    /// roll their chance, events with conditions of their own check them, newly enabled events start,
+    /// the enabled events run, and the ones disabled meanwhile stop.
+    /// </summary>
     public void OnFixedUpdate()
     {
+        if (!GameStarted)
+            return;
+        if (timer.started)
+            timer.elapsed += Time.deltaTime;
+
+        CheckEnergy();
+        CheckEnableEvent();
+        foreach (var evnt in new List<RandomEventBase>(checkEvents))
+        {
+            if (!enabledEvents.Contains(evnt))
+                evnt.CheckCondition();
+        }
+        EnabledRemoveFromCheck();
+        foreach (var evnt in new List<RandomEventBase>(enabledEvents))
+        {
+            evnt.OnFixedUpdate();
+        }
+        DisabledRemoveFromExecute();
+    }
+
+    /// <summary>
+    /// One event of its rank waits in each open slot; on a midnight day a midnight event waits for
+    /// the midnight time. A slot for which no event can be made stays shut.
+    /// </summary>
+    void GenerateDayEvents()
+    {
+        midnight = null;
+        for (int i = 0; i < randomEventTime.Length; i++)
+        {
+            if (!randomEventTime[i].enabled)
+                continue;
+            randomEventTime[i].script = GenerateRandomEvent(randomEventTime[i].rank);
+            if (randomEventTime[i].script == null)
+                randomEventTime[i].enabled = false;
+        }
+        if (_todayMax == RandomEventRank.MIDNIGHT)
+            GenerateRandomEvent(RandomEventRank.MIDNIGHT);
+    }
+
+    /// <summary>
+    /// An event of rank drawn from the table, trying the others of the rank when one can't be made;
+    /// null when none can.
+    /// </summary>
+    RandomEventBase GenerateRandomEvent(RandomEventRank rank)
+    {
+        List<RandomEventInfo> list = new List<RandomEventInfo>(table[rank]);
+        while (list.Count > 0)
+        {
+            RandomEventInfo info = list[UnityEngine.Random.Range(0, list.Count)];
+            list.Remove(info);
+            RandomEventBase output = null;
+            long instId = 0;
+            try
+            {
+                if (GenerateRandomEvent(info.id, ref output, ref instId))
+                    return output;
+            }
+            catch (Exception ex)
+            {
+                Debug.LogError("Error in Init RandomEventBase " + info.script + " " + ex);
+            }
+        }
+        return null;
     }
 
    

@@ -227,4 +227,33 @@ public class Sefira
     }
 
     #endregion
+
+    #region Officer special actions
+
+    /// <summary>
+    /// The idle gestures the department's officers may go and do (SpecialActionOfficerCommand);
+    /// one taken stays out of the pool until it is reset.
+    /// </summary>
+    public OfficerSpecialActionList specialActionList = new OfficerSpecialActionList();
+
+    /// <summary>
+    /// A free idle gesture of the department at random, taken from the pool; null when none is.
+    /// </summary>
+    public OfficerSpecialAction GetSpecialAction()
+    {
+        return specialActionList.GetRandomAction();
+    }
+
+    /// <summary>
+    /// The officer has done with action: it is free again.
+    /// </summary>
+    public void ResetSpecaialAction(OfficerSpecialAction action)
+    {
+        if (action != null && !specialActionList.currentAvaialbe.Contains(action))
+        {
+            specialActionList.ResetAction(action);
+        }
+    }
+
+    #endregion
 }

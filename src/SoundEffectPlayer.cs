@@ -129,4 +129,35 @@ public class SoundEffectPlayer : MonoBehaviour
         }
         Destroy(gameObject);
     }
+
+    /// <summary>
+    /// Pauses the sound where it is; ReStart goes on from there.
+    /// </summary>
+    public void Halt()
+    {
+        if (src != null)
+        {
+            src.Pause();
+        }
+    }
+
+    public void ReStart()
+    {
+        if (src != null)
+        {
+            src.UnPause();
+        }
+    }
+
+    /// <summary>
+    /// Makes the sound follow the camera, heard the same wherever the camera looks.
+    /// </summary>
+    public void AttachToCamera()
+    {
+        if (Camera.main != null)
+        {
+            transform.SetParent(Camera.main.transform, false);
+            transform.localPosition = Vector3.zero;
+        }
+    }
 }

@@ -612,6 +612,24 @@ public class WorkerModel : UnitModel
     }
 
     /// <summary>
+    /// The worker meets a hostile unit that is not a creature (a worker a creature has taken
+    /// over): it faces it as it would a creature.
+    /// </summary>
+    public void EncounterCreature(UnitModel unit)
+    {
+        if (unit is CreatureModel)
+        {
+            EncounterCreature((CreatureModel)unit);
+            return;
+        }
+        if (_dead || CannotControll() || unit == null)
+        {
+            return;
+        }
+        movableNode.SetDirection(unit.GetCurrentViewPosition().x < GetCurrentViewPosition().x ? UnitDirection.LEFT : UnitDirection.RIGHT);
+    }
+
+    /// <summary>
     /// The workers in this worker's passage; while this worker panics, each one that sees it for
     /// the first time loses a tenth of its mind.
     /// </summary>

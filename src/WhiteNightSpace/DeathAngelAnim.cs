@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using CreatureCameraUtil;
-using StageRoomSpace;
 using UnityEngine;
 
 namespace WhiteNightSpace

@@ -23,7 +23,7 @@ namespace Player
             ["NewTitleScene"] = new[] { "Camera,TitleCameraAnim" },
             ["AlterTitleScene"] = new[] { "Camera,TitleCameraAnim" },
             ["StoryV2"] = new[] { "StoryUI" },
-            ["Main"] = new[] { "Camera,CameraMover", "GameManager", "SefiraMapLayer", "CreatureLayer", "AgentLayer", "OfficerLayer", "RabbitLayer", "UIEffectManager", "EffectLayer", "ExplodeGutManager", "BackgroundLayer", "GameSceneController", "GameStatusUI.GameStatusUI", "EscapeUI", "Inventory.InventoryUI", "CommandWindow.CommandWindow", "LoadingMap" },
+            ["Main"] = new[] { "Camera,CameraMover", "GameManager", "SefiraMapLayer", "CreatureLayer", "AgentLayer", "OfficerLayer", "RabbitLayer", "UIEffectManager", "EffectLayer", "ExplodeGutManager", "BackgroundLayer", "RandomEventLayer", "GameSceneController", "GameStatusUI.GameStatusUI", "EscapeUI", "Inventory.InventoryUI", "CommandWindow.CommandWindow", "LoadingMap" },
             ["Credit"] = new[] { "CreditSceneController" },
         };
 

@@ -768,4 +768,12 @@ public class AgentModel : WorkerModel
     }
 
     #endregion
+
+    /// <summary>
+    /// The black stat: temperance (as Rstat is the red one).
+    /// </summary>
+    public int Bstat
+    {
+        get { return temperanceStat; }
+    }
 }

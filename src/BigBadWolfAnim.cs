@@ -227,7 +227,7 @@ public class BigBadWolfAnim : CreatureAnimEventCalled
     {
         // The moon always howls; the wolf howls too only if its current animator has the trigger.
         this.MoonAnimator.SetTrigger("Howling");
-        if (this.animator.HasParameter("Howling"))
+        if (AnimatorUtil.HasParameter(this.animator, "Howling"))
         {
             this.animator.SetTrigger("Howling");
         }
@@ -251,7 +251,7 @@ public class BigBadWolfAnim : CreatureAnimEventCalled
 
     public void SetWolfAnimState(int value)
     {
-        if (this.animator.HasParameter("State"))
+        if (AnimatorUtil.HasParameter(this.animator, "State"))
         {
             this.animator.SetInteger("State", value);
         }
@@ -293,7 +293,7 @@ public class BigBadWolfAnim : CreatureAnimEventCalled
 	}
     public void SetGroggy(bool state)
     {
-        if (this.animator.HasParameter("Groggy"))
+        if (AnimatorUtil.HasParameter(this.animator, "Groggy"))
         {
             this.animator.SetBool("Groggy", state);
         }
@@ -306,11 +306,11 @@ public class BigBadWolfAnim : CreatureAnimEventCalled
         if (attackType == BigBadWolf.WolfAttackType.HOWLING)
             return;
 
-        if (this.animator.HasParameter("AttackType"))
+        if (AnimatorUtil.HasParameter(this.animator, "AttackType"))
         {
             this.animator.SetInteger("AttackType", (int)attackType);
         }
-        if (this.animator.HasParameter("Attack"))
+        if (AnimatorUtil.HasParameter(this.animator, "Attack"))
         {
             this.animator.SetBool("Attack", true);
         }

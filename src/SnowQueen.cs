@@ -43,10 +43,17 @@ public class SnowQueen : CreatureBase
         }
     }
 
+    /// <summary>
+    /// The day ends: the ice of a frozen agent melts.
+    /// </summary>
     public override void OnStageEnd()
     {
         base.OnStageEnd();
         SetDualSound(false);
+        if (frozenAgent != null)
+        {
+            Thaw();
+        }
     }
 
     public override void OnEnterRoom(UseSkill skill)
@@ -176,6 +183,14 @@ public class SnowQueen : CreatureBase
             }
             return;
         }
+        Thaw();
+    }
+
+    /// <summary>
+    /// The frozen agent comes out of the ice and walks free.
+    /// </summary>
+    private void Thaw()
+    {
         AgentModel thawed = frozenAgent;
         frozenAgent = null;
         duelAgent = null;

@@ -37,6 +37,16 @@ public class SpiderMom : CreatureBase
         }
     }
 
+    /// <summary>
+    /// The day ends with an agent still in the web: it is spun all the same.
+    /// </summary>
+    public override void OnStageEnd()
+    {
+        base.OnStageEnd();
+        cocoonTimer.StopTimer();
+        SpinCocoon();
+    }
+
     public override void OnReleaseWork(UseSkill skill)
     {
         base.OnReleaseWork(skill);

@@ -85,10 +85,16 @@ namespace WhiteNightSpace
         public override void OnStageEnd()
         {
             base.OnStageEnd();
+            if (kissTarget != null)
+            {
+                ReleaseAgent(kissTarget);
+            }
             if (attracted != null)
             {
                 ReleaseAgent(attracted);
             }
+            kissTarget = null;
+            kissTimer.StopTimer();
         }
 
         public List<string> GetApostleNames()
@@ -154,6 +160,9 @@ namespace WhiteNightSpace
                 return;
             }
             kissTarget = agent;
+            // Held for the kiss: the call that brought it here is over, and it may not walk away.
+            agent.SetUncontrollableAction(null);
+            agent.LoseControl();
             agent.StopAction();
             kissTimer.StartTimer(kissTime);
             if (animScript != null)

@@ -96,9 +96,10 @@ namespace Player
                 return c;
             }
             if (typeof(UnityEngine.Object).IsAssignableFrom(type)) return null;
-            if (type.IsClass && !type.IsAbstract && type.IsSerializable && type.Assembly == Game && type.GetConstructor(Type.EmptyTypes) != null)
+            if (type.IsClass && !type.IsAbstract && type.IsSerializable && type.Assembly == Game)
             {
-                var o = Activator.CreateInstance(type);
+                // As the engine's serializer does, a class with no parameterless constructor is made without one.
+                var o = type.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(type) : System.Runtime.Serialization.FormatterServices.GetUninitializedObject(type);
                 if (depth < MaxDepth) Wire(o, depth + 1);
                 return o;
             }

@@ -90,6 +90,8 @@ namespace Player
                 if (owner == null || depth >= MaxDepth || type.IsAbstract || type == typeof(Component) || type == typeof(Transform) || type == typeof(MonoBehaviour)) return null;
                 var child = new GameObject(name);
                 child.transform.SetParent(owner.transform, false);
+                // The loading screen's panels stand hidden in the scene until one is chosen.
+                if (typeof(LoadingScene).IsAssignableFrom(type)) child.SetActive(false);
                 if (type == typeof(GameObject)) return child;
                 var c = type == typeof(RectTransform) ? child.AddComponent<RectTransform>() : child.AddComponent(type);
                 Wire(c, depth + 1);

@@ -83,9 +83,10 @@ public class AgentModel : WorkerModel
     public UnitModel target;
 
     /// <summary>
-    /// Told of the animation events of the agent's view while a creature handles it.
+    /// The creature script told of the animation events of the agent's view while it handles the
+    /// agent (its AgentAnimCalled).
     /// </summary>
-    public IAnimatorEventCalled animationMessageRecevied;
+    public CreatureBase animationMessageRecevied;
 
     private AgentAIState _state = AgentAIState.IDLE;
     private AgentUnit _unit;

@@ -611,7 +611,7 @@ public class Censored : CensoredCreatureBase, IRouletteWindowMessage
         if (workerPref == null)
             return;
         var bPos = workerPref.gameObject.transform.position;
-        if (ExplodeGutManager.instance.MakeEffects(bPos, out gutEffect))
+        if (ExplodeGutManager.instance.MakeEffects(bPos, ref gutEffect))
         {
             gutEffect.particleCount = Random.Range(3, 9);
             gutEffect.ground = target.GetMovableNode().GetCurrentViewPosition().y;
@@ -621,7 +621,7 @@ public class Censored : CensoredCreatureBase, IRouletteWindowMessage
             gutEffect.Shoot(ExplodeGutEffect.Directional.CENTRAL);
             if (target.GetMovableNode().GetPassage() != null)
             {
-                target.GetMovableNode().GetPassage().GetVerticalRange(out top, out bottom);
+                target.GetMovableNode().GetPassage().GetVerticalRange(ref top, ref bottom);
                 gutEffect.SetCurrentPassage(target.GetMovableNode().GetPassage());
             }
         }

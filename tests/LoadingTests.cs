@@ -26,17 +26,33 @@ public class LoadingTests : GameTest
     }
 
     [Fact]
-    public void UnknownPanelNameFallsBackToTheDefaultPanelAndMapLoadingHidesTheScreen()
+    public void UnknownPanelNameFallsBackToTheDefaultPanelWhichHoldsUntilTheMapLayerHasLoaded()
     {
+        Player.Scenes.Roots["MapLayerOnly"] = new[] { "SefiraMapLayer" };
         var manager = Root<GlobalGameManager>();
         Root<GlobalAudioManager>();
         manager.loadingScene = "NoSuchScene";
-        manager.loadingScreen.LoadScene("Main");
+        manager.loadingScreen.LoadScene("MapLayerOnly");
         Assert.Same(manager.loadingScreen.defaultEndScene, manager.loadingScreen.currentLoadingScene);
-        Runtime.RunSeconds(2f);
-        Assert.Equal("Main", ActiveScene);
-        Assert.False(manager.loadingScreen.isLoading);
+        Runtime.Frame();
+        Assert.Equal("MapLayerOnly", ActiveScene);
+        Assert.True(manager.loadingScreen.isLoading);
+        Runtime.RunSeconds(1f);
         Assert.False(SefiraMapLayer.instance.nowLoading);
+        Assert.False(manager.loadingScreen.isLoading);
+    }
+
+    [Fact]
+    public void LoadingMapShowsTheScreenWhileTheMapLayerLoads()
+    {
+        MapGraph.instance.LoadMap();
+        var manager = Root<GlobalGameManager>();
+        Root<SefiraMapLayer>();
+        Root<LoadingMap>();
+        Runtime.Frame();
+        Assert.True(manager.loadingScreen.gameObject.activeSelf);
+        Assert.True(SefiraMapLayer.instance.nowLoading);
+        Runtime.RunSeconds(1f);
         Assert.False(manager.loadingScreen.gameObject.activeSelf);
     }
 }

@@ -499,7 +499,7 @@ public class FengYun : CreatureBase, IObserver
                         // been applied, so the EAT state is not entered for this hit.
                         if (worker == null) return false;
 
-                        if (ExplodeGutManager.instance.MakeEffects(worker.gameObject.transform.position, out effect))
+                        if (ExplodeGutManager.instance.MakeEffects(worker.gameObject.transform.position, ref effect))
                         {
                             effect.particleCount = UnityEngine.Random.Range(3, 9);
                             effect.ground = targetWorker.GetMovableNode().GetCurrentViewPosition().y;

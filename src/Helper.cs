@@ -819,7 +819,7 @@ public class Helper : CreatureBase
         ExplodeGutEffect eff = null;
         WorkerUnit view = target.GetWorkerUnit();
 
-        if (ExplodeGutManager.instance.MakeEffects(view.gameObject.transform.position, out eff))
+        if (ExplodeGutManager.instance.MakeEffects(view.gameObject.transform.position, ref eff))
         {
             eff.particleCount = Random.Range(3, 9);
             eff.ground = target.GetMovableNode().GetCurrentViewPosition().y;

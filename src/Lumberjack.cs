@@ -601,7 +601,7 @@ public class Lumberjack : CreatureBase
 		{
 			return;
 		}
-		if (ExplodeGutManager.instance.MakeEffects(workerUnit.gameObject.transform.position, out effect))
+		if (ExplodeGutManager.instance.MakeEffects(workerUnit.gameObject.transform.position, ref effect))
 		{
 			effect.particleCount = UnityEngine.Random.Range(3, 9);
 			effect.ground = target.GetMovableNode().GetCurrentViewPosition().y;
@@ -611,7 +611,7 @@ public class Lumberjack : CreatureBase
 			effect.Shoot(ExplodeGutEffect.Directional.CENTRAL);
 			if (target.GetMovableNode().GetPassage() != null)
 			{
-				target.GetMovableNode().GetPassage().GetVerticalRange(out front, out back);
+				target.GetMovableNode().GetPassage().GetVerticalRange(ref front, ref back);
 				effect.SetCurrentPassage(target.GetMovableNode().GetPassage());
 			}
 		}

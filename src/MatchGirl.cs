@@ -401,7 +401,7 @@ public class MatchGirl : CreatureBase
         ExplodeGutEffect eff = null;
         WorkerUnit unit = target.GetWorkerUnit();
 
-        if (ExplodeGutManager.instance.MakeEffects(unit.gameObject.transform.position, out eff))
+        if (ExplodeGutManager.instance.MakeEffects(unit.gameObject.transform.position, ref eff))
         {
             eff.particleCount = UnityEngine.Random.Range(3, 9);
 
@@ -414,7 +414,7 @@ public class MatchGirl : CreatureBase
 
             if (target.GetMovableNode().GetPassage() != null)
             {
-                target.GetMovableNode().GetPassage().GetVerticalRange(out btmPos, out topPos);
+                target.GetMovableNode().GetPassage().GetVerticalRange(ref btmPos, ref topPos);
                 eff.SetCurrentPassage(target.GetMovableNode().GetPassage());
             }
         }

@@ -24,7 +24,7 @@ namespace Player
             ["AlterTitleScene"] = new[] { "Camera,TitleCameraAnim" },
             ["StoryV2"] = new[] { "StoryUI" },
             ["Main"] = new[] { "Camera,CameraMover", "GameManager", "SefiraMapLayer", "CreatureLayer", "AgentLayer", "OfficerLayer", "RabbitLayer", "UIEffectManager", "EffectLayer", "ExplodeGutManager", "BackgroundLayer", "RandomEventLayer", "GameSceneController", "GameStatusUI.GameStatusUI", "EscapeUI", "Inventory.InventoryUI", "CommandWindow.CommandWindow", "LoadingMap" },
-            ["Credit"] = new[] { "CreditSceneController" },
+            ["Credit"] = new[] { "Credit.CreditSceneController" },
         };
 
         static Assembly game;

@@ -120,4 +120,9 @@ public class CreatureTypeInfo
     /// The observation cost of each region of the creature's record.
     /// </summary>
     public List<ObserveInfoData> observeData = new List<ObserveInfoData>();
+
+    /// <summary>
+    /// The special-skill tips the creature's info panel reveals one by one.
+    /// </summary>
+    public CreatureSpecialSkillTipTable specialSkillTable = new CreatureSpecialSkillTipTable();
 }

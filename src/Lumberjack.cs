@@ -165,7 +165,7 @@ public class Lumberjack : CreatureBase
 			victim = skill.agent;
 			victim.LoseControl();
 			skill.CancelWork();
-			animScript.EscapeReady(isReady: true);
+			animScript.EscapeReady(start: true);
 			MakeSound(_sound_escape);
 			// With these times the filter starts at 0.5 s, the victim is hidden at 3.5 s and the
 			// breakout happens at 5 s.
@@ -200,16 +200,16 @@ public class Lumberjack : CreatureBase
 		if (filterReadyTimer.RunTimer())
 		{
 			filterTimer.StartTimer(_filterTime);
-			animScript.SetFilter(isFilterReady: true);
+			animScript.SetFilter(active: true);
 		}
 		if (filterTimer.RunTimer())
 		{
-			animScript.EscapeReady(isReady: false);
+			animScript.EscapeReady(start: false);
 			// The victim is hidden rather than killed, and clearing victim means a later
 			// KillAgentInRoom call does nothing.
 			victim.GetUnit().gameObject.SetActive(false);
 			victim = null;
-			animScript.SetFilter(isFilterReady: false);
+			animScript.SetFilter(active: false);
 		}
 	}
 

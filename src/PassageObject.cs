@@ -75,7 +75,7 @@ public class PassageObject : MonoBehaviour, IObserver
         }
     }
 
-    public void OnNotice(string notice, params object[] param)
+    public virtual void OnNotice(string notice, params object[] param)
     {
         if (notice == NoticeName.OnStageStart)
         {

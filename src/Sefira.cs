@@ -7,7 +7,7 @@
  */
 using System.Collections.Generic;
 
-public class Sefira
+public class Sefira : SefiraBase
 {
     public SefiraEnum sefiraEnum;
     public string name;
@@ -256,4 +256,25 @@ public class Sefira
     }
 
     #endregion
+
+    /// <summary>
+    /// The department's ability level: how many of its researches are done.
+    /// </summary>
+    public override int GetCurrentAbilityLevel()
+    {
+        List<ResearchItemTypeInfo> infos = ResearchItemTypeList.instance.GetDataBySefira(indexString);
+        if (infos == null)
+        {
+            return 0;
+        }
+        int level = 0;
+        foreach (ResearchItemTypeInfo info in infos)
+        {
+            if (ResearchDataModel.instance.IsUpgradedAbility(ResearchItemModel.GetKey(info)))
+            {
+                level++;
+            }
+        }
+        return level;
+    }
 }

@@ -3,7 +3,6 @@
  * the base version never activates. Counting state lives in maxCount and currentCount.
  * OnSkillActivated resets it through Init when clearOnActivated is set.
  */
-using MovementEffect;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -389,13 +389,13 @@ public class SlimeGirl : SlimeCreature
 		healCoolTimer.StartTimer(HealCoolInitTime);
 		skillCoolTimer.StartTimer(SkillCoolInitTime);
 
-		// With a lover, she heads for that worker and a reverting transform buf is applied;
+		// With a lover, she heads for that worker and a transform buf making the lover child is applied;
 		// otherwise she wanders toward the nearest target.
 		if (lover != null)
 		{
 			MakeMovement(lover.GetMovableNode());
 
-			lover.AddUnitBuf(new SlimeTransformBuf(lover, script: this, revert: true));
+			lover.AddUnitBuf(new SlimeTransformBuf(lover, script: this, gonnaBeLover: true));
 		}
 		else
 		{
@@ -941,11 +941,11 @@ public class SlimeGirl : SlimeCreature
 			var dmg = state == State.DEFAULT ? AttackDmg : AttackEnrageDmg;
 			GiveDamage(target, dmg);
 			WorkerModel worker = target as WorkerModel;
-			// Killed workers get a non-reverting transform buf, turning the corpse into a child
+			// Killed workers get a transform buf turning the corpse into a plain (not lover) child
 			// creature.
 			if (worker != null && worker.IsDead())
 			{
-				worker.AddUnitBuf(new SlimeTransformBuf(worker, script: this, revert: false));
+				worker.AddUnitBuf(new SlimeTransformBuf(worker, script: this, gonnaBeLover: false));
 			}
 		}
 	}
@@ -976,7 +976,7 @@ public class SlimeGirl : SlimeCreature
 		if (worker != null)
 		{
 			if (worker.IsDead())
-				worker.AddUnitBuf(new SlimeTransformBuf(worker, script: this, revert: false));
+				worker.AddUnitBuf(new SlimeTransformBuf(worker, script: this, gonnaBeLover: false));
 			else
 				worker.AddUnitBuf(new SlimeProjectileDebuf(worker, script: this));
 		}

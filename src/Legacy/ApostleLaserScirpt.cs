@@ -32,7 +32,7 @@ namespace Legacy
             }
 
 
-            List<MovableObjectNode> checkedIterator = passage.GetEnteredTargets(movable);
+            MovableObjectNode[] checkedIterator = passage.GetEnteredTargets(movable);
             foreach (MovableObjectNode mov in checkedIterator)
             {
                 UnitModel unit = mov.GetUnit();

@@ -1,0 +1,6 @@
+/*
+ * The common base of the models of things placed on the map (MapObjectModel and its kinds).
+ */
+public class ObjectModelBase
+{
+}

@@ -120,7 +120,9 @@ public static class WindowBuilder
         }
         if (typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject))
         {
-            if (depth >= MaxDepth || type.IsAbstract || type == typeof(Component) || type == typeof(Transform) || type == typeof(MonoBehaviour))
+            // A field of the owner's own type links a sibling (the previous slot of a chain), which
+            // the scene sets: it gets no part of its own.
+            if (depth >= MaxDepth || type.IsAbstract || type == typeof(Component) || type == typeof(Transform) || type == typeof(MonoBehaviour) || type == owner.GetType())
             {
                 return null;
             }
@@ -135,8 +137,11 @@ public static class WindowBuilder
             {
                 return child.GetComponent<RectTransform>();
             }
+            // Woken only once its parts are there, as a scene's component is.
+            child.SetActive(false);
             Component c = child.AddComponent(type);
             Wire(c, c, depth + 1);
+            child.SetActive(true);
             return c;
         }
         if (typeof(UnityEngine.Object).IsAssignableFrom(type))

@@ -1,0 +1,82 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>J26 department core suppressions, J27 endings.</summary>
+public class CoreSuppressionTests : GameTest
+{
+    static void Boot()
+    {
+        Runtime.DoLoadScene(Player.Scenes.Boot);
+        Runtime.DoLoadScene("Main");
+    }
+
+    static void RaiseOverloadTo(int level)
+    {
+        var overload = CreatureOverloadManager.instance;
+        while (overload.GetQliphothOverloadLevel() < level) overload.AddOverloadGague();
+    }
+
+    [Fact]
+    public void SuppressionRunsUntilItsOverloadLevelThenClears()
+    {
+        Boot();
+        Runtime.RunSeconds(0.5f);
+        var bosses = SefiraBossManager.Instance;
+        bosses.ClearState[(int)SefiraEnum.MALKUT] = false;
+        bosses.SetActivatedBoss(SefiraEnum.MALKUT);
+        Assert.Equal(SefiraEnum.MALKUT, bosses.CurrentActivatedSefira);
+        RaiseOverloadTo(5);
+        Runtime.Frame();
+        Assert.True(bosses.IsAnyBossSessionActivated());
+        RaiseOverloadTo(6);
+        Runtime.Frame();
+        Assert.True(bosses.ClearState[(int)SefiraEnum.MALKUT]);
+        Assert.False(bosses.IsAnyBossSessionActivated());
+    }
+
+    [Fact]
+    public void SuppressionAskedBeforeTheDayWaitsForItAndFailsWithItsEnd()
+    {
+        Boot();
+        var bosses = SefiraBossManager.Instance;
+        bosses.ClearState[(int)SefiraEnum.YESOD] = false;
+        Runtime.Frame();                                            // the day is set up, its management not started
+        bosses.SetActivatedBoss(SefiraEnum.YESOD);
+        Assert.False(bosses.IsAnyBossSessionActivated());
+        Runtime.RunSeconds(0.5f);
+        Assert.Equal(SefiraEnum.YESOD, bosses.CurrentActivatedSefira);
+        bosses.SetActivatedBoss(SefiraEnum.HOD);                    // one suppression at a time
+        Assert.Equal(SefiraEnum.YESOD, bosses.CurrentActivatedSefira);
+
+        Object.Destroy(GameManager.currentGameManager.gameObject);
+        Runtime.Frame();
+        Assert.False(bosses.IsAnyBossSessionActivated());
+        Assert.False(bosses.ClearState[(int)SefiraEnum.YESOD]);
+        Assert.Contains("[SefiraBoss] core suppression of YESOD failed", Debug.History);
+    }
+
+    [Fact]
+    public void LastKetherStageLeadsToTheCredits()
+    {
+        Boot();
+        Runtime.RunSeconds(0.5f);
+        new KetherBoss.KetherLastBossBase().ToCredit();
+        Runtime.RunSeconds(3f);
+        Assert.Equal("Credit", ActiveScene);
+    }
+
+    [Fact]
+    public void SpecialEndingGoesBackToTheStartWhenItsMovieEnds()
+    {
+        Runtime.DoLoadScene(Player.Scenes.Boot);
+        var ending = Root<SpecialEnding>();
+        ending.endingImg.texture = new MovieTexture { duration = 0.5f };
+        Runtime.RunSeconds(0.2f);
+        Assert.Equal("Intro", ActiveScene);
+        Assert.True(ending != null);
+        Runtime.RunSeconds(1f);
+        Assert.Equal(Player.Scenes.Boot, ActiveScene);
+        Assert.True(ending == null);
+    }
+}

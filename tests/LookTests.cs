@@ -1,0 +1,114 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>J41 screen and camera effects, J42 facility map drawing, J43 worker looks.</summary>
+public class LookTests : GameTest
+{
+    static void StartDay()
+    {
+        Runtime.DoLoadScene(Player.Scenes.Boot);
+        Runtime.DoLoadScene("Main");
+        Runtime.RunSeconds(0.5f);
+    }
+
+    [Fact]
+    public void ScreenEffectPlaysItsTimeThenFreesItsSlot()
+    {
+        StartDay();
+        // The effect manager as its scene holds it: a siren, the overlays and one fade module.
+        var go = new GameObject("UIEffectManager");
+        go.SetActive(false);
+        var manager = go.AddComponent<UIEffectManager>();
+        manager.Siren = new GameObject("Siren");
+        manager.Siren.AddComponent<Image>();
+        var overlay = new GameObject("Overlay").AddComponent<Image>();
+        var anim = overlay.gameObject.AddComponent<Animator>();
+        manager.renderImage = new List<Image> { overlay, overlay, overlay };
+        manager.modules = new List<ScreenEffectModule> { new ScreenEffectModule { name = "Blackout", id = UIEffectName.Blackout, effectType = UIEffectType.FADE, defaultDisplayTime = 1f, hasAnim = true, SpriteSrc = "Sprites/Black" } };
+        go.SetActive(true);
+        Runtime.Frame();
+
+        manager.StartEffect(UIEffectName.Blackout);
+        Assert.True(overlay.enabled);
+        Assert.True(anim.GetBool("fade"));
+        // A second effect of the same kind is refused while the first plays; an int id is no id.
+        manager.StartEffect("Blackout");
+        manager.StartEffect(0);
+        Assert.Contains("Currently Playing Effect FADE", Debug.History);
+        Assert.Contains("Not Acceptable Param", Debug.History);
+
+        Runtime.RunSeconds(1.2f);
+        Assert.False(overlay.enabled);
+        Assert.True(anim.GetBool("Terminal"));
+        Assert.False(manager.isUsingAry[(int)UIEffectType.FADE]);
+    }
+
+    [Fact]
+    public void CameraFilterPulseRisesFallsAndGoesWithItsFilter()
+    {
+        var camera = (Camera)Player.Scenes.CreateRoot(typeof(Camera));
+        var filter = camera.gameObject.AddComponent<CameraFilterPack_TV_Distorted>();
+        var fader = camera.gameObject.AddComponent<TVDistortedFadeEffecter>();
+        fader.target = filter;
+        Runtime.RunSeconds(0.25f);
+        Assert.InRange(filter.Distortion, 9f, 10f);
+        Runtime.RunSeconds(0.5f);
+        Assert.Equal(0f, filter.Distortion, 3);
+        Object.Destroy(filter);
+        Runtime.RunFrames(2);
+        Assert.True(camera.GetComponent<TVDistortedFadeEffecter>() == null);
+    }
+
+    [Fact]
+    public void MainSceneDrawsEveryPassageAndHallwaysRaiseTheAlarm()
+    {
+        StartDay();
+        var views = SefiraMapLayer.instance.GetComponentsInChildren<PassageObject>();
+        Assert.Equal(MapGraph.instance.GetPassageObjectList().Length, views.Length);
+        Assert.Equal(MapGraph.instance.GetPassageObjectList().Count(p => p.GetPassageType() == PassageType.HORIZONTAL), views.OfType<PassageWayObject>().Count());
+        var hall = views.OfType<PassageWayObject>().First();
+        Assert.Equal(hall.model.position, hall.transform.position);
+
+        // A hallway as its prefab holds it, with an alarm frame and lights; an escaped creature walks in.
+        var go = new GameObject("Hall");
+        go.SetActive(false);
+        var way = go.AddComponent<PassageWayObject>();
+        way.EscapeFrame = new GameObject("Frame").AddComponent<SpriteRenderer>();
+        way.EscapeFrame.transform.SetParent(go.transform);
+        way.EscapeFrame.gameObject.SetActive(false);
+        way.LightObjects = new GameObject("Lights");
+        way.Init(hall.model);
+        go.SetActive(true);
+        Runtime.Frame();
+        Assert.False(way.EscapeFrame.gameObject.activeSelf);
+        var creature = CreatureManager.instance.GetCreatureList()[0];
+        creature.state = CreatureState.ESCAPE;
+        creature.GetMovableNode().SetCurrentNode(hall.model.GetNodeList()[0]);
+        Runtime.Frame();
+        Assert.True(way.EscapeFrame.gameObject.activeSelf);
+        Assert.False(way.LightObjects.activeSelf);
+    }
+
+    [Fact]
+    public void AgentsOfTheDayWearALookFromTheSpriteData()
+    {
+        Random.InitState(7);
+        StartDay();
+        var agent = AgentManager.instance.GetAgentList()[0];
+        var look = agent.spriteData;
+        Assert.NotNull(look.saveData.FrontHair);
+        Assert.NotNull(look.FrontHair);
+        Assert.NotNull(look.Eye);
+        Assert.Contains(WorkerSpriteDataLoader.Loader.colorLoaded, p => p.color == look.HairColor);
+
+        // A body in a creature's scene wears the look the agent has, not a new one.
+        var pair = look.saveData.FrontHair;
+        var body = new GameObject("Body").AddComponent<AgentAnim>();
+        body.ShortInit(agent);
+        Assert.Same(pair, agent.spriteData.saveData.FrontHair);
+        Assert.NotNull(body.setter);
+    }
+}

@@ -7,7 +7,10 @@ public class CoreSuppressionTests : GameTest
 {
     static void Boot()
     {
+        Random.InitState(11);
         Runtime.DoLoadScene(Player.Scenes.Boot);
+        GlobalGameManager.instance.ReleaseGame();   // a new game: no creature or agent left from another
+        PlayerModel.instance.SetDay(0);
         Runtime.DoLoadScene("Main");
     }
 

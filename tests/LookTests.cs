@@ -9,7 +9,10 @@ public class LookTests : GameTest
 {
     static void StartDay()
     {
+        Random.InitState(11);
         Runtime.DoLoadScene(Player.Scenes.Boot);
+        GlobalGameManager.instance.ReleaseGame();   // a new game: no creature or agent left from another
+        PlayerModel.instance.SetDay(0);
         Runtime.DoLoadScene("Main");
         Runtime.RunSeconds(0.5f);
     }

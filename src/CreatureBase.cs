@@ -496,11 +496,11 @@ public class CreatureBase
     {
         Sprite escape = Resources.Load<Sprite>("Sprites/CreatureSprite/Isolate/Escape/" + model.metadataId);
         Sprite skill = Resources.Load<Sprite>("Sprites/CreatureSprite/Isolate/Skill/" + model.metadataId);
-        if (escape != null)
+        if (escape != null && Unit.room.EscapeFilter != null)
         {
             Unit.room.EscapeFilter.renderSprite = escape;
         }
-        if (skill != null)
+        if (skill != null && Unit.room.StateFilter != null)
         {
             Unit.room.StateFilter.renderSprite = skill;
         }

@@ -382,13 +382,14 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The day is done: its reward (LOB less the escape penalty, and new agents) is given, the next
+    /// The day is done: its reward (LOB less the escape penalty, and new agents; the reward table
+    /// counts days from 1) is given, the next
     /// day is saved and the Main scene loads it.
     /// </summary>
     public void ClearStage()
     {
         int day = PlayerModel.instance.GetDay();
-        StageRewardTypeInfo reward = StageRewardTypeList.instance.GetData(day);
+        StageRewardTypeInfo reward = StageRewardTypeList.instance.GetData(day + 1);
         int money = reward.money - GetPenaltyValueByCreature();
         if (money > 0)
         {

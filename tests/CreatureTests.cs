@@ -1,0 +1,71 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>J14 work and energy, J15 a creature's own script (Porccu), J16 escape and suppression (base script), J17 panic.</summary>
+public class CreatureTests : GameTest
+{
+    /// <summary>The first day, with the escapable TETH creature run by a real creature script.</summary>
+    static CreatureModel StartDayWith(string script)
+    {
+        Random.InitState(3);
+        Runtime.DoLoadScene(Player.Scenes.Boot);
+        Runtime.Frame();
+        GlobalGameManager.instance.ReleaseGame();   // the game's models outlive a test
+        GlobalGameManager.instance.InitStoryMode();
+        CreatureTypeList.instance.GetData(100002).script = script;
+        CreatureManager.instance.AddCreature(100001, CreatureManager.instance.GetFreeRoom(null));
+        Runtime.DoLoadScene("Main");
+        Runtime.RunSeconds(0.5f);
+        return CreatureManager.instance.FindCreature(100002);
+    }
+
+    [Fact]
+    public void WorkFromTheCommandWindowGathersEnergyAndTheScriptMovesTheCounter()
+    {
+        var creature = StartDayWith("Porccu");
+        Assert.IsType<Porccu>(creature.script);
+        Assert.Equal(2, creature.qliphothCounter);
+        var agent = AgentManager.instance.GetAgentList()[0];
+        agent.SetInvincible(true);
+        var window = CommandWindow.CommandWindow.CreateWindow(CommandType.Management, creature);
+        window.OnWorkSelected(1);
+        window.OnAgentSelected(agent);
+        Assert.IsType<ManageCreatureAgentCommand>(agent.GetCurrentCommand());
+        Runtime.RunSeconds(30f);
+
+        Assert.Null(agent.GetCurrentCommand());
+        Assert.Equal(6f, EnergyModel.instance.GetEnergy());
+        Assert.Equal(CreatureFeelingState.BAD, creature.GetFeelingState());
+        Assert.Equal(1, creature.qliphothCounter);   // Porccu's OnReleaseWork: a bad result lowers it
+    }
+
+    [Fact]
+    public void EscapedCreatureIsSuppressedByAgentsAndReturnsToItsRoom()
+    {
+        // Porccu's own script takes the suppressed body over through its animation events, which
+        // no animator plays here: the base script's return is tested.
+        var creature = StartDayWith("CreatureBase");
+        creature.Escape();
+        Runtime.RunSeconds(0.5f);
+        Assert.True(creature.IsEscaped());
+        creature.hp = 15;
+        var window = CommandWindow.CommandWindow.CreateWindow(CommandType.Suppress, creature);
+        foreach (var agent in AgentManager.instance.GetAgentList()) { agent.SetInvincible(true); window.OnAgentSelected(agent); }
+        Assert.IsType<SuppressWorkerCommand>(AgentManager.instance.GetAgentList()[0].GetCurrentCommand());
+        Runtime.RunSeconds(20f);
+        Assert.False(creature.IsEscaped());
+        Assert.Equal("Malkut-isolate-2-0", creature.GetMovableNode().GetCurrentNode()?.GetId());
+    }
+
+    [Fact]
+    public void AgentWhoseMindEmptiesPanics()
+    {
+        StartDayWith("Porccu");
+        var agent = AgentManager.instance.GetAgentList()[1];
+        agent.TakeMentalDamage(agent.mental + 1);
+        Runtime.RunSeconds(2f);
+        Assert.True(agent.IsPanic());
+        Assert.NotNull(agent.CurrentPanicAction);
+    }
+}

@@ -93,6 +93,7 @@ public class DayTests : GameTest
         Assert.Empty(manager.GetCreature(0));
         manager.Init();
         Assert.Equal(new long[] { 100002, 100003 }, manager.GetCreature(10).OrderBy(i => i));
+        GlobalGameManager.instance.ReleaseGame();
     }
 
     [Fact]

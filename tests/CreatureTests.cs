@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J14 work and energy, J15 a creature's own script (Porccu), J16 escape and suppression (base script), J17 panic.</summary>
+/// <summary>J14 work and energy, J15 a creature's own script (Porccu), J16 escape and suppression (base script), J17 panic, J18 a controlled worker (RedShoes), J19 officers.</summary>
 public class CreatureTests : GameTest
 {
     /// <summary>The first day, with the escapable TETH creature run by a real creature script.</summary>
@@ -67,5 +67,36 @@ public class CreatureTests : GameTest
         Runtime.RunSeconds(2f);
         Assert.True(agent.IsPanic());
         Assert.NotNull(agent.CurrentPanicAction);
+    }
+
+    [Fact]
+    public void CreatureTakesAWorkerOverUntilItDies()
+    {
+        var creature = StartDayWith("RedShoes");
+        creature.SetQliphothCounter(0);
+        var wearer = AgentManager.instance.GetAgentList().Single(a => a.unconAction != null);
+        Assert.IsType<Uncontrollable_RedShoes>(wearer.unconAction);
+        var window = CommandWindow.CommandWindow.CreateWindow(CommandType.Management, creature);
+        Assert.False(window.CanOrder(wearer));
+        float others = AgentManager.instance.GetAgentList().Where(a => a != wearer).Sum(a => a.hp);
+        Runtime.RunSeconds(5f);
+        Assert.True(AgentManager.instance.GetAgentList().Where(a => a != wearer).Sum(a => a.hp) < others);
+
+        wearer.Die();
+        Runtime.RunSeconds(0.5f);
+        Assert.Equal(2, creature.qliphothCounter);   // the shoes are back in their room
+    }
+
+    [Fact]
+    public void OfficersOfTheOpenedDepartmentWanderThroughTheDay()
+    {
+        StartDayWith("CreatureBase");
+        var officers = OfficerManager.instance.GetOfficerList();
+        Assert.Equal(2, officers.Count);
+        Assert.All(officers, f => Assert.Equal("1", f.GetCurrentSefira().indexString));
+        var start = officers.Select(f => f.GetMovableNode().GetCurrentViewPosition()).ToList();
+        Runtime.RunSeconds(3f);
+        Assert.Contains(officers, f => f.state == OfficerAIState.WANDER);
+        Assert.NotEqual(start, officers.Select(f => f.GetMovableNode().GetCurrentViewPosition()).ToList());
     }
 }

@@ -111,4 +111,28 @@ public class DayTests : GameTest
         var e = Assert.Throws<FileReadException>(() => SaveUtil.ReadSerializableFile(file));
         Assert.Equal(file, e.fileName);
     }
+
+    [Fact]
+    public void CheckpointDayShowsItsBannerAndTheHistoryClosesAnEscapeOnSuppression()
+    {
+        Runtime.DoLoadScene(Player.Scenes.Boot);
+        Runtime.Frame();
+        GlobalGameManager.instance.ReleaseGame();
+        GlobalGameManager.instance.InitStoryMode();
+        PlayerModel.instance.SetDay(5);
+        Runtime.DoLoadScene("Main");
+        var banner = Root<CheckPointUI>();
+        var label = new GameObject("label").AddComponent<UnityEngine.UI.Text>();
+        label.transform.SetParent(banner.upperMover.transform, false);
+        Runtime.RunSeconds(1f);
+        Assert.Equal("DAY6", label.text);
+        Assert.True(banner.gameObject.activeSelf);
+
+        var creature = CreatureManager.instance.GetCreatureList().First();
+        creature.Escape();
+        Runtime.RunSeconds(0.5f);
+        creature.Suppressed();
+        var escape = GlobalHistory.instance.GetHistory().Single(h => h.GetCreature() == creature);
+        Assert.True(escape.isSuppressed);
+    }
 }

@@ -64,9 +64,11 @@ public class CreatureTests : GameTest
         StartDayWith("Porccu");
         var agent = AgentManager.instance.GetAgentList()[1];
         agent.TakeMentalDamage(agent.mental + 1);
-        Runtime.RunSeconds(2f);
         Assert.True(agent.IsPanic());
-        Assert.NotNull(agent.CurrentPanicAction);
+        Assert.IsType<PanicReady>(agent.CurrentPanicAction);   // PanicData 1, built by its build code
+        Runtime.RunSeconds(3f);
+        Assert.Equal(19, agent.justiceStat);   // its highest stat: its panic opens a containment room
+        Assert.IsType<PanicOpenIsolate>(agent.CurrentPanicAction);
     }
 
     [Fact]

@@ -184,4 +184,64 @@ public class WindowTests3 : GameTest
         PointerInput.Click(creature.gameObject);
         Assert.Equal(new[] { "Room", "Creature" }, selected);
     }
+
+    /// <summary>The day's inventory, opened again once a new spear was made: the spear's row gains a slot for it.</summary>
+    static Inventory.InventoryUI OpenInventory(out EquipmentModel spear, out Inventory.InventorySlot row)
+    {
+        StartDay();
+        WindowBuilder.FindOrCreate<DeployUI>();
+        InventoryModel.Instance.CreateEquipment(3);
+        Inventory.InventoryUI.CreateWindow().CloseWindow();
+        spear = InventoryModel.Instance.CreateEquipment(3);
+        var window = Inventory.InventoryUI.CreateWindow();
+        row = window.ItemController.Slots.Find(s => s.Info.id == 3);
+        return window;
+    }
+
+    [Fact]
+    public void AFreeWeaponClickedInTheInventoryIsGivenToTheChosenAgent()
+    {
+        var window = OpenInventory(out var spear, out var row);
+        var agentSlot = window.SefiraController.panels[0].slots[0];
+        var agent = agentSlot.Model;
+        Assert.True(PointerInput.Click(agentSlot.gameObject));
+        Assert.Same(agent, window.CurrentSelectedAgent);
+
+        var copySlot = row.ownerSlot[row.equipments.IndexOf(spear)];
+        Assert.True(PointerInput.Click(copySlot.gameObject));
+        Assert.Same(spear, agent.Equipment.weapon);
+        Assert.Same(agent, spear.owner);
+        Assert.Same(agent, copySlot.Model);
+    }
+
+    [Fact]
+    public void AWornWeaponPassesToTheChosenAgentAndIsTakenOffByItsWearer()
+    {
+        var window = OpenInventory(out var spear, out var row);
+        var slots = window.SefiraController.panels[0].slots;
+        AgentModel first = slots[0].Model, second = slots[1].Model;
+        var copySlot = row.ownerSlot[row.equipments.IndexOf(spear)];
+        PointerInput.Click(slots[0].gameObject);
+        PointerInput.Click(copySlot.gameObject);
+        Assert.Same(spear, first.Equipment.weapon);
+
+        // Another agent chosen: the copy is taken from its wearer and given to the chosen one.
+        PointerInput.Click(slots[1].gameObject);
+        PointerInput.Click(copySlot.gameObject);
+        Assert.Same(second, spear.owner);
+        Assert.Same(spear, second.Equipment.weapon);
+        Assert.Null(first.Equipment.weapon);
+
+        // The wearer's own copy clicked: it comes off.
+        PointerInput.Click(copySlot.gameObject);
+        Assert.Null(spear.owner);
+        Assert.Null(second.Equipment.weapon);
+        Assert.Null(copySlot.Model);
+
+        // Choosing the same agent again clears the choice: a click on the gear then gives it to no one.
+        PointerInput.Click(slots[1].gameObject);
+        Assert.Null(window.CurrentSelectedAgent);
+        PointerInput.Click(copySlot.gameObject);
+        Assert.Null(spear.owner);
+    }
 }

@@ -87,7 +87,15 @@ namespace Inventory
                 List<EquipmentModel> copies = kinds[infos[i].id];
                 while (slot.ownerSlot.Count < copies.Count)
                 {
-                    slot.ownerSlot.Add(WindowBuilder.Part<InventoryAgentSlot>(slot.transform, "Owner" + slot.ownerSlot.Count));
+                    InventoryAgentSlot owner = WindowBuilder.Part<InventoryAgentSlot>(slot.transform, "Owner" + slot.ownerSlot.Count);
+                    slot.ownerSlot.Add(owner);
+                    if (slot.Info != null)
+                    {
+                        // A row already set up wires only the owner slot it gains.
+                        owner.AttachOnClickEvent(slot.OnClickAgentSlot);
+                        owner.AttachNotice();
+                        owner.SetInfo(slot);
+                    }
                 }
                 slot.gameObject.SetActive(true);
                 if (slot.Info == infos[i])

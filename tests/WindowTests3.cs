@@ -244,4 +244,76 @@ public class WindowTests3 : GameTest
         PointerInput.Click(copySlot.gameObject);
         Assert.Null(spear.owner);
     }
+
+    /// <summary>The roulette window on the day's screen, on a canvas seen by the interface camera, with a scene's spin settings.</summary>
+    static RouletteWindow Roulette()
+    {
+        new GameObject("EventSystem").AddComponent<EventSystem>();
+        var ui = Root<UIActivateManager>();
+        var window = WindowBuilder.FindOrCreate<RouletteWindow>();
+        var canvas = window.gameObject.AddComponent<Canvas>();
+        canvas.renderMode = RenderMode.ScreenSpaceCamera;
+        canvas.worldCamera = ui.UICamera;
+        window.gameObject.AddComponent<GraphicRaycaster>();
+        window.unitRectHeight = 100f;
+        window.prewarm = 0.5f;
+        window.loopRange = new Vector2(1f, 2f);
+        window.loopSpeedRange = new Vector2(20f, 40f);
+        window.stopTime = new Vector2(0.5f, 1f);
+        window.endTime = 1f;
+        window.findingSpeed = new Vector2(10f, 2f);
+        return window;
+    }
+
+    [Fact]
+    public void TheSpunRouletteChoosesTheWorkerUnderTheMarkerAndTheDayResumesOnceItCloses()
+    {
+        var creature = StartDay();
+        var game = GameManager.currentGameManager;
+        var window = Roulette();
+        UnityEngine.Random.InitState(7);
+        WorkerModel chosen = null;
+        int calls = 0;
+        window.OpenWindowLocal(creature, creature.sefira, w => { chosen = w; calls++; });
+        Assert.Equal(GameState.PAUSE, game.state);
+
+        window.OnClickConfirm();
+        window.OnClickConfirm();
+        Runtime.RunSeconds(6f);
+        Assert.Equal(1, calls);
+        Assert.Contains(chosen, creature.sefira.agentList);
+        // The row left under the marker is the chosen one's.
+        var camera = UIActivateManager.instance.UICamera;
+        var marker = RectTransformUtility.WorldToScreenPoint(camera, window.raycastObject.transform.position);
+        var under = System.Array.FindAll(Object.FindObjectsOfType<RouletteItem>(), i => i.GetModel() != null && RectTransformUtility.RectangleContainsScreenPoint(i.rect, marker, camera));
+        Assert.Single(under);
+        Assert.Same(chosen, under[0].GetModel());
+        Assert.False(window.anim.GetBool("Open"));
+
+        // The closing animation's end fades the filter out, and then the day goes on.
+        Assert.Equal(GameState.PAUSE, game.state);
+        window.OnCalled(1);
+        Runtime.RunSeconds(1f);
+        Assert.Equal(GameState.PLAYING, game.state);
+        Assert.False(window.integrate.activeSelf);
+    }
+
+    [Fact]
+    public void TheRouletteSkipsWorkersOutOfTheirMindAndChoosesALoneCandidateAtOnce()
+    {
+        var creature = StartDay();
+        var window = Roulette();
+        var agents = AgentManager.instance.GetAgentList();
+        foreach (var officer in OfficerManager.instance.GetOfficerList()) officer.Panic();
+        for (int i = 0; i < agents.Count - 1; i++) agents[i].Panic();
+        var last = agents[agents.Count - 1];
+        WorkerModel chosen = null;
+        window.OpenWindowGlobal(creature, w => chosen = w);
+
+        // No spin: the buttons are locked and the lone worker is chosen once the highlight plays.
+        Assert.False(window.ConfirmButton.interactable);
+        Assert.False(window.CancelButton.interactable);
+        Runtime.RunSeconds(1.5f);
+        Assert.Same(last, chosen);
+    }
 }

@@ -1,0 +1,319 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>J44 UI infrastructure (drag and drop, window slots, overlapped clicks), J12 gear inventory, J22 sacrifice roulette.</summary>
+public class WindowTests3 : GameTest
+{
+    static CreatureModel StartDay()
+    {
+        Runtime.DoLoadScene(Player.Scenes.Boot);
+        Runtime.Frame();
+        Runtime.DoLoadScene("Main");
+        Runtime.RunSeconds(0.5f);
+        return CreatureManager.instance.GetCreatureList()[0];
+    }
+
+    /// <summary>The research window with its panels' drags wired onto the panels, as the scene holds them.</summary>
+    static ResearchWindow ResearchWindowOnCanvas()
+    {
+        var deploy = WindowBuilder.FindOrCreate<DeployUI>();
+        if (Drag.FindInParents<Canvas>(deploy.gameObject) == null) deploy.gameObject.AddComponent<Canvas>();
+        var window = deploy.researchWindow;
+        window.Init(SefiraEnum.MALKUT);
+        foreach (var p in window.panels) p.dragScript.eventTarget = p.gameObject;
+        Runtime.Frame();
+        return window;
+    }
+
+    static PointerEventData Pointer(GameObject dragged, float x) =>
+        new PointerEventData(EventSystem.current) { pointerDrag = dragged, position = new Vector2(x, 100f) };
+
+    [Fact]
+    public void AResearchPanelDraggedOntoTheSlotIsChosenAndStaysLifted()
+    {
+        StartDay();
+        var window = ResearchWindowOnCanvas();
+        var panel = window.panels[0];
+        var drag = panel.dragScript;
+        drag.delta = 100f;
+
+        var data = Pointer(drag.gameObject, 100f);
+        ExecuteEvents.Execute(drag.gameObject, data, ExecuteEvents.beginDragHandler);
+        // Under the threshold (9 < 100 squared pixels) nothing is lifted yet.
+        data.position = new Vector2(103f, 100f);
+        ExecuteEvents.Execute(drag.gameObject, data, ExecuteEvents.dragHandler);
+        Assert.False(window.IsDragging);
+        data.position = new Vector2(110f, 100f);
+        ExecuteEvents.Execute(drag.gameObject, data, ExecuteEvents.dragHandler);
+        Assert.True(window.IsDragging);
+        Assert.False(panel.ActiveControl.activeSelf);
+        var copy = panel.GetDraggingObject();
+        Assert.NotNull(copy);
+
+        ExecuteEvents.Execute(window.dropTarget.gameObject, data, ExecuteEvents.dropHandler);
+        ExecuteEvents.Execute(drag.gameObject, data, ExecuteEvents.endDragHandler);
+        Runtime.Frame();
+        Assert.Same(panel.CurrentModel, window.SelectedItem);
+        Assert.False(window.IsDragging);
+        Assert.False(panel.ActiveControl.activeSelf);
+        Assert.True(copy == null);
+    }
+
+    [Fact]
+    public void APanelLetGoOffTheSlotIsPutBackAndNothingIsChosen()
+    {
+        StartDay();
+        var window = ResearchWindowOnCanvas();
+        var panel = window.panels[1];
+        var drag = panel.dragScript;
+        drag.delta = 0f;
+
+        // The drop target lights up only while a drag passes over it, and is set back on leaving.
+        var slot = window.dropTarget;
+        slot.containter = WindowBuilder.Part<Image>(slot.transform, "Frame");
+        slot.containter.color = Color.white;
+        slot.highlightEffect = true;
+        slot.gameObject.SetActive(false);
+        slot.gameObject.SetActive(true);
+        ExecuteEvents.Execute(slot.gameObject, Pointer(null, 0f), ExecuteEvents.pointerEnterHandler);
+        Assert.Equal(Color.white, slot.containter.color);
+
+        var data = Pointer(drag.gameObject, 100f);
+        ExecuteEvents.Execute(drag.gameObject, data, ExecuteEvents.beginDragHandler);
+        Assert.True(window.IsDragging);
+        ExecuteEvents.Execute(slot.gameObject, data, ExecuteEvents.pointerEnterHandler);
+        Assert.Equal(slot.highlightColor, slot.containter.color);
+        ExecuteEvents.Execute(slot.gameObject, data, ExecuteEvents.pointerExitHandler);
+        Assert.Equal(Color.white, slot.containter.color);
+
+        ExecuteEvents.Execute(drag.gameObject, data, ExecuteEvents.endDragHandler);
+        Assert.Null(window.SelectedItem);
+        Assert.False(window.IsDragging);
+        Assert.True(panel.ActiveControl.activeSelf);
+    }
+
+    /// <summary>A window that takes a screen position, as the icon windows do.</summary>
+    class SlottedWindow : IActivatableObject
+    {
+        public int closed;
+        public void Close() => closed++;
+        public void Activate() { }
+        public void Deactivate() { }
+        public void OnEnter() { }
+        public void OnExit() { }
+        public void UIActivateInit() { }
+        public void OnUIAreaClick(BaseEventData eventData) { }
+    }
+
+    [Fact]
+    public void ClickingTheBackgroundClosesTheOpenWindowsUnlessThePointerIsOverOne()
+    {
+        var creature = StartDay();
+        var ui = Root<UIActivateManager>();
+        var background = new GameObject("Background");
+        var trigger = background.AddComponent<EventTrigger>();
+        var entry = new EventTrigger.Entry { eventID = EventTriggerType.PointerClick };
+        entry.callback.AddListener(ui.OnClickBackGround);
+        trigger.triggers.Add(entry);
+
+        // One window a position: a second one there closes the first.
+        SlottedWindow first = new SlottedWindow(), second = new SlottedWindow(), lower = new SlottedWindow();
+        ui.Activate(first, ActivatableObjectPos.RIGHTUPPER);
+        ui.Activate(second, ActivatableObjectPos.RIGHTUPPER);
+        ui.Activate(lower, ActivatableObjectPos.LEFTLOWER);
+        Assert.Equal(1, first.closed);
+        Assert.Equal(0, second.closed);
+
+        // The pointer is over a window: a left click on the background leaves everything open.
+        var command = CommandWindow.CommandWindow.CreateWindow(CommandType.Management, creature);
+        ui.OnEnter(second);
+        Assert.True(PointerInput.Click(background));
+        Assert.Equal(0, second.closed + lower.closed);
+        Assert.True(command.IsEnabled);
+
+        ui.OnExit();
+        PointerInput.Click(background);
+        Assert.Equal(1, second.closed);
+        Assert.Equal(1, lower.closed);
+        Assert.False(command.IsEnabled);
+
+        // A right click, and the notice that hides the interface, close the positioned windows even over one.
+        ui.OnEnter(second);
+        PointerInput.Click(background, PointerEventData.InputButton.Right);
+        Assert.Equal(2, second.closed);
+        Notice.instance.Send(NoticeName.TurnOffUI);
+        Assert.Equal(3, lower.closed);
+    }
+
+    static OverlappedUIElement Element(Transform canvas, string name, List<string> selected)
+    {
+        var go = new GameObject(name);
+        go.AddComponent<RectTransform>().SetParent(canvas, false);
+        go.AddComponent<Image>();
+        var element = go.AddComponent<OverlappedUIElement>();
+        element.onSelected.AddListener(() => selected.Add(name));
+        return element;
+    }
+
+    [Fact]
+    public void RepeatedClicksOnOneSpotSelectEachOverlappedElementInTurn()
+    {
+        new GameObject("EventSystem").AddComponent<EventSystem>();
+        var manager = Root<OverlappedUIManager>();
+        var canvas = new GameObject("Canvas");
+        canvas.AddComponent<RectTransform>();
+        canvas.AddComponent<GraphicRaycaster>();
+        var selected = new List<string>();
+        var room = Element(canvas.transform, "Room", selected);
+        var off = Element(canvas.transform, "Disabled", selected);
+        var creature = Element(canvas.transform, "Creature", selected);
+        off.isEnabled = false;
+        Runtime.Frame();
+
+        // The topmost first, then the one under it (the disabled one is passed over), then round again.
+        for (int i = 0; i < 4; i++) PointerInput.Click(creature.gameObject);
+        Assert.Equal(new[] { "Creature", "Room", "Creature", "Room" }, selected);
+
+        // A click at another spot starts a new round from what is under the pointer there.
+        room.GetComponent<RectTransform>().anchoredPosition = new Vector2(300f, 0f);
+        selected.Clear();
+        PointerInput.Click(room.gameObject);
+        PointerInput.Click(creature.gameObject);
+        Assert.Equal(new[] { "Room", "Creature" }, selected);
+    }
+
+    /// <summary>The day's inventory, opened again once a new spear was made: the spear's row gains a slot for it.</summary>
+    static Inventory.InventoryUI OpenInventory(out EquipmentModel spear, out Inventory.InventorySlot row)
+    {
+        StartDay();
+        WindowBuilder.FindOrCreate<DeployUI>();
+        InventoryModel.Instance.CreateEquipment(3);
+        Inventory.InventoryUI.CreateWindow().CloseWindow();
+        spear = InventoryModel.Instance.CreateEquipment(3);
+        var window = Inventory.InventoryUI.CreateWindow();
+        row = window.ItemController.Slots.Find(s => s.Info.id == 3);
+        return window;
+    }
+
+    [Fact]
+    public void AFreeWeaponClickedInTheInventoryIsGivenToTheChosenAgent()
+    {
+        var window = OpenInventory(out var spear, out var row);
+        var agentSlot = window.SefiraController.panels[0].slots[0];
+        var agent = agentSlot.Model;
+        Assert.True(PointerInput.Click(agentSlot.gameObject));
+        Assert.Same(agent, window.CurrentSelectedAgent);
+
+        var copySlot = row.ownerSlot[row.equipments.IndexOf(spear)];
+        Assert.True(PointerInput.Click(copySlot.gameObject));
+        Assert.Same(spear, agent.Equipment.weapon);
+        Assert.Same(agent, spear.owner);
+        Assert.Same(agent, copySlot.Model);
+    }
+
+    [Fact]
+    public void AWornWeaponPassesToTheChosenAgentAndIsTakenOffByItsWearer()
+    {
+        var window = OpenInventory(out var spear, out var row);
+        var slots = window.SefiraController.panels[0].slots;
+        AgentModel first = slots[0].Model, second = slots[1].Model;
+        var copySlot = row.ownerSlot[row.equipments.IndexOf(spear)];
+        PointerInput.Click(slots[0].gameObject);
+        PointerInput.Click(copySlot.gameObject);
+        Assert.Same(spear, first.Equipment.weapon);
+
+        // Another agent chosen: the copy is taken from its wearer and given to the chosen one.
+        PointerInput.Click(slots[1].gameObject);
+        PointerInput.Click(copySlot.gameObject);
+        Assert.Same(second, spear.owner);
+        Assert.Same(spear, second.Equipment.weapon);
+        Assert.Null(first.Equipment.weapon);
+
+        // The wearer's own copy clicked: it comes off.
+        PointerInput.Click(copySlot.gameObject);
+        Assert.Null(spear.owner);
+        Assert.Null(second.Equipment.weapon);
+        Assert.Null(copySlot.Model);
+
+        // Choosing the same agent again clears the choice: a click on the gear then gives it to no one.
+        PointerInput.Click(slots[1].gameObject);
+        Assert.Null(window.CurrentSelectedAgent);
+        PointerInput.Click(copySlot.gameObject);
+        Assert.Null(spear.owner);
+    }
+
+    /// <summary>The roulette window on the day's screen, on a canvas seen by the interface camera, with a scene's spin settings.</summary>
+    static RouletteWindow Roulette()
+    {
+        new GameObject("EventSystem").AddComponent<EventSystem>();
+        var ui = Root<UIActivateManager>();
+        var window = WindowBuilder.FindOrCreate<RouletteWindow>();
+        var canvas = window.gameObject.AddComponent<Canvas>();
+        canvas.renderMode = RenderMode.ScreenSpaceCamera;
+        canvas.worldCamera = ui.UICamera;
+        window.gameObject.AddComponent<GraphicRaycaster>();
+        window.unitRectHeight = 100f;
+        window.prewarm = 0.5f;
+        window.loopRange = new Vector2(1f, 2f);
+        window.loopSpeedRange = new Vector2(20f, 40f);
+        window.stopTime = new Vector2(0.5f, 1f);
+        window.endTime = 1f;
+        window.findingSpeed = new Vector2(10f, 2f);
+        return window;
+    }
+
+    [Fact]
+    public void TheSpunRouletteChoosesTheWorkerUnderTheMarkerAndTheDayResumesOnceItCloses()
+    {
+        var creature = StartDay();
+        var game = GameManager.currentGameManager;
+        var window = Roulette();
+        UnityEngine.Random.InitState(7);
+        WorkerModel chosen = null;
+        int calls = 0;
+        window.OpenWindowLocal(creature, creature.sefira, w => { chosen = w; calls++; });
+        Assert.Equal(GameState.PAUSE, game.state);
+
+        window.OnClickConfirm();
+        window.OnClickConfirm();
+        Runtime.RunSeconds(6f);
+        Assert.Equal(1, calls);
+        Assert.Contains(chosen, creature.sefira.agentList);
+        // The row left under the marker is the chosen one's.
+        var camera = UIActivateManager.instance.UICamera;
+        var marker = RectTransformUtility.WorldToScreenPoint(camera, window.raycastObject.transform.position);
+        var under = System.Array.FindAll(Object.FindObjectsOfType<RouletteItem>(), i => i.GetModel() != null && RectTransformUtility.RectangleContainsScreenPoint(i.rect, marker, camera));
+        Assert.Single(under);
+        Assert.Same(chosen, under[0].GetModel());
+        Assert.False(window.anim.GetBool("Open"));
+
+        // The closing animation's end fades the filter out, and then the day goes on.
+        Assert.Equal(GameState.PAUSE, game.state);
+        window.OnCalled(1);
+        Runtime.RunSeconds(1f);
+        Assert.Equal(GameState.PLAYING, game.state);
+        Assert.False(window.integrate.activeSelf);
+    }
+
+    [Fact]
+    public void TheRouletteSkipsWorkersOutOfTheirMindAndChoosesALoneCandidateAtOnce()
+    {
+        var creature = StartDay();
+        var window = Roulette();
+        var agents = AgentManager.instance.GetAgentList();
+        foreach (var officer in OfficerManager.instance.GetOfficerList()) officer.Panic();
+        for (int i = 0; i < agents.Count - 1; i++) agents[i].Panic();
+        var last = agents[agents.Count - 1];
+        WorkerModel chosen = null;
+        window.OpenWindowGlobal(creature, w => chosen = w);
+
+        // No spin: the buttons are locked and the lone worker is chosen once the highlight plays.
+        Assert.False(window.ConfirmButton.interactable);
+        Assert.False(window.CancelButton.interactable);
+        Runtime.RunSeconds(1.5f);
+        Assert.Same(last, chosen);
+    }
+}

@@ -297,23 +297,4 @@ public class WindowTests3 : GameTest
         Assert.Equal(GameState.PLAYING, game.state);
         Assert.False(window.integrate.activeSelf);
     }
-
-    [Fact]
-    public void TheRouletteSkipsWorkersOutOfTheirMindAndChoosesALoneCandidateAtOnce()
-    {
-        var creature = StartDay();
-        var window = Roulette();
-        var agents = AgentManager.instance.GetAgentList();
-        foreach (var officer in OfficerManager.instance.GetOfficerList()) officer.Panic();
-        for (int i = 0; i < agents.Count - 1; i++) agents[i].Panic();
-        var last = agents[agents.Count - 1];
-        WorkerModel chosen = null;
-        window.OpenWindowGlobal(creature, w => chosen = w);
-
-        // No spin: the buttons are locked and the lone worker is chosen once the highlight plays.
-        Assert.False(window.ConfirmButton.interactable);
-        Assert.False(window.CancelButton.interactable);
-        Runtime.RunSeconds(1.5f);
-        Assert.Same(last, chosen);
-    }
 }

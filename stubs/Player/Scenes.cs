@@ -94,6 +94,8 @@ namespace Player
                 if (typeof(LoadingScene).IsAssignableFrom(type)) child.SetActive(false);
                 if (type == typeof(GameObject)) return child;
                 var c = type == typeof(RectTransform) ? child.AddComponent<RectTransform>() : child.AddComponent(type);
+                // The advisor's message text carries the outline its popup switches on and off.
+                if (owner is AngelaConversationUI && name == "messageText") child.AddComponent<UnityEngine.UI.Outline>();
                 Wire(c, depth + 1);
                 return c;
             }

@@ -86,4 +86,54 @@ public class StoryTests : GameTest
         Assert.Equal(GameMode.TUTORIAL, GlobalGameManager.instance.gameMode);
         Assert.Contains("Scene move to Tutorial_3", Debug.History);
     }
+
+    // J35 manual
+    static ManualUI ManualWithItsPrefabs()
+    {
+        var manual = Root<ManualUI>();
+        // The slot prefabs and the main category's button, as the scene holds them.
+        manual.mainCategorySlot.Add(WindowBuilder.Part<Manual.CategorySlot>(manual.transform, "MainCategory1"));
+        foreach (var prefab in new[] { manual.subOjbect, manual.nodeObject, manual.textSlot, manual.labelSlot }) prefab.AddComponent<RectTransform>();
+        WindowBuilder.Part<Manual.CategorySlot>(manual.transform, "subOjbect");
+        WindowBuilder.Part<Manual.NodeCategorySlot>(manual.transform, "nodeObject");
+        WindowBuilder.Part<Manual.ManualTextSlot>(manual.transform, "textSlot");
+        WindowBuilder.Part<Manual.ManualLabel>(manual.transform, "labelSlot");
+        Runtime.Frame();
+        return manual;
+    }
+
+    [Fact]
+    public void ManualOpensOnItsFirstPageAndPagesOnToTheNextSubsNodes()
+    {
+        Boot();
+        var manual = ManualWithItsPrefabs();
+        Assert.False(manual.rootCanvas.gameObject.activeSelf);
+
+        manual.OpenManual();
+        Assert.True(manual.IsActivated);
+        Assert.True(manual.rootCanvas.gameObject.activeSelf);
+        Assert.Equal("Basics", manual.mainTexture.sprite.name);
+        Assert.Equal("The facility", manual.dataParent.Find("Manual_Text_Basics_Title").GetComponent<Manual.ManualTextSlot>().text.text);
+    }
+
+    [Fact]
+    public void ManualStaysOnTheFirstPageBackwardsClosesOnEscapeAndStaysShutInTheTutorial()
+    {
+        Boot();
+        var manual = ManualWithItsPrefabs();
+        manual.OpenManual();
+        void Key(KeyCode key) { Input.TapKey(key); Runtime.RunSeconds(0.3f); }
+
+        Key(KeyCode.LeftArrow);
+        Assert.Equal("Basics", manual.mainTexture.sprite.name);
+        Assert.True(manual.IsActivated);
+
+        Key(KeyCode.Escape);
+        Assert.False(manual.IsActivated);
+
+        // The tutorial keeps the manual shut.
+        GlobalGameManager.instance.gameMode = GameMode.TUTORIAL;
+        manual.OpenManual();
+        Assert.False(manual.IsActivated);
+    }
 }

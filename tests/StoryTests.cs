@@ -136,4 +136,47 @@ public class StoryTests : GameTest
         manual.OpenManual();
         Assert.False(manual.IsActivated);
     }
+
+    // J6 department expansion
+    static ExpandUI ExpandScreen(params SefiraEnum[] tiles)
+    {
+        var ui = WindowBuilder.FindOrCreate<ExpandUI>();
+        // The screen's tiles, their unlock rules and its three layers, as the scene holds them.
+        ui.levelData = new[]
+        {
+            new ExpandUI.SefiraLevelData { level = SefiraLevel.UP, containsSefra = SefiraLevelData.Upper.ToList() },
+            new ExpandUI.SefiraLevelData { level = SefiraLevel.MIDDILE, containsSefra = SefiraLevelData.Middle.ToList() },
+            new ExpandUI.SefiraLevelData { level = SefiraLevel.DOWN, containsSefra = SefiraLevelData.Lower.ToList() },
+        };
+        ui.BlockLayer = WindowBuilder.Part<RectTransform>(ui.transform, "BlockLayer");
+        foreach (var sefira in tiles)
+        {
+            ui.panels.Add(new ExpandUI.ExpandPanelData { sefira = sefira, script = WindowBuilder.Part<ExpandSefiraPanel>(ui.transform, sefira.ToString()) });
+            ui.conditions.Add(new ExpandUI.ExpandCondition { sefira = sefira, RequireSefira = SefiraEnum.MALKUT });
+        }
+        return ui;
+    }
+
+    [Fact]
+    public void ExpansionScreenLocksATileUntilItsRequiredDepartmentIsFullAndTheLowerLayersUntilTheUpperIs()
+    {
+        Boot();
+        foreach (var sefira in SefiraLevelData.Upper) SefiraManager.instance.GetSefira(sefira).openLevel = 1;
+        SefiraManager.instance.GetSefira(SefiraEnum.TIPERERTH1).openLevel = 0;
+        var ui = ExpandScreen(SefiraEnum.TIPERERTH1);
+        ui.Init(() => { });
+        var tile = ui.panels[0].script;
+        Assert.True(ui.gameObject.activeSelf);
+        Assert.False(tile.IsOpenable);
+        Assert.False(tile.InteractableControl.interactable);
+        Assert.True(tile.BlockedActiveContorl.activeSelf);
+        Assert.True(ui.MiddleLayerBlockedEffect.blocksRaycasts);
+
+        foreach (var sefira in SefiraLevelData.Upper) SefiraManager.instance.GetSefira(sefira).openLevel = 5;
+        ui.Init(() => { });
+        Assert.True(tile.IsOpenable);
+        Assert.True(tile.InteractableControl.interactable);
+        Assert.False(ui.MiddleLayerBlockedEffect.blocksRaycasts);
+        Assert.True(ui.LowerLayerBlockedEFfect.blocksRaycasts);
+    }
 }

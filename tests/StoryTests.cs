@@ -179,4 +179,49 @@ public class StoryTests : GameTest
         Assert.False(ui.MiddleLayerBlockedEffect.blocksRaycasts);
         Assert.True(ui.LowerLayerBlockedEFfect.blocksRaycasts);
     }
+
+    // J32 advisor messages
+    [Fact]
+    public void AnAgentsViolentPanicIsToldByTheAdvisorWithTheAgentsName()
+    {
+        Boot();
+        Runtime.DoLoadScene("Main");
+        Runtime.RunSeconds(0.5f);
+        var agent = AgentManager.instance.GetAgentList()[0];
+        agent.ForcelyPanic(RwbpType.R);
+        Runtime.Frame();
+
+        var ui = AngelaConversationUI.instance;
+        Assert.True(ui.rootGameObject.activeSelf);
+        Assert.Equal(agent.GetUnitName() + " has panicked and is attacking the people nearby.", ui.messageText.text);
+    }
+
+    [Fact]
+    public void AdvisorMessagesWaitTheirTurnAnInterruptingOneLocksTheOthersOutAndTheTutorialDropsThem()
+    {
+        Boot();
+        Runtime.DoLoadScene("Main");
+        Runtime.RunSeconds(0.5f);
+        var agent = AgentManager.instance.GetAgentList()[0];
+        var ui = AngelaConversationUI.instance;
+        var advisor = AngelaConversation.instance;
+
+        // A second message waits until the first has been shown for its time.
+        advisor.MakeMessage(AngelaMessageState.OVERENERGY);
+        advisor.MakeDefaultMessage(AngelaMessageState.D, false, false, agent);
+        Assert.Equal("The energy output has gone past the quota.", ui.messageText.text);
+        Runtime.RunSeconds(2f);
+        Assert.Equal(agent.GetUnitName() + " has panicked and is attacking the people nearby.", ui.messageText.text);
+
+        // An interrupting, locking message shows at once and keeps the next one out.
+        advisor.MakeDefaultMessage(AngelaMessageState.C, true, true, agent);
+        advisor.MakeMessage(AngelaMessageState.OVERENERGY);
+        Runtime.RunSeconds(3f);
+        Assert.Equal(agent.GetUnitName() + " has panicked and is thinking of ending it all.", ui.messageText.text);
+
+        ui.Unlock();
+        GlobalGameManager.instance.gameMode = GameMode.TUTORIAL;
+        advisor.MakeMessage(AngelaMessageState.OVERENERGY);
+        Assert.Equal(agent.GetUnitName() + " has panicked and is thinking of ending it all.", ui.messageText.text);
+    }
 }

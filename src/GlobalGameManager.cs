@@ -63,6 +63,7 @@ public class GlobalGameManager : MonoBehaviour
         {
             loadingScreen.gameObject.SetActive(false);
         }
+        SefiraCharacterManager.instance.Init();
         LoadGlobalData();
     }
 
@@ -291,6 +292,7 @@ public class GlobalGameManager : MonoBehaviour
         MoneyModel.instance.Init();
         ResearchDataModel.instance.Init();
         MissionManager.instance.ResetData();
+        SefiraCharacterManager.instance.Init();
         AgentManager.instance.Clear();
         CreatureManager.instance.Clear();
     }

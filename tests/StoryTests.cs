@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -223,5 +224,32 @@ public class StoryTests : GameTest
         GlobalGameManager.instance.gameMode = GameMode.TUTORIAL;
         advisor.MakeMessage(AngelaMessageState.OVERENERGY);
         Assert.Equal(agent.GetUnitName() + " has panicked and is thinking of ending it all.", ui.messageText.text);
+    }
+
+    // J7 missions
+    [Fact]
+    public void DepartmentLeaderListShowsEachOpenedDepartmentsMissionAndWhetherItIsCleared()
+    {
+        Boot();
+        var window = (StorySefiraInfoUI)Player.Scenes.CreateRoot(typeof(UIController), typeof(StorySefiraInfoUI));
+        // The row prefab and the list it goes in, as the scene holds them.
+        window.targetLayout = WindowBuilder.Part<RectTransform>(window.transform, "Layout");
+        WindowBuilder.Part<StorySefiraInfoItemUI>(window.transform, "infoItemPrefab");
+        // A game saved with Malkut's second mission under way and its goal met.
+        MissionManager.instance.LoadData(new Dictionary<string, object>
+        {
+            ["inProgress"] = new List<int> { 2 },
+            ["inProgressCleared"] = new List<int> { 2 },
+            ["finished"] = new Dictionary<int, bool> { [1] = true },
+        });
+
+        window.Init();
+        window.OpenWindow();
+        Runtime.Frame();
+        Assert.True(window.IsActive);
+        var rows = window.targetLayout.GetComponentsInChildren<StorySefiraInfoItemUI>();
+        var malkut = Assert.Single(rows);
+        Assert.Equal("Mission2: 'Hard Work' (Clear)", malkut.missionText.text);
+        Assert.Equal("Finish 20 works.", malkut.missionContext.text);
     }
 }

@@ -252,4 +252,31 @@ public class StoryTests : GameTest
         Assert.Equal("Mission2: 'Hard Work' (Clear)", malkut.missionText.text);
         Assert.Equal("Finish 20 works.", malkut.missionContext.text);
     }
+
+    [Fact]
+    public void WithNoMissionUnderWayTheLeaderShowsTheNextOneAndWhatItStillNeedsButNotAFirstLevelOne()
+    {
+        Boot();
+        var window = (StorySefiraInfoUI)Player.Scenes.CreateRoot(typeof(UIController), typeof(StorySefiraInfoUI));
+        window.targetLayout = WindowBuilder.Part<RectTransform>(window.transform, "Layout");
+        WindowBuilder.Part<StorySefiraInfoItemUI>(window.transform, "infoItemPrefab");
+        StorySefiraInfoItemUI Row()
+        {
+            window.Init();
+            Runtime.Frame();
+            return window.targetLayout.GetComponentsInChildren<StorySefiraInfoItemUI>(true).Single();
+        }
+
+        MissionManager.instance.ResetData();
+        Assert.Equal("No mission for now.", Row().qliphothText.text);
+
+        // The first mission done, the second is next; it needs Malkut at level 1.
+        MissionManager.instance.LoadData(new Dictionary<string, object> { ["finished"] = new Dictionary<int, bool> { [1] = true } });
+        SefiraManager.instance.GetSefira(SefiraEnum.MALKUT).openLevel = 0;
+        var row = Row();
+        Assert.Equal("Mission2: 'Hard Work'", row.missionText.text);
+        Assert.Equal(SefiraName.GetSefiraByEnum(SefiraEnum.MALKUT) + " 1", row.missionContext.text);
+        SefiraManager.instance.GetSefira(SefiraEnum.MALKUT).openLevel = 1;
+        Assert.Equal("", Row().missionContext.text);
+    }
 }

@@ -40,7 +40,6 @@ public class StoryTests : GameTest
         GlobalGameManager.instance.InitTutorial(step);
         Runtime.DoLoadScene("Main");
         Root<UIActivateManager>();
-        Root<AngelaConversationUI>();
         WindowBuilder.FindOrCreate<DeployUI>();
         // The tutorial scene holds one object per tutorial scene, shown by the manager as it wakes.
         var manager = Root<TutorialManager>();
@@ -104,7 +103,7 @@ public class StoryTests : GameTest
     }
 
     [Fact]
-    public void ManualOpensOnItsFirstPageAndPagesOnToTheNextSubsNodes()
+    public void ManualOpensOnItsFirstPage()
     {
         Boot();
         var manual = ManualWithItsPrefabs();

@@ -1,8 +1,9 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J37 credits: the credit scene rolls the credits once its conversation has been read through.</summary>
+/// <summary>J37 credits, J34 tutorials, J35 manual, J7 missions, J6 department expansion, J32 advisor messages.</summary>
 public class StoryTests : GameTest
 {
     static void Boot()
@@ -30,5 +31,251 @@ public class StoryTests : GameTest
         Assert.False(scene.conversationController.gameObject.activeSelf);
         Assert.True(scene.creditController.gameObject.activeSelf);
         Assert.Contains("[StaticData] credit sections: 3", Debug.History);
+    }
+
+    // J34 tutorials
+    static TutorialManager TutorialScene(int step)
+    {
+        Boot();
+        GlobalGameManager.instance.InitTutorial(step);
+        Runtime.DoLoadScene("Main");
+        Root<UIActivateManager>();
+        WindowBuilder.FindOrCreate<DeployUI>();
+        // The tutorial scene holds one object per tutorial scene, shown by the manager as it wakes.
+        var manager = Root<TutorialManager>();
+        manager.gameObject.SetActive(false);
+        manager.tutorialObjs = new[] { new GameObject("Tutorial1"), new GameObject("Tutorial2"), new GameObject("Tutorial3") };
+        manager.gameObject.SetActive(true);
+        return manager;
+    }
+
+    [Fact]
+    public void TutorialStartsItsFirstStepWhenTheDayHasLoadedAndAStepEndsOnItsNotice()
+    {
+        var manager = TutorialScene(2);
+        var start = Root<ManagementStartTutorial>();
+        var next = Root<ClickTutorial>();
+        next.Order = 1;
+        Runtime.RunSeconds(0.5f);
+        Assert.Same(start, manager.CurrentTutorial);
+        Assert.Equal("Select an employee, then an abnormality, to start a work.", AngelaConversationUI.instance.messageText.text);
+        Assert.Equal(2, AgentManager.instance.GetAgentList().Count);
+
+        DeployUI.instance.OnClickStartGame();
+        Assert.Same(next, manager.CurrentTutorial);
+        Assert.False(manager.popUp.activeSelf);
+    }
+
+    [Fact]
+    public void AfterTheLastStepTheNextTutorialSceneIsOfferedAndAcceptingItMovesOn()
+    {
+        var manager = TutorialScene(2);
+        Assert.True(manager.tutorialObjs[1].activeSelf);
+        Assert.False(manager.tutorialObjs[0].activeSelf);
+        Root<ManagementStartTutorial>();
+        Runtime.RunSeconds(0.5f);
+
+        // No step of order 1: the scene's tutorial is over and the next scene is offered.
+        DeployUI.instance.OnClickStartGame();
+        Assert.Null(manager.CurrentTutorial);
+        Assert.True(manager.popUp.activeSelf);
+        Assert.True(manager.clickBlockCanvas.gameObject.activeSelf);
+
+        manager.OnClickYes_PopUp();
+        Assert.Equal(3, GlobalGameManager.instance.tutorialStep);
+        Assert.Equal(GameMode.TUTORIAL, GlobalGameManager.instance.gameMode);
+        Assert.Contains("Scene move to Tutorial_3", Debug.History);
+    }
+
+    // J35 manual
+    static ManualUI ManualWithItsPrefabs()
+    {
+        var manual = Root<ManualUI>();
+        // The slot prefabs and the main category's button, as the scene holds them.
+        manual.mainCategorySlot.Add(WindowBuilder.Part<Manual.CategorySlot>(manual.transform, "MainCategory1"));
+        foreach (var prefab in new[] { manual.subOjbect, manual.nodeObject, manual.textSlot, manual.labelSlot }) prefab.AddComponent<RectTransform>();
+        WindowBuilder.Part<Manual.CategorySlot>(manual.transform, "subOjbect");
+        WindowBuilder.Part<Manual.NodeCategorySlot>(manual.transform, "nodeObject");
+        WindowBuilder.Part<Manual.ManualTextSlot>(manual.transform, "textSlot");
+        WindowBuilder.Part<Manual.ManualLabel>(manual.transform, "labelSlot");
+        Runtime.Frame();
+        return manual;
+    }
+
+    [Fact]
+    public void ManualOpensOnItsFirstPage()
+    {
+        Boot();
+        var manual = ManualWithItsPrefabs();
+        Assert.False(manual.rootCanvas.gameObject.activeSelf);
+
+        manual.OpenManual();
+        Assert.True(manual.IsActivated);
+        Assert.True(manual.rootCanvas.gameObject.activeSelf);
+        Assert.Equal("Basics", manual.mainTexture.sprite.name);
+        Assert.Equal("The facility", manual.dataParent.Find("Manual_Text_Basics_Title").GetComponent<Manual.ManualTextSlot>().text.text);
+    }
+
+    [Fact]
+    public void ManualStaysOnTheFirstPageBackwardsClosesOnEscapeAndStaysShutInTheTutorial()
+    {
+        Boot();
+        var manual = ManualWithItsPrefabs();
+        manual.OpenManual();
+        void Key(KeyCode key) { Input.TapKey(key); Runtime.RunSeconds(0.3f); }
+
+        Key(KeyCode.LeftArrow);
+        Assert.Equal("Basics", manual.mainTexture.sprite.name);
+        Assert.True(manual.IsActivated);
+
+        Key(KeyCode.Escape);
+        Assert.False(manual.IsActivated);
+
+        // The tutorial keeps the manual shut.
+        GlobalGameManager.instance.gameMode = GameMode.TUTORIAL;
+        manual.OpenManual();
+        Assert.False(manual.IsActivated);
+    }
+
+    // J6 department expansion
+    static ExpandUI ExpandScreen(params SefiraEnum[] tiles)
+    {
+        var ui = WindowBuilder.FindOrCreate<ExpandUI>();
+        // The screen's tiles, their unlock rules and its three layers, as the scene holds them.
+        ui.levelData = new[]
+        {
+            new ExpandUI.SefiraLevelData { level = SefiraLevel.UP, containsSefra = SefiraLevelData.Upper.ToList() },
+            new ExpandUI.SefiraLevelData { level = SefiraLevel.MIDDILE, containsSefra = SefiraLevelData.Middle.ToList() },
+            new ExpandUI.SefiraLevelData { level = SefiraLevel.DOWN, containsSefra = SefiraLevelData.Lower.ToList() },
+        };
+        ui.BlockLayer = WindowBuilder.Part<RectTransform>(ui.transform, "BlockLayer");
+        foreach (var sefira in tiles)
+        {
+            ui.panels.Add(new ExpandUI.ExpandPanelData { sefira = sefira, script = WindowBuilder.Part<ExpandSefiraPanel>(ui.transform, sefira.ToString()) });
+            ui.conditions.Add(new ExpandUI.ExpandCondition { sefira = sefira, RequireSefira = SefiraEnum.MALKUT });
+        }
+        return ui;
+    }
+
+    [Fact]
+    public void ExpansionScreenLocksATileUntilItsRequiredDepartmentIsFullAndTheLowerLayersUntilTheUpperIs()
+    {
+        Boot();
+        foreach (var sefira in SefiraLevelData.Upper) SefiraManager.instance.GetSefira(sefira).openLevel = 1;
+        SefiraManager.instance.GetSefira(SefiraEnum.TIPERERTH1).openLevel = 0;
+        var ui = ExpandScreen(SefiraEnum.TIPERERTH1);
+        ui.Init(() => { });
+        var tile = ui.panels[0].script;
+        Assert.True(ui.gameObject.activeSelf);
+        Assert.False(tile.IsOpenable);
+        Assert.False(tile.InteractableControl.interactable);
+        Assert.True(tile.BlockedActiveContorl.activeSelf);
+        Assert.True(ui.MiddleLayerBlockedEffect.blocksRaycasts);
+
+        foreach (var sefira in SefiraLevelData.Upper) SefiraManager.instance.GetSefira(sefira).openLevel = 5;
+        ui.Init(() => { });
+        Assert.True(tile.IsOpenable);
+        Assert.True(tile.InteractableControl.interactable);
+        Assert.False(ui.MiddleLayerBlockedEffect.blocksRaycasts);
+        Assert.True(ui.LowerLayerBlockedEFfect.blocksRaycasts);
+    }
+
+    // J32 advisor messages
+    [Fact]
+    public void AnAgentsViolentPanicIsToldByTheAdvisorWithTheAgentsName()
+    {
+        Boot();
+        Runtime.DoLoadScene("Main");
+        Runtime.RunSeconds(0.5f);
+        var agent = AgentManager.instance.GetAgentList()[0];
+        agent.ForcelyPanic(RwbpType.R);
+        Runtime.Frame();
+
+        var ui = AngelaConversationUI.instance;
+        Assert.True(ui.rootGameObject.activeSelf);
+        Assert.Equal(agent.GetUnitName() + " has panicked and is attacking the people nearby.", ui.messageText.text);
+    }
+
+    [Fact]
+    public void AdvisorMessagesWaitTheirTurnAnInterruptingOneLocksTheOthersOutAndTheTutorialDropsThem()
+    {
+        Boot();
+        Runtime.DoLoadScene("Main");
+        Runtime.RunSeconds(0.5f);
+        var agent = AgentManager.instance.GetAgentList()[0];
+        var ui = AngelaConversationUI.instance;
+        var advisor = AngelaConversation.instance;
+
+        // A second message waits until the first has been shown for its time.
+        advisor.MakeMessage(AngelaMessageState.OVERENERGY);
+        advisor.MakeDefaultMessage(AngelaMessageState.D, false, false, agent);
+        Assert.Equal("The energy output has gone past the quota.", ui.messageText.text);
+        Runtime.RunSeconds(2f);
+        Assert.Equal(agent.GetUnitName() + " has panicked and is attacking the people nearby.", ui.messageText.text);
+
+        // An interrupting, locking message shows at once and keeps the next one out.
+        advisor.MakeDefaultMessage(AngelaMessageState.C, true, true, agent);
+        advisor.MakeMessage(AngelaMessageState.OVERENERGY);
+        Runtime.RunSeconds(3f);
+        Assert.Equal(agent.GetUnitName() + " has panicked and is thinking of ending it all.", ui.messageText.text);
+
+        ui.Unlock();
+        GlobalGameManager.instance.gameMode = GameMode.TUTORIAL;
+        advisor.MakeMessage(AngelaMessageState.OVERENERGY);
+        Assert.Equal(agent.GetUnitName() + " has panicked and is thinking of ending it all.", ui.messageText.text);
+    }
+
+    // J7 missions
+    [Fact]
+    public void DepartmentLeaderListShowsEachOpenedDepartmentsMissionAndWhetherItIsCleared()
+    {
+        Boot();
+        var window = (StorySefiraInfoUI)Player.Scenes.CreateRoot(typeof(UIController), typeof(StorySefiraInfoUI));
+        // The row prefab and the list it goes in, as the scene holds them.
+        window.targetLayout = WindowBuilder.Part<RectTransform>(window.transform, "Layout");
+        WindowBuilder.Part<StorySefiraInfoItemUI>(window.transform, "infoItemPrefab");
+        // A game saved with Malkut's second mission under way and its goal met.
+        MissionManager.instance.LoadData(new Dictionary<string, object>
+        {
+            ["inProgress"] = new List<int> { 2 },
+            ["inProgressCleared"] = new List<int> { 2 },
+            ["finished"] = new Dictionary<int, bool> { [1] = true },
+        });
+
+        window.Init();
+        window.OpenWindow();
+        Runtime.Frame();
+        Assert.True(window.IsActive);
+        var rows = window.targetLayout.GetComponentsInChildren<StorySefiraInfoItemUI>();
+        var malkut = Assert.Single(rows);
+        Assert.Equal("Mission2: 'Hard Work' (Clear)", malkut.missionText.text);
+        Assert.Equal("Finish 20 works.", malkut.missionContext.text);
+    }
+
+    [Fact]
+    public void WithNoMissionUnderWayTheLeaderShowsTheNextOneAndWhatItStillNeedsButNotAFirstLevelOne()
+    {
+        Boot();
+        var window = (StorySefiraInfoUI)Player.Scenes.CreateRoot(typeof(UIController), typeof(StorySefiraInfoUI));
+        window.targetLayout = WindowBuilder.Part<RectTransform>(window.transform, "Layout");
+        WindowBuilder.Part<StorySefiraInfoItemUI>(window.transform, "infoItemPrefab");
+        StorySefiraInfoItemUI Row()
+        {
+            window.Init();
+            Runtime.Frame();
+            return window.targetLayout.GetComponentsInChildren<StorySefiraInfoItemUI>(true).Single();
+        }
+
+        MissionManager.instance.ResetData();
+        Assert.Equal("No mission for now.", Row().qliphothText.text);
+
+        // The first mission done, the second is next; it needs Malkut at level 1.
+        MissionManager.instance.LoadData(new Dictionary<string, object> { ["finished"] = new Dictionary<int, bool> { [1] = true } });
+        SefiraManager.instance.GetSefira(SefiraEnum.MALKUT).openLevel = 0;
+        var row = Row();
+        Assert.Equal("Mission2: 'Hard Work'", row.missionText.text);
+        Assert.Equal(SefiraName.GetSefiraByEnum(SefiraEnum.MALKUT) + " 1", row.missionContext.text);
+        SefiraManager.instance.GetSefira(SefiraEnum.MALKUT).openLevel = 1;
+        Assert.Equal("", Row().missionContext.text);
     }
 }

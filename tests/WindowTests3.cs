@@ -67,7 +67,7 @@ public class WindowTests3 : GameTest
     {
         StartDay();
         var window = ResearchWindowOnCanvas();
-        var panel = window.panels[1];
+        var panel = window.panels[0];
         var drag = panel.dragScript;
         drag.delta = 0f;
 

@@ -150,6 +150,8 @@ public class DayTests : GameTest
         foreach (var sefira in new[] { SefiraEnum.MALKUT, SefiraEnum.YESOD })
         {
             var panel = WindowBuilder.Part<SefiraPanel>(deploy.sefiraList.transform, sefira.ToString());
+            panel.slots.AddRange(WindowBuilder.Parts<DeploySefiraAgentSlot>(panel.transform, "Slot", SefiraPanel.maxAgentCount));
+            foreach (var slot in panel.slots) slot.dragScript.eventTarget = slot.gameObject;
             deploy.sefiraList.sefiraPanels.Add(new DeploySefiraList.SefiraPanelData { script = panel, targetSefira = sefira });
         }
         Runtime.RunSeconds(0.5f);
@@ -161,10 +163,15 @@ public class DayTests : GameTest
     {
         var slot = deploy.agentList.slotList.Single(s => s.Model == agent);
         slot.drag.eventTarget = slot.gameObject;
-        var data = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { pointerDrag = slot.drag.gameObject, position = new Vector2(100f, 100f) };
-        UnityEngine.EventSystems.ExecuteEvents.Execute(slot.drag.gameObject, data, UnityEngine.EventSystems.ExecuteEvents.beginDragHandler);
-        UnityEngine.EventSystems.ExecuteEvents.Execute(panel.dropScript.gameObject, data, UnityEngine.EventSystems.ExecuteEvents.dropHandler);
-        UnityEngine.EventSystems.ExecuteEvents.Execute(slot.drag.gameObject, data, UnityEngine.EventSystems.ExecuteEvents.endDragHandler);
+        Drag(slot.drag, panel.dropScript);
+    }
+
+    static void Drag(Drag drag, Drop onto)
+    {
+        var data = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { pointerDrag = drag.gameObject, position = new Vector2(100f, 100f) };
+        UnityEngine.EventSystems.ExecuteEvents.Execute(drag.gameObject, data, UnityEngine.EventSystems.ExecuteEvents.beginDragHandler);
+        if (onto != null) UnityEngine.EventSystems.ExecuteEvents.Execute(onto.gameObject, data, UnityEngine.EventSystems.ExecuteEvents.dropHandler);
+        UnityEngine.EventSystems.ExecuteEvents.Execute(drag.gameObject, data, UnityEngine.EventSystems.ExecuteEvents.endDragHandler);
     }
 
     [Fact]
@@ -182,6 +189,26 @@ public class DayTests : GameTest
         Assert.Equal(new[] { agent }, SefiraManager.instance.GetSefira("1").agentList);
         Assert.DoesNotContain(agent, deploy.agentList.agentList);
         Assert.Equal(4, deploy.agentList.slotList.Count);
+        Assert.Same(agent, deploy.sefiraList.GetSefiraPanel("1").slots[0].Model);
+    }
+
+    [Fact]
+    public void AnAgentDraggedOutOfItsDepartmentReturnsToTheSpareListOnItsOwnCard()
+    {
+        var deploy = DeployWindow();
+        var agent = deploy.agentList.agentList[0];
+        var card = deploy.agentList.slotList.Single(s => s.Model == agent);
+        var malkut = deploy.sefiraList.GetSefiraPanel("1");
+        DragOnto(deploy, agent, malkut);
+        Assert.False(card.gameObject.activeSelf);
+
+        Drag(malkut.slots[0].dragScript, null);
+        Assert.Null(agent.GetCurrentSefira());
+        Assert.Empty(SefiraManager.instance.GetSefira("1").agentList);
+        Assert.Contains(agent, deploy.agentList.agentList);
+        Assert.Same(card, deploy.agentList.slotList.Single(s => s.Model == agent));
+        Assert.True(card.gameObject.activeSelf);
+        Assert.Equal(DeploySefiraAgentSlot.PanelState.EMPTY, malkut.slots[0].GetPanelState());
     }
 
     [Fact]

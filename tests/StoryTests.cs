@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J37 credits, J34 tutorials, J35 manual, J7 missions, J6 department expansion, J32 advisor messages.</summary>
+/// <summary>J37 credits, J34 tutorials, J35 manual, J7 missions, J6 department expansion, J32 advisor messages, J4 story scenes, J5 story archive.</summary>
 public class StoryTests : GameTest
 {
     static void Boot()
@@ -277,5 +277,39 @@ public class StoryTests : GameTest
         Assert.Equal(SefiraName.GetSefiraByEnum(SefiraEnum.MALKUT) + " 1", row.missionContext.text);
         SefiraManager.instance.GetSefira(SefiraEnum.MALKUT).openLevel = 1;
         Assert.Equal("", Row().missionContext.text);
+    }
+
+    // J4 story scenes
+    /// <summary>The story screen's leader list, speak log and manual, as the scene holds them.</summary>
+    static void StoryParts(StoryUI story)
+    {
+        story.sefiraInfoUI.targetLayout = WindowBuilder.Part<RectTransform>(story.sefiraInfoUI.transform, "Layout");
+        WindowBuilder.Part<StorySefiraInfoItemUI>(story.sefiraInfoUI.transform, "infoItemPrefab");
+        story.speakLogUI.gameObject.SetActive(false);
+        story.speakLogUI.speakLogItemPrefab.AddComponent<RectTransform>();
+        WindowBuilder.Part<StoryLogItemUI>(story.speakLogUI.transform, "speakLogItemPrefab");
+        story.speakLogUI.speakLogLayout = WindowBuilder.Part<RectTransform>(story.speakLogUI.transform, "Layout");
+        ManualWithItsPrefabs();
+    }
+
+    static string Line(StoryUI story) => story.dialogueUI.dialogueDisplay.GetComponent<UnityEngine.UI.Text>().text.Replace("\n", "");
+
+    [Fact]
+    public void TheStorySceneSpeaksTheDaysLinesFromTheDataFileInOrderThenLoadsTheDay()
+    {
+        Boot();
+        Runtime.DoLoadScene("StoryV2");
+        var story = Object.FindObjectOfType<StoryUI>();
+        StoryParts(story);
+        Runtime.RunSeconds(3f);
+        Assert.Equal("Good morning, manager. Today's work is about to begin.", Line(story));
+
+        story.OnClickDialogue();
+        Runtime.RunSeconds(3f);
+        Assert.Equal("Gather energy, and keep the employees alive.", Line(story));
+
+        story.OnClickDialogue();
+        Runtime.RunSeconds(5f);
+        Assert.Equal("Main", ActiveScene);
     }
 }

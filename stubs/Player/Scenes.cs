@@ -22,7 +22,7 @@ namespace Player
             ["PAXIntro"] = new[] { "IntroPlayer" },
             ["NewTitleScene"] = new[] { "Camera,TitleCameraAnim" },
             ["AlterTitleScene"] = new[] { "Camera,TitleCameraAnim" },
-            ["StoryV2"] = new[] { "StoryUI" },
+            ["StoryV2"] = new[] { "StoryUI,DayStoryPlayer" },
             ["Main"] = new[] { "Camera,CameraMover", "GameManager", "SefiraMapLayer", "CreatureLayer", "AgentLayer", "OfficerLayer", "RabbitLayer", "UIEffectManager", "EffectLayer", "ExplodeGutManager", "BackgroundLayer", "RandomEventLayer", "GameSceneController", "GameStatusUI.GameStatusUI", "EscapeUI", "Inventory.InventoryUI", "CommandWindow.CommandWindow", "LoadingMap" },
             ["Credit"] = new[] { "Credit.CreditSceneController" },
         };

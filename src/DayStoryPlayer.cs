@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// The story scene's controller: plays the current day's opening story ("1_start" on the first
+/// day) on the StoryUI beside it, and at its end loads the day's management scene.
+/// </summary>
+public class DayStoryPlayer : MonoBehaviour {
+	void Start() {
+		var storyUI = GetComponent<StoryUI>();
+		storyUI.Init();
+		storyUI.SetEndCallback(() => {
+			GlobalGameManager.instance.loadingScene = "StoryEndScene";
+			GlobalGameManager.instance.loadingScreen.LoadScene("Main");
+		});
+		storyUI.LoadStory((PlayerModel.instance.GetDay() + 1) + "_start");
+	}
+}

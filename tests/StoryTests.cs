@@ -312,4 +312,27 @@ public class StoryTests : GameTest
         Runtime.RunSeconds(5f);
         Assert.Equal("Main", ActiveScene);
     }
+
+    // J5 story archive
+    [Fact]
+    public void TheArchiveOffersTheUnlockedDaysAndAChosenDaysStoryRunsThenTheMenuReturns()
+    {
+        Boot();
+        GlobalEtcDataModel.instance.unlockedMaxDay = 2;
+        Player.Scenes.CreateRoot(typeof(AudioSource), typeof(StoryBgm));
+        var viewer = Root<StoryViewer>();
+        // The story screen and the day button prefab, as the archive scene holds them.
+        viewer.storyUI = Root<StoryUI>();
+        WindowBuilder.Part<DayUnitButton>(viewer.transform, "DayTextUnit_Day")._interactable = true;
+        StoryParts(viewer.storyUI);
+        var days = viewer.DayLayout.GetComponentsInChildren<DayUnitButton>(true);
+        Assert.Equal(50, days.Length);
+        Assert.Equal(new[] { "1", "2" }, days.Where(d => d._interactable).Select(d => d.textId));
+
+        // The sample data holds no scene "2": the story ends at once and the menu comes back.
+        days[1].onClick.Invoke();
+        Assert.Equal("Day 2", viewer.DayCountText.text);
+        Assert.True(viewer.ActiveControl.activeSelf);
+        Assert.True(viewer.bgm.activeSelf);
+    }
 }

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The story scene's controller: plays the current day's opening story ("1_start" on the first
-/// day) on the StoryUI beside it, and at its end loads the day's management scene.
+/// The story scene's controller: plays the current day's opening story ("1" on the first
+/// day, the id the story archive plays it under) on the StoryUI beside it, and at its end loads the day's management scene.
 /// </summary>
 public class DayStoryPlayer : MonoBehaviour {
 	void Start() {
@@ -12,6 +12,6 @@ public class DayStoryPlayer : MonoBehaviour {
 			GlobalGameManager.instance.loadingScene = "StoryEndScene";
 			GlobalGameManager.instance.loadingScreen.LoadScene("Main");
 		});
-		storyUI.LoadStory((PlayerModel.instance.GetDay() + 1) + "_start");
+		storyUI.LoadStory((PlayerModel.instance.GetDay() + 1).ToString());
 	}
 }

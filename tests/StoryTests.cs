@@ -91,13 +91,7 @@ public class StoryTests : GameTest
     static ManualUI ManualWithItsPrefabs()
     {
         var manual = Root<ManualUI>();
-        // The slot prefabs and the main category's button, as the scene holds them.
-        manual.mainCategorySlot.Add(WindowBuilder.Part<Manual.CategorySlot>(manual.transform, "MainCategory1"));
-        foreach (var prefab in new[] { manual.subOjbect, manual.nodeObject, manual.textSlot, manual.labelSlot }) prefab.AddComponent<RectTransform>();
-        WindowBuilder.Part<Manual.CategorySlot>(manual.transform, "subOjbect");
-        WindowBuilder.Part<Manual.NodeCategorySlot>(manual.transform, "nodeObject");
-        WindowBuilder.Part<Manual.ManualTextSlot>(manual.transform, "textSlot");
-        WindowBuilder.Part<Manual.ManualLabel>(manual.transform, "labelSlot");
+        Player.Scenes.ManualParts(manual);
         Runtime.Frame();
         return manual;
     }
@@ -280,18 +274,6 @@ public class StoryTests : GameTest
     }
 
     // J4 story scenes
-    /// <summary>The story screen's leader list, speak log and manual, as the scene holds them.</summary>
-    static void StoryParts(StoryUI story)
-    {
-        story.sefiraInfoUI.targetLayout = WindowBuilder.Part<RectTransform>(story.sefiraInfoUI.transform, "Layout");
-        WindowBuilder.Part<StorySefiraInfoItemUI>(story.sefiraInfoUI.transform, "infoItemPrefab");
-        story.speakLogUI.gameObject.SetActive(false);
-        story.speakLogUI.speakLogItemPrefab.AddComponent<RectTransform>();
-        WindowBuilder.Part<StoryLogItemUI>(story.speakLogUI.transform, "speakLogItemPrefab");
-        story.speakLogUI.speakLogLayout = WindowBuilder.Part<RectTransform>(story.speakLogUI.transform, "Layout");
-        ManualWithItsPrefabs();
-    }
-
     static string Line(StoryUI story) => story.dialogueUI.dialogueDisplay.GetComponent<UnityEngine.UI.Text>().text.Replace("\n", "");
 
     [Fact]
@@ -300,7 +282,6 @@ public class StoryTests : GameTest
         Boot();
         Runtime.DoLoadScene("StoryV2");
         var story = Object.FindObjectOfType<StoryUI>();
-        StoryParts(story);
         Runtime.RunSeconds(3f);
         Assert.Equal("Good morning, manager. Today's work is about to begin.", Line(story));
 
@@ -315,23 +296,25 @@ public class StoryTests : GameTest
 
     // J5 story archive
     [Fact]
-    public void TheArchiveOffersTheUnlockedDaysAndAChosenDaysStoryRunsThenTheMenuReturns()
+    public void TheArchiveOffersTheUnlockedDaysAndAChosenDaysStoryPlaysUntilEscapeBringsTheMenuBack()
     {
         Boot();
         GlobalEtcDataModel.instance.unlockedMaxDay = 2;
-        Player.Scenes.CreateRoot(typeof(AudioSource), typeof(StoryBgm));
-        var viewer = Root<StoryViewer>();
-        // The story screen and the day button prefab, as the archive scene holds them.
-        viewer.storyUI = Root<StoryUI>();
-        WindowBuilder.Part<DayUnitButton>(viewer.transform, "DayTextUnit_Day")._interactable = true;
-        StoryParts(viewer.storyUI);
+        Runtime.DoLoadScene("StoryViewer");
+        Runtime.Frame();
+        var viewer = Object.FindObjectOfType<StoryViewer>();
         var days = viewer.DayLayout.GetComponentsInChildren<DayUnitButton>(true);
         Assert.Equal(50, days.Length);
         Assert.Equal(new[] { "1", "2" }, days.Where(d => d._interactable).Select(d => d.textId));
 
-        // The sample data holds no scene "2": the story ends at once and the menu comes back.
-        days[1].onClick.Invoke();
-        Assert.Equal("Day 2", viewer.DayCountText.text);
+        days[0].onClick.Invoke();
+        Runtime.RunSeconds(3f);
+        Assert.Equal("Day 1", viewer.DayCountText.text);
+        Assert.False(viewer.ActiveControl.activeSelf);
+        Assert.Equal("Good morning, manager. Today's work is about to begin.", Line(viewer.storyUI));
+
+        Input.TapKey(KeyCode.Escape);
+        Runtime.RunSeconds(1f);
         Assert.True(viewer.ActiveControl.activeSelf);
         Assert.True(viewer.bgm.activeSelf);
     }

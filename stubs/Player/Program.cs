@@ -1,6 +1,7 @@
 // Stand-in for the engine's player: starts at the boot scene (or the one named), runs frames at
 // 60 per second of game time, prints the log, and takes input lines from standard input:
-//   frames N | seconds S | key KEYCODE | click OBJECTNAME | mouse X Y | scene NAME | quit
+//   frames N | seconds S | key KEYCODE | click OBJECTNAME | show OBJECTNAME | mouse X Y | scene NAME | quit
+// (show prints the texts on screen under an object, as a screen would show them)
 // When the input ends it runs on for --seconds (default 15) and stops; Application.Quit stops it too.
 using System;
 using System.Globalization;
@@ -60,6 +61,11 @@ namespace Player
                     var target = GameObject.Find(arg);
                     if (target == null) Debug.LogWarning("[Player] no active object named " + arg);
                     else { Debug.Log("[Player] click " + arg + (PointerInput.Click(target) ? "" : " (no handler)")); Runtime.Frame(); }
+                    break;
+                case "show":
+                    var shown = GameObject.Find(arg);
+                    if (shown == null) Debug.LogWarning("[Player] no active object named " + arg);
+                    else foreach (var text in shown.GetComponentsInChildren<UnityEngine.UI.Text>()) Debug.Log("[Player] " + text.name + ": " + text.text);
                     break;
                 case "scene": UnityEngine.SceneManagement.SceneManager.LoadScene(arg); Runtime.Frame(); break;
                 case "quit": return false;

@@ -22,10 +22,72 @@ namespace Player
             ["PAXIntro"] = new[] { "IntroPlayer" },
             ["NewTitleScene"] = new[] { "Camera,TitleCameraAnim" },
             ["AlterTitleScene"] = new[] { "Camera,TitleCameraAnim" },
-            ["StoryV2"] = new[] { "StoryUI,DayStoryPlayer" },
+            ["StoryV2"] = new[] { "ManualUI", "StoryUI,DayStoryPlayer" },
+            // The story archive; no line of the game loads it by name, the player starts there.
+            ["StoryViewer"] = new[] { "ManualUI", "AudioSource,StoryBgm", "StoryViewer" },
             ["Main"] = new[] { "Camera,CameraMover", "GameManager", "SefiraMapLayer", "CreatureLayer", "AgentLayer", "OfficerLayer", "RabbitLayer", "UIEffectManager", "EffectLayer", "ExplodeGutManager", "BackgroundLayer", "RandomEventLayer", "GameSceneController", "GameStatusUI.GameStatusUI", "EscapeUI", "Inventory.InventoryUI", "CommandWindow.CommandWindow", "LoadingMap" },
             ["Credit"] = new[] { "Credit.CreditSceneController" },
         };
+
+        /// <summary>
+        /// The parts a scene's objects hold from their prefabs (slot and row prefabs, layouts),
+        /// which the serializer's defaults don't give; set up after the roots, before their Start.
+        /// </summary>
+        public static readonly Dictionary<string, Action> Parts = new Dictionary<string, Action>
+        {
+            ["Intro"] = () =>
+            {
+                // The loading panels' lines: the day-end panel's seven, each on its background,
+                // and the story-end panel's eight and its status line.
+                var screen = GlobalGameManager.instance.loadingScreen;
+                screen.dayEndScene.texts = Enumerable.Range(0, 7).Select(i => new DayEndScene.TextObject
+                {
+                    text = WindowBuilder.Part<UnityEngine.UI.Text>(screen.dayEndScene.transform, "Text" + i),
+                    bg = WindowBuilder.Part<UnityEngine.UI.Image>(screen.dayEndScene.transform, "Back" + i).gameObject,
+                }).ToArray();
+                screen.storyEndScene.texts = Enumerable.Range(0, 9).Select(i => new StoryEndScene.TextObject
+                {
+                    text = WindowBuilder.Part<UnityEngine.UI.Text>(screen.storyEndScene.transform, "Text" + i),
+                    index = i,
+                }).ToArray();
+            },
+            ["StoryV2"] = () => StoryParts(UnityEngine.Object.FindObjectOfType<StoryUI>()),
+            ["StoryViewer"] = () =>
+            {
+                var viewer = UnityEngine.Object.FindObjectOfType<StoryViewer>();
+                // The archive's story screen is a whole canvas of its own, wired as a root is.
+                UnityEngine.Object.Destroy(viewer.storyUI.gameObject);
+                viewer.storyUI = (StoryUI)CreateRoot(typeof(StoryUI));
+                WindowBuilder.Part<DayUnitButton>(viewer.transform, "DayTextUnit_Day")._interactable = true;
+                StoryParts(viewer.storyUI);
+            },
+        };
+
+        /// <summary>The story screen's leader list, speak log and the manual beside it.</summary>
+        public static void StoryParts(StoryUI story)
+        {
+            story.sefiraInfoUI.targetLayout = WindowBuilder.Part<RectTransform>(story.sefiraInfoUI.transform, "Layout");
+            WindowBuilder.Part<StorySefiraInfoItemUI>(story.sefiraInfoUI.transform, "infoItemPrefab");
+            story.speakLogUI.gameObject.SetActive(false);
+            story.speakLogUI.speakLogItemPrefab.AddComponent<RectTransform>();
+            WindowBuilder.Part<StoryLogItemUI>(story.speakLogUI.transform, "speakLogItemPrefab");
+            story.speakLogUI.speakLogLayout = WindowBuilder.Part<RectTransform>(story.speakLogUI.transform, "Layout");
+            ManualParts(ManualUI.Instance);
+            // A click on the dialogue box moves the story on.
+            WindowBuilder.Part<UnityEngine.UI.Button>(story.transform, "dialogueUI").onClick.AddListener(story.OnClickDialogue);
+        }
+
+        /// <summary>The manual's slot prefabs and its main category's button.</summary>
+        public static void ManualParts(ManualUI manual)
+        {
+            if (manual.mainCategorySlot.Count > 0) return;
+            manual.mainCategorySlot.Add(WindowBuilder.Part<Manual.CategorySlot>(manual.transform, "MainCategory1"));
+            foreach (var prefab in new[] { manual.subOjbect, manual.nodeObject, manual.textSlot, manual.labelSlot }) prefab.AddComponent<RectTransform>();
+            WindowBuilder.Part<Manual.CategorySlot>(manual.transform, "subOjbect");
+            WindowBuilder.Part<Manual.NodeCategorySlot>(manual.transform, "nodeObject");
+            WindowBuilder.Part<Manual.ManualTextSlot>(manual.transform, "textSlot");
+            WindowBuilder.Part<Manual.ManualLabel>(manual.transform, "labelSlot");
+        }
 
         static Assembly game;
         static Assembly Game => game ?? (game = AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => a.GetName().Name == "Assembly-CSharp") ?? Assembly.Load("Assembly-CSharp"));
@@ -47,6 +109,7 @@ namespace Player
                 if (types.Any(t => t == null)) { Debug.LogWarning("[Scene] root component " + root + " is not in the build"); continue; }
                 CreateRoot(types);
             }
+            if (Parts.TryGetValue(scene, out var parts)) parts();
             return true;
         }
 

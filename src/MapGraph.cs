@@ -68,6 +68,12 @@ public class MapGraph
             {
                 LoadPassage(passageNode, sefira);
             }
+            sefira.specialActionList = new OfficerSpecialActionList();
+            sefira.specialActionList.sefira = sefira.index;
+            foreach (XmlNode actionNode in sefiraNode.SelectNodes("officerAction"))
+            {
+                sefira.specialActionList.AddList(LoadOfficerAction(actionNode));
+            }
         }
 
         foreach (XmlNode edgeNode in root.SelectNodes("//edge"))
@@ -117,6 +123,24 @@ public class MapGraph
             }
             list.Add(passage);
         }
+    }
+
+    /// <summary>
+    /// An idle gesture of the department's officers: the node it is done at and the spots beside
+    /// it the officer slides onto, each with the way it faces. Without spots it is done on the node.
+    /// </summary>
+    private OfficerSpecialAction LoadOfficerAction(XmlNode actionNode)
+    {
+        OfficerSpecialAction action = new OfficerSpecialAction((int)GetFloat(actionNode, "id", 0f), GetAttr(actionNode, "node", string.Empty), (int)GetFloat(actionNode, "animVal", 0f), GetAttr(actionNode, "animParam", string.Empty));
+        foreach (XmlNode posNode in actionNode.SelectNodes("pos"))
+        {
+            OfficerSpecialAction.PosData pos = new OfficerSpecialAction.PosData();
+            pos.pos = new Vector3(GetFloat(posNode, "x", 0f), GetFloat(posNode, "y", 0f), 0f);
+            pos.dir = (LOOKINGDIR)System.Enum.Parse(typeof(LOOKINGDIR), GetAttr(posNode, "dir", "NOCARE"));
+            action.posData.Add(pos);
+        }
+        action.shouldMove = action.posData.Count > 1;
+        return action;
     }
 
     private void LoadEdge(XmlNode edgeNode)

@@ -104,4 +104,30 @@ public class CreatureTests : GameTest
         Assert.Contains(officers, f => f.state == OfficerAIState.WANDER);
         Assert.NotEqual(start, officers.Select(f => f.GetMovableNode().GetCurrentViewPosition()).ToList());
     }
+
+    [Fact]
+    public void AnIdleOfficerGoesToDoItsDepartmentsGestureBesideItsNodeThenGivesTheGestureBack()
+    {
+        StartDayWith("CreatureBase");
+        var gestures = SefiraManager.instance.GetSefira(SefiraEnum.MALKUT).specialActionList;
+        var gesture = Assert.Single(gestures.list);
+        OfficerModel officer = null;
+        for (int i = 0; i < 3600 && officer == null; i++)
+        {
+            Runtime.Frame();
+            officer = OfficerManager.instance.GetOfficerList().FirstOrDefault(f => f.state == OfficerAIState.SPECIALACTION);
+        }
+        Assert.NotNull(officer);
+        Assert.Empty(gestures.currentAvaialbe);   // one officer at a time
+
+        // It walks to the node, slides onto the spot beside it and holds the gesture there.
+        bool onTheSpot = false;
+        for (int i = 0; i < 3600 && officer.state == OfficerAIState.SPECIALACTION; i++)
+        {
+            Runtime.Frame();
+            onTheSpot |= Mathf.Abs(officer.GetMovableNode().GetCurrentViewPosition().x - -5f) < 0.3f;
+        }
+        Assert.True(onTheSpot);
+        Assert.Same(gesture, Assert.Single(gestures.currentAvaialbe));
+    }
 }

@@ -143,6 +143,7 @@ public class StoryTests : GameTest
             new ExpandUI.SefiraLevelData { level = SefiraLevel.DOWN, containsSefra = SefiraLevelData.Lower.ToList() },
         };
         ui.BlockLayer = WindowBuilder.Part<RectTransform>(ui.transform, "BlockLayer");
+        ui.diaglogUI.gameObject.AddComponent<UIController>();
         foreach (var sefira in tiles)
         {
             ui.panels.Add(new ExpandUI.ExpandPanelData { sefira = sefira, script = WindowBuilder.Part<ExpandSefiraPanel>(ui.transform, sefira.ToString()) });
@@ -172,6 +173,27 @@ public class StoryTests : GameTest
         Assert.True(tile.InteractableControl.interactable);
         Assert.False(ui.MiddleLayerBlockedEffect.blocksRaycasts);
         Assert.True(ui.LowerLayerBlockedEFfect.blocksRaycasts);
+    }
+
+    [Fact]
+    public void ConfirmingAnOpenableTileOpensTheDepartmentAndLoadsTheDay()
+    {
+        Boot();
+        GlobalGameManager.instance.InitStoryMode();
+        SefiraManager.instance.GetSefira(SefiraEnum.MALKUT).openLevel = 5;
+        var ui = ExpandScreen(SefiraEnum.YESOD);
+        ui.Init(() => { });
+        var tile = ui.panels[0].script;
+        Assert.True(tile.IsOpenable);
+
+        ui.TryOpenSefira(tile);
+        ui.OnCalled(0);
+        ui.OnClickConfirm();
+        Assert.Equal(1, SefiraManager.instance.GetSefiraOpenLevel(SefiraEnum.YESOD));
+        ui.OnCalled(1);
+        ui.OnCalled();
+        Runtime.RunSeconds(5f);
+        Assert.Equal("Main", ActiveScene);
     }
 
     // J32 advisor messages

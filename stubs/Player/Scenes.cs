@@ -63,6 +63,33 @@ namespace Player
             },
         };
 
+        /// <summary>
+        /// The prefabs whose components the game's code reads once it has loaded them, by resource
+        /// path (a path ending in '/' stands for the whole folder): their root components, wired as
+        /// a scene's are. Any other prefab is a blank placeholder.
+        /// </summary>
+        public static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string>
+        {
+            ["Prefabs/StandingCGs/"] = "StoryStandingCGUI",
+        };
+
+        static bool buildingPrefab;
+        static GameObject BuildPrefab(string path)
+        {
+            var entry = Prefabs.FirstOrDefault(p => p.Key.EndsWith("/") ? path.StartsWith(p.Key) : path == p.Key);
+            if (entry.Key == null) return null;
+            var go = Runtime.NewAsset(path.Substring(path.LastIndexOf('/') + 1));
+            go.AddComponent<RectTransform>();
+            buildingPrefab = true;
+            try
+            {
+                foreach (var name in entry.Value.Split(','))
+                    Wire(go.AddComponent(Game.GetType(name) ?? typeof(Camera).Assembly.GetType("UnityEngine." + name)), 0);
+            }
+            finally { buildingPrefab = false; }
+            return go;
+        }
+
         /// <summary>The story screen's leader list, speak log and the manual beside it.</summary>
         public static void StoryParts(StoryUI story)
         {
@@ -96,6 +123,7 @@ namespace Player
         public static void Install()
         {
             Runtime.SceneBuilder = Build;
+            Runtime.PrefabBuilder = BuildPrefab;
             UnityEngine.SceneManagement.SceneManager.BuildScenes = Roots.Keys.ToArray();
         }
 
@@ -151,10 +179,12 @@ namespace Player
             if (typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject))
             {
                 if (owner == null || depth >= MaxDepth || type.IsAbstract || type == typeof(Component) || type == typeof(Transform) || type == typeof(MonoBehaviour)) return null;
-                var child = new GameObject(name);
+                var child = buildingPrefab ? Runtime.NewAsset(name) : new GameObject(name);
                 child.transform.SetParent(owner.transform, false);
                 // The loading screen's panels stand hidden in the scene until one is chosen.
                 if (typeof(LoadingScene).IsAssignableFrom(type)) child.SetActive(false);
+                // The siren is an image.
+                if (owner is UIEffectManager && name == "Siren") child.AddComponent<UnityEngine.UI.Image>();
                 if (type == typeof(GameObject)) return child;
                 var c = type == typeof(RectTransform) ? child.AddComponent<RectTransform>() : child.AddComponent(type);
                 // The advisor's message text carries the outline its popup switches on and off.

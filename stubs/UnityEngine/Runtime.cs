@@ -13,6 +13,10 @@ namespace UnityEngine
     {
         /// <summary>Builds the root objects of a scene by name; set by the player. Returns false for an unknown scene.</summary>
         public static Func<string, bool> SceneBuilder;
+        /// <summary>Builds the prefab asset at a resource path, or null where only a blank placeholder stands; set by the player.</summary>
+        public static Func<string, GameObject> PrefabBuilder;
+        /// <summary>A new object of a prefab asset: out of the scene, never woken; Instantiate makes live copies.</summary>
+        public static GameObject NewAsset(string name) => new GameObject(name, true);
         public static float FrameTime = 1f / 60f;
         public static int FrameCount => frame;
 

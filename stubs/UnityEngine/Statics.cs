@@ -155,11 +155,11 @@ namespace UnityEngine
             foreach (var ext in textExtensions) if (File.Exists(basePath + ext)) return basePath + ext;
             return null;
         }
-        /// <summary>A blank placeholder for art that has no file: an object of the asked type named after its path.</summary>
+        /// <summary>A blank placeholder for art that has no file: an object of the asked type named after its path (a prefab the player knows is built with its components).</summary>
         static Object Placeholder(string path, Type type)
         {
             string n = Path.GetFileName(path);
-            if (type == typeof(GameObject) || type == typeof(Object)) return new GameObject(n, true);
+            if (type == typeof(GameObject) || type == typeof(Object)) return Runtime.PrefabBuilder?.Invoke(path) ?? new GameObject(n, true);
             if (typeof(Component).IsAssignableFrom(type)) { var go = new GameObject(n, true); return go.AddComponent(type); }
             if (type.IsAbstract) return null;
             var o = (Object)Activator.CreateInstance(type, true);

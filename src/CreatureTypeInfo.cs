@@ -1,9 +1,9 @@
 /*
  * Static data of one abnormality as GameStaticDataLoader reads it from CreatureList.xml: its codes
  * and names, risk level, work and kit kind, health, speed, counter, mood bounds, the per-level work
- * chances, the defense and special-attack tables, observation regions and bonuses, sounds, speech,
- * narration and text parameters. A creature that spawns children carries their type in
- * childTypeInfo.
+ * chances, the defense and special-attack tables, observation regions and bonuses, the maximum
+ * observation's dialogue, sounds, speech, narration and text parameters. A creature that spawns
+ * children carries their type in childTypeInfo.
  */
 using System;
 using System.Collections.Generic;

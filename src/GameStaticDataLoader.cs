@@ -571,6 +571,40 @@ public static class GameStaticDataLoader
                 data.desc = param.InnerText.Trim();
                 info.creatureStaticData.paramList.Add(data);
             }
+
+            // <maxObserve>: the maximum observation's pages (<desc id selectId><text>..</text></desc>,
+            // selectId 0 for none), its choices (<select id><node isAnswer targetId>..</node></select>,
+            // targetId -1 ends it) and the advisor's lines (<angela><text>..</text></angela>).
+            foreach (XmlNode descNode in node.SelectNodes("maxObserve/desc"))
+            {
+                CreatureMaxObserve.Desc desc = new CreatureMaxObserve.Desc();
+                desc.id = AttrInt(descNode, "id", -1);
+                desc.selectId = AttrInt(descNode, "selectId", 0);
+                foreach (XmlNode text in descNode.SelectNodes("text"))
+                {
+                    desc.texts.Add(text.InnerText.Trim());
+                }
+                info.maxObserveModule.descs.Add(desc);
+            }
+            foreach (XmlNode selectNode in node.SelectNodes("maxObserve/select"))
+            {
+                CreatureMaxObserve.Select select = new CreatureMaxObserve.Select();
+                select.id = AttrInt(selectNode, "id", -1);
+                foreach (XmlNode option in selectNode.SelectNodes("node"))
+                {
+                    CreatureMaxObserve.Select.SelectNode data = new CreatureMaxObserve.Select.SelectNode();
+                    data.index = select.list.Count;
+                    data.desc = option.InnerText.Trim();
+                    data.isAnswer = bool.Parse(Attr(option, "isAnswer", "false"));
+                    data.targetId = AttrInt(option, "targetId", -1);
+                    select.list.Add(data);
+                }
+                info.maxObserveModule.selects.Add(select);
+            }
+            foreach (XmlNode text in node.SelectNodes("maxObserve/angela/text"))
+            {
+                info.maxObserveModule.angela.texts.Add(text.InnerText.Trim());
+            }
             list.Add(info);
         }
         CreatureTypeList.instance.Init(list.ToArray());

@@ -225,12 +225,13 @@ public class CameraMover : MonoBehaviour, IObserver
     }
 
     /// <summary>
-    /// Closes in on a creature for its maximum observation; the player cannot move the camera
-    /// until OnObserveEnded.
+    /// Closes in on a creature for its maximum observation, whose pages start on arrival; the
+    /// player cannot move the camera until OnObserveEnded.
     /// </summary>
     public void GenObserveMovement(CreatureModel target)
     {
         _observing = true;
+        SetEndCall(MaxObservation.instance.OnCameraMoveEnd);
         CameraMoveEvent(target.GetCurrentViewPosition(), observeSize);
     }
 

@@ -465,7 +465,8 @@ public class CreatureModel : UnitModel
     }
 
     /// <summary>
-    /// The work is done with successCount boxes: the feeling it leaves is set from them.
+    /// The work is done with successCount boxes: the feeling it leaves is set from them. A
+    /// creature with a maximum observation dialogue offers it until its observation is complete.
     /// </summary>
     public void FinishWork(UseSkill skill, int successCount)
     {
@@ -476,6 +477,10 @@ public class CreatureModel : UnitModel
         script.OnFinishWork(skill);
         script.OnWorkClosed(skill, successCount);
         CreatureOverloadManager.instance.AddOverloadGague();
+        if (MaxObservation.instance != null && metaInfo.maxObserveModule.descs.Count > 0 && GetObservationLevel() < observeInfo.GetMaxObserveLevel())
+        {
+            MaxObservation.instance.StartObservation(this);
+        }
     }
 
     /// <summary>

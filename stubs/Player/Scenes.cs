@@ -25,7 +25,7 @@ namespace Player
             ["StoryV2"] = new[] { "ManualUI", "StoryUI,DayStoryPlayer" },
             // The story archive; no line of the game loads it by name, the player starts there.
             ["StoryViewer"] = new[] { "ManualUI", "AudioSource,StoryBgm", "StoryViewer" },
-            ["Main"] = new[] { "Camera,CameraMover", "GameManager", "SefiraMapLayer", "CreatureLayer", "AgentLayer", "OfficerLayer", "RabbitLayer", "UIEffectManager", "EffectLayer", "ExplodeGutManager", "BackgroundLayer", "RandomEventLayer", "GameSceneController", "GameStatusUI.GameStatusUI", "EscapeUI", "Inventory.InventoryUI", "CommandWindow.CommandWindow", "LoadingMap" },
+            ["Main"] = new[] { "Camera,CameraMover", "GameManager", "SefiraMapLayer", "CreatureLayer", "AgentLayer", "OfficerLayer", "RabbitLayer", "UIEffectManager", "EffectLayer", "ExplodeGutManager", "BackgroundLayer", "RandomEventLayer", "GameSceneController", "GameStatusUI.GameStatusUI", "EscapeUI", "Inventory.InventoryUI", "CommandWindow.CommandWindow", "LoadingMap", "MaxObservation" },
             ["Credit"] = new[] { "Credit.CreditSceneController" },
         };
 
@@ -60,6 +60,16 @@ namespace Player
                 viewer.storyUI = (StoryUI)CreateRoot(typeof(StoryUI));
                 WindowBuilder.Part<DayUnitButton>(viewer.transform, "DayTextUnit_Day")._interactable = true;
                 StoryParts(viewer.storyUI);
+            },
+            ["Main"] = () =>
+            {
+                // The maximum observation's answer boxes with their hover overlays, and the check's
+                // texts; the screen then starts closed with them, as its Awake leaves it.
+                var observation = MaxObservation.instance;
+                observation.selectBox.AddRange(WindowBuilder.Parts<UnityEngine.UI.Text>(observation.ProcessSetion.transform, "Select", 3));
+                observation.SelectOverlay = WindowBuilder.Parts<UnityEngine.UI.Image>(observation.ProcessSetion.transform, "SelectOverlay", 3);
+                observation.OverlayText = WindowBuilder.Parts<UnityEngine.UI.Text>(observation.CheckSection.transform, "CheckText", 3);
+                observation.OnStageStart();
             },
         };
 

@@ -131,6 +131,20 @@ public class StoryTests : GameTest
         Assert.False(manual.IsActivated);
     }
 
+    [Fact]
+    public void ManualTurnsToTheNextPageWhereAListNumbersItsLines()
+    {
+        Boot();
+        var manual = ManualWithItsPrefabs();
+        manual.OpenManual();
+        Input.TapKey(KeyCode.RightArrow);
+        Runtime.RunSeconds(0.3f);
+        Assert.Equal("Work", manual.mainTexture.sprite.name);
+        var lines = manual.dataParent.GetComponentsInChildren<UnityEngine.UI.Text>().Select(t => t.text).ToList();
+        Assert.Contains("1. Select an employee.", lines);
+        Assert.Contains("2. Click a containment unit and choose a work.", lines);
+    }
+
     // J6 department expansion
     static ExpandUI ExpandScreen(params SefiraEnum[] tiles)
     {

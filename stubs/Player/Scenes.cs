@@ -81,6 +81,7 @@ namespace Player
         public static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string>
         {
             ["Prefabs/StandingCGs/"] = "StoryStandingCGUI",
+            ["Prefabs/UIComponent/Manual/ManualLabelText"] = "UI.Text",
         };
 
         static bool buildingPrefab;
@@ -124,6 +125,7 @@ namespace Player
             WindowBuilder.Part<Manual.NodeCategorySlot>(manual.transform, "nodeObject");
             WindowBuilder.Part<Manual.ManualTextSlot>(manual.transform, "textSlot");
             WindowBuilder.Part<Manual.ManualLabel>(manual.transform, "labelSlot");
+            manual.labelSlot.AddComponent<UnityEngine.UI.VerticalLayoutGroup>();
         }
 
         static Assembly game;

@@ -38,7 +38,7 @@ namespace Player
             ["Intro"] = () =>
             {
                 // The loading panels' lines: the day-end panel's seven, each on its background,
-                // and the story-end panel's eight and its status line.
+                // the story-end panel's eight and its status line, and the title-end panel's nine.
                 var screen = GlobalGameManager.instance.loadingScreen;
                 screen.dayEndScene.texts = Enumerable.Range(0, 7).Select(i => new DayEndScene.TextObject
                 {
@@ -48,6 +48,11 @@ namespace Player
                 screen.storyEndScene.texts = Enumerable.Range(0, 9).Select(i => new StoryEndScene.TextObject
                 {
                     text = WindowBuilder.Part<UnityEngine.UI.Text>(screen.storyEndScene.transform, "Text" + i),
+                    index = i,
+                }).ToArray();
+                screen.titleEndScene.texts = Enumerable.Range(0, 9).Select(i => new TitleEndScene.TextObject
+                {
+                    text = WindowBuilder.Part<UnityEngine.UI.Text>(screen.titleEndScene.transform, "Text" + i),
                     index = i,
                 }).ToArray();
             },

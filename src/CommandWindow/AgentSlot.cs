@@ -4,11 +4,12 @@
  * order. Clicking the slot (OnClick) gives the agent the order.
  */
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace CommandWindow
 {
-    public class AgentSlot : MonoBehaviour
+    public class AgentSlot : MonoBehaviour, IPointerClickHandler
     {
         public Text AgentName;
         public Text WorkFilterText;
@@ -41,6 +42,11 @@ namespace CommandWindow
             {
                 DisabledControl.SetActive(!CommandWindow.CurrentWindow.CanOrder(_currentAgent));
             }
+        }
+
+        public void OnPointerClick(PointerEventData eventData)
+        {
+            OnClick();
         }
 
         public void OnClick()

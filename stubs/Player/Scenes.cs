@@ -106,6 +106,20 @@ namespace Player
             return go;
         }
 
+        /// <summary>The parts a root component's prefab holds that it reads as it wakes.</summary>
+        static readonly Dictionary<Type, Action<Component>> RootParts = new Dictionary<Type, Action<Component>>
+        {
+            // The command window's four work buttons and its special work's, the list its agent slots
+            // go in, and the gear texts of its suppression slot.
+            [typeof(CommandWindow.CommandWindow)] = c =>
+            {
+                var window = (CommandWindow.CommandWindow)c;
+                window.WorkButton = WindowBuilder.Parts<UnityEngine.UI.Button>(window.transform, "WorkButton", 5);
+                window.SlotParent = WindowBuilder.Part<RectTransform>(window.transform, "SlotParent");
+                WindowBuilder.Wire(window.SuppressSlotPrefab.equipment, window.SuppressSlotPrefab, 1);
+            },
+        };
+
         /// <summary>The story screen's leader list, speak log and the manual beside it.</summary>
         public static void StoryParts(StoryUI story)
         {
@@ -169,6 +183,7 @@ namespace Player
             {
                 c = go.AddComponent(type);
                 Wire(c, 0);
+                if (RootParts.TryGetValue(type, out var parts)) parts(c);
             }
             go.SetActive(true);
             return c;

@@ -109,6 +109,11 @@ namespace Player
         /// <summary>The parts a root component's prefab holds that it reads as it wakes.</summary>
         static readonly Dictionary<Type, Action<Component>> RootParts = new Dictionary<Type, Action<Component>>
         {
+            // The siren is an image.
+            [typeof(UIEffectManager)] = c => ((UIEffectManager)c).Siren.AddComponent<UnityEngine.UI.Image>(),
+            // The advisor's message text carries the outline its popup switches on and off.
+            [typeof(GameStatusUI.GameStatusUI)] = c =>
+                ((GameStatusUI.GameStatusUI)c).conversationController.messageText.gameObject.AddComponent<UnityEngine.UI.Outline>(),
             // The command window's four work buttons and its special work's, the list its agent slots
             // go in, and the gear texts of its suppression slot.
             [typeof(CommandWindow.CommandWindow)] = c =>
@@ -215,12 +220,8 @@ namespace Player
                 child.transform.SetParent(owner.transform, false);
                 // The loading screen's panels stand hidden in the scene until one is chosen.
                 if (typeof(LoadingScene).IsAssignableFrom(type)) child.SetActive(false);
-                // The siren is an image.
-                if (owner is UIEffectManager && name == "Siren") child.AddComponent<UnityEngine.UI.Image>();
                 if (type == typeof(GameObject)) return child;
                 var c = type == typeof(RectTransform) ? child.AddComponent<RectTransform>() : child.AddComponent(type);
-                // The advisor's message text carries the outline its popup switches on and off.
-                if (owner is AngelaConversationUI && name == "messageText") child.AddComponent<UnityEngine.UI.Outline>();
                 Wire(c, depth + 1);
                 return c;
             }

@@ -1,8 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// The story scene's controller: plays the current day's opening story ("1" on the first
-/// day, the id the story archive plays it under) on the StoryUI beside it, and at its end loads the day's management scene.
+/// The story scene's controller: plays the current day's opening story ("1" on the first day,
+/// the id the story archive plays it under) on the StoryUI beside it, and at its end loads the
+/// day's management scene.
 /// </summary>
 public class DayStoryPlayer : MonoBehaviour {
 	void Start() {

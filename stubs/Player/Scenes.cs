@@ -66,16 +66,6 @@ namespace Player
                 WindowBuilder.Part<DayUnitButton>(viewer.transform, "DayTextUnit_Day")._interactable = true;
                 StoryParts(viewer.storyUI);
             },
-            ["Main"] = () =>
-            {
-                // The maximum observation's answer boxes with their hover overlays, and the check's
-                // texts; the screen then starts closed with them, as its Awake leaves it.
-                var observation = MaxObservation.instance;
-                observation.selectBox.AddRange(WindowBuilder.Parts<UnityEngine.UI.Text>(observation.ProcessSetion.transform, "Select", 3));
-                observation.SelectOverlay = WindowBuilder.Parts<UnityEngine.UI.Image>(observation.ProcessSetion.transform, "SelectOverlay", 3);
-                observation.OverlayText = WindowBuilder.Parts<UnityEngine.UI.Text>(observation.CheckSection.transform, "CheckText", 3);
-                observation.OnStageStart();
-            },
         };
 
         /// <summary>
@@ -100,7 +90,7 @@ namespace Player
             try
             {
                 foreach (var name in entry.Value.Split(','))
-                    Wire(go.AddComponent(Game.GetType(name) ?? typeof(Camera).Assembly.GetType("UnityEngine." + name)), 0);
+                    Wire(go.AddComponent(ComponentType(name)), 0);
             }
             finally { buildingPrefab = false; }
             return go;
@@ -114,6 +104,14 @@ namespace Player
             // The advisor's message text carries the outline its popup switches on and off.
             [typeof(GameStatusUI.GameStatusUI)] = c =>
                 ((GameStatusUI.GameStatusUI)c).conversationController.messageText.gameObject.AddComponent<UnityEngine.UI.Outline>(),
+            // The maximum observation's answer boxes with their hover overlays, and the check's texts.
+            [typeof(MaxObservation)] = c =>
+            {
+                var observation = (MaxObservation)c;
+                observation.selectBox.AddRange(WindowBuilder.Parts<UnityEngine.UI.Text>(observation.ProcessSetion.transform, "Select", 3));
+                observation.SelectOverlay = WindowBuilder.Parts<UnityEngine.UI.Image>(observation.ProcessSetion.transform, "SelectOverlay", 3);
+                observation.OverlayText = WindowBuilder.Parts<UnityEngine.UI.Text>(observation.CheckSection.transform, "CheckText", 3);
+            },
             // The command window's four work buttons and its special work's, the list its agent slots
             // go in, and the gear texts of its suppression slot.
             [typeof(CommandWindow.CommandWindow)] = c =>
@@ -142,7 +140,6 @@ namespace Player
         /// <summary>The manual's slot prefabs and its main category's button.</summary>
         public static void ManualParts(ManualUI manual)
         {
-            if (manual.mainCategorySlot.Count > 0) return;
             manual.mainCategorySlot.Add(WindowBuilder.Part<Manual.CategorySlot>(manual.transform, "MainCategory1"));
             foreach (var prefab in new[] { manual.subOjbect, manual.nodeObject, manual.textSlot, manual.labelSlot }) prefab.AddComponent<RectTransform>();
             WindowBuilder.Part<Manual.CategorySlot>(manual.transform, "subOjbect");
@@ -154,6 +151,9 @@ namespace Player
 
         static Assembly game;
         static Assembly Game => game ?? (game = AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => a.GetName().Name == "Assembly-CSharp") ?? Assembly.Load("Assembly-CSharp"));
+
+        /// <summary>A component type by name: the game's, else the engine's (e.g. "Camera", "UI.Text").</summary>
+        static Type ComponentType(string name) => Game.GetType(name) ?? typeof(Camera).Assembly.GetType("UnityEngine." + name);
 
         /// <summary>Installs the scene table into the engine stand-in.</summary>
         public static void Install()
@@ -169,7 +169,7 @@ namespace Player
             foreach (var root in roots)
             {
                 // "A,B" is one object carrying both components (e.g. the camera and its mover).
-                var types = root.Split(',').Select(n => Game.GetType(n) ?? typeof(Camera).Assembly.GetType("UnityEngine." + n)).ToArray();
+                var types = root.Split(',').Select(ComponentType).ToArray();
                 if (types.Any(t => t == null)) { Debug.LogWarning("[Scene] root component " + root + " is not in the build"); continue; }
                 CreateRoot(types);
             }

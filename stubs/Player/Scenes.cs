@@ -11,7 +11,7 @@ using UnityEngine;
 
 namespace Player
 {
-    public static class Scenes
+    public static partial class Scenes
     {
         /// <summary>The boot scene: static data and the map load here, then the intro plays.</summary>
         public const string Boot = "Intro";
@@ -33,7 +33,7 @@ namespace Player
         /// The parts a scene's objects hold from their prefabs (slot and row prefabs, layouts),
         /// which the serializer's defaults don't give; set up after the roots, before their Start.
         /// </summary>
-        public static readonly Dictionary<string, Action> Parts = new Dictionary<string, Action>
+        public static readonly Dictionary<string, Action> SceneParts = new Dictionary<string, Action>
         {
             ["Intro"] = () =>
             {
@@ -158,10 +158,33 @@ namespace Player
         /// <summary>Installs the scene table into the engine stand-in.</summary>
         public static void Install()
         {
+            if (!registered)
+            {
+                registered = true;
+                // Each part's scene objects, parts and prefabs stand in a file of its own (Scenes.*.cs).
+                RegisterWindows(); RegisterDayWindows(); RegisterCreatures(); RegisterEffects();
+                RegisterDay(); RegisterGear(); RegisterTitle(); RegisterEvents();
+            }
             Runtime.SceneBuilder = Build;
             Runtime.PrefabBuilder = BuildPrefab;
             UnityEngine.SceneManagement.SceneManager.BuildScenes = Roots.Keys.ToArray();
         }
+
+        static bool registered;
+
+        /// <summary>Adds root components to a scene (made, when missing, as an empty scene).</summary>
+        static void AddRoots(string scene, params string[] roots) =>
+            Roots[scene] = (Roots.TryGetValue(scene, out var had) ? had : new string[0]).Concat(roots).ToArray();
+
+        /// <summary>Adds parts to a scene, set up after its roots and the parts already named.</summary>
+        static void AddParts(string scene, Action parts) =>
+            SceneParts[scene] = SceneParts.TryGetValue(scene, out var had) ? had + parts : parts;
+
+        /// <summary>A part of an object: the child named name holding component T, made when missing.</summary>
+        public static T Part<T>(Transform parent, string name) where T : Component => WindowBuilder.Part<T>(parent, name);
+
+        /// <summary>count parts of type T named name0, name1...</summary>
+        public static T[] Parts<T>(Transform parent, string name, int count) where T : Component => WindowBuilder.Parts<T>(parent, name, count);
 
         public static bool Build(string scene)
         {
@@ -173,7 +196,7 @@ namespace Player
                 if (types.Any(t => t == null)) { Debug.LogWarning("[Scene] root component " + root + " is not in the build"); continue; }
                 CreateRoot(types);
             }
-            if (Parts.TryGetValue(scene, out var parts)) parts();
+            if (SceneParts.TryGetValue(scene, out var parts)) parts();
             return true;
         }
 

@@ -1,11 +1,11 @@
 /*
  * The view of an agent: a WorkerUnit with the agent's name panel and gauges (ui), its in-game
  * panel (agentUI), the icon shown while it is selected, and the hover overlay. Each frame the
- * panel shows the agent's state.
+ * panel shows the agent's state. Its click area takes the mouse's selection (UnitMouseEventManager).
  */
 using UnityEngine;
 
-public class AgentUnit : WorkerUnit
+public class AgentUnit : WorkerUnit, IMouseOnSelectListener
 {
     public const string defaultAnimator = "Agent";
 
@@ -39,6 +39,10 @@ public class AgentUnit : WorkerUnit
         {
             overlay = MakeChild("Overlay", animRoot);
             overlay.SetActive(false);
+        }
+        if (GetComponent<UnitMouseEventTarget>() == null)
+        {
+            gameObject.AddComponent<UnitMouseEventTarget>().target = this;
         }
     }
 
@@ -80,6 +84,16 @@ public class AgentUnit : WorkerUnit
     public void OnOverlayDisabled()
     {
         overlay.SetActive(false);
+    }
+
+    public bool IsSelectable()
+    {
+        return model != null && !model.IsDead();
+    }
+
+    public void OnSelect()
+    {
+        selectIcon.SetActive(true);
     }
 
     public void OnUnselect()

@@ -3,7 +3,7 @@
  * special ability, escape), the damage flash, the work progress bar and work descriptions, the
  * counter and overload displays. Init binds it to the creature's view and lets the creature's
  * script dress the room. Clicking the room with TargetClick opens the work window of the
- * creature (tool creatures get the tool window).
+ * creature (tool creatures get the tool window); clicking its name area opens its record.
  */
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -144,6 +144,12 @@ public class IsolateRoom : MonoBehaviour, IPointerClickHandler
     {
         if (eventData.button != TargetClick || model == null)
         {
+            return;
+        }
+        GameObject pressed = eventData.pointerPressRaycast.gameObject;
+        if (ClickNameArea != null && pressed != null && pressed.transform.IsChildOf(ClickNameArea.transform))
+        {
+            CreatureInfoWindow.CreateWindow(model);
             return;
         }
         CommandType type = model.metaInfo.creatureWorkType == CreatureWorkType.KIT ? CommandType.KitCreature : CommandType.Management;

@@ -3,9 +3,11 @@
  * (Fire); each shot spends one bullet of the day's magazine, which is full again at the start of
  * each day. A bullet only hits the units its kind is for: the recovery and shield bullets an
  * agent or officer who is alive, the slow bullet any unit that can be attacked, the execution
- * bullet a worker. While the window is disabled no bullet is fired.
+ * bullet a worker. While the window is disabled no bullet is fired. With a bullet chosen, a left
+ * click fires it at the unit under the pointer; the window shows the bullets left.
  */
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace GlobalBullet
 {
@@ -21,10 +23,12 @@ namespace GlobalBullet
         public int maxBullet = 10;
         public int remainBullet = 10;
         public GlobalBulletType currentBullet = GlobalBulletType.NONE;
+        public Text remainText;
 
         private void Awake()
         {
             CurrentWindow = this;
+            UpdateRemain();
         }
 
         private void OnEnable()
@@ -43,6 +47,32 @@ namespace GlobalBullet
             {
                 remainBullet = maxBullet;
                 currentBullet = GlobalBulletType.NONE;
+                UpdateRemain();
+            }
+        }
+
+        private void Update()
+        {
+            if (currentBullet == GlobalBulletType.NONE || !Input.GetMouseButtonDown(0))
+            {
+                return;
+            }
+            foreach (UnitMouseEventTarget target in UnitMouseEventManager.instance.GetCurrentPointerTargets())
+            {
+                UnitModel unit = target.target is WorkerUnit ? (UnitModel)((WorkerUnit)target.target).workerModel : target.target is CreatureUnit ? ((CreatureUnit)target.target).model : null;
+                if (unit != null)
+                {
+                    Debug.Log("[Bullet] " + currentBullet + (Fire(unit) ? " fired at " : " refused for ") + unit.GetUnitName() + ", " + remainBullet + " left");
+                    return;
+                }
+            }
+        }
+
+        private void UpdateRemain()
+        {
+            if (remainText != null)
+            {
+                remainText.text = remainBullet + "/" + maxBullet;
             }
         }
 
@@ -62,6 +92,7 @@ namespace GlobalBullet
                 return false;
             }
             remainBullet--;
+            UpdateRemain();
             ApplyBullet(currentBullet, target);
             GlobalBulletEffect.GenEffect(currentBullet, target.GetCurrentViewPosition());
             return true;

@@ -1,7 +1,11 @@
 // The player's scene table, part 11: the day's other windows (info windows, roulette, bullets, escape menu, options, manual).
 using System;
 using System.Linq;
+using CreatureInfo;
+using GlobalBullet;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
 
 namespace Player
 {
@@ -9,6 +13,122 @@ namespace Player
     {
         static void RegisterDayWindows()
         {
+            // The interface's input and its helpers, the roulette, the manager's bullets, the manual
+            // and the music its volume sliders read.
+            AddRoots("Main", "EventSystems.EventSystem", "UIActivateManager", "OverlappedUIManager", "RouletteWindow", "GlobalBullet.GlobalBulletWindow", "ManualUI", "BgmManager");
+            // A special attack's row in the creature's record.
+            Prefabs["Prefabs/UIComponent/CreatureInfo/DamageSlot"] = "CreatureInfo.CreatureInfoEscapePatternSlot";
+            // The roulette's row (a worker's name on an image), kept out of the strip as a prefab; its
+            // canvas, seen by the interface camera; its buttons.
+            RootParts[typeof(RouletteWindow)] = c =>
+            {
+                var roulette = (RouletteWindow)c;
+                Part<Image>(roulette.panel, "textItem");
+                roulette.textItem = Part<RouletteItem>(roulette.panel, "textItem").gameObject;
+                roulette.textItem.transform.SetParent(null, false);
+                var canvas = roulette.gameObject.AddComponent<Canvas>();
+                canvas.renderMode = RenderMode.ScreenSpaceCamera;
+                canvas.worldCamera = UIActivateManager.instance.UICamera;
+                roulette.gameObject.AddComponent<GraphicRaycaster>();
+                roulette.ConfirmButton.onClick.AddListener(roulette.OnClickConfirm);
+                roulette.CancelButton.onClick.AddListener(roulette.OnClickCancel);
+            };
+            // A button for each bullet (named after it) and the count of those left.
+            RootParts[typeof(GlobalBulletWindow)] = c =>
+            {
+                var bullets = (GlobalBulletWindow)c;
+                foreach (GlobalBulletType type in Enum.GetValues(typeof(GlobalBulletType)))
+                    if (type != GlobalBulletType.NONE)
+                        Part<Button>(bullets.transform, "Bullet" + type).onClick.AddListener(() => bullets.SelectBullet(type));
+            };
+            AddParts("Main", () =>
+            {
+                ManualParts(ManualUI.Instance);
+                // Units under the pointer and the selected agent's window.
+                _ = UnitMouseEventManager.instance;
+                RecordParts(CreatureInfoWindow.CurrentWindow);
+                Notice.instance.Observe(NoticeName.OnInitGameManager, RoomNameAreas.instance);
+                Notice.instance.Observe(NoticeName.OnStageStart, RoomNameAreas.instance);
+                EscapeParts(EscapeUI.instance);
+                OptionParts(OptionUI.Instance);
+            });
+            // The story screen's option button opens the manual.
+            AddParts("StoryV2", () =>
+            {
+                var options = UnityEngine.Object.FindObjectOfType<StoryUI>().optionUI;
+                options.OptionButton.onClick.AddListener(options.OnClickOption);
+            });
+        }
+
+        /// <summary>The creature record's sections: a click on a closed section's area buys it.</summary>
+        static void RecordParts(CreatureInfoWindow record)
+        {
+            foreach (var area in record.GetComponentsInChildren<CreatureInfoOpenArea>(true))
+                if (area.GetComponent<Button>() == null) area.gameObject.AddComponent<Button>().onClick.AddListener(area.OnClick);
+            record.CloseWindow();
+        }
+
+        /// <summary>
+        /// A room's name area, which its prefab holds (a click on it opens the creature's record):
+        /// given to the rooms the creature layer has just made for the day.
+        /// </summary>
+        class RoomNameAreas : IObserver
+        {
+            public static readonly RoomNameAreas instance = new RoomNameAreas();
+            public void OnNotice(string notice, params object[] param)
+            {
+                foreach (var room in UnityEngine.Object.FindObjectsOfType<IsolateRoom>())
+                    if (room.ClickNameArea == null) room.ClickNameArea = Part<Canvas>(room.transform, "ClickNameArea");
+            }
+        }
+
+        /// <summary>The escape menu's buttons, and the manual's beside them.</summary>
+        static void EscapeParts(EscapeUI escape)
+        {
+            var menu = escape.ActiveControl.transform;
+            Part<Button>(menu, "ContinueButton").onClick.AddListener(escape.OnClickContinue);
+            Part<Button>(menu, "OptionButton").onClick.AddListener(escape.OnClickOption);
+            Part<Button>(menu, "RestartButton").onClick.AddListener(escape.OnClickRestart);
+            Part<Button>(menu, "TitleButton").onClick.AddListener(escape.OnClickTitle);
+            Part<Button>(menu, "QuitButton").onClick.AddListener(escape.OnClickQuit);
+            Part<Button>(menu, "ManualButton").onClick.AddListener(ManualUI.Instance.OpenManual);
+        }
+
+        /// <summary>
+        /// The options' dropdowns (resolution and language, each with its caption and the list its
+        /// click shows), and the volume sliders, set from the music as the window opens.
+        /// </summary>
+        static void OptionParts(OptionUI option)
+        {
+            var window = option.ActiveControl;
+            window.SetActive(false);
+            var resolution = Part<ResolutionDropdown>(window.transform, "ResolutionDropdown");
+            resolution.dropDown = Dropdown(resolution.transform);
+            resolution.dropDown.onValueChanged.AddListener(resolution.OnSetValue);
+            var language = Part<LanguageDropdown>(window.transform, "LanguageDropdown");
+            language.dropDown = Dropdown(language.transform);
+            language.dropDown.onValueChanged.AddListener(language.OnChanged);
+            var messager = window.AddComponent<EnableMessager>();
+            foreach (AudioSliderType type in Enum.GetValues(typeof(AudioSliderType)))
+            {
+                var slider = Part<AudioSlider>(window.transform, type + "Slider");
+                slider.sliderType = type;
+                slider.slider = slider.gameObject.AddComponent<Slider>();
+                messager.reciever.Add(slider);
+            }
+        }
+
+        /// <summary>A dropdown with its caption (in the option font) and its list's template: an item toggle and its label.</summary>
+        static Dropdown Dropdown(Transform parent)
+        {
+            var dropdown = parent.gameObject.AddComponent<Dropdown>();
+            dropdown.captionText = Part<OptionUniqueFontScript>(parent, "Label").GetComponent<Text>();
+            var template = Part<RectTransform>(parent, "Template");
+            var item = Part<Toggle>(template, "Item");
+            dropdown.itemText = Part<Text>(item.transform, "Item Label");
+            dropdown.template = template;
+            template.gameObject.SetActive(false);
+            return dropdown;
         }
     }
 }

@@ -1,0 +1,119 @@
+using System;
+using GlobalBullet;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>J21 info windows, J30 bullets, J36 options, J35 manual: the day's windows from the player's input.</summary>
+public class DayWindowTests : GameTest
+{
+    static void Play(params string[] lines)
+    {
+        foreach (var line in lines) Player.Program.Command(line);
+    }
+
+    /// <summary>The first day from the boot scene; seed 2 draws the creature with a special attack.</summary>
+    static void StartDay()
+    {
+        UnityEngine.Random.InitState(2);
+        Runtime.DoLoadScene(Player.Scenes.Boot);
+        Play("frames 5", "scene Main", "seconds 1");
+    }
+
+    static string TextOf(string name) => GameObject.Find(name).GetComponent<Text>().text;
+
+    static string[] Shown(Component window) => Array.ConvertAll(window.GetComponentsInChildren<Text>(), t => t.text);
+
+    /// <summary>Points at an agent's view, as the mouse does, and presses the left button.</summary>
+    static void ClickUnit(AgentModel agent)
+    {
+        var view = Array.Find(UnityEngine.Object.FindObjectsOfType<AgentUnit>(), u => u.model == agent);
+        Vector3 screen = Camera.main.WorldToScreenPoint(view.transform.position);
+        Play(FormattableString.Invariant($"mouse {screen.x} {screen.y}"), "key Mouse0");
+    }
+
+    [Fact]
+    public void AnAgentsWindowAndACreaturesRecordOpenAndASectionIsBoughtOnce()
+    {
+        StartDay();
+        var agent = AgentManager.instance.GetAgentList()[0];
+        ClickUnit(agent);
+        Assert.Same(agent, AgentInfoWindow.currentWindow.PinnedAgent);
+        Assert.Equal(agent.GetUnitName(), TextOf("AgentInfoWindow/AgentName"));
+
+        // The room's name area opens the record; the creature's special attack has its row.
+        var creature = CreatureManager.instance.GetCreatureList()[0];
+        Play("click CreatureLayer/IsolateRoom Paper Crane/ClickNameArea");
+        var record = CreatureInfoWindow.CurrentWindow;
+        Assert.True(record.IsEnabled);
+        Assert.Same(creature, record.CurrentModel);
+        Assert.Equal("R", record.escapeRoot.GetComponentInChildren<CreatureInfo.CreatureInfoEscapePatternSlot>().Label.text);
+
+        // With no LOB the stat section is refused; with its cost it is bought, once.
+        Play("click CreatureInfoWindow/statRoot/Open");
+        Assert.False(creature.observeInfo.GetObserveState("stat"));
+        MoneyModel.instance.money = 7;
+        Play("click CreatureInfoWindow/statRoot/Open");
+        Assert.True(creature.observeInfo.GetObserveState("stat"));
+        Assert.Equal(2, MoneyModel.instance.money);
+        Play("click CreatureInfoWindow/statRoot/Open");
+        Assert.Equal(2, MoneyModel.instance.money);
+    }
+
+    [Fact]
+    public void ABulletIsFiredAtAClickedAgentUntilNoneAreLeft()
+    {
+        StartDay();
+        var agent = AgentManager.instance.GetAgentList()[0];
+        agent.hp = 1f;
+        Play("click BulletRECOVER_HP");
+        ClickUnit(agent);
+        Assert.Equal(1f + agent.maxHp * 0.25f, agent.hp, 3);
+        Assert.Equal("9/10", TextOf("GlobalBulletWindow/remainText"));
+        Assert.NotEmpty(EffectLayer.currentLayer.GetComponentsInChildren<GlobalBulletEffect>());
+
+        for (int i = 0; i < 9; i++) ClickUnit(agent);
+        Assert.Equal("0/10", TextOf("GlobalBulletWindow/remainText"));
+        agent.hp = 1f;
+        ClickUnit(agent);
+        Assert.Equal(1f, agent.hp);
+        Assert.Equal(0, GlobalBulletWindow.CurrentWindow.remainBullet);
+    }
+
+    [Fact]
+    public void TheEscapeMenusOptionsChangeTheLanguageOfTheTextsShown()
+    {
+        StartDay();
+        Play("key Escape");
+        Assert.Equal(GameState.PAUSE, GameManager.currentGameManager.state);
+        Play("click OptionButton");
+        Assert.True(OptionUI.Instance.IsOpened);
+        Assert.Equal("English", TextOf("OptionUI/ActiveControl/LanguageDropdown/Label"));
+        // The volume sliders stand where the music is.
+        Assert.Equal(BgmManager.instance.currentBgmVolume, GameObject.Find("BGMSlider").GetComponent<Slider>().value);
+        Assert.Equal(BgmManager.instance.currentMasterVolume, GameObject.Find("MASTERSlider").GetComponent<Slider>().value);
+
+        Play("click LanguageDropdown", "click Item 1: 한국어");
+        Assert.Equal("kr", GlobalGameManager.instance.language);
+        Assert.Equal("한국어", TextOf("OptionUI/ActiveControl/LanguageDropdown/Label"));
+        Play("key Escape", "click CreatureLayer/IsolateRoom Paper Crane/ClickNameArea");
+        Assert.Equal("보통", TextOf("CreatureInfoWindow/escapeRoot/DefenseType0"));
+        Play("key Escape", "click OptionButton", "click LanguageDropdown", "click Item 0: English");
+        Assert.Equal("en", GlobalGameManager.instance.language);
+    }
+
+    [Fact]
+    public void TheManualOpensFromTheEscapeMenuTurnsAPageAndClosesOnEscape()
+    {
+        StartDay();
+        Play("key Escape", "click ManualButton");
+        var manual = ManualUI.Instance;
+        Assert.True(manual.IsActivated);
+        Assert.DoesNotContain("Starting a work", Shown(manual));
+        Play("key RightArrow");
+        Assert.Contains("Starting a work", Shown(manual));
+        Play("key Escape");
+        Assert.False(manual.IsActivated);
+        Assert.Equal(GameState.PLAYING, GameManager.currentGameManager.state);
+    }
+}

@@ -19,7 +19,7 @@ namespace Player
             // A special attack's row in the creature's record.
             Prefabs["Prefabs/UIComponent/CreatureInfo/DamageSlot"] = "CreatureInfo.CreatureInfoEscapePatternSlot";
             // The roulette's row (a worker's name on an image), kept out of the strip as a prefab; its
-            // canvas, seen by the interface camera; its buttons.
+            // canvas, seen by the interface camera, with the marker its choice is read under; its buttons.
             RootParts[typeof(RouletteWindow)] = c =>
             {
                 var roulette = (RouletteWindow)c;
@@ -30,6 +30,7 @@ namespace Player
                 canvas.renderMode = RenderMode.ScreenSpaceCamera;
                 canvas.worldCamera = UIActivateManager.instance.UICamera;
                 roulette.gameObject.AddComponent<GraphicRaycaster>();
+                roulette.raycastObject.AddComponent<RectTransform>();
                 roulette.ConfirmButton.onClick.AddListener(roulette.OnClickConfirm);
                 roulette.CancelButton.onClick.AddListener(roulette.OnClickCancel);
             };

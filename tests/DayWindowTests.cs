@@ -15,9 +15,12 @@ public class DayWindowTests : GameTest
     /// <summary>The first day from the boot scene; seed 2 draws the creature with a special attack.</summary>
     static void StartDay()
     {
-        UnityEngine.Random.InitState(2);
         Runtime.DoLoadScene(Player.Scenes.Boot);
-        Play("frames 5", "scene Main", "seconds 1");
+        Play("frames 5");
+        GlobalGameManager.instance.ReleaseGame();   // the game's models outlive a test, not a run
+        GlobalGameManager.instance.InitStoryMode();
+        UnityEngine.Random.InitState(2);
+        Play("scene Main", "seconds 1");
     }
 
     static string TextOf(string name) => GameObject.Find(name).GetComponent<Text>().text;
@@ -115,5 +118,16 @@ public class DayWindowTests : GameTest
         Play("key Escape");
         Assert.False(manual.IsActivated);
         Assert.Equal(GameState.PLAYING, GameManager.currentGameManager.state);
+    }
+
+    [Fact]
+    public void TheStoryScreensOptionButtonOpensTheManualAndTheDayHasItsOwn()
+    {
+        Runtime.DoLoadScene(Player.Scenes.Boot);
+        Play("frames 5", "scene StoryV2", "seconds 1", "click OptionButton");
+        Assert.True(ManualUI.Instance.IsActivated);
+        Play("scene Main", "seconds 1", "key Escape", "click ManualButton");
+        Assert.True(ManualUI.Instance.IsActivated);
+        Assert.Equal("Main", ManualUI.Instance.gameObject.scene.name);
     }
 }

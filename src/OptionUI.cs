@@ -1,7 +1,8 @@
 /*
  * The options: screen resolution, display mode, texture quality and language, chosen in the
- * option dropdowns. A new language reloads the texts and every language-linked text follows
- * (GlobalGameManager.ChangeLanguage). The credits button shows once an ending has been seen.
+ * option dropdowns (the texture and display ones are filled as the window opens). A new language
+ * reloads the texts and every language-linked text follows (GlobalGameManager.ChangeLanguage).
+ * The credits button shows once an ending has been seen.
  */
 using UnityEngine;
 
@@ -23,6 +24,8 @@ public class OptionUI : MonoBehaviour
 
     public GameObject ActiveControl;
     public GameObject creditButton;
+    public TextureDropdown textureDropdown;
+    public DisplayDropdown displayDropdown;
 
     private bool _isOpened;
 
@@ -48,6 +51,8 @@ public class OptionUI : MonoBehaviour
     {
         _isOpened = true;
         ActiveControl.SetActive(true);
+        textureDropdown.Init();
+        displayDropdown.Init();
         CheckCredit();
     }
 

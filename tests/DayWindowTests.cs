@@ -61,6 +61,11 @@ public class DayWindowTests : GameTest
         Assert.Equal(2, MoneyModel.instance.money);
         Play("click CreatureInfoWindow/statRoot/Open");
         Assert.Equal(2, MoneyModel.instance.money);
+
+        // A click on the background closes both windows.
+        Play("click Background");
+        Assert.False(record.IsEnabled);
+        Assert.False(AgentInfoWindow.currentWindow.IsEnabled);
     }
 
     [Fact]
@@ -95,6 +100,9 @@ public class DayWindowTests : GameTest
         // The volume sliders stand where the music is.
         Assert.Equal(BgmManager.instance.currentBgmVolume, GameObject.Find("BGMSlider").GetComponent<Slider>().value);
         Assert.Equal(BgmManager.instance.currentMasterVolume, GameObject.Find("MASTERSlider").GetComponent<Slider>().value);
+
+        Play("click TextureDropdown", "click Item 2: " + LocalizeTextDataModel.instance.GetText("Option_Texture_Low"));
+        Assert.Equal(2, GameSettingModel.instance.GetCurrentTextureQuality());
 
         Play("click LanguageDropdown", "click Item 1: 한국어");
         Assert.Equal("kr", GlobalGameManager.instance.language);

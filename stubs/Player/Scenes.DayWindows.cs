@@ -45,6 +45,10 @@ namespace Player
             AddParts("Main", () =>
             {
                 ManualParts(ManualUI.Instance);
+                // The background behind the windows: a click on it closes them.
+                var background = new UnityEngine.EventSystems.EventTrigger.Entry { eventID = UnityEngine.EventSystems.EventTriggerType.PointerClick };
+                background.callback.AddListener(UIActivateManager.instance.OnClickBackGround);
+                Part<UnityEngine.EventSystems.EventTrigger>(UIActivateManager.instance.transform, "Background").triggers.Add(background);
                 // Units under the pointer and the selected agent's window.
                 _ = UnitMouseEventManager.instance;
                 RecordParts(CreatureInfoWindow.CurrentWindow);
@@ -96,8 +100,8 @@ namespace Player
         }
 
         /// <summary>
-        /// The options' dropdowns (resolution and language, each with its caption and the list its
-        /// click shows), and the volume sliders, set from the music as the window opens.
+        /// The options' dropdowns (resolution, texture, display and language, each with its caption
+        /// and the list its click shows), and the volume sliders, set from the music as the window opens.
         /// </summary>
         static void OptionParts(OptionUI option)
         {
@@ -106,6 +110,12 @@ namespace Player
             var resolution = Part<ResolutionDropdown>(window.transform, "ResolutionDropdown");
             resolution.dropDown = Dropdown(resolution.transform);
             resolution.dropDown.onValueChanged.AddListener(resolution.OnSetValue);
+            option.textureDropdown = Part<TextureDropdown>(window.transform, "TextureDropdown");
+            option.textureDropdown.dropDown = Dropdown(option.textureDropdown.transform);
+            option.textureDropdown.dropDown.onValueChanged.AddListener(option.textureDropdown.OnSetValue);
+            option.displayDropdown = Part<DisplayDropdown>(window.transform, "DisplayDropdown");
+            option.displayDropdown.dropDown = Dropdown(option.displayDropdown.transform);
+            option.displayDropdown.dropDown.onValueChanged.AddListener(option.displayDropdown.OnSetValue);
             var language = Part<LanguageDropdown>(window.transform, "LanguageDropdown");
             language.dropDown = Dropdown(language.transform);
             language.dropDown.onValueChanged.AddListener(language.OnChanged);

@@ -57,13 +57,12 @@ namespace Player
                 EscapeParts(EscapeUI.instance);
                 OptionParts(OptionUI.Instance);
             });
-            // The story screen's option button opens the manual.
-            AddParts("StoryV2", () =>
-            {
-                var options = UnityEngine.Object.FindObjectOfType<StoryUI>().optionUI;
-                options.OptionButton.onClick.AddListener(options.OnClickOption);
-            });
+            // The story screen's option button opens the manual (in the day's story and in the archive).
+            AddParts("StoryV2", () => StoryOptionParts(UnityEngine.Object.FindObjectOfType<StoryUI>().optionUI));
+            AddParts("StoryViewer", () => StoryOptionParts(UnityEngine.Object.FindObjectOfType<StoryViewer>().storyUI.optionUI));
         }
+
+        static void StoryOptionParts(StoryOptionUI options) => options.OptionButton.onClick.AddListener(options.OnClickOption);
 
         /// <summary>The creature record's sections: a click on a closed section's area buys it.</summary>
         static void RecordParts(CreatureInfoWindow record)

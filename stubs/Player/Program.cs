@@ -1,11 +1,14 @@
 // Stand-in for the engine's player: starts at the boot scene (or the one named), runs frames at
 // 60 per second of game time, prints the log, and takes input lines from standard input:
-//   frames N | seconds S | key KEYCODE | click OBJECTNAME | show OBJECTNAME | mouse X Y | scene NAME | quit
-// (show prints the texts on screen under an object, as a screen would show them)
+//   frames N | seconds S | key KEYCODE | click OBJECTNAME | show OBJECTNAME | drag OBJECTNAME -> OBJECTNAME
+//   | mouse X Y | scene NAME | seed N | quit
+// (show prints the texts on screen under an object, as a screen would show them; NAME#2 is the second
+// active object of that name; seed N, like --seed N, seeds the engine's Random so that a run's draws repeat)
 // When the input ends it runs on for --seconds (default 15) and stops; Application.Quit stops it too.
 using System;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
@@ -20,6 +23,7 @@ namespace Player
             for (int i = 0; i < args.Length; i++)
             {
                 if (args[i] == "--seconds" && i + 1 < args.Length) tail = float.Parse(args[++i], CultureInfo.InvariantCulture);
+                else if (args[i] == "--seed" && i + 1 < args.Length) UnityEngine.Random.InitState(int.Parse(args[++i]));
                 else scene = args[i];
             }
             Scenes.Install();
@@ -58,20 +62,36 @@ namespace Player
                     Input.mousePosition = new Vector3(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture), 0f);
                     break;
                 case "click":
-                    var target = GameObject.Find(arg);
-                    if (target == null) Debug.LogWarning("[Player] no active object named " + arg);
-                    else { Debug.Log("[Player] click " + arg + (PointerInput.Click(target) ? "" : " (no handler)")); Runtime.Frame(); }
+                    var target = Find(arg);
+                    if (target != null) { Debug.Log("[Player] click " + arg + (PointerInput.Click(target) ? "" : " (no handler)")); Runtime.Frame(); }
+                    break;
+                case "drag":
+                    var ends = arg.Split(new[] { "->" }, 2, StringSplitOptions.None);
+                    if (ends.Length < 2) { Debug.LogWarning("[Player] drag FROM -> TO"); break; }
+                    GameObject from = Find(ends[0].Trim()), to = Find(ends[1].Trim());
+                    if (from != null && to != null) { Debug.Log("[Player] drag " + arg + (PointerInput.Drag(from, to) ? "" : " (no handler)")); Runtime.Frame(); }
                     break;
                 case "show":
-                    var shown = GameObject.Find(arg);
-                    if (shown == null) Debug.LogWarning("[Player] no active object named " + arg);
-                    else foreach (var text in shown.GetComponentsInChildren<UnityEngine.UI.Text>()) Debug.Log("[Player] " + text.name + ": " + text.text);
+                    var shown = Find(arg);
+                    if (shown != null) foreach (var text in shown.GetComponentsInChildren<UnityEngine.UI.Text>()) Debug.Log("[Player] " + text.name + ": " + text.text);
                     break;
+                case "seed": UnityEngine.Random.InitState(int.Parse(arg)); break;
                 case "scene": UnityEngine.SceneManagement.SceneManager.LoadScene(arg); Runtime.Frame(); break;
                 case "quit": return false;
                 default: Debug.LogWarning("[Player] unknown command " + line); break;
             }
             return true;
+        }
+
+        /// <summary>The active object named name; NAME#N is the Nth of them (in the order they were made).</summary>
+        static GameObject Find(string name)
+        {
+            int hash = name.LastIndexOf('#'), n = 1;
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out n) && n > 0) name = name.Substring(0, hash);
+            else n = 1;
+            var found = n == 1 ? GameObject.Find(name) : Runtime.AllObjects().Where(g => g.name == name && g.activeInHierarchy).Skip(n - 1).FirstOrDefault();
+            if (found == null) Debug.LogWarning("[Player] no active object named " + name + (n > 1 ? " #" + n : ""));
+            return found;
         }
     }
 }

@@ -45,6 +45,64 @@ namespace UnityEngine.EventSystems
             return any;
         }
 
+        /// <summary>Drags source onto target as a mouse would: the left button goes down on the source, the
+        /// pointer moves onto the target (the drag begins and follows it), and the button is let go there: the
+        /// target's hierarchy gets the drop, then the dragged object the drag's end. Returns whether any handler ran.</summary>
+        public static bool Drag(GameObject source, GameObject target)
+        {
+            if (source == null || !source.activeInHierarchy || target == null || !target.activeInHierarchy) return false;
+            var data = NewData(source);
+            bool any = MoveTo(source, data);
+            data.eligibleForClick = true;
+            data.delta = Vector2.zero;
+            data.dragging = false;
+            data.useDragThreshold = true;
+            data.pressPosition = data.position;
+            data.pointerPressRaycast = data.pointerCurrentRaycast;
+            GameObject pressed = ExecuteEvents.ExecuteHierarchy(source, data, ExecuteEvents.pointerDownHandler);
+            any |= pressed != null;
+            data.pointerPress = pressed ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(source);
+            data.rawPointerPress = source;
+            data.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(source);
+            if (data.pointerDrag != null) any |= ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.initializePotentialDrag);
+
+            // The pointer moves onto the target: the drag begins (a press on another object than the dragged one
+            // is let go), the pointer enters the target and the dragged object follows it.
+            var over = NewData(target);
+            data.delta = over.position - data.position;
+            data.position = over.position;
+            data.pointerCurrentRaycast = over.pointerCurrentRaycast;
+            if (data.pointerDrag != null)
+            {
+                any |= ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.beginDragHandler);
+                data.dragging = true;
+                if (data.pointerPress != data.pointerDrag)
+                {
+                    any |= ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
+                    data.eligibleForClick = false;
+                    data.pointerPress = null;
+                    data.rawPointerPress = null;
+                }
+            }
+            data.hovered.Clear();
+            any |= MoveTo(target, data);
+            if (data.dragging) any |= ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.dragHandler);
+
+            // The button is let go over the target.
+            any |= ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
+            if (data.pointerPress != null && data.pointerPress == ExecuteEvents.GetEventHandler<IPointerClickHandler>(target) && data.eligibleForClick)
+                any |= ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerClickHandler);
+            else if (data.dragging)
+                any |= ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.dropHandler) != null;
+            if (data.dragging) any |= ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.endDragHandler);
+            data.eligibleForClick = false;
+            data.pointerPress = null;
+            data.rawPointerPress = null;
+            data.dragging = false;
+            data.pointerDrag = null;
+            return any;
+        }
+
         /// <summary>Moves the pointer onto the target (null: off every object); returns whether any handler ran.</summary>
         public static bool Hover(GameObject target) => MoveTo(target, NewData(target));
 

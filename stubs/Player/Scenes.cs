@@ -42,17 +42,17 @@ namespace Player
                 var screen = GlobalGameManager.instance.loadingScreen;
                 screen.dayEndScene.texts = Enumerable.Range(0, 7).Select(i => new DayEndScene.TextObject
                 {
-                    text = WindowBuilder.Part<UnityEngine.UI.Text>(screen.dayEndScene.transform, "Text" + i),
-                    bg = WindowBuilder.Part<UnityEngine.UI.Image>(screen.dayEndScene.transform, "Back" + i).gameObject,
+                    text = Part<UnityEngine.UI.Text>(screen.dayEndScene.transform, "Text" + i),
+                    bg = Part<UnityEngine.UI.Image>(screen.dayEndScene.transform, "Back" + i).gameObject,
                 }).ToArray();
                 screen.storyEndScene.texts = Enumerable.Range(0, 9).Select(i => new StoryEndScene.TextObject
                 {
-                    text = WindowBuilder.Part<UnityEngine.UI.Text>(screen.storyEndScene.transform, "Text" + i),
+                    text = Part<UnityEngine.UI.Text>(screen.storyEndScene.transform, "Text" + i),
                     index = i,
                 }).ToArray();
                 screen.titleEndScene.texts = Enumerable.Range(0, 9).Select(i => new TitleEndScene.TextObject
                 {
-                    text = WindowBuilder.Part<UnityEngine.UI.Text>(screen.titleEndScene.transform, "Text" + i),
+                    text = Part<UnityEngine.UI.Text>(screen.titleEndScene.transform, "Text" + i),
                     index = i,
                 }).ToArray();
             },
@@ -61,9 +61,9 @@ namespace Player
             {
                 var viewer = UnityEngine.Object.FindObjectOfType<StoryViewer>();
                 // The archive's story screen is a whole canvas of its own, wired as a root is.
-                UnityEngine.Object.Destroy(viewer.storyUI.gameObject);
+                UnityEngine.Object.DestroyImmediate(viewer.storyUI.gameObject);
                 viewer.storyUI = (StoryUI)CreateRoot(typeof(StoryUI));
-                WindowBuilder.Part<DayUnitButton>(viewer.transform, "DayTextUnit_Day")._interactable = true;
+                Part<DayUnitButton>(viewer.transform, "DayTextUnit_Day")._interactable = true;
                 StoryParts(viewer.storyUI);
             },
         };
@@ -84,19 +84,35 @@ namespace Player
         {
             var entry = Prefabs.FirstOrDefault(p => p.Key.EndsWith("/") ? path.StartsWith(p.Key) : path == p.Key);
             if (entry.Key == null) return null;
-            var go = Runtime.NewAsset(path.Substring(path.LastIndexOf('/') + 1));
-            go.AddComponent<RectTransform>();
-            buildingPrefab = true;
-            try
-            {
-                foreach (var name in entry.Value.Split(','))
-                    Wire(go.AddComponent(ComponentType(name)), 0);
-            }
-            finally { buildingPrefab = false; }
-            return go;
+            return NewPrefab(path.Substring(path.LastIndexOf('/') + 1), entry.Value.Split(',').Select(ComponentType).ToArray()).gameObject;
         }
 
-        /// <summary>The parts a root component's prefab holds that it reads as it wakes.</summary>
+        /// <summary>A prefab asset named name carrying the components, wired with their parts as a prefab holds them
+        /// (for a window's row or slot prefab); returns the last component.</summary>
+        public static Component NewPrefab(string name, params Type[] types)
+        {
+            var go = Runtime.NewAsset(name);
+            go.AddComponent<RectTransform>();
+            bool was = buildingPrefab;
+            buildingPrefab = true;
+            try { return AddWired(go, types); }
+            finally { buildingPrefab = was; }
+        }
+
+        /// <summary>Adds the components to go, each wired as a scene or prefab holds it, with its root parts.</summary>
+        static Component AddWired(GameObject go, Type[] types, int depth = 0)
+        {
+            Component c = null;
+            foreach (var type in types)
+            {
+                c = go.AddComponent(type);
+                Wire(c, c, depth);
+                if (RootParts.TryGetValue(type, out var parts)) parts(c);
+            }
+            return c;
+        }
+
+        /// <summary>The parts a root component's (or a prefab's component's) prefab holds that it reads as it wakes.</summary>
         static readonly Dictionary<Type, Action<Component>> RootParts = new Dictionary<Type, Action<Component>>
         {
             // The siren is an image.
@@ -104,48 +120,64 @@ namespace Player
             // The advisor's message text carries the outline its popup switches on and off.
             [typeof(GameStatusUI.GameStatusUI)] = c =>
                 ((GameStatusUI.GameStatusUI)c).conversationController.messageText.gameObject.AddComponent<UnityEngine.UI.Outline>(),
+            // A log's line prefab is a line of text.
+            [typeof(LoggingScript)] = c =>
+            {
+                var log = (LoggingScript)c;
+                if (!(log.item.transform is RectTransform)) log.item.AddComponent<RectTransform>();
+                Part<LogItemScript>(log.transform, log.item.name);
+            },
             // The maximum observation's answer boxes with their hover overlays, and the check's texts.
             [typeof(MaxObservation)] = c =>
             {
                 var observation = (MaxObservation)c;
-                observation.selectBox.AddRange(WindowBuilder.Parts<UnityEngine.UI.Text>(observation.ProcessSetion.transform, "Select", 3));
-                observation.SelectOverlay = WindowBuilder.Parts<UnityEngine.UI.Image>(observation.ProcessSetion.transform, "SelectOverlay", 3);
-                observation.OverlayText = WindowBuilder.Parts<UnityEngine.UI.Text>(observation.CheckSection.transform, "CheckText", 3);
+                observation.selectBox.AddRange(Parts<UnityEngine.UI.Text>(observation.ProcessSetion.transform, "Select", 3));
+                observation.SelectOverlay = Parts<UnityEngine.UI.Image>(observation.ProcessSetion.transform, "SelectOverlay", 3);
+                observation.OverlayText = Parts<UnityEngine.UI.Text>(observation.CheckSection.transform, "CheckText", 3);
             },
             // The command window's four work buttons and its special work's, the list its agent slots
             // go in, and the gear texts of its suppression slot.
             [typeof(CommandWindow.CommandWindow)] = c =>
             {
                 var window = (CommandWindow.CommandWindow)c;
-                window.WorkButton = WindowBuilder.Parts<UnityEngine.UI.Button>(window.transform, "WorkButton", 5);
-                window.SlotParent = WindowBuilder.Part<RectTransform>(window.transform, "SlotParent");
-                WindowBuilder.Wire(window.SuppressSlotPrefab.equipment, window.SuppressSlotPrefab, 1);
+                window.WorkButton = Parts<UnityEngine.UI.Button>(window.transform, "WorkButton", 5);
+                window.SlotParent = Part<RectTransform>(window.transform, "SlotParent");
+                Wire(window.SuppressSlotPrefab.equipment, window.SuppressSlotPrefab, 1);
+                // Its department bar's ten selectors, and the suppression region's attack-type marks (N, R, W, B, P)
+                // and defense rows (R, W, B, P).
+                var bar = window.SefiraController.ActiveControl.transform;
+                window.SefiraController.SefiraColor.AddRange(Enumerable.Range(0, 10).Select(i =>
+                    Part<SefiraMovementUnit>(bar, "Sefira" + i).gameObject.AddComponent<UnityEngine.UI.Image>()));
+                var suppress = window.SuppressRegion;
+                suppress.RWBPAttackType = Parts<RectTransform>(suppress.ActiveControl.transform, "AttackType", 5).Select(t => t.gameObject).ToArray();
+                suppress.DefenseType = Parts<UnityEngine.UI.Text>(suppress.ActiveControl.transform, "DefenseType", 4);
+                suppress.DefenseFactor = Parts<UnityEngine.UI.Text>(suppress.ActiveControl.transform, "DefenseFactor", 4);
             },
         };
 
         /// <summary>The story screen's leader list, speak log and the manual beside it.</summary>
         public static void StoryParts(StoryUI story)
         {
-            story.sefiraInfoUI.targetLayout = WindowBuilder.Part<RectTransform>(story.sefiraInfoUI.transform, "Layout");
-            WindowBuilder.Part<StorySefiraInfoItemUI>(story.sefiraInfoUI.transform, "infoItemPrefab");
+            story.sefiraInfoUI.targetLayout = Part<RectTransform>(story.sefiraInfoUI.transform, "Layout");
+            Part<StorySefiraInfoItemUI>(story.sefiraInfoUI.transform, "infoItemPrefab");
             story.speakLogUI.gameObject.SetActive(false);
             story.speakLogUI.speakLogItemPrefab.AddComponent<RectTransform>();
-            WindowBuilder.Part<StoryLogItemUI>(story.speakLogUI.transform, "speakLogItemPrefab");
-            story.speakLogUI.speakLogLayout = WindowBuilder.Part<RectTransform>(story.speakLogUI.transform, "Layout");
+            Part<StoryLogItemUI>(story.speakLogUI.transform, "speakLogItemPrefab");
+            story.speakLogUI.speakLogLayout = Part<RectTransform>(story.speakLogUI.transform, "Layout");
             ManualParts(ManualUI.Instance);
             // A click on the dialogue box moves the story on.
-            WindowBuilder.Part<UnityEngine.UI.Button>(story.transform, "dialogueUI").onClick.AddListener(story.OnClickDialogue);
+            Part<UnityEngine.UI.Button>(story.transform, "dialogueUI").onClick.AddListener(story.OnClickDialogue);
         }
 
         /// <summary>The manual's slot prefabs and its main category's button.</summary>
         public static void ManualParts(ManualUI manual)
         {
-            manual.mainCategorySlot.Add(WindowBuilder.Part<Manual.CategorySlot>(manual.transform, "MainCategory1"));
+            manual.mainCategorySlot.Add(Part<Manual.CategorySlot>(manual.transform, "MainCategory1"));
             foreach (var prefab in new[] { manual.subOjbect, manual.nodeObject, manual.textSlot, manual.labelSlot }) prefab.AddComponent<RectTransform>();
-            WindowBuilder.Part<Manual.CategorySlot>(manual.transform, "subOjbect");
-            WindowBuilder.Part<Manual.NodeCategorySlot>(manual.transform, "nodeObject");
-            WindowBuilder.Part<Manual.ManualTextSlot>(manual.transform, "textSlot");
-            WindowBuilder.Part<Manual.ManualLabel>(manual.transform, "labelSlot");
+            Part<Manual.CategorySlot>(manual.transform, "subOjbect");
+            Part<Manual.NodeCategorySlot>(manual.transform, "nodeObject");
+            Part<Manual.ManualTextSlot>(manual.transform, "textSlot");
+            Part<Manual.ManualLabel>(manual.transform, "labelSlot");
             manual.labelSlot.AddComponent<UnityEngine.UI.VerticalLayoutGroup>();
         }
 
@@ -180,11 +212,31 @@ namespace Player
         static void AddParts(string scene, Action parts) =>
             SceneParts[scene] = SceneParts.TryGetValue(scene, out var had) ? had + parts : parts;
 
-        /// <summary>A part of an object: the child named name holding component T, made when missing.</summary>
-        public static T Part<T>(Transform parent, string name) where T : Component => WindowBuilder.Part<T>(parent, name);
+        /// <summary>A part of an object: the child named name holding component T (wired, with its parts), made when missing.</summary>
+        public static T Part<T>(Transform parent, string name) where T : Component
+        {
+            var child = parent.Find(name);
+            GameObject go;
+            if (child != null) go = child.gameObject;
+            else
+            {
+                go = buildingPrefab ? Runtime.NewAsset(name) : new GameObject(name);
+                go.AddComponent<RectTransform>();
+                go.transform.SetParent(parent, false);
+            }
+            var component = go.GetComponent<T>();
+            if (component != null) return component;
+            // Woken only once its parts are there, as a scene's component is.
+            bool active = go.activeSelf;
+            go.SetActive(false);
+            component = (T)AddWired(go, new[] { typeof(T) }, 1);
+            go.SetActive(active);
+            return component;
+        }
 
         /// <summary>count parts of type T named name0, name1...</summary>
-        public static T[] Parts<T>(Transform parent, string name, int count) where T : Component => WindowBuilder.Parts<T>(parent, name, count);
+        public static T[] Parts<T>(Transform parent, string name, int count) where T : Component =>
+            Enumerable.Range(0, count).Select(i => Part<T>(parent, name + i)).ToArray();
 
         public static bool Build(string scene)
         {
@@ -206,25 +258,24 @@ namespace Player
             var go = new GameObject(types[types.Length - 1].Name);
             go.SetActive(false);
             if (types.Contains(typeof(Camera))) go.tag = "MainCamera";
-            Component c = null;
-            foreach (var type in types)
-            {
-                c = go.AddComponent(type);
-                Wire(c, 0);
-                if (RootParts.TryGetValue(type, out var parts)) parts(c);
-            }
+            var c = AddWired(go, types);
             go.SetActive(true);
             return c;
         }
 
-        const int MaxDepth = 2;
-        static void Wire(object target, int depth)
+        /// <summary>
+        /// Gives every serialized field of target that is still null what the engine's serializer gives it:
+        /// empty strings, lists and arrays, curves, a new instance of a serializable class, and a child object of
+        /// owner for a component or game object (to MaxDepth; a UI object's children are UI objects).
+        /// </summary>
+        const int MaxDepth = 4;
+        static void Wire(object target, Component owner, int depth)
         {
             for (var t = target.GetType(); t != null && t.Assembly == Game; t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (!Runtime.IsSerialized(f) || f.GetValue(target) != null) continue;
-                    object v = Default(f.FieldType, target as Component, f.Name, depth);
+                    object v = Default(f.FieldType, owner, f.Name, depth);
                     if (v != null) f.SetValue(target, v);
                 }
         }
@@ -238,14 +289,17 @@ namespace Player
             if (type == typeof(Gradient)) return new Gradient();
             if (typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject))
             {
-                if (owner == null || depth >= MaxDepth || type.IsAbstract || type == typeof(Component) || type == typeof(Transform) || type == typeof(MonoBehaviour)) return null;
+                // A field of the owner's own type links a sibling (the previous slot of a chain), which the scene sets.
+                if (owner == null || depth >= MaxDepth || type.IsAbstract || type == typeof(Component) || type == typeof(Transform) || type == typeof(MonoBehaviour) || type == owner.GetType()) return null;
                 var child = buildingPrefab ? Runtime.NewAsset(name) : new GameObject(name);
+                if (owner.transform is RectTransform) child.AddComponent<RectTransform>();
                 child.transform.SetParent(owner.transform, false);
-                // The loading screen's panels stand hidden in the scene until one is chosen.
-                if (typeof(LoadingScene).IsAssignableFrom(type)) child.SetActive(false);
                 if (type == typeof(GameObject)) return child;
-                var c = type == typeof(RectTransform) ? child.AddComponent<RectTransform>() : child.AddComponent(type);
-                Wire(c, depth + 1);
+                if (type == typeof(RectTransform)) return child.GetComponent<RectTransform>() ?? child.AddComponent<RectTransform>();
+                // Woken only once its parts are there; the loading screen's panels stand hidden until one is chosen.
+                child.SetActive(false);
+                var c = AddWired(child, new[] { type }, depth + 1);
+                child.SetActive(!typeof(LoadingScene).IsAssignableFrom(type));
                 return c;
             }
             if (typeof(UnityEngine.Object).IsAssignableFrom(type)) return null;
@@ -253,7 +307,7 @@ namespace Player
             {
                 // As the engine's serializer does, a class with no parameterless constructor is made without one.
                 var o = type.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(type) : System.Runtime.Serialization.FormatterServices.GetUninitializedObject(type);
-                if (depth < MaxDepth) Wire(o, depth + 1);
+                if (depth < MaxDepth) Wire(o, owner, depth + 1);
                 return o;
             }
             return null;

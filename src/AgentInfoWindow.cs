@@ -59,10 +59,6 @@ public class AgentInfoWindow : MonoBehaviour
 
     private static AgentInfoWindow GetWindow()
     {
-        if (_currentWindow == null)
-        {
-            _currentWindow = WindowBuilder.FindOrCreate<AgentInfoWindow>();
-        }
         return _currentWindow;
     }
 
@@ -95,10 +91,6 @@ public class AgentInfoWindow : MonoBehaviour
     private void Awake()
     {
         _currentWindow = this;
-        if (StatLevel.Length == 0)
-        {
-            StatLevel = WindowBuilder.Parts<Text>(normalRoot.transform, "StatLevel", 4);
-        }
     }
 
     private void OnDestroy()

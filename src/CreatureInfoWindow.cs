@@ -88,10 +88,6 @@ public class CreatureInfoWindow : MonoBehaviour
 
     private static CreatureInfoWindow GetWindow()
     {
-        if (_currentWindow == null)
-        {
-            _currentWindow = WindowBuilder.FindOrCreate<CreatureInfoWindow>();
-        }
         return _currentWindow;
     }
 
@@ -128,7 +124,7 @@ public class CreatureInfoWindow : MonoBehaviour
     private void Awake()
     {
         _currentWindow = this;
-        BuildParts();
+        NameSections();
     }
 
     private void OnDestroy()
@@ -202,38 +198,10 @@ public class CreatureInfoWindow : MonoBehaviour
     }
 
     /// <summary>
-    /// Names each section after its region of the record, and makes the rows a scene would hold
-    /// (feeling states, defense, works, caretaking notes).
+    /// Names each section after its region of the record.
     /// </summary>
-    private void BuildParts()
+    private void NameSections()
     {
-        if (workRoot.workSlots.Count == 0)
-        {
-            CreatureInfoWorkSlot[] slots = WindowBuilder.Parts<CreatureInfoWorkSlot>(workRoot.transform, "WorkSlot", 4);
-            for (int i = 0; i < slots.Length; i++)
-            {
-                slots[i].workType = (RwbpType)(i + 1);
-            }
-            workRoot.workSlots.AddRange(slots);
-        }
-        if (caretakingRoot.slots.Count == 0)
-        {
-            Transform parent = caretakingRoot.scroll.transform;
-            caretakingRoot.slots.AddRange(WindowBuilder.Parts<CreatureInfoCaretakingSlot>(parent, "CaretakingSlot", caretakingSlotCount));
-            for (int i = 1; i < caretakingRoot.slots.Count; i++)
-            {
-                caretakingRoot.slots[i].PrevSlot = caretakingRoot.slots[i - 1];
-            }
-        }
-        if (statRoot.slots.Count == 0)
-        {
-            statRoot.slots.AddRange(WindowBuilder.Parts<CreatureInfoStatFeelingStateSlot>(statRoot.transform, "FeelingStateSlot", 3));
-        }
-        if (escapeRoot.DefenseType.Length == 0)
-        {
-            escapeRoot.DefenseType = WindowBuilder.Parts<Text>(escapeRoot.transform, "DefenseType", 4);
-            escapeRoot.DefenseFactor = WindowBuilder.Parts<Text>(escapeRoot.transform, "DefenseFactor", 4);
-        }
         statRoot.SetArea(CreatureModel.regionName[0]);
         kitStatRoot.SetArea(CreatureModel.regionName[0]);
         escapeRoot.SetArea(CreatureModel.regionName[1]);

@@ -11,14 +11,7 @@ public class CursorManager : MonoBehaviour
 
     public static CursorManager instance
     {
-        get
-        {
-            if (_instance == null)
-            {
-                _instance = WindowBuilder.FindOrCreate<CursorManager>();
-            }
-            return _instance;
-        }
+        get { return _instance; }
     }
 
     public Texture2D[] cursorTextures = new Texture2D[0];

@@ -445,15 +445,6 @@ public class DeployAgentList : MonoBehaviour, IScrollMessageReciever
     {
         var gen = Prefab.LoadPrefab(_slotSrc);
         var agentModel = gen.GetComponent<DeployAgentSlot>();
-        if (agentModel == null)
-        {
-            // The slot prefab's card, with its parts, when the prefab holds none.
-            gen.SetActive(false);
-            gen.AddComponent<RectTransform>();
-            agentModel = gen.AddComponent<DeployAgentSlot>();
-            WindowBuilder.Wire(agentModel, agentModel, 1);
-            gen.SetActive(true);
-        }
         agentModel.Init(agent);
 
         return agentModel;

@@ -62,12 +62,6 @@ public class DeployAgentSlot : MonoBehaviour, IDraggableObject, IDeployResetCall
     {
         GameObject dragObject = Prefab.LoadPrefab(draggedPortraitSrc);
         FloatingPortraitScript portrait = dragObject.GetComponent<FloatingPortraitScript>();
-        if (portrait == null)
-        {
-            dragObject.AddComponent<RectTransform>();
-            portrait = dragObject.AddComponent<FloatingPortraitScript>();
-            WindowBuilder.Wire(portrait, portrait, 1);
-        }
         _dragged = dragObject.GetComponent<DraggedObject>();
         if (_dragged == null)
         {

@@ -119,12 +119,6 @@ public class DeploySefiraAgentSlot : MonoBehaviour, IDraggableObject
     {
         GameObject gen = Prefab.LoadPrefab(draggedPortraitSrc);
         FloatingPortraitScript script = gen.GetComponent<FloatingPortraitScript>();
-        if (script == null)
-        {
-            gen.AddComponent<RectTransform>();
-            script = gen.AddComponent<FloatingPortraitScript>();
-            WindowBuilder.Wire(script, script, 1);
-        }
         _dragged = gen.GetComponent<DraggedObject>();
 
         if(_dragged == null)

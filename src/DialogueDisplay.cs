@@ -51,9 +51,9 @@ public class DialogueDisplay : MonoBehaviour
         _nextGuide.transform.position = transform.position;
         _nextGuide.transform.SetParent(transform);
 
-        _nextGuideAnim = _nextGuide.GetComponent<Animator>() ?? _nextGuide.AddComponent<Animator>();
+        _nextGuideAnim = _nextGuide.GetComponent<Animator>();
         _nextGuideAnim.SetBool("Blink", false);
-        _nextGuideRect = _nextGuide.GetComponent<RectTransform>() ?? _nextGuide.AddComponent<RectTransform>();
+        _nextGuideRect = _nextGuide.GetComponent<RectTransform>();
         // Init runs only after _nextGuideAnim is assigned, because it calls SetBool on it.
         Init();
     }

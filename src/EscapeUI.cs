@@ -29,10 +29,6 @@ public class EscapeUI : MonoBehaviour
 
     private static EscapeUI GetWindow()
     {
-        if (_instance == null)
-        {
-            _instance = WindowBuilder.FindOrCreate<EscapeUI>();
-        }
         return _instance;
     }
 

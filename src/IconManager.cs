@@ -41,14 +41,7 @@ public class IconManager : MonoBehaviour
 
     public static IconManager instance
     {
-        get
-        {
-            if (_instance == null)
-            {
-                _instance = WindowBuilder.FindOrCreate<IconManager>();
-            }
-            return _instance;
-        }
+        get { return _instance; }
     }
 
     /// <summary>

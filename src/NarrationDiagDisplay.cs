@@ -25,7 +25,7 @@ public class NarrationDiagDisplay : MonoBehaviour
 
     private void Awake()
     {
-        _textUI = GetComponent<Text>() ?? gameObject.AddComponent<Text>();
+        _textUI = GetComponent<Text>();
     }
 
     public void ShowText(string str)

@@ -11,14 +11,7 @@ public class OptionUI : MonoBehaviour
 
     public static OptionUI Instance
     {
-        get
-        {
-            if (_instance == null)
-            {
-                _instance = WindowBuilder.FindOrCreate<OptionUI>();
-            }
-            return _instance;
-        }
+        get { return _instance; }
     }
 
     public GameObject ActiveControl;

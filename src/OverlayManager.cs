@@ -11,14 +11,7 @@ public class OverlayManager : MonoBehaviour
 
     public static OverlayManager Instance
     {
-        get
-        {
-            if (_instance == null)
-            {
-                _instance = WindowBuilder.FindOrCreate<OverlayManager>();
-            }
-            return _instance;
-        }
+        get { return _instance; }
     }
 
     public float EnableDelay = 0.5f;

@@ -55,7 +55,7 @@ public class RabbitLayer : MonoBehaviour, IObserver
     {
         GameObject gb = Prefab.LoadPrefab("Unit/RabbitUnit");
         gb.transform.SetParent(this.transform, false);
-        RabbitUnit unit = gb.GetComponent<RabbitUnit>() ?? gb.AddComponent<RabbitUnit>();
+        RabbitUnit unit = gb.GetComponent<RabbitUnit>();
         unit.SetModel(model);
         model.SetUnit(unit);
         rabbitList.Add(unit);

@@ -165,13 +165,6 @@ public class ResearchPanel : MonoBehaviour, IDraggableObject
     {
         var panel = Prefab.LoadPrefab(draggedPanelSrc);
         var uiPanel = panel.GetComponent<ResearchPanel>();
-        if (uiPanel == null)
-        {
-            // The floating prefab's panel, with its parts, when the prefab holds none.
-            panel.AddComponent<RectTransform>();
-            uiPanel = panel.AddComponent<ResearchPanel>();
-            WindowBuilder.Wire(uiPanel, uiPanel, 1);
-        }
 
         _dragged = panel.GetComponent<DraggedObject>();
 

@@ -20,6 +20,7 @@ public class ResearchWindow : MonoBehaviour
 
     public AudioClipPlayer ResearchSound;
     public RectTransform panelParent;
+    public ResearchPanel panelPrefab;
     public Drop dropTarget;
     public Text SelectedName;
     public List<ResearchPanel> panels = new List<ResearchPanel>();
@@ -98,8 +99,8 @@ public class ResearchWindow : MonoBehaviour
         {
             if (i >= panels.Count)
             {
-                ResearchPanel made = WindowBuilder.Part<ResearchPanel>(panelParent, "ResearchPanel" + i);
-                WindowBuilder.Part<Image>(made.transform, "Texture").transform.SetAsFirstSibling();
+                ResearchPanel made = Instantiate(panelPrefab, panelParent);
+                made.name = "ResearchPanel" + i;
                 panels.Add(made);
             }
             ResearchPanel panel = panels[i];

@@ -29,14 +29,7 @@ public class ResultScreen : MonoBehaviour, IObserver
 
     public static ResultScreen instance
     {
-        get
-        {
-            if (_instance == null)
-            {
-                _instance = WindowBuilder.FindOrCreate<ResultScreen>();
-            }
-            return _instance;
-        }
+        get { return _instance; }
     }
 
     /// <summary>
@@ -45,6 +38,7 @@ public class ResultScreen : MonoBehaviour, IObserver
     public RectTransform controller;
     public Report report;
     public RectTransform agentListParent;
+    public ResultScreenAgentSlot agentSlotPrefab;
     public List<ResultScreenAgentSlot> agentSlots = new List<ResultScreenAgentSlot>();
 
     private readonly Dictionary<AgentModel, Snapshot> _snapshots = new Dictionary<AgentModel, Snapshot>();
@@ -107,11 +101,7 @@ public class ResultScreen : MonoBehaviour, IObserver
         {
             if (i >= agentSlots.Count)
             {
-                ResultScreenAgentSlot made = WindowBuilder.Part<ResultScreenAgentSlot>(agentListParent, "AgentSlot" + i);
-                made.oldStatTxt = WindowBuilder.Parts<Text>(made.transform, "OldStat", 10);
-                made.newStatTxt = WindowBuilder.Parts<Text>(made.transform, "NewStat", 10);
-                made.statChangedArrows = Array.ConvertAll(WindowBuilder.Parts<Transform>(made.transform, "Arrow", 10), t => t.gameObject);
-                agentSlots.Add(made);
+                agentSlots.Add(Instantiate(agentSlotPrefab, agentListParent));
             }
             AgentModel agent = agents[i];
             Snapshot snapshot;

@@ -202,14 +202,6 @@ public class RouletteWindow : MonoBehaviour, IAnimatorEventCalled
     void Awake()
     {
         _currentWindow = this;
-        if (textItem.GetComponent<RouletteItem>() == null && textItem.transform.parent != null)
-        {
-            // The row a scene's prefab holds, when none was given: an image with the worker's name.
-            WindowBuilder.Part<Image>(textItem.transform.parent, textItem.name);
-            WindowBuilder.Part<RouletteItem>(textItem.transform.parent, textItem.name);
-            // A prefab, not a row of the strip.
-            textItem.transform.SetParent(null, false);
-        }
         OnStageStart();
         integrate.SetActive(false);
         filterRenderer.gameObject.SetActive(false);

@@ -25,7 +25,7 @@ public class StandingItemUnit : MonoBehaviour
 
     /// <summary>
     /// If any step throws a NullReferenceException, src is logged and null is returned; a prefab
-    /// without this component (a blank one) gets it built with its parts.
+    /// without this component also yields null from GetComponent.
     /// </summary>
     public static StandingItemUnit LoadnInit(string src)
     {
@@ -34,7 +34,7 @@ public class StandingItemUnit : MonoBehaviour
             GameObject obj = Prefab.LoadPrefab(src);
             obj.transform.localPosition = Vector3.zero;
             obj.transform.localRotation = Quaternion.identity;
-            return obj.GetComponent<StandingItemUnit>() ?? StandingItemUnitBuilder.Build(obj);
+            return obj.GetComponent<StandingItemUnit>();
         }
         catch (System.NullReferenceException)
         {
@@ -45,15 +45,12 @@ public class StandingItemUnit : MonoBehaviour
   
     /// <summary>
     /// Must run before the unit does any work; the model passed in is linked both ways, so the
-    /// model can reach this unit and this unit can reach the model. A unit built without its
-    /// script's animation gets it here.
+    /// model can reach this unit and this unit can reach the model.
     /// </summary>
     public void Init(StandingItemModel model)
     {
         canvas.worldCamera = Camera.main;
         model.SetUnit(this);
-        if (anim == null || anim.GetType() == typeof(StandingItemAnim))
-            anim = StandingItemUnitBuilder.AddAnim(this, model.script) ?? anim;
         anim.SetScript(model.script);
         anim.SetUnit(this);
         initiated = true;

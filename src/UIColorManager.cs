@@ -12,14 +12,7 @@ public class UIColorManager : MonoBehaviour
 
     public static UIColorManager instance
     {
-        get
-        {
-            if (_instance == null)
-            {
-                _instance = WindowBuilder.FindOrCreate<UIColorManager>();
-            }
-            return _instance;
-        }
+        get { return _instance; }
     }
 
     /// <summary>

@@ -13,14 +13,7 @@ public class UnitMouseEventManager : MonoBehaviour
 
     public static UnitMouseEventManager instance
     {
-        get
-        {
-            if (_instance == null)
-            {
-                _instance = WindowBuilder.FindOrCreate<UnitMouseEventManager>();
-            }
-            return _instance;
-        }
+        get { return _instance; }
     }
 
     /// <summary>

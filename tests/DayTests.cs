@@ -145,12 +145,12 @@ public class DayTests : GameTest
         GlobalGameManager.instance.ReleaseGame();
         GlobalGameManager.instance.InitStoryMode();
         Runtime.DoLoadScene("Main");
-        var deploy = WindowBuilder.FindOrCreate<DeployUI>();
+        var deploy = SceneWindow<DeployUI>();
         deploy.gameObject.AddComponent<Canvas>();
         foreach (var sefira in new[] { SefiraEnum.MALKUT, SefiraEnum.YESOD })
         {
-            var panel = WindowBuilder.Part<SefiraPanel>(deploy.sefiraList.transform, sefira.ToString());
-            panel.slots.AddRange(WindowBuilder.Parts<DeploySefiraAgentSlot>(panel.transform, "Slot", SefiraPanel.maxAgentCount));
+            var panel = Player.Scenes.Part<SefiraPanel>(deploy.sefiraList.transform, sefira.ToString());
+            panel.slots.AddRange(Player.Scenes.Parts<DeploySefiraAgentSlot>(panel.transform, "Slot", SefiraPanel.maxAgentCount));
             foreach (var slot in panel.slots) slot.dragScript.eventTarget = slot.gameObject;
             deploy.sefiraList.sefiraPanels.Add(new DeploySefiraList.SefiraPanelData { script = panel, targetSefira = sefira });
         }

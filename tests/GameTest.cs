@@ -29,5 +29,8 @@ public abstract class GameTest : IDisposable
     /// <summary>Makes a root object with one component, wired as a scene holds it.</summary>
     protected static T Root<T>() where T : Component => (T)Player.Scenes.CreateRoot(typeof(T));
 
+    /// <summary>The scene's window of type T, else one made as the scene holds a window.</summary>
+    protected static T SceneWindow<T>() where T : Component => UnityEngine.Object.FindObjectOfType<T>() ?? (T)Player.Scenes.CreateRoot(typeof(RectTransform), typeof(T));
+
     protected static string ActiveScene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 }

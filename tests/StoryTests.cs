@@ -40,7 +40,7 @@ public class StoryTests : GameTest
         GlobalGameManager.instance.InitTutorial(step);
         Runtime.DoLoadScene("Main");
         Root<UIActivateManager>();
-        WindowBuilder.FindOrCreate<DeployUI>();
+        SceneWindow<DeployUI>();
         // The tutorial scene holds one object per tutorial scene, shown by the manager as it wakes.
         var manager = Root<TutorialManager>();
         manager.gameObject.SetActive(false);
@@ -148,7 +148,8 @@ public class StoryTests : GameTest
     // J6 department expansion
     static ExpandUI ExpandScreen(params SefiraEnum[] tiles)
     {
-        var ui = WindowBuilder.FindOrCreate<ExpandUI>();
+        SceneWindow<UIColorManager>();
+        var ui = SceneWindow<ExpandUI>();
         // The screen's tiles, their unlock rules and its three layers, as the scene holds them.
         ui.levelData = new[]
         {
@@ -156,11 +157,11 @@ public class StoryTests : GameTest
             new ExpandUI.SefiraLevelData { level = SefiraLevel.MIDDILE, containsSefra = SefiraLevelData.Middle.ToList() },
             new ExpandUI.SefiraLevelData { level = SefiraLevel.DOWN, containsSefra = SefiraLevelData.Lower.ToList() },
         };
-        ui.BlockLayer = WindowBuilder.Part<RectTransform>(ui.transform, "BlockLayer");
+        ui.BlockLayer = Player.Scenes.Part<RectTransform>(ui.transform, "BlockLayer");
         ui.diaglogUI.gameObject.AddComponent<UIController>();
         foreach (var sefira in tiles)
         {
-            ui.panels.Add(new ExpandUI.ExpandPanelData { sefira = sefira, script = WindowBuilder.Part<ExpandSefiraPanel>(ui.transform, sefira.ToString()) });
+            ui.panels.Add(new ExpandUI.ExpandPanelData { sefira = sefira, script = Player.Scenes.Part<ExpandSefiraPanel>(ui.transform, sefira.ToString()) });
             ui.conditions.Add(new ExpandUI.ExpandCondition { sefira = sefira, RequireSefira = SefiraEnum.MALKUT });
         }
         return ui;
@@ -262,8 +263,8 @@ public class StoryTests : GameTest
         Boot();
         var window = (StorySefiraInfoUI)Player.Scenes.CreateRoot(typeof(UIController), typeof(StorySefiraInfoUI));
         // The row prefab and the list it goes in, as the scene holds them.
-        window.targetLayout = WindowBuilder.Part<RectTransform>(window.transform, "Layout");
-        WindowBuilder.Part<StorySefiraInfoItemUI>(window.transform, "infoItemPrefab");
+        window.targetLayout = Player.Scenes.Part<RectTransform>(window.transform, "Layout");
+        Player.Scenes.Part<StorySefiraInfoItemUI>(window.transform, "infoItemPrefab");
         // A game saved with Malkut's second mission under way and its goal met.
         MissionManager.instance.LoadData(new Dictionary<string, object>
         {
@@ -287,8 +288,8 @@ public class StoryTests : GameTest
     {
         Boot();
         var window = (StorySefiraInfoUI)Player.Scenes.CreateRoot(typeof(UIController), typeof(StorySefiraInfoUI));
-        window.targetLayout = WindowBuilder.Part<RectTransform>(window.transform, "Layout");
-        WindowBuilder.Part<StorySefiraInfoItemUI>(window.transform, "infoItemPrefab");
+        window.targetLayout = Player.Scenes.Part<RectTransform>(window.transform, "Layout");
+        Player.Scenes.Part<StorySefiraInfoItemUI>(window.transform, "infoItemPrefab");
         StorySefiraInfoItemUI Row()
         {
             window.Init();

@@ -70,7 +70,7 @@ public class WindowTests : GameTest
     public void ResearchDroppedOnTheSlotIsPaidAndDoneOnConfirm()
     {
         StartDay();
-        var window = WindowBuilder.FindOrCreate<DeployUI>().researchWindow;
+        var window = SceneWindow<DeployUI>().researchWindow;
         window.Init(SefiraEnum.MALKUT);
         int offered = window.panels.Count(p => p.gameObject.activeSelf);
         var panel = window.panels[0];

@@ -88,7 +88,7 @@ public class WindowTests2 : GameTest
     public void ChangingTheLanguageInTheOptionsRewritesTheLinkedTexts()
     {
         StartDay();
-        var label = WindowBuilder.Part<LocalizeTextLoadScript>(new GameObject("Canvas").transform, "Label");
+        var label = Player.Scenes.Part<LocalizeTextLoadScript>(new GameObject("Canvas").transform, "Label");
         label.id = "angela_name";
         Runtime.Frame();
         Assert.Equal("Angela", label.Text.text);

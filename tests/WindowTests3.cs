@@ -19,7 +19,7 @@ public class WindowTests3 : GameTest
     /// <summary>The research window with its panels' drags wired onto the panels, as the scene holds them.</summary>
     static ResearchWindow ResearchWindowOnCanvas()
     {
-        var deploy = WindowBuilder.FindOrCreate<DeployUI>();
+        var deploy = SceneWindow<DeployUI>();
         if (Drag.FindInParents<Canvas>(deploy.gameObject) == null) deploy.gameObject.AddComponent<Canvas>();
         var window = deploy.researchWindow;
         window.Init(SefiraEnum.MALKUT);
@@ -73,7 +73,7 @@ public class WindowTests3 : GameTest
 
         // The drop target lights up only while a drag passes over it, and is set back on leaving.
         var slot = window.dropTarget;
-        slot.containter = WindowBuilder.Part<Image>(slot.transform, "Frame");
+        slot.containter = Player.Scenes.Part<Image>(slot.transform, "Frame");
         slot.containter.color = Color.white;
         slot.highlightEffect = true;
         slot.gameObject.SetActive(false);
@@ -189,7 +189,7 @@ public class WindowTests3 : GameTest
     static Inventory.InventoryUI OpenInventory(out EquipmentModel spear, out Inventory.InventorySlot row)
     {
         StartDay();
-        WindowBuilder.FindOrCreate<DeployUI>();
+        SceneWindow<DeployUI>();
         InventoryModel.Instance.CreateEquipment(3);
         Inventory.InventoryUI.CreateWindow().CloseWindow();
         spear = InventoryModel.Instance.CreateEquipment(3);
@@ -250,7 +250,7 @@ public class WindowTests3 : GameTest
     {
         new GameObject("EventSystem").AddComponent<EventSystem>();
         var ui = Root<UIActivateManager>();
-        var window = WindowBuilder.FindOrCreate<RouletteWindow>();
+        var window = SceneWindow<RouletteWindow>();
         var canvas = window.gameObject.AddComponent<Canvas>();
         canvas.renderMode = RenderMode.ScreenSpaceCamera;
         canvas.worldCamera = ui.UICamera;

@@ -16,17 +16,11 @@ namespace CreatureInfo
 
         public static CreatureInfoCodex Codex
         {
-            get
-            {
-                if (_codex == null)
-                {
-                    _codex = WindowBuilder.FindOrCreate<CreatureInfoCodex>();
-                }
-                return _codex;
-            }
+            get { return _codex; }
         }
 
         public RectTransform listParent;
+        public CreatureInfoCodexSlot slotPrefab;
         public Text OverlayName;
         public List<CreatureInfoCodexSlot> slots = new List<CreatureInfoCodexSlot>();
 
@@ -60,7 +54,9 @@ namespace CreatureInfo
             {
                 if (i >= slots.Count)
                 {
-                    slots.Add(WindowBuilder.Part<CreatureInfoCodexSlot>(listParent, slotName + i));
+                    CreatureInfoCodexSlot made = Instantiate(slotPrefab, listParent);
+                    made.name = slotName + i;
+                    slots.Add(made);
                 }
                 slots[i].gameObject.SetActive(true);
                 slots[i].Init(types[i], CreatureManager.instance.GetObserveInfo(types[i].id));

@@ -18,10 +18,6 @@ namespace CreatureInfo
         private void Awake()
         {
             Cost = Open.CostText;
-            if (ProbText.Length == 0)
-            {
-                ProbText = WindowBuilder.Parts<Text>(transform, "Prob", levelCount);
-            }
         }
 
         public override void Initialize(CreatureModel creature)

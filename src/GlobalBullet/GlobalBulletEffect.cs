@@ -29,7 +29,7 @@ namespace GlobalBullet
                 return null;
 
             var obj = Prefab.LoadPrefab(src);
-            var inst = obj.GetComponent<GlobalBulletEffect>() ?? obj.AddComponent<GlobalBulletEffect>();
+            var inst = obj.GetComponent<GlobalBulletEffect>();
             obj.transform.SetParent(EffectLayer.currentLayer.transform);
             // z is zeroed so the effect lies in the layer's plane; the position is local to the
             // effect layer.

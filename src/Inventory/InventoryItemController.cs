@@ -15,6 +15,8 @@ namespace Inventory
         private const string slotName = "InventorySlot";
 
         public RectTransform listParent;
+        public InventorySlot slotPrefab;
+        public InventoryAgentSlot ownerSlotPrefab;
         public Color NormalEquip = Color.white;
         public Color FailEqiup = Color.red;
         public List<InventoryRankButton> rankButtons = new List<InventoryRankButton>();
@@ -81,13 +83,16 @@ namespace Inventory
             {
                 if (i >= _slots.Count)
                 {
-                    _slots.Add(WindowBuilder.Part<InventorySlot>(listParent, slotName + i));
+                    InventorySlot made = Instantiate(slotPrefab, listParent);
+                    made.name = slotName + i;
+                    _slots.Add(made);
                 }
                 InventorySlot slot = _slots[i];
                 List<EquipmentModel> copies = kinds[infos[i].id];
                 while (slot.ownerSlot.Count < copies.Count)
                 {
-                    InventoryAgentSlot owner = WindowBuilder.Part<InventoryAgentSlot>(slot.transform, "Owner" + slot.ownerSlot.Count);
+                    InventoryAgentSlot owner = Instantiate(ownerSlotPrefab, slot.transform);
+                    owner.name = "Owner" + slot.ownerSlot.Count;
                     slot.ownerSlot.Add(owner);
                     if (slot.Info != null)
                     {

@@ -14,14 +14,6 @@ namespace Inventory
         public GameObject ActiveControl;
         public Text[] RequireText;
 
-        private void Awake()
-        {
-            if (RequireText.Length == 0)
-            {
-                RequireText = WindowBuilder.Parts<Text>(ActiveControl.transform, "Require", maxRequireCount);
-            }
-        }
-
         public void Init(EquipmentTypeInfo info)
         {
             for (int i = 0; i < RequireText.Length; i++)

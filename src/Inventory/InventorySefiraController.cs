@@ -204,38 +204,9 @@ namespace Inventory
 
         void Awake()
         {
-            BuildParts();
             foreach (InventorySefiraPanel panel in panels)
             {
                 panel.AwakeAction();
-            }
-        }
-
-        /// <summary>
-        /// Makes the parts a scene would hold when none were given: the three area buttons and a
-        /// panel of five agent slots for each department of the largest area.
-        /// </summary>
-        private void BuildParts()
-        {
-            if (AreaMoveButton.Length == 0)
-            {
-                AreaMoveButton = WindowBuilder.Parts<Button>(transform, "AreaMoveButton", 3);
-                foreach (Button button in AreaMoveButton)
-                {
-                    button.image = WindowBuilder.Part<Image>(transform, button.name);
-                }
-            }
-            if (panels.Count == 0)
-            {
-                int count = Mathf.Max(SefiraLevelData.Upper.Length, SefiraLevelData.Middle.Length, SefiraLevelData.Lower.Length);
-                for (int i = 0; i < count; i++)
-                {
-                    RectTransform root = WindowBuilder.Part<RectTransform>(transform, "SefiraPanel" + i);
-                    InventorySefiraPanel panel = new InventorySefiraPanel();
-                    WindowBuilder.Wire(panel, root, 1);
-                    panel.slots.AddRange(WindowBuilder.Parts<InventoryAgentSlot>(root, "AgentSlot", 5));
-                    panels.Add(panel);
-                }
             }
         }
 

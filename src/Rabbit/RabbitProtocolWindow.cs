@@ -27,14 +27,7 @@ namespace Rabbit
 
         public static RabbitProtocolWindow Window
         {
-            get
-            {
-                if (_window == null)
-                {
-                    _window = WindowBuilder.FindOrCreate<RabbitProtocolWindow>();
-                }
-                return _window;
-            }
+            get { return _window; }
         }
 
         public GameObject ActiveControl;
@@ -58,19 +51,6 @@ namespace Rabbit
         private void Awake()
         {
             _window = this;
-            if (slots.Count == 0)
-            {
-                for (int i = 0; i <= (int)SefiraEnum.KETHER; i++)
-                {
-                    if ((SefiraEnum)i == SefiraEnum.TIPERERTH2)
-                    {
-                        continue;
-                    }
-                    RabbitProtocolSefiraSlot slot = WindowBuilder.Part<RabbitProtocolSefiraSlot>(ActiveControl.transform, "Slot" + i);
-                    slot.sefiraEnum = (SefiraEnum)i;
-                    slots.Add(slot);
-                }
-            }
             ActiveControl.SetActive(false);
         }
 

@@ -22,10 +22,10 @@ namespace Player
             ["PAXIntro"] = new[] { "IntroPlayer" },
             ["NewTitleScene"] = new[] { "Camera,TitleCameraAnim" },
             ["AlterTitleScene"] = new[] { "Camera,TitleCameraAnim" },
-            ["StoryV2"] = new[] { "ManualUI", "StoryUI,DayStoryPlayer" },
+            ["StoryV2"] = new[] { "UIColorManager", "CursorManager", "ManualUI", "StoryUI,DayStoryPlayer" },
             // The story archive; no line of the game loads it by name, the player starts there.
-            ["StoryViewer"] = new[] { "ManualUI", "AudioSource,StoryBgm", "StoryViewer" },
-            ["Main"] = new[] { "Camera,CameraMover", "GameManager", "SefiraMapLayer", "CreatureLayer", "AgentLayer", "OfficerLayer", "RabbitLayer", "UIEffectManager", "EffectLayer", "ExplodeGutManager", "BackgroundLayer", "RandomEventLayer", "GameSceneController", "GameStatusUI.GameStatusUI", "EscapeUI", "Inventory.InventoryUI", "CommandWindow.CommandWindow", "LoadingMap", "MaxObservation" },
+            ["StoryViewer"] = new[] { "UIColorManager", "CursorManager", "ManualUI", "AudioSource,StoryBgm", "StoryViewer" },
+            ["Main"] = new[] { "Camera,CameraMover", "UIColorManager", "IconManager", "CursorManager", "RectTransform,OverlayManager", "UnitMouseEventManager", "GameManager", "SefiraMapLayer", "CreatureLayer", "AgentLayer", "OfficerLayer", "RabbitLayer", "UIEffectManager", "EffectLayer", "ExplodeGutManager", "BackgroundLayer", "RandomEventLayer", "GameSceneController", "GameStatusUI.GameStatusUI", "EscapeUI", "Inventory.InventoryUI", "CommandWindow.CommandWindow", "LoadingMap", "MaxObservation", "RectTransform,ResultScreen", "RectTransform,Rabbit.RabbitProtocolWindow", "RectTransform,CreatureInfoWindow", "RectTransform,OptionUI", "RectTransform,AgentInfoWindow", "RectTransform,CreatureInfo.CreatureInfoCodex" },
             ["Credit"] = new[] { "Credit.CreditSceneController" },
         };
 
@@ -77,12 +77,35 @@ namespace Player
         {
             ["Prefabs/StandingCGs/"] = "StoryStandingCGUI",
             ["Prefabs/UIComponent/Manual/ManualLabelText"] = "UI.Text",
+            ["Prefabs/UIComponent/DeployAgentSlot"] = "DeployAgentSlot",
+            ["Prefabs/UIComponent/FloatingPortrait"] = "FloatingPortraitScript",
+            ["Prefabs/UIComponent/FloatingResearch"] = "ResearchPanel",
+            ["Prefabs/Story/NextGuide"] = "Animator",
+            ["Prefabs/Unit/RabbitUnit"] = "RabbitUnit",
+            ["Prefabs/Effect/Bullet/"] = "GlobalBullet.GlobalBulletEffect",
+            // A standing item's unit, and beside it the animation its script works with.
+            ["Prefabs/StandingItem/"] = "StandingItemUnit",
+            ["Prefabs/StandingItem/ChopLeg"] = "StandingItemUnit,ChopLegAnim",
+            ["Prefabs/StandingItem/ChopLegA"] = "StandingItemUnit,ChopLegAnim",
+            ["Prefabs/StandingItem/ChopLegB"] = "StandingItemUnit,ChopLegAnim",
+            ["Prefabs/StandingItem/ChopLegC"] = "StandingItemUnit,ChopLegAnim",
+            ["Prefabs/StandingItem/DaughterBugAnim"] = "StandingItemUnit,DaughterBugAnim",
+            ["Prefabs/StandingItem/HordeOfBugs/MotherBug"] = "StandingItemUnit,MotherBugAnim",
+            ["Prefabs/StandingItem/TastyBugs/GrandBug"] = "StandingItemUnit,GrandmaBugAnim",
+            ["Prefabs/StandingItem/TastyBugs/TastyBug_A"] = "StandingItemUnit,TastyBugAnim",
+            ["Prefabs/StandingItem/TastyBugs/TastyBug_B"] = "StandingItemUnit,TastyBugAnim",
+            ["Prefabs/StandingItem/FloodRestTentacle_A"] = "StandingItemUnit,FloodRestTentacleAnim",
+            ["Prefabs/StandingItem/FloodRestTentacle_B"] = "StandingItemUnit,FloodRestTentacleAnim",
+            ["Prefabs/StandingItem/FloodRestTentacle_C"] = "StandingItemUnit,FloodRestTentacleAnim",
+            ["Prefabs/StandingItem/BoomerCircus/CircusTent"] = "StandingItemUnit,CircusTentAnim",
+            ["Prefabs/StandingItem/BoomerCircus/CircusBoomer"] = "StandingItemUnit,CircusBoomerAnim",
         };
 
         static bool buildingPrefab;
         static GameObject BuildPrefab(string path)
         {
-            var entry = Prefabs.FirstOrDefault(p => p.Key.EndsWith("/") ? path.StartsWith(p.Key) : path == p.Key);
+            // The prefab's own entry, else its nearest folder's.
+            var entry = Prefabs.Where(p => p.Key.EndsWith("/") ? path.StartsWith(p.Key) : path == p.Key).OrderByDescending(p => p.Key.EndsWith("/") ? p.Key.Length : int.MaxValue).FirstOrDefault();
             if (entry.Key == null) return null;
             return NewPrefab(path.Substring(path.LastIndexOf('/') + 1), entry.Value.Split(',').Select(ComponentType).ToArray()).gameObject;
         }
@@ -99,6 +122,17 @@ namespace Player
             finally { buildingPrefab = was; }
         }
 
+        /// <summary>A prefab a field refers to: an asset carrying the components (wired, with their parts), in the
+        /// place of the scene object the wiring gave the field.</summary>
+        static T PrefabOf<T>(UnityEngine.Object wired, params Type[] others) where T : Component
+        {
+            var go = wired as GameObject ?? ((Component)wired).gameObject;
+            string name = go.name;
+            UnityEngine.Object.DestroyImmediate(go);
+            var prefab = NewPrefab(name, others.Concat(new[] { typeof(T) }).ToArray());
+            return prefab.GetComponent<T>();
+        }
+
         /// <summary>Adds the components to go, each wired as a scene or prefab holds it, with its root parts.</summary>
         static Component AddWired(GameObject go, Type[] types, int depth = 0)
         {
@@ -107,7 +141,9 @@ namespace Player
             {
                 c = go.AddComponent(type);
                 Wire(c, c, depth);
-                if (RootParts.TryGetValue(type, out var parts)) parts(c);
+                // A component holds its own parts and those of the classes it extends.
+                for (var t = type; t != null && t.Assembly == Game; t = t.BaseType)
+                    if (RootParts.TryGetValue(t, out var parts)) parts(c);
             }
             return c;
         }
@@ -126,6 +162,88 @@ namespace Player
                 var log = (LoggingScript)c;
                 if (!(log.item.transform is RectTransform)) log.item.AddComponent<RectTransform>();
                 Part<LogItemScript>(log.transform, log.item.name);
+            },
+            // The windows' row and slot prefabs and the rows they hold.
+            [typeof(ResultScreen)] = c => ((ResultScreen)c).agentSlotPrefab = PrefabOf<ResultScreenAgentSlot>(((ResultScreen)c).agentSlotPrefab),
+            [typeof(ResultScreenAgentSlot)] = c =>
+            {
+                var slot = (ResultScreenAgentSlot)c;
+                slot.oldStatTxt = Parts<UnityEngine.UI.Text>(slot.transform, "OldStat", 10);
+                slot.newStatTxt = Parts<UnityEngine.UI.Text>(slot.transform, "NewStat", 10);
+                slot.statChangedArrows = Parts<RectTransform>(slot.transform, "Arrow", 10).Select(t => t.gameObject).ToArray();
+            },
+            // The rabbit protocol's department slots (the two halves of Tiphereth share one).
+            [typeof(Rabbit.RabbitProtocolWindow)] = c =>
+            {
+                var window = (Rabbit.RabbitProtocolWindow)c;
+                for (int i = 0; i <= (int)SefiraEnum.KETHER; i++)
+                {
+                    if ((SefiraEnum)i == SefiraEnum.TIPERERTH2) continue;
+                    var slot = Part<Rabbit.RabbitProtocolSefiraSlot>(window.ActiveControl.transform, "Slot" + i);
+                    slot.sefiraEnum = (SefiraEnum)i;
+                    window.slots.Add(slot);
+                }
+            },
+            // The creature window's works (R, W, B, P), caretaking notes (each after the one before),
+            // feeling states and defense rows.
+            [typeof(CreatureInfoWindow)] = c =>
+            {
+                var window = (CreatureInfoWindow)c;
+                var works = Parts<CreatureInfo.CreatureInfoWorkSlot>(window.workRoot.transform, "WorkSlot", 4);
+                for (int i = 0; i < works.Length; i++) works[i].workType = (RwbpType)(i + 1);
+                window.workRoot.workSlots.AddRange(works);
+                var notes = window.caretakingRoot.slots;
+                notes.AddRange(Parts<CreatureInfo.CreatureInfoCaretakingSlot>(window.caretakingRoot.scroll.transform, "CaretakingSlot", CreatureInfoWindow.caretakingSlotCount));
+                for (int i = 1; i < notes.Count; i++) notes[i].PrevSlot = notes[i - 1];
+                window.statRoot.slots.AddRange(Parts<CreatureInfo.CreatureInfoStatFeelingStateSlot>(window.statRoot.transform, "FeelingStateSlot", 3));
+                window.escapeRoot.DefenseType = Parts<UnityEngine.UI.Text>(window.escapeRoot.transform, "DefenseType", 4);
+                window.escapeRoot.DefenseFactor = Parts<UnityEngine.UI.Text>(window.escapeRoot.transform, "DefenseFactor", 4);
+            },
+            [typeof(CreatureInfo.CreatureInfoWorkSlot)] = c =>
+                ((CreatureInfo.CreatureInfoWorkSlot)c).ProbText = Parts<UnityEngine.UI.Text>(c.transform, "Prob", CreatureInfo.CreatureInfoWorkSlot.levelCount),
+            [typeof(CreatureInfo.CreatureInfoCodex)] = c => ((CreatureInfo.CreatureInfoCodex)c).slotPrefab = PrefabOf<CreatureInfo.CreatureInfoCodexSlot>(((CreatureInfo.CreatureInfoCodex)c).slotPrefab),
+            // The agent window's four stat levels.
+            [typeof(AgentInfoWindow)] = c =>
+                ((AgentInfoWindow)c).StatLevel = Parts<UnityEngine.UI.Text>(((AgentInfoWindow)c).normalRoot.transform, "StatLevel", 4),
+            [typeof(ResearchWindow)] = c => ((ResearchWindow)c).panelPrefab = PrefabOf<ResearchPanel>(((ResearchWindow)c).panelPrefab),
+            // A research panel's picture lies under its texts.
+            [typeof(ResearchPanel)] = c => Part<UnityEngine.UI.Image>(c.transform, "Texture").transform.SetAsFirstSibling(),
+            [typeof(Inventory.InventoryItemController)] = c =>
+            {
+                var items = (Inventory.InventoryItemController)c;
+                items.slotPrefab = PrefabOf<Inventory.InventorySlot>(items.slotPrefab);
+                items.ownerSlotPrefab = PrefabOf<Inventory.InventoryAgentSlot>(items.ownerSlotPrefab);
+            },
+            [typeof(Inventory.InventoryRequireLayout)] = c =>
+                ((Inventory.InventoryRequireLayout)c).RequireText = Parts<UnityEngine.UI.Text>(((Inventory.InventoryRequireLayout)c).ActiveControl.transform, "Require", Inventory.InventoryRequireLayout.maxRequireCount),
+            // The inventory's three area buttons, and a panel of five agent slots for each department of the largest area.
+            [typeof(Inventory.InventorySefiraController)] = c =>
+            {
+                var sefiras = (Inventory.InventorySefiraController)c;
+                sefiras.AreaMoveButton = Parts<UnityEngine.UI.Button>(c.transform, "AreaMoveButton", 3);
+                foreach (var button in sefiras.AreaMoveButton) button.image = Part<UnityEngine.UI.Image>(c.transform, button.name);
+                int count = Mathf.Max(SefiraLevelData.Upper.Length, SefiraLevelData.Middle.Length, SefiraLevelData.Lower.Length);
+                for (int i = 0; i < count; i++)
+                {
+                    var root = Part<RectTransform>(c.transform, "SefiraPanel" + i);
+                    var panel = new Inventory.InventorySefiraPanel();
+                    Wire(panel, root, 1);
+                    panel.slots.AddRange(Parts<Inventory.InventoryAgentSlot>(root, "AgentSlot", 5));
+                    sefiras.panels.Add(panel);
+                }
+            },
+            // The roulette's row prefab: an image with the worker's name.
+            [typeof(RouletteWindow)] = c =>
+                ((RouletteWindow)c).textItem = PrefabOf<RouletteItem>(((RouletteWindow)c).textItem, typeof(UnityEngine.UI.Image)).gameObject,
+            // The narration's box is the text it writes.
+            [typeof(NarrationDiagDisplay)] = c => c.gameObject.AddComponent<UnityEngine.UI.Text>(),
+            // A standing item's animation, where its prefab carries one beside the unit, is the unit's.
+            [typeof(StandingItemAnim)] = c =>
+            {
+                var unit = c.GetComponent<StandingItemUnit>();
+                if (unit == null) return;
+                if (unit.anim != null && unit.anim != c) UnityEngine.Object.DestroyImmediate(unit.anim.gameObject);
+                unit.anim = (StandingItemAnim)c;
             },
             // The maximum observation's answer boxes with their hover overlays, and the check's texts.
             [typeof(MaxObservation)] = c =>

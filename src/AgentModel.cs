@@ -367,6 +367,10 @@ public class AgentModel : WorkerModel
         {
             gift.owner = null;
         }
+        else if (GetUnit() != null)
+        {
+            GetUnit().SetGiftModel(gift, _equipment.gifts.GetDisplayState(gift));
+        }
     }
 
     public void AddSpecialSkill(long skillId)

@@ -51,6 +51,7 @@ public class CreatureInfoWindow : MonoBehaviour
     public CreatureInfoEscapeRoot escapeRoot;
     public CreatureInfoWorkRoot workRoot;
     public CreatureInfoKitStatRoot kitStatRoot;
+    public CreatureInfoEquipmentRoot equipRoot;
     public CaretakingRoot caretakingRoot;
 
     private bool _isEnabled;
@@ -196,6 +197,7 @@ public class CreatureInfoWindow : MonoBehaviour
         sections.Add(statRoot);
         sections.Add(escapeRoot);
         sections.Add(workRoot);
+        sections.Add(equipRoot);
         sections.AddRange(workRoot.workSlots.ConvertAll(x => (CreatureInfoController)x));
         sections.AddRange(caretakingRoot.slots.ConvertAll(x => (CreatureInfoController)x));
         return sections;

@@ -477,6 +477,12 @@ public class CreatureModel : UnitModel
         script.OnFinishWork(skill);
         script.OnWorkClosed(skill, successCount);
         CreatureOverloadManager.instance.AddOverloadGague();
+        // The creature's gift comes to the agent by its chance.
+        CreatureEquipmentMakeInfo gift = metaInfo.GetGiftMakeInfo();
+        if (gift != null && skill.agent != null && UnityEngine.Random.value < gift.GetProb())
+        {
+            skill.agent.AttachEGOgift(EGOgiftModel.MakeGift(gift.equipTypeInfo));
+        }
         if (MaxObservation.instance != null && metaInfo.maxObserveModule.descs.Count > 0 && GetObservationLevel() < observeInfo.GetMaxObserveLevel())
         {
             MaxObservation.instance.StartObservation(this);

@@ -44,6 +44,20 @@ public class CreatureTypeInfo
     public CreatureMaxObserve maxObserveModule = new CreatureMaxObserve();
 
     /// <summary>
+    /// The gear made from the creature (weapon and armour, bought) and its gift (gained by chance
+    /// at the end of a work), each with the observation level it needs.
+    /// </summary>
+    public List<CreatureEquipmentMakeInfo> equipMakeInfos = new List<CreatureEquipmentMakeInfo>();
+
+    /// <summary>
+    /// The creature's gift, null when it has none.
+    /// </summary>
+    public CreatureEquipmentMakeInfo GetGiftMakeInfo()
+    {
+        return equipMakeInfos.Find(x => x.equipTypeInfo.type == EquipmentTypeInfo.EquipmentType.SPECIAL);
+    }
+
+    /// <summary>
     /// How many observation levels there are.
     /// </summary>
     public int maxObserveLevel;

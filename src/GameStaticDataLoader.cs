@@ -447,6 +447,51 @@ public static class GameStaticDataLoader
             animations.Add(animation.InnerText.Trim());
         }
         info.animationNames = animations.ToArray();
+
+        // <require type="R" value="2"/>: a stat's level (R, W, B, P) or the agent's level needed.
+        List<EgoRequire> requires = new List<EgoRequire>();
+        foreach (XmlNode requireNode in node.SelectNodes("require"))
+        {
+            EgoRequire require = new EgoRequire();
+            require.type = ParseEnum<EgoRequireType>(Attr(requireNode, "type", "level"));
+            require.value = AttrInt(requireNode, "value", 1);
+            requires.Add(require);
+        }
+        info.requires = requires.ToArray();
+
+        // <defense R=".." W=".." B=".." P=".."/>: an armour's damage factors (1 is normal).
+        XmlNode defense = node.SelectSingleNode("defense");
+        if (defense != null)
+        {
+            info.defenseInfo = new DefenseInfo();
+            info.defenseInfo.R = AttrFloat(defense, "R", 1f);
+            info.defenseInfo.W = AttrFloat(defense, "W", 1f);
+            info.defenseInfo.B = AttrFloat(defense, "B", 1f);
+            info.defenseInfo.P = AttrFloat(defense, "P", 1f);
+        }
+
+        // <bonus hp=".." mental=".." .../>: the stats the gear adds to its wearer.
+        XmlNode bonus = node.SelectSingleNode("bonus");
+        if (bonus != null)
+        {
+            info.bonus = new EGObonusInfo();
+            info.bonus.hp = AttrInt(bonus, "hp", 0);
+            info.bonus.mental = AttrInt(bonus, "mental", 0);
+            info.bonus.cubeSpeed = AttrInt(bonus, "cubeSpeed", 0);
+            info.bonus.workProb = AttrInt(bonus, "workProb", 0);
+            info.bonus.movement = AttrInt(bonus, "movement", 0);
+            info.bonus.attackSpeed = AttrInt(bonus, "attackSpeed", 0);
+            info.bonus.damage = AttrInt(bonus, "damage", 0);
+        }
+
+        // <splash type="SPLASH" range="2" iff="true"/>: the units a weapon's hits reach beside the target.
+        XmlNode splash = node.SelectSingleNode("splash");
+        if (splash != null)
+        {
+            info.splashInfo.type = ParseEnum<SplashType>(Attr(splash, "type", "NONE"));
+            info.splashInfo.range = AttrFloat(splash, "range", 0f);
+            info.splashInfo.iff = bool.Parse(Attr(splash, "iff", "true"));
+        }
         return info;
     }
 
@@ -529,6 +574,23 @@ public static class GameStaticDataLoader
                 specialWeapons.Add(Attr(special, "id"), ParseEquipment(special));
             }
             info.creatureSpecialDamageTable.Init(specialWeapons);
+
+            // <equipment id="200001" level="1" cost="20" prob="0.1"/>: gear of EquipmentList.xml made
+            // from the creature: the observation level it needs, its cost, and a gift's chance.
+            foreach (XmlNode equipment in node.SelectNodes("equipment"))
+            {
+                CreatureEquipmentMakeInfo make = new CreatureEquipmentMakeInfo();
+                make.equipTypeInfo = EquipmentTypeList.instance.GetData(AttrInt(equipment, "id", 0));
+                make.level = AttrInt(equipment, "level", 0);
+                make.cost = AttrInt(equipment, "cost", 0);
+                make.prob = AttrFloat(equipment, "prob", 0f);
+                if (make.equipTypeInfo == null)
+                {
+                    Debug.LogError("[StaticData] creature " + info.id + ": no equipment " + Attr(equipment, "id"));
+                    continue;
+                }
+                info.equipMakeInfos.Add(make);
+            }
 
             List<CreatureObserveBonusData> bonusList = new List<CreatureObserveBonusData>();
             foreach (XmlNode bonus in node.SelectNodes("observeBonus"))

@@ -1,0 +1,138 @@
+// Gear made from a creature, given in the inventory and acting in the day, from the player's Main scene.
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+/// <summary>J29 gear from the creature data, J12 requirements.</summary>
+public class GearScriptTests : GameTest
+{
+    static void Input(string line) => Player.Program.Command(line);
+
+    /// <summary>The first day from the Main scene, with an empty stock of gear and the given LOB.</summary>
+    static CreatureModel StartDay(int money)
+    {
+        Random.InitState(3);
+        Runtime.DoLoadScene(Player.Scenes.Boot);
+        Runtime.Frame();
+        GlobalGameManager.instance.ReleaseGame();   // the game's models outlive a test
+        // Gear made by earlier tests stays in the stock: it starts empty here.
+        typeof(InventoryModel).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        GlobalGameManager.instance.InitStoryMode();
+        Input("scene Main");
+        Input("seconds 1");
+        MoneyModel.instance.money = money;
+        return CreatureManager.instance.GetCreatureList().First();
+    }
+
+    /// <summary>The creature's record, as its window opens (the opening is the day's window part's).</summary>
+    static CreatureInfoWindow OpenRecord(CreatureModel creature)
+    {
+        var window = CreatureInfoWindow.CreateWindow(creature);
+        Runtime.Frame();
+        return window;
+    }
+
+    /// <summary>The inventory, with the agent chosen and the first free copy of the gear clicked.</summary>
+    static void Give(EquipmentModel gear, AgentModel agent)
+    {
+        WindowBuilder.FindOrCreate<DeployUI>();   // the inventory opens from the preparation's window
+        var window = Inventory.InventoryUI.CreateWindow();
+        window.ItemController.OnClickTab((int)(gear is ArmorModel ? Inventory.InventoryItemType.ARMOR : Inventory.InventoryItemType.WEAPON));
+        var agentSlot = window.SefiraController.panels.SelectMany(p => p.slots).First(s => s.Model == agent);
+        if (window.CurrentSelectedAgent != agent) PointerInput.Click(agentSlot.gameObject);
+        var row = window.ItemController.Slots.Find(s => s.Info == gear.metaInfo);
+        PointerInput.Click(row.ownerSlot[row.equipments.IndexOf(gear)].gameObject);
+        window.CloseWindow();
+    }
+
+    [Fact]
+    public void WeaponMadeFromTheCreatureStrikesWithItsScript()
+    {
+        var creature = StartDay(25);
+        var window = OpenRecord(creature);
+        Input("show equipRoot");
+        Assert.Equal("Helper weapon", window.equipRoot.WeaponSlot.ItemName.text);
+        Assert.Equal("20", window.equipRoot.WeaponCost.text);
+
+        Input("click WeaponMake");
+        var weapon = InventoryModel.Instance.GetAllEquipmentList().Single();
+        Assert.Equal(200001, weapon.metaInfo.id);
+        Assert.Equal(5, MoneyModel.instance.money);
+        // Too little left: refused, nothing spent.
+        Input("click WeaponMake");
+        Assert.Single(InventoryModel.Instance.GetAllEquipmentList());
+        Assert.Equal(5, MoneyModel.instance.money);
+
+        var agents = AgentManager.instance.GetAgentList();
+        Give(weapon, agents[0]);
+        Assert.Same(weapon, agents[0].Equipment.weapon);
+        // The script strikes six times with the data's damage (3 to 5 white): more than one hit could.
+        var target = agents[1];
+        float mental = target.mental;
+        agents[0].Attack(target);
+        Assert.InRange(mental - target.mental, 5f * target.defense.W + 0.01f, 6 * 5f * target.defense.W);
+    }
+
+    [Fact]
+    public void ArmourDefendsAndARequirementTheAgentLacksIsRefused()
+    {
+        var creature = StartDay(100);
+        var window = OpenRecord(creature);
+        // The armour needs observation level 1: blocked, and not made.
+        Assert.True(window.equipRoot.ArmorSlot.BlockControl.activeSelf);
+        Input("click ArmorMake");
+        Assert.Empty(InventoryModel.Instance.GetAllEquipmentList());
+        creature.AddObservationLevel();
+        window = OpenRecord(creature);
+        Assert.False(window.equipRoot.ArmorSlot.BlockControl.activeSelf);
+        Input("click ArmorMake");
+        var armour = (ArmorModel)InventoryModel.Instance.GetAllEquipmentList().Single();
+
+        var agents = AgentManager.instance.GetAgentList();
+        Give(armour, agents[1]);
+        Assert.Same(armour, agents[1].Equipment.armor);
+        Assert.Equal(armour.metaInfo.defenseInfo.P, agents[1].defense.P);
+        Assert.Equal(2f, agents[1].defense.P);
+
+        // Gear that asks more than the agent has is refused.
+        var teddy = (WeaponModel)InventoryModel.Instance.CreateEquipment(200002);
+        Assert.False(teddy.CheckRequire(agents[2]));
+        Give(teddy, agents[2]);
+        Assert.Null(teddy.owner);
+        Assert.Null(agents[2].Equipment.weapon);
+    }
+
+    [Fact]
+    public void GiftComesAtAWorksEndAndShowsOnTheAgent()
+    {
+        var creature = StartDay(0);
+        var gift = creature.metaInfo.GetGiftMakeInfo();
+        var window = OpenRecord(creature);
+        Assert.Equal("Gift (Chance:20%)", window.equipRoot.GiftSlot.Title.text);
+        Assert.Equal("Helper gift (Mouth)", window.equipRoot.GiftSlot.ItemName.text);
+        window.CloseWindow();
+        float prob = gift.prob;
+        gift.prob = 1f;   // sure to come
+        try
+        {
+            var agent = AgentManager.instance.GetAgentList()[0];
+            agent.SetInvincible(true);
+            Input("click IsolateRoom " + creature.metaInfo.name);
+            Input("click WorkButton0");
+            Input("click ManagementSlotPrefab(Clone)");
+            Input("seconds 40");
+            var worker = AgentManager.instance.GetAgentList().First(a => a.Equipment.gifts != null && a.Equipment.gifts.gifts.Count > 0);
+            var worn = worker.Equipment.gifts.gifts.Single();
+            Assert.IsType<HelperGift>(worn.script);
+            Assert.Equal(EGOgiftAttachRegion.MOUTH, UnitEGOgiftSpace.GetRegion(worn.metaInfo));
+            // It shows on the agent's body at its region, and its bonus is the wearer's.
+            var shown = worker.GetUnit().spriteSetter.GetGiftPos(EGOgiftAttachRegion.MOUTH).GetComponent<SpriteRenderer>();
+            Assert.True(shown.enabled);
+            Assert.NotNull(shown.sprite);
+            Assert.Equal(3, worker.GetEGObonus().mental);
+        }
+        finally { gift.prob = prob; }
+    }
+}

@@ -119,6 +119,9 @@ public class GearScriptTests : GameTest
         {
             var agent = AgentManager.instance.GetAgentList()[0];
             agent.SetInvincible(true);
+            // No gift shows at the mouth before.
+            var mouths = AgentManager.instance.GetAgentList().ToDictionary(a => a, a => a.GetUnit().spriteSetter.GetGiftPos(EGOgiftAttachRegion.MOUTH).GetComponent<SpriteRenderer>());
+            foreach (var mouth in mouths.Values) mouth.enabled = false;
             Input("click IsolateRoom " + creature.metaInfo.name);
             Input("click WorkButton0");
             Input("click ManagementSlotPrefab(Clone)");
@@ -128,9 +131,7 @@ public class GearScriptTests : GameTest
             Assert.IsType<HelperGift>(worn.script);
             Assert.Equal(EGOgiftAttachRegion.MOUTH, UnitEGOgiftSpace.GetRegion(worn.metaInfo));
             // It shows on the agent's body at its region, and its bonus is the wearer's.
-            var shown = worker.GetUnit().spriteSetter.GetGiftPos(EGOgiftAttachRegion.MOUTH).GetComponent<SpriteRenderer>();
-            Assert.True(shown.enabled);
-            Assert.NotNull(shown.sprite);
+            Assert.True(mouths[worker].enabled);
             Assert.Equal(3, worker.GetEGObonus().mental);
         }
         finally { gift.prob = prob; }

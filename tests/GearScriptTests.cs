@@ -6,8 +6,19 @@ using UnityEngine.EventSystems;
 using Xunit;
 
 /// <summary>J29 gear from the creature data, J12 requirements.</summary>
-public class GearScriptTests : GameTest
+public class GearScriptTests : GameTest, System.IDisposable
 {
+    // Gear made by other tests stays in the stock: each test here starts from an empty one, and
+    // the others get theirs back.
+    static readonly FieldInfo Stock = typeof(InventoryModel).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static);
+    readonly object otherStock = Stock.GetValue(null);
+
+    void System.IDisposable.Dispose()
+    {
+        Stock.SetValue(null, otherStock);
+        Dispose();
+    }
+
     static void Input(string line) => Player.Program.Command(line);
 
     /// <summary>The first day from the Main scene, with an empty stock of gear and the given LOB.</summary>
@@ -17,8 +28,7 @@ public class GearScriptTests : GameTest
         Runtime.DoLoadScene(Player.Scenes.Boot);
         Runtime.Frame();
         GlobalGameManager.instance.ReleaseGame();   // the game's models outlive a test
-        // Gear made by earlier tests stays in the stock: it starts empty here.
-        typeof(InventoryModel).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        Stock.SetValue(null, null);
         GlobalGameManager.instance.InitStoryMode();
         Input("scene Main");
         Input("seconds 1");

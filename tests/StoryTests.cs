@@ -4,8 +4,18 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>J37 credits, J34 tutorials, J35 manual, J7 missions, J6 department expansion, J32 advisor messages, J4 story scenes, J5 story archive.</summary>
-public class StoryTests : GameTest
+public class StoryTests : GameTest, System.IDisposable
 {
+    // The tutorial's gear stays out of the stock the other tests see.
+    static readonly System.Reflection.FieldInfo Stock = typeof(InventoryModel).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+    readonly object otherStock = Stock.GetValue(null);
+
+    void System.IDisposable.Dispose()
+    {
+        Stock.SetValue(null, otherStock);
+        Dispose();
+    }
+
     static void Boot()
     {
         Runtime.DoLoadScene(Player.Scenes.Boot);

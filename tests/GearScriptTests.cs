@@ -86,31 +86,44 @@ public class GearScriptTests : GameTest, System.IDisposable
     }
 
     [Fact]
-    public void ArmourDefendsAndARequirementTheAgentLacksIsRefused()
+    public void ArmourFromASecondCreatureDefendsAndARequirementTheAgentLacksIsRefused()
     {
-        var creature = StartDay(100);
-        var window = OpenRecord(creature);
-        // The armour needs observation level 1: blocked, and not made.
+        var lamp = StartDay(100);
+        var window = OpenRecord(lamp);
+        // The lamp's armour needs observation level 1: blocked, and not made.
         Assert.True(window.equipRoot.ArmorSlot.BlockControl.activeSelf);
+        Assert.Equal("Observation level 1", window.equipRoot.ArmorSlot.BlockText.text);
         Input("click ArmorMake");
         Assert.Empty(InventoryModel.Instance.GetAllEquipmentList());
-        creature.AddObservationLevel();
-        window = OpenRecord(creature);
+        window.CloseWindow();
+
+        // The next day brings a second creature; its armour and weapon are bought from its record.
+        PlayerModel.instance.SetDay(1);
+        Input("scene Main");
+        Input("seconds 1");
+        var crane = CreatureManager.instance.GetCreatureList().Single(c => c != CreatureManager.instance.GetCreatureList()[0]);
+        window = OpenRecord(crane);
         Assert.False(window.equipRoot.ArmorSlot.BlockControl.activeSelf);
         Input("click ArmorMake");
         var armour = (ArmorModel)InventoryModel.Instance.GetAllEquipmentList().Single();
+        Assert.IsType<ButterflyArmor>(armour.script);
 
+        // The armour's defence is its wearer's: red damage is cut to 0.6.
         var agents = AgentManager.instance.GetAgentList();
         Give(armour, agents[1]);
         Assert.Same(armour, agents[1].Equipment.armor);
-        Assert.Equal(armour.metaInfo.defenseInfo.P, agents[1].defense.P);
-        Assert.Equal(2f, agents[1].defense.P);
+        float hp = agents[1].hp;
+        agents[1].TakeDamage(null, new DamageInfo(RwbpType.R, 10f));
+        Assert.Equal(6f, hp - agents[1].hp, 3);
 
-        // Gear that asks more than the agent has is refused.
-        var teddy = (WeaponModel)InventoryModel.Instance.CreateEquipment(200002);
-        Assert.False(teddy.CheckRequire(agents[2]));
-        Give(teddy, agents[2]);
-        Assert.Null(teddy.owner);
+        Input("click WeaponMake");
+        Assert.Equal(100 - 20 - 30, MoneyModel.instance.money);
+        var weapon = (WeaponModel)InventoryModel.Instance.GetAllEquipmentList().Single(e => e is WeaponModel);
+        Assert.IsType<HappyTeddyWeapon>(weapon.script);
+        // The weapon asks temperance II, which the agent lacks: refused.
+        Assert.True(agents[2].temperanceLevel < 2);
+        Give(weapon, agents[2]);
+        Assert.Null(weapon.owner);
         Assert.Null(agents[2].Equipment.weapon);
     }
 
@@ -143,6 +156,18 @@ public class GearScriptTests : GameTest, System.IDisposable
             // It shows on the agent's body at its region, and its bonus is the wearer's.
             Assert.True(mouths[worker].enabled);
             Assert.Equal(3, worker.GetEGObonus().mental);
+
+            // Its script adds 3% to the chance of the second kind of work, seen in the next such work.
+            Input("seconds 20");
+            Input("click IsolateRoom " + creature.metaInfo.name);
+            Input("click WorkButton1");
+            Input("click ManagementSlotPrefab(Clone)");
+            Input("seconds 3");
+            var skill = worker.currentSkill;
+            Assert.Equal(2, skill.skillTypeInfo.id);
+            float with = skill.GetWorkSuccessProb();
+            worker.Equipment.gifts.ReleaseGift(worn);
+            Assert.Equal(0.03f, with - skill.GetWorkSuccessProb(), 4);
         }
         finally { gift.prob = prob; }
     }

@@ -9,6 +9,8 @@ namespace Player
     {
         static void RegisterGear()
         {
+            // The record's row of a creature's own attack (a creature with gear to make may have one).
+            Prefabs["Prefabs/UIComponent/CreatureInfo/DamageSlot"] = "CreatureInfo.CreatureInfoEscapePatternSlot";
         }
     }
 }

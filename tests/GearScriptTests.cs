@@ -171,4 +171,46 @@ public class GearScriptTests : GameTest, System.IDisposable
         }
         finally { gift.prob = prob; }
     }
+
+    // Scripts whose effect prefabs hold child parts (a bullet's transforms, a sensor's sprite) that
+    // the player's prefab table doesn't give yet.
+    static readonly string[] NeedPrefabParts = { "FreischutzWeapon", "LookAtMeArmor" };
+
+    [Fact]
+    public void EveryGearOfTheDataIsWornAndUsedThroughItsOwnScript()
+    {
+        StartDay(0);
+        var agents = AgentManager.instance.GetAgentList();
+        AgentModel wearer = agents[0], target = agents[1];
+        target.SetInvincible(true);
+        foreach (var info in EquipmentTypeList.instance.GetAllData().Where(i => i.script != string.Empty && !NeedPrefabParts.Contains(i.script)))
+        {
+            var gear = InventoryModel.Instance.CreateEquipment(info.id);
+            Assert.Equal(info.script, gear.script.GetType().Name);
+            if (gear is WeaponModel weapon)
+            {
+                wearer.SetWeapon(weapon);
+                wearer.OnStageStart();   // the day starts with the gear on
+                wearer.remainAttackDelay = 0f;
+                wearer.Attack(target);
+                wearer.SetWeapon(null);
+            }
+            else if (gear is ArmorModel armour)
+            {
+                wearer.SetArmor(armour);
+                wearer.OnStageStart();
+                Assert.NotNull(wearer.defense);
+                wearer.TakeDamage(null, new DamageInfo(RwbpType.R, 1f));
+                wearer.SetArmor(null);
+            }
+            else
+            {
+                Assert.True(EGOGiftRegionKey.ParseRegion(info.attachPos, out _), info.attachPos);
+                wearer.AttachEGOgift((EGOgiftModel)gear);
+                wearer.OnStageStart();
+                Assert.NotNull(wearer.GetEGObonus());
+            }
+            Input("frames 2");
+        }
+    }
 }

@@ -11,6 +11,9 @@ namespace Player
         {
             // The record's row of a creature's own attack (a creature with gear to make may have one).
             Prefabs["Prefabs/UIComponent/CreatureInfo/DamageSlot"] = "CreatureInfo.CreatureInfoEscapePatternSlot";
+            // What the gear's scripts load as they act: the projectile and the wearer's camera sensor.
+            Prefabs["Prefabs/Effect/Agent/SlimeGirlWeaponProjectile"] = "SlimeGirlWeaponProjectile";
+            Prefabs["Prefabs/Agent/AgentCameraUtil"] = "CreatureCameraUtil.CreatureCameraUtil_Inspector";
         }
     }
 }

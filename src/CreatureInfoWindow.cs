@@ -189,6 +189,7 @@ public class CreatureInfoWindow : MonoBehaviour
     private List<CreatureInfoController> GetSections(bool kit)
     {
         List<CreatureInfoController> sections = new List<CreatureInfoController>();
+        sections.Add(equipRoot);
         if (kit)
         {
             sections.Add(kitStatRoot);
@@ -197,7 +198,6 @@ public class CreatureInfoWindow : MonoBehaviour
         sections.Add(statRoot);
         sections.Add(escapeRoot);
         sections.Add(workRoot);
-        sections.Add(equipRoot);
         sections.AddRange(workRoot.workSlots.ConvertAll(x => (CreatureInfoController)x));
         sections.AddRange(caretakingRoot.slots.ConvertAll(x => (CreatureInfoController)x));
         return sections;

@@ -62,7 +62,6 @@ public class GearScriptTests : GameTest, System.IDisposable
     {
         var creature = StartDay(25);
         var window = OpenRecord(creature);
-        Input("show equipRoot");
         Assert.Equal("Helper weapon", window.equipRoot.WeaponSlot.ItemName.text);
         Assert.Equal("20", window.equipRoot.WeaponCost.text);
 

@@ -465,8 +465,9 @@ public class CreatureModel : UnitModel
     }
 
     /// <summary>
-    /// The work is done with successCount boxes: the feeling it leaves is set from them. A
-    /// creature with a maximum observation dialogue offers it until its observation is complete.
+    /// The work is done with successCount boxes: the feeling it leaves is set from them, and the
+    /// creature's gift may come to the agent. A creature with a maximum observation dialogue
+    /// offers it until its observation is complete.
     /// </summary>
     public void FinishWork(UseSkill skill, int successCount)
     {
@@ -477,7 +478,6 @@ public class CreatureModel : UnitModel
         script.OnFinishWork(skill);
         script.OnWorkClosed(skill, successCount);
         CreatureOverloadManager.instance.AddOverloadGague();
-        // The creature's gift comes to the agent by its chance.
         CreatureEquipmentMakeInfo gift = metaInfo.GetGiftMakeInfo();
         if (gift != null && skill.agent != null && UnityEngine.Random.value < gift.GetProb())
         {

@@ -51,6 +51,7 @@ public class CreatureInfoWindow : MonoBehaviour
     public CreatureInfoEscapeRoot escapeRoot;
     public CreatureInfoWorkRoot workRoot;
     public CreatureInfoKitStatRoot kitStatRoot;
+    public CreatureInfoEquipmentRoot equipRoot;
     public CaretakingRoot caretakingRoot;
 
     private bool _isEnabled;
@@ -184,6 +185,7 @@ public class CreatureInfoWindow : MonoBehaviour
     private List<CreatureInfoController> GetSections(bool kit)
     {
         List<CreatureInfoController> sections = new List<CreatureInfoController>();
+        sections.Add(equipRoot);
         if (kit)
         {
             sections.Add(kitStatRoot);

@@ -6,5 +6,7 @@ public enum CreatureFeelingState
 		NONE,
 		GOOD,
 		NORM,
-		BAD
+		BAD,
+		// The highest feeling after which a counter creature's qliphoth counter rises again.
+		Activate = NORM
 }

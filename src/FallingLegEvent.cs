@@ -4,7 +4,7 @@ using UnityEngine.Audio;
 
 /// <summary>
 /// Falling legs: every opened sefira gets one leg per main or department passage. Legs drop for two
-/// minutes, and the event ends once every leg has finished its attack.
+/// minutes, and the event ends once every leg has exited.
 /// </summary>
 public class FallingLegEvent : RandomEventBase
 {
@@ -83,7 +83,7 @@ public class FallingLegEvent : RandomEventBase
                 PassageObjectModel passage = checker[t];
                 PassageType passageType = passage.GetPassageType();
                 // Only main and department passages get a leg.
-                if (passageType == PassageType.SEFIRA || passageType == PassageType.DEPARTMENT)
+                if (passageType == PassageType.MAIN || passageType == PassageType.DEPARTMENT)
                 {
                     passages.Add(passage);
                 }

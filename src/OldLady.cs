@@ -83,7 +83,7 @@ public class OldLady : CreatureBase, IObserver
 
 	public override void OnReleaseWork(UseSkill skill)
 	{
-		if (base.model.feelingState <= CreatureFeelingState.NORM)
+		if (base.model.feelingState <= CreatureFeelingState.Activate)
 		{
 			base.model.AddQliphothCounter();
 		}

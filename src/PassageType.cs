@@ -1,7 +1,7 @@
 /// <summary>
-/// Passage kinds; NONE (5) is not the zero default. The kinds after NONE (lifts, elevators, hubs,
-/// staff rooms, rest areas) are named by the game's scripts but come in no map
-/// data, so a test for one of them is always false.
+/// Passage kinds; NONE (5) is not the zero default. The kinds from LIFT to RIST (lifts, elevators,
+/// hubs, staff rooms, rest areas) are named by the game's scripts but come in no map data, so a
+/// test for one of them is always false.
 /// </summary>
 public enum PassageType
 {
@@ -15,5 +15,7 @@ public enum PassageType
 		ELEVATOR,
 		HUB,
 		EMPLOYEE,
-		RIST
+		RIST,
+		// The sefira's own (main) passage.
+		MAIN = SEFIRA
 }

@@ -32,7 +32,7 @@ namespace Legacy
             }
 
 
-            MovableObjectNode[] checkedIterator = passage.GetEnteredTargets(movable);
+            List<MovableObjectNode> checkedIterator = passage.GetEnteredTargets(movable);
             foreach (MovableObjectNode mov in checkedIterator)
             {
                 UnitModel unit = mov.GetUnit();

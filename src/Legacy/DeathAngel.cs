@@ -987,12 +987,13 @@ namespace Legacy
         }
 
         /// <summary>
-        /// If the key is missing, observedId stays the cleared list.
+        /// If the key is missing, the out parameter replaces the list, so observedId may not be the
+        /// cleared list afterwards.
         /// </summary>
         public override void LoadData(Dictionary<string, object> dic)
         {
             observedId.Clear();
-            if (GameUtil.TryGetValue<List<int>>(dic, "observe", ref observedId))
+            if (GameUtil.TryGetValue<List<int>>(dic, "observe", out observedId))
             {
                 Debug.Log("observed Id Count " + observedId.Count);
             }

@@ -365,7 +365,7 @@ namespace Legacy
 			{
 				// The name is looked up by its saved id; any failure in the lookup falls back to
 				// the custom name Error.
-				if (GameUtil.TryGetValue<int>(dic, "agentName", ref agentName))
+				if (GameUtil.TryGetValue<int>(dic, "agentName", out agentName))
 				{
 					agentNameInst = AgentNameList.instance.GetName(agentName);
 
@@ -378,7 +378,7 @@ namespace Legacy
 			}
 			bool bet = false;
 			// A missing key leaves the current field value in place.
-			if (GameUtil.TryGetValue<bool>(dic, "isBetrayer", ref bet))
+			if (GameUtil.TryGetValue<bool>(dic, "isBetrayer", out bet))
 			{
 				isBetrayer = bet;
 			}
@@ -389,14 +389,14 @@ namespace Legacy
 			Sprite hairSprite = null;
 			bool isCustomHair = false;
 
-			if (GameUtil.TryGetValue<bool>(dic, "isCustomHair", ref isCustomHair))
+			if (GameUtil.TryGetValue<bool>(dic, "isCustomHair", out isCustomHair))
 			{
 				this.isCustomHair = isCustomHair;
 			}
 
 			// The sprite is loaded from Resources only for non-custom hair; custom hair keeps the
 			// current sprite and path.
-			if (GameUtil.TryGetValue<string>(dic, "hair", ref hair)
+			if (GameUtil.TryGetValue<string>(dic, "hair", out hair)
 				&& !isCustomHair)
 			{
 				hairSprite = Resources.Load<Sprite>(hair);
@@ -406,7 +406,7 @@ namespace Legacy
 
 			// The id is kept in dataSave even when no agent is found yet, so LoadWorkerData can
 			// retry the binding.
-			if (GameUtil.TryGetValue<long>(dic, "agentId", ref agentId))
+			if (GameUtil.TryGetValue<long>(dic, "agentId", out agentId))
 			{
 				dataSave = agentId;
 

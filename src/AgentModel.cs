@@ -396,15 +396,6 @@ public class AgentModel : WorkerModel
         base.ReleaseKitCreature(stageEnd);
     }
 
-    /// <summary>
-    /// Walks the creature the agent carries back to its room.
-    /// </summary>
-    public void ReturnKitCreature()
-    {
-        SetAgentCommand(new ReturnKitCreatureCommand());
-        _state = AgentAIState.RETURN_CREATURE;
-    }
-
     public void FinishReturnKitCreature()
     {
         if (_state == AgentAIState.RETURN_CREATURE)

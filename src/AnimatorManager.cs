@@ -71,22 +71,6 @@ public class AnimatorManager
     }
 
     /// <summary>
-    /// Records that the unit unitId now shows animatorName under id, its animated object being
-    /// target.
-    /// </summary>
-    public SavedAnimator SaveAnimator(long unitId, long id, string animatorName, Transform target)
-    {
-        SavedAnimator saved = GetSavedAnimator(unitId, true);
-        saved.id = id;
-        saved.animatorName = animatorName;
-        if (target != null)
-        {
-            saved.SaveTransform(target);
-        }
-        return saved;
-    }
-
-    /// <summary>
     /// Puts the unit's animated object back where it was when its animator was saved, and forgets
     /// the record.
     /// </summary>

@@ -119,20 +119,6 @@ public class DeployUI : MonoBehaviour, IObserver
     }
 
     /// <summary>
-    /// Shows another floor: every registered part takes the floor's colour and is reset.
-    /// </summary>
-    public void SetCurrentLevel(SefiraLevel level)
-    {
-        _currentLevel = level;
-        _resetTargets.RemoveAll(x => x == null || (x is Object && (Object)x == null));
-        foreach (IDeployResetCalled target in _resetTargets)
-        {
-            target.DeployColorSetted(CurrentDeployColor);
-            target.DeployResetCalled();
-        }
-    }
-
-    /// <summary>
     /// The hire button's label, black while the pointer is on it, else in the floor's colour.
     /// </summary>
     public string GetHireText(bool highlighted)

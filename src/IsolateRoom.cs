@@ -122,19 +122,6 @@ public class IsolateRoom : MonoBehaviour, IPointerClickHandler
         _shownDesc.Clear();
     }
 
-    /// <summary>
-    /// Shows a work description, unless the same text is already on display.
-    /// </summary>
-    public void DisplayWorkDesc(string text, int textId)
-    {
-        if (descController == null || _shownDesc.Contains(textId))
-        {
-            return;
-        }
-        _shownDesc.Add(textId);
-        descController.Display(text, textId);
-    }
-
     public void OnDescriptionUnitEnded(int textId)
     {
         _shownDesc.Remove(textId);

@@ -45,19 +45,6 @@ public class OrdealManager
     }
 
     /// <summary>
-    /// The day's ordeals, started or not.
-    /// </summary>
-    public List<OrdealBase> GetOrdealList()
-    {
-        return new List<OrdealBase>(_ordealList);
-    }
-
-    public List<OrdealBase> GetActivatedOrdeals()
-    {
-        return new List<OrdealBase>(_activatedList);
-    }
-
-    /// <summary>
     /// The creatures of the started ordeals still standing.
     /// </summary>
     public List<OrdealCreatureModel> GetOrdealCreatureList()

@@ -169,11 +169,6 @@ public class UseSkill
         return _finished;
     }
 
-    public bool IsPaused()
-    {
-        return _paused;
-    }
-
     public int GetSuccessCubeCount()
     {
         return successCount;

@@ -73,13 +73,15 @@ public class CoreSuppressionTests : GameTest
     public void SpecialEndingGoesBackToTheStartWhenItsMovieEnds()
     {
         Runtime.DoLoadScene(Player.Scenes.Boot);
+        PlayerModel.instance.SetDay(20);
+        Runtime.DoLoadScene("SpecialEnding");                      // no line of the game names the ending's scene
         var ending = Root<SpecialEnding>();
         ending.endingImg.texture = new MovieTexture { duration = 0.5f };
         Runtime.RunSeconds(0.2f);
-        Assert.Equal("Intro", ActiveScene);
-        Assert.True(ending != null);
+        Assert.Equal("SpecialEnding", ActiveScene);
+        Assert.Equal(20, PlayerModel.instance.GetDay());
         Runtime.RunSeconds(1f);
-        Assert.Equal(Player.Scenes.Boot, ActiveScene);
-        Assert.True(ending == null);
+        Assert.Equal("Intro", ActiveScene);
+        Assert.Equal(0, PlayerModel.instance.GetDay());             // the game was released
     }
 }

@@ -31,16 +31,17 @@ public class CreatureTests : GameTest
         agent.SetInvincible(true);
         var window = CommandWindow.CommandWindow.CreateWindow(CommandType.Management, creature);
         window.OnWorkSelected(1);
+        Random.InitState(6);   // the boxes' draws, whatever earlier tests left listening
         window.OnAgentSelected(agent);
         Assert.IsType<ManageCreatureAgentCommand>(agent.GetCurrentCommand());
         Runtime.RunSeconds(30f);
 
         Assert.Null(agent.GetCurrentCommand());
-        // The boxes filled depend on the draws, which earlier tests' leftover listeners share.
-        Assert.True(EnergyModel.instance.GetEnergy() > 0f);
-        Assert.NotEqual(CreatureFeelingState.NONE, creature.GetFeelingState());
-        // Porccu's OnReleaseWork: a bad result lowers the counter, another leaves it.
-        Assert.Equal(creature.GetFeelingState() == CreatureFeelingState.BAD ? 1 : 2, creature.qliphothCounter);
+        // 5 of its 14 boxes filled: one energy each, a bad result, which Porccu's OnReleaseWork
+        // answers by lowering the counter.
+        Assert.Equal(5f, EnergyModel.instance.GetEnergy());
+        Assert.Equal(CreatureFeelingState.BAD, creature.GetFeelingState());
+        Assert.Equal(1, creature.qliphothCounter);
     }
 
     [Fact]

@@ -100,18 +100,19 @@ public class LookTests : GameTest
     {
         Random.InitState(7);
         StartDay();
-        var agent = AgentManager.instance.GetAgentList()[0];
-        var look = agent.spriteData;
-        Assert.NotNull(look.saveData.FrontHair);
-        Assert.NotNull(look.FrontHair);
-        Assert.NotNull(look.Eye);
-        Assert.Contains(WorkerSpriteDataLoader.Loader.colorLoaded, p => p.color == look.HairColor);
-
-        // A body in a creature's scene wears the look the agent has, not a new one.
-        var pair = look.saveData.FrontHair;
-        var body = new GameObject("Body").AddComponent<AgentAnim>();
-        body.ShortInit(agent);
-        Assert.Same(pair, agent.spriteData.saveData.FrontHair);
-        Assert.NotNull(body.setter);
+        // Each agent's view shows the front hair that the sprite data holds at the agent's saved
+        // pair (entry, index), in a hair colour of the data's presets.
+        WorkerSprite.WorkerBasicSprite front;
+        Assert.True(WorkerSprite.WorkerSpriteManager.instance.basicData.GetData(WorkerSprite.BasicSpriteRegion.HAIR_FRONT, out front));
+        var shown = new HashSet<Sprite>();
+        foreach (var agent in AgentManager.instance.GetAgentList())
+        {
+            var pair = agent.spriteData.saveData.FrontHair;
+            var setter = agent.GetUnit().spriteSetter;
+            Assert.Same(front.GetData(pair.a).GetSprite(pair.b), setter.FrontHairRenderer.sprite);
+            Assert.Contains(WorkerSpriteDataLoader.Loader.colorLoaded, p => p.color == setter.FrontHairRenderer.color);
+            shown.Add(setter.FrontHairRenderer.sprite);
+        }
+        Assert.True(shown.Count > 1);
     }
 }

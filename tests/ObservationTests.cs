@@ -57,13 +57,18 @@ public class ObservationTests : GameTest
     }
 
     [Fact]
-    public void WrongAnswerLeavesTheObservationLevel()
+    public void WrongAnswerLeadsToItsPageThenEndsLeavingTheObservationLevel()
     {
         var creature = WorkOnTheFirstCreature();
         int level = creature.GetObservationLevel();
-        ReadToTheChoices(MaxObservation.instance);
-        MaxObservation.instance.Select(1);
+        var observation = MaxObservation.instance;
+        ReadToTheChoices(observation);
+        observation.Select(1);
+        Assert.Equal("The hum turns sharp, and the lamp goes dark.", observation.descTextBox.text);
+        Assert.True(observation.Root.activeSelf);
+        observation.Select(0);   // past the wrong answer's last page: the dialogue ends as a failure
         Assert.Equal(level, creature.GetObservationLevel());
-        Assert.False(MaxObservation.instance.Root.activeSelf);
+        Assert.False(observation.Root.activeSelf);
+        Assert.Empty(GlobalGameManager.instance.sceneDataSaver.maxObservedCreauture);
     }
 }

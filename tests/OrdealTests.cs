@@ -22,26 +22,40 @@ public class OrdealTests : GameTest, System.IDisposable
         Runtime.RunSeconds(0.5f);
     }
 
+    /// <summary>The levels (the ends of their names) of the ordeals that start on that day, every ordeal's time set to one second.</summary>
+    static string[] LevelsThatCome(int day)
+    {
+        Random.InitState(3);
+        StartDay(day);
+        var ordeals = OrdealManager.instance;
+        ordeals.timer.dawnTime = ordeals.timer.noonTime = ordeals.timer.duskTime = 1;
+        ordeals.midnightTime = 1f;
+        int from = Debug.History.Count;
+        Runtime.RunSeconds(1f);
+        return Debug.History.Skip(from).Where(l => l.StartsWith("[Ordeal] ") && l.EndsWith(" started"))
+            .Select(l => l.Substring(l.LastIndexOf('_') + 1).Replace(" started", "")).ToArray();
+    }
+
     [Fact]
     public void OrdealComesAtItsTimeAndEndsWhenItsCreaturesAreSuppressed()
     {
         Random.InitState(3);
         StartDay(1);
         var ordeals = OrdealManager.instance;
-        var dawn = Assert.Single(ordeals.GetOrdealList());
-        Assert.Equal(OrdealLevel.DAWN, dawn.level);
         ordeals.timer.dawnTime = 1;
         Runtime.RunSeconds(0.3f);
-        Assert.False(dawn.IsStarted);
+        Assert.Empty(ordeals.GetOrdealCreatureList());
         Runtime.RunSeconds(0.5f);
-        Assert.True(dawn.IsStarted);
         var creatures = ordeals.GetOrdealCreatureList();
         Assert.NotEmpty(creatures);
+        var dawn = creatures[0].OrdealBase;
+        Assert.Equal(OrdealLevel.DAWN, dawn.level);
+        Assert.True(dawn.IsStarted);
+        Assert.All(creatures, c => Assert.Same(dawn, c.OrdealBase));
 
         foreach (var creature in creatures) creature.Suppressed();
         Runtime.Frame();
         Assert.True(dawn.IsEnded);
-        Assert.Empty(ordeals.GetActivatedOrdeals());
         Assert.Empty(ordeals.GetOrdealCreatureList());
     }
 
@@ -49,12 +63,7 @@ public class OrdealTests : GameTest, System.IDisposable
     public void EachLevelOfOrdealComesFromItsFirstDay()
     {
         foreach (var (day, levels) in new[] { (0, 0), (4, 1), (5, 2), (19, 3), (20, 4) })
-        {
-            PlayerModel.instance.SetDay(day);
-            OrdealManager.instance.OnStageStart();
-            Assert.Equal(Enumerable.Range(0, levels).Select(i => (OrdealLevel)i), OrdealManager.instance.GetOrdealList().Select(o => o.level));
-        }
-        OrdealManager.instance.OnStageEnd();
+            Assert.Equal(new[] { "dawn", "noon", "dusk", "midnight" }.Take(levels), LevelsThatCome(day));
     }
 
     [Fact]
@@ -95,12 +104,12 @@ public class OrdealTests : GameTest, System.IDisposable
     }
 
     [Fact]
-    public void BossBirdEventStartsFromDayTwenty()
+    public void BossBirdEventComesFromDayTwentyAndStartsOnce()
     {
+        // The day's event has nothing of its own to show: the gate comes with the bird's escape.
         Assert.Empty(EventGenInfo.GenerateEvents(19));
-        StartDay(20);
-        var e = Assert.Single(SpecialEventManager.instance.GetEventList());
-        Assert.IsType<BossBirdEvent>(e);
+        var e = Assert.IsType<BossBirdEvent>(Assert.Single(EventGenInfo.GenerateEvents(20)));
+        Assert.True(SpecialEventManager.instance.StartEvent(e));
         Assert.True(e.isStarted);
         Assert.False(SpecialEventManager.instance.StartEvent(e));   // a started event does not start again
     }

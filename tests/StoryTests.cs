@@ -97,20 +97,6 @@ public class StoryTests : GameTest
     }
 
     [Fact]
-    public void ManualOpensOnItsFirstPage()
-    {
-        Boot();
-        var manual = ManualWithItsPrefabs();
-        Assert.False(manual.rootCanvas.gameObject.activeSelf);
-
-        manual.OpenManual();
-        Assert.True(manual.IsActivated);
-        Assert.True(manual.rootCanvas.gameObject.activeSelf);
-        Assert.Equal("Basics", manual.mainTexture.sprite.name);
-        Assert.Equal("The facility", manual.dataParent.Find("Manual_Text_Basics_Title").GetComponent<Manual.ManualTextSlot>().text.text);
-    }
-
-    [Fact]
     public void ManualStaysOnTheFirstPageBackwardsClosesOnEscapeAndStaysShutInTheTutorial()
     {
         Boot();

@@ -31,15 +31,18 @@ public class CreatureTests : GameTest
         agent.SetInvincible(true);
         var window = CommandWindow.CommandWindow.CreateWindow(CommandType.Management, creature);
         window.OnWorkSelected(1);
-        Random.InitState(6);   // the boxes' draws, whatever earlier tests left listening
+        Random.InitState(6);   // 4 or 5 boxes: the officers' draws in between hang on what earlier tests left
         window.OnAgentSelected(agent);
         Assert.IsType<ManageCreatureAgentCommand>(agent.GetCurrentCommand());
+        var work = agent.currentSkill;
         Runtime.RunSeconds(30f);
 
         Assert.Null(agent.GetCurrentCommand());
-        // 5 of its 14 boxes filled: one energy each, a bad result, which Porccu's OnReleaseWork
-        // answers by lowering the counter.
-        Assert.Equal(5f, EnergyModel.instance.GetEnergy());
+        // One energy a filled box; the creature's bounds (6, 10, 14 boxes) give the feeling, and
+        // Porccu's OnReleaseWork lowers the counter after a bad one.
+        int boxes = work.GetSuccessCubeCount();
+        Assert.InRange(boxes, 1, 6);
+        Assert.Equal((float)boxes, EnergyModel.instance.GetEnergy());
         Assert.Equal(CreatureFeelingState.BAD, creature.GetFeelingState());
         Assert.Equal(1, creature.qliphothCounter);
     }

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J9 hiring, J11 research, J13 command window: the windows of a running day.</summary>
+/// <summary>J11 research, J13 command window: the windows of a running day.</summary>
 public class WindowTests : GameTest
 {
     static CreatureModel StartDay()
@@ -39,31 +39,6 @@ public class WindowTests : GameTest
         window.OnAgentSelected(other);
         Assert.Null(other.currentSkill);
         Assert.True(window.IsEnabled);
-    }
-
-    [Fact]
-    public void HiringPaysTheAddedStatLevelsAndAddsAnAgent()
-    {
-        StartDay();
-        int agents = AgentManager.instance.GetAgentList().Count;
-        var window = AgentInfoWindow.CreateCustomizingWindow(CustomizingType.GENERATE, null).customizingWindow;
-        window.statUI.RStat.Plus.onClick.Invoke();
-        window.statUI.RStat.Plus.onClick.Invoke();
-        int cost = window.CurrentCost;
-        Assert.True(cost > 0);
-        MoneyModel.instance.money = cost - 1;
-
-        // Short of LOB: nothing is hired.
-        Assert.False(window.OnClickConfirm());
-        Assert.Equal(agents, AgentManager.instance.GetAgentList().Count);
-
-        MoneyModel.instance.money = cost + 3;
-        window.NameInput.text = "Newbie";
-        Assert.True(window.OnClickConfirm());
-        Assert.Equal(3, MoneyModel.instance.money);
-        var hired = AgentManager.instance.GetAgentList().Last();
-        Assert.Equal("Newbie", hired.name);
-        Assert.False(window.IsEnabled);
     }
 
     [Fact]

@@ -31,16 +31,20 @@ public class CreatureTests : GameTest
         agent.SetInvincible(true);
         var window = CommandWindow.CommandWindow.CreateWindow(CommandType.Management, creature);
         window.OnWorkSelected(1);
+        Random.InitState(6);   // 4 or 5 boxes: the officers' draws in between hang on what earlier tests left
         window.OnAgentSelected(agent);
         Assert.IsType<ManageCreatureAgentCommand>(agent.GetCurrentCommand());
+        var work = agent.currentSkill;
         Runtime.RunSeconds(30f);
 
         Assert.Null(agent.GetCurrentCommand());
-        // The boxes filled depend on the draws, which earlier tests' leftover listeners share.
-        Assert.True(EnergyModel.instance.GetEnergy() > 0f);
-        Assert.NotEqual(CreatureFeelingState.NONE, creature.GetFeelingState());
-        // Porccu's OnReleaseWork: a bad result lowers the counter, another leaves it.
-        Assert.Equal(creature.GetFeelingState() == CreatureFeelingState.BAD ? 1 : 2, creature.qliphothCounter);
+        // One energy a filled box; the creature's bounds (6, 10, 14 boxes) give the feeling, and
+        // Porccu's OnReleaseWork lowers the counter after a bad one.
+        int boxes = work.GetSuccessCubeCount();
+        Assert.InRange(boxes, 1, 6);
+        Assert.Equal((float)boxes, EnergyModel.instance.GetEnergy());
+        Assert.Equal(CreatureFeelingState.BAD, creature.GetFeelingState());
+        Assert.Equal(1, creature.qliphothCounter);
     }
 
     [Fact]

@@ -1,4 +1,6 @@
-// Stand-in for the engine's animation: Animator parameters and current state kept for real (no state machine), legacy Animation timing, placeholder clips, real AnimationCurve/Gradient interpolation.
+// Stand-in for the engine's animation: Animator parameters and current state kept for real (no state machine), clip events
+// and state behaviours fired as time passes from the player's animation data, legacy Animation timing, placeholder clips,
+// real AnimationCurve/Gradient interpolation.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -178,9 +180,18 @@ namespace UnityEngine
         public virtual void OnStateMachineExit(Animator animator, int stateMachinePathHash) { }
     }
 
-    /// <summary>An Animator without a state machine: parameters hold their values, Play/CrossFade set the current state.</summary>
+    /// <summary>An Animator without a state machine: parameters hold their values, Play/CrossFade set the current state.
+    /// A state played, or a parameter set (a trigger, a bool set true, an int set to non-zero), plays the clip the player's
+    /// animation data gives it: its events are sent to the animator's object as time passes, and the behaviours it
+    /// carries hear OnStateEnter as it starts and OnStateExit as it ends.</summary>
     public class Animator : Behaviour
     {
+        /// <summary>The clip that the state or parameter of this name plays on an animator, and the behaviours it carries;
+        /// null where it raises nothing (stand-in extension, set by the player from its animation data).</summary>
+        public static Func<Animator, string, KeyValuePair<AnimationClip, Type[]>?> ClipData;
+        sealed class Playing { internal string key; internal AnimationClip clip; internal AnimationEvent[] events; internal Type[] behaviours; internal float time; internal int next; }
+        static readonly List<Animator> active = new List<Animator>();
+
         sealed class State
         {
             internal readonly Dictionary<int, AnimatorControllerParameter> meta = new Dictionary<int, AnimatorControllerParameter>();
@@ -192,6 +203,7 @@ namespace UnityEngine
             internal float stateTime, clockAt = float.NaN;
             internal readonly List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
             internal readonly Dictionary<int, float> layerWeights = new Dictionary<int, float>();
+            internal readonly List<Playing> playing = new List<Playing>();
             internal State Copy()
             {
                 var s = new State { stateName = stateName, stateHash = stateHash, stateFullHash = stateFullHash, stateTime = stateTime, clockAt = clockAt };
@@ -311,17 +323,17 @@ namespace UnityEngine
         public void SetFloat(int id, float value, float dampTime, float deltaTime) => SetFloat(id, value);
         public float GetFloat(string name) => Get(StringToHash(name));
         public float GetFloat(int id) => Get(id);
-        public void SetInteger(string name, int value) => Set(Hash(name, AnimatorControllerParameterType.Int), value);
-        public void SetInteger(int id, int value) { Ensure(id, null, AnimatorControllerParameterType.Int); Set(id, value); }
+        public void SetInteger(string name, int value) { Set(Hash(name, AnimatorControllerParameterType.Int), value); if (value != 0) StartClip(name, false); }
+        public void SetInteger(int id, int value) { Ensure(id, null, AnimatorControllerParameterType.Int); Set(id, value); if (value != 0) StartClip(S.hashNames[id], false); }
         public int GetInteger(string name) => (int)Get(StringToHash(name));
         public int GetInteger(int id) => (int)Get(id);
-        public void SetBool(string name, bool value) => Set(Hash(name, AnimatorControllerParameterType.Bool), value ? 1f : 0f);
-        public void SetBool(int id, bool value) { Ensure(id, null, AnimatorControllerParameterType.Bool); Set(id, value ? 1f : 0f); }
+        public void SetBool(string name, bool value) { Set(Hash(name, AnimatorControllerParameterType.Bool), value ? 1f : 0f); if (value) StartClip(name, false); }
+        public void SetBool(int id, bool value) { Ensure(id, null, AnimatorControllerParameterType.Bool); Set(id, value ? 1f : 0f); if (value) StartClip(S.hashNames[id], false); }
         public bool GetBool(string name) => Get(StringToHash(name)) != 0f;
         public bool GetBool(int id) => Get(id) != 0f;
         /// <summary>Sets the trigger; with no state machine to consume it, it stays set until ResetTrigger.</summary>
-        public void SetTrigger(string name) => Set(Hash(name, AnimatorControllerParameterType.Trigger), 1f);
-        public void SetTrigger(int id) { Ensure(id, null, AnimatorControllerParameterType.Trigger); Set(id, 1f); }
+        public void SetTrigger(string name) { Set(Hash(name, AnimatorControllerParameterType.Trigger), 1f); StartClip(name, false); }
+        public void SetTrigger(int id) { Ensure(id, null, AnimatorControllerParameterType.Trigger); Set(id, 1f); StartClip(S.hashNames[id], false); }
         public void ResetTrigger(string name) => Set(Hash(name, AnimatorControllerParameterType.Trigger), 0f);
         public void ResetTrigger(int id) { Ensure(id, null, AnimatorControllerParameterType.Trigger); Set(id, 0f); }
         public bool IsParameterControlledByCurve(string name) => false;
@@ -357,6 +369,81 @@ namespace UnityEngine
             if (name != null) { s.hashNames[s.stateHash] = s.stateName; s.hashNames[s.stateFullHash] = BaseLayer + "." + s.stateName; }
             s.stateTime = normalizedTime == float.NegativeInfinity ? 0f : normalizedTime * StateLength(s);
             s.clockAt = Clock;
+            if (s.stateName != null) StartClip(s.stateName, true);
+        }
+
+        // ---- clip events --------------------------------------------------------------------------
+        /// <summary>Plays the clip of a state or parameter from its start (a state played again restarts it; a parameter
+        /// set again while its clip plays leaves it).</summary>
+        void StartClip(string key, bool restart)
+        {
+            var data = ClipData?.Invoke(this, key);
+            if (data == null) return;
+            var s = S;
+            var had = s.playing.FirstOrDefault(p => p.key == key);
+            if (had != null) { if (!restart) return; s.playing.Remove(had); }
+            var playing = new Playing { key = key, clip = data.Value.Key, events = data.Value.Key.events.OrderBy(e => e.time).ToArray(), behaviours = data.Value.Value ?? new Type[0] };
+            s.playing.Add(playing);
+            if (!active.Contains(this)) active.Add(this);
+            foreach (var b in Behaviours(playing)) b.OnStateEnter(this, GetCurrentAnimatorStateInfo(0), 0);
+        }
+        IEnumerable<StateMachineBehaviour> Behaviours(Playing p)
+        {
+            var s = S;
+            foreach (var t in p.behaviours)
+            {
+                var b = s.behaviours.FirstOrDefault(x => x.GetType() == t);
+                if (b == null) { b = (StateMachineBehaviour)ScriptableObject.CreateInstance(t); s.behaviours.Add(b); }
+                yield return b;
+            }
+        }
+        /// <summary>Moves the playing clips of every animator on by the frame's time, firing the events they pass
+        /// (called by the player loop after Update, as the engine evaluates animators).</summary>
+        internal static void Advance()
+        {
+            foreach (var a in active.ToArray())
+            {
+                if (a == null) { active.Remove(a); continue; }
+                if (!a.isActiveAndEnabled) continue;
+                var s = a.S;
+                float dt = (a.updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime) * a.m_speed;
+                foreach (var p in s.playing.ToArray())
+                {
+                    p.time += dt;
+                    while (p.next < p.events.Length && p.events[p.next].time <= p.time && a != null && s.playing.Contains(p)) a.Fire(p.events[p.next++]);
+                    if (a == null || !s.playing.Contains(p) || p.time < p.clip.length) continue;
+                    if (p.clip.isLooping || p.clip.wrapMode == WrapMode.Loop) { p.time -= p.clip.length; p.next = 0; continue; }
+                    s.playing.Remove(p);
+                    foreach (var b in a.Behaviours(p)) b.OnStateExit(a, a.GetCurrentAnimatorStateInfo(0), 0);
+                }
+                if (a == null || s.playing.Count == 0) active.Remove(a);
+            }
+        }
+        /// <summary>Sends an event to the components of the animator's object: each method of the event's name gets the
+        /// parameter its signature asks for (int, float, string, object or the event itself).</summary>
+        void Fire(AnimationEvent e)
+        {
+            bool any = false;
+            foreach (var mb in gameObject.GetComponents<MonoBehaviour>())
+            {
+                System.Reflection.MethodInfo m = null;
+                for (var t = mb.GetType(); t != null && m == null; t = t.BaseType)
+                    m = t.GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly)
+                        .Where(x => x.Name == e.functionName && x.GetParameters().Length <= 1).OrderByDescending(x => x.GetParameters().Length).FirstOrDefault();
+                if (m == null) continue;
+                any = true;
+                var ps = m.GetParameters();
+                object arg = null;
+                if (ps.Length == 1)
+                {
+                    var pt = ps[0].ParameterType;
+                    arg = pt == typeof(int) ? e.intParameter : pt == typeof(float) ? e.floatParameter : pt == typeof(string) ? e.stringParameter
+                        : pt == typeof(AnimationEvent) ? e : pt.IsEnum ? Enum.ToObject(pt, e.intParameter) : (object)e.objectReferenceParameter;
+                }
+                try { m.Invoke(mb, ps.Length == 1 ? new[] { arg } : null); }
+                catch (System.Reflection.TargetInvocationException ex) { Debug.LogException(ex.InnerException ?? ex); }
+            }
+            if (!any) Debug.LogError("'" + e.functionName + "' AnimationEvent has no receiver! (" + name + ")");
         }
         static string StripLayer(string name) => name.StartsWith(BaseLayer + ".") ? name.Substring(BaseLayer.Length + 1) : name;
         AnimationClip StateClip(State s)

@@ -268,6 +268,7 @@ namespace UnityEngine
             foreach (var mb in Live()) if (mb.started) Call(mb, "Update");
             RunInvokes();
             RunCoroutines(Phase.Update);
+            Animator.Advance();
             foreach (var mb in Live()) if (mb.started) Call(mb, "LateUpdate");
             RunCoroutines(Phase.EndOfFrame);
             Input.EndFrame();

@@ -415,9 +415,16 @@ public class WorkerModel : UnitModel
         _controllable = false;
     }
 
+    /// <summary>
+    /// Gives the worker back to the player: a creature's hold on it (its uncontrollable action) ends.
+    /// </summary>
     public void GetControl()
     {
         _controllable = true;
+        if (unconAction != null)
+        {
+            SetUncontrollableAction(null);
+        }
     }
 
     /// <summary>

@@ -34,4 +34,23 @@ public class EffectTests : GameTest
         Runtime.RunSeconds(3f);
         Assert.NotEqual(start, creature.GetMovableNode().GetCurrentViewPosition());
     }
+
+    [Fact]
+    public void TheLuredWorkersArriveOneIsEatenAndTheOthersComeBackHurt()
+    {
+        var creature = StartDayWith("Sakura");
+        creature.SetQliphothCounter(0);
+        var lured = WorkerManager.instance.GetWorkerList().Where(w => w.unconAction is Uncontrollable_Sakura).ToList();
+        Assert.True(lured.Count > 1);
+        Assert.All(lured, w => Assert.True(w.CannotControll()));
+        for (int i = 0; i < 60 * 60 && (lured.Any(w => w.unconAction != null) || !lured.Any(w => w.IsDead())); i++) Runtime.Frame();
+
+        // The first to arrive is eaten as its animation kills it; the others are let go, their minds hurt.
+        var eaten = Assert.Single(lured, w => w.GetWorkerUnit().animChanger.animator.runtimeAnimatorController.name == "SakuraAgentDead");
+        Assert.True(eaten.IsDead());
+        Assert.All(lured.Where(w => w != eaten), w => { Assert.Null(w.unconAction); Assert.True(w.mental < w.maxMental); });
+        Assert.Contains(lured, w => w != eaten && !w.CannotControll());
+        Runtime.RunSeconds(4f);
+        Assert.Equal(creature.metaInfo.qliphothMax, creature.qliphothCounter);   // the sacrifice's end resets the tree
+    }
 }

@@ -14,24 +14,31 @@ namespace Player
         /// object (an animation script) or the name of its controller; key is the state whose clip plays, or the
         /// parameter whose setting plays it (a trigger, a bool set true, an int set to non-zero); seconds is the
         /// clip's length. An event "time:Function(argument)" is sent to the components of the animator's object at
-        /// that second of the clip; "+Type" is a state machine behaviour the state carries.
+        /// that second of the clip; "+Type" is a state machine behaviour the state carries; "->State" the state the
+        /// animator goes to when the clip ends. "owner Entry State" names the state a controller starts in.
         /// </summary>
         static readonly string[] Animations =
         {
             // The jacket's transform ends the escape's stand-still, its reverse the return.
             "StraitJacketAnim Transform 2 2:OnCalled(0)",
             "StraitJacketAnim Reverse 2 2:OnCalled(1)",
+            // The lure's victim is eaten a second into the sacrifice; the tree's sacrifice then ends, its heal heals.
+            "SakuraAgentDead Entry Sacrificed",
+            "SakuraAgentDead Sacrificed 3 1:OnAnimCalled(100059)",
+            "SakuraAnim Sacrifice 4 0:OnCalled(11) 3:OnCalled(2)",
+            "SakuraAnim Healing 3 0:OnCalled(10) 1:OnCalled(0) 3:OnCalled(1)",
         };
 
-        static readonly Dictionary<string, KeyValuePair<AnimationClip, Type[]>> clips = new Dictionary<string, KeyValuePair<AnimationClip, Type[]>>();
+        static readonly Dictionary<string, AnimatorClipData> clips = new Dictionary<string, AnimatorClipData>();
 
         static void RegisterEffects()
         {
             foreach (var line in Animations)
             {
                 var f = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                if (f[1] == "Entry") { clips[f[0] + " Entry"] = new AnimatorClipData { next = f[2] }; continue; }
                 var clip = new AnimationClip { name = f[1], length = float.Parse(f[2], CultureInfo.InvariantCulture) };
-                foreach (var e in f.Skip(3).Where(e => !e.StartsWith("+")))
+                foreach (var e in f.Skip(3).Where(e => char.IsDigit(e[0])))
                 {
                     int colon = e.IndexOf(':'), open = e.IndexOf('(');
                     string arg = open < 0 ? "" : e.Substring(open + 1, e.Length - open - 2);
@@ -44,8 +51,57 @@ namespace Player
                         floatParameter = float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out var x) ? x : 0f,
                     });
                 }
-                clips[f[0] + " " + f[1]] = new KeyValuePair<AnimationClip, Type[]>(clip, f.Skip(3).Where(e => e.StartsWith("+")).Select(e => ComponentType(e.Substring(1))).ToArray());
+                clips[f[0] + " " + f[1]] = new AnimatorClipData
+                {
+                    clip = clip,
+                    behaviours = f.Skip(3).Where(e => e.StartsWith("+")).Select(e => ComponentType(e.Substring(1))).ToArray(),
+                    next = f.Skip(3).Where(e => e.StartsWith("->")).Select(e => e.Substring(2)).FirstOrDefault(),
+                };
             }
+            // The hit sparks: a blank spark for each defence class (resistance to super weakness) of each damage type.
+            Prefabs["Prefabs/Effect/Invoke/DamageParticle/DamageParticleParent"] = "DamageParticleEffect";
+            RootParts[typeof(DamageParticleEffect)] = c =>
+            {
+                var effect = (DamageParticleEffect)c;
+                foreach (var list in new[] { effect.RTypeParticle, effect.WTypeParticle, effect.BTypeParticle, effect.PTypeParticle })
+                    for (int i = 0; i < 5; i++) list.Add(Runtime.NewAsset("Spark" + i));
+            };
+            // The encounter mark: an exclamation and a colour for each damage level.
+            Prefabs["Prefabs/Effect/Invoke/EncounterEffect"] = "EncounterEffect";
+            RootParts[typeof(EncounterEffect)] = c =>
+            {
+                var effect = (EncounterEffect)c;
+                int levels = Enum.GetValues(typeof(EncounterDamageLevel)).Length;
+                effect.level_Exclams = new Sprite[levels];
+                effect.level_Color = Enumerable.Repeat(Color.white, levels).ToArray();
+            };
+            Prefabs["Prefabs/Effect/Invoke/ShockwaveEffect"] = "ShockwaveEffect";
+            RootParts[typeof(ShockwaveEffect)] = c => ((ShockwaveEffect)c).effectTransform = Part<RectTransform>(c.transform, "effectTransform");
+            // Any other timed effect at a unit (the slow bullet's, the ordeals' casts).
+            Prefabs["Prefabs/Effect/Invoke/"] = "EffectInvoker";
+            // The manager bullets' effects, each a particle system the resist bullets tint.
+            Prefabs["Prefabs/Effect/Bullet/"] = "GlobalBullet.GlobalBulletEffect";
+            // The infestation's gas.
+            Prefabs["Prefabs/Effect/Creature/ViscusSnake/ViscusGas"] = "ParticleSystem";
+            // The gut pool: effects of up to ten pieces, each a particle trail with its sprite on a spinning child,
+            // and the pieces' data; a stopped piece leaves its sprite on the effect layer.
+            RootParts[typeof(ExplodeGutManager)] = c =>
+            {
+                var manager = (ExplodeGutManager)c;
+                manager.data.AddRange(Enumerable.Range(0, 4).Select(i => new ExplodeGutManager.ExplodeGutData()));
+                manager.effects.AddRange(Parts<ExplodeGutEffect>(manager.transform, "ExplodeGutEffect", 8));
+                foreach (var effect in manager.effects)
+                {
+                    effect.particleController = Part<RectTransform>(effect.transform, "particleController");
+                    effect.particles.AddRange(Enumerable.Range(0, 10).Select(i =>
+                    {
+                        var piece = Part<ParticleSystem>(effect.particleController, "Gut" + i).gameObject;
+                        Part<SpriteRenderer>(piece.transform, "Sprite");
+                        return new ExplodeGutEffect.GutElements { spriteParent = piece };
+                    }));
+                }
+            };
+            Prefabs["Prefabs/Effect/GutObject"] = "SpriteRenderer";
             Animator.ClipData = (animator, key) =>
             {
                 var owners = animator.GetComponents<MonoBehaviour>().Select(c => c.GetType().Name);

@@ -90,7 +90,11 @@ namespace Player
             try
             {
                 foreach (var name in entry.Value.Split(','))
-                    Wire(go.AddComponent(ComponentType(name)), 0);
+                {
+                    var c = go.AddComponent(ComponentType(name));
+                    Wire(c, 0);
+                    if (RootParts.TryGetValue(c.GetType(), out var parts)) parts(c);
+                }
             }
             finally { buildingPrefab = false; }
             return go;

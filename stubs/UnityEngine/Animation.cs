@@ -186,10 +186,10 @@ namespace UnityEngine
     /// carries hear OnStateEnter as it starts and OnStateExit as it ends.</summary>
     public class Animator : Behaviour
     {
-        /// <summary>The clip that the state or parameter of this name plays on an animator, and the behaviours it carries;
-        /// null where it raises nothing (stand-in extension, set by the player from its animation data).</summary>
-        public static Func<Animator, string, KeyValuePair<AnimationClip, Type[]>?> ClipData;
-        sealed class Playing { internal string key; internal AnimationClip clip; internal AnimationEvent[] events; internal Type[] behaviours; internal float time; internal int next; }
+        /// <summary>What the state or parameter of this name plays on an animator; null where it raises nothing. The name
+        /// "Entry" gives the state a controller starts in (stand-in extension, set by the player from its animation data).</summary>
+        public static Func<Animator, string, AnimatorClipData> ClipData;
+        sealed class Playing { internal string key; internal AnimatorClipData data; internal AnimationEvent[] events; internal float time; internal int next; }
         static readonly List<Animator> active = new List<Animator>();
 
         sealed class State
@@ -262,7 +262,7 @@ namespace UnityEngine
         public RuntimeAnimatorController runtimeAnimatorController
         {
             get => m_controller;
-            set { m_controller = value; m_state = null; }
+            set { m_controller = value; m_state = null; if (value != null && ClipData?.Invoke(this, "Entry")?.next is string entry) Play(entry); }
         }
         public bool hasBoundPlayables => m_controller != null;
         public bool isInitialized => m_controller != null;
@@ -378,11 +378,11 @@ namespace UnityEngine
         void StartClip(string key, bool restart)
         {
             var data = ClipData?.Invoke(this, key);
-            if (data == null) return;
+            if (data?.clip == null) return;
             var s = S;
             var had = s.playing.FirstOrDefault(p => p.key == key);
             if (had != null) { if (!restart) return; s.playing.Remove(had); }
-            var playing = new Playing { key = key, clip = data.Value.Key, events = data.Value.Key.events.OrderBy(e => e.time).ToArray(), behaviours = data.Value.Value ?? new Type[0] };
+            var playing = new Playing { key = key, data = data, events = data.clip.events.OrderBy(e => e.time).ToArray() };
             s.playing.Add(playing);
             if (!active.Contains(this)) active.Add(this);
             foreach (var b in Behaviours(playing)) b.OnStateEnter(this, GetCurrentAnimatorStateInfo(0), 0);
@@ -390,7 +390,7 @@ namespace UnityEngine
         IEnumerable<StateMachineBehaviour> Behaviours(Playing p)
         {
             var s = S;
-            foreach (var t in p.behaviours)
+            foreach (var t in p.data.behaviours ?? new Type[0])
             {
                 var b = s.behaviours.FirstOrDefault(x => x.GetType() == t);
                 if (b == null) { b = (StateMachineBehaviour)ScriptableObject.CreateInstance(t); s.behaviours.Add(b); }
@@ -411,10 +411,11 @@ namespace UnityEngine
                 {
                     p.time += dt;
                     while (p.next < p.events.Length && p.events[p.next].time <= p.time && a != null && s.playing.Contains(p)) a.Fire(p.events[p.next++]);
-                    if (a == null || !s.playing.Contains(p) || p.time < p.clip.length) continue;
-                    if (p.clip.isLooping || p.clip.wrapMode == WrapMode.Loop) { p.time -= p.clip.length; p.next = 0; continue; }
+                    if (a == null || !s.playing.Contains(p) || p.time < p.data.clip.length) continue;
+                    if (p.data.clip.isLooping || p.data.clip.wrapMode == WrapMode.Loop) { p.time -= p.data.clip.length; p.next = 0; continue; }
                     s.playing.Remove(p);
                     foreach (var b in a.Behaviours(p)) b.OnStateExit(a, a.GetCurrentAnimatorStateInfo(0), 0);
+                    if (p.data.next != null) a.Play(p.data.next);
                 }
                 if (a == null || s.playing.Count == 0) active.Remove(a);
             }
@@ -525,6 +526,15 @@ namespace UnityEngine
         public void MatchTarget(Vector3 matchPosition, Quaternion matchRotation, AvatarTarget targetBodyPart, MatchTargetWeightMask weightMask, float startNormalizedTime, float targetNormalizedTime = 1f) { }
         public void InterruptMatchTarget(bool completeMatch = true) { }
         public bool isMatchingTarget => false;
+    }
+
+    /// <summary>The clip a state or parameter of an animator plays, the state machine behaviours the state carries and the
+    /// state the animator goes to when the clip ends (stand-in extension: the player's animation data).</summary>
+    public sealed class AnimatorClipData
+    {
+        public AnimationClip clip;
+        public Type[] behaviours;
+        public string next;
     }
 
     public enum HumanBodyBones { Hips, LeftUpperLeg, RightUpperLeg, LeftLowerLeg, RightLowerLeg, LeftFoot, RightFoot, Spine, Chest, Neck, Head }

@@ -53,4 +53,44 @@ public class EffectTests : GameTest
         Runtime.RunSeconds(4f);
         Assert.Equal(creature.metaInfo.qliphothMax, creature.qliphothCounter);   // the sacrifice's end resets the tree
     }
+
+    [Fact]
+    public void TheOrdealsOfDawnAndNoonBringTheirCreaturesWithTheirViews()
+    {
+        StartDayWith("CreatureBase");
+        var ordeals = OrdealManager.instance;
+        var bugs = new BugDawnOrdeal();
+        var machines = new MachineNoonOrdeal();
+        ordeals.AddOrdeal(bugs);
+        ordeals.AddOrdeal(machines);
+        ordeals.timer.dawnTime = 1;
+        ordeals.timer.noonTime = 2;
+        int logged = Debug.History.Count;
+        Runtime.RunSeconds(4f);
+
+        Assert.True(bugs.IsStarted && machines.IsStarted);
+        Assert.Contains(bugs.GetOrdealCreatureList(), c => c.Unit.animTarget is BugDawnAnim);
+        Assert.Contains(machines.GetOrdealCreatureList(), c => c.Unit.animTarget is MachineNoonAnim);
+        Assert.DoesNotContain(Debug.History.Skip(logged), l => l.StartsWith("Exception") || l.StartsWith("Error"));
+    }
+
+    [Fact]
+    public void AnAgentTheDawnMachineKillsBurstsAndIsGone()
+    {
+        StartDayWith("CreatureBase");
+        var machines = new MachineDawnOrdeal();
+        OrdealManager.instance.AddOrdeal(machines);
+        OrdealManager.instance.ActivateOrdeal(machines);
+        foreach (var agent in AgentManager.instance.GetAgentList()) agent.hp = 1;
+        AgentModel victim = null;
+        for (int i = 0; i < 60 * 60 && victim == null; i++)
+        {
+            Runtime.Frame();
+            victim = AgentManager.instance.GetAgentList().FirstOrDefault(a => a.IsDead());
+        }
+        Assert.NotNull(victim);
+        Runtime.RunSeconds(5f);   // the kill's blood bursts the body, the pieces come to rest and the kill ends
+        Assert.Contains(AgentManager.instance.GetAgentList(), a => a.IsDead() && !a.GetWorkerUnit().gameObject.activeSelf);
+        Assert.Contains(Runtime.AllObjects(), o => o.name.StartsWith("GutObject"));
+    }
 }

@@ -27,7 +27,37 @@ namespace Player
             "SakuraAgentDead Sacrificed 3 1:OnAnimCalled(100059)",
             "SakuraAnim Sacrifice 4 0:OnCalled(11) 3:OnCalled(2)",
             "SakuraAnim Healing 3 0:OnCalled(10) 1:OnCalled(0) 3:OnCalled(1)",
+            // The clown appears in a puff once it has cast its teleport; its trick ends in the explosion its script times.
+            "CircusMessageReciever Reset 0.5 0:MakeParticle 0.5:EndTeleport",
+            // The dawn machine's strike, its kill and its end.
+            "MachineDawnAnimEventHandler Attack 1 0.5:Damage 1:AttackEnd",
+            "MachineDawnAnimEventHandler Kill 2 1:Blood 2:Finish",
+            // The noon machine rolls cutting, strikes with sparks, cools down and bursts when it dies.
+            "MachineNoonAnim Move 1 0.5:OnCalled(1)",
+            "MachineNoonAnim Attack 1 0:OnCalled(10) 0.2:OnCalled(4) 0.5:AttackDamageTimeCalled 0.8:OnCalled(5) 1:OnCalled(0)",
+            "MachineNoonAnim CoolDown 1 0:OnCalled(11) 0.5:OnCalled(2)",
+            "MachineNoonAnim Dead 2 0:OnCalled(13) 1:OnCalled(3) 1:OnCalled(12)",
+            // The falling god's gate opens and lets it fall; it lands striking all of its corridor, and casts.
+            "OutterGodNoonGateAnimEventHandler Open 1 1:Falling",
+            "OutterGodNoonAnimEventHandler Down 1 0.3:DownAttack",
+            "OutterGodNoonAnimEventHandler Casting 3 3:Cast",
         };
+
+        /// <summary>
+        /// An ordeal creature's animated object (Unit/CreatureAnimator/name): its animation script, the Animator on the
+        /// part that hears its animation's events (the script's own object when none is named) and the parts it reads.
+        /// </summary>
+        static void OrdealView<T>(string name, Func<T, Component> eventPart, Action<T> parts) where T : AnimScript
+        {
+            Prefabs["Prefabs/Unit/CreatureAnimator/" + name] = typeof(T).FullName;
+            RootParts[typeof(T)] = c =>
+            {
+                var anim = (T)c;
+                UnityEngine.Object.DestroyImmediate(anim.animator.gameObject);
+                anim.animator = (eventPart?.Invoke(anim) ?? anim).gameObject.AddComponent<Animator>();
+                parts?.Invoke(anim);
+            };
+        }
 
         static readonly Dictionary<string, AnimatorClipData> clips = new Dictionary<string, AnimatorClipData>();
 
@@ -102,6 +132,23 @@ namespace Player
                 }
             };
             Prefabs["Prefabs/Effect/GutObject"] = "SpriteRenderer";
+            // The ordeal creatures' views. The bugs dig through a Spine skeleton.
+            OrdealView<BugDawnAnim>("BugDawn", null, anim => anim.anim_skeleton.gameObject.AddComponent<Spine.Unity.SkeletonGraphic>());
+            // The clown's skeleton, which shrinks as it casts, takes its animation's events.
+            OrdealView<CircusDawnAnim>("CircusDawn", anim => anim.messageReciever, null);
+            OrdealView<MachineDawnAnim>("MachineDawn", anim => anim.animEventHandler, null);
+            // The machine's cool-down and attack sparks are particle systems.
+            OrdealView<MachineNoonAnim>("MachineNoon", null, anim =>
+            {
+                anim.coolDownEffect.AddComponent<ParticleSystem>();
+                anim.attackEffect.AddComponent<ParticleSystem>();
+            });
+            // The falling god's gate opens by its own animator, whose events it hears.
+            OrdealView<OutterGodNoonAnim>("OutterGodNoon", anim => anim._animEventHandler, anim =>
+            {
+                anim.Gate.AddComponent<Animator>();
+                anim.Gate.AddComponent<OutterGodNoonGateAnimEventHandler>();
+            });
             Animator.ClipData = (animator, key) =>
             {
                 var owners = animator.GetComponents<MonoBehaviour>().Select(c => c.GetType().Name);

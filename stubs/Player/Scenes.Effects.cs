@@ -27,6 +27,14 @@ namespace Player
             "SakuraAgentDead Sacrificed 3 1:OnAnimCalled(100059)",
             "SakuraAnim Sacrifice 4 0:OnCalled(11) 3:OnCalled(2)",
             "SakuraAnim Healing 3 0:OnCalled(10) 1:OnCalled(0) 3:OnCalled(1)",
+            // A worker's death motion (its kind drawn as it starts); a panicking officer's shot at itself.
+            "Agent Dead 2 +WorkerDeadBehavior",
+            "Officer Dead 2 +WorkerDeadBehavior",
+            "Officer Suicide 2 1:OnAnimCalled(100)",
+            // The infested worker's body opens, then strikes at whoever is near.
+            "ViscusSnakeAgentCTRL Entry Infest",
+            "ViscusSnakeAgentCTRL Infest 3 ->Default",
+            "ViscusSnakeAgentCTRL Attack 1.5 0.7:Damage 1.5:AttackEnd",
             // The clown appears in a puff once it has cast its teleport; its trick ends in the explosion its script times.
             "CircusMessageReciever Reset 0.5 0:MakeParticle 0.5:EndTeleport",
             // The dawn machine's strike, its kill and its end.

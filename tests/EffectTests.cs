@@ -93,4 +93,20 @@ public class EffectTests : GameTest
         Assert.Contains(AgentManager.instance.GetAgentList(), a => a.IsDead() && !a.GetWorkerUnit().gameObject.activeSelf);
         Assert.Contains(Runtime.AllObjects(), o => o.name.StartsWith("GutObject"));
     }
+
+    [Fact]
+    public void AnAgentOutOfItsMindKilledByAnotherShrinksAway()
+    {
+        StartDayWith("CreatureBase");
+        var agents = AgentManager.instance.GetAgentList();
+        agents[0].TakeMentalDamage(9999f);
+        agents[0].TakeDamage(agents[1], new DamageInfo(RwbpType.R, 9999f));
+        Assert.Equal(DeadType.EXECUTION, agents[0].DeadType);
+        var body = agents[0].GetWorkerUnit().animRoot;
+        float start = Mathf.Abs(body.localScale.x);
+        Runtime.RunSeconds(0.4f);
+        Assert.InRange(Mathf.Abs(body.localScale.x), 0.01f, start * 0.9f);
+        Runtime.RunSeconds(0.5f);
+        Assert.False(agents[0].GetWorkerUnit().gameObject.activeSelf);
+    }
 }

@@ -140,6 +140,8 @@ namespace Player
                 }
             };
             Prefabs["Prefabs/Effect/GutObject"] = "SpriteRenderer";
+            // An executed worker shrinks from its full size to nothing.
+            RootParts[typeof(EffectLayer)] = c => ((EffectLayer)c).ExecutionCurve = AnimationCurve.Linear(0f, 1f, 1f, 0f);
             // The ordeal creatures' views. The bugs dig through a Spine skeleton.
             OrdealView<BugDawnAnim>("BugDawn", null, anim => anim.anim_skeleton.gameObject.AddComponent<Spine.Unity.SkeletonGraphic>());
             // The clown's skeleton, which shrinks as it casts, takes its animation's events.

@@ -31,6 +31,12 @@ namespace Player
             "Agent Dead 2 +WorkerDeadBehavior",
             "Officer Dead 2 +WorkerDeadBehavior",
             "Officer Suicide 2 1:OnAnimCalled(100)",
+            // The death scenes a creature plays on its victim: the scream, the burst and the fountain, then the
+            // death of one eaten in the room; the big bird's bite.
+            "PorccuAgentDead Entry DeadScene",
+            "PorccuAgentDead DeadScene 3 0.3:OnAnimCalled(10) 1:OnAnimCalled(11) 1.2:OnAnimCalled(12) 2:OnAnimCalled(0)",
+            "BigBirdAgentDead Entry DeadScene",
+            "BigBirdAgentDead DeadScene 2 1:OnAnimCalled(100008)",
             // The infested worker's body opens, then strikes at whoever is near.
             "ViscusSnakeAgentCTRL Entry Infest",
             "ViscusSnakeAgentCTRL Infest 3 ->Default",

@@ -51,6 +51,10 @@ namespace Player
             "MachineNoonAnim Attack 1 0:OnCalled(10) 0.2:OnCalled(4) 0.5:AttackDamageTimeCalled 0.8:OnCalled(5) 1:OnCalled(0)",
             "MachineNoonAnim CoolDown 1 0:OnCalled(11) 0.5:OnCalled(2)",
             "MachineNoonAnim Dead 2 0:OnCalled(13) 1:OnCalled(3) 1:OnCalled(12)",
+            // The scavenger strikes and then pauses; it eats a corpse, healing, and cries as it dies.
+            "ScavengerNoonAnim Attack 1 0.5:AttackCalled(0) 1:OnCalled(0)",
+            "ScavengerNoonAnim Eat 3 1:OnCalled(1) 2:OnCalled(2) 3:OnCalled(3)",
+            "ScavengerNoonAnim Dead 2 0.5:OnCalled(10)",
             // The falling god's gate opens and lets it fall; it lands striking all of its corridor, and casts.
             "OutterGodNoonGateAnimEventHandler Open 1 1:Falling",
             "OutterGodNoonAnimEventHandler Down 1 0.3:DownAttack",
@@ -159,6 +163,9 @@ namespace Player
                 anim.coolDownEffect.AddComponent<ParticleSystem>();
                 anim.attackEffect.AddComponent<ParticleSystem>();
             });
+            // The scavengers wear one of three faces, shown as one is chosen.
+            OrdealView<ScavengerNoonAnim>("ScavengerNoon", null, anim =>
+                anim.faces = Enumerable.Range(0, 3).Select(i => { var face = Part<SpriteRenderer>(anim.transform, "Face" + i).gameObject; face.SetActive(false); return face; }).ToArray());
             // The falling god's gate opens by its own animator, whose events it hears.
             OrdealView<OutterGodNoonAnim>("OutterGodNoon", anim => anim._animEventHandler, anim =>
             {

@@ -37,6 +37,8 @@ namespace Player
             "PorccuAgentDead DeadScene 3 0.3:OnAnimCalled(10) 1:OnAnimCalled(11) 1.2:OnAnimCalled(12) 2:OnAnimCalled(0)",
             "BigBirdAgentDead Entry DeadScene",
             "BigBirdAgentDead DeadScene 2 1:OnAnimCalled(100008)",
+            // The long bird's cast is stretched over its casting time; its lights flash, then the cast ends.
+            "LongBirdAnim Casting 1 0.8:OnCalled(1) 1:AttackCalled(0)",
             // The infested worker's body opens, then strikes at whoever is near.
             "ViscusSnakeAgentCTRL Entry Infest",
             "ViscusSnakeAgentCTRL Infest 3 ->Default",
@@ -62,10 +64,11 @@ namespace Player
         };
 
         /// <summary>
-        /// An ordeal creature's animated object (Unit/CreatureAnimator/name): its animation script, the Animator on the
-        /// part that hears its animation's events (the script's own object when none is named) and the parts it reads.
+        /// A creature's animated object (Unit/CreatureAnimator/name), here the ordeal creatures': its animation script, the
+        /// Animator on the part that hears its animation's events (the script's own object when none is named) and the
+        /// parts it reads.
         /// </summary>
-        static void OrdealView<T>(string name, Func<T, Component> eventPart, Action<T> parts) where T : AnimScript
+        static void AnimatedView<T>(string name, Func<T, Component> eventPart, Action<T> parts) where T : AnimScript
         {
             Prefabs["Prefabs/Unit/CreatureAnimator/" + name] = typeof(T).FullName;
             RootParts[typeof(T)] = c =>
@@ -153,21 +156,21 @@ namespace Player
             // An executed worker shrinks from its full size to nothing.
             RootParts[typeof(EffectLayer)] = c => ((EffectLayer)c).ExecutionCurve = AnimationCurve.Linear(0f, 1f, 1f, 0f);
             // The ordeal creatures' views. The bugs dig through a Spine skeleton.
-            OrdealView<BugDawnAnim>("BugDawn", null, anim => anim.anim_skeleton.gameObject.AddComponent<Spine.Unity.SkeletonGraphic>());
+            AnimatedView<BugDawnAnim>("BugDawn", null, anim => anim.anim_skeleton.gameObject.AddComponent<Spine.Unity.SkeletonGraphic>());
             // The clown's skeleton, which shrinks as it casts, takes its animation's events.
-            OrdealView<CircusDawnAnim>("CircusDawn", anim => anim.messageReciever, null);
-            OrdealView<MachineDawnAnim>("MachineDawn", anim => anim.animEventHandler, null);
+            AnimatedView<CircusDawnAnim>("CircusDawn", anim => anim.messageReciever, null);
+            AnimatedView<MachineDawnAnim>("MachineDawn", anim => anim.animEventHandler, null);
             // The machine's cool-down and attack sparks are particle systems.
-            OrdealView<MachineNoonAnim>("MachineNoon", null, anim =>
+            AnimatedView<MachineNoonAnim>("MachineNoon", null, anim =>
             {
                 anim.coolDownEffect.AddComponent<ParticleSystem>();
                 anim.attackEffect.AddComponent<ParticleSystem>();
             });
             // The scavengers wear one of three faces, shown as one is chosen.
-            OrdealView<ScavengerNoonAnim>("ScavengerNoon", null, anim =>
+            AnimatedView<ScavengerNoonAnim>("ScavengerNoon", null, anim =>
                 anim.faces = Enumerable.Range(0, 3).Select(i => { var face = Part<SpriteRenderer>(anim.transform, "Face" + i).gameObject; face.SetActive(false); return face; }).ToArray());
             // The falling god's gate opens by its own animator, whose events it hears.
-            OrdealView<OutterGodNoonAnim>("OutterGodNoon", anim => anim._animEventHandler, anim =>
+            AnimatedView<OutterGodNoonAnim>("OutterGodNoon", anim => anim._animEventHandler, anim =>
             {
                 anim.Gate.AddComponent<Animator>();
                 anim.Gate.AddComponent<OutterGodNoonGateAnimEventHandler>();

@@ -1,0 +1,112 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>J15 animation events, J18 controlled states (Sakura, ViscusSnake), J23 ordeal creatures' views, J30 bullet effects, J43 death and effect prefabs.</summary>
+public class EffectTests : GameTest
+{
+    /// <summary>The first day from the player's Main scene, its escapable creature run by the script named.</summary>
+    static CreatureModel StartDayWith(string script)
+    {
+        Random.InitState(3);
+        Runtime.DoLoadScene(Player.Scenes.Boot);
+        Runtime.Frame();
+        GlobalGameManager.instance.ReleaseGame();
+        GlobalGameManager.instance.InitStoryMode();
+        CreatureTypeList.instance.GetData(100002).script = script;
+        CreatureManager.instance.AddCreature(100001, CreatureManager.instance.GetFreeRoom(null));
+        Random.InitState(3);
+        Runtime.DoLoadScene("Main");
+        Runtime.RunSeconds(0.5f);
+        return CreatureManager.instance.FindCreature(100002);
+    }
+
+    [Fact]
+    public void TheJacketsTransformClipEndsItsStandStillAndItRoams()
+    {
+        var creature = StartDayWith("StraitJacket");
+        Assert.IsType<StraitJacket>(creature.script);
+        creature.script.ActivateQliphothCounter();
+        var start = creature.GetMovableNode().GetCurrentViewPosition();
+        Runtime.RunSeconds(1.5f);
+        Assert.True(creature.IsEscaped());
+        Assert.Equal(start, creature.GetMovableNode().GetCurrentViewPosition());   // still transforming
+        Runtime.RunSeconds(3f);
+        Assert.NotEqual(start, creature.GetMovableNode().GetCurrentViewPosition());
+    }
+
+    [Fact]
+    public void TheLuredWorkersArriveOneIsEatenAndTheOthersComeBackHurt()
+    {
+        var creature = StartDayWith("Sakura");
+        creature.SetQliphothCounter(0);
+        var lured = WorkerManager.instance.GetWorkerList().Where(w => w.unconAction is Uncontrollable_Sakura).ToList();
+        Assert.True(lured.Count > 1);
+        Assert.All(lured, w => Assert.True(w.CannotControll()));
+        for (int i = 0; i < 60 * 60 && (lured.Any(w => w.unconAction != null) || !lured.Any(w => w.IsDead())); i++) Runtime.Frame();
+
+        // The first to arrive is eaten as its animation kills it; the others are let go, their minds hurt.
+        var eaten = Assert.Single(lured, w => w.GetWorkerUnit().animChanger.animator.runtimeAnimatorController.name == "SakuraAgentDead");
+        Assert.True(eaten.IsDead());
+        Assert.All(lured.Where(w => w != eaten), w => { Assert.Null(w.unconAction); Assert.True(w.mental < w.maxMental); });
+        Assert.Contains(lured, w => w != eaten && !w.CannotControll());
+        Runtime.RunSeconds(4f);
+        Assert.Equal(creature.metaInfo.qliphothMax, creature.qliphothCounter);   // the sacrifice's end resets the tree
+    }
+
+    [Fact]
+    public void TheOrdealsOfDawnAndNoonBringTheirCreaturesWithTheirViews()
+    {
+        StartDayWith("CreatureBase");
+        var ordeals = OrdealManager.instance;
+        var bugs = new BugDawnOrdeal();
+        var machines = new MachineNoonOrdeal();
+        ordeals.AddOrdeal(bugs);
+        ordeals.AddOrdeal(machines);
+        ordeals.timer.dawnTime = 1;
+        ordeals.timer.noonTime = 2;
+        int logged = Debug.History.Count;
+        Runtime.RunSeconds(4f);
+
+        Assert.True(bugs.IsStarted && machines.IsStarted);
+        Assert.Contains(bugs.GetOrdealCreatureList(), c => c.Unit.animTarget is BugDawnAnim);
+        Assert.Contains(machines.GetOrdealCreatureList(), c => c.Unit.animTarget is MachineNoonAnim);
+        Assert.DoesNotContain(Debug.History.Skip(logged), l => l.StartsWith("Exception") || l.StartsWith("Error"));
+    }
+
+    [Fact]
+    public void AnAgentTheDawnMachineKillsBurstsAndIsGone()
+    {
+        StartDayWith("CreatureBase");
+        var machines = new MachineDawnOrdeal();
+        OrdealManager.instance.AddOrdeal(machines);
+        OrdealManager.instance.ActivateOrdeal(machines);
+        foreach (var agent in AgentManager.instance.GetAgentList()) agent.hp = 1;
+        AgentModel victim = null;
+        for (int i = 0; i < 60 * 60 && victim == null; i++)
+        {
+            Runtime.Frame();
+            victim = AgentManager.instance.GetAgentList().FirstOrDefault(a => a.IsDead());
+        }
+        Assert.NotNull(victim);
+        Runtime.RunSeconds(5f);   // the kill's blood bursts the body, the pieces come to rest and the kill ends
+        Assert.Contains(AgentManager.instance.GetAgentList(), a => a.IsDead() && !a.GetWorkerUnit().gameObject.activeSelf);
+        Assert.Contains(Runtime.AllObjects(), o => o.name.StartsWith("GutObject"));
+    }
+
+    [Fact]
+    public void AnAgentOutOfItsMindKilledByAnotherShrinksAway()
+    {
+        StartDayWith("CreatureBase");
+        var agents = AgentManager.instance.GetAgentList();
+        agents[0].TakeMentalDamage(9999f);
+        agents[0].TakeDamage(agents[1], new DamageInfo(RwbpType.R, 9999f));
+        Assert.Equal(DeadType.EXECUTION, agents[0].DeadType);
+        var body = agents[0].GetWorkerUnit().animRoot;
+        float start = Mathf.Abs(body.localScale.x);
+        Runtime.RunSeconds(0.4f);
+        Assert.InRange(Mathf.Abs(body.localScale.x), 0.01f, start * 0.9f);
+        Runtime.RunSeconds(0.5f);
+        Assert.False(agents[0].GetWorkerUnit().gameObject.activeSelf);
+    }
+}

@@ -1,7 +1,9 @@
 // The player's scene table, part 11: the management day's windows (deployment, hiring, research, inventory).
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Player
 {
@@ -9,6 +11,162 @@ namespace Player
     {
         static void RegisterWindows()
         {
+            // The preparation phase: the deployment window stands in Main, shown until its start button.
+            AddRoots("Main", "AudioClipPlayer,DeployUI");
+            Prefabs["Prefabs/UIComponent/DeployAgentSlot"] = "DeployAgentSlot";
+            Prefabs["Prefabs/UIComponent/FloatingPortrait"] = "FloatingPortraitScript";
+            Prefabs["Prefabs/UIComponent/FloatingResearch"] = "ResearchPanel";
+            RootParts[typeof(DeployUI)] = c => DeployParts((DeployUI)c);
+            RootParts[typeof(Inventory.InventoryUI)] = c => InventoryParts(((Inventory.InventoryUI)c).SefiraController);
+            AddParts("Main", () =>
+            {
+                WindowPrefabs();
+                // The spare list's hire and customize buttons call the agent window's handlers.
+                var info = UnityEngine.Object.FindObjectOfType<AgentInfoWindow>() ?? (AgentInfoWindow)CreateRoot(typeof(AgentInfoWindow));
+                CustomizingParts(info.customizingWindow);
+                info.customizingWindow.Close();
+                info.CloseWindow();
+                var list = DeployUI.instance.agentList;
+                list.HireButton.onClick.AddListener(info.OnClickHire);
+                list.Customizing.onClick.AddListener(info.OnClickCustomize);
+            });
+        }
+
+        /// <summary>The deployment window's canvas with the spare list, a panel for each department, the research window and the buttons.</summary>
+        static void DeployParts(DeployUI deploy)
+        {
+            var canvas = deploy.canvas.transform;
+            foreach (Component part in new Component[] { deploy.agentList, deploy.sefiraList, deploy.researchWindow }) part.transform.SetParent(canvas, false);
+            var list = deploy.agentList;
+            list.scroll.scrollRect = list.scrollRect;
+            Part<Button>(canvas, "StartButton").onClick.AddListener(deploy.OnClickStartGame);
+            Part<Button>(canvas, "InventoryButton").onClick.AddListener(() => Inventory.InventoryUI.CreateWindow());
+
+            // Each department's panel takes dropped agents and holds maxAgentCount slots; its research button opens its researches.
+            var research = deploy.researchWindow;
+            foreach (var sefira in SefiraLevelData.Upper.Concat(SefiraLevelData.Middle).Concat(SefiraLevelData.Lower).Distinct())
+            {
+                var panel = Part<SefiraPanel>(deploy.sefiraList.transform, "SefiraPanel_" + sefira);
+                panel.dropScript = OwnPart<Drop>(panel.dropScript, panel);
+                panel.slots.AddRange(Parts<DeploySefiraAgentSlot>(panel.transform, "Slot", SefiraPanel.maxAgentCount));
+                foreach (var slot in panel.slots) slot.dragScript = OwnDrag(slot.dragScript, slot);
+                deploy.sefiraList.sefiraPanels.Add(new DeploySefiraList.SefiraPanelData { script = panel, targetSefira = sefira });
+                Part<Button>(panel.transform, "ResearchButton").onClick.AddListener(() =>
+                {
+                    research.gameObject.SetActive(true);
+                    research.Init(sefira);
+                });
+            }
+
+            // The research window: its panels, each dragged by itself onto the research slot, and the confirm button.
+            for (int i = 0; i < ResearchWindow.maxPanelCount; i++)
+            {
+                var panel = Part<ResearchPanel>(research.panelParent, "ResearchPanel" + i);
+                Part<Image>(panel.transform, "Texture").transform.SetAsFirstSibling();
+                panel.dragScript = OwnDrag(panel.dragScript, panel);
+                research.panels.Add(panel);
+                panel.gameObject.SetActive(false);
+            }
+            Part<Button>(research.transform, "ConfirmButton").onClick.AddListener(() => research.OnClickConfirm());
+            research.gameObject.SetActive(false);
+        }
+
+        /// <summary>The customizing window's four stat rows (grade, cost, points, minus and plus buttons).</summary>
+        static void CustomizingParts(Customizing.CustomizingWindow window)
+        {
+            var stat = window.statUI;
+            var rows = new[] { "R", "W", "B", "P" };
+            var controllers = new[] { stat.RStat, stat.WStat, stat.BStat, stat.PStat };
+            for (int i = 0; i < rows.Length; i++)
+            {
+                var row = controllers[i];
+                row.GradeText = row.GradeText ?? Part<Text>(stat.transform, rows[i] + "Grade");
+                row.CostText = row.CostText ?? Part<Text>(stat.transform, rows[i] + "Cost");
+                row.PointText = row.PointText ?? Part<Text>(stat.transform, rows[i] + "Point");
+                row.Minus = row.Minus ?? Part<Button>(stat.transform, rows[i] + "Minus");
+                row.Plus = row.Plus ?? Part<Button>(stat.transform, rows[i] + "Plus");
+            }
+            Part<Button>(window.transform, "ConfirmButton").onClick.AddListener(() => window.OnClickConfirm());
+        }
+
+        /// <summary>The inventory's three area buttons and a panel of five agent slots for each department of the largest area.</summary>
+        static void InventoryParts(Inventory.InventorySefiraController sefiras)
+        {
+            sefiras.AreaMoveButton = Parts<Button>(sefiras.transform, "AreaMoveButton", 3);
+            foreach (var button in sefiras.AreaMoveButton) button.image = Part<Image>(sefiras.transform, button.name);
+            int count = Mathf.Max(SefiraLevelData.Upper.Length, SefiraLevelData.Middle.Length, SefiraLevelData.Lower.Length);
+            for (int i = 0; i < count; i++)
+            {
+                var root = Part<RectTransform>(sefiras.transform, "SefiraPanel" + i);
+                sefiras.panels.Add(new Inventory.InventorySefiraPanel
+                {
+                    ActiveControl = root.gameObject,
+                    SefiraAreaFill = Part<Image>(root, "SefiraAreaFill"),
+                    AreaNameText = Part<Text>(root, "AreaNameText"),
+                    slots = Parts<Inventory.InventoryAgentSlot>(root, "AgentSlot", 5).ToList(),
+                });
+            }
+        }
+
+        /// <summary>A component on the owner's own object in place of the child part the wiring made for it.</summary>
+        static T OwnPart<T>(T made, Component owner) where T : Component
+        {
+            if (made != null && made.gameObject != owner.gameObject) UnityEngine.Object.DestroyImmediate(made.gameObject);
+            return owner.GetComponent<T>() ?? owner.gameObject.AddComponent<T>();
+        }
+
+        /// <summary>The owner's own drag handle: a drag on the owner's object lifts what the owner gives.</summary>
+        static Drag OwnDrag(Drag made, Component owner)
+        {
+            var drag = OwnPart(made, owner);
+            drag.eventTarget = owner.gameObject;
+            return drag;
+        }
+
+        /// <summary>
+        /// The parts the deployment screen's prefabs hold once built: a spare card is dragged by itself.
+        /// The prefab builder is wrapped once for each install of the scene table.
+        /// </summary>
+        static void WindowPrefabs()
+        {
+            if (Runtime.PrefabBuilder == (Func<string, GameObject>)WindowPrefab) return;
+            builtPrefab = Runtime.PrefabBuilder;
+            Runtime.PrefabBuilder = WindowPrefab;
+        }
+
+        static Func<string, GameObject> builtPrefab;
+
+        static GameObject WindowPrefab(string path)
+        {
+            var go = builtPrefab(path);
+            var card = go == null ? null : go.GetComponent<DeployAgentSlot>();
+            if (card != null)
+            {
+                card.drag = OwnDrag(card.drag, card);
+                SlotUIParts(card.ui, card.transform);
+            }
+            var portrait = go == null ? null : go.GetComponent<FloatingPortraitScript>();
+            if (portrait != null) SlotUIParts(portrait.ui, portrait.transform);
+            return go;
+        }
+
+        /// <summary>An agent card's name, grade and portrait, as the card prefabs hold them.</summary>
+        static void SlotUIParts(AgentSlotUI ui, Transform card)
+        {
+            ui.AgentName = ui.AgentName ?? AssetPart<Text>(card, "AgentName");
+            ui.GradeText = ui.GradeText ?? AssetPart<Text>(card, "GradeText");
+            ui.Grade = ui.Grade ?? AssetPart<Image>(card, "Grade");
+            ui.setter = ui.setter ?? AssetPart<WorkerPortraitSetter>(card, "Portrait");
+            ui.outline = ui.outline ?? AssetPart<Outline>(card, "Outline");
+        }
+
+        /// <summary>A part of a prefab: a child asset holding T.</summary>
+        static T AssetPart<T>(Transform prefab, string name) where T : Component
+        {
+            var go = Runtime.NewAsset(name);
+            go.AddComponent<RectTransform>();
+            go.transform.SetParent(prefab, false);
+            return go.AddComponent<T>();
         }
     }
 }

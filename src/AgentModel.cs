@@ -225,12 +225,33 @@ public class AgentModel : WorkerModel
 
     public override int maxHp
     {
-        get { return base.maxHp + fortitudeStat; }
+        get { return base.maxHp + fortitudeStat + GetResearchBonus(b => b.hp); }
     }
 
     public override int maxMental
     {
-        get { return base.maxMental + prudenceStat; }
+        get { return base.maxMental + prudenceStat + GetResearchBonus(b => b.mental); }
+    }
+
+    /// <summary>
+    /// The stat bonus (agentStatBonus) of the researches done by the agent's department.
+    /// </summary>
+    private int GetResearchBonus(System.Func<ResearchUnitStatUpgrade, int> stat)
+    {
+        Sefira sefira = GetCurrentSefira();
+        List<ResearchItemTypeInfo> infos = sefira == null ? null : ResearchItemTypeList.instance.GetDataBySefira(sefira.indexString);
+        int bonus = 0;
+        if (infos != null)
+        {
+            foreach (ResearchItemTypeInfo info in infos)
+            {
+                if (info.upgradeInfo.agentStatBonus != null && new ResearchItemModel(info).IsResearched)
+                {
+                    bonus += stat(info.upgradeInfo.agentStatBonus);
+                }
+            }
+        }
+        return bonus;
     }
 
     public override DefenseInfo defense

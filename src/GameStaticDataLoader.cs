@@ -276,7 +276,6 @@ public static class GameStaticDataLoader
     private static int LoadResearchData()
     {
         List<ResearchItemTypeInfo> list = new List<ResearchItemTypeInfo>();
-        LocalizeTextDataModel text = LocalizeTextDataModel.instance;
         foreach (XmlNode node in LoadRoot("ResearchItemList", "research_list").SelectNodes("research"))
         {
             ResearchItemTypeInfo info = new ResearchItemTypeInfo();
@@ -284,10 +283,10 @@ public static class GameStaticDataLoader
             info.sephira = Attr(node, "sephira");
             info.iconSrc = Attr(node, "iconSrc", string.Empty);
 
-            // The texts are localization keys, resolved in the current language.
-            info.desc.name = text.GetText(Child(node, "name", string.Empty));
-            info.desc.shortDesc = text.GetText(Child(node, "shortDesc", string.Empty));
-            info.desc.desc = text.GetText(Child(node, "desc", string.Empty));
+            // The texts are localization keys, which GetDesc resolves in the current language.
+            info.desc.name = Child(node, "name", string.Empty);
+            info.desc.shortDesc = Child(node, "shortDesc", string.Empty);
+            info.desc.desc = Child(node, "desc", string.Empty);
             info.desc.next = Child(node, "next", string.Empty);
 
             ResearchUpgradeInfo upgrade = info.upgradeInfo;

@@ -27,6 +27,7 @@ public class ResearchWindow : MonoBehaviour
     private SefiraEnum _currentSefira = SefiraEnum.MALKUT;
     private ResearchPanel _dragging;
     private ResearchItemModel _selected;
+    private Color _slotColor = Color.white;
 
     public bool IsDragging
     {
@@ -149,12 +150,27 @@ public class ResearchWindow : MonoBehaviour
         SelectedName.text = string.Empty;
     }
 
+    /// <summary>
+    /// The pointer is on a panel: the research slot lights up to show where a panel goes.
+    /// </summary>
     public void OnPanelEnter()
     {
+        if (dropTarget.containter != null)
+        {
+            _slotColor = dropTarget.containter.color;
+            dropTarget.containter.color = dropTarget.highlightColor;
+        }
     }
 
+    /// <summary>
+    /// The pointer left the panel: the research slot takes its colour back.
+    /// </summary>
     public void OnPanelExit()
     {
+        if (dropTarget.containter != null)
+        {
+            dropTarget.containter.color = _slotColor;
+        }
     }
 
     /// <summary>

@@ -67,7 +67,7 @@ namespace Player
                 research.panels.Add(panel);
                 panel.gameObject.SetActive(false);
             }
-            Part<Button>(research.transform, "ConfirmButton").onClick.AddListener(() => research.OnClickConfirm());
+            Part<Button>(research.transform, "ResearchConfirmButton").onClick.AddListener(() => research.OnClickConfirm());
             research.gameObject.SetActive(false);
         }
 
@@ -86,7 +86,7 @@ namespace Player
                 row.Minus = row.Minus ?? Part<Button>(stat.transform, rows[i] + "Minus");
                 row.Plus = row.Plus ?? Part<Button>(stat.transform, rows[i] + "Plus");
             }
-            Part<Button>(window.transform, "ConfirmButton").onClick.AddListener(() => window.OnClickConfirm());
+            Part<Button>(window.transform, "HireConfirmButton").onClick.AddListener(() => window.OnClickConfirm());
         }
 
         /// <summary>The inventory's three area buttons and a panel of five agent slots for each department of the largest area.</summary>

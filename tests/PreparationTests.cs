@@ -1,0 +1,128 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+using static Player.Program;
+
+/// <summary>J10 deployment, J9 hiring, J11 research, J12 inventory: the preparation phase of Main, from the player's input.</summary>
+public class PreparationTests : GameTest
+{
+    /// <summary>A new game's first day, in its preparation phase.</summary>
+    static void Preparation()
+    {
+        Command("scene " + Player.Scenes.Boot);
+        GlobalGameManager.instance.ReleaseGame();
+        GlobalGameManager.instance.InitStoryMode();
+        Command("scene Main");
+        Command("seconds 1");
+    }
+
+    /// <summary>
+    /// A drag from the object named from onto the one named onto (NAME#n: the n-th of that name, from 1).
+    /// To be replaced by Command("drag FROM -> TO") once the player reads drag lines.
+    /// </summary>
+    static void Drag(string from, string onto)
+    {
+        GameObject source = Named(from), target = Named(onto);
+        var data = new PointerEventData(EventSystem.current) { pointerDrag = source, position = new Vector2(100f, 100f) };
+        ExecuteEvents.Execute(source, data, ExecuteEvents.beginDragHandler);
+        ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.dropHandler);
+        ExecuteEvents.Execute(source, data, ExecuteEvents.endDragHandler);
+        Command("frames 1");
+    }
+
+    static GameObject Named(string name)
+    {
+        string[] p = name.Split('#');
+        int n = p.Length > 1 ? int.Parse(p[1]) : 1;
+        return Runtime.AllObjects().Where(o => o.name == p[0] && o.activeInHierarchy).ElementAt(n - 1);
+    }
+
+    static Sefira Malkut => SefiraManager.instance.GetSefira(SefiraEnum.MALKUT);
+
+    [Fact]
+    public void AgentsDeployedByTheUserStartTheDay()
+    {
+        Preparation();
+        Assert.Equal(GameState.STOP, GameManager.currentGameManager.state);
+        Assert.Empty(Malkut.agentList);
+        Assert.Equal(5, DeployUI.instance.agentList.agentList.Count);
+
+        Drag("DeployAgentSlot(Clone)", "SefiraPanel_MALKUT");
+        Drag("DeployAgentSlot(Clone)", "SefiraPanel_MALKUT");
+        Assert.Equal(2, Malkut.agentList.Count);
+        Assert.Equal(3, DeployUI.instance.agentList.agentList.Count);
+
+        Command("click StartButton");
+        Assert.Equal(GameState.PLAYING, GameManager.currentGameManager.state);
+        Assert.False(DeployUI.instance.canvas.gameObject.activeSelf);
+        Assert.Equal(2, AgentManager.instance.GetAgentList().Count(a => a.GetCurrentSefira() != null));
+        Assert.Equal(2, Malkut.agentList.Count);
+    }
+
+    [Fact]
+    public void AFullOrClosedDepartmentRefusesAndAnAgentDraggedOutGoesBackToTheSpareList()
+    {
+        Preparation();
+        Drag("DeployAgentSlot(Clone)", "SefiraPanel_YESOD");
+        Assert.Empty(SefiraManager.instance.GetSefira(SefiraEnum.YESOD).agentList);
+        for (int i = 0; i < 5; i++) Drag("DeployAgentSlot(Clone)", "SefiraPanel_MALKUT");
+        Assert.Equal(SefiraPanel.maxAgentCount, Malkut.agentList.Count);
+
+        Command("click HireButton");
+        Command("click HireConfirmButton");
+        Drag("DeployAgentSlot(Clone)", "SefiraPanel_MALKUT");
+        Assert.Equal(SefiraPanel.maxAgentCount, Malkut.agentList.Count);
+        Assert.Single(DeployUI.instance.agentList.agentList);
+
+        var agent = Malkut.agentList[0];
+        Drag("Slot0", "DeployUI");
+        Assert.DoesNotContain(agent, Malkut.agentList);
+        Assert.Null(agent.GetCurrentSefira());
+        Assert.Contains(agent, DeployUI.instance.agentList.agentList);
+    }
+
+    [Fact]
+    public void AHireIsPaidForItsRaisedStatsAndRefusedWithoutTheMoney()
+    {
+        Preparation();
+        int agents = AgentManager.instance.GetAgentList().Count;
+        Command("click HireButton");
+        Command("click RPlus");
+        Command("click RPlus");
+        int cost = Customizing.StatUI.RCost[1] + Customizing.StatUI.RCost[2];
+        Assert.Equal(cost, Customizing.CustomizingWindow.CurrentWindow.CurrentCost);
+
+        MoneyModel.instance.money = cost - 1;
+        Command("click HireConfirmButton");
+        Assert.Equal(agents, AgentManager.instance.GetAgentList().Count);
+
+        MoneyModel.instance.money = cost;
+        Command("click HireConfirmButton");
+        Assert.Equal(0, MoneyModel.instance.money);
+        var hired = AgentManager.instance.GetAgentList().Last();
+        Assert.Equal(agents + 1, AgentManager.instance.GetAgentList().Count);
+        Assert.Equal(3, hired.fortitudeLevel);
+        Assert.Contains(hired, DeployUI.instance.agentList.agentList);
+    }
+
+    [Fact]
+    public void AResearchIsChosenByDragDoneOnConfirmAndItsBonusReachesTheDepartmentsAgents()
+    {
+        Preparation();
+        Drag("DeployAgentSlot(Clone)", "SefiraPanel_MALKUT");
+        var agent = Malkut.agentList[0];
+        int maxHp = agent.maxHp;
+        Command("click ResearchButton");
+        var research = DeployUI.instance.researchWindow;
+        Assert.Equal("Reinforced Suits", research.panels[0].ResearchName.text);
+
+        Drag("ResearchPanel0", "dropTarget");
+        Assert.Equal("Reinforced Suits", research.SelectedName.text);
+        MoneyModel.instance.money = 1;
+        Command("click ResearchConfirmButton");
+        Assert.Equal(0, MoneyModel.instance.money);
+        Assert.Equal(maxHp + 10, agent.maxHp);
+        Assert.Equal("Faster Work", research.panels[0].ResearchName.text);
+    }
+}

@@ -125,4 +125,30 @@ public class PreparationTests : GameTest
         Assert.Equal(maxHp + 10, agent.maxHp);
         Assert.Equal("Faster Work", research.panels[0].ResearchName.text);
     }
+
+    [Fact]
+    public void GearIsGivenAndTakenOffInTheInventoryOnBothTabs()
+    {
+        Preparation();
+        Drag("DeployAgentSlot(Clone)", "SefiraPanel_MALKUT");
+        var agent = Malkut.agentList[0];
+        var spear = InventoryModel.Instance.CreateEquipment(3);
+        var suit = InventoryModel.Instance.CreateEquipment(2);
+        Command("click InventoryButton");
+        var window = Inventory.InventoryUI.CurrentWindow;
+        Assert.True(window.IsEnabled);
+
+        Command("click AgentSlot0");
+        Assert.Same(agent, window.CurrentSelectedAgent);
+        Command("click Owner0");
+        Assert.Same(spear, agent.Equipment.weapon);
+        Command("click ArmorTab");
+        Command("click Owner0");
+        Assert.Same(suit, agent.Equipment.armor);
+        Command("click Owner0");
+        Assert.Null(agent.Equipment.armor);
+        Command("click WeaponTab");
+        Command("click Owner0");
+        Assert.Null(agent.Equipment.weapon);
+    }
 }

@@ -51,12 +51,17 @@ namespace Inventory
 
         public void SetModel(EquipmentTypeInfo info, List<EquipmentModel> items)
         {
+            // A row reused for another kind of gear (another tab) keeps the handlers it was given.
+            bool attached = _info != null;
             _info = info;
             equipments = items;
             foreach (InventoryAgentSlot slot in ownerSlot)
             {
-                slot.AttachOnClickEvent(OnClickAgentSlot);
-                slot.AttachNotice();
+                if (!attached)
+                {
+                    slot.AttachOnClickEvent(OnClickAgentSlot);
+                    slot.AttachNotice();
+                }
                 slot.SetInfo(this);
             }
             UpdateUI();

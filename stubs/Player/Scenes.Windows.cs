@@ -17,7 +17,7 @@ namespace Player
             Prefabs["Prefabs/UIComponent/FloatingPortrait"] = "FloatingPortraitScript";
             Prefabs["Prefabs/UIComponent/FloatingResearch"] = "ResearchPanel";
             RootParts[typeof(DeployUI)] = c => DeployParts((DeployUI)c);
-            RootParts[typeof(Inventory.InventoryUI)] = c => InventoryParts(((Inventory.InventoryUI)c).SefiraController);
+            RootParts[typeof(Inventory.InventoryUI)] = c => InventoryParts((Inventory.InventoryUI)c);
             AddParts("Main", () =>
             {
                 WindowPrefabs();
@@ -89,9 +89,13 @@ namespace Player
             Part<Button>(window.transform, "HireConfirmButton").onClick.AddListener(() => window.OnClickConfirm());
         }
 
-        /// <summary>The inventory's three area buttons and a panel of five agent slots for each department of the largest area.</summary>
-        static void InventoryParts(Inventory.InventorySefiraController sefiras)
+        /// <summary>The inventory's tabs, its three area buttons and a panel of five agent slots for each department of the largest area.</summary>
+        static void InventoryParts(Inventory.InventoryUI inventory)
         {
+            var items = inventory.ItemController;
+            Part<Button>(inventory.transform, "WeaponTab").onClick.AddListener(() => items.OnClickTab((int)Inventory.InventoryItemType.WEAPON));
+            Part<Button>(inventory.transform, "ArmorTab").onClick.AddListener(() => items.OnClickTab((int)Inventory.InventoryItemType.ARMOR));
+            var sefiras = inventory.SefiraController;
             sefiras.AreaMoveButton = Parts<Button>(sefiras.transform, "AreaMoveButton", 3);
             foreach (var button in sefiras.AreaMoveButton) button.image = Part<Image>(sefiras.transform, button.name);
             int count = Mathf.Max(SefiraLevelData.Upper.Length, SefiraLevelData.Middle.Length, SefiraLevelData.Lower.Length);

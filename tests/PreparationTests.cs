@@ -107,6 +107,24 @@ public class PreparationTests : GameTest
     }
 
     [Fact]
+    public void TheCustomizeButtonRaisesAStatOfTheAgentPinnedFromItsCard()
+    {
+        Preparation();
+        int agents = AgentManager.instance.GetAgentList().Count;
+        Command("click Portrait");
+        var agent = AgentInfoWindow.currentWindow.PinnedAgent;
+        Assert.NotNull(agent);
+        int level = agent.fortitudeLevel;
+        Command("click Customizing");
+        Command("click RPlus");
+        MoneyModel.instance.money = 10;
+        Command("click HireConfirmButton");
+        Assert.Equal(level + 1, agent.fortitudeLevel);
+        Assert.Equal(10 - Customizing.StatUI.RCost[1], MoneyModel.instance.money);
+        Assert.Equal(agents, AgentManager.instance.GetAgentList().Count);
+    }
+
+    [Fact]
     public void AResearchIsChosenByDragDoneOnConfirmAndItsBonusReachesTheDepartmentsAgents()
     {
         Preparation();
@@ -116,6 +134,13 @@ public class PreparationTests : GameTest
         Command("click ResearchButton");
         var research = DeployUI.instance.researchWindow;
         Assert.Equal("Reinforced Suits", research.panels[0].ResearchName.text);
+
+        // Pointing at a panel lights the research slot up, until the pointer leaves it.
+        var slot = research.dropTarget.containter;
+        Command("click ResearchPanel0");
+        Assert.Equal(research.dropTarget.highlightColor, slot.color);
+        Command("click ResearchButton");
+        Assert.Equal(Color.white, slot.color);
 
         Drag("ResearchPanel0", "dropTarget");
         Assert.Equal("Reinforced Suits", research.SelectedName.text);

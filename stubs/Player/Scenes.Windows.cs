@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace Player
@@ -49,7 +50,13 @@ namespace Player
                 var panel = Part<SefiraPanel>(deploy.sefiraList.transform, "SefiraPanel_" + sefira);
                 panel.dropScript = OwnPart<Drop>(panel.dropScript, panel);
                 panel.slots.AddRange(Parts<DeploySefiraAgentSlot>(panel.transform, "Slot", SefiraPanel.maxAgentCount));
-                foreach (var slot in panel.slots) slot.dragScript = OwnDrag(slot.dragScript, slot);
+                foreach (var slot in panel.slots)
+                {
+                    slot.dragScript = OwnDrag(slot.dragScript, slot);
+                    On(slot.gameObject, EventTriggerType.PointerEnter, _ => slot.OnPointerEnter());
+                    On(slot.gameObject, EventTriggerType.PointerExit, _ => slot.OnPointerExit());
+                    On(slot.gameObject, EventTriggerType.PointerClick, slot.OnPointerClick);
+                }
                 deploy.sefiraList.sefiraPanels.Add(new DeploySefiraList.SefiraPanelData { script = panel, targetSefira = sefira });
                 Part<Button>(panel.transform, "ResearchButton").onClick.AddListener(() =>
                 {
@@ -64,9 +71,14 @@ namespace Player
                 var panel = Part<ResearchPanel>(research.panelParent, "ResearchPanel" + i);
                 Part<Image>(panel.transform, "Texture").transform.SetAsFirstSibling();
                 panel.dragScript = OwnDrag(panel.dragScript, panel);
+                On(panel.gameObject, EventTriggerType.PointerEnter, _ => panel.OnPointerEnter());
+                On(panel.gameObject, EventTriggerType.PointerExit, _ => panel.OnPointerExit());
+                On(panel.gameObject, EventTriggerType.PointerClick, _ => panel.OnPointerClick());
                 research.panels.Add(panel);
                 panel.gameObject.SetActive(false);
             }
+            research.dropTarget.containter = Part<Image>(research.dropTarget.transform, "Frame");
+            research.dropTarget.highlightEffect = true;
             Part<Button>(research.transform, "ResearchConfirmButton").onClick.AddListener(() => research.OnClickConfirm());
             research.gameObject.SetActive(false);
         }
@@ -148,10 +160,35 @@ namespace Player
             {
                 card.drag = OwnDrag(card.drag, card);
                 SlotUIParts(card.ui, card.transform);
+                card.ui.setter.gameObject.AddComponent<CardPortraitEvents>();
             }
             var portrait = go == null ? null : go.GetComponent<FloatingPortraitScript>();
             if (portrait != null) SlotUIParts(portrait.ui, portrait.transform);
             return go;
+        }
+
+        /// <summary>
+        /// The card prefab's portrait events, which a copy of the prefab keeps: pointing at the portrait
+        /// shows the card's agent in the agent window, a click pins it.
+        /// </summary>
+        sealed class CardPortraitEvents : MonoBehaviour
+        {
+            void Awake()
+            {
+                var card = GetComponentInParent<DeployAgentSlot>();
+                On(gameObject, EventTriggerType.PointerEnter, _ => card.OnEnterPortrait());
+                On(gameObject, EventTriggerType.PointerExit, _ => card.OnExitPortrait());
+                On(gameObject, EventTriggerType.PointerClick, _ => card.OnClickPortrait());
+            }
+        }
+
+        /// <summary>An event of the object's trigger calls the handler, as a scene's event trigger does.</summary>
+        static void On(GameObject go, EventTriggerType type, Action<BaseEventData> handler)
+        {
+            var trigger = go.GetComponent<EventTrigger>() ?? go.AddComponent<EventTrigger>();
+            var entry = new EventTrigger.Entry { eventID = type };
+            entry.callback.AddListener(d => handler(d));
+            trigger.triggers.Add(entry);
         }
 
         /// <summary>An agent card's name, grade and portrait, as the card prefabs hold them.</summary>

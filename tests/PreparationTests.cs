@@ -38,6 +38,20 @@ public class PreparationTests : GameTest
         return Runtime.AllObjects().Where(o => o.name == p[0] && o.activeInHierarchy).ElementAt(n - 1);
     }
 
+    /// <summary>
+    /// The preparation phase from the player's input, for the tests of the day's other jobs: each
+    /// spare agent is dragged onto the open departments in turn (a full one refuses), then the
+    /// start button begins the day.
+    /// </summary>
+    public static void BeginDay()
+    {
+        Command("frames 1");
+        var open = DeployUI.instance.sefiraList.sefiraPanels.Select(p => p.script.Sefira).Where(s => s != null && s.openLevel > 0).ToArray();
+        for (int i = DeployUI.instance.agentList.agentList.Count - 1, next = 0; i >= 0; i--)
+            Drag("DeployAgentSlot(Clone)#" + (i + 1), "SefiraPanel_" + open[next++ % open.Length].sefiraEnum);
+        Command("click StartButton");
+    }
+
     static Sefira Malkut => SefiraManager.instance.GetSefira(SefiraEnum.MALKUT);
 
     [Fact]
@@ -97,6 +111,11 @@ public class PreparationTests : GameTest
         Command("click HireConfirmButton");
         Assert.Equal(agents, AgentManager.instance.GetAgentList().Count);
 
+        // Another look is drawn; the hired agent wears the one last drawn.
+        Command("click AppearanceButton");
+        var look = Customizing.CustomizingWindow.CurrentWindow.CurrentAppearance;
+        Assert.NotNull(look.FrontHair);
+        Assert.NotNull(look.Eye_Def);
         MoneyModel.instance.money = cost;
         Command("click HireConfirmButton");
         Assert.Equal(0, MoneyModel.instance.money);
@@ -104,6 +123,8 @@ public class PreparationTests : GameTest
         Assert.Equal(agents + 1, AgentManager.instance.GetAgentList().Count);
         Assert.Equal(3, hired.fortitudeLevel);
         Assert.Contains(hired, DeployUI.instance.agentList.agentList);
+        Assert.Same(look.FrontHair, hired.spriteData.FrontHair);
+        Assert.Same(look.Eye_Def, hired.spriteData.Eye);
     }
 
     [Fact]

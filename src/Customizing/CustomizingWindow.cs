@@ -2,7 +2,8 @@
  * The customizing window of the agent window: hiring a new agent (GENERATE) or raising the stats
  * of one already hired (REVISE). The stat panel (StatUI) lets the player add levels; each added
  * level costs LOB (StatUI's cost tables). Confirm pays the cost from MoneyModel and writes the
- * result into the agent: a hired agent joins the spare agents of the deployment window.
+ * result into the agent: a hired agent joins the spare agents of the deployment window, with the
+ * look (Appearance) drawn for it.
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -29,6 +30,7 @@ namespace Customizing
         private CustomizingType _currentType = CustomizingType.GENERATE;
         private AgentData _currentData;
         private AgentModel _currentAgent;
+        private Appearance _appearance;
 
         public bool IsEnabled
         {
@@ -43,6 +45,14 @@ namespace Customizing
         public AgentData CurrentData
         {
             get { return _currentData; }
+        }
+
+        /// <summary>
+        /// The look of the agent being hired.
+        /// </summary>
+        public Appearance CurrentAppearance
+        {
+            get { return _appearance; }
         }
 
         /// <summary>
@@ -82,8 +92,35 @@ namespace Customizing
             }
             statUI.Init(_currentData, type == CustomizingType.GENERATE);
             NameInput.text = _currentData.name;
+            if (type == CustomizingType.GENERATE)
+            {
+                OnClickAppearance();
+            }
             _isEnabled = true;
             gameObject.SetActive(true);
+        }
+
+        /// <summary>
+        /// Draws another look for the agent being hired.
+        /// </summary>
+        public void OnClickAppearance()
+        {
+            WorkerSprite.WorkerSprite look = new WorkerSprite.WorkerSprite();
+            WorkerSprite.WorkerSpriteManager.instance.SetRandomSprite(look);
+            _appearance = new Appearance();
+            _appearance.spriteSet = look;
+            _appearance.FrontHair = look.FrontHair;
+            _appearance.RearHair = look.RearHair;
+            _appearance.Eyebrow_Def = look.EyeBrow;
+            _appearance.Eyebrow_Battle = look.BattleEyeBrow;
+            _appearance.Eyebrow_Panic = look.PanicEyeBrow;
+            _appearance.Eye_Def = look.Eye;
+            _appearance.Eye_Panic = look.EyePanic;
+            _appearance.Eye_Dead = look.EyeDead;
+            _appearance.Mouth_Def = look.Mouth;
+            _appearance.Mouth_Battle = look.BattleMouth;
+            _appearance.Mouth_Panic = look.PanicMouth;
+            _appearance.SetResrouceData();
         }
 
         public void Close()
@@ -118,6 +155,10 @@ namespace Customizing
                 }
             }
             _currentData.Apply(agent);
+            if (_currentType == CustomizingType.GENERATE)
+            {
+                agent.spriteData = _appearance.spriteSet;
+            }
             Notice.instance.Send(NoticeName.InitAgent, agent);
             Close();
             return true;

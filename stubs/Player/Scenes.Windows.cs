@@ -83,7 +83,7 @@ namespace Player
             research.gameObject.SetActive(false);
         }
 
-        /// <summary>The customizing window's four stat rows (grade, cost, points, minus and plus buttons).</summary>
+        /// <summary>The customizing window's four stat rows (grade, cost, points, minus and plus buttons), its look and confirm buttons.</summary>
         static void CustomizingParts(Customizing.CustomizingWindow window)
         {
             var stat = window.statUI;
@@ -98,6 +98,7 @@ namespace Player
                 row.Minus = row.Minus ?? Part<Button>(stat.transform, rows[i] + "Minus");
                 row.Plus = row.Plus ?? Part<Button>(stat.transform, rows[i] + "Plus");
             }
+            Part<Button>(window.transform, "AppearanceButton").onClick.AddListener(window.OnClickAppearance);
             Part<Button>(window.transform, "HireConfirmButton").onClick.AddListener(() => window.OnClickConfirm());
         }
 

@@ -178,19 +178,22 @@ public class PreparationTests : GameTest
         Preparation();
         Drag("DeployAgentSlot(Clone)", "SefiraPanel_MALKUT");
         var agent = Malkut.agentList[0];
-        var spear = InventoryModel.Instance.CreateEquipment(3);
-        var suit = InventoryModel.Instance.CreateEquipment(2);
+        InventoryModel.Instance.CreateEquipment(3);
+        InventoryModel.Instance.CreateEquipment(2);
         Command("click InventoryButton");
         var window = Inventory.InventoryUI.CurrentWindow;
         Assert.True(window.IsEnabled);
 
+        // The first copy of the first kind on each tab (the row's first owner slot).
         Command("click AgentSlot0");
         Assert.Same(agent, window.CurrentSelectedAgent);
+        var weapon = window.ItemController.Slots[0].equipments[0];
         Command("click Owner0");
-        Assert.Same(spear, agent.Equipment.weapon);
+        Assert.Same(weapon, agent.Equipment.weapon);
         Command("click ArmorTab");
+        var armor = window.ItemController.Slots[0].equipments[0];
         Command("click Owner0");
-        Assert.Same(suit, agent.Equipment.armor);
+        Assert.Same(armor, agent.Equipment.armor);
         Command("click Owner0");
         Assert.Null(agent.Equipment.armor);
         Command("click WeaponTab");

@@ -1,6 +1,5 @@
 // The player's scene table, part 11: the management day's windows (deployment, hiring, research, inventory).
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;

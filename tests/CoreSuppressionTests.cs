@@ -12,6 +12,7 @@ public class CoreSuppressionTests : GameTest
         GlobalGameManager.instance.ReleaseGame();   // a new game: no creature or agent left from another
         PlayerModel.instance.SetDay(0);
         Runtime.DoLoadScene("Main");
+        BeginDay();
     }
 
     static void RaiseOverloadTo(int level)

@@ -18,6 +18,7 @@ public class CreatureTests : GameTest
         Random.InitState(3);   // the day draws the same numbers whatever ran before
         Runtime.DoLoadScene("Main");
         Runtime.RunSeconds(0.5f);
+        BeginDay();
         return CreatureManager.instance.FindCreature(100002);
     }
 

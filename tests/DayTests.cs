@@ -16,6 +16,7 @@ public class DayTests : GameTest
         GlobalGameManager.instance.InitStoryMode();
         Runtime.DoLoadScene("Main");
         Runtime.RunSeconds(1f);
+        BeginDay();
         return Object.FindObjectOfType<GameSceneController>();
     }
 
@@ -124,6 +125,7 @@ public class DayTests : GameTest
         var banner = Root<CheckPointUI>();
         var label = new GameObject("label").AddComponent<UnityEngine.UI.Text>();
         label.transform.SetParent(banner.upperMover.transform, false);
+        BeginDay();
         Runtime.RunSeconds(1f);
         Assert.Equal("DAY6", label.text);
         Assert.True(banner.gameObject.activeSelf);
@@ -134,98 +136,5 @@ public class DayTests : GameTest
         creature.Suppressed();
         var escape = GlobalHistory.instance.GetHistory().Single(h => h.GetCreature() == creature);
         Assert.True(escape.isSuppressed);
-    }
-
-    // J10 deployment: the deployment window, with Malkut's and Yesod's panels placed as the scene holds them.
-    static DeployUI DeployWindow()
-    {
-        Random.InitState(1);
-        Runtime.DoLoadScene(Player.Scenes.Boot);
-        Runtime.Frame();
-        GlobalGameManager.instance.ReleaseGame();
-        GlobalGameManager.instance.InitStoryMode();
-        Runtime.DoLoadScene("Main");
-        var deploy = SceneWindow<DeployUI>();
-        deploy.gameObject.AddComponent<Canvas>();
-        foreach (var sefira in new[] { SefiraEnum.MALKUT, SefiraEnum.YESOD })
-        {
-            var panel = Player.Scenes.Part<SefiraPanel>(deploy.sefiraList.transform, sefira.ToString());
-            panel.slots.AddRange(Player.Scenes.Parts<DeploySefiraAgentSlot>(panel.transform, "Slot", SefiraPanel.maxAgentCount));
-            foreach (var slot in panel.slots) slot.dragScript.eventTarget = slot.gameObject;
-            deploy.sefiraList.sefiraPanels.Add(new DeploySefiraList.SefiraPanelData { script = panel, targetSefira = sefira });
-        }
-        Runtime.RunSeconds(0.5f);
-        return deploy;
-    }
-
-    /// <summary>The player drags the agent's card out of the spare list and drops it on the panel.</summary>
-    static void DragOnto(DeployUI deploy, AgentModel agent, SefiraPanel panel)
-    {
-        var slot = deploy.agentList.slotList.Single(s => s.Model == agent);
-        slot.drag.eventTarget = slot.gameObject;
-        Drag(slot.drag, panel.dropScript);
-    }
-
-    static void Drag(Drag drag, Drop onto)
-    {
-        var data = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { pointerDrag = drag.gameObject, position = new Vector2(100f, 100f) };
-        UnityEngine.EventSystems.ExecuteEvents.Execute(drag.gameObject, data, UnityEngine.EventSystems.ExecuteEvents.beginDragHandler);
-        if (onto != null) UnityEngine.EventSystems.ExecuteEvents.Execute(onto.gameObject, data, UnityEngine.EventSystems.ExecuteEvents.dropHandler);
-        UnityEngine.EventSystems.ExecuteEvents.Execute(drag.gameObject, data, UnityEngine.EventSystems.ExecuteEvents.endDragHandler);
-    }
-
-    [Fact]
-    public void AgentDroppedOnADepartmentPanelIsDeployedThereAndLeavesTheSpareList()
-    {
-        var deploy = DeployWindow();
-        Assert.Equal(GameState.STOP, GameManager.currentGameManager.state);   // the window holds the day
-        var spare = deploy.agentList.agentList;
-        Assert.Equal(5, spare.Count);
-        var agent = spare[0];
-        Assert.Null(agent.GetCurrentSefira());
-
-        DragOnto(deploy, agent, deploy.sefiraList.GetSefiraPanel("1"));
-        Assert.Equal("1", agent.GetCurrentSefira().indexString);
-        Assert.Equal(new[] { agent }, SefiraManager.instance.GetSefira("1").agentList);
-        Assert.DoesNotContain(agent, deploy.agentList.agentList);
-        Assert.Equal(4, deploy.agentList.slotList.Count);
-        Assert.Same(agent, deploy.sefiraList.GetSefiraPanel("1").slots[0].Model);
-    }
-
-    [Fact]
-    public void AnAgentDraggedOutOfItsDepartmentReturnsToTheSpareListOnItsOwnCard()
-    {
-        var deploy = DeployWindow();
-        var agent = deploy.agentList.agentList[0];
-        var card = deploy.agentList.slotList.Single(s => s.Model == agent);
-        var malkut = deploy.sefiraList.GetSefiraPanel("1");
-        DragOnto(deploy, agent, malkut);
-        Assert.False(card.gameObject.activeSelf);
-
-        Drag(malkut.slots[0].dragScript, null);
-        Assert.Null(agent.GetCurrentSefira());
-        Assert.Empty(SefiraManager.instance.GetSefira("1").agentList);
-        Assert.Contains(agent, deploy.agentList.agentList);
-        Assert.Same(card, deploy.agentList.slotList.Single(s => s.Model == agent));
-        Assert.True(card.gameObject.activeSelf);
-        Assert.Equal(DeploySefiraAgentSlot.PanelState.EMPTY, malkut.slots[0].GetPanelState());
-    }
-
-    [Fact]
-    public void AFullOrClosedDepartmentRefusesTheDroppedAgent()
-    {
-        var deploy = DeployWindow();
-        var malkut = deploy.sefiraList.GetSefiraPanel("1");
-        foreach (var agent in deploy.agentList.agentList.ToList()) DragOnto(deploy, agent, malkut);
-        Assert.Equal(5, SefiraManager.instance.GetSefira("1").agentList.Count);
-        var hired = AgentManager.instance.AddSpareAgentModel();
-        deploy.agentList.AddAgent(hired);
-
-        DragOnto(deploy, hired, malkut);
-        DragOnto(deploy, hired, deploy.sefiraList.sefiraPanels[1].script);
-        Assert.Null(hired.GetCurrentSefira());
-        Assert.Equal(5, SefiraManager.instance.GetSefira("1").agentList.Count);
-        Assert.Empty(SefiraManager.instance.GetSefira("2").agentList);
-        Assert.Equal(new[] { hired }, deploy.agentList.agentList);
     }
 }

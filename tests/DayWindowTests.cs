@@ -21,6 +21,7 @@ public class DayWindowTests : GameTest
         GlobalGameManager.instance.InitStoryMode();
         UnityEngine.Random.InitState(2);
         Play("scene Main", "seconds 1");
+        BeginDay();
     }
 
     static string TextOf(string name) => GameObject.Find(name).GetComponent<Text>().text;
@@ -134,7 +135,9 @@ public class DayWindowTests : GameTest
         Runtime.DoLoadScene(Player.Scenes.Boot);
         Play("frames 5", "scene StoryV2", "seconds 1", "click OptionButton");
         Assert.True(ManualUI.Instance.IsActivated);
-        Play("scene Main", "seconds 1", "key Escape", "click ManualButton");
+        Play("scene Main", "seconds 1");
+        BeginDay();
+        Play("key Escape", "click ManualButton");
         Assert.True(ManualUI.Instance.IsActivated);
         Assert.Equal("Main", ManualUI.Instance.gameObject.scene.name);
     }

@@ -18,6 +18,7 @@ public class EffectTests : GameTest
         Random.InitState(3);
         Runtime.DoLoadScene("Main");
         Runtime.RunSeconds(0.5f);
+        BeginDay();
         return CreatureManager.instance.FindCreature(100002);
     }
 

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -31,6 +32,20 @@ public abstract class GameTest : IDisposable
 
     /// <summary>The scene's window of type T, else one made as the scene holds a window.</summary>
     protected static T SceneWindow<T>() where T : Component => UnityEngine.Object.FindObjectOfType<T>() ?? (T)Player.Scenes.CreateRoot(typeof(RectTransform), typeof(T));
+
+    /// <summary>
+    /// The preparation phase from the player's input, for the tests of the day's other jobs: each
+    /// spare agent is dragged onto the open departments in turn (a full one refuses), then the
+    /// start button begins the day.
+    /// </summary>
+    public static void BeginDay()
+    {
+        Player.Program.Command("frames 1");
+        var open = DeployUI.instance.sefiraList.sefiraPanels.Select(p => p.script.Sefira).Where(s => s != null && s.openLevel > 0).ToArray();
+        for (int i = DeployUI.instance.agentList.agentList.Count - 1, next = 0; i >= 0; i--)
+            Player.Program.Command("drag DeployAgentSlot(Clone)#" + (i + 1) + " -> SefiraPanel_" + open[next++ % open.Length].sefiraEnum);
+        Player.Program.Command("click StartButton");
+    }
 
     protected static string ActiveScene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 }

@@ -32,6 +32,7 @@ public class GearScriptTests : GameTest, System.IDisposable
         GlobalGameManager.instance.InitStoryMode();
         Input("scene Main");
         Input("seconds 1");
+        BeginDay();
         MoneyModel.instance.money = money;
         return CreatureManager.instance.GetCreatureList().First();
     }
@@ -100,6 +101,7 @@ public class GearScriptTests : GameTest, System.IDisposable
         PlayerModel.instance.SetDay(1);
         Input("scene Main");
         Input("seconds 1");
+        BeginDay();
         var crane = CreatureManager.instance.GetCreatureList().Single(c => c != CreatureManager.instance.GetCreatureList()[0]);
         window = OpenRecord(crane);
         Assert.False(window.equipRoot.ArmorSlot.BlockControl.activeSelf);

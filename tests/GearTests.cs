@@ -14,6 +14,7 @@ public class GearTests : GameTest
         PlayerModel.instance.SetDay(0);
         Runtime.DoLoadScene("Main");
         Runtime.RunSeconds(0.5f);
+        BeginDay();
     }
 
     static EquipmentTypeInfo Gear(int id, EquipmentTypeInfo.EquipmentType type, string script)

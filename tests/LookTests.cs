@@ -15,6 +15,7 @@ public class LookTests : GameTest
         PlayerModel.instance.SetDay(0);
         Runtime.DoLoadScene("Main");
         Runtime.RunSeconds(0.5f);
+        BeginDay();
     }
 
     [Fact]

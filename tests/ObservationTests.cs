@@ -17,6 +17,7 @@ public class ObservationTests : GameTest
         GlobalGameManager.instance.InitStoryMode();
         Runtime.DoLoadScene("Main");
         Runtime.RunSeconds(1f);
+        BeginDay();
         var creature = CreatureManager.instance.GetCreatureList().Single();
         var agent = AgentManager.instance.GetAgentList()[0];
         agent.SetInvincible(true);

@@ -20,6 +20,7 @@ public class OrdealTests : GameTest, System.IDisposable
         PlayerModel.instance.SetDay(day);
         Runtime.DoLoadScene("Main");
         Runtime.RunSeconds(0.5f);
+        BeginDay();
     }
 
     /// <summary>The levels (the ends of their names) of the ordeals that start on that day, every ordeal's time set to one second.</summary>

@@ -17,40 +17,7 @@ public class PreparationTests : GameTest
         Command("seconds 1");
     }
 
-    /// <summary>
-    /// A drag from the object named from onto the one named onto (NAME#n: the n-th of that name, from 1).
-    /// To be replaced by Command("drag FROM -> TO") once the player reads drag lines.
-    /// </summary>
-    static void Drag(string from, string onto)
-    {
-        GameObject source = Named(from), target = Named(onto);
-        var data = new PointerEventData(EventSystem.current) { pointerDrag = source, position = new Vector2(100f, 100f) };
-        ExecuteEvents.Execute(source, data, ExecuteEvents.beginDragHandler);
-        ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.dropHandler);
-        ExecuteEvents.Execute(source, data, ExecuteEvents.endDragHandler);
-        Command("frames 1");
-    }
-
-    static GameObject Named(string name)
-    {
-        string[] p = name.Split('#');
-        int n = p.Length > 1 ? int.Parse(p[1]) : 1;
-        return Runtime.AllObjects().Where(o => o.name == p[0] && o.activeInHierarchy).ElementAt(n - 1);
-    }
-
-    /// <summary>
-    /// The preparation phase from the player's input, for the tests of the day's other jobs: each
-    /// spare agent is dragged onto the open departments in turn (a full one refuses), then the
-    /// start button begins the day.
-    /// </summary>
-    public static void BeginDay()
-    {
-        Command("frames 1");
-        var open = DeployUI.instance.sefiraList.sefiraPanels.Select(p => p.script.Sefira).Where(s => s != null && s.openLevel > 0).ToArray();
-        for (int i = DeployUI.instance.agentList.agentList.Count - 1, next = 0; i >= 0; i--)
-            Drag("DeployAgentSlot(Clone)#" + (i + 1), "SefiraPanel_" + open[next++ % open.Length].sefiraEnum);
-        Command("click StartButton");
-    }
+    static void Drag(string from, string onto) => Command("drag " + from + " -> " + onto);
 
     static Sefira Malkut => SefiraManager.instance.GetSefira(SefiraEnum.MALKUT);
 

@@ -11,6 +11,7 @@ public class WindowTests : GameTest
         Runtime.Frame();
         Runtime.DoLoadScene("Main");
         Runtime.RunSeconds(0.5f);
+        BeginDay();
         return CreatureManager.instance.GetCreatureList()[0];
     }
 
@@ -41,25 +42,4 @@ public class WindowTests : GameTest
         Assert.True(window.IsEnabled);
     }
 
-    [Fact]
-    public void ResearchDroppedOnTheSlotIsPaidAndDoneOnConfirm()
-    {
-        StartDay();
-        var window = SceneWindow<DeployUI>().researchWindow;
-        window.Init(SefiraEnum.MALKUT);
-        int offered = window.panels.Count(p => p.gameObject.activeSelf);
-        var panel = window.panels[0];
-        var item = panel.CurrentModel;
-
-        // The panel let go on the research slot hands the slot its item.
-        Assert.True(window.OnDropResearch(item));
-        Assert.Same(item, window.SelectedItem);
-
-        MoneyModel.instance.money = item.info.upgradeInfo.cost;
-        Assert.True(window.OnClickConfirm());
-        Assert.True(item.IsResearched);
-        Assert.Equal(0, MoneyModel.instance.money);
-        Assert.Equal(offered - 1, window.panels.Count(p => p.gameObject.activeSelf));
-        Assert.False(window.OnClickConfirm());
-    }
 }

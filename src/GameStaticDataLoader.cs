@@ -467,7 +467,25 @@ public static class GameStaticDataLoader
         List<CreatureTypeInfo> list = new List<CreatureTypeInfo>();
         foreach (XmlNode node in LoadRoot("CreatureList", "creature_list").SelectNodes("creature"))
         {
-            CreatureTypeInfo info = new CreatureTypeInfo();
+            CreatureTypeInfo info = ParseCreature(node, new CreatureTypeInfo());
+            // <child>: the creatures this one makes, written as a creature is.
+            XmlNode childNode = node.SelectSingleNode("child");
+            if (childNode != null)
+            {
+                ChildCreatureTypeInfo child = (ChildCreatureTypeInfo)ParseCreature(childNode, new ChildCreatureTypeInfo());
+                child._riskLevel = child.riskLevelText;
+                child.data = new ChildCreatureData { name = child.name, codeId = child.codeId };
+                info.childTypeInfo = child;
+            }
+            list.Add(info);
+        }
+        CreatureTypeList.instance.Init(list.ToArray());
+        return list.Count;
+    }
+
+    private static CreatureTypeInfo ParseCreature(XmlNode node, CreatureTypeInfo info)
+    {
+        {
             info.id = AttrLong(node, "id");
             info.script = Attr(node, "script", string.Empty);
             info.codeId = Child(node, "codeId", string.Empty);
@@ -605,10 +623,8 @@ public static class GameStaticDataLoader
             {
                 info.maxObserveModule.angela.texts.Add(text.InnerText.Trim());
             }
-            list.Add(info);
         }
-        CreatureTypeList.instance.Init(list.ToArray());
-        return list.Count;
+        return info;
     }
 
     private static AgentNameTypeInfo ParseAgentName(XmlNode node)

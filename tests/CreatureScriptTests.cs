@@ -1,0 +1,62 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+
+/// <summary>J15 the creature scripts of the data, each in a day of the player's Main scene.</summary>
+public class CreatureScriptTests : GameTest
+{
+    readonly ITestOutputHelper output;
+    public CreatureScriptTests(ITestOutputHelper output) { this.output = output; }
+
+    /// <summary>The first day with the creature of the data id placed before the scene loads.</summary>
+    static CreatureModel StartDayWith(long id, int seed = 3)
+    {
+        UnityEngine.Random.InitState(seed);
+        if (GlobalGameManager.instance == null) { Runtime.DoLoadScene(Player.Scenes.Boot); Runtime.Frame(); }
+        GlobalGameManager.instance.ReleaseGame();   // the game's models outlive a test
+        GlobalGameManager.instance.InitStoryMode();
+        // As a saved game holds it: the creature in the first room, the day's draw already made.
+        CreatureManager.instance.LoadData(new Dictionary<string, object>
+        {
+            ["lastGeneratedDay"] = 0,
+            ["creatures"] = new List<Dictionary<string, object>> { new Dictionary<string, object> { ["metadataId"] = id, ["room"] = CreatureManager.instance.GetFreeRoom(null).GetId() } },
+        });
+        Runtime.DoLoadScene("Main");
+        return CreatureManager.instance.FindCreature(id);
+    }
+
+    static long IdOf(string script) => CreatureTypeList.instance.GetList().First(i => i.script.EndsWith(script)).id;
+
+    static List<string> Faults(int from) =>
+        Debug.History.Skip(from).Where(l => l.StartsWith("Exception: ") || l.StartsWith("Error: ") && l.Contains("Exception")).ToList();
+
+    static string Short(string fault)
+    {
+        var lines = fault.Split('\n');
+        return lines[0].Replace("Exception: System.", "") + " " + string.Join(" < ", lines.Skip(1).Take(2).Select(l => l.Trim().Split(' ').Skip(1).FirstOrDefault()));
+    }
+
+    [Fact]
+    public void EveryCreatureScriptOfTheDataIsSetUpInADay()
+    {
+        Runtime.DoLoadScene(Player.Scenes.Boot);
+        Runtime.Frame();
+        var only = Environment.GetEnvironmentVariable("CREATURE_ONLY");
+        var failed = new List<string>();
+        foreach (var info in CreatureTypeList.instance.GetList().Where(i => i.id < 1000000 && (only == null || only.Split(',').Contains(i.script))).ToList())
+        {
+            int from = Debug.History.Count;
+            var creature = StartDayWith(info.id);
+            Runtime.RunFrames(10);
+            var faults = Faults(from);
+            bool deployed = AgentManager.instance.GetAgentList().Any() && AgentManager.instance.GetAgentList().All(a => a.GetCurrentSefira() != null);
+            if (faults.Count > 0 || !deployed || creature.Unit == null)
+                failed.Add(info.script + (deployed ? "" : " (no agents)") + ": " + string.Join(" | ", faults.Take(2).Select(Short)));
+        }
+        foreach (var f in failed) output.WriteLine(f);
+        Assert.True(failed.Count == 0, failed.Count + " failed:\n" + string.Join("\n", failed));
+    }
+}

@@ -51,9 +51,11 @@ public class CreatureScriptTests : GameTest
             int from = Debug.History.Count;
             var creature = StartDayWith(info.id);
             Runtime.RunFrames(10);
-            var faults = Faults(from);
             bool deployed = AgentManager.instance.GetAgentList().Any() && AgentManager.instance.GetAgentList().All(a => a.GetCurrentSefira() != null);
-            if (faults.Count > 0 || !deployed || creature.Unit == null)
+            bool viewed = creature.Unit != null;
+            Runtime.DoLoadScene("Empty");   // the day is released
+            var faults = Faults(from);
+            if (faults.Count > 0 || !deployed || !viewed)
                 failed.Add(info.script + (deployed ? "" : " (no agents)") + ": " + string.Join(" | ", faults.Take(2).Select(Short)));
         }
         foreach (var f in failed) output.WriteLine(f);

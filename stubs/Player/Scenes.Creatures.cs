@@ -1,6 +1,8 @@
 // The player's scene table, part 12: creature data's prefabs (animators, rooms, ordeal creatures).
 using System;
 using System.Linq;
+using System.Reflection;
+using Spine.Unity;
 using UnityEngine;
 
 namespace Player
@@ -17,6 +19,7 @@ namespace Player
             {
                 Prefabs[Animators + anim.FullName.Substring(0, anim.FullName.Length - 4)] = anim.FullName;
                 Prefabs[Animators + anim.Name.Substring(0, anim.Name.Length - 4)] = anim.FullName;
+                RootParts[anim] = AnimParts;
             }
             Prefabs[Animators + "Bald"] = "AprilBaldAnim";
             Prefabs[Animators + "HappyTeddy"] = "TeddyAnim";
@@ -26,6 +29,79 @@ namespace Player
             // The tools an agent wears.
             foreach (var kit in new[] { "BigTreeSap", "DesireHeart", "ResearcherNote" })
                 Prefabs[Animators + kit] = "KitEquipCreatureAnim";
+
+            // A containment room: its filters each play on an animator over a sprite.
+            Prefabs["Prefabs/" + CreatureLayer.roomPrefabSrc] = "IsolateRoom";
+            RootParts[typeof(IsolateRoom)] = c =>
+            {
+                var room = (IsolateRoom)c;
+                foreach (var filter in new[] { room.StateFilter, room.SkillFilter, room.EscapeFilter })
+                {
+                    filter.gameObject.AddComponent<Animator>();
+                    filter.gameObject.AddComponent<SpriteRenderer>();
+                }
+            };
+            // The play speed control that the piano and the clock pause their sounds with.
+            AddRoots("Main", "PlaySpeedSettingUI");
+
+            // The parts a creature view's prefab gives its script beyond its own fields.
+            RootParts[typeof(FengYunAnim)] = c =>
+            {
+                AnimParts(c);
+                var anim = (FengYunAnim)c;
+                anim.monkAnim.gameObject.AddComponent<FengYunMonkAnimEventHandler>();
+                anim.ghoulAnim.gameObject.AddComponent<FengYunGhoulAnimEventHandler>();
+            };
+            RootParts[typeof(ScytheClockAnim)] = c =>
+            {
+                AnimParts(c);
+                var anim = (ScytheClockAnim)c;
+                anim.needles.AddRange(Parts<Transform>(anim.transform, "Needle", 2));
+            };
+
+            // The player's prefabs are built when first loaded; the creature views' parts are put
+            // on them as they are built.
+            AddParts("Main", () =>
+            {
+                if (Runtime.PrefabBuilder == BuildPrefab) Runtime.PrefabBuilder = BuildPrefabWithParts;
+            });
+        }
+
+        static GameObject BuildPrefabWithParts(string path)
+        {
+            var go = BuildPrefab(path);
+            if (go != null)
+                foreach (var c in go.GetComponents<Component>().ToArray())
+                    if (RootParts.TryGetValue(c.GetType(), out var parts)) parts(c);
+            return go;
+        }
+
+        /// <summary>
+        /// A creature view as its prefab holds it: the animated skeleton on its object and on each
+        /// form (an object or animator of its own), and an object for each point it names.
+        /// </summary>
+        static void AnimParts(Component anim)
+        {
+            Skeleton(anim.gameObject);
+            for (var t = anim.GetType(); t != null && t.Assembly == Game; t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Where(Runtime.IsSerialized))
+                {
+                    var value = f.GetValue(anim);
+                    if (f.FieldType == typeof(Transform) && value == null)
+                        f.SetValue(anim, Part<Transform>(anim.transform, f.Name));
+                    else if (f.FieldType == typeof(Collider2D) && value == null)
+                        f.SetValue(anim, Part<BoxCollider2D>(anim.transform, f.Name));
+                    else if (value is GameObject form && form.transform.parent == anim.transform && form.GetComponents<Component>().Length == 1)
+                        Skeleton(form);
+                    else if (value is Animator animator && animator.transform.parent == anim.transform)
+                        Skeleton(animator.gameObject);
+                }
+        }
+
+        static void Skeleton(GameObject go)
+        {
+            if (go.GetComponent<Animator>() == null) go.AddComponent<Animator>();
+            if (go.GetComponent<SkeletonRenderer>() == null) go.AddComponent<SkeletonAnimator>();
         }
     }
 }

@@ -39,6 +39,8 @@ namespace Player
                 {
                     filter.gameObject.AddComponent<Animator>();
                     filter.gameObject.AddComponent<SpriteRenderer>();
+                    // The count a filter shows over its sprite.
+                    Part<UnityEngine.UI.Text>(Part<Canvas>(filter.transform, "Canvas").transform, "Count");
                 }
             };
             // The play speed control that the piano and the clock pause their sounds with.
@@ -56,7 +58,18 @@ namespace Player
             {
                 AnimParts(c);
                 var anim = (ScytheClockAnim)c;
-                anim.needles.AddRange(Parts<Transform>(anim.transform, "Needle", 2));
+                anim.needles.AddRange(Parts<Transform>(anim.transform, "Needle", 5));
+            };
+
+            // The moon's sphere and halo.
+            RootParts[typeof(BigBadWolfAnim)] = c =>
+            {
+                AnimParts(c);
+                var anim = (BigBadWolfAnim)c;
+                Part<SpriteRenderer>(anim._moonObject.transform, "Sphere");
+                Part<SpriteRenderer>(anim._moonObject.transform, "Halo");
+                // The eaten workers it shows in its belly.
+                anim.WorkerEatenSpriteRenderer = Parts<SpriteRenderer>(anim.transform, "WorkerEaten", 2);
             };
 
             // The player's prefabs are built when first loaded; the creature views' parts are put
@@ -89,6 +102,10 @@ namespace Player
                     var value = f.GetValue(anim);
                     if (f.FieldType == typeof(Transform) && value == null)
                         f.SetValue(anim, Part<Transform>(anim.transform, f.Name));
+                    else if (f.FieldType == typeof(Sprite) && value == null)
+                        f.SetValue(anim, Blank(f.Name));
+                    else if (value is CreatureCameraUtil.CreatureCameraUtil_Inspector inspector)
+                        (inspector.GetComponent<SpriteRenderer>() ?? inspector.gameObject.AddComponent<SpriteRenderer>()).sprite = Blank(f.Name);
                     else if (f.FieldType == typeof(Collider2D) && value == null)
                         f.SetValue(anim, Part<BoxCollider2D>(anim.transform, f.Name));
                     else if (value is GameObject form && form.transform.parent == anim.transform && form.GetComponents<Component>().Length == 1)
@@ -96,6 +113,14 @@ namespace Player
                     else if (value is Animator animator && animator.transform.parent == anim.transform)
                         Skeleton(animator.gameObject);
                 }
+        }
+
+        /// <summary>A blank sprite of one pixel, for art there is none of.</summary>
+        static Sprite Blank(string name)
+        {
+            var sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f));
+            sprite.name = name;
+            return sprite;
         }
 
         static void Skeleton(GameObject go)

@@ -72,6 +72,16 @@ namespace Player
                 anim.WorkerEatenSpriteRenderer = Parts<SpriteRenderer>(anim.transform, "WorkerEaten", 2);
             };
 
+            // The sparks, shocks and blood it sheds.
+            RootParts[typeof(LookAtMeAnim)] = c =>
+            {
+                AnimParts(c);
+                var anim = (LookAtMeAnim)c;
+                anim.sparks = Parts<ParticleSystem>(anim.transform, "Spark", 2).Select(p => p.gameObject).ToArray();
+                anim.elecs = Parts<ParticleSystem>(anim.transform, "Elec", 2).Select(p => p.gameObject).ToArray();
+                anim.bloods = Parts<ParticleSystem>(anim.transform, "Blood", 2).Select(p => p.gameObject).ToArray();
+            };
+
             // The player's prefabs are built when first loaded; the creature views' parts are put
             // on them as they are built.
             AddParts("Main", () =>

@@ -14,7 +14,7 @@ public class CreatureTests : GameTest
         GlobalGameManager.instance.ReleaseGame();   // the game's models outlive a test
         GlobalGameManager.instance.InitStoryMode();
         CreatureTypeList.instance.GetData(100002).script = script;
-        CreatureManager.instance.AddCreature(100001, CreatureManager.instance.GetFreeRoom(null));
+        PlaceCreatures(100001, 100002);
         Random.InitState(3);   // the day draws the same numbers whatever ran before
         Runtime.DoLoadScene("Main");
         Runtime.RunSeconds(0.5f);
@@ -65,12 +65,12 @@ public class CreatureTests : GameTest
     public void AgentWhoseMindEmptiesPanics()
     {
         StartDayWith("Porccu");
-        var agent = AgentManager.instance.GetAgentList()[1];
+        // An agent whose highest stat is justice: its panic opens a containment room.
+        var agent = AgentManager.instance.GetAgentList().First(a => a.justiceStat > Mathf.Max(a.fortitudeStat, a.prudenceStat, a.temperanceStat));
         agent.TakeMentalDamage(agent.mental + 1);
         Assert.True(agent.IsPanic());
         Assert.IsType<PanicReady>(agent.CurrentPanicAction);   // PanicData 1, built by its build code
         Runtime.RunSeconds(3f);
-        Assert.Equal(19, agent.justiceStat);   // its highest stat: its panic opens a containment room
         Assert.IsType<PanicOpenIsolate>(agent.CurrentPanicAction);
     }
 

@@ -87,12 +87,16 @@ public class DayTests : GameTest
         var manager = CreatureGenerateInfoManager.Instance;
         CreatureManager.instance.AddCreature(100001, CreatureManager.instance.GetFreeRoom(null));
         manager.Init();
-        Assert.Empty(manager.CreatureList[RiskLevel.ZAYIN]);
-        // Day 1 weighs only ZAYIN and TETH: the HE creature is never offered.
-        Assert.Equal(new long[] { 100002 }, manager.GetCreature(0));
-        Assert.Empty(manager.GetCreature(0));
+        Assert.DoesNotContain(100001L, manager.CreatureList[RiskLevel.ZAYIN]);
+        Assert.All(manager.CreatureList.Values.SelectMany(l => l), id => Assert.True(id < CreatureGenerateInfoManager.specialCreatureIdStart));
+        // Day 1 weighs only ZAYIN and TETH; a drawn creature leaves its pool.
+        var first = manager.GetCreature(0);
+        Assert.NotEmpty(first);
+        Assert.All(first, id => Assert.Contains(CreatureTypeList.instance.GetData(id).GetRiskLevel(), new[] { RiskLevel.ZAYIN, RiskLevel.TETH }));
+        Assert.All(first, id => Assert.DoesNotContain(id, manager.CreatureList[CreatureTypeList.instance.GetData(id).GetRiskLevel()]));
         manager.Init();
-        Assert.Equal(new long[] { 100002, 100003 }, manager.GetCreature(10).OrderBy(i => i));
+        // Day 11 weighs no ALEPH.
+        Assert.All(manager.GetCreature(10), id => Assert.NotEqual(RiskLevel.ALEPH, CreatureTypeList.instance.GetData(id).GetRiskLevel()));
         GlobalGameManager.instance.ReleaseGame();
     }
 

@@ -29,5 +29,17 @@ public abstract class GameTest : IDisposable
     /// <summary>Makes a root object with one component, wired as a scene holds it.</summary>
     protected static T Root<T>() where T : Component => (T)Player.Scenes.CreateRoot(typeof(T));
 
+    /// <summary>
+    /// The day's creatures as a saved game holds them: the types given, one a room in order, and
+    /// the day's draw already made (set after InitStoryMode, before the day's scene loads).
+    /// </summary>
+    protected static void PlaceCreatures(params long[] ids)
+    {
+        var creatures = new System.Collections.Generic.List<System.Collections.Generic.Dictionary<string, object>>();
+        foreach (var id in ids)
+            creatures.Add(new System.Collections.Generic.Dictionary<string, object> { ["metadataId"] = id, ["room"] = "Malkut-isolate-" + (creatures.Count + 1) + "-0" });
+        CreatureManager.instance.LoadData(new System.Collections.Generic.Dictionary<string, object> { ["lastGeneratedDay"] = 0, ["creatures"] = creatures });
+    }
+
     protected static string ActiveScene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 }

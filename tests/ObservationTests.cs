@@ -15,6 +15,7 @@ public class ObservationTests : GameTest
         Runtime.Frame();
         GlobalGameManager.instance.ReleaseGame();   // the game's models outlive a test
         GlobalGameManager.instance.InitStoryMode();
+        PlaceCreatures(100001);
         Runtime.DoLoadScene("Main");
         Runtime.RunSeconds(1f);
         var creature = CreatureManager.instance.GetCreatureList().Single();

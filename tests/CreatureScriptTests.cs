@@ -15,7 +15,7 @@ public class CreatureScriptTests : GameTest
     static CreatureModel StartDayWith(long id, int seed = 3)
     {
         UnityEngine.Random.InitState(seed);
-        if (GlobalGameManager.instance == null) { Runtime.DoLoadScene(Player.Scenes.Boot); Runtime.Frame(); }
+        if (CreatureTypeList.instance.GetList().Count == 0 || GlobalGameManager.instance == null) { Runtime.DoLoadScene(Player.Scenes.Boot); Runtime.Frame(); }
         GlobalGameManager.instance.ReleaseGame();   // the game's models outlive a test
         GlobalGameManager.instance.InitStoryMode();
         // As a saved game holds it: the creature in the first room, the day's draw already made.
@@ -28,7 +28,12 @@ public class CreatureScriptTests : GameTest
         return CreatureManager.instance.FindCreature(id);
     }
 
-    static long IdOf(string script) => CreatureTypeList.instance.GetList().First(i => i.script.EndsWith(script)).id;
+    static CreatureModel StartDayWith(string script)
+    {
+        Runtime.DoLoadScene(Player.Scenes.Boot);
+        Runtime.Frame();
+        return StartDayWith(CreatureTypeList.instance.GetList().First(i => i.script.EndsWith(script)).id);
+    }
 
     static List<string> Faults(int from) =>
         Debug.History.Skip(from).Where(l => l.StartsWith("Exception: ") || l.StartsWith("Error: ") && l.Contains("Exception")).ToList();
@@ -61,5 +66,30 @@ public class CreatureScriptTests : GameTest
         }
         foreach (var f in failed) output.WriteLine(f);
         Assert.True(failed.Count == 0, failed.Count + " failed:\n" + string.Join("\n", failed));
+    }
+
+    [Fact]
+    public void CounterDroppedToZeroLetsTheCreatureOut()
+    {
+        var creature = StartDayWith("Porccu");
+        Runtime.RunSeconds(0.5f);
+        Assert.IsType<Porccu>(creature.script);
+        while (creature.qliphothCounter > 0) creature.SubQliphothCounter();
+        Runtime.RunSeconds(1f);
+        Assert.True(creature.IsEscaped() || creature.state == CreatureState.ESCAPE);
+    }
+
+    [Fact]
+    public void MakerPutsItsChildOfTheChildDataOnTheMap()
+    {
+        var creature = StartDayWith("QueenBee");
+        Runtime.RunSeconds(0.5f);
+        var agent = AgentManager.instance.GetAgentList()[0];
+        var child = creature.script.MakeChildCreature(agent);
+        Runtime.RunFrames(5);
+        Assert.IsType<QueenBeeWorker>(child.script);
+        Assert.Equal("QueenBeeWorker", child.metaInfo.script);
+        Assert.IsType<QueenBeeWorkerAnim>(child.Unit.animTarget);
+        Assert.True(child.IsEscaped());
     }
 }

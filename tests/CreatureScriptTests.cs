@@ -55,7 +55,7 @@ public class CreatureScriptTests : GameTest
         {
             int from = Debug.History.Count;
             var creature = StartDayWith(info.id);
-            Runtime.RunFrames(10);
+            Runtime.RunFrames(30);
             bool deployed = AgentManager.instance.GetAgentList().Any() && AgentManager.instance.GetAgentList().All(a => a.GetCurrentSefira() != null);
             bool viewed = creature.Unit != null;
             UnityEngine.Object.DestroyImmediate(GameManager.currentGameManager.gameObject);   // the day is released

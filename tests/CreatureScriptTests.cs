@@ -51,7 +51,7 @@ public class CreatureScriptTests : GameTest
         Runtime.Frame();
         var only = Environment.GetEnvironmentVariable("CREATURE_ONLY");
         var failed = new List<string>();
-        foreach (var info in CreatureTypeList.instance.GetList().Where(i => i.id < 1000000 && i.script != "SilentOrchestra" && (only == null || only.Split(',').Contains(i.script))).ToList())
+        foreach (var info in CreatureTypeList.instance.GetList().Where(i => i.id < 1000000 && (only == null || only.Split(',').Contains(i.script))).ToList())
         {
             int from = Debug.History.Count;
             var creature = StartDayWith(info.id);

@@ -10,6 +10,8 @@ namespace Player
     public static partial class Scenes
     {
         const string Animators = "Prefabs/Unit/CreatureAnimator/";
+        /// <summary>The orchestra's captions and ranges: one for each SilentOrchestra.Movement.</summary>
+        static readonly int Movements = Enum.GetValues(typeof(SilentOrchestra.Movement)).Length;
 
         static void RegisterCreatures()
         {
@@ -80,6 +82,28 @@ namespace Player
                 anim.sparks = Parts<ParticleSystem>(anim.transform, "Spark", 2).Select(p => p.gameObject).ToArray();
                 anim.elecs = Parts<ParticleSystem>(anim.transform, "Elec", 2).Select(p => p.gameObject).ToArray();
                 anim.bloods = Parts<ParticleSystem>(anim.transform, "Blood", 2).Select(p => p.gameObject).ToArray();
+            };
+
+            // The orchestra's caption screen and its range canvas, an image for each movement.
+            RootParts[typeof(SilentOrchestraAnim)] = c =>
+            {
+                AnimParts(c);
+                var anim = (SilentOrchestraAnim)c;
+                var ui = anim.ui;
+                ui.root = Part<RectTransform>(anim.transform, "UI").gameObject;
+                ui.RootCanvas = Part<Canvas>(ui.root.transform, "Canvas");
+                ui.CurtainAnim = Part<Animator>(ui.RootCanvas.transform, "Curtain");
+                ui.TypoAnim = Part<Animator>(ui.RootCanvas.transform, "Typo");
+                ui.TypoText = Part<UnityEngine.UI.Text>(ui.TypoAnim.transform, "Text");
+                ui.TypoImage = Part<UnityEngine.UI.Image>(ui.TypoAnim.transform, "Image");
+                ui.typoSprite = Enumerable.Range(0, Movements).Select(i => Blank("Typo" + i)).ToArray();
+                ui.textCanvasGroup = Part<CanvasGroup>(ui.TypoAnim.transform, "Group");
+                var effect = anim.effectCanvas;
+                effect.root = Part<Canvas>(anim.transform, "EffectCanvas");
+                effect.range = Part<UnityEngine.UI.Image>(effect.root.transform, "Range");
+                effect.RangeImage = Parts<UnityEngine.UI.Image>(effect.root.transform, "RangeImage", Movements);
+                effect.effects = Parts<UnityEngine.UI.Image>(effect.root.transform, "Effect", Movements)
+                    .Select(image => new SilentOrchestraAnim.Effect.EffectImage { image = image }).ToArray();
             };
 
             // The player's prefabs are built when first loaded; the creature views' parts are put

@@ -92,4 +92,30 @@ public class CreatureScriptTests : GameTest
         Assert.IsType<QueenBeeWorkerAnim>(child.Unit.animTarget);
         Assert.True(child.IsEscaped());
     }
+
+    [Fact]
+    public void ThreeBirdsLooseOpenTheGateOfTheBirdEvent()
+    {
+        Runtime.DoLoadScene(Player.Scenes.Boot);
+        Runtime.Frame();
+        GlobalGameManager.instance.ReleaseGame();
+        GlobalGameManager.instance.InitStoryMode();
+        var birds = new[] { "LongBird", "SmallBird", "BigBird" }.Select(s => CreatureTypeList.instance.GetList().First(i => i.script == s).id).ToArray();
+        var rooms = new[] { "Malkut-isolate-1-0", "Malkut-isolate-2-0", "Yesod-isolate-1-0" };
+        CreatureManager.instance.LoadData(new Dictionary<string, object>
+        {
+            ["lastGeneratedDay"] = 0,
+            ["creatures"] = birds.Select((id, i) => new Dictionary<string, object> { ["metadataId"] = id, ["room"] = rooms[i] }).ToList(),
+        });
+        Runtime.DoLoadScene("Main");
+        Runtime.RunSeconds(0.5f);
+        int from = Debug.History.Count;
+        foreach (var id in birds) CreatureManager.instance.FindCreature(id).SetQliphothCounter(0);
+        Runtime.RunSeconds(1f);
+        var gate = SpecialEventManager.instance.GetCreatureList().Single();
+        Assert.Equal(1000350, gate.metadataId);
+        Assert.IsType<BossGateWay>(gate.script);
+        Assert.IsType<BossGateWayAnim>(gate.Unit.animTarget);
+        Assert.Empty(Faults(from));
+    }
 }

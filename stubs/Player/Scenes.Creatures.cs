@@ -125,27 +125,49 @@ namespace Player
 
         /// <summary>
         /// A creature view as its prefab holds it: the animated skeleton on its object and on each
-        /// form (an object or animator of its own), and an object for each point it names.
+        /// form (an object or animator of its own), an object for each point it names, and the
+        /// parts of the panels and parts it holds.
         /// </summary>
         static void AnimParts(Component anim)
         {
             Skeleton(anim.gameObject);
-            for (var t = anim.GetType(); t != null && t.Assembly == Game; t = t.BaseType)
+            Fill(anim, anim.transform, 0);
+        }
+
+        static void Fill(object target, Transform at, int depth)
+        {
+            for (var t = target.GetType(); t != null && t.Assembly == Game; t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Where(Runtime.IsSerialized))
                 {
-                    var value = f.GetValue(anim);
-                    if (f.FieldType == typeof(Transform) && value == null)
-                        f.SetValue(anim, Part<Transform>(anim.transform, f.Name));
-                    else if (f.FieldType == typeof(Sprite) && value == null)
-                        f.SetValue(anim, Blank(f.Name));
+                    var value = f.GetValue(target);
+                    var type = f.FieldType;
+                    if (value == null || value is UnityEngine.Object o && o == null)
+                    {
+                        if (type == typeof(Transform) || type == typeof(GameObject))
+                        {
+                            var child = Part<Transform>(at, f.Name);
+                            f.SetValue(target, type == typeof(Transform) ? (object)child : child.gameObject);
+                        }
+                        else if (type == typeof(Sprite))
+                            f.SetValue(target, Blank(f.Name));
+                        else if (type == typeof(Collider2D))
+                            f.SetValue(target, Part<BoxCollider2D>(at, f.Name));
+                        else if (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && type != typeof(Component) && type != typeof(MonoBehaviour))
+                        {
+                            var child = Part<Transform>(at, f.Name).gameObject;
+                            f.SetValue(target, child.GetComponent(type) ?? child.AddComponent(type));
+                        }
+                    }
+                    else if (value is GameObject form && form.transform.parent == at && form.GetComponents<Component>().Length == 1 && depth == 0)
+                        Skeleton(form);
+                    else if (value is Animator animator && animator.transform.parent == at && depth == 0)
+                        Skeleton(animator.gameObject);
                     else if (value is CreatureCameraUtil.CreatureCameraUtil_Inspector inspector)
                         (inspector.GetComponent<SpriteRenderer>() ?? inspector.gameObject.AddComponent<SpriteRenderer>()).sprite = Blank(f.Name);
-                    else if (f.FieldType == typeof(Collider2D) && value == null)
-                        f.SetValue(anim, Part<BoxCollider2D>(anim.transform, f.Name));
-                    else if (value is GameObject form && form.transform.parent == anim.transform && form.GetComponents<Component>().Length == 1)
-                        Skeleton(form);
-                    else if (value is Animator animator && animator.transform.parent == anim.transform)
-                        Skeleton(animator.gameObject);
+                    else if (depth < 1 && value is MonoBehaviour part && part.GetType().Assembly == Game && part.transform.parent == at)
+                        Fill(part, part.transform, depth + 1);
+                    else if (depth < 1 && !(value is UnityEngine.Object) && type.IsClass && type.IsSerializable && type.Assembly == Game)
+                        Fill(value, at, depth + 1);
                 }
         }
 

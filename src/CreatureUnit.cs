@@ -29,14 +29,16 @@ public class CreatureUnit : MonoBehaviour
 
     /// <summary>
     /// animName: the animated object's prefab under animPrefabSrc and the animation script's
-    /// name less "Anim".
+    /// name less "Anim"; a name holding '/' is the whole prefab path (a child's own prefab).
     /// </summary>
     public void Init(CreatureModel model, string animName)
     {
         this.model = model;
         if (animTarget == null)
         {
-            GameObject anim = Prefab.LoadPrefab(animPrefabSrc + animName) ?? new GameObject(animName);
+            string src = animName.Contains("/") ? animName : animPrefabSrc + animName;
+            animName = animName.Substring(animName.LastIndexOf('/') + 1);
+            GameObject anim = Prefab.LoadPrefab(src) ?? new GameObject(animName);
             anim.transform.SetParent(transform, false);
             anim.transform.localPosition = Vector3.zero;
             animTarget = AddAnimScript(anim, animName);

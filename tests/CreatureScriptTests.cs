@@ -118,4 +118,23 @@ public class CreatureScriptTests : GameTest
         Assert.IsType<BossGateWayAnim>(gate.Unit.animTarget);
         Assert.Empty(Faults(from));
     }
+
+    /// <summary>Makers and the children they make: by their child data, or by a script and prefab of their own.</summary>
+    [Theory]
+    [InlineData("Censored", "", ""), InlineData("QueenBee", "", ""), InlineData("LittleWitch", "", ""), InlineData("YoungPrince", "", "")]
+    [InlineData("Piano", "", ""), InlineData("PinkCorps", "", ""), InlineData("BlackSwan", "", "")]
+    [InlineData("SlimeGirl", SlimeGirl.ChildInfo.LOVER_SCRIPT, SlimeGirl.ChildInfo.LOVER_PREFAB), InlineData("SlimeGirl", SlimeGirl.ChildInfo.PAWN_SCRIPT, SlimeGirl.ChildInfo.PAWN_PREFAB)]
+    [InlineData("Yggdrasil", "Yggdrasil_Sapling", "")]
+    public void EveryChildCreatureIsSetUpBesideItsMaker(string maker, string script, string prefab)
+    {
+        var creature = StartDayWith(maker);
+        Runtime.RunFrames(30);
+        int from = Debug.History.Count;
+        var child = creature.GetChildCreatureModel(script == "" ? creature.AddChildCreatureModel() : creature.AddChildCreatureModel(script, prefab));
+        child.GetMovableNode().Assign(AgentManager.instance.GetAgentList()[0].GetMovableNode());
+        Runtime.RunFrames(30);
+        Assert.Empty(Faults(from).Select(Short));
+        Assert.Equal(script == "" ? creature.metaInfo.childTypeInfo.script : script, child.script.GetType().FullName);
+        Assert.NotNull(child.Unit.animTarget);
+    }
 }

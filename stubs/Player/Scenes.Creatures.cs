@@ -28,6 +28,10 @@ namespace Player
             Prefabs[Animators + "SingingMachine"] = "MachineAnim";
             Prefabs[Animators + "OneBadManyGood"] = "OneBadAnim";
             Prefabs[Animators + "BossEggBase"] = "BossEggAnim";
+            // The apostles' own prefabs.
+            Prefabs["Prefabs/" + WhiteNightSpace.ApostleStaticInfo.ScytheApostlePrefab] = "WhiteNightSpace.ScytheApostleAnim";
+            Prefabs["Prefabs/" + WhiteNightSpace.ApostleStaticInfo.WandApostlePrefab] = "WhiteNightSpace.WandApostleAnim";
+            Prefabs["Prefabs/" + WhiteNightSpace.ApostleStaticInfo.SpearApostlePrefab] = "WhiteNightSpace.SpearAposlteAnim";
             // The tools an agent wears.
             foreach (var kit in new[] { "BigTreeSap", "DesireHeart", "ResearcherNote" })
                 Prefabs[Animators + kit] = "KitEquipCreatureAnim";

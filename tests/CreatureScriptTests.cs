@@ -137,4 +137,21 @@ public class CreatureScriptTests : GameTest
         Assert.Equal(script == "" ? creature.metaInfo.childTypeInfo.script : script, child.script.GetType().FullName);
         Assert.NotNull(child.Unit.animTarget);
     }
+
+    [Fact]
+    public void AgentTakesUpAToolFromItsRoomAndWearsIt()
+    {
+        var tool = StartDayWith("DesireHeart");
+        Runtime.RunSeconds(0.5f);
+        Assert.Equal(CreatureKitType.EQUIP, tool.metaInfo.creatureKitType);
+        Player.Program.Command("click IsolateRoom Desire Heart");
+        Assert.Equal(CommandType.KitCreature, CommandWindow.CommandWindow.CurrentWindow.CurrentWindowType);
+        int from = Debug.History.Count;
+        Player.Program.Command("click ManagementSlotPrefab(Clone)");
+        Runtime.RunSeconds(20f);
+        Assert.Empty(Faults(from).Select(Short));
+        Assert.NotNull(tool.kitEquipOwner);
+        Assert.Same(tool, tool.kitEquipOwner.Equipment.kitCreature);
+        Assert.True(tool.kitEquipOwner.HasUnitBuf(UnitBufType.DESIRE_HEART));   // its kit's buf, while worn
+    }
 }

@@ -36,6 +36,9 @@ namespace Player
             foreach (var kit in new[] { "BigTreeSap", "DesireHeart", "ResearcherNote" })
                 Prefabs[Animators + kit] = "KitEquipCreatureAnim";
 
+            // The sparkle over a worker whose stat a tool raises.
+            Prefabs["Prefabs/Effect/StatAddition"] = "StatAdditionEffect";
+
             // A containment room: its filters each play on an animator over a sprite.
             Prefabs["Prefabs/" + CreatureLayer.roomPrefabSrc] = "IsolateRoom";
             RootParts[typeof(IsolateRoom)] = c =>

@@ -154,4 +154,19 @@ public class CreatureScriptTests : GameTest
         Assert.Same(tool, tool.kitEquipOwner.Equipment.kitCreature);
         Assert.True(tool.kitEquipOwner.HasUnitBuf(UnitBufType.DESIRE_HEART));   // its kit's buf, while worn
     }
+
+    [Fact]
+    public void EscapedCreatureAttacksTheAgentsItMeets()
+    {
+        var creature = StartDayWith("Cosmos");
+        Runtime.RunSeconds(0.5f);
+        var agents = AgentManager.instance.GetAgentList().ToList();
+        foreach (var a in agents) a.MoveToNode(creature.GetEntryNode());
+        int from = Debug.History.Count;
+        creature.SetQliphothCounter(0);
+        Runtime.RunSeconds(20f);
+        Assert.True(creature.IsEscaped());
+        Assert.Contains(agents, a => a.hp < a.maxHp);
+        Assert.Empty(Faults(from).Select(Short));
+    }
 }

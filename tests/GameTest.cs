@@ -47,5 +47,17 @@ public abstract class GameTest : IDisposable
         Player.Program.Command("click StartButton");
     }
 
+    /// <summary>
+    /// The day's creatures as a saved game holds them: the types given, one a room in order, and
+    /// the day's draw already made (set after InitStoryMode, before the day's scene loads).
+    /// </summary>
+    protected static void PlaceCreatures(params long[] ids)
+    {
+        var creatures = new System.Collections.Generic.List<System.Collections.Generic.Dictionary<string, object>>();
+        foreach (var id in ids)
+            creatures.Add(new System.Collections.Generic.Dictionary<string, object> { ["metadataId"] = id, ["room"] = "Malkut-isolate-" + (creatures.Count + 1) + "-0" });
+        CreatureManager.instance.LoadData(new System.Collections.Generic.Dictionary<string, object> { ["lastGeneratedDay"] = 0, ["creatures"] = creatures });
+    }
+
     protected static string ActiveScene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 }

@@ -25,6 +25,8 @@ public class CreatureScriptTests : GameTest
             ["creatures"] = new List<Dictionary<string, object>> { new Dictionary<string, object> { ["metadataId"] = id, ["room"] = CreatureManager.instance.GetFreeRoom(null).GetId() } },
         });
         Runtime.DoLoadScene("Main");
+        Runtime.RunSeconds(0.5f);
+        BeginDay();
         return CreatureManager.instance.FindCreature(id);
     }
 
@@ -109,6 +111,7 @@ public class CreatureScriptTests : GameTest
         });
         Runtime.DoLoadScene("Main");
         Runtime.RunSeconds(0.5f);
+        BeginDay();
         int from = Debug.History.Count;
         foreach (var id in birds) CreatureManager.instance.FindCreature(id).SetQliphothCounter(0);
         Runtime.RunSeconds(1f);

@@ -283,7 +283,7 @@ public class CreatureBase
 
     public virtual bool IsAttackTargetable()
     {
-        return model.IsEscaped();
+        return model.IsEscapedOnlyEscape();
     }
 
     public virtual bool IsAutoSuppressable()

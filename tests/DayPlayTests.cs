@@ -1,0 +1,28 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Issue 17: the day's play from the player (units, suppression, panic, HUD, end of day, sound, camera, map).</summary>
+public class DayPlayTests : GameTest
+{
+    static CreatureModel StartDay()
+    {
+        Random.InitState(1);
+        Runtime.DoLoadScene(Player.Scenes.Boot);
+        Runtime.Frame();
+        Player.Program.Command("scene Main");
+        Player.Program.Command("seconds 0.5");
+        return CreatureManager.instance.GetCreatureList()[0];
+    }
+
+    [Fact]
+    public void ASuppressedCreatureIsNoLongerATarget()
+    {
+        var creature = StartDay();
+        creature.Escape();
+        Assert.True(creature.script.IsAttackTargetable());
+        creature.Suppressed();
+        Assert.False(creature.script.IsAttackTargetable());
+        Assert.False(creature.IsAttackTargetable());
+    }
+}

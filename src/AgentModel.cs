@@ -560,8 +560,8 @@ public class AgentModel : WorkerModel
     #region Panic and death
 
     /// <summary>
-    /// Starts the panic of the given kind: R violence, W the suicide executor, B roaming, P
-    /// opening containment rooms.
+    /// Starts the panic of the given kind, as the panic data's entry of that kind builds it
+    /// (R violence, W the suicide executor, B roaming, P opening containment rooms).
     /// </summary>
     public void ForcelyPanic(RwbpType type)
     {
@@ -573,21 +573,8 @@ public class AgentModel : WorkerModel
                 return;
             }
         }
-        switch (type)
-        {
-            case RwbpType.W:
-                CurrentPanicAction = new PanicSuicideExecutor(this);
-                break;
-            case RwbpType.B:
-                CurrentPanicAction = new PanicRoaming(this);
-                break;
-            case RwbpType.P:
-                CurrentPanicAction = new PanicOpenIsolate(this);
-                break;
-            default:
-                CurrentPanicAction = new PanicViolence(this);
-                break;
-        }
+        // The panic data's entry of the kind names the panic action built for it.
+        CurrentPanicAction = PanicDataList.instance.GetPanicData(type.ToString()).BuildPanicAction(this);
         forcelyPanicType = RwbpType.N;
     }
 

@@ -532,7 +532,7 @@ public class WorkerModel : UnitModel
     /// </summary>
     public virtual void PanicReadyComplete()
     {
-        CurrentPanicAction = new PanicOfficer(this);
+        CurrentPanicAction = PanicDataList.instance.GetPanicData(this).BuildPanicAction(this);
     }
 
     /// <summary>

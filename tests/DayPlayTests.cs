@@ -25,4 +25,19 @@ public class DayPlayTests : GameTest
         Assert.False(creature.script.IsAttackTargetable());
         Assert.False(creature.IsAttackTargetable());
     }
+
+    [Fact]
+    public void APanicIsTheActionItsKindsPanicDataBuilds()
+    {
+        StartDay();
+        var agent = AgentManager.instance.GetAgentList().First();
+        var entry = PanicDataList.instance.GetPanicData("P");
+        entry.PanicBuildCode = "PanicRoaming";   // the data, not the code, names the action
+        agent.ForcelyPanic(RwbpType.P);
+        Assert.IsType<PanicRoaming>(agent.CurrentPanicAction);
+        entry.PanicBuildCode = "PanicOpenIsolate";
+        agent.StopPanic();
+        agent.ForcelyPanic(RwbpType.P);
+        Assert.IsType<PanicOpenIsolate>(agent.CurrentPanicAction);
+    }
 }

@@ -8,7 +8,7 @@
  * Damage: TakeDamage(attacker, info) lets the worn gear change or stop the hit (its scripts'
  * OnTakeDamage), draws an amount from info, scales it by the bufs (UnitBuf.OnTakeDamage), the
  * defence against info.type and the attacker's level against this unit's, takes it from hp (R),
- * mental (W), both (B) or a share of the maximum hp (P), and tells the gear (OnTakeDamage_After).
+ * mental (W; hp for a unit without a mind), both (B) or a share of the maximum hp (P), and tells the gear (OnTakeDamage_After).
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -247,6 +247,11 @@ public class UnitModel
                 hpDamage = Mathf.Max(0f, amount - physicalDefense);
                 break;
             case RwbpType.W:
+                // A unit without a mind (a creature) takes white damage in its body.
+                if (maxMental <= 0)
+                {
+                    hpDamage = amount;
+                }
                 mental = Mathf.Max(0f, mental - amount);
                 break;
             case RwbpType.B:

@@ -40,4 +40,15 @@ public class DayPlayTests : GameTest
         agent.ForcelyPanic(RwbpType.P);
         Assert.IsType<PanicOpenIsolate>(agent.CurrentPanicAction);
     }
+
+    [Fact]
+    public void WhiteDamageHurtsACreaturesBodyByItsDefence()
+    {
+        var creature = StartDay();
+        creature.Escape();
+        float before = creature.hp;
+        creature.TakeDamage(null, new DamageInfo(RwbpType.W, 10));
+        Assert.True(creature.hp < before);
+        Assert.Equal(before - 10f * creature.defense.W, creature.hp, 3);
+    }
 }

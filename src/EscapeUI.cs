@@ -83,7 +83,13 @@ public class EscapeUI : MonoBehaviour
         {
             return;
         }
-        if (_isOpened)
+        // An open command window takes the key first: one Escape closes it alone.
+        CommandWindow.CommandWindow window = CommandWindow.CommandWindow.CurrentWindow;
+        if (!_isOpened && window != null && window.IsEnabled)
+        {
+            window.CloseWindow();
+        }
+        else if (_isOpened)
         {
             Close();
         }

@@ -347,7 +347,8 @@ public class GameManager : MonoBehaviour
         }
         state = GameState.PLAYING;
         _pauseCaller = PAUSECALL.NONE;
-        Time.timeScale = _timeScaleBeforePause;
+        // The day goes on at the speed the control shows, which may have changed during the pause.
+        Time.timeScale = PlaySpeedSettingUI.instance != null ? PlaySpeedSettingUI.instance.CurrentSpeed : _timeScaleBeforePause;
     }
 
     public PAUSECALL GetCurrentPauseCaller()

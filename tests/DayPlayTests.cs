@@ -51,4 +51,29 @@ public class DayPlayTests : GameTest
         Assert.True(creature.hp < before);
         Assert.Equal(before - 10f * creature.defense.W, creature.hp, 3);
     }
+
+    [Fact]
+    public void TheHudShowsTheAlertKeepsTheSpeedChosenInAPauseAndOneEscapeClosesOnlyTheWindow()
+    {
+        var creature = StartDay();
+        var alert = Object.FindObjectOfType<GameStatusUI.EmergencyUI>();
+        creature.Escape();
+        PlayerModel.emergencyController.AddScore(20f);
+        Runtime.Frame();
+        Assert.True(alert.ActiveControl.activeSelf);
+        Assert.Equal("First\nTrumpet", alert.CurrentEmergencyLevelDesc.text.Replace("\r", ""));
+
+        Player.Program.Command("key Space");
+        Player.Program.Command("key Alpha3");
+        Assert.Equal(0f, Time.timeScale);
+        Player.Program.Command("key Space");
+        Assert.Equal(3f, Time.timeScale);
+
+        creature.ReturnToRoom();
+        Player.Program.Command("click IsolateRoom " + creature.metaInfo.name);
+        Assert.True(CommandWindow.CommandWindow.CurrentWindow.IsEnabled);
+        Player.Program.Command("key Escape");
+        Assert.False(CommandWindow.CommandWindow.CurrentWindow.IsEnabled);
+        Assert.False(Object.FindObjectOfType<EscapeUI>().IsOpened);
+    }
 }

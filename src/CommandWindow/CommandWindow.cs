@@ -396,7 +396,8 @@ namespace CommandWindow
             bool targetGone = _currentTarget == null
                 || (_currentWindowType == CommandType.Management && creature != null && creature.IsEscaped())
                 || (_currentWindowType == CommandType.Suppress && creature != null && !creature.IsEscaped());
-            if (targetGone || Input.GetKeyDown(KeyCode.Escape))
+            // The Escape key closes it through the escape menu's control (EscapeUI), which takes it first.
+            if (targetGone)
             {
                 CloseWindow();
             }

@@ -76,4 +76,21 @@ public class DayPlayTests : GameTest
         Assert.False(CommandWindow.CommandWindow.CurrentWindow.IsEnabled);
         Assert.False(Object.FindObjectOfType<EscapeUI>().IsOpened);
     }
+
+    [Fact]
+    public void AfterTheStoryTheDayHasItsVolumeBack()
+    {
+        Runtime.DoLoadScene(Player.Scenes.Boot);
+        Runtime.Frame();
+        AudioListener.volume = 0.8f;
+        Player.Program.Command("scene StoryV2");
+        Player.Program.Command("seconds 3");
+        Player.Program.Command("click dialogueUI");
+        Player.Program.Command("seconds 3");
+        Player.Program.Command("click dialogueUI");
+        Player.Program.Command("seconds 10");
+        Assert.Equal("Main", ActiveScene);
+        Assert.False(GlobalGameManager.instance.loadingScreen.gameObject.activeSelf);
+        Assert.Equal(0.8f, AudioListener.volume, 3);
+    }
 }

@@ -126,6 +126,16 @@ public class GameManager : MonoBehaviour
         Time.timeScale = 1f;
 
         EnergyModel.instance.Init();
+        // A department's passages are in use once PlayerModel has opened it; the map layer shows
+        // only those.
+        List<Sefira> opened = new List<Sefira>(PlayerModel.instance.GetOpenedAreaList());
+        foreach (Sefira sefira in SefiraManager.instance.sefiraList)
+        {
+            foreach (PassageObjectModel passage in sefira.passageList)
+            {
+                passage.isActivate = opened.Contains(sefira);
+            }
+        }
         CreatureManager.instance.OnStageInit();
         if (AgentManager.instance.GetAgentList().Count == 0 && GlobalGameManager.instance.gameMode != GameMode.TUTORIAL)
         {

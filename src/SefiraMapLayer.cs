@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -55,13 +56,14 @@ public class SefiraMapLayer : MonoBehaviour
             // Hallways show the alarm frame of an escaped creature inside them.
             PassageObject passage = model.GetPassageType() == PassageType.HORIZONTAL ? obj.AddComponent<PassageWayObject>() : obj.AddComponent<PassageObject>();
             passage.Init(model);
+            obj.SetActive(model.isActivate);
             passageObjects.Add(model, passage);
             if (++made % passagesPerFrame == 0)
             {
                 yield return null;
             }
         }
-        Debug.Log("[MapLayer] passages: " + passageObjects.Count);
+        Debug.Log("[MapLayer] passages: " + passageObjects.Count + ", in use: " + passageObjects.Keys.Count(p => p.isActivate));
         _nowLoading = false;
     }
 

@@ -93,4 +93,21 @@ public class DayPlayTests : GameTest
         Assert.False(GlobalGameManager.instance.loadingScreen.gameObject.activeSelf);
         Assert.Equal(0.8f, AudioListener.volume, 3);
     }
+
+    [Fact]
+    public void ADepartmentOpenedLaterAppearsOnTheMap()
+    {
+        StartDay();
+        var yesod = SefiraManager.instance.GetSefira(SefiraEnum.YESOD);
+        var passage = yesod.passageList[0];
+        Assert.False(passage.isActivate);
+        Assert.False(GameObject.Find("Passage " + passage.GetId()) != null);
+        Assert.NotNull(GameObject.Find("Passage " + SefiraManager.instance.GetSefira(SefiraEnum.MALKUT).passageList[0].GetId()));
+
+        PlayerModel.instance.OpenArea(SefiraEnum.YESOD);
+        Player.Program.Command("scene Main");
+        Player.Program.Command("seconds 0.5");
+        Assert.True(passage.isActivate);
+        Assert.NotNull(GameObject.Find("Passage " + passage.GetId()));
+    }
 }

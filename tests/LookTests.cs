@@ -69,7 +69,7 @@ public class LookTests : GameTest
     public void MainSceneDrawsEveryPassageAndHallwaysRaiseTheAlarm()
     {
         StartDay();
-        var views = SefiraMapLayer.instance.GetComponentsInChildren<PassageObject>();
+        var views = SefiraMapLayer.instance.GetComponentsInChildren<PassageObject>(true);
         Assert.Equal(MapGraph.instance.GetPassageObjectList().Length, views.Length);
         Assert.Equal(MapGraph.instance.GetPassageObjectList().Count(p => p.GetPassageType() == PassageType.HORIZONTAL), views.OfType<PassageWayObject>().Count());
         var hall = views.OfType<PassageWayObject>().First();

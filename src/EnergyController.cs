@@ -1,6 +1,7 @@
 /*
- * The energy gauge of the day's screen: the energy gathered against the day's quota
- * (StageTypeInfo), as a fill and as text.
+ * The energy panel of the day's screen. Its gauge is the EnergyGatheringScript (the slider, the
+ * quota counter, its sounds and the advisor's message), readied at the stage start; the panel adds
+ * the energy gathered against the day's quota (StageTypeInfo) as text.
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -8,19 +9,15 @@ using UnityEngine.UI;
 public class EnergyController : MonoBehaviour
 {
     public GameObject ActiveControl;
-    public Image EnergyFill;
+    public EnergyGatheringScript gathering;
     public Text EnergyText;
 
     private float _need;
 
-    public float Rate
-    {
-        get { return _need <= 0f ? 0f : Mathf.Clamp01(EnergyModel.instance.GetEnergy() / _need); }
-    }
-
     public void OnStageStart()
     {
         _need = StageTypeInfo.instnace.GetEnergyNeed(PlayerModel.instance.GetDay());
+        gathering.Init();
         UpdateUI();
     }
 
@@ -31,7 +28,6 @@ public class EnergyController : MonoBehaviour
 
     private void UpdateUI()
     {
-        EnergyFill.fillAmount = Rate;
         EnergyText.text = Mathf.FloorToInt(EnergyModel.instance.GetEnergy()) + "/" + Mathf.FloorToInt(_need);
     }
 }

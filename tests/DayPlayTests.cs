@@ -110,4 +110,27 @@ public class DayPlayTests : GameTest
         Assert.True(passage.isActivate);
         Assert.NotNull(GameObject.Find("Passage " + passage.GetId()));
     }
+
+    [Fact]
+    public void EachFilledQuotaPlaysItsSoundAndTheFifthTheAdvisorsMessage()
+    {
+        StartDay();
+        var gauge = Object.FindObjectOfType<EnergyGatheringScript>();
+        float need = StageTypeInfo.instnace.GetEnergyNeed(0);
+        EnergyModel.instance.AddEnergy(need);
+        Player.Program.Command("frames 1");
+        Assert.True(gauge.audioSrc.isPlaying);
+        Assert.Same(gauge.clips[0], gauge.audioSrc.clip);
+        Assert.True(gauge.finishCountImages[0].gameObject.activeSelf);
+        Assert.False(gauge.finishCountImages[1].gameObject.activeSelf);
+        for (int i = 0; i < 4; i++)
+        {
+            EnergyModel.instance.AddEnergy(need);
+            Player.Program.Command("frames 1");
+        }
+        Assert.Same(gauge.clips[4], gauge.audioSrc.clip);
+        Player.Program.Command("seconds 1");
+        var status = Object.FindObjectOfType<GameStatusUI.GameStatusUI>();
+        Assert.Equal("The energy output has gone past the quota.", status.conversationController.messageText.text);
+    }
 }

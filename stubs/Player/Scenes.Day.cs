@@ -20,6 +20,18 @@ namespace Player
                 emergency.EmergencyImage = Parts<UnityEngine.UI.Image>(emergency.ActiveControl.transform, "Mark", 1);
                 emergency.coloredTargets.Add(Part<UnityEngine.UI.Image>(emergency.ActiveControl.transform, "Strip"));
                 emergency.CurrentEmergencyLevelDesc.transform.SetParent(emergency.ActiveControl.transform, false);
+
+                // The energy gauge in the energy panel: its slider and fill image, the slider of the
+                // energy being added, the ten quota marks, the source and the clips of the filled quotas.
+                var energy = status.energyContorller;
+                var gauge = energy.gathering;
+                gauge.transform.SetParent(energy.ActiveControl.transform, false);
+                gauge.EnergySlider = Part<UnityEngine.UI.Slider>(gauge.transform, "EnergySlider");
+                gauge.sliderImage = Part<UnityEngine.UI.Image>(gauge.EnergySlider.transform, "Fill");
+                gauge.addEnergySlider = Part<UnityEngine.UI.Slider>(gauge.transform, "AddEnergySlider");
+                gauge.finishCountImages = Parts<UnityEngine.UI.Image>(gauge.transform, "FinishCount", 10);
+                gauge.audioSrc = gauge.gameObject.AddComponent<AudioSource>();
+                gauge.clips = Enumerable.Range(1, 10).Select(i => AudioClip.Create("EnergyFinish" + i, 44100, 2, 44100, false)).ToArray();
             });
         }
     }

@@ -617,8 +617,8 @@ public class CreatureModel : UnitModel
     }
 
     /// <summary>
-    /// Breaks out of the room: the work in progress ends, hp is full, and the creature turns
-    /// hostile.
+    /// Breaks out of the room: the work in progress ends, hp is full, the creature turns hostile
+    /// and the advisor tells of it.
     /// </summary>
     public virtual void Escape()
     {
@@ -636,6 +636,7 @@ public class CreatureModel : UnitModel
         hp = maxHp;
         SetStateFaction(FactionTypeList.StandardFaction.EscapedCreature);
         Notice.instance.Send(NoticeName.OnEscape, this);
+        AngelaConversation.instance.MakeMessage(AngelaMessageState.CREATURE_ESCAPE, this);
     }
 
     /// <summary>

@@ -61,6 +61,8 @@ public class DayPlayTests : GameTest
         PlayerModel.emergencyController.AddScore(20f);
         Runtime.Frame();
         Assert.True(alert.ActiveControl.activeSelf);
+        var status = Object.FindObjectOfType<GameStatusUI.GameStatusUI>();
+        Assert.Equal(creature.GetUnitName() + " has breached containment.", status.conversationController.messageText.text);
         Assert.Equal("First\nTrumpet", alert.CurrentEmergencyLevelDesc.text.Replace("\r", ""));
 
         Player.Program.Command("key Space");

@@ -7,12 +7,15 @@
  * Init runs, so that the parts wake up together once it is switched on.
  *
  * Each frame the view stands where the creature stands and faces its way. Sounds are played by
- * the keys of the creature's sound table.
+ * the keys of the creature's sound table. The view is the creature's pointer target: a click on
+ * the creature while it can be attacked opens the suppression window.
  */
+using CommandWindow;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
-public class CreatureUnit : MonoBehaviour
+public class CreatureUnit : MonoBehaviour, IMouseOnSelectListener, IPointerClickHandler
 {
     public const string animPrefabSrc = "Unit/CreatureAnimator/";
 
@@ -65,6 +68,30 @@ public class CreatureUnit : MonoBehaviour
         {
             speech = UnitSpeech.Make(currentCreatureCanvas.transform, 3f);
         }
+    }
+
+    private void Awake()
+    {
+        UnitMouseEventManager.MakeTarget(this);
+    }
+
+    public void OnPointerClick(PointerEventData eventData)
+    {
+        UnitMouseEventManager.instance.OnClickTarget(GetComponent<UnitMouseEventTarget>());
+    }
+
+    public bool IsSelectable()
+    {
+        return model != null && model.IsAttackTargetable();
+    }
+
+    public void OnSelect()
+    {
+        CommandWindow.CommandWindow.CreateWindow(CommandType.Suppress, model);
+    }
+
+    public void OnUnselect()
+    {
     }
 
     private static CreatureAnimScript AddAnimScript(GameObject anim, string animName)

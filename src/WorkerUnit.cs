@@ -11,11 +11,13 @@
  * walk, panicAnim, animatorName, and once it is dead, its death (the special dead scene, or the
  * dead motion of its DeadType).
  */
+using CommandWindow;
 using Spine.Unity;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using WorkerSprite;
 
-public class WorkerUnit : MonoBehaviour
+public class WorkerUnit : MonoBehaviour, IMouseOnSelectListener, IPointerClickHandler
 {
     /// <summary>
     /// The z a view takes on a door edge, behind everything.
@@ -112,6 +114,43 @@ public class WorkerUnit : MonoBehaviour
         GameObject obj = new GameObject(name);
         obj.transform.SetParent(parent, false);
         return obj;
+    }
+
+    protected virtual void Awake()
+    {
+        UnitMouseEventManager.MakeTarget(this);
+    }
+
+    public void OnPointerClick(PointerEventData eventData)
+    {
+        UnitMouseEventManager.instance.OnClickTarget(GetComponent<UnitMouseEventTarget>());
+    }
+
+    public bool IsSelectable()
+    {
+        return workerModel != null && !workerModel.IsDead();
+    }
+
+    /// <summary>
+    /// A worker out of the player's hands (panicked, or controlled by a creature) is clicked to be
+    /// suppressed, unless its controller takes the click itself.
+    /// </summary>
+    public void OnSelect()
+    {
+        if (!workerModel.IsCrazy())
+        {
+            return;
+        }
+        if (workerModel.unconAction != null && workerModel.unconAction.IsPreferredTouch())
+        {
+            workerModel.unconAction.OnClick();
+            return;
+        }
+        CommandWindow.CommandWindow.CreateWindow(CommandType.Suppress, workerModel);
+    }
+
+    public void OnUnselect()
+    {
     }
 
     protected virtual void Update()

@@ -10,6 +10,8 @@ public class DayPlayTests : GameTest
         Random.InitState(1);
         Runtime.DoLoadScene(Player.Scenes.Boot);
         Runtime.Frame();
+        GlobalGameManager.instance.ReleaseGame();   // the game's models outlive a test
+        GlobalGameManager.instance.InitStoryMode();
         Player.Program.Command("scene Main");
         Player.Program.Command("seconds 0.5");
         return CreatureManager.instance.GetCreatureList()[0];
@@ -134,5 +136,46 @@ public class DayPlayTests : GameTest
         Player.Program.Command("seconds 1");
         var status = Object.FindObjectOfType<GameStatusUI.GameStatusUI>();
         Assert.Equal("The energy output has gone past the quota.", status.conversationController.messageText.text);
+    }
+
+    [Fact]
+    public void AClickOnAnEscapedCreatureOpensSuppressionAndTheAgentsSentBeatItBackToItsRoom()
+    {
+        var creature = StartDay();
+        Player.Program.Command("click Creature " + creature.metaInfo.name);
+        Assert.False(CommandWindow.CommandWindow.CurrentWindow.IsEnabled);   // contained: no target
+        creature.Escape();
+        Player.Program.Command("click Creature " + creature.metaInfo.name);
+        var window = CommandWindow.CommandWindow.CurrentWindow;
+        Assert.True(window.IsEnabled);
+        Assert.Equal(CommandType.Suppress, window.CurrentWindowType);
+        Assert.NotEmpty(window.SlotParent.GetComponentsInChildren<CommandWindow.SuppressSlot>());
+        Player.Program.Command("click SuppressSlotPrefab(Clone)");
+        Assert.Single(AgentManager.instance.GetAgentList(), a => a.GetState() == AgentAIState.SUPPRESS_CREATURE);
+        Player.Program.Command("seconds 15");
+        Assert.True(creature.hp < creature.maxHp);
+        Player.Program.Command("seconds 60");
+        Assert.Equal(CreatureState.WAIT, creature.state);
+    }
+
+    [Fact]
+    public void AClickOnAPanickedAgentOpensSuppressionAndAnotherAgentIsSentAtIt()
+    {
+        StartDay();
+        var agent = AgentManager.instance.GetAgentList().First();
+        Player.Program.Command("click Agent " + agent.name);
+        Assert.False(CommandWindow.CommandWindow.CurrentWindow.IsEnabled);   // in hand: its info only
+        agent.ForcelyPanic(RwbpType.B);
+        Player.Program.Command("click Agent " + agent.name);
+        var window = CommandWindow.CommandWindow.CurrentWindow;
+        Assert.True(window.IsEnabled);
+        Assert.Equal(CommandType.Suppress, window.CurrentWindowType);
+        Assert.Same(agent, window.CurrentTarget);
+        // The slots bear one name; the second is another agent's (the player's click, on that object).
+        var slot = window.SlotParent.GetComponentsInChildren<CommandWindow.SuppressSlot>()[1];
+        Assert.True(UnityEngine.EventSystems.PointerInput.Click(slot.gameObject));
+        Assert.Single(AgentManager.instance.GetAgentList(), a => a.GetState() == AgentAIState.SUPPRESS_WORKER);
+        Player.Program.Command("seconds 10");
+        Assert.True(agent.hp < agent.maxHp);   // bare hands strike its body; a white weapon would calm it
     }
 }

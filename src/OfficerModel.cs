@@ -1,7 +1,8 @@
 /*
  * An officer: a worker of a department that the player does not command. Officers wander about
  * their department (WANDER), resting a few seconds between walks (IDLE), until something else
- * takes them: an attack order, a special action, panic, a creature's hold, death.
+ * takes them: an escaped creature met (fought, or fled from: RUN_AWAY), a special action, panic, a
+ * creature's hold, death.
  */
 using UnityEngine;
 
@@ -56,9 +57,22 @@ public class OfficerModel : WorkerModel
     public override void OnFixedUpdate()
     {
         base.OnFixedUpdate();
-        if (IsDead() || haltUpdate || CannotControll() || GetCurrentCommand() != null)
+        if (IsDead() || haltUpdate || CannotControll())
         {
             return;
+        }
+        if (state != OfficerAIState.RUN_AWAY && !(GetCurrentCommand() is AttackOfficerCommand) && MeetEscapedCreature())
+        {
+            return;
+        }
+        if (GetCurrentCommand() != null)
+        {
+            return;
+        }
+        if (state == OfficerAIState.RUN_AWAY && !movableNode.IsMoving())
+        {
+            state = OfficerAIState.IDLE;
+            _idleTime = Random.Range(2f, 6f);
         }
         if (state == OfficerAIState.WANDER && !movableNode.IsMoving())
         {
@@ -87,6 +101,39 @@ public class OfficerModel : WorkerModel
                 }
             }
         }
+    }
+
+    /// <summary>
+    /// An escaped creature in the officer's passage: an officer with more than half its health
+    /// fights it (AttackOfficerCommand), a hurt one runs away to its department's main room.
+    /// </summary>
+    private bool MeetEscapedCreature()
+    {
+        PassageObjectModel passage = movableNode.GetPassage();
+        if (passage == null)
+        {
+            return false;
+        }
+        foreach (MovableObjectNode node in passage.GetEnteredTargets(movableNode))
+        {
+            CreatureModel creature = node.GetUnit() as CreatureModel;
+            if (creature == null || !creature.IsAttackTargetable())
+            {
+                continue;
+            }
+            if (hp > maxHp / 2f)
+            {
+                SetAgentCommand(new AttackOfficerCommand(creature));
+            }
+            else
+            {
+                StopAction();
+                movableNode.MoveToNode(MapGraph.instance.GetSepiraNodeByRandom(currentSefira), false);
+                state = OfficerAIState.RUN_AWAY;
+            }
+            return true;
+        }
+        return false;
     }
 
     protected override void OnPanicStarted()

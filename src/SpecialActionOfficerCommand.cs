@@ -138,6 +138,8 @@ public class SpecialActionOfficerCommand : WorkerCommand
                 // Runs only on the first frame of the motion phase, while motionTime is still
                 // zero; for example, department index 3 gives 20003.
                 animatorId = 20000L + officer.GetCurrentSefira().index;
+                // The gesture is the animator value that the department's action names.
+                officerUnit.animController.anim.SetInteger(action.animParam, action.animVal);
             }
             
             motionTime += Time.deltaTime;

@@ -178,4 +178,24 @@ public class DayPlayTests : GameTest
         Player.Program.Command("seconds 10");
         Assert.True(agent.hp < agent.maxHp);   // bare hands strike its body; a white weapon would calm it
     }
+
+    [Fact]
+    public void AnOfficerFightsAnEscapedCreatureInItsPassageOrRunsAwayWhenHurt()
+    {
+        var creature = StartDay();
+        var officers = OfficerManager.instance.GetOfficerList().ToList();
+        Assert.True(officers.Count >= 2);
+        creature.Escape();
+        officers[1].hp = 10f;
+        foreach (var officer in officers.Take(2))
+        {
+            officer.GetMovableNode().SetCurrentNode(creature.GetMovableNode().GetCurrentNode());
+        }
+        Player.Program.Command("frames 2");
+        Assert.IsType<AttackOfficerCommand>(officers[0].GetCurrentCommand());
+        Assert.Equal(OfficerAIState.ATTACK, officers[0].GetState());
+        Assert.Equal(OfficerAIState.RUN_AWAY, officers[1].GetState());
+        Player.Program.Command("seconds 5");
+        Assert.True(creature.hp < creature.maxHp);
+    }
 }

@@ -198,4 +198,16 @@ public class DayPlayTests : GameTest
         Player.Program.Command("seconds 5");
         Assert.True(creature.hp < creature.maxHp);
     }
+
+    [Fact]
+    public void TheCommandWindowsSlotsShowTheChosenWorksSuccessRateAndSpeed()
+    {
+        var creature = StartDay();
+        Player.Program.Command("click IsolateRoom " + creature.metaInfo.name);
+        Player.Program.Command("click WorkButton0");
+        var slot = CommandWindow.CommandWindow.CurrentWindow.SlotParent.GetComponentInChildren<CommandWindow.ManagementSlot>();
+        Assert.True(slot.workData.ActiveControl.activeSelf);
+        Assert.EndsWith("%", slot.workData.SuccessRateText.text);
+        Assert.EndsWith("s", slot.workData.WorkSpeedText.text);
+    }
 }

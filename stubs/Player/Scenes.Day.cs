@@ -9,6 +9,17 @@ namespace Player
     {
         static void RegisterDay()
         {
+            // The containment room's prefab (Prefabs/Unit/IsolateRoom, listed with the creatures'):
+            // its work progress bar's success and failure units are images.
+            RootParts.TryGetValue(typeof(IsolateRoom), out var roomParts);
+            RootParts[typeof(IsolateRoom)] = c =>
+            {
+                roomParts?.Invoke(c);
+                var bar = ((IsolateRoom)c).ProgressBar;
+                bar.barUnit.AddComponent<UnityEngine.UI.Image>();
+                bar.failUnit.AddComponent<UnityEngine.UI.Image>();
+            };
+
             AddParts("Main", () =>
             {
                 var status = UnityEngine.Object.FindObjectOfType<GameStatusUI.GameStatusUI>();
@@ -32,6 +43,13 @@ namespace Player
                 gauge.finishCountImages = Parts<UnityEngine.UI.Image>(gauge.transform, "FinishCount", 10);
                 gauge.audioSrc = gauge.gameObject.AddComponent<AudioSource>();
                 gauge.clips = Enumerable.Range(1, 10).Select(i => AudioClip.Create("EnergyFinish" + i, 44100, 2, 44100, false)).ToArray();
+
+                // A management slot's work data: the success rate and the work speed of the chosen work.
+                var slot = UnityEngine.Object.FindObjectOfType<CommandWindow.CommandWindow>().ManagementSlotPrefab;
+                var workData = slot.workData;
+                workData.ActiveControl = Part<RectTransform>(slot.transform, "WorkData").gameObject;
+                workData.SuccessRateText = Part<UnityEngine.UI.Text>(workData.ActiveControl.transform, "SuccessRate");
+                workData.WorkSpeedText = Part<UnityEngine.UI.Text>(workData.ActiveControl.transform, "WorkSpeed");
             });
         }
     }

@@ -9,6 +9,48 @@ namespace Player
     {
         static void RegisterDay()
         {
+            // The containment room's prefab (Prefabs/Unit/IsolateRoom, listed with the creatures'):
+            // its work progress bar's success and failure units are images.
+            RootParts.TryGetValue(typeof(IsolateRoom), out var roomParts);
+            RootParts[typeof(IsolateRoom)] = c =>
+            {
+                roomParts?.Invoke(c);
+                var bar = ((IsolateRoom)c).ProgressBar;
+                bar.barUnit.AddComponent<UnityEngine.UI.Image>();
+                bar.failUnit.AddComponent<UnityEngine.UI.Image>();
+            };
+
+            AddParts("Main", () =>
+            {
+                var status = UnityEngine.Object.FindObjectOfType<GameStatusUI.GameStatusUI>();
+                // The emergency alert's colours and marks for LEVEL1, LEVEL2, LEVEL3 and CHAOS, the
+                // mark's image and the strip its colour paints.
+                var emergency = status.emergencyController;
+                emergency.EmergencyColor = new[] { new Color(1f, 0.85f, 0f), new Color(1f, 0.5f, 0f), new Color(1f, 0f, 0f), new Color(0.5f, 0f, 0.5f) };
+                emergency.ExclamationMarks = Enumerable.Range(0, 4).Select(i => Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero)).ToArray();
+                emergency.EmergencyImage = Parts<UnityEngine.UI.Image>(emergency.ActiveControl.transform, "Mark", 1);
+                emergency.coloredTargets.Add(Part<UnityEngine.UI.Image>(emergency.ActiveControl.transform, "Strip"));
+                emergency.CurrentEmergencyLevelDesc.transform.SetParent(emergency.ActiveControl.transform, false);
+
+                // The energy gauge in the energy panel: its slider and fill image, the slider of the
+                // energy being added, the ten quota marks, the source and the clips of the filled quotas.
+                var energy = status.energyContorller;
+                var gauge = energy.gathering;
+                gauge.transform.SetParent(energy.ActiveControl.transform, false);
+                gauge.EnergySlider = Part<UnityEngine.UI.Slider>(gauge.transform, "EnergySlider");
+                gauge.sliderImage = Part<UnityEngine.UI.Image>(gauge.EnergySlider.transform, "Fill");
+                gauge.addEnergySlider = Part<UnityEngine.UI.Slider>(gauge.transform, "AddEnergySlider");
+                gauge.finishCountImages = Parts<UnityEngine.UI.Image>(gauge.transform, "FinishCount", 10);
+                gauge.audioSrc = gauge.gameObject.AddComponent<AudioSource>();
+                gauge.clips = Enumerable.Range(1, 10).Select(i => AudioClip.Create("EnergyFinish" + i, 44100, 2, 44100, false)).ToArray();
+
+                // A management slot's work data: the success rate and the work speed of the chosen work.
+                var slot = UnityEngine.Object.FindObjectOfType<CommandWindow.CommandWindow>().ManagementSlotPrefab;
+                var workData = slot.workData;
+                workData.ActiveControl = Part<RectTransform>(slot.transform, "WorkData").gameObject;
+                workData.SuccessRateText = Part<UnityEngine.UI.Text>(workData.ActiveControl.transform, "SuccessRate");
+                workData.WorkSpeedText = Part<UnityEngine.UI.Text>(workData.ActiveControl.transform, "WorkSpeed");
+            });
         }
     }
 }

@@ -395,6 +395,7 @@ public class GameManager : MonoBehaviour
         {
             MoneyModel.instance.Add(money);
         }
+        MissionManager.instance.OnClearStage();
         ReleaseStage();
         HireAgents(reward.agentList.Count);
 

@@ -1,12 +1,16 @@
 /*
  * The departments' missions: the static data given to Init, the missions in progress (at most one
  * per department) and the finished ones, cleared or closed. A boss mission is a core suppression.
- * The tutorial's first scenes run a mission of their own that is never saved.
+ * The tutorial's first scenes run a mission of their own that is never saved. A department's first
+ * mission starts with the day once its requires are met, a later one from the leader list, which
+ * also closes a cleared one. The conditions count the day's notices from the start of the day; at
+ * its clear the missions whose goals are met are cleared. A current boss mission starts the
+ * department's core suppression with the day.
  */
 using System.Collections.Generic;
 using UnityEngine;
 
-public class MissionManager
+public class MissionManager : IObserver
 {
     private static MissionManager _instance;
 
@@ -26,6 +30,17 @@ public class MissionManager
     private List<Mission> missionsInProgress = new List<Mission>();
     private List<Mission> clearedOrClosedMissions = new List<Mission>();
     private Mission tutorialMission = null;
+
+    private MissionManager()
+    {
+        Notice.instance.Observe(NoticeName.OnStageStart, this);
+        Notice.instance.Observe(NoticeName.OnReleaseWork, this);
+        Notice.instance.Observe(NoticeName.OnAgentDead, this);
+        Notice.instance.Observe(NoticeName.OnAgentPanic, this);
+        Notice.instance.Observe(NoticeName.OnCreatureSuppressed, this);
+        Notice.instance.Observe(NoticeName.OnQliphothOverloadLevelChanged, this);
+        Notice.instance.Observe(NoticeName.MakeEquipment, this);
+    }
 
     /// <summary>
     /// Takes the static data of every mission.
@@ -122,6 +137,131 @@ public class MissionManager
     private bool IsStartedOrFinished(int id)
     {
         return missionsInProgress.Exists(x => x.metaInfo.id == id) || clearedOrClosedMissions.Exists(x => x.metaInfo.id == id);
+    }
+
+    /// <summary>
+    /// The leader list's row of sefira: a cleared mission is closed (the department goes up to the
+    /// level after the mission's), else the next mission starts if nothing keeps it.
+    /// </summary>
+    public void OnClickSefira(SefiraEnum sefira)
+    {
+        Mission current = GetCurrentSefiraMission(sefira);
+        if (current != null)
+        {
+            if (current.isCleared && current != tutorialMission)
+            {
+                missionsInProgress.Remove(current);
+                clearedOrClosedMissions.Add(current);
+                SefiraCharacterModel character = SefiraCharacterManager.instance.GetSefiraCharacter(sefira);
+                if (character != null && character.level <= current.metaInfo.sefira_Level)
+                {
+                    character.level = current.metaInfo.sefira_Level + 1;
+                }
+                Debug.Log("[Mission] mission " + current.metaInfo.id + " of " + sefira + " closed");
+            }
+            return;
+        }
+        List<string> unmet;
+        bool canStart;
+        Mission next = GetNextMission(sefira, out unmet, out canStart);
+        if (next != null && canStart)
+        {
+            StartMission(next);
+        }
+    }
+
+    private void StartMission(Mission mission)
+    {
+        missionsInProgress.Add(mission);
+        Debug.Log("[Mission] mission " + mission.metaInfo.id + " of " + mission.metaInfo.sefira + " started");
+    }
+
+    /// <summary>
+    /// The day is cleared: it counts for CLEAR_DAY, and the missions whose goals are met are
+    /// cleared. A boss mission is cleared by its suppression alone.
+    /// </summary>
+    public void OnClearStage()
+    {
+        Count(ConditionType.CLEAR_DAY, 1);
+        foreach (Mission mission in missionsInProgress)
+        {
+            if (!mission.isCleared && !mission.IsBossMission() && mission.IsGoalMet())
+            {
+                mission.isCleared = true;
+                Debug.Log("[Mission] mission " + mission.metaInfo.id + " of " + mission.metaInfo.sefira + " cleared");
+            }
+        }
+    }
+
+    private void Count(ConditionType type, int value)
+    {
+        foreach (Mission mission in missionsInProgress)
+        {
+            foreach (Condition condition in mission.conditions)
+            {
+                if (condition.condition_Type == type)
+                {
+                    condition.current = type == ConditionType.QLIPHOTH_OVERLOAD ? Mathf.Max(condition.current, value) : condition.current + value;
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// The day starts: the counts start over, each opened department's first mission starts, and a
+    /// current boss mission not yet cleared starts its suppression.
+    /// </summary>
+    private void OnStageStart()
+    {
+        foreach (SefiraCharacterModel character in SefiraCharacterManager.instance.GetList())
+        {
+            List<string> unmet;
+            bool canStart;
+            Mission next = GetNextMission(character.sefira, out unmet, out canStart);
+            if (character.level > 0 && next != null && next.metaInfo.sefira_Level == 1 && canStart)
+            {
+                StartMission(next);
+            }
+        }
+        foreach (Mission mission in missionsInProgress)
+        {
+            foreach (Condition condition in mission.conditions)
+            {
+                condition.current = 0;
+            }
+            if (mission.IsBossMission() && !mission.isCleared && !SefiraBossManager.Instance.IsAnyBossSessionActivated())
+            {
+                SefiraBossManager.Instance.SetActivatedBoss(mission.metaInfo.sefira);
+            }
+        }
+    }
+
+    public void OnNotice(string notice, params object[] param)
+    {
+        switch (notice)
+        {
+            case NoticeName.OnStageStart:
+                OnStageStart();
+                break;
+            case NoticeName.OnReleaseWork:
+                Count(ConditionType.WORK, 1);
+                break;
+            case NoticeName.OnAgentDead:
+                Count(ConditionType.AGENT_DEAD, 1);
+                break;
+            case NoticeName.OnAgentPanic:
+                Count(ConditionType.AGENT_PANIC, 1);
+                break;
+            case NoticeName.OnCreatureSuppressed:
+                Count(ConditionType.SUPPRESS_CREATURE, 1);
+                break;
+            case NoticeName.OnQliphothOverloadLevelChanged:
+                Count(ConditionType.QLIPHOTH_OVERLOAD, CreatureOverloadManager.instance.GetQliphothOverloadLevel());
+                break;
+            case NoticeName.MakeEquipment:
+                Count(ConditionType.MAKE_EQUIPMENT, 1);
+                break;
+        }
     }
 
     /// <summary>

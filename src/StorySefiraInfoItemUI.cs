@@ -115,4 +115,13 @@ public class StorySefiraInfoItemUI : MonoBehaviour
 			this.missionContext.text = text4;
 		}
 	}
+
+	/// <summary>
+	/// A click on the row starts the department's next mission or closes its cleared one.
+	/// </summary>
+	public void OnClick()
+	{
+		MissionManager.instance.OnClickSefira(this._model.sefira);
+		this.Init(this._model);
+	}
 }

@@ -1,0 +1,68 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static Player.Program;
+
+/// <summary>J7 missions, J26 core suppressions started by their boss mission.</summary>
+public class MissionTests : GameTest
+{
+    static void NewGame()
+    {
+        Random.InitState(1);
+        Runtime.DoLoadScene(Player.Scenes.Boot);
+        Runtime.Frame();
+        GlobalGameManager.instance.ReleaseGame();
+        GlobalGameManager.instance.InitStoryMode();
+    }
+
+    static void Work(int times)
+    {
+        for (int i = 0; i < times; i++)
+        {
+            Command("click IsolateRoom Humming Lamp");
+            Command("click WorkButton0");
+            Command("click ManagementSlotPrefab(Clone)");
+            Command("seconds 40");
+        }
+    }
+
+    static void Leaders(params string[] rows)
+    {
+        Command("seconds 3");
+        Command("scene StoryV2");
+        Command("seconds 1");
+        Command("click SefiraButton");
+        foreach (var row in rows) Command("click " + row);
+    }
+
+    [Fact]
+    public void MissionStartsIsCountedClearedAndTheNextIsStartedFromTheLeaderList()
+    {
+        NewGame();
+        Command("scene Main");
+        Command("seconds 1");
+        BeginDay();
+        var missions = MissionManager.instance;
+        var first = missions.GetCurrentSefiraMission(SefiraEnum.MALKUT);
+        Assert.Equal(1, first.metaInfo.id);
+        Work(2);
+        Assert.Equal(2, first.conditions[0].current);
+        Assert.False(first.isCleared);
+        Work(1);
+        Assert.Equal(3, first.conditions[0].current);
+        EnergyModel.instance.AddEnergy(StageTypeInfo.instnace.GetEnergyNeed(0));   // the day's quota
+        Command("seconds 0.1");
+        Object.FindObjectOfType<GameSceneController>().OnClickNextDay();   // its button is the day's part (day13)
+        Assert.True(first.isCleared);
+        Command("seconds 2");
+
+        // The leader list: the first click closes the cleared mission, the second starts the next.
+        Leaders("infoItemPrefab(Clone)");
+        Assert.Null(missions.GetCurrentSefiraMission(SefiraEnum.MALKUT));
+        Assert.Equal(1, missions.GetClearedOrClosedMissionNum(SefiraEnum.MALKUT));
+        Assert.Equal(2, SefiraCharacterManager.instance.GetSefiraCharacter(SefiraEnum.MALKUT).level);
+        Command("click infoItemPrefab(Clone)");
+        Assert.Equal(2, missions.GetCurrentSefiraMission(SefiraEnum.MALKUT).metaInfo.id);
+        Assert.Contains("'", Object.FindObjectsOfType<StorySefiraInfoItemUI>().Single(r => r.name.Contains("Clone")).missionText.text);
+    }
+}

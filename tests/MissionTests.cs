@@ -65,4 +65,30 @@ public class MissionTests : GameTest
         Assert.Equal(2, missions.GetCurrentSefiraMission(SefiraEnum.MALKUT).metaInfo.id);
         Assert.Contains("'", Object.FindObjectsOfType<StorySefiraInfoItemUI>().Single(r => r.name.Contains("Clone")).missionText.text);
     }
+
+    [Fact]
+    public void BossMissionStartsItsSuppressionWithTheDayAndItsClearFinishesIt()
+    {
+        NewGame();
+        var missions = MissionManager.instance;
+        var finished = new System.Collections.Generic.Dictionary<int, bool> { { 1, true }, { 2, true } };
+        missions.LoadData(new System.Collections.Generic.Dictionary<string, object> { { "finished", finished } });
+        Leaders("infoItemPrefab(Clone)");
+        Assert.True(missions.ExistsBossMission(SefiraEnum.MALKUT));
+        Assert.False(SefiraBossManager.Instance.IsAnyBossSessionActivated());
+
+        Command("scene Main");
+        Command("seconds 1");
+        BeginDay();
+        Assert.True(SefiraBossManager.Instance.CheckBossActivation(SefiraEnum.MALKUT));
+        var overload = CreatureOverloadManager.instance;
+        while (overload.GetQliphothOverloadLevel() < 6) { overload.AddOverloadGague(); Command("frames 1"); }
+        Assert.True(missions.GetCurrentSefiraMission(SefiraEnum.MALKUT).isCleared);
+        Assert.False(missions.ExistsFinishedBossMission(SefiraEnum.MALKUT));
+
+        Object.FindObjectOfType<GameSceneController>().OnClickNextDay();
+        Leaders("infoItemPrefab(Clone)");
+        Assert.True(missions.ExistsFinishedBossMission(SefiraEnum.MALKUT));
+        Assert.Equal(1, missions.GetClearedOrClosedBossMissionNum());
+    }
 }

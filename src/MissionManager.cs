@@ -3,8 +3,8 @@
  * per department) and the finished ones, cleared or closed. A boss mission is a core suppression.
  * The tutorial's first scenes run a mission of their own that is never saved. A department's first
  * mission starts with the day once its requires are met, a later one from the leader list, which
- * also closes a cleared one. The conditions count the day's notices from the start of the day; at
- * its clear the missions whose goals are met are cleared. A current boss mission starts the
+ * also closes a cleared one. The conditions count the days' notices while the mission is under way;
+ * at a day's clear the missions whose goals are met are cleared. A current boss mission starts the
  * department's core suppression with the day.
  */
 using System.Collections.Generic;
@@ -208,8 +208,8 @@ public class MissionManager : IObserver
     }
 
     /// <summary>
-    /// The day starts: the counts start over, each opened department's first mission starts, and a
-    /// current boss mission not yet cleared starts its suppression.
+    /// The day starts: each opened department's first mission starts, and a current boss mission
+    /// not yet cleared starts its suppression.
     /// </summary>
     private void OnStageStart()
     {
@@ -225,10 +225,6 @@ public class MissionManager : IObserver
         }
         foreach (Mission mission in missionsInProgress)
         {
-            foreach (Condition condition in mission.conditions)
-            {
-                condition.current = 0;
-            }
             if (mission.IsBossMission() && !mission.isCleared && !SefiraBossManager.Instance.IsAnyBossSessionActivated())
             {
                 SefiraBossManager.Instance.SetActivatedBoss(mission.metaInfo.sefira);
@@ -290,18 +286,21 @@ public class MissionManager : IObserver
     }
 
     /// <summary>
-    /// Missions are saved by id; finished ones keep whether they were cleared.
+    /// Missions are saved by id, with the counts of those under way; finished ones keep whether
+    /// they were cleared.
     /// </summary>
     public Dictionary<string, object> GetSaveData()
     {
         List<int> inProgress = new List<int>();
         List<int> cleared = new List<int>();
         Dictionary<int, bool> finished = new Dictionary<int, bool>();
+        Dictionary<int, List<int>> counts = new Dictionary<int, List<int>>();
         foreach (Mission mission in missionsInProgress)
         {
             if (mission != tutorialMission)
             {
                 inProgress.Add(mission.metaInfo.id);
+                counts[mission.metaInfo.id] = mission.conditions.ConvertAll(x => x.current);
                 if (mission.isCleared)
                 {
                     cleared.Add(mission.metaInfo.id);
@@ -316,6 +315,7 @@ public class MissionManager : IObserver
         dic.Add("inProgress", inProgress);
         dic.Add("inProgressCleared", cleared);
         dic.Add("finished", finished);
+        dic.Add("counts", counts);
         return dic;
     }
 
@@ -328,12 +328,22 @@ public class MissionManager : IObserver
         GameUtil.TryGetValue(dic, "inProgress", ref inProgress);
         GameUtil.TryGetValue(dic, "inProgressCleared", ref cleared);
         GameUtil.TryGetValue(dic, "finished", ref finished);
+        Dictionary<int, List<int>> counts = new Dictionary<int, List<int>>();
+        GameUtil.TryGetValue(dic, "counts", ref counts);
         foreach (int id in inProgress)
         {
             Mission mission = MakeMission(id);
             if (mission != null)
             {
                 mission.isCleared = cleared.Contains(id);
+                List<int> current;
+                if (counts.TryGetValue(id, out current))
+                {
+                    for (int i = 0; i < current.Count && i < mission.conditions.Count; i++)
+                    {
+                        mission.conditions[i].current = current[i];
+                    }
+                }
                 missionsInProgress.Add(mission);
             }
         }

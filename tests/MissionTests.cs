@@ -44,17 +44,13 @@ public class MissionTests : GameTest
         BeginDay();
         var missions = MissionManager.instance;
         var first = missions.GetCurrentSefiraMission(SefiraEnum.MALKUT);
-        Assert.Equal(1, first.metaInfo.id);
-        Work(2);
-        Assert.Equal(2, first.conditions[0].current);
+        Assert.Equal(1, first.metaInfo.id);                 // clear a day
         Assert.False(first.isCleared);
-        Work(1);
-        Assert.Equal(3, first.conditions[0].current);
         EnergyModel.instance.AddEnergy(StageTypeInfo.instnace.GetEnergyNeed(0));   // the day's quota
         Command("seconds 0.1");
-        Object.FindObjectOfType<GameSceneController>().OnClickNextDay();   // its button is the day's part (day13)
+        Object.FindObjectOfType<GameSceneController>().OnClickNextDay();   // its button is the day's part
+        Assert.Equal(1, first.conditions[0].current);
         Assert.True(first.isCleared);
-        Command("seconds 2");
 
         // The leader list: the first click closes the cleared mission, the second starts the next.
         Leaders("infoItemPrefab(Clone)");
@@ -63,7 +59,14 @@ public class MissionTests : GameTest
         Assert.Equal(2, SefiraCharacterManager.instance.GetSefiraCharacter(SefiraEnum.MALKUT).level);
         Command("click infoItemPrefab(Clone)");
         Assert.Equal(2, missions.GetCurrentSefiraMission(SefiraEnum.MALKUT).metaInfo.id);
-        Assert.Contains("'", Object.FindObjectsOfType<StorySefiraInfoItemUI>().Single(r => r.name.Contains("Clone")).missionText.text);
+        Assert.Equal("Mission2: 'Hard Work' ", Object.FindObjectsOfType<StorySefiraInfoItemUI>().Single(r => r.name.Contains("Clone")).missionText.text);
+
+        // The next day counts its works for it.
+        Command("scene Main");
+        Command("seconds 1");
+        BeginDay();
+        Work(1);
+        Assert.Equal(1, missions.GetCurrentSefiraMission(SefiraEnum.MALKUT).conditions[0].current);
     }
 
     [Fact]
@@ -73,6 +76,7 @@ public class MissionTests : GameTest
         var missions = MissionManager.instance;
         var finished = new System.Collections.Generic.Dictionary<int, bool> { { 1, true }, { 2, true } };
         missions.LoadData(new System.Collections.Generic.Dictionary<string, object> { { "finished", finished } });
+        PlayerModel.instance.SetAreaLevel(SefiraEnum.MALKUT, 2);
         Leaders("infoItemPrefab(Clone)");
         Assert.True(missions.ExistsBossMission(SefiraEnum.MALKUT));
         Assert.False(SefiraBossManager.Instance.IsAnyBossSessionActivated());

@@ -193,10 +193,14 @@ public class MissionManager : IObserver
         }
     }
 
-    private void Count(ConditionType type, int value)
+    private void Count(ConditionType type, int value, SefiraEnum sefira = SefiraEnum.DUMMY)
     {
         foreach (Mission mission in missionsInProgress)
         {
+            if (sefira != SefiraEnum.DUMMY && mission.metaInfo.sefira != sefira)
+            {
+                continue;
+            }
             foreach (Condition condition in mission.conditions)
             {
                 if (condition.condition_Type == type)
@@ -240,7 +244,9 @@ public class MissionManager : IObserver
                 OnStageStart();
                 break;
             case NoticeName.OnReleaseWork:
-                Count(ConditionType.WORK, 1);
+                // A work counts for its creature's department.
+                CreatureModel creature = param.Length > 0 ? param[0] as CreatureModel : null;
+                Count(ConditionType.WORK, 1, creature != null && creature.sefiraOrigin != null ? creature.sefiraOrigin.sefiraEnum : SefiraEnum.DUMMY);
                 break;
             case NoticeName.OnAgentDead:
                 Count(ConditionType.AGENT_DEAD, 1);

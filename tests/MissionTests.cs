@@ -95,4 +95,20 @@ public class MissionTests : GameTest
         Assert.True(missions.ExistsFinishedBossMission(SefiraEnum.MALKUT));
         Assert.Equal(1, missions.GetClearedOrClosedBossMissionNum());
     }
+
+    [Fact]
+    public void SecondDepartmentsFirstMissionStartsWithTheDayAndCountsOnlyItsOwnWorks()
+    {
+        NewGame();
+        SefiraCharacterManager.instance.OnOpenSefira(SefiraEnum.YESOD);   // a save with Yesod opened
+        PlayerModel.instance.SetAreaLevel(SefiraEnum.YESOD, 1);
+        Command("scene Main");
+        Command("seconds 1");
+        BeginDay();
+        var yesod = MissionManager.instance.GetCurrentSefiraMission(SefiraEnum.YESOD);
+        Assert.Equal(11, yesod.metaInfo.id);
+        Work(1);                                            // a work in Malkut
+        Assert.Equal(0, yesod.conditions[0].current);
+        Assert.True(EnergyModel.instance.GetEnergy() > 0);
+    }
 }

@@ -1,12 +1,16 @@
 /*
  * The departments' missions: the static data given to Init, the missions in progress (at most one
  * per department) and the finished ones, cleared or closed. A boss mission is a core suppression.
- * The tutorial's first scenes run a mission of their own that is never saved.
+ * The tutorial's first scenes run a mission of their own that is never saved. A department's first
+ * mission starts with the day once its requires are met, a later one from the leader list, which
+ * also closes a cleared one. The conditions count the days' notices while the mission is under way;
+ * at a day's clear the missions whose goals are met are cleared. A current boss mission starts the
+ * department's core suppression with the day.
  */
 using System.Collections.Generic;
 using UnityEngine;
 
-public class MissionManager
+public class MissionManager : IObserver
 {
     private static MissionManager _instance;
 
@@ -26,6 +30,17 @@ public class MissionManager
     private List<Mission> missionsInProgress = new List<Mission>();
     private List<Mission> clearedOrClosedMissions = new List<Mission>();
     private Mission tutorialMission = null;
+
+    private MissionManager()
+    {
+        Notice.instance.Observe(NoticeName.OnStageStart, this);
+        Notice.instance.Observe(NoticeName.OnReleaseWork, this);
+        Notice.instance.Observe(NoticeName.OnAgentDead, this);
+        Notice.instance.Observe(NoticeName.OnAgentPanic, this);
+        Notice.instance.Observe(NoticeName.OnCreatureSuppressed, this);
+        Notice.instance.Observe(NoticeName.OnQliphothOverloadLevelChanged, this);
+        Notice.instance.Observe(NoticeName.MakeEquipment, this);
+    }
 
     /// <summary>
     /// Takes the static data of every mission.
@@ -125,6 +140,133 @@ public class MissionManager
     }
 
     /// <summary>
+    /// The leader list's row of sefira: a cleared mission is closed (the department goes up to the
+    /// level after the mission's), else the next mission starts if nothing keeps it.
+    /// </summary>
+    public void OnClickSefira(SefiraEnum sefira)
+    {
+        Mission current = GetCurrentSefiraMission(sefira);
+        if (current != null)
+        {
+            if (current.isCleared && current != tutorialMission)
+            {
+                missionsInProgress.Remove(current);
+                clearedOrClosedMissions.Add(current);
+                SefiraCharacterModel character = SefiraCharacterManager.instance.GetSefiraCharacter(sefira);
+                if (character != null && character.level <= current.metaInfo.sefira_Level)
+                {
+                    character.level = current.metaInfo.sefira_Level + 1;
+                }
+                Debug.Log("[Mission] mission " + current.metaInfo.id + " of " + sefira + " closed");
+            }
+            return;
+        }
+        List<string> unmet;
+        bool canStart;
+        Mission next = GetNextMission(sefira, out unmet, out canStart);
+        if (next != null && canStart)
+        {
+            StartMission(next);
+        }
+    }
+
+    private void StartMission(Mission mission)
+    {
+        missionsInProgress.Add(mission);
+        Debug.Log("[Mission] mission " + mission.metaInfo.id + " of " + mission.metaInfo.sefira + " started");
+    }
+
+    /// <summary>
+    /// The day is cleared: it counts for CLEAR_DAY, and the missions whose goals are met are
+    /// cleared. A boss mission is cleared by its suppression alone.
+    /// </summary>
+    public void OnClearStage()
+    {
+        Count(ConditionType.CLEAR_DAY, 1);
+        foreach (Mission mission in missionsInProgress)
+        {
+            if (!mission.isCleared && !mission.IsBossMission() && mission.IsGoalMet())
+            {
+                mission.isCleared = true;
+                Debug.Log("[Mission] mission " + mission.metaInfo.id + " of " + mission.metaInfo.sefira + " cleared");
+            }
+        }
+    }
+
+    private void Count(ConditionType type, int value, SefiraEnum sefira = SefiraEnum.DUMMY)
+    {
+        foreach (Mission mission in missionsInProgress)
+        {
+            if (sefira != SefiraEnum.DUMMY && mission.metaInfo.sefira != sefira)
+            {
+                continue;
+            }
+            foreach (Condition condition in mission.conditions)
+            {
+                if (condition.condition_Type == type)
+                {
+                    condition.current = type == ConditionType.QLIPHOTH_OVERLOAD ? Mathf.Max(condition.current, value) : condition.current + value;
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// The day starts: each opened department's first mission starts, and a current boss mission
+    /// not yet cleared starts its suppression.
+    /// </summary>
+    private void OnStageStart()
+    {
+        foreach (SefiraCharacterModel character in SefiraCharacterManager.instance.GetList())
+        {
+            List<string> unmet;
+            bool canStart;
+            Mission next = GetNextMission(character.sefira, out unmet, out canStart);
+            if (character.level > 0 && next != null && next.metaInfo.sefira_Level == 1 && canStart)
+            {
+                StartMission(next);
+            }
+        }
+        foreach (Mission mission in missionsInProgress)
+        {
+            if (mission.IsBossMission() && !mission.isCleared && !SefiraBossManager.Instance.IsAnyBossSessionActivated())
+            {
+                SefiraBossManager.Instance.SetActivatedBoss(mission.metaInfo.sefira);
+            }
+        }
+    }
+
+    public void OnNotice(string notice, params object[] param)
+    {
+        switch (notice)
+        {
+            case NoticeName.OnStageStart:
+                OnStageStart();
+                break;
+            case NoticeName.OnReleaseWork:
+                // A work counts for its creature's department.
+                CreatureModel creature = param.Length > 0 ? param[0] as CreatureModel : null;
+                Count(ConditionType.WORK, 1, creature != null && creature.sefiraOrigin != null ? creature.sefiraOrigin.sefiraEnum : SefiraEnum.DUMMY);
+                break;
+            case NoticeName.OnAgentDead:
+                Count(ConditionType.AGENT_DEAD, 1);
+                break;
+            case NoticeName.OnAgentPanic:
+                Count(ConditionType.AGENT_PANIC, 1);
+                break;
+            case NoticeName.OnCreatureSuppressed:
+                Count(ConditionType.SUPPRESS_CREATURE, 1);
+                break;
+            case NoticeName.OnQliphothOverloadLevelChanged:
+                Count(ConditionType.QLIPHOTH_OVERLOAD, CreatureOverloadManager.instance.GetQliphothOverloadLevel());
+                break;
+            case NoticeName.MakeEquipment:
+                Count(ConditionType.MAKE_EQUIPMENT, 1);
+                break;
+        }
+    }
+
+    /// <summary>
     /// The tutorial's mission for Malkut: clear the day.
     /// </summary>
     public void StartTutorialMission()
@@ -150,18 +292,21 @@ public class MissionManager
     }
 
     /// <summary>
-    /// Missions are saved by id; finished ones keep whether they were cleared.
+    /// Missions are saved by id, with the counts of those under way; finished ones keep whether
+    /// they were cleared.
     /// </summary>
     public Dictionary<string, object> GetSaveData()
     {
         List<int> inProgress = new List<int>();
         List<int> cleared = new List<int>();
         Dictionary<int, bool> finished = new Dictionary<int, bool>();
+        Dictionary<int, List<int>> counts = new Dictionary<int, List<int>>();
         foreach (Mission mission in missionsInProgress)
         {
             if (mission != tutorialMission)
             {
                 inProgress.Add(mission.metaInfo.id);
+                counts[mission.metaInfo.id] = mission.conditions.ConvertAll(x => x.current);
                 if (mission.isCleared)
                 {
                     cleared.Add(mission.metaInfo.id);
@@ -176,6 +321,7 @@ public class MissionManager
         dic.Add("inProgress", inProgress);
         dic.Add("inProgressCleared", cleared);
         dic.Add("finished", finished);
+        dic.Add("counts", counts);
         return dic;
     }
 
@@ -188,12 +334,22 @@ public class MissionManager
         GameUtil.TryGetValue(dic, "inProgress", ref inProgress);
         GameUtil.TryGetValue(dic, "inProgressCleared", ref cleared);
         GameUtil.TryGetValue(dic, "finished", ref finished);
+        Dictionary<int, List<int>> counts = new Dictionary<int, List<int>>();
+        GameUtil.TryGetValue(dic, "counts", ref counts);
         foreach (int id in inProgress)
         {
             Mission mission = MakeMission(id);
             if (mission != null)
             {
                 mission.isCleared = cleared.Contains(id);
+                List<int> current;
+                if (counts.TryGetValue(id, out current))
+                {
+                    for (int i = 0; i < current.Count && i < mission.conditions.Count; i++)
+                    {
+                        mission.conditions[i].current = current[i];
+                    }
+                }
                 missionsInProgress.Add(mission);
             }
         }

@@ -14,6 +14,7 @@ public class DayPlayTests : GameTest
         GlobalGameManager.instance.InitStoryMode();
         Player.Program.Command("scene Main");
         Player.Program.Command("seconds 0.5");
+        BeginDay();
         return CreatureManager.instance.GetCreatureList()[0];
     }
 

@@ -99,7 +99,7 @@ public class PreparationTests : GameTest
     {
         Preparation();
         int agents = AgentManager.instance.GetAgentList().Count;
-        Command("click Portrait");
+        Command("click CardPortrait");
         var agent = AgentInfoWindow.currentWindow.PinnedAgent;
         Assert.NotNull(agent);
         int level = agent.fortitudeLevel;

@@ -13,9 +13,6 @@ namespace Player
         {
             // The preparation phase: the deployment window stands in Main, shown until its start button.
             AddRoots("Main", "AudioClipPlayer,DeployUI");
-            Prefabs["Prefabs/UIComponent/DeployAgentSlot"] = "DeployAgentSlot";
-            Prefabs["Prefabs/UIComponent/FloatingPortrait"] = "FloatingPortraitScript";
-            Prefabs["Prefabs/UIComponent/FloatingResearch"] = "ResearchPanel";
             RootParts[typeof(DeployUI)] = c => DeployParts((DeployUI)c);
             RootParts[typeof(Inventory.InventoryUI)] = c => InventoryParts((Inventory.InventoryUI)c);
             AddParts("Main", () =>
@@ -68,7 +65,6 @@ namespace Player
             for (int i = 0; i < ResearchWindow.maxPanelCount; i++)
             {
                 var panel = Part<ResearchPanel>(research.panelParent, "ResearchPanel" + i);
-                Part<Image>(panel.transform, "Texture").transform.SetAsFirstSibling();
                 panel.dragScript = OwnDrag(panel.dragScript, panel);
                 On(panel.gameObject, EventTriggerType.PointerEnter, _ => panel.OnPointerEnter());
                 On(panel.gameObject, EventTriggerType.PointerExit, _ => panel.OnPointerExit());
@@ -91,37 +87,22 @@ namespace Player
             for (int i = 0; i < rows.Length; i++)
             {
                 var row = controllers[i];
-                row.GradeText = row.GradeText ?? Part<Text>(stat.transform, rows[i] + "Grade");
-                row.CostText = row.CostText ?? Part<Text>(stat.transform, rows[i] + "Cost");
-                row.PointText = row.PointText ?? Part<Text>(stat.transform, rows[i] + "Point");
-                row.Minus = row.Minus ?? Part<Button>(stat.transform, rows[i] + "Minus");
-                row.Plus = row.Plus ?? Part<Button>(stat.transform, rows[i] + "Plus");
+                row.GradeText = Named(row.GradeText, rows[i] + "Grade");
+                row.CostText = Named(row.CostText, rows[i] + "Cost");
+                row.PointText = Named(row.PointText, rows[i] + "Point");
+                row.Minus = Named(row.Minus, rows[i] + "Minus");
+                row.Plus = Named(row.Plus, rows[i] + "Plus");
             }
             Part<Button>(window.transform, "AppearanceButton").onClick.AddListener(window.OnClickAppearance);
             Part<Button>(window.transform, "HireConfirmButton").onClick.AddListener(() => window.OnClickConfirm());
         }
 
-        /// <summary>The inventory's tabs, its three area buttons and a panel of five agent slots for each department of the largest area.</summary>
+        /// <summary>The inventory's tabs (its area buttons and department panels are its sefira controller's parts).</summary>
         static void InventoryParts(Inventory.InventoryUI inventory)
         {
             var items = inventory.ItemController;
             Part<Button>(inventory.transform, "WeaponTab").onClick.AddListener(() => items.OnClickTab((int)Inventory.InventoryItemType.WEAPON));
             Part<Button>(inventory.transform, "ArmorTab").onClick.AddListener(() => items.OnClickTab((int)Inventory.InventoryItemType.ARMOR));
-            var sefiras = inventory.SefiraController;
-            sefiras.AreaMoveButton = Parts<Button>(sefiras.transform, "AreaMoveButton", 3);
-            foreach (var button in sefiras.AreaMoveButton) button.image = Part<Image>(sefiras.transform, button.name);
-            int count = Mathf.Max(SefiraLevelData.Upper.Length, SefiraLevelData.Middle.Length, SefiraLevelData.Lower.Length);
-            for (int i = 0; i < count; i++)
-            {
-                var root = Part<RectTransform>(sefiras.transform, "SefiraPanel" + i);
-                sefiras.panels.Add(new Inventory.InventorySefiraPanel
-                {
-                    ActiveControl = root.gameObject,
-                    SefiraAreaFill = Part<Image>(root, "SefiraAreaFill"),
-                    AreaNameText = Part<Text>(root, "AreaNameText"),
-                    slots = Parts<Inventory.InventoryAgentSlot>(root, "AgentSlot", 5).ToList(),
-                });
-            }
         }
 
         /// <summary>A component on the owner's own object in place of the child part the wiring made for it.</summary>
@@ -159,11 +140,8 @@ namespace Player
             if (card != null)
             {
                 card.drag = OwnDrag(card.drag, card);
-                SlotUIParts(card.ui, card.transform);
-                card.ui.setter.gameObject.AddComponent<CardPortraitEvents>();
+                Named(card.ui.setter, "CardPortrait").gameObject.AddComponent<CardPortraitEvents>();
             }
-            var portrait = go == null ? null : go.GetComponent<FloatingPortraitScript>();
-            if (portrait != null) SlotUIParts(portrait.ui, portrait.transform);
             return go;
         }
 
@@ -191,23 +169,11 @@ namespace Player
             trigger.triggers.Add(entry);
         }
 
-        /// <summary>An agent card's name, grade and portrait, as the card prefabs hold them.</summary>
-        static void SlotUIParts(AgentSlotUI ui, Transform card)
+        /// <summary>A wired part under the name the input lines use for it.</summary>
+        static T Named<T>(T part, string name) where T : Component
         {
-            ui.AgentName = ui.AgentName ?? AssetPart<Text>(card, "AgentName");
-            ui.GradeText = ui.GradeText ?? AssetPart<Text>(card, "GradeText");
-            ui.Grade = ui.Grade ?? AssetPart<Image>(card, "Grade");
-            ui.setter = ui.setter ?? AssetPart<WorkerPortraitSetter>(card, "Portrait");
-            ui.outline = ui.outline ?? AssetPart<Outline>(card, "Outline");
-        }
-
-        /// <summary>A part of a prefab: a child asset holding T.</summary>
-        static T AssetPart<T>(Transform prefab, string name) where T : Component
-        {
-            var go = Runtime.NewAsset(name);
-            go.AddComponent<RectTransform>();
-            go.transform.SetParent(prefab, false);
-            return go.AddComponent<T>();
+            part.name = name;
+            return part;
         }
     }
 }

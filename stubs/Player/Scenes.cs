@@ -226,7 +226,7 @@ namespace Player
                 for (int i = 0; i < count; i++)
                 {
                     var root = Part<RectTransform>(c.transform, "SefiraPanel" + i);
-                    var panel = new Inventory.InventorySefiraPanel();
+                    var panel = new Inventory.InventorySefiraPanel { ActiveControl = root.gameObject };
                     Wire(panel, root, 1);
                     panel.slots.AddRange(Parts<Inventory.InventoryAgentSlot>(root, "AgentSlot", 5));
                     sefiras.panels.Add(panel);

@@ -5,14 +5,14 @@ using Xunit;
 /// <summary>J26 department core suppressions, J27 endings.</summary>
 public class CoreSuppressionTests : GameTest
 {
-    static void Boot()
+    static void Boot(bool begin = true)
     {
         Random.InitState(11);
         Runtime.DoLoadScene(Player.Scenes.Boot);
         GlobalGameManager.instance.ReleaseGame();   // a new game: no creature or agent left from another
         PlayerModel.instance.SetDay(0);
         Runtime.DoLoadScene("Main");
-        BeginDay();
+        if (begin) BeginDay();
     }
 
     static void RaiseOverloadTo(int level)
@@ -42,12 +42,13 @@ public class CoreSuppressionTests : GameTest
     [Fact]
     public void SuppressionAskedBeforeTheDayWaitsForItAndFailsWithItsEnd()
     {
-        Boot();
+        Boot(false);
         var bosses = SefiraBossManager.Instance;
         bosses.ClearState[(int)SefiraEnum.YESOD] = false;
         Runtime.Frame();                                            // the day is set up, its management not started
         bosses.SetActivatedBoss(SefiraEnum.YESOD);
         Assert.False(bosses.IsAnyBossSessionActivated());
+        BeginDay();
         Runtime.RunSeconds(0.5f);
         Assert.Equal(SefiraEnum.YESOD, bosses.CurrentActivatedSefira);
         bosses.SetActivatedBoss(SefiraEnum.HOD);                    // one suppression at a time

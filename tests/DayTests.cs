@@ -46,6 +46,7 @@ public class DayTests : GameTest
         scene.OnClickNextDay();
         Assert.Equal(1, GlobalGameManager.instance.PreLoadData());
         Runtime.RunSeconds(2f);
+        BeginDay();
 
         Assert.Equal("Main", ActiveScene);
         Assert.Equal(1, PlayerModel.instance.GetDay());
@@ -72,6 +73,7 @@ public class DayTests : GameTest
         PlayerModel.instance.SetDay(3);
         scene.OnClickRestart();
         Runtime.RunSeconds(2f);
+        BeginDay();
         Assert.Equal(0, MoneyModel.instance.money);
         Assert.Equal(0, PlayerModel.instance.GetDay());
         Assert.Single(CreatureManager.instance.GetCreatureList());

@@ -43,10 +43,10 @@ public class OrdealTests : GameTest, System.IDisposable
         Random.InitState(3);
         StartDay(1);
         var ordeals = OrdealManager.instance;
-        ordeals.timer.dawnTime = 1;
-        Runtime.RunSeconds(0.3f);
+        ordeals.timer.dawnTime = 1;                                 // a second from the day's start
+        Runtime.RunSeconds(0.8f);
         Assert.Empty(ordeals.GetOrdealCreatureList());
-        Runtime.RunSeconds(0.5f);
+        Runtime.RunSeconds(0.3f);
         var creatures = ordeals.GetOrdealCreatureList();
         Assert.NotEmpty(creatures);
         var dawn = creatures[0].OrdealBase;

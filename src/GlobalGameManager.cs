@@ -172,11 +172,12 @@ public class GlobalGameManager : MonoBehaviour
 
     /// <summary>
     /// Saves the day as it starts: to the unlimited-mode save in that mode, else to the story save
-    /// and, on a checkpoint day, to the checkpoint too. The tutorial saves nothing.
+    /// and, on a checkpoint day, to the checkpoint too. The tutorial, and a day entered with no game
+    /// chosen (no new game or continue), save nothing.
     /// </summary>
     public void SaveData()
     {
-        if (gameMode == GameMode.TUTORIAL)
+        if (gameMode == GameMode.TUTORIAL || gameMode == GameMode.NONE)
         {
             return;
         }
@@ -194,7 +195,8 @@ public class GlobalGameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Loads the story save (the unlimited-mode save in that mode); false when there is none.
+    /// Loads the story save (the unlimited-mode save in that mode); false when there is none or
+    /// when it and its backup are unreadable.
     /// </summary>
     public bool LoadData()
     {
@@ -203,7 +205,15 @@ public class GlobalGameManager : MonoBehaviour
         {
             return false;
         }
-        LoadSaveData(SaveUtil.ReadSerializableFile(GetSavePath(fileName)));
+        try
+        {
+            LoadSaveData(SaveUtil.ReadSerializableFile(GetSavePath(fileName)));
+        }
+        catch (FileReadException e)
+        {
+            Debug.LogError("[Save] save data unreadable: " + e.fileName);
+            return false;
+        }
         return true;
     }
 

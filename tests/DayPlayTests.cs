@@ -210,4 +210,31 @@ public class DayPlayTests : GameTest
         Assert.EndsWith("%", slot.workData.SuccessRateText.text);
         Assert.EndsWith("s", slot.workData.WorkSpeedText.text);
     }
+
+    [Fact]
+    public void TheNextDayButtonShowsTheResultWhoseButtonStartsTheNextDay()
+    {
+        StartDay();
+        Assert.Single(Object.FindObjectsOfType<GameSceneController>());
+        EnergyModel.instance.AddEnergy(StageTypeInfo.instnace.GetEnergyNeed(0));
+        Player.Program.Command("seconds 0.5");
+        Player.Program.Command("click NextDayButton");
+        Assert.True(ResultScreen.instance.controller.gameObject.activeSelf);
+        Assert.Equal("1", ResultScreen.instance.report.DayText.text);
+        Player.Program.Command("click ResultNextDay");
+        Player.Program.Command("seconds 3");
+        Assert.Equal(1, PlayerModel.instance.GetDay());
+        Assert.Equal(GameState.PLAYING, GameManager.currentGameManager.state);
+    }
+
+    [Fact]
+    public void TheRestartButtonReplaysTheDay()
+    {
+        StartDay();
+        MoneyModel.instance.Add(40);
+        Player.Program.Command("click RestartButton");
+        Player.Program.Command("seconds 3");
+        Assert.Equal(0, MoneyModel.instance.money);
+        Assert.Equal(GameState.PLAYING, GameManager.currentGameManager.state);
+    }
 }

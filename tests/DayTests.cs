@@ -121,9 +121,8 @@ public class DayTests : GameTest
         GlobalGameManager.instance.InitStoryMode();
         PlayerModel.instance.SetDay(5);
         Runtime.DoLoadScene("Main");
-        var banner = Root<CheckPointUI>();
-        var label = new GameObject("label").AddComponent<UnityEngine.UI.Text>();
-        label.transform.SetParent(banner.upperMover.transform, false);
+        var banner = Object.FindObjectOfType<CheckPointUI>();   // the scene's banner
+        var label = banner.upperMover.GetComponentInChildren<UnityEngine.UI.Text>();
         Runtime.RunSeconds(1f);
         Assert.Equal("DAY6", label.text);
         Assert.True(banner.gameObject.activeSelf);

@@ -20,9 +20,26 @@ namespace Player
                 bar.failUnit.AddComponent<UnityEngine.UI.Image>();
             };
 
+            // The checkpoint banner of a checkpoint day, its day text on each of its bands.
+            AddRoots("Main", "CheckPointUI");
+
             AddParts("Main", () =>
             {
                 var status = UnityEngine.Object.FindObjectOfType<GameStatusUI.GameStatusUI>();
+                // The end-of-day panel is the scene's one GameSceneController, the one GameManager
+                // drives: the status HUD refers to it rather than to a copy of its own.
+                var scene = UnityEngine.Object.FindObjectsOfType<GameSceneController>().First(c => c.transform.parent == null);
+                UnityEngine.Object.DestroyImmediate(status.sceneController.gameObject);
+                status.sceneController = scene;
+                // Its next-day button shows the day's result, whose own button clears the day; the
+                // restart button replays the day.
+                scene.NextDayButton.onClick.AddListener(() => ResultScreen.instance.Open());
+                scene.RestartButton.onClick.AddListener(scene.OnClickRestart);
+                var result = ResultScreen.instance;
+                Part<UnityEngine.UI.Button>(result.controller.transform, "ResultNextDay").onClick.AddListener(result.OnClickNextDay);
+                var checkPoint = UnityEngine.Object.FindObjectOfType<CheckPointUI>();
+                Part<UnityEngine.UI.Text>(checkPoint.upperMover.transform, "DayText");
+                Part<UnityEngine.UI.Text>(checkPoint.lowerMover.transform, "DayText");
                 // The emergency alert's colours and marks for LEVEL1, LEVEL2, LEVEL3 and CHAOS, the
                 // mark's image and the strip its colour paints.
                 var emergency = status.emergencyController;

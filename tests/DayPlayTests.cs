@@ -225,6 +225,7 @@ public class DayPlayTests : GameTest
         Player.Program.Command("click ResultNextDay");
         Player.Program.Command("seconds 3");
         Assert.Equal(1, PlayerModel.instance.GetDay());
+        BeginDay();
         Assert.Equal(GameState.PLAYING, GameManager.currentGameManager.state);
     }
 
@@ -236,6 +237,7 @@ public class DayPlayTests : GameTest
         Player.Program.Command("click RestartButton");
         Player.Program.Command("seconds 3");
         Assert.Equal(0, MoneyModel.instance.money);
+        BeginDay();
         Assert.Equal(GameState.PLAYING, GameManager.currentGameManager.state);
     }
 }

@@ -56,7 +56,6 @@ namespace Spine
         public float AnimationEnd { get; set; }
         internal float AnimationLast = -1f;
         public float TimeScale { get; set; } = 1f;
-        public float MixDuration { get; set; }
         public TrackEntry Next { get; internal set; }
         /// <summary>The animation time the pose would show: wrapped when looping, held at the end otherwise.</summary>
         public float AnimationTime
@@ -68,7 +67,6 @@ namespace Spine
                 return Math.Min(TrackTime + AnimationStart, AnimationEnd);
             }
         }
-        public bool IsComplete => TrackTime >= AnimationEnd - AnimationStart;
 
         public event AnimationState.TrackEntryDelegate Start, Interrupt, End, Dispose, Complete;
         public event AnimationState.TrackEntryEventDelegate Event;
@@ -144,13 +142,6 @@ namespace Spine
                 }
             }
             entry.Delay = delay;
-            return entry;
-        }
-
-        public TrackEntry SetEmptyAnimation(int trackIndex, float mixDuration)
-        {
-            var entry = SetAnimation(trackIndex, EmptyAnimation, false);
-            entry.MixDuration = mixDuration; entry.TrackEnd = mixDuration;
             return entry;
         }
 

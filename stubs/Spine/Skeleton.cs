@@ -178,7 +178,6 @@ namespace Spine
             Sync();
             return Bones[data.Index];
         }
-        public int FindBoneIndex(string boneName) => FindBone(boneName).Data.Index;
 
         public Slot FindSlot(string slotName)
         {

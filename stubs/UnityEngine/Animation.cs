@@ -10,19 +10,14 @@ namespace UnityEngine
 {
     public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
     public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
-    public enum AnimatorCullingMode { AlwaysAnimate, CullUpdateTransforms, CullCompletely, BasedOnRenderers = 1 }
-    public enum AnimatorRecorderMode { Offline, Playback, Record }
     public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
     public enum PlayMode { StopSameLayer, StopAll = 4 }
     public enum QueueMode { CompleteOthers, PlayNow = 2 }
-    public enum AnimationBlendMode { Blend, Additive }
-    public enum AnimationCullingType { AlwaysAnimate, BasedOnRenderers, BasedOnClipBounds, BasedOnUserBounds }
     public enum GradientMode { Blend, Fixed }
 
     public class AnimatorControllerParameter
     {
         public string name { get; set; } = "";
-        public int nameHash => Animator.StringToHash(name);
         public AnimatorControllerParameterType type { get; set; }
         public float defaultFloat { get; set; }
         public int defaultInt { get; set; }
@@ -33,9 +28,7 @@ namespace UnityEngine
 
     public class Motion : Object
     {
-        public float averageDuration => 0f;
         public bool isLooping { get; set; }
-        public bool legacy { get; set; }
     }
 
     /// <summary>A placeholder clip: a length (1 second unless set), a frame rate and the events added to it.</summary>
@@ -48,13 +41,8 @@ namespace UnityEngine
         public WrapMode wrapMode { get; set; }
         public Bounds localBounds { get; set; }
         public bool empty => false;
-        public bool humanMotion => false;
         public AnimationEvent[] events { get => (AnimationEvent[])m_events.Clone(); set => m_events = value == null ? new AnimationEvent[0] : value.Where(e => e != null).ToArray(); }
         public void AddEvent(AnimationEvent evt) { if (evt != null) m_events = m_events.Concat(new[] { evt }).ToArray(); }
-        public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve) { }
-        public void ClearCurves() { }
-        public void EnsureQuaternionContinuity() { }
-        public void SampleAnimation(GameObject go, float time) { }
     }
 
     public struct AnimatorClipInfo
@@ -73,12 +61,6 @@ namespace UnityEngine
         public Object objectReferenceParameter { get; set; }
         public string functionName { get; set; } = "";
         public float time { get; set; }
-        public SendMessageOptions messageOptions { get; set; }
-        public bool isFiredByLegacy => false;
-        public bool isFiredByAnimator => false;
-        public AnimationState animationState => null;
-        public AnimatorStateInfo animatorStateInfo => default(AnimatorStateInfo);
-        public AnimatorClipInfo animatorClipInfo => default(AnimatorClipInfo);
         [Obsolete] public string data { get => stringParameter; set => stringParameter = value; }
     }
 
@@ -96,27 +78,18 @@ namespace UnityEngine
             int h = Animator.StringToHash(name);
             return h == m_fullPathHash || h == m_shortNameHash;
         }
-        public bool IsTag(string tag) => Animator.StringToHash(tag) == m_tagHash;
         public int fullPathHash => m_fullPathHash;
-        public int shortNameHash => m_shortNameHash;
-        public int nameHash => m_fullPathHash;
         public float normalizedTime => m_normalizedTime;
         public float length => m_length;
         public float speed => m_speed;
-        public float speedMultiplier => m_speedMultiplier;
-        public int tagHash => m_tagHash;
         public bool loop => m_loop;
     }
 
     public struct AnimatorTransitionInfo
     {
         public bool IsName(string name) => false;
-        public bool IsUserName(string name) => false;
         public int fullPathHash => 0;
-        public int nameHash => 0;
-        public int userNameHash => 0;
         public float normalizedTime => 0f;
-        public bool anyState => false;
     }
 
     /// <summary>A placeholder controller. The player or a test may declare its parameters (with their defaults),
@@ -130,13 +103,6 @@ namespace UnityEngine
         public virtual AnimationClip[] animationClips => stateClips.Values.Distinct().ToArray();
         /// <summary>The state that an Animator is in before anything is played (stand-in extension).</summary>
         public string defaultState { get; set; } = "";
-        /// <summary>Declares a parameter with its default (stand-in extension).</summary>
-        public void AddParameter(string name, AnimatorControllerParameterType type, float defaultValue = 0f) =>
-            declared.Add(new AnimatorControllerParameter { name = name, type = type, defaultFloat = defaultValue, defaultInt = (int)defaultValue, defaultBool = defaultValue != 0f });
-        /// <summary>Declares the clip a state plays, giving the state its length (stand-in extension).</summary>
-        public void AddState(string state, AnimationClip clip) => stateClips[state] = clip;
-        /// <summary>Declares a state machine behaviour carried by the controller (stand-in extension).</summary>
-        public void AddBehaviour(Type behaviourType) { if (!behaviourTypes.Contains(behaviourType)) behaviourTypes.Add(behaviourType); }
         internal virtual IEnumerable<AnimatorControllerParameter> Parameters => declared;
         internal virtual RuntimeAnimatorController Base => this;
     }
@@ -153,18 +119,7 @@ namespace UnityEngine
             set => overrides[name] = value;
         }
         public AnimationClip this[AnimationClip clip] { get => clip == null ? null : this[clip.name]; set { if (clip != null) this[clip.name] = value; } }
-        public int overridesCount => runtimeAnimatorController?.animationClips.Length ?? 0;
         public override AnimationClip[] animationClips => (runtimeAnimatorController?.animationClips ?? new AnimationClip[0]).Select(c => this[c] ?? c).ToArray();
-        public void GetOverrides(List<KeyValuePair<AnimationClip, AnimationClip>> overridesList)
-        {
-            overridesList.Clear();
-            foreach (var c in runtimeAnimatorController?.animationClips ?? new AnimationClip[0])
-                overridesList.Add(new KeyValuePair<AnimationClip, AnimationClip>(c, overrides.TryGetValue(c.name, out var o) ? o : null));
-        }
-        public void ApplyOverrides(IList<KeyValuePair<AnimationClip, AnimationClip>> overridesList)
-        {
-            foreach (var kv in overridesList) if (kv.Key != null) overrides[kv.Key.name] = kv.Value;
-        }
         internal override IEnumerable<AnimatorControllerParameter> Parameters => runtimeAnimatorController?.Parameters ?? declared;
         internal override RuntimeAnimatorController Base => runtimeAnimatorController?.Base ?? this;
     }
@@ -172,12 +127,7 @@ namespace UnityEngine
     public abstract class StateMachineBehaviour : ScriptableObject
     {
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateMove(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateIK(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateMachineEnter(Animator animator, int stateMachinePathHash) { }
-        public virtual void OnStateMachineExit(Animator animator, int stateMachinePathHash) { }
     }
 
     /// <summary>An Animator without a state machine: parameters hold their values, Play/CrossFade set the current state.
@@ -264,40 +214,16 @@ namespace UnityEngine
             get => m_controller;
             set { m_controller = value; m_state = null; if (value != null && ClipData?.Invoke(this, "Entry")?.next is string entry) Play(entry); }
         }
-        public bool hasBoundPlayables => m_controller != null;
         public bool isInitialized => m_controller != null;
-        public void Rebind() { m_state = null; }
 
         // ---- settings -----------------------------------------------------------------------------
         public float speed { get => m_speed; set { Fold(S); m_speed = value; } }
         public AnimatorUpdateMode updateMode { get; set; }
-        public AnimatorCullingMode cullingMode { get; set; }
-        public bool applyRootMotion { get; set; }
-        public bool fireEvents { get; set; } = true;
-        public bool logWarnings { get; set; } = true;
-        public bool keepAnimatorControllerStateOnDisable { get; set; }
-        public bool stabilizeFeet { get; set; }
-        public bool layersAffectMassCenter { get; set; }
-        public float playbackTime { get; set; }
-        public AnimatorRecorderMode recorderMode => AnimatorRecorderMode.Offline;
-        public bool isHuman => false;
-        public bool hasRootMotion => false;
-        public bool isOptimizable => false;
-        public float humanScale => 1f;
-        public Vector3 deltaPosition => Vector3.zero;
-        public Quaternion deltaRotation => Quaternion.identity;
         public Vector3 velocity => Vector3.zero;
-        public Vector3 rootPosition { get => transform.position; set => transform.position = value; }
-        public Quaternion rootRotation { get => transform.rotation; set => transform.rotation = value; }
-        public void StartPlayback() { }
         public void StopPlayback() { }
-        public void StartRecording(int frameCount) { }
-        public void StopRecording() { }
 
         // ---- parameters ---------------------------------------------------------------------------
         public AnimatorControllerParameter[] parameters => S.order.Select(h => S.meta[h]).ToArray();
-        public int parameterCount => S.order.Count;
-        public AnimatorControllerParameter GetParameter(int index) => parameters[index];
 
         int Hash(string name, AnimatorControllerParameterType type)
         {
@@ -336,8 +262,6 @@ namespace UnityEngine
         public void SetTrigger(int id) { Ensure(id, null, AnimatorControllerParameterType.Trigger); Set(id, 1f); StartClip(S.hashNames[id], false); }
         public void ResetTrigger(string name) => Set(Hash(name, AnimatorControllerParameterType.Trigger), 0f);
         public void ResetTrigger(int id) { Ensure(id, null, AnimatorControllerParameterType.Trigger); Set(id, 0f); }
-        public bool IsParameterControlledByCurve(string name) => false;
-        public bool IsParameterControlledByCurve(int id) => false;
 
         // ---- states -------------------------------------------------------------------------------
         const string BaseLayer = "Base Layer";
@@ -462,16 +386,12 @@ namespace UnityEngine
         public void Play(int stateNameHash) => Play(stateNameHash, -1, float.NegativeInfinity);
         public void Play(int stateNameHash, int layer) => Play(stateNameHash, layer, float.NegativeInfinity);
         public void Play(int stateNameHash, int layer, float normalizedTime) => Enter(null, stateNameHash, normalizedTime);
-        public void PlayInFixedTime(string stateName, int layer = -1, float fixedTime = float.NegativeInfinity) => Play(stateName, layer, fixedTime == float.NegativeInfinity ? fixedTime : 0f);
         public void CrossFade(string stateName, float normalizedTransitionDuration) => CrossFade(stateName, normalizedTransitionDuration, -1, float.NegativeInfinity);
         public void CrossFade(string stateName, float normalizedTransitionDuration, int layer) => CrossFade(stateName, normalizedTransitionDuration, layer, float.NegativeInfinity);
         public void CrossFade(string stateName, float normalizedTransitionDuration, int layer, float normalizedTimeOffset) => Enter(stateName, StringToHash(stateName), normalizedTimeOffset == float.NegativeInfinity ? 0f : normalizedTimeOffset);
         public void CrossFade(int stateHashName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity) => Enter(null, stateHashName, normalizedTimeOffset == float.NegativeInfinity ? 0f : normalizedTimeOffset);
-        public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration, int layer = -1, float fixedTimeOffset = 0f) => CrossFade(stateName, fixedTransitionDuration, layer, 0f);
-        public void CrossFadeInFixedTime(int stateHashName, float fixedTransitionDuration, int layer = -1, float fixedTimeOffset = 0f) => CrossFade(stateHashName, fixedTransitionDuration, layer, 0f);
         /// <summary>Advances the current state's time by deltaTime (times speed).</summary>
         public void Update(float deltaTime) { var s = S; Fold(s); s.stateTime += deltaTime * m_speed; }
-        public bool HasState(int layerIndex, int stateID) => m_controller != null && m_controller.Base.stateClips.Keys.Any(k => StringToHash(k) == stateID || StringToHash(BaseLayer + "." + k) == stateID);
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
@@ -486,24 +406,8 @@ namespace UnityEngine
                 m_speed = 1f, m_speedMultiplier = m_speed, m_loop = clip != null && (clip.isLooping || clip.wrapMode == WrapMode.Loop)
             };
         }
-        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) => default(AnimatorStateInfo);
-        public AnimatorTransitionInfo GetAnimatorTransitionInfo(int layerIndex) => default(AnimatorTransitionInfo);
-        public bool IsInTransition(int layerIndex) => false;
-        public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
-        {
-            var clip = StateClip(S);
-            return clip == null ? new AnimatorClipInfo[0] : new[] { new AnimatorClipInfo { m_clip = clip, m_weight = 1f } };
-        }
-        public AnimatorClipInfo[] GetNextAnimatorClipInfo(int layerIndex) => new AnimatorClipInfo[0];
-        public int GetCurrentAnimatorClipInfoCount(int layerIndex) => GetCurrentAnimatorClipInfo(layerIndex).Length;
-        public int GetNextAnimatorClipInfoCount(int layerIndex) => 0;
 
         // ---- layers -------------------------------------------------------------------------------
-        public int layerCount => 1;
-        public string GetLayerName(int layerIndex) => layerIndex == 0 ? BaseLayer : null;
-        public int GetLayerIndex(string layerName) => layerName == BaseLayer ? 0 : -1;
-        public float GetLayerWeight(int layerIndex) => layerIndex == 0 ? 1f : S.layerWeights.TryGetValue(layerIndex, out float w) ? w : 0f;
-        public void SetLayerWeight(int layerIndex, float weight) => S.layerWeights[layerIndex] = weight;
 
         // ---- behaviours ---------------------------------------------------------------------------
         /// <summary>The behaviours of this animator's controller, one instance per animator. A placeholder controller
@@ -518,14 +422,9 @@ namespace UnityEngine
             if (found == null && !typeof(T).IsAbstract) { found = ScriptableObject.CreateInstance<T>(); s.behaviours.Add(found); }
             return found;
         }
-        public T[] GetBehaviours<T>() where T : StateMachineBehaviour { GetBehaviour<T>(); return S.behaviours.OfType<T>().ToArray(); }
 
         // ---- targets and IK (no skeleton) -------------------------------------------------------
-        public Transform GetBoneTransform(HumanBodyBones humanBoneId) => null;
         public void SetTarget(AvatarTarget targetIndex, float targetNormalizedTime) { }
-        public void MatchTarget(Vector3 matchPosition, Quaternion matchRotation, AvatarTarget targetBodyPart, MatchTargetWeightMask weightMask, float startNormalizedTime, float targetNormalizedTime = 1f) { }
-        public void InterruptMatchTarget(bool completeMatch = true) { }
-        public bool isMatchingTarget => false;
     }
 
     /// <summary>The clip a state or parameter of an animator plays, the state machine behaviours the state carries and the
@@ -537,7 +436,6 @@ namespace UnityEngine
         public string next;
     }
 
-    public enum HumanBodyBones { Hips, LeftUpperLeg, RightUpperLeg, LeftLowerLeg, RightLowerLeg, LeftFoot, RightFoot, Spine, Chest, Neck, Head }
     public enum AvatarTarget { Root, Body, LeftFoot, RightFoot, LeftHand, RightHand }
     public struct MatchTargetWeightMask
     {
@@ -569,7 +467,6 @@ namespace UnityEngine
         public WrapMode wrapMode { get; set; }
         public float speed { get; set; } = 1f;
         public int layer { get; set; }
-        public AnimationBlendMode blendMode { get; set; }
         public float length => clip != null ? clip.length : 0f;
         internal bool Loops => wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong || wrapMode == WrapMode.ClampForever
                           || (wrapMode == WrapMode.Default && owner != null && (owner.wrapMode == WrapMode.Loop || owner.wrapMode == WrapMode.PingPong || owner.wrapMode == WrapMode.ClampForever));
@@ -590,9 +487,6 @@ namespace UnityEngine
         }
         internal void Start() { enabled = true; startedAt = Time.time; timeAtStart = 0f; }
         internal void Halt() { enabled = false; startedAt = float.NaN; timeAtStart = 0f; }
-        public void AddMixingTransform(Transform mix) { }
-        public void AddMixingTransform(Transform mix, bool recursive) { }
-        public void RemoveMixingTransform(Transform mix) { }
     }
 
     public sealed class Animation : Behaviour, IEnumerable
@@ -601,15 +495,11 @@ namespace UnityEngine
         List<AnimationState> States => Owned<List<AnimationState>>.Get(ref m_states, this, () => new List<AnimationState>(), l => l.Select(s => new AnimationState { owner = this, clip = s.clip, name = s.name, wrapMode = s.wrapMode, speed = s.speed, layer = s.layer, weight = s.weight }).ToList());
         AnimationClip m_clip;
         public AnimationClip clip { get => m_clip; set { m_clip = value; if (value != null && this[value.name] == null) AddClip(value, value.name); } }
-        public bool playAutomatically { get; set; } = true;
         public WrapMode wrapMode { get; set; }
-        public bool animatePhysics { get; set; }
-        public AnimationCullingType cullingType { get; set; }
         public Bounds localBounds { get; set; }
         public bool isPlaying => States.Any(s => s.Playing);
         public AnimationState this[string name] => States.FirstOrDefault(s => s.name == name);
         public IEnumerator GetEnumerator() => States.ToArray().GetEnumerator();
-        public int GetClipCount() => States.Count;
         public AnimationClip GetClip(string name) => this[name]?.clip;
         public void AddClip(AnimationClip clip, string newName)
         {
@@ -620,8 +510,6 @@ namespace UnityEngine
         }
         public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame) => AddClip(clip, newName);
         public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame, bool addLoopFrame) => AddClip(clip, newName);
-        public void RemoveClip(string clipName) => States.RemoveAll(s => s.name == clipName);
-        public void RemoveClip(AnimationClip clip) => States.RemoveAll(s => s.clip == clip);
         public bool IsPlaying(string name) => this[name]?.Playing ?? false;
         public bool Play() => Play(PlayMode.StopSameLayer);
         public bool Play(PlayMode mode) => m_clip != null ? Play(m_clip.name, mode) : (States.Count > 0 && Play(States[0].name, mode));
@@ -643,20 +531,12 @@ namespace UnityEngine
         public AnimationState PlayQueued(string animation) => PlayQueued(animation, QueueMode.CompleteOthers, PlayMode.StopSameLayer);
         public AnimationState PlayQueued(string animation, QueueMode queue) => PlayQueued(animation, queue, PlayMode.StopSameLayer);
         public AnimationState PlayQueued(string animation, QueueMode queue, PlayMode mode) { Play(animation, mode); return this[animation]; }
-        public AnimationState CrossFadeQueued(string animation) => PlayQueued(animation);
-        public AnimationState CrossFadeQueued(string animation, float fadeLength) => PlayQueued(animation);
-        public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue) => PlayQueued(animation, queue);
         public void Stop() { foreach (var s in States) s.Halt(); }
         public void Stop(string name) => this[name]?.Halt();
-        public void Rewind() { foreach (var s in States) s.time = 0f; }
-        public void Rewind(string name) { var s = this[name]; if (s != null) s.time = 0f; }
-        public void Sample() { }
-        public void SyncLayer(int layer) { }
     }
 
     // ---- curves ---------------------------------------------------------------------------------------
 
-    public enum WeightedMode { None, In, Out, Both }
     public struct Keyframe
     {
         public float time { get; set; }
@@ -665,8 +545,6 @@ namespace UnityEngine
         public float outTangent { get; set; }
         public float inWeight { get; set; }
         public float outWeight { get; set; }
-        public WeightedMode weightedMode { get; set; }
-        public int tangentMode { get; set; }
         public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
         public Keyframe(float time, float value, float inTangent, float outTangent) : this()
         {
@@ -704,23 +582,6 @@ namespace UnityEngine
             l.Insert(i, key);
             m_Curve = l.ToArray();
             return i;
-        }
-        public int MoveKey(int index, Keyframe key)
-        {
-            if (index < 0 || index >= m_Curve.Length) return -1;
-            RemoveKey(index);
-            return AddKey(key);
-        }
-        public void RemoveKey(int index) { if (index >= 0 && index < m_Curve.Length) { var l = m_Curve.ToList(); l.RemoveAt(index); m_Curve = l.ToArray(); } }
-        public void SmoothTangents(int index, float weight)
-        {
-            if (index <= 0 || index >= m_Curve.Length - 1) return;
-            var l = (Keyframe[])m_Curve.Clone();
-            Keyframe a = l[index - 1], k = l[index], b = l[index + 1];
-            float slope = (b.value - a.value) / (b.time - a.time);
-            k.inTangent = k.outTangent = slope;
-            l[index] = k;
-            m_Curve = l;
         }
 
         public float Evaluate(float time)
@@ -794,9 +655,6 @@ namespace UnityEngine
         [SerializeField] GradientAlphaKey[] m_alphaKeys = { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
         [SerializeField] GradientMode m_Mode;
         public GradientMode mode { get => m_Mode; set => m_Mode = value; }
-        public GradientColorKey[] colorKeys { get => (GradientColorKey[])m_colorKeys.Clone(); set => m_colorKeys = value == null ? new GradientColorKey[0] : value.OrderBy(k => k.time).ToArray(); }
-        public GradientAlphaKey[] alphaKeys { get => (GradientAlphaKey[])m_alphaKeys.Clone(); set => m_alphaKeys = value == null ? new GradientAlphaKey[0] : value.OrderBy(k => k.time).ToArray(); }
-        public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys) { this.colorKeys = colorKeys; this.alphaKeys = alphaKeys; }
 
         public Color Evaluate(float time)
         {

@@ -4,16 +4,13 @@ using System;
 namespace UnityEngine
 {
     public enum TextureFormat { Alpha8 = 1, ARGB4444, RGB24, RGBA32, ARGB32, RGB565 = 7, R16 = 9, DXT1, DXT5 = 12, RGBA4444, BGRA32 }
-    public enum FilterMode { Point, Bilinear, Trilinear }
     public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
 
     public class Texture : Object
     {
         public virtual int width { get; set; } = 1;
         public virtual int height { get; set; } = 1;
-        public FilterMode filterMode { get; set; }
         public TextureWrapMode wrapMode { get; set; }
-        public int anisoLevel { get; set; }
     }
 
     public class Texture2D : Texture
@@ -32,16 +29,10 @@ namespace UnityEngine
         }
         internal Texture2D() : this(1, 1) { }
         public static Texture2D whiteTexture { get { var t = new Texture2D(4, 4); var px = t.Writable; for (int i = 0; i < px.Length; i++) px[i] = Color.white; return t; } }
-        public static Texture2D blackTexture => new Texture2D(4, 4);
         public Color GetPixel(int x, int y) => pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
         public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) Writable[y * width + x] = c; }
-        public Color[] GetPixels() => (Color[])pixels.Clone();
-        public void SetPixels(Color[] colors) => pixels = (Color[])colors.Clone();
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
-        public bool LoadImage(byte[] data) => data != null && data.Length > 0;
-        public byte[] EncodeToPNG() => new byte[0];
-        public bool Resize(int w, int h) { width = w; height = h; pixels = new Color[Math.Max(1, w * h)]; return true; }
     }
 }
 
@@ -63,7 +54,6 @@ namespace UnityEngine
     public class Shader : Object
     {
         public static Shader Find(string name) => new Shader { name = name };
-        public static int PropertyToID(string name) => name.GetHashCode();
     }
 
     public class Material : Object
@@ -78,8 +68,6 @@ namespace UnityEngine
         internal Material() { }
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
-        public int renderQueue { get; set; }
-        public bool HasProperty(string name) => props.ContainsKey(name);
         public void SetFloat(string name, float value) => props[name] = value;
         public float GetFloat(string name) => props.TryGetValue(name, out var v) && v is float f ? f : 0f;
         public void SetInt(string name, int value) => props[name] = value;
@@ -99,10 +87,7 @@ namespace UnityEngine
         public Material material { get; set; }
         public int fontSize => 14;
         public bool dynamic => true;
-        public string[] fontNames { get; set; } = new string[0];
         public static Font CreateDynamicFontFromOSFont(string fontname, int size) => new Font(fontname);
         public static Font CreateDynamicFontFromOSFont(string[] fontnames, int size) => new Font(fontnames.Length > 0 ? fontnames[0] : "");
-        public static string[] GetOSInstalledFontNames() => new[] { "Arial" };
-        public bool HasCharacter(char c) => true;
     }
 }

@@ -5,12 +5,7 @@ using System.Linq;
 namespace UnityEngine
 {
     public enum AudioRolloffMode { Logarithmic, Linear, Custom }
-    public enum AudioVelocityUpdateMode { Auto, Fixed, Dynamic }
-    public enum AudioDataLoadState { Unloaded, Loading, Loaded, Failed }
     public enum AudioClipLoadType { DecompressOnLoad, CompressedInMemory, Streaming }
-    public enum AudioSourceCurveType { CustomRolloff, SpatialBlend, ReverbZoneMix, Spread }
-    public enum FFTWindow { Rectangular, Triangle, Hamming, Hanning, Blackman, BlackmanHarris }
-    public enum AudioSpeakerMode { Raw, Mono, Stereo, Quad, Surround, Mode5point1, Mode7point1, Prologic }
 
     /// <summary>A placeholder clip: silent samples for <see cref="length"/> seconds (1 unless set).</summary>
     public sealed class AudioClip : Object
@@ -20,15 +15,8 @@ namespace UnityEngine
         public float length { get => m_length; set => m_length = Math.Max(0f, value); }
         public int frequency { get; internal set; } = 44100;
         public int channels { get; internal set; } = 2;
-        public int samples => (int)(m_length * frequency);
         public bool isReadyToPlay => true;
-        public AudioDataLoadState loadState { get; private set; } = AudioDataLoadState.Loaded;
         public AudioClipLoadType loadType => AudioClipLoadType.DecompressOnLoad;
-        public bool preloadAudioData => true;
-        public bool loadInBackground => false;
-        public bool ambisonic => false;
-        public bool LoadAudioData() { loadState = AudioDataLoadState.Loaded; return true; }
-        public bool UnloadAudioData() { loadState = AudioDataLoadState.Unloaded; return true; }
         public bool GetData(float[] data, int offsetSamples) { if (data != null) Array.Clear(data, 0, data.Length); return true; }
         public bool SetData(float[] data, int offsetSamples) => true;
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
@@ -49,32 +37,14 @@ namespace UnityEngine
 
         public AudioClip clip { get => m_clip; set { if (m_clip == value) return; Stop(); m_clip = value; } }
         public float volume { get; set; } = 1f;
-        public float pitch { get => m_pitch; set { float t = time; m_pitch = value; if (!float.IsNaN(playStart)) { timeAtStart = t; playStart = Now; } } }
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
-        public bool bypassEffects { get; set; }
-        public bool bypassListenerEffects { get; set; }
-        public bool bypassReverbZones { get; set; }
-        public bool ignoreListenerVolume { get; set; }
-        public bool ignoreListenerPause { get; set; }
         public int priority { get; set; } = 128;
-        public float panStereo { get; set; }
         public float spatialBlend { get; set; }
-        public bool spatialize { get; set; }
-        public float reverbZoneMix { get; set; } = 1f;
-        public float dopplerLevel { get; set; } = 1f;
-        public float spread { get; set; }
         public float minDistance { get; set; } = 1f;
         public float maxDistance { get; set; } = 500f;
         public AudioRolloffMode rolloffMode { get; set; }
-        public AudioVelocityUpdateMode velocityUpdateMode { get; set; }
         public Audio.AudioMixerGroup outputAudioMixerGroup { get; set; }
-        public float[] GetOutputData(int numSamples, int channel) => new float[numSamples];
-        public void GetOutputData(float[] samples, int channel) { if (samples != null) Array.Clear(samples, 0, samples.Length); }
-        public void GetSpectrumData(float[] samples, int channel, FFTWindow window) { if (samples != null) Array.Clear(samples, 0, samples.Length); }
-        public void SetCustomCurve(AudioSourceCurveType type, AnimationCurve curve) { }
-        public AnimationCurve GetCustomCurve(AudioSourceCurveType type) => AnimationCurve.Linear(0f, 1f, 1f, 0f);
 
         static float Now => Time.unscaledTime;
         float ClipSeconds => m_clip == null ? 0f : m_clip.length;
@@ -92,7 +62,6 @@ namespace UnityEngine
             }
             set { timeAtStart = Math.Max(0f, value); if (!float.IsNaN(playStart)) playStart = Math.Max(Now, delayUntil); if (!float.IsNaN(pausedTime)) pausedTime = timeAtStart; }
         }
-        public int timeSamples { get => m_clip == null ? 0 : (int)(time * m_clip.frequency); set { if (m_clip != null) time = (float)value / m_clip.frequency; } }
 
         bool ClipPlaying
         {
@@ -106,7 +75,6 @@ namespace UnityEngine
             }
         }
         public bool isPlaying => isActiveAndEnabled && (ClipPlaying || Now < oneShotsUntil);
-        public bool isVirtual => false;
 
         bool CanPlay()
         {
@@ -117,9 +85,6 @@ namespace UnityEngine
         public void Play() { if (!CanPlay() || m_clip == null) return; pausedTime = float.NaN; timeAtStart = 0f; playStart = Now; delayUntil = float.NegativeInfinity; }
         public void Play(ulong delay) => PlayDelayed(delay / 44100f);
         public void PlayDelayed(float delay) { Play(); if (!float.IsNaN(playStart)) { playStart = Now + Math.Max(0f, delay); delayUntil = playStart; } }
-        public void PlayScheduled(double time) => Play();
-        public void SetScheduledStartTime(double time) { }
-        public void SetScheduledEndTime(double time) { }
         public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
         public void PlayOneShot(AudioClip clip, float volumeScale)
         {
@@ -150,31 +115,6 @@ namespace UnityEngine
     {
         public static float volume { get; set; } = 1f;
         public static bool pause { get; set; }
-        public AudioVelocityUpdateMode velocityUpdateMode { get; set; }
-        public static void GetOutputData(float[] samples, int channel) { if (samples != null) Array.Clear(samples, 0, samples.Length); }
-        public static void GetSpectrumData(float[] samples, int channel, FFTWindow window) { if (samples != null) Array.Clear(samples, 0, samples.Length); }
     }
 
-    public struct AudioConfiguration
-    {
-        public AudioSpeakerMode speakerMode;
-        public int dspBufferSize;
-        public int sampleRate;
-        public int numRealVoices;
-        public int numVirtualVoices;
-    }
-
-    public sealed class AudioSettings
-    {
-        static AudioConfiguration config = new AudioConfiguration { speakerMode = AudioSpeakerMode.Stereo, dspBufferSize = 1024, sampleRate = 44100, numRealVoices = 32, numVirtualVoices = 512 };
-        public static double dspTime => Time.unscaledTime;
-        public static int outputSampleRate => config.sampleRate;
-        public static AudioSpeakerMode speakerMode { get => config.speakerMode; set => config.speakerMode = value; }
-        public static AudioSpeakerMode driverCapabilities => AudioSpeakerMode.Stereo;
-        public static AudioConfiguration GetConfiguration() => config;
-        public static bool Reset(AudioConfiguration c) { config = c; OnAudioConfigurationChanged?.Invoke(false); return true; }
-        public static void GetDSPBufferSize(out int bufferLength, out int numBuffers) { bufferLength = config.dspBufferSize; numBuffers = 4; }
-        public delegate void AudioConfigurationChangeHandler(bool deviceWasChanged);
-        public static event AudioConfigurationChangeHandler OnAudioConfigurationChanged;
-    }
 }

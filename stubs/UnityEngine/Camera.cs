@@ -4,10 +4,6 @@ using System.Linq;
 namespace UnityEngine
 {
     public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-    public enum TransparencySortMode { Default, Perspective, Orthographic, CustomAxis }
-    public enum OpaqueSortMode { Default, FrontToBack, NoDistanceSort }
-    public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2, MotionVectors = 4 }
-    public enum RenderingPath { UsePlayerSettings = -1, VertexLit, Forward, DeferredLighting, DeferredShading }
 
     public class Camera : Behaviour
     {
@@ -22,23 +18,14 @@ namespace UnityEngine
         public Color backgroundColor { get; set; } = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public int cullingMask { get; set; } = -1;
-        public int eventMask { get; set; } = -1;
         public float depth { get; set; }
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
         public RenderTexture targetTexture { get; set; }
         public int targetDisplay { get; set; }
         public bool allowHDR { get; set; }
-        public bool allowMSAA { get; set; }
-        public bool useOcclusionCulling { get; set; } = true;
-        public TransparencySortMode transparencySortMode { get; set; }
-        public Vector3 transparencySortAxis { get; set; } = Vector3.forward;
-        public OpaqueSortMode opaqueSortMode { get; set; }
-        public DepthTextureMode depthTextureMode { get; set; }
-        public RenderingPath renderingPath { get; set; } = RenderingPath.UsePlayerSettings;
         public bool hdr { get => allowHDR; set => allowHDR = value; }
 
         public float aspect { get => m_aspect > 0f ? m_aspect : (pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f); set => m_aspect = value; }
-        public void ResetAspect() => m_aspect = -1f;
 
         // ---- pixel size ---------------------------------------------------------------------------
         float TargetWidth => targetTexture != null ? targetTexture.width : Screen.width;
@@ -50,8 +37,6 @@ namespace UnityEngine
         }
         public int pixelWidth => (int)pixelRect.width;
         public int pixelHeight => (int)pixelRect.height;
-        public int scaledPixelWidth => pixelWidth;
-        public int scaledPixelHeight => pixelHeight;
 
         // ---- the cameras in the scene ---------------------------------------------------------------
         static Camera[] Enabled() => FindObjectsOfType<Camera>().OrderBy(c => c.depth).ToArray();
@@ -59,21 +44,8 @@ namespace UnityEngine
         public static Camera main => Enabled().FirstOrDefault(c => c.CompareTag("MainCamera"));
         public static Camera current { get; internal set; }
         public static Camera[] allCameras => Enabled();
-        public static int allCamerasCount => Enabled().Length;
-        public static int GetAllCameras(Camera[] cameras)
-        {
-            var all = Enabled();
-            int n = System.Math.Min(all.Length, cameras.Length);
-            for (int i = 0; i < n; i++) cameras[i] = all[i];
-            return n;
-        }
 
         // ---- matrices -------------------------------------------------------------------------------
-        public Matrix4x4 worldToCameraMatrix { get; set; } = Matrix4x4.identity;
-        public Matrix4x4 projectionMatrix { get; set; } = Matrix4x4.identity;
-        public Matrix4x4 cameraToWorldMatrix => transform.localToWorldMatrix;
-        public void ResetWorldToCameraMatrix() { }
-        public void ResetProjectionMatrix() { }
 
         // ---- projection -----------------------------------------------------------------------------
         /// <summary>A world point in camera space: x right, y up, z forward (distance in front).</summary>
@@ -106,23 +78,8 @@ namespace UnityEngine
         public Vector3 WorldToScreenPoint(Vector3 position) => ViewportToScreenPoint(WorldToViewportPoint(position));
         public Vector3 ScreenToWorldPoint(Vector3 position) => ViewportToWorldPoint(ScreenToViewportPoint(position));
 
-        public Ray ViewportPointToRay(Vector3 position)
-        {
-            if (orthographic)
-            {
-                Vector3 origin = ViewportToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
-                return new Ray(origin, transform.forward);
-            }
-            Vector3 far = ViewportToWorldPoint(new Vector3(position.x, position.y, 1f));
-            return new Ray(transform.position, far - transform.position);
-        }
-        public Ray ScreenPointToRay(Vector3 position) => ViewportPointToRay(ScreenToViewportPoint(position));
-
         // ---- rendering (nothing is drawn) ---------------------------------------------------------
         public void Render() { }
-        public void RenderWithShader(Shader shader, string replacementTag) { }
-        public void SetReplacementShader(Shader shader, string replacementTag) { }
-        public void ResetReplacementShader() { }
         public void CopyFrom(Camera other)
         {
             if (other == null) return;

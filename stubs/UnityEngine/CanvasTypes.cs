@@ -9,7 +9,6 @@ namespace UnityEngine
     public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
     public enum HorizontalWrapMode { Wrap, Overflow }
     public enum VerticalWrapMode { Truncate, Overflow }
-    [Flags] public enum AdditionalCanvasShaderChannels { None = 0, TexCoord1 = 1, TexCoord2 = 2, TexCoord3 = 4, Normal = 8, Tangent = 16 }
 
     public interface ICanvasRaycastFilter
     {
@@ -23,25 +22,18 @@ namespace UnityEngine
         RenderMode m_renderMode;
         Camera m_worldCamera;
         float m_scaleFactor = 1f;
-        public delegate void WillRenderCanvases();
-        public static event WillRenderCanvases willRenderCanvases;
-        public static event WillRenderCanvases preWillRenderCanvases;
 
         public RenderMode renderMode { get => isRootCanvas ? m_renderMode : rootCanvas.renderMode; set => m_renderMode = value; }
         public Camera worldCamera { get => m_worldCamera; set => m_worldCamera = value; }
         public float scaleFactor { get => isRootCanvas ? m_scaleFactor : rootCanvas.scaleFactor; set => m_scaleFactor = value; }
         public float referencePixelsPerUnit { get; set; } = 100f;
         public float planeDistance { get; set; } = 100f;
-        public bool pixelPerfect { get; set; }
-        public bool overridePixelPerfect { get; set; }
         public bool overrideSorting { get; set; }
         public int sortingOrder { get; set; }
         public int sortingLayerID { get; set; }
         public string sortingLayerName { get; set; } = "Default";
         public int targetDisplay { get; set; }
         public int renderOrder => 0;
-        public float normalizedSortingGridSize { get; set; } = 0.1f;
-        public AdditionalCanvasShaderChannels additionalShaderChannels { get; set; }
         public Rect pixelRect => new Rect(0f, 0f, Screen.width, Screen.height);
 
         internal Canvas ParentCanvas
@@ -89,9 +81,7 @@ namespace UnityEngine
             }
         }
 
-        public static void ForceUpdateCanvases() { preWillRenderCanvases?.Invoke(); willRenderCanvases?.Invoke(); }
         public static Material GetDefaultCanvasMaterial() => defaultMaterial ?? (defaultMaterial = new Material(Shader.Find("UI/Default")));
-        public static Material GetETC1SupportedCanvasMaterial() => GetDefaultCanvasMaterial();
         static Material defaultMaterial;
     }
 
@@ -133,25 +123,13 @@ namespace UnityEngine
         Material m_material;
         Texture m_texture;
         public bool cull { get; set; }
-        public bool hasMoved => false;
-        public bool hasPopInstruction { get; set; }
-        public int materialCount { get; set; } = 1;
-        public int popMaterialCount { get; set; }
-        public int absoluteDepth => 0;
-        public int relativeDepth => 0;
-        public bool cullTransparentMesh { get; set; }
         public void SetColor(Color color) { m_color = color; m_alpha = color.a; }
         public Color GetColor() => new Color(m_color.r, m_color.g, m_color.b, m_alpha);
         public void SetAlpha(float alpha) => m_alpha = alpha;
         public float GetAlpha() => m_alpha;
-        public float GetInheritedAlpha() => m_alpha * CanvasGroup.Alpha(gameObject);
         public void SetMaterial(Material material, int index) => m_material = material;
         public void SetMaterial(Material material, Texture texture) { m_material = material; m_texture = texture; }
-        public Material GetMaterial() => m_material;
-        public Material GetMaterial(int index) => m_material;
         public void SetTexture(Texture texture) => m_texture = texture;
-        public void SetAlphaTexture(Texture texture) { }
-        public void SetPopMaterial(Material material, int index) { }
         public void EnableRectClipping(Rect rect) { }
         public void DisableRectClipping() { }
         public void Clear() { }
@@ -191,7 +169,6 @@ namespace UnityEngine
             return local.x >= r.xMin && local.x <= r.xMax && local.y >= r.yMin && local.y <= r.yMax;
         }
         public static Vector2 PixelAdjustPoint(Vector2 point, Transform elementTransform, Canvas canvas) => point;
-        public static Rect PixelAdjustRect(RectTransform rectTransform, Canvas canvas) => rectTransform.rect;
         public static Bounds CalculateRelativeRectTransformBounds(Transform trans) => CalculateRelativeRectTransformBounds(trans, trans);
         public static Bounds CalculateRelativeRectTransformBounds(Transform root, Transform child)
         {
@@ -307,20 +284,11 @@ namespace UnityEngine
         public IList<UILineInfo> lines => m_lines;
         public IList<UIVertex> verts => m_verts;
         public int characterCount => m_characters.Count;
-        public int characterCountVisible => Math.Max(0, m_characters.Count - 1);
-        public int lineCount => m_lines.Count;
         public int vertexCount => m_verts.Count;
         public Rect rectExtents { get; private set; }
         public int fontSizeUsedForBestFit { get; private set; }
-        public UICharInfo[] GetCharactersArray() => m_characters.ToArray();
-        public UILineInfo[] GetLinesArray() => m_lines.ToArray();
-        public UIVertex[] GetVerticesArray() => m_verts.ToArray();
-        public void GetCharacters(List<UICharInfo> characters) { characters.Clear(); characters.AddRange(m_characters); }
-        public void GetLines(List<UILineInfo> lines) { lines.Clear(); lines.AddRange(m_lines); }
         public void GetVertices(List<UIVertex> vertices) { vertices.Clear(); vertices.AddRange(m_verts); }
-        public void Invalidate() => m_valid = false;
 
-        public bool PopulateWithErrors(string str, TextGenerationSettings settings, GameObject context) => Populate(str, settings);
         public bool Populate(string str, TextGenerationSettings settings)
         {
             str = str ?? "";

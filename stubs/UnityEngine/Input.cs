@@ -5,20 +5,14 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Clear = 12, Return = 13, Pause = 19, Escape = 27, Space = 32,
-        Exclaim = 33, DoubleQuote, Hash, Dollar, Percent, Ampersand, Quote, LeftParen, RightParen, Asterisk, Plus, Comma, Minus, Period, Slash,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        Colon = 58, Semicolon, Less, Equals, Greater, Question, At,
-        LeftBracket = 91, Backslash, RightBracket, Caret, Underscore, BackQuote,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        None = 0, Clear = 12, Return = 13, Pause = 19, Escape = 27, Space = 32, Hash = 35, Plus = 43, Minus = 45,
+        Alpha1 = 49, Alpha2, Alpha3, Alpha8 = 56, Equals = 61,
+        A = 97, B, C, D, E, F, G, H, I, K = 107, L, M, N, P = 112, R = 114, S, T, V = 118, W, X, Y, Z,
         Delete = 127,
-        Keypad0 = 256, Keypad1, Keypad2, Keypad3, Keypad4, Keypad5, Keypad6, Keypad7, Keypad8, Keypad9,
-        KeypadPeriod, KeypadDivide, KeypadMultiply, KeypadMinus, KeypadPlus, KeypadEnter, KeypadEquals,
-        UpArrow = 273, DownArrow, RightArrow, LeftArrow, Insert, Home, End, PageUp, PageDown,
-        F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12, F13, F14, F15,
-        Numlock = 300, CapsLock, ScrollLock, RightShift, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt,
-        RightCommand = 309, RightApple = 309, LeftCommand = 310, LeftApple = 310, LeftWindows, RightWindows, AltGr, Help = 315, Print, SysReq, Break, Menu,
-        Mouse0 = 323, Mouse1, Mouse2, Mouse3, Mouse4, Mouse5, Mouse6
+        UpArrow = 273, DownArrow, RightArrow, LeftArrow, Insert, End = 279,
+        F1 = 282, F2, F3,
+        LeftShift = 304, Print = 316, Break = 318, Menu,
+        Mouse0 = 323
     }
 
     public static class Input
@@ -31,10 +25,6 @@ namespace UnityEngine
         public static string inputString { get; private set; } = "";
         public static bool anyKey => held.Count > 0;
         public static bool anyKeyDown => down.Count > 0;
-        public static bool mousePresent => true;
-        public static bool multiTouchEnabled { get; set; }
-        public static bool imeIsSelected => false;
-        public static int touchCount => 0;
 
         /// <summary>Presses a key (or mouse button) at the start of the next frame.</summary>
         public static void PressKey(KeyCode key) => nextDown.Add(key);
@@ -43,7 +33,6 @@ namespace UnityEngine
         /// <summary>Presses and releases a key over the next two frames.</summary>
         public static void TapKey(KeyCode key) { PressKey(key); tapped.Add(key); }
         static readonly HashSet<KeyCode> tapped = new HashSet<KeyCode>();
-        public static void SetAxis(string name, float value) => axes[name] = value;
 
         internal static void BeginFrame()
         {
@@ -69,10 +58,5 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
         public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out float v) ? v : 0f;
-        public static float GetAxisRaw(string axisName) => GetAxis(axisName);
-        public static bool GetButton(string buttonName) => GetAxis(buttonName) != 0f;
-        public static bool GetButtonDown(string buttonName) => GetAxis(buttonName) != 0f;
-        public static bool GetButtonUp(string buttonName) => false;
-        public static void ResetInputAxes() { held.Clear(); down.Clear(); up.Clear(); axes.Clear(); }
     }
 }

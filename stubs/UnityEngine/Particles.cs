@@ -15,18 +15,13 @@ namespace UnityEngine
     public enum ParticleSystemShapeType { Sphere, SphereShell, Hemisphere, HemisphereShell, Cone, Box, Mesh, ConeShell, ConeVolume, ConeVolumeShell, Circle, CircleEdge, SingleSidedEdge, MeshRenderer, SkinnedMeshRenderer, BoxShell, BoxEdge, Donut, Rectangle, Sprite, SpriteRenderer }
     public enum ParticleSystemShapeMultiModeValue { Random, Loop, PingPong, BurstSpread }
     public enum ParticleSystemRenderMode { Billboard, Stretch, HorizontalBillboard, VerticalBillboard, Mesh, None }
-    public enum ParticleSystemSortMode { None, Distance, OldestInFront, YoungestInFront }
     public enum ParticleSystemRenderSpace { View, World, Local, Facing, Velocity }
     public enum ParticleSystemAnimationMode { Grid, Sprites }
     public enum ParticleSystemAnimationType { WholeSheet, SingleRow }
     public enum ParticleSystemCollisionType { Planes, World }
     public enum ParticleSystemCollisionMode { Collision3D, Collision2D }
     public enum ParticleSystemNoiseQuality { Low, Medium, High }
-    public enum ParticleSystemInheritVelocityMode { Initial, Current }
     public enum ParticleSystemTrailMode { PerParticle, Ribbon }
-    public enum ParticleSystemTrailTextureMode { Stretch, Tile, DistributePerSegment, RepeatPerSegment }
-    public enum ParticleSystemSubEmitterType { Birth, Collision, Death, Trigger, Manual }
-    public enum ParticleSystemSubEmitterProperties { InheritNothing = 0, InheritEverything = 31, InheritColor = 1, InheritSize = 2, InheritRotation = 4, InheritLifetime = 8, InheritDuration = 16 }
 
     public sealed class ParticleSystem : Component
     {
@@ -46,8 +41,6 @@ namespace UnityEngine
             public float constantMin { get => m_ConstantMin; set => m_ConstantMin = value; }
             public float constantMax { get => m_ConstantMax; set => m_ConstantMax = value; }
             public AnimationCurve curve { get => m_CurveMax; set => m_CurveMax = value; }
-            public AnimationCurve curveMin { get => m_CurveMin; set => m_CurveMin = value; }
-            public AnimationCurve curveMax { get => m_CurveMax; set => m_CurveMax = value; }
             public float Evaluate(float time) => Evaluate(time, 1f);
             public float Evaluate(float time, float lerpFactor)
             {
@@ -92,8 +85,6 @@ namespace UnityEngine
             public Color colorMin { get => m_ColorMin; set => m_ColorMin = value; }
             public Color colorMax { get => m_ColorMax; set => m_ColorMax = value; }
             public Gradient gradient { get => m_GradientMax; set => m_GradientMax = value; }
-            public Gradient gradientMin { get => m_GradientMin; set => m_GradientMin = value; }
-            public Gradient gradientMax { get => m_GradientMax; set => m_GradientMax = value; }
             public Color Evaluate(float time) => Evaluate(time, 1f);
             public Color Evaluate(float time, float lerpFactor)
             {
@@ -121,31 +112,21 @@ namespace UnityEngine
             public Burst(float _time, MinMaxCurve _count, int _cycleCount, float _repeatInterval) { m_Time = _time; m_Count = _count; m_CycleCount = _cycleCount; m_RepeatInterval = _repeatInterval; m_Probability = 1f; }
             public float time { get => m_Time; set => m_Time = value; }
             public MinMaxCurve count { get => m_Count; set => m_Count = value; }
-            public short minCount { get => (short)m_Count.constantMin; set => m_Count.constantMin = value; }
             public short maxCount { get => (short)m_Count.constantMax; set => m_Count.constantMax = value; }
             public int cycleCount { get => m_CycleCount; set => m_CycleCount = value; }
             public float repeatInterval { get => m_RepeatInterval; set => m_RepeatInterval = value; }
-            public float probability { get => m_Probability; set => m_Probability = value; }
         }
 
         public struct Particle
         {
             public Vector3 position { get; set; }
             public Vector3 velocity { get; set; }
-            public Vector3 animatedVelocity => Vector3.zero;
-            public Vector3 totalVelocity => velocity;
-            public float remainingLifetime { get; set; }
             public float startLifetime { get; set; }
             public Color32 startColor { get; set; }
             public float startSize { get; set; }
             public Vector3 startSize3D { get; set; }
             public float rotation { get; set; }
-            public Vector3 rotation3D { get; set; }
             public float angularVelocity { get; set; }
-            public uint randomSeed { get; set; }
-            public Vector3 axisOfRotation { get; set; }
-            public Color32 GetCurrentColor(ParticleSystem system) => startColor;
-            public float GetCurrentSize(ParticleSystem system) => startSize;
         }
 
         public struct EmitParams
@@ -155,9 +136,6 @@ namespace UnityEngine
             public float startLifetime { get; set; }
             public float startSize { get; set; }
             public Color32 startColor { get; set; }
-            public bool applyShapeToPosition { get; set; }
-            public void ResetPosition() { }
-            public void ResetVelocity() { }
         }
 
         // ---- the settings (one store of values per module property) -------------------------------
@@ -184,13 +162,8 @@ namespace UnityEngine
         public EmissionModule emission => new EmissionModule(this);
         public ShapeModule shape => new ShapeModule(this);
         public VelocityOverLifetimeModule velocityOverLifetime => new VelocityOverLifetimeModule(this);
-        public LimitVelocityOverLifetimeModule limitVelocityOverLifetime => new LimitVelocityOverLifetimeModule(this);
-        public ForceOverLifetimeModule forceOverLifetime => new ForceOverLifetimeModule(this);
         public ColorOverLifetimeModule colorOverLifetime => new ColorOverLifetimeModule(this);
-        public SizeOverLifetimeModule sizeOverLifetime => new SizeOverLifetimeModule(this);
-        public RotationOverLifetimeModule rotationOverLifetime => new RotationOverLifetimeModule(this);
         public NoiseModule noise => new NoiseModule(this);
-        public TextureSheetAnimationModule textureSheetAnimation => new TextureSheetAnimationModule(this);
         public CollisionModule collision => new CollisionModule(this);
         public TrailModule trails => new TrailModule(this);
         public SubEmittersModule subEmitters => new SubEmittersModule(this);
@@ -209,10 +182,6 @@ namespace UnityEngine
         public int maxParticles { get => main.maxParticles; set { var m = main; m.maxParticles = value; } }
         public float playbackSpeed { get => main.simulationSpeed; set { var m = main; m.simulationSpeed = value; } }
         public ParticleSystemSimulationSpace simulationSpace { get => main.simulationSpace; set { var m = main; m.simulationSpace = value; } }
-        public bool enableEmission { get => emission.enabled; set { var e = emission; e.enabled = value; } }
-        public float emissionRate { get => emission.rateOverTime.constant; set { var e = emission; e.rateOverTime = value; } }
-        public uint randomSeed { get => Get("seed", 0u); set => Put("seed", value); }
-        public bool useAutoRandomSeed { get => Get("autoSeed", true); set => Put("autoSeed", value); }
 
         // ---- playback -----------------------------------------------------------------------------
         float Clock => (main.useUnscaledTime ? Time.unscaledTime : Time.time);
@@ -243,9 +212,7 @@ namespace UnityEngine
                 return t < EmitEnd(p) || CountAt(p, t) > 0;
             }
         }
-        public bool isEmitting { get { var p = P; return AutoStarted(p) && !float.IsNaN(p.playStart) && float.IsNaN(p.pausedAt) && Elapsed(p) < EmitEnd(p); } }
         public bool isPaused => !float.IsNaN(P.pausedAt);
-        public bool isStopped => !isPlaying && !isPaused;
         public float time
         {
             get { var p = P; if (!AutoStarted(p)) return 0f; float t = Elapsed(p); float d = main.duration; return main.loop && d > 0f ? t % d : Math.Min(t, d); }
@@ -353,15 +320,6 @@ namespace UnityEngine
                 if (restart) { p.emitted.Clear(); p.clearedAt = float.NegativeInfinity; }
             }
         }
-        public int GetParticles(Particle[] particles)
-        {
-            int n = Math.Min(particles?.Length ?? 0, particleCount);
-            for (int i = 0; i < n; i++) particles[i] = new Particle { position = transform.position, startLifetime = Lifetime, remainingLifetime = Lifetime, startSize = main.startSize.constant, startColor = main.startColor.color };
-            return n;
-        }
-        public void SetParticles(Particle[] particles, int size) { }
-        public void SetParticles(Particle[] particles) { }
-        public void TriggerSubEmitter(int subEmitterIndex) { }
 
         // ---- modules ------------------------------------------------------------------------------
         public struct MainModule
@@ -382,7 +340,6 @@ namespace UnityEngine
             public MinMaxCurve startSize { get => ps.Get("main.startSize", new MinMaxCurve(1f)); set => ps.Put("main.startSize", value); }
             public float startSizeMultiplier { get => ps.Get("main.startSizeMultiplier", 1f); set => ps.Put("main.startSizeMultiplier", value); }
             public MinMaxCurve startSizeX { get => ps.Get("main.startSize", new MinMaxCurve(1f)); set => ps.Put("main.startSize", value); }
-            public float startSizeXMultiplier { get => ps.Get("main.startSizeMultiplier", 1f); set => ps.Put("main.startSizeMultiplier", value); }
             public MinMaxCurve startSizeY { get => ps.Get("main.startSizeY", new MinMaxCurve(1f)); set => ps.Put("main.startSizeY", value); }
             public float startSizeYMultiplier { get => ps.Get("main.startSizeYMultiplier", 1f); set => ps.Put("main.startSizeYMultiplier", value); }
             public MinMaxCurve startSizeZ { get => ps.Get("main.startSizeZ", new MinMaxCurve(1f)); set => ps.Put("main.startSizeZ", value); }
@@ -392,7 +349,6 @@ namespace UnityEngine
             public float startRotationMultiplier { get => ps.Get("main.startRotationMultiplier", 1f); set => ps.Put("main.startRotationMultiplier", value); }
             public MinMaxCurve startRotationX { get => ps.Get("main.startRotationX", new MinMaxCurve(0f)); set => ps.Put("main.startRotationX", value); }
             public MinMaxCurve startRotationY { get => ps.Get("main.startRotationY", new MinMaxCurve(0f)); set => ps.Put("main.startRotationY", value); }
-            public MinMaxCurve startRotationZ { get => ps.Get("main.startRotation", new MinMaxCurve(0f)); set => ps.Put("main.startRotation", value); }
             public float flipRotation { get => ps.Get("main.flipRotation", 0f); set => ps.Put("main.flipRotation", value); }
             public MinMaxGradient startColor { get => ps.Get("main.startColor", new MinMaxGradient(Color.white)); set => ps.Put("main.startColor", value); }
             public MinMaxCurve gravityModifier { get => ps.Get("main.gravityModifier", new MinMaxCurve(0f)); set => ps.Put("main.gravityModifier", value); }
@@ -416,15 +372,11 @@ namespace UnityEngine
             public float rateOverTimeMultiplier { get => rateOverTime.constant; set { var c = rateOverTime; c.constant = value; if (c.mode == ParticleSystemCurveMode.TwoConstants) c.constantMin = value; else if (c.mode != ParticleSystemCurveMode.Constant) c.curveMultiplier = value; rateOverTime = c; } }
             internal float rateOverTimeMultiplierValue => 1f;
             public MinMaxCurve rateOverDistance { get => ps.Get("emission.rateOverDistance", new MinMaxCurve(0f)); set => ps.Put("emission.rateOverDistance", value); }
-            public float rateOverDistanceMultiplier { get => rateOverDistance.constant; set { var c = rateOverDistance; c.constant = value; rateOverDistance = c; } }
-            public int burstCount { get => ps.Settings.bursts.Count; set { var b = ps.Settings.bursts; while (b.Count < value) b.Add(new Burst(0f, 30)); if (b.Count > value) b.RemoveRange(value, b.Count - value); } }
             public void SetBursts(Burst[] bursts) => SetBursts(bursts, bursts?.Length ?? 0);
             public void SetBursts(Burst[] bursts, int size) { var b = ps.Settings.bursts; b.Clear(); if (bursts != null) b.AddRange(bursts.Take(size)); }
-            public int GetBursts(Burst[] bursts) { var b = ps.Settings.bursts; int n = Math.Min(b.Count, bursts.Length); b.CopyTo(0, bursts, 0, n); return n; }
             public void SetBurst(int index, Burst burst) { var b = ps.Settings.bursts; if (index >= 0 && index < b.Count) b[index] = burst; else if (index == b.Count) b.Add(burst); }
             public Burst GetBurst(int index) { var b = ps.Settings.bursts; return index >= 0 && index < b.Count ? b[index] : default(Burst); }
             [Obsolete] public MinMaxCurve rate { get => rateOverTime; set => rateOverTime = value; }
-            [Obsolete] public float rateMultiplier { get => rateOverTimeMultiplier; set => rateOverTimeMultiplier = value; }
         }
 
         public struct ShapeModule
@@ -466,7 +418,6 @@ namespace UnityEngine
             public float yMultiplier { get => y.constant; set { var c = y; c.constant = value; y = c; } }
             public float zMultiplier { get => z.constant; set { var c = z; c.constant = value; z = c; } }
             public MinMaxCurve speedModifier { get => ps.Get("vol.speedModifier", new MinMaxCurve(1f)); set => ps.Put("vol.speedModifier", value); }
-            public float speedModifierMultiplier { get => speedModifier.constant; set { var c = speedModifier; c.constant = value; speedModifier = c; } }
             public ParticleSystemSimulationSpace space { get => ps.Get("vol.space", ParticleSystemSimulationSpace.Local); set => ps.Put("vol.space", value); }
         }
 
@@ -476,7 +427,6 @@ namespace UnityEngine
             internal LimitVelocityOverLifetimeModule(ParticleSystem ps) { this.ps = ps; }
             public bool enabled { get => ps.Get("lvol.enabled", false); set => ps.Put("lvol.enabled", value); }
             public MinMaxCurve limit { get => ps.Get("lvol.limit", new MinMaxCurve(1f)); set => ps.Put("lvol.limit", value); }
-            public float limitMultiplier { get => limit.constant; set { var c = limit; c.constant = value; limit = c; } }
             public float dampen { get => ps.Get("lvol.dampen", 0f); set => ps.Put("lvol.dampen", value); }
             public float drag { get => ps.Get("lvol.drag", 0f); set => ps.Put("lvol.drag", value); }
         }
@@ -510,7 +460,6 @@ namespace UnityEngine
             internal SizeOverLifetimeModule(ParticleSystem ps) { this.ps = ps; }
             public bool enabled { get => ps.Get("sol.enabled", false); set => ps.Put("sol.enabled", value); }
             public MinMaxCurve size { get => ps.Get("sol.size", new MinMaxCurve(1f, AnimationCurve.Linear(0f, 0f, 1f, 1f))); set => ps.Put("sol.size", value); }
-            public float sizeMultiplier { get => size.curveMultiplier; set { var c = size; c.curveMultiplier = value; size = c; } }
             public bool separateAxes { get => ps.Get("sol.separateAxes", false); set => ps.Put("sol.separateAxes", value); }
         }
 
@@ -532,7 +481,6 @@ namespace UnityEngine
             internal NoiseModule(ParticleSystem ps) { this.ps = ps; }
             public bool enabled { get => ps.Get("noise.enabled", false); set => ps.Put("noise.enabled", value); }
             public MinMaxCurve strength { get => ps.Get("noise.strength", new MinMaxCurve(1f)); set => ps.Put("noise.strength", value); }
-            public float strengthMultiplier { get => strength.constant; set { var c = strength; c.constant = value; strength = c; } }
             public float frequency { get => ps.Get("noise.frequency", 0.5f); set => ps.Put("noise.frequency", value); }
             public MinMaxCurve scrollSpeed { get => ps.Get("noise.scrollSpeed", new MinMaxCurve(0f)); set => ps.Put("noise.scrollSpeed", value); }
             public bool damping { get => ps.Get("noise.damping", true); set => ps.Put("noise.damping", value); }
@@ -554,7 +502,6 @@ namespace UnityEngine
             public int cycleCount { get => ps.Get("tsa.cycleCount", 1); set => ps.Put("tsa.cycleCount", value); }
             public int rowIndex { get => ps.Get("tsa.rowIndex", 0); set => ps.Put("tsa.rowIndex", value); }
             public int spriteCount => ps.Get("tsa.sprites", new List<Sprite>()).Count;
-            public void AddSprite(Sprite sprite) { var l = new List<Sprite>(ps.Get("tsa.sprites", new List<Sprite>())) { sprite }; ps.Put("tsa.sprites", l); }
             public Sprite GetSprite(int index) { var l = ps.Get("tsa.sprites", new List<Sprite>()); return index >= 0 && index < l.Count ? l[index] : null; }
             public void SetSprite(int index, Sprite sprite) { var l = new List<Sprite>(ps.Get("tsa.sprites", new List<Sprite>())); if (index >= 0 && index < l.Count) l[index] = sprite; ps.Put("tsa.sprites", l); }
         }
@@ -590,29 +537,15 @@ namespace UnityEngine
             internal SubEmittersModule(ParticleSystem ps) { this.ps = ps; }
             public bool enabled { get => ps.Get("sub.enabled", false); set => ps.Put("sub.enabled", value); }
             List<ParticleSystem> List => ps.Get("sub.list", new List<ParticleSystem>());
-            public int subEmittersCount => List.Count;
-            public void AddSubEmitter(ParticleSystem subEmitter, ParticleSystemSubEmitterType type, ParticleSystemSubEmitterProperties properties) { var l = new List<ParticleSystem>(List) { subEmitter }; ps.Put("sub.list", l); }
-            public void RemoveSubEmitter(int index) { var l = new List<ParticleSystem>(List); if (index >= 0 && index < l.Count) l.RemoveAt(index); ps.Put("sub.list", l); }
-            public ParticleSystem GetSubEmitterSystem(int index) { var l = List; return index >= 0 && index < l.Count ? l[index] : null; }
         }
     }
 
     public sealed class ParticleSystemRenderer : Renderer
     {
         public ParticleSystemRenderMode renderMode { get; set; }
-        public ParticleSystemSortMode sortMode { get; set; }
         public ParticleSystemRenderSpace alignment { get; set; }
-        public float lengthScale { get; set; } = 2f;
-        public float velocityScale { get; set; }
-        public float cameraVelocityScale { get; set; }
-        public float normalDirection { get; set; } = 1f;
-        public float sortingFudge { get; set; }
-        public float minParticleSize { get; set; }
-        public float maxParticleSize { get; set; } = 0.5f;
         public Vector3 pivot { get; set; }
         public Mesh mesh { get; set; }
-        public Material trailMaterial { get; set; }
         public SpriteMaskInteraction maskInteraction { get; set; }
-        public bool enableGPUInstancing { get; set; }
     }
 }

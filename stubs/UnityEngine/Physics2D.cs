@@ -6,9 +6,6 @@ using System.Linq;
 namespace UnityEngine
 {
     public enum RigidbodyType2D { Dynamic, Kinematic, Static }
-    public enum RigidbodyInterpolation2D { None, Interpolate, Extrapolate }
-    public enum RigidbodySleepMode2D { NeverSleep, StartAwake, StartAsleep }
-    public enum CollisionDetectionMode2D { None = 0, Discrete = 0, Continuous = 1 }
     [Flags] public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4, FreezePosition = 3, FreezeAll = 7 }
     public enum ForceMode2D { Force, Impulse }
     public enum CapsuleDirection2D { Vertical, Horizontal }
@@ -22,16 +19,7 @@ namespace UnityEngine
         public int value { get => m_Mask; set => m_Mask = value; }
         public static implicit operator int(LayerMask mask) => mask.m_Mask;
         public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
-        /// <summary>Names a user layer (stand-in extension: the engine reads them from the project settings).</summary>
-        public static void DefineLayer(int layer, string name) { if (layer >= 0 && layer < 32) names[layer] = name; }
-        public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? names[layer] ?? "" : "";
         public static int NameToLayer(string layerName) => Array.IndexOf(names, layerName);
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (var n in layerNames ?? new string[0]) { int l = NameToLayer(n); if (l >= 0) mask |= 1 << l; }
-            return mask;
-        }
     }
 
     public class PhysicsMaterial2D : Object
@@ -47,7 +35,6 @@ namespace UnityEngine
         Vector2? m_movePosition;
         float? m_moveRotation;
         public RigidbodyType2D bodyType { get; set; }
-        public bool isKinematic { get => bodyType == RigidbodyType2D.Kinematic; set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
         public bool simulated { get; set; } = true;
         public Vector2 velocity { get; set; }
         public float angularVelocity { get; set; }
@@ -56,22 +43,12 @@ namespace UnityEngine
         public float angularDrag { get; set; } = 0.05f;
         public float gravityScale { get; set; } = 1f;
         public float inertia { get; set; } = 1f;
-        public bool useAutoMass { get; set; }
-        public bool useFullKinematicContacts { get; set; }
-        public Vector2 centerOfMass { get; set; }
-        public Vector2 worldCenterOfMass => position + centerOfMass;
         public RigidbodyConstraints2D constraints { get; set; }
         public bool freezeRotation { get => (constraints & RigidbodyConstraints2D.FreezeRotation) != 0; set => constraints = value ? constraints | RigidbodyConstraints2D.FreezeRotation : constraints & ~RigidbodyConstraints2D.FreezeRotation; }
-        public RigidbodyInterpolation2D interpolation { get; set; }
-        public RigidbodySleepMode2D sleepMode { get; set; } = RigidbodySleepMode2D.StartAwake;
-        public CollisionDetectionMode2D collisionDetectionMode { get; set; }
         public PhysicsMaterial2D sharedMaterial { get; set; }
         bool asleep;
         public Vector2 position { get => transform.position; set => transform.position = new Vector3(value.x, value.y, transform.position.z); }
         public float rotation { get => transform.eulerAngles.z; set => transform.rotation = Quaternion.Euler(0f, 0f, value); }
-        public void MovePosition(Vector2 position) => m_movePosition = position;
-        public void MoveRotation(float angle) => m_moveRotation = angle;
-        public void MoveRotation(Quaternion rotation) => m_moveRotation = rotation.eulerAngles.z;
         public void AddForce(Vector2 force) => AddForce(force, ForceMode2D.Force);
         public void AddForce(Vector2 force, ForceMode2D mode)
         {
@@ -79,24 +56,10 @@ namespace UnityEngine
             velocity += mode == ForceMode2D.Impulse ? force / mass : force / mass * Time.fixedDeltaTime;
             asleep = false;
         }
-        public void AddRelativeForce(Vector2 relativeForce, ForceMode2D mode = ForceMode2D.Force) => AddForce(transform.TransformDirection(relativeForce), mode);
-        public void AddForceAtPosition(Vector2 force, Vector2 position, ForceMode2D mode = ForceMode2D.Force) => AddForce(force, mode);
-        public void AddTorque(float torque, ForceMode2D mode = ForceMode2D.Force)
-        {
-            if (bodyType != RigidbodyType2D.Dynamic || inertia <= 0f) return;
-            angularVelocity += (mode == ForceMode2D.Impulse ? torque / inertia : torque / inertia * Time.fixedDeltaTime) * Mathf.Rad2Deg;
-        }
-        public bool IsSleeping() => asleep;
-        public bool IsAwake() => !asleep;
-        public void Sleep() => asleep = true;
         public void WakeUp() => asleep = false;
         public Vector2 GetPoint(Vector2 point) => transform.InverseTransformPoint(point);
-        public Vector2 GetRelativePoint(Vector2 relativePoint) => transform.TransformPoint(relativePoint);
         public Vector2 GetVector(Vector2 vector) => transform.InverseTransformDirection(vector);
-        public Vector2 GetRelativeVector(Vector2 relativeVector) => transform.TransformDirection(relativeVector);
-        public Vector2 GetPointVelocity(Vector2 point) => velocity;
         public bool IsTouching(Collider2D collider) => GetAttachedColliders().Any(c => c.IsTouching(collider));
-        public int attachedColliderCount => GetAttachedColliders().Length;
         public int GetAttachedColliders(Collider2D[] results) { var a = GetAttachedColliders(); int n = Math.Min(a.Length, results.Length); Array.Copy(a, results, n); return n; }
         internal Collider2D[] GetAttachedColliders() => gameObject.GetComponentsInChildren<Collider2D>(true).Where(c => c.attachedRigidbody == this).ToArray();
 
@@ -124,13 +87,9 @@ namespace UnityEngine
     {
         public bool isTrigger { get; set; }
         public Vector2 offset { get; set; }
-        public bool usedByEffector { get; set; }
-        public bool usedByComposite { get; set; }
-        public float density { get; set; } = 1f;
         public PhysicsMaterial2D sharedMaterial { get; set; }
         public float friction => sharedMaterial != null ? sharedMaterial.friction : 0.4f;
         public float bounciness => sharedMaterial != null ? sharedMaterial.bounciness : 0f;
-        public int shapeCount => 1;
         public Rigidbody2D attachedRigidbody
         {
             get { for (var t = transform; t != null; t = t.parent) { var rb = t.GetComponent<Rigidbody2D>(); if (rb != null) return rb; } return null; }
@@ -155,23 +114,9 @@ namespace UnityEngine
         internal virtual bool ContainsPoint(Vector2 p) => PolygonContains(WorldOutline(), p);
         internal virtual bool Circle(out Vector2 center, out float radius) { center = default(Vector2); radius = 0f; return false; }
 
-        public bool OverlapPoint(Vector2 point) => Live && ContainsPoint(point);
         public bool IsTouching(Collider2D collider) => collider != null && Physics2D.Touching(this, collider);
         public bool IsTouchingLayers() => IsTouchingLayers(-1);
         public bool IsTouchingLayers(int layerMask) => Physics2D.TouchingAny(this, layerMask);
-        public Vector2 ClosestPoint(Vector2 position)
-        {
-            if (ContainsPoint(position)) return position;
-            Bounds b = bounds;
-            return new Vector2(Mathf.Clamp(position.x, b.min.x, b.max.x), Mathf.Clamp(position.y, b.min.y, b.max.y));
-        }
-        public int OverlapCollider(ContactFilter2D contactFilter, Collider2D[] results)
-        {
-            var hits = Physics2D.AllLive().Where(c => c != this && Physics2D.Overlaps(this, c) && contactFilter.Accepts(c)).ToArray();
-            int n = Math.Min(hits.Length, results.Length);
-            Array.Copy(hits, results, n);
-            return n;
-        }
 
         internal static bool PolygonContains(Vector3[] poly, Vector2 p)
         {
@@ -188,8 +133,6 @@ namespace UnityEngine
     public sealed class BoxCollider2D : Collider2D
     {
         public Vector2 size { get; set; } = Vector2.one;
-        public float edgeRadius { get; set; }
-        public bool autoTiling { get; set; }
         internal override Vector3[] WorldOutline()
         {
             Vector2 h = size * 0.5f;
@@ -236,8 +179,6 @@ namespace UnityEngine
             get => paths.Length;
             set { var l = paths.ToList(); while (l.Count < value) l.Add(new Vector2[0]); if (l.Count > value && value >= 1) l.RemoveRange(value, l.Count - value); paths = l.ToArray(); }
         }
-        public int GetTotalPointCount() => paths.Sum(p => p.Length);
-        public Vector2[] GetPath(int index) => (Vector2[])paths[index].Clone();
         public void SetPath(int index, Vector2[] points)
         {
             var l = paths.ToList();
@@ -257,17 +198,6 @@ namespace UnityEngine
         internal override bool ContainsPoint(Vector2 p) => paths.Any(path => PolygonContains(Local(path), p));
     }
 
-    public sealed class EdgeCollider2D : Collider2D
-    {
-        Vector2[] m_points = { new Vector2(-0.5f, 0f), new Vector2(0.5f, 0f) };
-        public Vector2[] points { get => (Vector2[])m_points.Clone(); set => m_points = value == null ? new Vector2[0] : (Vector2[])value.Clone(); }
-        public int pointCount => m_points.Length;
-        public int edgeCount => Math.Max(0, m_points.Length - 1);
-        public float edgeRadius { get; set; }
-        internal override Vector3[] WorldOutline() => Local(m_points);
-        internal override bool ContainsPoint(Vector2 p) => false;
-    }
-
     public struct ContactPoint2D
     {
         internal Vector2 m_Point, m_Normal, m_RelativeVelocity;
@@ -275,14 +205,8 @@ namespace UnityEngine
         internal Collider2D m_Collider, m_OtherCollider;
         public Vector2 point => m_Point;
         public Vector2 normal => m_Normal;
-        public float separation => m_Separation;
-        public Vector2 relativeVelocity => m_RelativeVelocity;
         public Collider2D collider => m_Collider;
-        public Collider2D otherCollider => m_OtherCollider;
         public Rigidbody2D rigidbody => m_Collider?.attachedRigidbody;
-        public Rigidbody2D otherRigidbody => m_OtherCollider?.attachedRigidbody;
-        public float normalImpulse => 0f;
-        public float tangentImpulse => 0f;
         public bool enabled => true;
     }
 
@@ -293,17 +217,10 @@ namespace UnityEngine
         internal Vector2 m_RelativeVelocity;
         /// <summary>The other object's collider.</summary>
         public Collider2D collider => m_Collider;
-        /// <summary>This object's collider.</summary>
-        public Collider2D otherCollider => m_OtherCollider;
         public Rigidbody2D rigidbody => m_Collider?.attachedRigidbody;
-        public Rigidbody2D otherRigidbody => m_OtherCollider?.attachedRigidbody;
         public Transform transform => rigidbody != null ? rigidbody.transform : m_Collider?.transform;
         public GameObject gameObject => rigidbody != null ? rigidbody.gameObject : m_Collider?.gameObject;
         public ContactPoint2D[] contacts => (ContactPoint2D[])m_Contacts.Clone();
-        public int contactCount => m_Contacts.Length;
-        public ContactPoint2D GetContact(int index) => m_Contacts[index];
-        public int GetContacts(ContactPoint2D[] contacts) { int n = Math.Min(contacts.Length, m_Contacts.Length); Array.Copy(m_Contacts, contacts, n); return n; }
-        public Vector2 relativeVelocity => m_RelativeVelocity;
         public bool enabled => true;
     }
 
@@ -312,52 +229,25 @@ namespace UnityEngine
         internal Vector2 m_Centroid, m_Point, m_Normal;
         internal float m_Distance, m_Fraction;
         internal Collider2D m_Collider;
-        public Vector2 centroid { get => m_Centroid; set => m_Centroid = value; }
         public Vector2 point { get => m_Point; set => m_Point = value; }
         public Vector2 normal { get => m_Normal; set => m_Normal = value; }
         public float distance { get => m_Distance; set => m_Distance = value; }
-        public float fraction { get => m_Fraction; set => m_Fraction = value; }
         public Collider2D collider => m_Collider;
         public Rigidbody2D rigidbody => m_Collider?.attachedRigidbody;
         public Transform transform => rigidbody != null ? rigidbody.transform : m_Collider?.transform;
         public static implicit operator bool(RaycastHit2D hit) => hit.m_Collider != null;
     }
 
-    public struct ContactFilter2D
-    {
-        public bool useTriggers, useLayerMask, useDepth, useOutsideDepth, useNormalAngle, useOutsideNormalAngle;
-        public LayerMask layerMask;
-        public float minDepth, maxDepth, minNormalAngle, maxNormalAngle;
-        public bool isFiltering => !useTriggers || useLayerMask || useDepth || useNormalAngle;
-        public ContactFilter2D NoFilter() { useTriggers = true; useLayerMask = false; useDepth = false; useNormalAngle = false; return this; }
-        public void SetLayerMask(LayerMask mask) { layerMask = mask; useLayerMask = true; }
-        public void ClearLayerMask() => useLayerMask = false;
-        public void SetDepth(float min, float max) { minDepth = min; maxDepth = max; useDepth = true; }
-        public void ClearDepth() => useDepth = false;
-        internal bool Accepts(Collider2D c)
-        {
-            if (!useTriggers && c.isTrigger) return false;
-            if (useLayerMask && ((1 << c.gameObject.layer) & layerMask) == 0) return false;
-            if (useDepth) { float z = c.transform.position.z; if (z < minDepth || z > maxDepth) return false; }
-            return true;
-        }
-    }
-
     /// <summary>2D physics. <see cref="Simulate"/> steps it: bodies move by their velocity, then overlapping colliders
     /// (one with a Rigidbody2D, unless <see cref="requireRigidbody"/> is false) get OnTrigger*2D / OnCollision*2D messages.</summary>
     public static class Physics2D
     {
-        public const int IgnoreRaycastLayer = 4;
         public const int DefaultRaycastLayers = -5;
-        public const int AllLayers = -1;
         public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
         public static bool queriesHitTriggers { get; set; } = true;
         public static bool queriesStartInColliders { get; set; } = true;
         public static bool callbacksOnDisable { get; set; } = true;
         public static bool autoSimulation { get; set; } = true;
-        public static bool autoSyncTransforms { get; set; } = true;
-        public static int velocityIterations { get; set; } = 8;
-        public static int positionIterations { get; set; } = 3;
         /// <summary>When true (the engine's rule), a pair makes contact only if one of its colliders has a Rigidbody2D.</summary>
         public static bool requireRigidbody { get; set; } = true;
 
@@ -369,8 +259,6 @@ namespace UnityEngine
             else { ignoreMask[layer1] &= ~(1 << layer2); ignoreMask[layer2] &= ~(1 << layer1); }
         }
         public static bool GetIgnoreLayerCollision(int layer1, int layer2) => (ignoreMask[layer1] & (1 << layer2)) != 0;
-        public static int GetLayerCollisionMask(int layer) => ~ignoreMask[layer];
-        public static void SetLayerCollisionMask(int layer, int layerMask) { for (int i = 0; i < 32; i++) IgnoreLayerCollision(layer, i, (layerMask & (1 << i)) == 0); }
 
         /// <summary>Pairs compared by reference (destroyed objects compare equal under the engine's ==).</summary>
         sealed class PairComparer : IEqualityComparer<(Collider2D, Collider2D)>
@@ -383,7 +271,6 @@ namespace UnityEngine
         static (Collider2D, Collider2D) Key(Collider2D a, Collider2D b) => a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a);
         public static void IgnoreCollision(Collider2D collider1, Collider2D collider2) => IgnoreCollision(collider1, collider2, true);
         public static void IgnoreCollision(Collider2D collider1, Collider2D collider2, bool ignore) { if (ignore) ignoredPairs.Add(Key(collider1, collider2)); else ignoredPairs.Remove(Key(collider1, collider2)); }
-        public static bool GetIgnoreCollision(Collider2D collider1, Collider2D collider2) => ignoredPairs.Contains(Key(collider1, collider2));
 
         // ---- geometry -----------------------------------------------------------------------------
         internal static Collider2D[] AllLive() => Object.FindObjectsOfType<Collider2D>().Where(c => c.Live).ToArray();
@@ -473,25 +360,8 @@ namespace UnityEngine
             AllLive().Where(c => ((1 << c.gameObject.layer) & layerMask) != 0 && (queriesHitTriggers || !c.isTrigger)
                               && c.transform.position.z >= minDepth && c.transform.position.z <= maxDepth);
 
-        public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity) =>
-            OverlapPointAll(point, layerMask, minDepth, maxDepth).FirstOrDefault();
         public static Collider2D[] OverlapPointAll(Vector2 point, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity) =>
             Candidates(layerMask, minDepth, maxDepth).Where(c => c.ContainsPoint(point)).ToArray();
-        public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity) =>
-            OverlapCircleAll(point, radius, layerMask, minDepth, maxDepth).FirstOrDefault();
-        public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity) =>
-            Candidates(layerMask, minDepth, maxDepth).Where(c => c.Circle(out Vector2 cc, out float r) ? (cc - point).sqrMagnitude <= (r + radius) * (r + radius) : CircleBox(point, radius, c.bounds)).ToArray();
-        public static Collider2D OverlapBox(Vector2 point, Vector2 size, float angle, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity) =>
-            OverlapBoxAll(point, size, angle, layerMask, minDepth, maxDepth).FirstOrDefault();
-        public static Collider2D[] OverlapBoxAll(Vector2 point, Vector2 size, float angle, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity) =>
-            OverlapAreaAll(point - size * 0.5f, point + size * 0.5f, layerMask, minDepth, maxDepth);
-        public static Collider2D OverlapArea(Vector2 pointA, Vector2 pointB, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity) =>
-            OverlapAreaAll(pointA, pointB, layerMask, minDepth, maxDepth).FirstOrDefault();
-        public static Collider2D[] OverlapAreaAll(Vector2 pointA, Vector2 pointB, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-        {
-            var area = new Bounds((pointA + pointB) * 0.5f, new Vector3(Math.Abs(pointA.x - pointB.x), Math.Abs(pointA.y - pointB.y), 0f));
-            return Candidates(layerMask, minDepth, maxDepth).Where(c => c.Circle(out Vector2 cc, out float r) ? CircleBox(cc, r, area) : Flat(c.bounds).Intersects(Flat(area))).ToArray();
-        }
         static Bounds Flat(Bounds b) => new Bounds(new Vector3(b.center.x, b.center.y, 0f), new Vector3(b.size.x, b.size.y, 0f));
 
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity) =>
@@ -507,20 +377,6 @@ namespace UnityEngine
                 hits.Add(new RaycastHit2D { m_Collider = c, m_Distance = t, m_Point = origin + d * t, m_Centroid = origin + d * t, m_Normal = n, m_Fraction = float.IsInfinity(distance) ? 0f : t / distance });
             }
             return hits.OrderBy(h => h.distance).ToArray();
-        }
-        public static RaycastHit2D Linecast(Vector2 start, Vector2 end, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity) =>
-            Raycast(start, end - start, (end - start).magnitude, layerMask, minDepth, maxDepth);
-        public static RaycastHit2D[] LinecastAll(Vector2 start, Vector2 end, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity) =>
-            RaycastAll(start, end - start, (end - start).magnitude, layerMask, minDepth, maxDepth);
-        public static RaycastHit2D GetRayIntersection(Ray ray, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
-            GetRayIntersectionAll(ray, distance, layerMask).FirstOrDefault();
-        /// <summary>The colliders under the ray's point on the 2D plane (z ignored), nearest to the ray's origin first.</summary>
-        public static RaycastHit2D[] GetRayIntersectionAll(Ray ray, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-        {
-            Vector2 p = ray.origin;
-            return Candidates(layerMask, float.NegativeInfinity, float.PositiveInfinity).Where(c => c.ContainsPoint(p))
-                .Select(c => new RaycastHit2D { m_Collider = c, m_Point = p, m_Centroid = p, m_Distance = Math.Abs(c.transform.position.z - ray.origin.z), m_Normal = -(Vector2)ray.direction })
-                .Where(h => h.distance <= distance).OrderBy(h => h.distance).ToArray();
         }
 
         /// <summary>Where a ray (unit direction) enters the collider's circle or box.</summary>

@@ -5,13 +5,8 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum SpriteDrawMode { Simple, Sliced, Tiled }
     public enum SpriteMaskInteraction { None, VisibleInsideMask, VisibleOutsideMask }
-    public enum SpriteTileMode { Continuous, Adaptive }
-    public enum SpriteSortPoint { Center, Pivot }
     public enum LineAlignment { View, TransformZ, Local = 1 }
-    public enum LineTextureMode { Stretch, Tile, DistributePerSegment, RepeatPerSegment }
-    public enum MotionVectorGenerationMode { Camera, Object, ForceNoMotion }
 
     /// <summary>Copies a reference-held state on first use by a clone (Instantiate copies fields by reference).</summary>
     internal sealed class Owned<T> where T : class
@@ -39,18 +34,9 @@ namespace UnityEngine
         Material[] m_materials = { new Material(Shader.Find("Sprites-Default")) };
         int m_layerId;
         public bool enabled { get; set; } = true;
-        public bool isVisible => enabled && gameObject != null && gameObject.activeInHierarchy;
         public int sortingOrder { get; set; }
         public int sortingLayerID { get => m_layerId; set => m_layerId = value; }
         public string sortingLayerName { get => SortingLayer.IDToName(m_layerId); set => m_layerId = SortingLayer.NameToID(value); }
-        public Rendering.ShadowCastingMode shadowCastingMode { get; set; }
-        public bool receiveShadows { get; set; }
-        public Rendering.ReflectionProbeUsage reflectionProbeUsage { get; set; }
-        public Rendering.LightProbeUsage lightProbeUsage { get; set; }
-        public MotionVectorGenerationMode motionVectorGenerationMode { get; set; }
-        public bool allowOcclusionWhenDynamic { get; set; } = true;
-        public int rendererPriority { get; set; }
-        public uint renderingLayerMask { get; set; } = 1;
         public Material sharedMaterial { get => m_materials.Length > 0 ? m_materials[0] : null; set { var m = m_materials.Length == 0 ? new Material[1] : (Material[])m_materials.Clone(); m[0] = value; m_materials = m; } }
         public Material[] sharedMaterials { get => (Material[])m_materials.Clone(); set => m_materials = value == null ? new Material[0] : (Material[])value.Clone(); }
         /// <summary>The renderer's own copy of its first material (made on first use, as the engine does).</summary>
@@ -63,16 +49,12 @@ namespace UnityEngine
         public Material[] materials { get => sharedMaterials; set => sharedMaterials = value; }
         public virtual Bounds bounds => new Bounds(transform != null ? transform.position : Vector3.zero, Vector3.zero);
         public Matrix4x4 localToWorldMatrix => transform.localToWorldMatrix;
-        public void GetPropertyBlock(MaterialPropertyBlock properties) { properties?.CopyFrom(block); }
-        public void SetPropertyBlock(MaterialPropertyBlock properties) { block = new MaterialPropertyBlock(); if (properties != null) block.CopyFrom(properties); }
         MaterialPropertyBlock block = new MaterialPropertyBlock();
-        public bool HasPropertyBlock() => !block.isEmpty;
     }
 
     public class MaterialPropertyBlock
     {
         readonly Dictionary<string, object> props = new Dictionary<string, object>();
-        public bool isEmpty => props.Count == 0;
         public void Clear() => props.Clear();
         internal void CopyFrom(MaterialPropertyBlock o) { props.Clear(); foreach (var kv in o.props) props[kv.Key] = kv.Value; }
         public void SetFloat(string name, float value) => props[name] = value;
@@ -89,14 +71,8 @@ namespace UnityEngine
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
-        public SpriteDrawMode drawMode { get; set; }
         public Vector2 size { get; set; } = Vector2.one;
-        public SpriteTileMode tileMode { get; set; }
-        public float adaptiveModeThreshold { get; set; } = 0.5f;
         public SpriteMaskInteraction maskInteraction { get; set; }
-        public SpriteSortPoint spriteSortPoint { get; set; }
         public override Bounds bounds
         {
             get
@@ -111,20 +87,13 @@ namespace UnityEngine
 
     public class MeshRenderer : Renderer
     {
-        public Mesh additionalVertexStreams { get; set; }
     }
 
     public enum SkinQuality { Auto, Bone1, Bone2, Bone4 = 4 }
     public class SkinnedMeshRenderer : Renderer
     {
-        public Mesh sharedMesh { get; set; }
-        public Transform[] bones { get; set; } = new Transform[0];
-        public Transform rootBone { get; set; }
         public SkinQuality quality { get; set; }
-        public bool updateWhenOffscreen { get; set; }
         public Bounds localBounds { get; set; }
-        public float GetBlendShapeWeight(int index) => 0f;
-        public void SetBlendShapeWeight(int index, float value) { }
         public void BakeMesh(Mesh mesh) { }
     }
 
@@ -133,7 +102,6 @@ namespace UnityEngine
         Mesh m_shared;
         OwnerMark owner;
         bool own => OwnerMark.Is(owner, this);
-        public Mesh sharedMesh { get => m_shared; set { m_shared = value; owner = null; } }
         /// <summary>The filter's own copy of its mesh (made on first use, as the engine does).</summary>
         public Mesh mesh
         {
@@ -145,13 +113,6 @@ namespace UnityEngine
             }
             set { m_shared = value; owner = new OwnerMark(this); }
         }
-    }
-
-    public enum MeshTopology { Triangles = 0, Quads = 2, Lines = 3, LineStrip = 4, Points = 5 }
-    public struct BoneWeight
-    {
-        public float weight0, weight1, weight2, weight3;
-        public int boneIndex0, boneIndex1, boneIndex2, boneIndex3;
     }
 
     public sealed class Mesh : Object
@@ -166,17 +127,11 @@ namespace UnityEngine
 
         public Mesh() { name = ""; }
         public Vector3[] vertices { get => Copy(m_vertices); set => m_vertices = Copy(value); }
-        public Vector3[] normals { get => Copy(m_normals); set => m_normals = Copy(value); }
-        public Vector4[] tangents { get => Copy(m_tangents); set => m_tangents = Copy(value); }
         public Vector2[] uv { get => Copy(m_uv); set => m_uv = Copy(value); }
         public Vector2[] uv2 { get => Copy(m_uv2); set => m_uv2 = Copy(value); }
         public Color[] colors { get => Copy(m_colors); set => m_colors = Copy(value); }
-        public Color32[] colors32 { get => m_colors.Select(c => (Color32)c).ToArray(); set => m_colors = value == null ? new Color[0] : value.Select(c => (Color)c).ToArray(); }
         public int[] triangles { get => Copy(m_triangles); set => m_triangles = Copy(value); }
-        public BoneWeight[] boneWeights { get; set; } = new BoneWeight[0];
-        public Matrix4x4[] bindposes { get; set; } = new Matrix4x4[0];
         public int vertexCount => m_vertices.Length;
-        public int subMeshCount { get; set; } = 1;
         public Bounds bounds { get; set; }
         public void Clear() => Clear(true);
         public void Clear(bool keepVertexLayout)
@@ -184,59 +139,27 @@ namespace UnityEngine
             m_vertices = new Vector3[0]; m_normals = new Vector3[0]; m_tangents = new Vector4[0];
             m_uv = new Vector2[0]; m_uv2 = new Vector2[0]; m_colors = new Color[0]; m_triangles = new int[0];
         }
-        public void SetVertices(List<Vector3> inVertices) => vertices = inVertices.ToArray();
-        public void SetColors(List<Color> inColors) => colors = inColors.ToArray();
         public void SetUVs(int channel, List<Vector2> uvs) { if (channel == 0) uv = uvs.ToArray(); else uv2 = uvs.ToArray(); }
-        public void SetTriangles(int[] tris, int submesh) => triangles = tris;
-        public void SetTriangles(List<int> tris, int submesh) => triangles = tris.ToArray();
-        public int[] GetTriangles(int submesh) => triangles;
-        public void SetIndices(int[] indices, MeshTopology topology, int submesh) => triangles = indices;
         public void GetVertices(List<Vector3> result) { result.Clear(); result.AddRange(m_vertices); }
-        public void RecalculateBounds()
-        {
-            if (m_vertices.Length == 0) { bounds = new Bounds(); return; }
-            var b = new Bounds(m_vertices[0], Vector3.zero);
-            foreach (var v in m_vertices) b.Encapsulate(v);
-            bounds = b;
-        }
-        public void RecalculateNormals() { m_normals = Enumerable.Repeat(Vector3.back, m_vertices.Length).ToArray(); }
-        public void RecalculateTangents() { m_tangents = Enumerable.Repeat(new Vector4(1f, 0f, 0f, -1f), m_vertices.Length).ToArray(); }
-        public void MarkDynamic() { }
-        public void UploadMeshData(bool markNoLongerReadable) { }
-        public void Optimize() { }
     }
 
     public class LineRenderer : Renderer
     {
         Owned<List<Vector3>> m_points;
         List<Vector3> Points => Owned<List<Vector3>>.Get(ref m_points, this, () => new List<Vector3> { Vector3.zero, Vector3.zero }, p => new List<Vector3>(p));
-        public bool useWorldSpace { get; set; } = true;
         public bool loop { get; set; }
         public float startWidth { get; set; } = 1f;
         public float endWidth { get; set; } = 1f;
-        public float widthMultiplier { get; set; } = 1f;
-        public AnimationCurve widthCurve { get; set; } = AnimationCurve.Linear(0f, 1f, 1f, 1f);
         public Color startColor { get; set; } = Color.white;
-        public Color endColor { get; set; } = Color.white;
-        public Gradient colorGradient { get; set; } = new Gradient();
-        public int numCornerVertices { get; set; }
-        public int numCapVertices { get; set; }
         public LineAlignment alignment { get; set; }
-        public LineTextureMode textureMode { get; set; }
         public int positionCount
         {
             get => Points.Count;
             set { var p = Points; while (p.Count < value) p.Add(Vector3.zero); if (p.Count > value) p.RemoveRange(value, p.Count - value); }
         }
-        public int numPositions { get => positionCount; set => positionCount = value; }
-        public void SetVertexCount(int count) => positionCount = count;
         public void SetPosition(int index, Vector3 position) { var p = Points; if (index >= 0 && index < p.Count) p[index] = position; }
         public Vector3 GetPosition(int index) { var p = Points; return index >= 0 && index < p.Count ? p[index] : Vector3.zero; }
-        public void SetPositions(Vector3[] positions) { var p = Points; p.Clear(); p.AddRange(positions); }
-        public int GetPositions(Vector3[] positions) { var p = Points; int n = Math.Min(p.Count, positions.Length); p.CopyTo(0, positions, 0, n); return n; }
         public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
-        public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
-        public void Simplify(float tolerance) { }
     }
 
     public sealed class TrailRenderer : Renderer
@@ -244,13 +167,7 @@ namespace UnityEngine
         public float time { get; set; } = 5f;
         public float startWidth { get; set; } = 1f;
         public float endWidth { get; set; } = 1f;
-        public float widthMultiplier { get; set; } = 1f;
         public Color startColor { get; set; } = Color.white;
-        public Color endColor { get; set; } = Color.white;
-        public Gradient colorGradient { get; set; } = new Gradient();
-        public float minVertexDistance { get; set; } = 0.1f;
-        public bool autodestruct { get; set; }
-        public bool emitting { get; set; } = true;
         public int positionCount => 0;
         public void Clear() { }
     }
@@ -258,12 +175,6 @@ namespace UnityEngine
     public sealed class SpriteMask : Renderer
     {
         public Sprite sprite { get; set; }
-        public float alphaCutoff { get; set; } = 0.2f;
-        public bool isCustomRangeActive { get; set; }
-        public int frontSortingOrder { get; set; }
-        public int backSortingOrder { get; set; }
-        public int frontSortingLayerID { get; set; }
-        public int backSortingLayerID { get; set; }
     }
 
     public enum TextAlignment { Left, Center, Right }
@@ -276,9 +187,7 @@ namespace UnityEngine
         public float offsetZ { get; set; }
         public TextAlignment alignment { get; set; }
         public TextAnchor anchor { get; set; }
-        public float characterSize { get; set; } = 1f;
         public float lineSpacing { get; set; } = 1f;
-        public float tabSize { get; set; } = 4f;
         public bool richText { get; set; } = true;
         public Color color { get; set; } = Color.white;
     }
@@ -293,9 +202,6 @@ namespace UnityEngine
         public int id => m_id;
         public string name => IDToName(m_id);
         public int value => GetLayerValueFromID(m_id);
-        public static SortingLayer[] layers => Enumerable.Range(0, names.Count).Select(i => new SortingLayer(i)).ToArray();
-        /// <summary>Declares the sorting layers, back to front (replaces any declared before).</summary>
-        public static void Define(params string[] layerNames) { names.Clear(); names.Add("Default"); foreach (var n in layerNames) if (!names.Contains(n)) names.Add(n); }
         public static int NameToID(string name)
         {
             if (string.IsNullOrEmpty(name)) return 0;
@@ -305,7 +211,6 @@ namespace UnityEngine
         }
         public static string IDToName(int id) => id >= 0 && id < names.Count ? names[id] : "<unknown layer>";
         public static int GetLayerValueFromID(int id) => id;
-        public static int GetLayerValueFromName(string name) => NameToID(name);
         public static bool IsValid(int id) => id >= 0 && id < names.Count;
     }
 
@@ -316,9 +221,6 @@ namespace UnityEngine
         public int depth { get; set; }
         public RenderTextureFormat format { get; set; }
         public int antiAliasing { get; set; } = 1;
-        public bool useMipMap { get; set; }
-        public bool autoGenerateMips { get; set; } = true;
-        public bool enableRandomWrite { get; set; }
         bool created;
         public static RenderTexture active { get; set; }
         public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
@@ -328,12 +230,6 @@ namespace UnityEngine
         internal RenderTexture() : this(256, 256, 24) { }
         public bool Create() { created = true; return true; }
         public void Release() => created = false;
-        public bool IsCreated() => created;
-        public void DiscardContents() { }
-        public static RenderTexture GetTemporary(int width, int height) => new RenderTexture(width, height, 0);
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer) => new RenderTexture(width, height, depthBuffer);
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format) => new RenderTexture(width, height, depthBuffer, format);
-        public static void ReleaseTemporary(RenderTexture temp) { }
     }
 
     /// <summary>A movie that plays for <see cref="duration"/> seconds of game time once started (nothing is decoded).</summary>
@@ -342,7 +238,6 @@ namespace UnityEngine
         float startedAt = -1f, pausedAt = -1f;
         public float duration { get; set; } = 1f;
         public bool loop { get; set; }
-        public AudioClip audioClip { get; internal set; } = new AudioClip();
         public bool isReadyToPlay => true;
         public bool isPlaying
         {

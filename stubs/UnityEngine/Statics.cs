@@ -13,17 +13,13 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float fixedTime { get; internal set; }
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
         public static float deltaTime => inFixed ? fixedDeltaTime : scaledDelta;
         public static float unscaledDeltaTime => unscaledDelta;
-        public static float smoothDeltaTime => scaledDelta;
         public static float fixedUnscaledDeltaTime => fixedDeltaTime;
         public static float time => inFixed ? fixedTime : scaledTime;
         public static float unscaledTime => unscaledClock;
-        public static float timeSinceLevelLoad => scaledTime;
         public static float realtimeSinceStartup => unscaledClock;
         public static int frameCount => Runtime.FrameCount;
-        public static int captureFramerate { get; set; }
         internal static void Advance(float dt)
         {
             unscaledDelta = dt; unscaledClock += dt;
@@ -31,14 +27,10 @@ namespace UnityEngine
         }
     }
 
-    public enum LogType { Error, Assert, Warning, Log, Exception }
-
     public static class Debug
     {
         /// <summary>Every line logged, in order (the player prints them; tests read them).</summary>
         public static readonly List<string> History = new List<string>();
-        public static bool isDebugBuild => true;
-        public static bool developerConsoleVisible { get; set; }
         static void Write(string level, object message)
         {
             string line = level + (message == null ? "Null" : message.ToString());
@@ -47,13 +39,10 @@ namespace UnityEngine
         }
         public static void Log(object message) => Write("", message);
         public static void Log(object message, Object context) => Write("", message);
-        public static void LogFormat(string format, params object[] args) => Write("", string.Format(format, args));
         public static void LogWarning(object message) => Write("Warning: ", message);
         public static void LogWarning(object message, Object context) => Write("Warning: ", message);
-        public static void LogWarningFormat(string format, params object[] args) => Write("Warning: ", string.Format(format, args));
         public static void LogError(object message) => Write("Error: ", message);
         public static void LogError(object message, Object context) => Write("Error: ", message);
-        public static void LogErrorFormat(string format, params object[] args) => Write("Error: ", string.Format(format, args));
         public static void LogException(Exception exception) => Write("Exception: ", exception);
         public static void LogException(Exception exception, Object context) => Write("Exception: ", exception);
         public static void LogAssertion(object message) => Write("Assertion: ", message);
@@ -62,16 +51,8 @@ namespace UnityEngine
         public static void DrawLine(Vector3 start, Vector3 end) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
         public static void Break() { }
-        public static void ClearDeveloperConsole() { }
     }
-
-    public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor = 7, LinuxPlayer = 13, LinuxEditor = 16 }
-    public enum SystemLanguage { Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown, Hungarian = 18 }
-    public enum ThreadPriority { Low, BelowNormal, Normal, High = 4 }
 
     public static class Application
     {
@@ -80,34 +61,16 @@ namespace UnityEngine
         static string Folder(string p) { Directory.CreateDirectory(p); return p; }
         public static string dataPath => Folder(Path.Combine(RunRoot, "Data"));
         public static string persistentDataPath => Folder(Path.Combine(RunRoot, "Persistent"));
-        public static string streamingAssetsPath => Folder(Path.Combine(dataPath, "StreamingAssets"));
-        public static string temporaryCachePath => Folder(Path.Combine(RunRoot, "Temp"));
         public static bool isPlaying => true;
         public static bool isEditor => false;
-        public static bool isMobilePlatform => false;
         public static bool isFocused => true;
-        public static bool runInBackground { get; set; }
-        public static int targetFrameRate { get; set; } = -1;
-        public static string version => "1.0";
-        public static string unityVersion => "stand-in";
-        public static string productName => "Game";
-        public static string companyName => "";
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static SystemLanguage systemLanguage => SystemLanguage.English;
-        public static ThreadPriority backgroundLoadingPriority { get; set; }
-        public static bool isLoadingLevel => false;
-        public static int loadedLevel => 0;
-        public static string loadedLevelName => SceneManagement.SceneManager.GetActiveScene().name;
         public static bool QuitRequested { get; private set; }
         public static event Action quitting;
         public static void Quit() { QuitRequested = true; Debug.Log("[Application] Quit"); quitting?.Invoke(); }
         public static void Quit(int exitCode) => Quit();
         public static void LoadLevel(string name) => SceneManagement.SceneManager.LoadScene(name);
         public static void LoadLevel(int index) => SceneManagement.SceneManager.LoadScene(index);
-        public static AsyncOperation LoadLevelAsync(string name) => SceneManagement.SceneManager.LoadSceneAsync(name);
         public static void OpenURL(string url) => Debug.Log("[Application] OpenURL " + url);
-        public static event LogCallback logMessageReceived;
-        public delegate void LogCallback(string condition, string stackTrace, LogType type);
     }
 
     public class TextAsset : Object
@@ -198,7 +161,6 @@ namespace UnityEngine
             return (Object[])arr;
         }
         public static void UnloadAsset(Object assetToUnload) { }
-        public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { isDoneValue = true, progressValue = 1f };
     }
 
     public static class PlayerPrefs
@@ -224,15 +186,12 @@ namespace UnityEngine
         static string Unescape(string s) => s.Replace("\\n", "\n").Replace("\\t", "\t").Replace("\\\\", "\\");
         public static void SetInt(string key, int value) { Values[key] = value.ToString(); Save(); }
         public static void SetFloat(string key, float value) { Values[key] = value.ToString("R", System.Globalization.CultureInfo.InvariantCulture); Save(); }
-        public static void SetString(string key, string value) { Values[key] = value; Save(); }
         public static int GetInt(string key) => GetInt(key, 0);
         public static int GetInt(string key, int defaultValue) => Values.TryGetValue(key, out var v) && int.TryParse(v, out int r) ? r : defaultValue;
         public static float GetFloat(string key) => GetFloat(key, 0f);
         public static float GetFloat(string key, float defaultValue) => Values.TryGetValue(key, out var v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float r) ? r : defaultValue;
         public static string GetString(string key) => GetString(key, "");
         public static string GetString(string key, string defaultValue) => Values.TryGetValue(key, out var v) ? v : defaultValue;
-        public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
         public static void DeleteAll() { Values.Clear(); Save(); }
         public static void Save() => File.WriteAllLines(FilePath, Values.Select(kv => Escape(kv.Key) + "\t" + Escape(kv.Value)));
         /// <summary>Forgets the values held in memory so that the next read comes from the file.</summary>
@@ -247,7 +206,6 @@ namespace UnityEngine
         public override string ToString() => width + " x " + height + " @ " + refreshRate + "Hz";
     }
     public enum FullScreenMode { ExclusiveFullScreen, FullScreenWindow, MaximizedWindow, Windowed }
-    public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = 3 }
 
     public static class Screen
     {
@@ -256,8 +214,6 @@ namespace UnityEngine
         public static bool fullScreen { get; set; } = true;
         public static FullScreenMode fullScreenMode { get; set; }
         public static float dpi => 96f;
-        public static int sleepTimeout { get; set; }
-        public static ScreenOrientation orientation { get; set; }
         public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
         public static Resolution[] resolutions => new[] { new Resolution { width = 1280, height = 720, refreshRate = 60 }, new Resolution { width = 1600, height = 900, refreshRate = 60 }, new Resolution { width = 1920, height = 1080, refreshRate = 60 } };
         public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
@@ -265,12 +221,10 @@ namespace UnityEngine
         public static void SetResolution(int w, int h, FullScreenMode mode) { width = w; height = h; fullScreenMode = mode; }
     }
 
-    public enum CursorLockMode { None, Locked, Confined }
     public enum CursorMode { Auto, ForceSoftware }
     public static class Cursor
     {
         public static bool visible { get; set; } = true;
-        public static CursorLockMode lockState { get; set; }
         public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) { }
     }
 
@@ -278,7 +232,6 @@ namespace UnityEngine
     {
         static int level;
         public static string[] names => new[] { "Low", "Medium", "High" };
-        public static int vSyncCount { get; set; }
         public static int antiAliasing { get; set; }
         public static int GetQualityLevel() => level;
         public static void SetQualityLevel(int index) => level = index;

@@ -25,10 +25,8 @@ namespace UnityEngine.EventSystems
         }
 
         public bool sendNavigationEvents { get; set; } = true;
-        public int pixelDragThreshold { get; set; } = 10;
         public GameObject firstSelectedGameObject { get; set; }
         public GameObject currentSelectedGameObject => m_CurrentSelected;
-        [Obsolete] public GameObject lastSelectedGameObject => null;
         public bool alreadySelecting => m_SelectionGuard;
         public bool isFocused => true;
         public BaseInputModule currentInputModule { get; private set; }
@@ -140,10 +138,6 @@ namespace UnityEngine.EventSystems
         protected EventSystem eventSystem => GetComponent<EventSystem>();
         public abstract void Process();
         public virtual bool IsModuleSupported() => true;
-        public virtual bool ShouldActivateModule() => enabled && gameObject.activeInHierarchy;
-        public virtual void DeactivateModule() { }
-        public virtual void ActivateModule() { }
-        public virtual void UpdateModule() { }
         public virtual bool IsPointerOverGameObject(int pointerId) => false;
         protected static RaycastResult FindFirstRaycast(List<RaycastResult> candidates)
         {

@@ -50,8 +50,6 @@ namespace UnityEngine.EventSystems
             }
             set { m_StateOwner = GetInstanceID(); m_Delegates = value; }
         }
-        [Obsolete("Please use triggers instead")]
-        public List<Entry> delegates { get => triggers; set => triggers = value; }
 
         void Execute(EventTriggerType id, BaseEventData eventData)
         {

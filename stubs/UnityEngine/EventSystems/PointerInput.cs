@@ -103,9 +103,6 @@ namespace UnityEngine.EventSystems
             return any;
         }
 
-        /// <summary>Moves the pointer onto the target (null: off every object); returns whether any handler ran.</summary>
-        public static bool Hover(GameObject target) => MoveTo(target, NewData(target));
-
         /// <summary>Scrolls the wheel over the target; returns whether any handler ran.</summary>
         public static bool Scroll(GameObject target, Vector2 scrollDelta)
         {

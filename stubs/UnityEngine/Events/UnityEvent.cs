@@ -27,7 +27,6 @@ namespace UnityEngine.Events
         /// <summary>Listeners set in the editor: there are none in this stand-in (scenes are built in code).</summary>
         public int GetPersistentEventCount() => 0;
         public string GetPersistentMethodName(int index) => throw new ArgumentOutOfRangeException(nameof(index));
-        public Object GetPersistentTarget(int index) => throw new ArgumentOutOfRangeException(nameof(index));
         public override string ToString() => base.ToString() + " " + GetType().FullName;
     }
 

@@ -13,10 +13,7 @@ namespace UnityEngine.SceneManagement
         public string name => m_name ?? "";
         public string path => "Assets/Scenes/" + name + ".unity";
         public bool isLoaded => !string.IsNullOrEmpty(m_name);
-        public int buildIndex => SceneManager.IndexOf(name);
         public bool IsValid() => isLoaded;
-        public int rootCount => Runtime.RootObjects().Count();
-        public GameObject[] GetRootGameObjects() => Runtime.RootObjects().ToArray();
         public static bool operator ==(Scene a, Scene b) => a.name == b.name;
         public static bool operator !=(Scene a, Scene b) => a.name != b.name;
         public override bool Equals(object o) => o is Scene s && s == this;
@@ -29,16 +26,9 @@ namespace UnityEngine.SceneManagement
         /// <summary>The scenes in build order (set by the player) so that a scene can be loaded by index.</summary>
         public static string[] BuildScenes = new string[0];
         internal static int IndexOf(string name) => Array.IndexOf(BuildScenes, name);
-        public static int sceneCount => 1;
-        public static int sceneCountInBuildSettings => BuildScenes.Length;
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
-        public static event Action<Scene> sceneUnloaded;
-        public static event Action<Scene, Scene> activeSceneChanged;
         internal static void RaiseLoaded(Scene s) => sceneLoaded?.Invoke(s, LoadSceneMode.Single);
         public static Scene GetActiveScene() => activeScene;
-        public static Scene GetSceneByName(string name) => new Scene(name);
-        public static Scene GetSceneAt(int index) => activeScene;
-        public static bool SetActiveScene(Scene scene) => true;
         public static void LoadScene(string sceneName) => Runtime.RequestScene(sceneName, null);
         public static void LoadScene(string sceneName, LoadSceneMode mode) => LoadScene(sceneName);
         public static void LoadScene(int sceneBuildIndex) => LoadScene(BuildScenes[sceneBuildIndex]);
@@ -51,7 +41,5 @@ namespace UnityEngine.SceneManagement
             return op;
         }
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => LoadSceneAsync(BuildScenes[sceneBuildIndex]);
-        public static AsyncOperation UnloadSceneAsync(string sceneName) => new AsyncOperation { isDoneValue = true, progressValue = 1f };
-        public static AsyncOperation UnloadSceneAsync(Scene scene) => new AsyncOperation { isDoneValue = true, progressValue = 1f };
     }
 }

@@ -9,10 +9,8 @@ namespace UnityEngine.U2D
     {
         readonly List<Sprite> sprites = new List<Sprite>();
         public SpriteAtlas() { }
-        public bool isVariant => false;
         public string tag => name;
         public int spriteCount => sprites.Count;
-        public bool CanBindTo(Sprite sprite) => sprite != null && sprites.Contains(sprite);
         /// <summary>The sprite of that name (a blank placeholder made on first request).</summary>
         public Sprite GetSprite(string name)
         {

@@ -24,8 +24,6 @@ namespace UnityEngine.UI
         public float matchWidthOrHeight { get; set; }
         public Unit physicalUnit { get; set; } = Unit.Points;
         public float fallbackScreenDPI { get; set; } = 96f;
-        public float defaultSpriteDPI { get; set; } = 96f;
-        public float dynamicPixelsPerUnit { get; set; } = 1f;
 
         protected override void OnEnable() { base.OnEnable(); Handle(); }
         protected virtual void Update() => Handle();
@@ -65,10 +63,8 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(Canvas))]
     public class GraphicRaycaster : BaseRaycaster
     {
-        public enum BlockingObjects { None = 0, TwoD = 1, ThreeD = 2, All = 3 }
         protected GraphicRaycaster() { }
         public bool ignoreReversedGraphics { get; set; } = true;
-        public BlockingObjects blockingObjects { get; set; } = BlockingObjects.None;
 
         Canvas canvas => GetComponent<Canvas>();
         public override int sortOrderPriority => canvas != null && canvas.renderMode == RenderMode.ScreenSpaceOverlay ? canvas.sortingOrder : base.sortOrderPriority;

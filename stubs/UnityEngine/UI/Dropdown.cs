@@ -46,9 +46,7 @@ namespace UnityEngine.UI
 
         public RectTransform template { get => m_Template; set { m_Template = value; RefreshShownValue(); } }
         public Text captionText { get => m_CaptionText; set { m_CaptionText = value; RefreshShownValue(); } }
-        public Image captionImage { get => m_CaptionImage; set { m_CaptionImage = value; RefreshShownValue(); } }
         public Text itemText { get => m_ItemText; set { m_ItemText = value; RefreshShownValue(); } }
-        public Image itemImage { get => m_ItemImage; set { m_ItemImage = value; RefreshShownValue(); } }
         public List<OptionData> options
         {
             get { EnsureOwnState(); return m_Options.options; }
@@ -68,7 +66,6 @@ namespace UnityEngine.UI
             m_OnValueChanged = new DropdownEvent();
             m_Dropdown = null;
         }
-        public float alphaFadeSpeed { get => m_AlphaFadeSpeed; set => m_AlphaFadeSpeed = value; }
         public int value { get => m_Value; set => Set(value); }
         public void SetValueWithoutNotify(int input) => Set(input, false);
         void Set(int value, bool sendCallback = true)
@@ -78,8 +75,6 @@ namespace UnityEngine.UI
             RefreshShownValue();
             if (sendCallback) onValueChanged.Invoke(m_Value);
         }
-        /// <summary>True while the option list is shown.</summary>
-        public bool IsExpanded => m_Dropdown != null;
 
         protected override void Awake()
         {
@@ -101,9 +96,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public void AddOptions(List<OptionData> options) { this.options.AddRange(options); RefreshShownValue(); }
-        public void AddOptions(List<string> options) { foreach (var s in options) this.options.Add(new OptionData(s)); RefreshShownValue(); }
-        public void AddOptions(List<Sprite> options) { foreach (var s in options) this.options.Add(new OptionData(s)); RefreshShownValue(); }
         public void ClearOptions() { options.Clear(); m_Value = 0; RefreshShownValue(); }
 
         public virtual void OnPointerClick(PointerEventData eventData) => Show();

@@ -53,7 +53,6 @@ namespace UnityEngine.UI
 
         public virtual Color color { get => m_Color; set { if (m_Color == value) return; m_Color = value; SetVerticesDirty(); } }
         public virtual bool raycastTarget { get => m_RaycastTarget; set => m_RaycastTarget = value; }
-        public Vector4 raycastPadding { get; set; }
         public RectTransform rectTransform => transform as RectTransform;
         public Canvas canvas
         {
@@ -220,8 +219,6 @@ namespace UnityEngine.UI
             set { EnsureOwnState(); m_OnCullStateChanged = value; }
         }
         internal override void CopyOwnState() { base.CopyOwnState(); m_OnCullStateChanged = new CullStateChangedEvent(); }
-        public bool maskable { get => m_Maskable; set { if (m_Maskable == value) return; m_Maskable = value; m_ShouldRecalculateStencil = true; SetMaterialDirty(); } }
-        public bool isMaskingGraphic { get; set; }
 
         public virtual Material GetModifiedMaterial(Material baseMaterial) => baseMaterial;
         public virtual void Cull(Rect clipRect, bool validRect)
@@ -247,7 +244,6 @@ namespace UnityEngine.UI
             }
         }
         public virtual void SetClipRect(Rect clipRect, bool validRect) { if (validRect) canvasRenderer.EnableRectClipping(clipRect); else canvasRenderer.DisableRectClipping(); }
-        public virtual void SetClipSoftness(Vector2 clipSoftness) { }
         public virtual void RecalculateClipping() { }
         public virtual void RecalculateMasking() { m_ShouldRecalculateStencil = true; SetMaterialDirty(); }
         protected override void OnEnable() { base.OnEnable(); m_ShouldRecalculateStencil = true; }

@@ -16,7 +16,6 @@ namespace UnityEngine.UI
         public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
         public delegate char OnValidateInput(string text, int charIndex, char addedChar);
         [Serializable] public class SubmitEvent : UnityEvent<string> { }
-        [Serializable] public class EndEditEvent : UnityEvent<string> { }
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
 
         [SerializeField] protected Text m_TextComponent;
@@ -36,37 +35,16 @@ namespace UnityEngine.UI
 
         protected InputField() { }
 
-        public Text textComponent { get => m_TextComponent; set { m_TextComponent = value; UpdateLabel(); } }
-        public Graphic placeholder { get => m_Placeholder; set { m_Placeholder = value; UpdateLabel(); } }
-        public ContentType contentType { get => m_ContentType; set => m_ContentType = value; }
-        public InputType inputType { get => m_InputType; set => m_InputType = value; }
-        public LineType lineType { get => m_LineType; set => m_LineType = value; }
-        public CharacterValidation characterValidation { get => m_CharacterValidation; set => m_CharacterValidation = value; }
-        public char asteriskChar { get => m_AsteriskChar; set { m_AsteriskChar = value; UpdateLabel(); } }
-        public bool multiLine => m_LineType != LineType.SingleLine;
-        public bool readOnly { get => m_ReadOnly; set => m_ReadOnly = value; }
-        public int characterLimit { get => m_CharacterLimit; set { m_CharacterLimit = Math.Max(0, value); if (m_CharacterLimit > 0 && m_Text.Length > m_CharacterLimit) text = m_Text.Substring(0, m_CharacterLimit); } }
         public OnValidateInput onValidateInput { get; set; }
         public SubmitEvent onEndEdit { get { EnsureOwnState(); return m_OnEndEdit; } set { EnsureOwnState(); m_OnEndEdit = value; } }
-        public SubmitEvent onSubmit { get => onEndEdit; set => onEndEdit = value; }
         public OnChangeEvent onValueChanged { get { EnsureOwnState(); return m_OnValueChanged; } set { EnsureOwnState(); m_OnValueChanged = value; } }
         [Obsolete("onValueChange has been renamed to onValueChanged")]
         public OnChangeEvent onValueChange { get => onValueChanged; set => onValueChanged = value; }
         internal override void CopyOwnState() { base.CopyOwnState(); m_OnEndEdit = new SubmitEvent(); m_OnValueChanged = new OnChangeEvent(); m_Focused = false; }
         public bool isFocused => m_Focused;
         public bool wasCanceled { get; private set; }
-        public int caretPosition { get => m_CaretPosition; set => m_CaretPosition = Mathf.Clamp(value, 0, m_Text.Length); }
-        public int selectionAnchorPosition { get => m_CaretPosition; set => caretPosition = value; }
-        public int selectionFocusPosition { get => m_CaretPosition; set => caretPosition = value; }
-        public float caretBlinkRate { get; set; } = 0.85f;
-        public int caretWidth { get; set; } = 1;
-        public Color caretColor { get; set; } = new Color(50f / 255f, 50f / 255f, 50f / 255f, 1f);
-        public Color selectionColor { get; set; } = new Color(168f / 255f, 206f / 255f, 255f / 255f, 192f / 255f);
-        public bool customCaretColor { get; set; }
-        public bool shouldHideMobileInput { get; set; }
 
         public string text { get => m_Text; set => SetText(value, true); }
-        public void SetTextWithoutNotify(string input) => SetText(input, false);
         void SetText(string value, bool sendCallback)
         {
             value = value ?? "";
@@ -102,9 +80,6 @@ namespace UnityEngine.UI
             m_Focused = false;
             onEndEdit.Invoke(m_Text);
         }
-        public void ForceLabelUpdate() => UpdateLabel();
-        public void MoveTextEnd(bool shift) => m_CaretPosition = m_Text.Length;
-        public void MoveTextStart(bool shift) => m_CaretPosition = 0;
 
         public override void OnSelect(BaseEventData eventData) { base.OnSelect(eventData); ActivateInputField(); }
         public override void OnDeselect(BaseEventData eventData) { DeactivateInputField(); base.OnDeselect(eventData); }

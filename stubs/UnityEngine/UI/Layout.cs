@@ -82,13 +82,6 @@ namespace UnityEngine.UI
             Calculate(layoutRoot, e => e.CalculateLayoutInputVertical());
             Control(layoutRoot, c => c.SetLayoutVertical());
         }
-        public static void MarkLayoutForRebuild(RectTransform rect)
-        {
-            if (rect == null || !rect.gameObject.activeInHierarchy) return;
-            RectTransform root = rect;
-            for (var p = rect.parent as RectTransform; p != null && HasLayoutGroup(p); p = p.parent as RectTransform) root = p;
-            ForceRebuildLayoutImmediate(root);
-        }
         internal static bool HasLayoutGroup(RectTransform rt)
         {
             foreach (var g in rt.GetComponents<ILayoutGroup>()) if (!(g is Behaviour b) || b.isActiveAndEnabled) return true;
@@ -230,13 +223,6 @@ namespace UnityEngine.UI
         [SerializeField] protected bool m_ReverseArrangement;
 
         public float spacing { get => m_Spacing; set => SetProperty(ref m_Spacing, value); }
-        public bool childForceExpandWidth { get => m_ChildForceExpandWidth; set => SetProperty(ref m_ChildForceExpandWidth, value); }
-        public bool childForceExpandHeight { get => m_ChildForceExpandHeight; set => SetProperty(ref m_ChildForceExpandHeight, value); }
-        public bool childControlWidth { get => m_ChildControlWidth; set => SetProperty(ref m_ChildControlWidth, value); }
-        public bool childControlHeight { get => m_ChildControlHeight; set => SetProperty(ref m_ChildControlHeight, value); }
-        public bool childScaleWidth { get => m_ChildScaleWidth; set => SetProperty(ref m_ChildScaleWidth, value); }
-        public bool childScaleHeight { get => m_ChildScaleHeight; set => SetProperty(ref m_ChildScaleHeight, value); }
-        public bool reverseArrangement { get => m_ReverseArrangement; set => SetProperty(ref m_ReverseArrangement, value); }
 
         void GetChildSizes(RectTransform child, int axis, bool controlSize, bool childForceExpand, out float min, out float preferred, out float flexible)
         {
@@ -376,7 +362,6 @@ namespace UnityEngine.UI
         public Vector2 cellSize { get => m_CellSize; set => SetProperty(ref m_CellSize, value); }
         public Vector2 spacing { get => m_Spacing; set => SetProperty(ref m_Spacing, value); }
         public Constraint constraint { get => m_Constraint; set => SetProperty(ref m_Constraint, value); }
-        public int constraintCount { get => m_ConstraintCount; set => SetProperty(ref m_ConstraintCount, Mathf.Max(1, value)); }
 
         public override void CalculateLayoutInputHorizontal()
         {
@@ -476,8 +461,6 @@ namespace UnityEngine.UI
         [SerializeField] protected FitMode m_VerticalFit = FitMode.Unconstrained;
 
         protected ContentSizeFitter() { }
-        public FitMode horizontalFit { get => m_HorizontalFit; set => m_HorizontalFit = value; }
-        public FitMode verticalFit { get => m_VerticalFit; set => m_VerticalFit = value; }
         RectTransform rectTransform => transform as RectTransform;
 
         void HandleSelfFittingAlongAxis(int axis)

@@ -13,16 +13,13 @@ namespace UnityEngine.UI
         [SerializeField] bool m_ShowMaskGraphic = true;
         protected Mask() { }
         public RectTransform rectTransform => transform as RectTransform;
-        public bool showMaskGraphic { get => m_ShowMaskGraphic; set { m_ShowMaskGraphic = value; graphic?.SetMaterialDirty(); } }
         public Graphic graphic => GetComponent<Graphic>();
-        public virtual bool MaskEnabled() => IsActive() && graphic != null;
         public virtual bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera) =>
             !isActiveAndEnabled || RectTransformUtility.RectangleContainsScreenPoint(rectTransform, sp, eventCamera);
         public virtual Material GetModifiedMaterial(Material baseMaterial) => baseMaterial;
         protected override void OnEnable() { base.OnEnable(); NotifyChildren(); }
         protected override void OnDisable() { base.OnDisable(); NotifyChildren(); }
         void NotifyChildren() { if (gameObject == null) return; foreach (var m in GetComponentsInChildren<IMaskable>()) m.RecalculateMasking(); }
-        public virtual void OnSiblingGraphicEnabledDisabled() { }
     }
 
     /// <summary>Clips its children to its rect; raycasts outside its rect do not reach them.</summary>
@@ -56,8 +53,6 @@ namespace UnityEngine.UI
             Rect clip = canvasRect;
             foreach (var c in m_Clippables) { c.SetClipRect(clip, true); c.Cull(clip, true); }
         }
-        public void AddClippable(IClippable clippable) { if (clippable != null) m_Clippables.Add(clippable); }
-        public void RemoveClippable(IClippable clippable) { if (clippable != null) { clippable.SetClipRect(new Rect(), false); m_Clippables.Remove(clippable); } }
         protected override void OnEnable() { base.OnEnable(); foreach (var c in GetComponentsInChildren<IClippable>()) c.RecalculateClipping(); }
         protected override void OnDisable() { m_Clippables.Clear(); base.OnDisable(); }
     }

@@ -13,7 +13,6 @@ namespace UnityEngine.UI
 
         public VertexHelper() { }
         public int currentVertCount => m_Verts.Count;
-        public int currentIndexCount => m_Indices.Count;
         public void Clear() { m_Verts.Clear(); m_Indices.Clear(); }
         public void Dispose() => Clear();
 
@@ -28,18 +27,6 @@ namespace UnityEngine.UI
             AddVert(position, color, uv0, Vector4.zero, Vector3.back, new Vector4(1f, 0f, 0f, -1f));
         public void AddVert(UIVertex v) => m_Verts.Add(v);
         public void AddTriangle(int idx0, int idx1, int idx2) { m_Indices.Add(idx0); m_Indices.Add(idx1); m_Indices.Add(idx2); }
-        public void AddUIVertexQuad(UIVertex[] verts)
-        {
-            int start = currentVertCount;
-            for (int i = 0; i < 4; i++) AddVert(verts[i]);
-            AddTriangle(start, start + 1, start + 2);
-            AddTriangle(start + 2, start + 3, start);
-        }
-        public void AddUIVertexStream(List<UIVertex> verts, List<int> indices)
-        {
-            if (verts != null) m_Verts.AddRange(verts);
-            if (indices != null) m_Indices.AddRange(indices);
-        }
         public void AddUIVertexTriangleStream(List<UIVertex> verts)
         {
             if (verts == null) return;
@@ -86,7 +73,6 @@ namespace UnityEngine.UI
                 graphic?.SetVerticesDirty();
             }
         }
-        public bool useGraphicAlpha { get => m_UseGraphicAlpha; set { m_UseGraphicAlpha = value; graphic?.SetVerticesDirty(); } }
 
         protected void ApplyShadowZeroAlloc(List<UIVertex> verts, Color32 color, int start, int end, float x, float y)
         {

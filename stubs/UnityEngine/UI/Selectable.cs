@@ -95,19 +95,8 @@ namespace UnityEngine.UI
         protected Selectable() { }
 
         public static Selectable[] allSelectablesArray { get { s_Selectables.RemoveAll(s => s == null); return s_Selectables.ToArray(); } }
-        public static int allSelectableCount => allSelectablesArray.Length;
-        [Obsolete("Replaced with allSelectablesArray to have better performance when disabling a element")]
-        public static List<Selectable> allSelectables => new List<Selectable>(allSelectablesArray);
-        public static int AllSelectablesNoAlloc(Selectable[] selectables)
-        {
-            var all = allSelectablesArray;
-            int n = Math.Min(all.Length, selectables.Length);
-            Array.Copy(all, selectables, n);
-            return n;
-        }
 
         public Navigation navigation { get => m_Navigation; set { m_Navigation = value; OnSetProperty(); } }
-        public Transition transition { get => m_Transition; set { m_Transition = value; OnSetProperty(); } }
         public ColorBlock colors { get => m_Colors; set { m_Colors = value; OnSetProperty(); } }
         public SpriteState spriteState { get => m_SpriteState; set { m_SpriteState = value; OnSetProperty(); } }
         public AnimationTriggers animationTriggers

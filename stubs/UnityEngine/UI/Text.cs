@@ -45,7 +45,6 @@ namespace UnityEngine.UI
         public int resizeTextMaxSize { get => m_MaxSize; set { m_MaxSize = value; SetVerticesDirty(); SetLayoutDirty(); } }
         public TextAnchor alignment { get => m_Alignment; set { m_Alignment = value; SetVerticesDirty(); SetLayoutDirty(); } }
         public bool alignByGeometry { get => m_AlignByGeometry; set { m_AlignByGeometry = value; SetVerticesDirty(); } }
-        public bool supportRichText { get => m_RichText; set { m_RichText = value; SetVerticesDirty(); SetLayoutDirty(); } }
         public HorizontalWrapMode horizontalOverflow { get => m_HorizontalOverflow; set { m_HorizontalOverflow = value; SetVerticesDirty(); SetLayoutDirty(); } }
         public VerticalWrapMode verticalOverflow { get => m_VerticalOverflow; set { m_VerticalOverflow = value; SetVerticesDirty(); SetLayoutDirty(); } }
         public float lineSpacing { get => m_LineSpacing; set { m_LineSpacing = value; SetVerticesDirty(); SetLayoutDirty(); } }
@@ -99,12 +98,6 @@ namespace UnityEngine.UI
                 pivot = rectTransform != null ? rectTransform.pivot : new Vector2(0.5f, 0.5f),
             };
             return s;
-        }
-
-        public static Vector2 GetTextAnchorPivot(TextAnchor anchor)
-        {
-            int col = (int)anchor % 3, row = (int)anchor / 3;
-            return new Vector2(col * 0.5f, 1f - row * 0.5f);
         }
 
         public virtual void CalculateLayoutInputHorizontal() { }

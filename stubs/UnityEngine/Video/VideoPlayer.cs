@@ -5,21 +5,16 @@ namespace UnityEngine.Video
 {
     public enum VideoSource { VideoClip, Url }
     public enum VideoRenderMode { CameraFarPlane, CameraNearPlane, RenderTexture, MaterialOverride, APIOnly }
-    public enum VideoAspectRatio { NoScaling, FitVertically, FitHorizontally, FitInside, FitOutside, Stretch }
-    public enum VideoAudioOutputMode { None, AudioSource, Direct, APIOnly }
-    public enum VideoTimeSource { AudioDSPTimeSource, GameTimeSource }
 
     /// <summary>A placeholder clip: <see cref="length"/> seconds (1 unless set) at 30 frames a second.</summary>
     public sealed class VideoClip : Object
     {
         internal VideoClip() { }
-        public string originalPath { get; internal set; } = "";
         public double length { get; set; } = 1.0;
         public double frameRate { get; set; } = 30.0;
         public ulong frameCount => (ulong)(length * frameRate);
         public uint width { get; set; } = 1920;
         public uint height { get; set; } = 1080;
-        public ushort audioTrackCount => 1;
     }
 
     public sealed class VideoPlayer : Behaviour
@@ -30,26 +25,12 @@ namespace UnityEngine.Video
         public VideoClip clip { get; set; }
         public string url { get; set; }
         public bool playOnAwake { get; set; } = true;
-        public bool waitForFirstFrame { get; set; } = true;
         public bool isLooping { get; set; }
-        public bool skipOnDrop { get; set; } = true;
         public float playbackSpeed { get; set; } = 1f;
         public VideoRenderMode renderMode { get; set; }
         public Camera targetCamera { get; set; }
         public RenderTexture targetTexture { get; set; }
-        public Renderer targetMaterialRenderer { get; set; }
-        public string targetMaterialProperty { get; set; } = "_MainTex";
-        public float targetCameraAlpha { get; set; } = 1f;
-        public VideoAspectRatio aspectRatio { get; set; } = VideoAspectRatio.FitHorizontally;
-        public VideoAudioOutputMode audioOutputMode { get; set; } = VideoAudioOutputMode.Direct;
-        public VideoTimeSource timeSource { get; set; }
-        public bool sendFrameReadyEvents { get; set; }
-        public ushort controlledAudioTrackCount { get; set; }
         public Texture texture => null;
-        public bool canSetTime => true;
-        public bool canStep => true;
-        public bool canSetPlaybackSpeed => true;
-        public bool isPrepared => prepared;
         public double length => clip != null ? clip.length : 0.0;
         public double frameRate => clip != null ? clip.frameRate : 0.0;
         public ulong frameCount => clip != null ? clip.frameCount : 0;
@@ -89,22 +70,10 @@ namespace UnityEngine.Video
         }
         public void Pause() { if (!double.IsNaN(startedAt) && double.IsNaN(pausedAt)) pausedAt = time; }
         public void Stop() { startedAt = double.NaN; pausedAt = double.NaN; timeAtStart = 0; prepared = false; }
-        public void StepForward() { if (frameRate > 0) time = time + 1.0 / frameRate; }
-        public AudioSource GetTargetAudioSource(ushort trackIndex) => null;
-        public void SetTargetAudioSource(ushort trackIndex, AudioSource source) { }
-        public void EnableAudioTrack(ushort trackIndex, bool enabled) { }
-        public void SetDirectAudioVolume(ushort trackIndex, float volume) { }
-        public float GetDirectAudioVolume(ushort trackIndex) => 1f;
-        public void SetDirectAudioMute(ushort trackIndex, bool mute) { }
 
         public delegate void EventHandler(VideoPlayer source);
-        public delegate void ErrorEventHandler(VideoPlayer source, string message);
-        public delegate void FrameReadyEventHandler(VideoPlayer source, long frameIdx);
         public event EventHandler prepareCompleted;
         public event EventHandler loopPointReached;
         public event EventHandler started;
-        public event EventHandler seekCompleted;
-        public event ErrorEventHandler errorReceived;
-        public event FrameReadyEventHandler frameReady;
     }
 }

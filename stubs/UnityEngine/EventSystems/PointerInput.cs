@@ -17,23 +17,9 @@ namespace UnityEngine.EventSystems
             var data = NewData(target);
             data.button = button;
             bool any = MoveTo(target, data);
-            var es = EventSystem.current;
-
-            data.eligibleForClick = true;
-            data.delta = Vector2.zero;
-            data.dragging = false;
-            data.useDragThreshold = true;
-            data.pressPosition = data.position;
-            data.pointerPressRaycast = data.pointerCurrentRaycast;
-            if (es != null && ExecuteEvents.GetEventHandler<ISelectHandler>(target) != es.currentSelectedGameObject) es.SetSelectedGameObject(null, data);
-
-            GameObject pressed = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
-            any |= pressed != null;
-            if (pressed == null) pressed = ExecuteEvents.GetEventHandler<IPointerClickHandler>(target);
+            any |= Press(target, data);
             data.clickCount = 1;
             data.clickTime = Time.unscaledTime;
-            data.pointerPress = pressed;
-            data.rawPointerPress = target;
 
             any |= ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
             GameObject clickHandler = ExecuteEvents.GetEventHandler<IPointerClickHandler>(target);
@@ -53,16 +39,7 @@ namespace UnityEngine.EventSystems
             if (source == null || !source.activeInHierarchy || target == null || !target.activeInHierarchy) return false;
             var data = NewData(source);
             bool any = MoveTo(source, data);
-            data.eligibleForClick = true;
-            data.delta = Vector2.zero;
-            data.dragging = false;
-            data.useDragThreshold = true;
-            data.pressPosition = data.position;
-            data.pointerPressRaycast = data.pointerCurrentRaycast;
-            GameObject pressed = ExecuteEvents.ExecuteHierarchy(source, data, ExecuteEvents.pointerDownHandler);
-            any |= pressed != null;
-            data.pointerPress = pressed ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(source);
-            data.rawPointerPress = source;
+            any |= Press(source, data);
             data.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(source);
             if (data.pointerDrag != null) any |= ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.initializePotentialDrag);
 
@@ -101,6 +78,25 @@ namespace UnityEngine.EventSystems
             data.dragging = false;
             data.pointerDrag = null;
             return any;
+        }
+
+        /// <summary>The left button goes down on the target: a selection elsewhere is let go, the target's hierarchy
+        /// gets the pointer-down, and the press belongs to the object that took it (else to the click handler).
+        /// Returns whether a pointer-down handler ran.</summary>
+        static bool Press(GameObject target, PointerEventData data)
+        {
+            data.eligibleForClick = true;
+            data.delta = Vector2.zero;
+            data.dragging = false;
+            data.useDragThreshold = true;
+            data.pressPosition = data.position;
+            data.pointerPressRaycast = data.pointerCurrentRaycast;
+            var es = EventSystem.current;
+            if (es != null && ExecuteEvents.GetEventHandler<ISelectHandler>(target) != es.currentSelectedGameObject) es.SetSelectedGameObject(null, data);
+            GameObject pressed = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
+            data.pointerPress = pressed ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(target);
+            data.rawPointerPress = target;
+            return pressed != null;
         }
 
         /// <summary>Scrolls the wheel over the target; returns whether any handler ran.</summary>

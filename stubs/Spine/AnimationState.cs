@@ -118,33 +118,6 @@ namespace Spine
             return entry;
         }
 
-        public TrackEntry AddAnimation(int trackIndex, string animationName, bool loop, float delay) => AddAnimation(trackIndex, Data.SkeletonData.GetOrAddAnimation(animationName), loop, delay);
-
-        /// <summary>Queues an entry after the track's last one (plays at once on an empty track). A delay of 0 or less
-        /// starts it when the last entry completes (at its next loop end when looping), earlier by -delay.</summary>
-        public TrackEntry AddAnimation(int trackIndex, Animation animation, bool loop, float delay)
-        {
-            if (animation == null) throw new ArgumentNullException(nameof(animation));
-            var last = GetCurrent(trackIndex);
-            while (last?.Next != null) last = last.Next;
-            var entry = NewEntry(trackIndex, animation, loop);
-            if (last == null) { SetCurrent(trackIndex, entry, true); Drain(); }
-            else
-            {
-                last.Next = entry;
-                if (delay <= 0f)
-                {
-                    float duration = last.AnimationEnd - last.AnimationStart;
-                    float end = duration == 0f ? last.TrackTime
-                        : last.Loop ? duration * (1 + (int)(last.TrackTime / duration)) : Math.Max(duration, last.TrackTime);
-                    delay += end;
-                    if (delay < 0f) delay = 0f;
-                }
-            }
-            entry.Delay = delay;
-            return entry;
-        }
-
         /// <summary>Ends the track's current entry (End, Dispose) and disposes its queue.</summary>
         public void ClearTrack(int trackIndex)
         {

@@ -12,7 +12,6 @@ namespace UnityEngine
     public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
     public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
     public enum PlayMode { StopSameLayer, StopAll = 4 }
-    public enum QueueMode { CompleteOthers, PlayNow = 2 }
     public enum GradientMode { Blend, Fixed }
 
     public class AnimatorControllerParameter
@@ -79,7 +78,6 @@ namespace UnityEngine
             return h == m_fullPathHash || h == m_shortNameHash;
         }
         public int fullPathHash => m_fullPathHash;
-        public float normalizedTime => m_normalizedTime;
         public float length => m_length;
         public float speed => m_speed;
         public bool loop => m_loop;
@@ -89,11 +87,9 @@ namespace UnityEngine
     {
         public bool IsName(string name) => false;
         public int fullPathHash => 0;
-        public float normalizedTime => 0f;
     }
 
-    /// <summary>A placeholder controller. The player or a test may declare its parameters (with their defaults),
-    /// its default state, its clips and the behaviours on its states; a placeholder declares none.</summary>
+    /// <summary>A placeholder controller: it declares no parameters, clips or state behaviours.</summary>
     public class RuntimeAnimatorController : Object
     {
         internal readonly List<AnimatorControllerParameter> declared = new List<AnimatorControllerParameter>();
@@ -386,10 +382,6 @@ namespace UnityEngine
         public void Play(int stateNameHash) => Play(stateNameHash, -1, float.NegativeInfinity);
         public void Play(int stateNameHash, int layer) => Play(stateNameHash, layer, float.NegativeInfinity);
         public void Play(int stateNameHash, int layer, float normalizedTime) => Enter(null, stateNameHash, normalizedTime);
-        public void CrossFade(string stateName, float normalizedTransitionDuration) => CrossFade(stateName, normalizedTransitionDuration, -1, float.NegativeInfinity);
-        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer) => CrossFade(stateName, normalizedTransitionDuration, layer, float.NegativeInfinity);
-        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer, float normalizedTimeOffset) => Enter(stateName, StringToHash(stateName), normalizedTimeOffset == float.NegativeInfinity ? 0f : normalizedTimeOffset);
-        public void CrossFade(int stateHashName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity) => Enter(null, stateHashName, normalizedTimeOffset == float.NegativeInfinity ? 0f : normalizedTimeOffset);
         /// <summary>Advances the current state's time by deltaTime (times speed).</summary>
         public void Update(float deltaTime) { var s = S; Fold(s); s.stateTime += deltaTime * m_speed; }
 
@@ -437,12 +429,6 @@ namespace UnityEngine
     }
 
     public enum AvatarTarget { Root, Body, LeftFoot, RightFoot, LeftHand, RightHand }
-    public struct MatchTargetWeightMask
-    {
-        public Vector3 positionXYZWeight { get; set; }
-        public float rotationWeight { get; set; }
-        public MatchTargetWeightMask(Vector3 positionXYZWeight, float rotationWeight) { this.positionXYZWeight = positionXYZWeight; this.rotationWeight = rotationWeight; }
-    }
 
     // ---- legacy Animation ---------------------------------------------------------------------------
 
@@ -475,7 +461,6 @@ namespace UnityEngine
             get => float.IsNaN(startedAt) ? timeAtStart : timeAtStart + (Time.time - startedAt) * speed;
             set { timeAtStart = value; if (!float.IsNaN(startedAt)) startedAt = Time.time; }
         }
-        public float normalizedTime { get => length > 0f ? time / length : 0f; set => time = value * length; }
         internal bool Playing
         {
             get
@@ -522,15 +507,6 @@ namespace UnityEngine
             st.Start();
             return true;
         }
-        public void CrossFade(string animation) => Play(animation);
-        public void CrossFade(string animation, float fadeLength) => Play(animation);
-        public void CrossFade(string animation, float fadeLength, PlayMode mode) => Play(animation, mode);
-        public void Blend(string animation) { this[animation]?.Start(); }
-        public void Blend(string animation, float targetWeight) => Blend(animation);
-        public void Blend(string animation, float targetWeight, float fadeLength) => Blend(animation);
-        public AnimationState PlayQueued(string animation) => PlayQueued(animation, QueueMode.CompleteOthers, PlayMode.StopSameLayer);
-        public AnimationState PlayQueued(string animation, QueueMode queue) => PlayQueued(animation, queue, PlayMode.StopSameLayer);
-        public AnimationState PlayQueued(string animation, QueueMode queue, PlayMode mode) { Play(animation, mode); return this[animation]; }
         public void Stop() { foreach (var s in States) s.Halt(); }
         public void Stop(string name) => this[name]?.Halt();
     }
@@ -571,18 +547,6 @@ namespace UnityEngine
         public Keyframe[] keys { get => (Keyframe[])m_Curve.Clone(); set => m_Curve = value == null ? new Keyframe[0] : value.OrderBy(k => k.time).ToArray(); }
         public int length => m_Curve.Length;
         public Keyframe this[int index] => m_Curve[index];
-
-        public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
-        public int AddKey(Keyframe key)
-        {
-            if (m_Curve.Any(k => k.time == key.time)) return -1;
-            var l = m_Curve.ToList();
-            int i = 0;
-            while (i < l.Count && l[i].time < key.time) i++;
-            l.Insert(i, key);
-            m_Curve = l.ToArray();
-            return i;
-        }
 
         public float Evaluate(float time)
         {

@@ -98,17 +98,6 @@ namespace UnityEngine
             if (float.IsNaN(pausedTime)) return;
             timeAtStart = pausedTime; pausedTime = float.NaN; playStart = Now;
         }
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) => PlayClipAtPoint(clip, position, 1f);
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume)
-        {
-            if (clip == null) return;
-            var go = new GameObject("One shot audio");
-            go.transform.position = position;
-            var src = go.AddComponent<AudioSource>();
-            src.clip = clip; src.volume = volume; src.spatialBlend = 1f;
-            src.Play();
-            Destroy(go, clip.length);
-        }
     }
 
     public sealed class AudioListener : Behaviour

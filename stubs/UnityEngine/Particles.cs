@@ -8,12 +8,7 @@ namespace UnityEngine
     public enum ParticleSystemCurveMode { Constant, Curve, TwoCurves, TwoConstants }
     public enum ParticleSystemGradientMode { Color, Gradient, TwoColors, TwoGradients, RandomColor }
     public enum ParticleSystemSimulationSpace { Local, World, Custom }
-    public enum ParticleSystemScalingMode { Hierarchy, Local, Shape }
     public enum ParticleSystemStopBehavior { StopEmittingAndClear, StopEmitting }
-    public enum ParticleSystemStopAction { None, Disable, Destroy, Callback }
-    public enum ParticleSystemEmitterVelocityMode { Transform, Rigidbody }
-    public enum ParticleSystemShapeType { Sphere, SphereShell, Hemisphere, HemisphereShell, Cone, Box, Mesh, ConeShell, ConeVolume, ConeVolumeShell, Circle, CircleEdge, SingleSidedEdge, MeshRenderer, SkinnedMeshRenderer, BoxShell, BoxEdge, Donut, Rectangle, Sprite, SpriteRenderer }
-    public enum ParticleSystemShapeMultiModeValue { Random, Loop, PingPong, BurstSpread }
     public enum ParticleSystemRenderMode { Billboard, Stretch, HorizontalBillboard, VerticalBillboard, Mesh, None }
     public enum ParticleSystemRenderSpace { View, World, Local, Facing, Velocity }
     public enum ParticleSystemAnimationMode { Grid, Sprites }
@@ -124,7 +119,6 @@ namespace UnityEngine
             public float startLifetime { get; set; }
             public Color32 startColor { get; set; }
             public float startSize { get; set; }
-            public Vector3 startSize3D { get; set; }
             public float rotation { get; set; }
             public float angularVelocity { get; set; }
         }
@@ -165,7 +159,6 @@ namespace UnityEngine
         public ColorOverLifetimeModule colorOverLifetime => new ColorOverLifetimeModule(this);
         public NoiseModule noise => new NoiseModule(this);
         public CollisionModule collision => new CollisionModule(this);
-        public TrailModule trails => new TrailModule(this);
         public SubEmittersModule subEmitters => new SubEmittersModule(this);
 
         // ---- legacy shortcuts onto the modules ----------------------------------------------------
@@ -177,11 +170,9 @@ namespace UnityEngine
         public float startSpeed { get => main.startSpeed.constant; set { var m = main; m.startSpeed = value; } }
         public float startSize { get => main.startSize.constant; set { var m = main; m.startSize = value; } }
         public Color startColor { get => main.startColor.color; set { var m = main; m.startColor = value; } }
-        public float startRotation { get => main.startRotation.constant; set { var m = main; m.startRotation = value; } }
         public float gravityModifier { get => main.gravityModifier.constant; set { var m = main; m.gravityModifier = value; } }
         public int maxParticles { get => main.maxParticles; set { var m = main; m.maxParticles = value; } }
         public float playbackSpeed { get => main.simulationSpeed; set { var m = main; m.simulationSpeed = value; } }
-        public ParticleSystemSimulationSpace simulationSpace { get => main.simulationSpace; set { var m = main; m.simulationSpace = value; } }
 
         // ---- playback -----------------------------------------------------------------------------
         float Clock => (main.useUnscaledTime ? Time.unscaledTime : Time.time);
@@ -295,8 +286,6 @@ namespace UnityEngine
                 if (!float.IsNaN(p.playStart)) p.clearedAt = ps.Elapsed(p);
             }
         }
-        public bool IsAlive() => IsAlive(true);
-        public bool IsAlive(bool withChildren) => Family(withChildren).Any(ps => ps.isPlaying || ps.particleCount > 0);
         public void Emit(int count)
         {
             var p = P;
@@ -331,36 +320,17 @@ namespace UnityEngine
             public bool prewarm { get => ps.Get("main.prewarm", false); set => ps.Put("main.prewarm", value); }
             public bool playOnAwake { get => ps.Get("main.playOnAwake", true); set => ps.Put("main.playOnAwake", value); }
             public MinMaxCurve startDelay { get => ps.Get("main.startDelay", new MinMaxCurve(0f)); set => ps.Put("main.startDelay", value); }
-            public float startDelayMultiplier { get => ps.Get("main.startDelayMultiplier", 1f); set => ps.Put("main.startDelayMultiplier", value); }
             public MinMaxCurve startLifetime { get => ps.Get("main.startLifetime", new MinMaxCurve(5f)); set => ps.Put("main.startLifetime", value); }
             public float startLifetimeMultiplier { get => ps.Get("main.startLifetimeMultiplier", 1f); set => ps.Put("main.startLifetimeMultiplier", value); }
             public MinMaxCurve startSpeed { get => ps.Get("main.startSpeed", new MinMaxCurve(5f)); set => ps.Put("main.startSpeed", value); }
-            public float startSpeedMultiplier { get => ps.Get("main.startSpeedMultiplier", 1f); set => ps.Put("main.startSpeedMultiplier", value); }
-            public bool startSize3D { get => ps.Get("main.startSize3D", false); set => ps.Put("main.startSize3D", value); }
             public MinMaxCurve startSize { get => ps.Get("main.startSize", new MinMaxCurve(1f)); set => ps.Put("main.startSize", value); }
-            public float startSizeMultiplier { get => ps.Get("main.startSizeMultiplier", 1f); set => ps.Put("main.startSizeMultiplier", value); }
             public MinMaxCurve startSizeX { get => ps.Get("main.startSize", new MinMaxCurve(1f)); set => ps.Put("main.startSize", value); }
             public MinMaxCurve startSizeY { get => ps.Get("main.startSizeY", new MinMaxCurve(1f)); set => ps.Put("main.startSizeY", value); }
-            public float startSizeYMultiplier { get => ps.Get("main.startSizeYMultiplier", 1f); set => ps.Put("main.startSizeYMultiplier", value); }
-            public MinMaxCurve startSizeZ { get => ps.Get("main.startSizeZ", new MinMaxCurve(1f)); set => ps.Put("main.startSizeZ", value); }
-            public float startSizeZMultiplier { get => ps.Get("main.startSizeZMultiplier", 1f); set => ps.Put("main.startSizeZMultiplier", value); }
-            public bool startRotation3D { get => ps.Get("main.startRotation3D", false); set => ps.Put("main.startRotation3D", value); }
-            public MinMaxCurve startRotation { get => ps.Get("main.startRotation", new MinMaxCurve(0f)); set => ps.Put("main.startRotation", value); }
-            public float startRotationMultiplier { get => ps.Get("main.startRotationMultiplier", 1f); set => ps.Put("main.startRotationMultiplier", value); }
-            public MinMaxCurve startRotationX { get => ps.Get("main.startRotationX", new MinMaxCurve(0f)); set => ps.Put("main.startRotationX", value); }
-            public MinMaxCurve startRotationY { get => ps.Get("main.startRotationY", new MinMaxCurve(0f)); set => ps.Put("main.startRotationY", value); }
-            public float flipRotation { get => ps.Get("main.flipRotation", 0f); set => ps.Put("main.flipRotation", value); }
             public MinMaxGradient startColor { get => ps.Get("main.startColor", new MinMaxGradient(Color.white)); set => ps.Put("main.startColor", value); }
             public MinMaxCurve gravityModifier { get => ps.Get("main.gravityModifier", new MinMaxCurve(0f)); set => ps.Put("main.gravityModifier", value); }
-            public float gravityModifierMultiplier { get => ps.Get("main.gravityModifierMultiplier", 1f); set => ps.Put("main.gravityModifierMultiplier", value); }
-            public ParticleSystemSimulationSpace simulationSpace { get => ps.Get("main.simulationSpace", ParticleSystemSimulationSpace.Local); set => ps.Put("main.simulationSpace", value); }
-            public Transform customSimulationSpace { get => ps.Get<Transform>("main.customSimulationSpace", null); set => ps.Put("main.customSimulationSpace", value); }
             public float simulationSpeed { get => ps.Get("main.simulationSpeed", 1f); set => ps.Put("main.simulationSpeed", value); }
             public bool useUnscaledTime { get => ps.Get("main.useUnscaledTime", false); set => ps.Put("main.useUnscaledTime", value); }
-            public ParticleSystemScalingMode scalingMode { get => ps.Get("main.scalingMode", ParticleSystemScalingMode.Local); set => ps.Put("main.scalingMode", value); }
             public int maxParticles { get => ps.Get("main.maxParticles", 1000); set => ps.Put("main.maxParticles", value); }
-            public ParticleSystemEmitterVelocityMode emitterVelocityMode { get => ps.Get("main.emitterVelocityMode", ParticleSystemEmitterVelocityMode.Transform); set => ps.Put("main.emitterVelocityMode", value); }
-            public ParticleSystemStopAction stopAction { get => ps.Get("main.stopAction", ParticleSystemStopAction.None); set => ps.Put("main.stopAction", value); }
         }
 
         public struct EmissionModule
@@ -371,9 +341,6 @@ namespace UnityEngine
             public MinMaxCurve rateOverTime { get => ps.Get("emission.rateOverTime", new MinMaxCurve(10f)); set => ps.Put("emission.rateOverTime", value); }
             public float rateOverTimeMultiplier { get => rateOverTime.constant; set { var c = rateOverTime; c.constant = value; if (c.mode == ParticleSystemCurveMode.TwoConstants) c.constantMin = value; else if (c.mode != ParticleSystemCurveMode.Constant) c.curveMultiplier = value; rateOverTime = c; } }
             internal float rateOverTimeMultiplierValue => 1f;
-            public MinMaxCurve rateOverDistance { get => ps.Get("emission.rateOverDistance", new MinMaxCurve(0f)); set => ps.Put("emission.rateOverDistance", value); }
-            public void SetBursts(Burst[] bursts) => SetBursts(bursts, bursts?.Length ?? 0);
-            public void SetBursts(Burst[] bursts, int size) { var b = ps.Settings.bursts; b.Clear(); if (bursts != null) b.AddRange(bursts.Take(size)); }
             public void SetBurst(int index, Burst burst) { var b = ps.Settings.bursts; if (index >= 0 && index < b.Count) b[index] = burst; else if (index == b.Count) b.Add(burst); }
             public Burst GetBurst(int index) { var b = ps.Settings.bursts; return index >= 0 && index < b.Count ? b[index] : default(Burst); }
             [Obsolete] public MinMaxCurve rate { get => rateOverTime; set => rateOverTime = value; }
@@ -384,21 +351,12 @@ namespace UnityEngine
             readonly ParticleSystem ps;
             internal ShapeModule(ParticleSystem ps) { this.ps = ps; }
             public bool enabled { get => ps.Get("shape.enabled", true); set => ps.Put("shape.enabled", value); }
-            public ParticleSystemShapeType shapeType { get => ps.Get("shape.shapeType", ParticleSystemShapeType.Cone); set => ps.Put("shape.shapeType", value); }
             public float radius { get => ps.Get("shape.radius", 1f); set => ps.Put("shape.radius", value); }
-            public float radiusThickness { get => ps.Get("shape.radiusThickness", 1f); set => ps.Put("shape.radiusThickness", value); }
             public float angle { get => ps.Get("shape.angle", 25f); set => ps.Put("shape.angle", value); }
             public float length { get => ps.Get("shape.length", 5f); set => ps.Put("shape.length", value); }
-            public float arc { get => ps.Get("shape.arc", 360f); set => ps.Put("shape.arc", value); }
-            public ParticleSystemShapeMultiModeValue arcMode { get => ps.Get("shape.arcMode", ParticleSystemShapeMultiModeValue.Random); set => ps.Put("shape.arcMode", value); }
-            public Vector3 boxThickness { get => ps.Get("shape.boxThickness", Vector3.zero); set => ps.Put("shape.boxThickness", value); }
             public Vector3 position { get => ps.Get("shape.position", Vector3.zero); set => ps.Put("shape.position", value); }
             public Vector3 rotation { get => ps.Get("shape.rotation", Vector3.zero); set => ps.Put("shape.rotation", value); }
             public Vector3 scale { get => ps.Get("shape.scale", Vector3.one); set => ps.Put("shape.scale", value); }
-            public bool alignToDirection { get => ps.Get("shape.alignToDirection", false); set => ps.Put("shape.alignToDirection", value); }
-            public float randomDirectionAmount { get => ps.Get("shape.randomDirectionAmount", 0f); set => ps.Put("shape.randomDirectionAmount", value); }
-            public float sphericalDirectionAmount { get => ps.Get("shape.sphericalDirectionAmount", 0f); set => ps.Put("shape.sphericalDirectionAmount", value); }
-            public float randomPositionAmount { get => ps.Get("shape.randomPositionAmount", 0f); set => ps.Put("shape.randomPositionAmount", value); }
             public Mesh mesh { get => ps.Get<Mesh>("shape.mesh", null); set => ps.Put("shape.mesh", value); }
             public MeshRenderer meshRenderer { get => ps.Get<MeshRenderer>("shape.meshRenderer", null); set => ps.Put("shape.meshRenderer", value); }
             public Sprite sprite { get => ps.Get<Sprite>("shape.sprite", null); set => ps.Put("shape.sprite", value); }
@@ -417,7 +375,6 @@ namespace UnityEngine
             public float xMultiplier { get => x.constant; set { var c = x; c.constant = value; x = c; } }
             public float yMultiplier { get => y.constant; set { var c = y; c.constant = value; y = c; } }
             public float zMultiplier { get => z.constant; set { var c = z; c.constant = value; z = c; } }
-            public MinMaxCurve speedModifier { get => ps.Get("vol.speedModifier", new MinMaxCurve(1f)); set => ps.Put("vol.speedModifier", value); }
             public ParticleSystemSimulationSpace space { get => ps.Get("vol.space", ParticleSystemSimulationSpace.Local); set => ps.Put("vol.space", value); }
         }
 
@@ -426,8 +383,6 @@ namespace UnityEngine
             readonly ParticleSystem ps;
             internal LimitVelocityOverLifetimeModule(ParticleSystem ps) { this.ps = ps; }
             public bool enabled { get => ps.Get("lvol.enabled", false); set => ps.Put("lvol.enabled", value); }
-            public MinMaxCurve limit { get => ps.Get("lvol.limit", new MinMaxCurve(1f)); set => ps.Put("lvol.limit", value); }
-            public float dampen { get => ps.Get("lvol.dampen", 0f); set => ps.Put("lvol.dampen", value); }
             public float drag { get => ps.Get("lvol.drag", 0f); set => ps.Put("lvol.drag", value); }
         }
 
@@ -443,7 +398,6 @@ namespace UnityEngine
             public float yMultiplier { get => y.constant; set { var c = y; c.constant = value; y = c; } }
             public float zMultiplier { get => z.constant; set { var c = z; c.constant = value; z = c; } }
             public ParticleSystemSimulationSpace space { get => ps.Get("fol.space", ParticleSystemSimulationSpace.Local); set => ps.Put("fol.space", value); }
-            public bool randomized { get => ps.Get("fol.randomized", false); set => ps.Put("fol.randomized", value); }
         }
 
         public struct ColorOverLifetimeModule
@@ -460,7 +414,6 @@ namespace UnityEngine
             internal SizeOverLifetimeModule(ParticleSystem ps) { this.ps = ps; }
             public bool enabled { get => ps.Get("sol.enabled", false); set => ps.Put("sol.enabled", value); }
             public MinMaxCurve size { get => ps.Get("sol.size", new MinMaxCurve(1f, AnimationCurve.Linear(0f, 0f, 1f, 1f))); set => ps.Put("sol.size", value); }
-            public bool separateAxes { get => ps.Get("sol.separateAxes", false); set => ps.Put("sol.separateAxes", value); }
         }
 
         public struct RotationOverLifetimeModule
@@ -472,7 +425,6 @@ namespace UnityEngine
             public MinMaxCurve y { get => ps.Get("rol.y", new MinMaxCurve(0f)); set => ps.Put("rol.y", value); }
             public MinMaxCurve z { get => ps.Get("rol.z", new MinMaxCurve(0.7853982f)); set => ps.Put("rol.z", value); }
             public float zMultiplier { get => z.constant; set { var c = z; c.constant = value; z = c; } }
-            public bool separateAxes { get => ps.Get("rol.separateAxes", false); set => ps.Put("rol.separateAxes", value); }
         }
 
         public struct NoiseModule
@@ -480,11 +432,7 @@ namespace UnityEngine
             readonly ParticleSystem ps;
             internal NoiseModule(ParticleSystem ps) { this.ps = ps; }
             public bool enabled { get => ps.Get("noise.enabled", false); set => ps.Put("noise.enabled", value); }
-            public MinMaxCurve strength { get => ps.Get("noise.strength", new MinMaxCurve(1f)); set => ps.Put("noise.strength", value); }
             public float frequency { get => ps.Get("noise.frequency", 0.5f); set => ps.Put("noise.frequency", value); }
-            public MinMaxCurve scrollSpeed { get => ps.Get("noise.scrollSpeed", new MinMaxCurve(0f)); set => ps.Put("noise.scrollSpeed", value); }
-            public bool damping { get => ps.Get("noise.damping", true); set => ps.Put("noise.damping", value); }
-            public int octaveCount { get => ps.Get("noise.octaveCount", 1); set => ps.Put("noise.octaveCount", value); }
             public ParticleSystemNoiseQuality quality { get => ps.Get("noise.quality", ParticleSystemNoiseQuality.High); set => ps.Put("noise.quality", value); }
         }
 
@@ -494,13 +442,8 @@ namespace UnityEngine
             internal TextureSheetAnimationModule(ParticleSystem ps) { this.ps = ps; }
             public bool enabled { get => ps.Get("tsa.enabled", false); set => ps.Put("tsa.enabled", value); }
             public ParticleSystemAnimationMode mode { get => ps.Get("tsa.mode", ParticleSystemAnimationMode.Grid); set => ps.Put("tsa.mode", value); }
-            public int numTilesX { get => ps.Get("tsa.numTilesX", 1); set => ps.Put("tsa.numTilesX", value); }
-            public int numTilesY { get => ps.Get("tsa.numTilesY", 1); set => ps.Put("tsa.numTilesY", value); }
             public ParticleSystemAnimationType animation { get => ps.Get("tsa.animation", ParticleSystemAnimationType.WholeSheet); set => ps.Put("tsa.animation", value); }
-            public MinMaxCurve frameOverTime { get => ps.Get("tsa.frameOverTime", new MinMaxCurve(1f, AnimationCurve.Linear(0f, 0f, 1f, 1f))); set => ps.Put("tsa.frameOverTime", value); }
-            public MinMaxCurve startFrame { get => ps.Get("tsa.startFrame", new MinMaxCurve(0f)); set => ps.Put("tsa.startFrame", value); }
             public int cycleCount { get => ps.Get("tsa.cycleCount", 1); set => ps.Put("tsa.cycleCount", value); }
-            public int rowIndex { get => ps.Get("tsa.rowIndex", 0); set => ps.Put("tsa.rowIndex", value); }
             public int spriteCount => ps.Get("tsa.sprites", new List<Sprite>()).Count;
             public Sprite GetSprite(int index) { var l = ps.Get("tsa.sprites", new List<Sprite>()); return index >= 0 && index < l.Count ? l[index] : null; }
             public void SetSprite(int index, Sprite sprite) { var l = new List<Sprite>(ps.Get("tsa.sprites", new List<Sprite>())); if (index >= 0 && index < l.Count) l[index] = sprite; ps.Put("tsa.sprites", l); }
@@ -513,10 +456,6 @@ namespace UnityEngine
             public bool enabled { get => ps.Get("collision.enabled", false); set => ps.Put("collision.enabled", value); }
             public ParticleSystemCollisionType type { get => ps.Get("collision.type", ParticleSystemCollisionType.Planes); set => ps.Put("collision.type", value); }
             public ParticleSystemCollisionMode mode { get => ps.Get("collision.mode", ParticleSystemCollisionMode.Collision3D); set => ps.Put("collision.mode", value); }
-            public MinMaxCurve dampen { get => ps.Get("collision.dampen", new MinMaxCurve(0f)); set => ps.Put("collision.dampen", value); }
-            public MinMaxCurve bounce { get => ps.Get("collision.bounce", new MinMaxCurve(1f)); set => ps.Put("collision.bounce", value); }
-            public LayerMask collidesWith { get => ps.Get("collision.collidesWith", (LayerMask)(-1)); set => ps.Put("collision.collidesWith", value); }
-            public bool sendCollisionMessages { get => ps.Get("collision.sendCollisionMessages", false); set => ps.Put("collision.sendCollisionMessages", value); }
         }
 
         public struct TrailModule
@@ -528,7 +467,6 @@ namespace UnityEngine
             public float ratio { get => ps.Get("trails.ratio", 1f); set => ps.Put("trails.ratio", value); }
             public MinMaxCurve lifetime { get => ps.Get("trails.lifetime", new MinMaxCurve(1f)); set => ps.Put("trails.lifetime", value); }
             public MinMaxGradient colorOverLifetime { get => ps.Get("trails.colorOverLifetime", new MinMaxGradient(Color.white)); set => ps.Put("trails.colorOverLifetime", value); }
-            public MinMaxCurve widthOverTrail { get => ps.Get("trails.widthOverTrail", new MinMaxCurve(1f)); set => ps.Put("trails.widthOverTrail", value); }
         }
 
         public struct SubEmittersModule

@@ -7,7 +7,6 @@ namespace UnityEngine
 {
     public enum RigidbodyType2D { Dynamic, Kinematic, Static }
     [Flags] public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4, FreezePosition = 3, FreezeAll = 7 }
-    public enum ForceMode2D { Force, Impulse }
     public enum CapsuleDirection2D { Vertical, Horizontal }
 
     /// <summary>A mask of layers (bit n = layer n). Layers 0, 1, 2, 4 and 5 have the engine's built-in names; the player may name others.</summary>
@@ -26,8 +25,6 @@ namespace UnityEngine
     {
         public PhysicsMaterial2D() { }
         public PhysicsMaterial2D(string name) { this.name = name; }
-        public float bounciness { get; set; }
-        public float friction { get; set; } = 0.4f;
     }
 
     public sealed class Rigidbody2D : Component
@@ -38,7 +35,6 @@ namespace UnityEngine
         public bool simulated { get; set; } = true;
         public Vector2 velocity { get; set; }
         public float angularVelocity { get; set; }
-        public float mass { get; set; } = 1f;
         public float drag { get; set; }
         public float angularDrag { get; set; } = 0.05f;
         public float gravityScale { get; set; } = 1f;
@@ -49,18 +45,9 @@ namespace UnityEngine
         bool asleep;
         public Vector2 position { get => transform.position; set => transform.position = new Vector3(value.x, value.y, transform.position.z); }
         public float rotation { get => transform.eulerAngles.z; set => transform.rotation = Quaternion.Euler(0f, 0f, value); }
-        public void AddForce(Vector2 force) => AddForce(force, ForceMode2D.Force);
-        public void AddForce(Vector2 force, ForceMode2D mode)
-        {
-            if (bodyType != RigidbodyType2D.Dynamic || mass <= 0f) return;
-            velocity += mode == ForceMode2D.Impulse ? force / mass : force / mass * Time.fixedDeltaTime;
-            asleep = false;
-        }
         public void WakeUp() => asleep = false;
         public Vector2 GetPoint(Vector2 point) => transform.InverseTransformPoint(point);
         public Vector2 GetVector(Vector2 vector) => transform.InverseTransformDirection(vector);
-        public bool IsTouching(Collider2D collider) => GetAttachedColliders().Any(c => c.IsTouching(collider));
-        public int GetAttachedColliders(Collider2D[] results) { var a = GetAttachedColliders(); int n = Math.Min(a.Length, results.Length); Array.Copy(a, results, n); return n; }
         internal Collider2D[] GetAttachedColliders() => gameObject.GetComponentsInChildren<Collider2D>(true).Where(c => c.attachedRigidbody == this).ToArray();
 
         /// <summary>Moves the body one step: MovePosition/MoveRotation targets, else velocity (with gravity when dynamic).</summary>
@@ -88,8 +75,6 @@ namespace UnityEngine
         public bool isTrigger { get; set; }
         public Vector2 offset { get; set; }
         public PhysicsMaterial2D sharedMaterial { get; set; }
-        public float friction => sharedMaterial != null ? sharedMaterial.friction : 0.4f;
-        public float bounciness => sharedMaterial != null ? sharedMaterial.bounciness : 0f;
         public Rigidbody2D attachedRigidbody
         {
             get { for (var t = transform; t != null; t = t.parent) { var rb = t.GetComponent<Rigidbody2D>(); if (rb != null) return rb; } return null; }
@@ -113,10 +98,6 @@ namespace UnityEngine
         internal abstract Vector3[] WorldOutline();
         internal virtual bool ContainsPoint(Vector2 p) => PolygonContains(WorldOutline(), p);
         internal virtual bool Circle(out Vector2 center, out float radius) { center = default(Vector2); radius = 0f; return false; }
-
-        public bool IsTouching(Collider2D collider) => collider != null && Physics2D.Touching(this, collider);
-        public bool IsTouchingLayers() => IsTouchingLayers(-1);
-        public bool IsTouchingLayers(int layerMask) => Physics2D.TouchingAny(this, layerMask);
 
         internal static bool PolygonContains(Vector3[] poly, Vector2 p)
         {
@@ -173,18 +154,10 @@ namespace UnityEngine
     {
         // Replaced (never changed in place) so that a copied collider never shares them.
         Vector2[][] paths = { new[] { new Vector2(-0.5f, -0.5f), new Vector2(0.5f, -0.5f), new Vector2(0.5f, 0.5f), new Vector2(-0.5f, 0.5f) } };
-        public Vector2[] points { get => (Vector2[])paths[0].Clone(); set => SetPath(0, value ?? new Vector2[0]); }
         public int pathCount
         {
             get => paths.Length;
             set { var l = paths.ToList(); while (l.Count < value) l.Add(new Vector2[0]); if (l.Count > value && value >= 1) l.RemoveRange(value, l.Count - value); paths = l.ToArray(); }
-        }
-        public void SetPath(int index, Vector2[] points)
-        {
-            var l = paths.ToList();
-            while (l.Count <= index) l.Add(new Vector2[0]);
-            l[index] = (Vector2[])points.Clone();
-            paths = l.ToArray();
         }
         public void CreatePrimitive(int sides) => CreatePrimitive(sides, Vector2.one, Vector2.zero);
         public void CreatePrimitive(int sides, Vector2 scale) => CreatePrimitive(sides, scale, Vector2.zero);
@@ -220,7 +193,6 @@ namespace UnityEngine
         public Rigidbody2D rigidbody => m_Collider?.attachedRigidbody;
         public Transform transform => rigidbody != null ? rigidbody.transform : m_Collider?.transform;
         public GameObject gameObject => rigidbody != null ? rigidbody.gameObject : m_Collider?.gameObject;
-        public ContactPoint2D[] contacts => (ContactPoint2D[])m_Contacts.Clone();
         public bool enabled => true;
     }
 
@@ -252,12 +224,6 @@ namespace UnityEngine
         public static bool requireRigidbody { get; set; } = true;
 
         static readonly int[] ignoreMask = new int[32];
-        public static void IgnoreLayerCollision(int layer1, int layer2) => IgnoreLayerCollision(layer1, layer2, true);
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore)
-        {
-            if (ignore) { ignoreMask[layer1] |= 1 << layer2; ignoreMask[layer2] |= 1 << layer1; }
-            else { ignoreMask[layer1] &= ~(1 << layer2); ignoreMask[layer2] &= ~(1 << layer1); }
-        }
         public static bool GetIgnoreLayerCollision(int layer1, int layer2) => (ignoreMask[layer1] & (1 << layer2)) != 0;
 
         /// <summary>Pairs compared by reference (destroyed objects compare equal under the engine's ==).</summary>
@@ -269,8 +235,6 @@ namespace UnityEngine
         static readonly PairComparer pairs = new PairComparer();
         static readonly HashSet<(Collider2D, Collider2D)> ignoredPairs = new HashSet<(Collider2D, Collider2D)>(pairs);
         static (Collider2D, Collider2D) Key(Collider2D a, Collider2D b) => a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a);
-        public static void IgnoreCollision(Collider2D collider1, Collider2D collider2) => IgnoreCollision(collider1, collider2, true);
-        public static void IgnoreCollision(Collider2D collider1, Collider2D collider2, bool ignore) { if (ignore) ignoredPairs.Add(Key(collider1, collider2)); else ignoredPairs.Remove(Key(collider1, collider2)); }
 
         // ---- geometry -----------------------------------------------------------------------------
         internal static Collider2D[] AllLive() => Object.FindObjectsOfType<Collider2D>().Where(c => c.Live).ToArray();

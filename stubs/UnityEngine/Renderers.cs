@@ -168,7 +168,6 @@ namespace UnityEngine
         public float startWidth { get; set; } = 1f;
         public float endWidth { get; set; } = 1f;
         public Color startColor { get; set; } = Color.white;
-        public int positionCount => 0;
         public void Clear() { }
     }
 

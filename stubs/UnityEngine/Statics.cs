@@ -70,7 +70,6 @@ namespace UnityEngine
         public static void Quit(int exitCode) => Quit();
         public static void LoadLevel(string name) => SceneManagement.SceneManager.LoadScene(name);
         public static void LoadLevel(int index) => SceneManagement.SceneManager.LoadScene(index);
-        public static void OpenURL(string url) => Debug.Log("[Application] OpenURL " + url);
     }
 
     public class TextAsset : Object
@@ -81,7 +80,6 @@ namespace UnityEngine
         public TextAsset(string text) { m_text = text; m_bytes = System.Text.Encoding.UTF8.GetBytes(text); }
         internal TextAsset(byte[] bytes) { m_bytes = bytes; m_text = System.Text.Encoding.UTF8.GetString(bytes).TrimStart('\uFEFF'); }
         public string text => m_text;
-        public byte[] bytes => m_bytes;
         public override string ToString() => m_text;
     }
 
@@ -139,9 +137,6 @@ namespace UnityEngine
             if (systemTypeInstance == typeof(TextAsset)) return null;
             return Placeholder(path, systemTypeInstance);
         }
-        public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
-        public static ResourceRequest LoadAsync(string path, Type type) => new ResourceRequest { asset = Load(path, type), isDoneValue = true, progressValue = 1f };
         public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
         public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
         public static Object[] LoadAll(string path, Type type)
@@ -190,8 +185,6 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue) => Values.TryGetValue(key, out var v) && int.TryParse(v, out int r) ? r : defaultValue;
         public static float GetFloat(string key) => GetFloat(key, 0f);
         public static float GetFloat(string key, float defaultValue) => Values.TryGetValue(key, out var v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float r) ? r : defaultValue;
-        public static string GetString(string key) => GetString(key, "");
-        public static string GetString(string key, string defaultValue) => Values.TryGetValue(key, out var v) ? v : defaultValue;
         public static void DeleteAll() { Values.Clear(); Save(); }
         public static void Save() => File.WriteAllLines(FilePath, Values.Select(kv => Escape(kv.Key) + "\t" + Escape(kv.Value)));
         /// <summary>Forgets the values held in memory so that the next read comes from the file.</summary>

@@ -96,16 +96,6 @@ namespace UnityEngine.EventSystems
             return a.index.CompareTo(b.index);
         }
 
-        /// <summary>Whether the mouse is over an object that a raycaster hits.</summary>
-        public bool IsPointerOverGameObject() => IsPointerOverGameObject(-1);
-        public bool IsPointerOverGameObject(int pointerId)
-        {
-            var data = new PointerEventData(this) { pointerId = pointerId, position = Input.mousePosition };
-            var results = new List<RaycastResult>();
-            RaycastAll(data, results);
-            return results.Count > 0;
-        }
-
         public override string ToString() => "<b>Selected:</b>" + currentSelectedGameObject;
     }
 
@@ -138,7 +128,6 @@ namespace UnityEngine.EventSystems
         protected EventSystem eventSystem => GetComponent<EventSystem>();
         public abstract void Process();
         public virtual bool IsModuleSupported() => true;
-        public virtual bool IsPointerOverGameObject(int pointerId) => false;
         protected static RaycastResult FindFirstRaycast(List<RaycastResult> candidates)
         {
             foreach (var r in candidates) if (r.gameObject != null) return r;

@@ -18,8 +18,6 @@ namespace UnityEngine.U2D
             if (s == null) { s = Sprite.Create(new Texture2D(1, 1) { name = name }, new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f)); s.name = name; sprites.Add(s); }
             return s;
         }
-        public int GetSprites(Sprite[] sprites) { int n = Math.Min(sprites.Length, this.sprites.Count); for (int i = 0; i < n; i++) sprites[i] = this.sprites[i]; return n; }
-        public int GetSprites(Sprite[] sprites, string name) => GetSprites(sprites);
     }
 
     public static class SpriteAtlasManager

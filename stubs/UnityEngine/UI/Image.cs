@@ -43,9 +43,6 @@ namespace UnityEngine.UI
         public Type type { get => m_Type; set { if (m_Type == value) return; m_Type = value; SetVerticesDirty(); } }
         public bool preserveAspect { get => m_PreserveAspect; set { m_PreserveAspect = value; SetVerticesDirty(); } }
         public float fillAmount { get => m_FillAmount; set { value = Mathf.Clamp01(value); if (m_FillAmount == value) return; m_FillAmount = value; SetVerticesDirty(); } }
-        public float alphaHitTestMinimumThreshold { get => m_AlphaHitTestMinimumThreshold; set => m_AlphaHitTestMinimumThreshold = value; }
-        [Obsolete("eventAlphaThreshold has been deprecated. Use alphaHitTestMinimumThreshold instead")]
-        public float eventAlphaThreshold { get => 1f - m_AlphaHitTestMinimumThreshold; set => m_AlphaHitTestMinimumThreshold = 1f - value; }
 
         public float pixelsPerUnit
         {

@@ -38,8 +38,6 @@ namespace UnityEngine.UI
         public OnValidateInput onValidateInput { get; set; }
         public SubmitEvent onEndEdit { get { EnsureOwnState(); return m_OnEndEdit; } set { EnsureOwnState(); m_OnEndEdit = value; } }
         public OnChangeEvent onValueChanged { get { EnsureOwnState(); return m_OnValueChanged; } set { EnsureOwnState(); m_OnValueChanged = value; } }
-        [Obsolete("onValueChange has been renamed to onValueChanged")]
-        public OnChangeEvent onValueChange { get => onValueChanged; set => onValueChanged = value; }
         internal override void CopyOwnState() { base.CopyOwnState(); m_OnEndEdit = new SubmitEvent(); m_OnValueChanged = new OnChangeEvent(); m_Focused = false; }
         public bool isFocused => m_Focused;
         public bool wasCanceled { get; private set; }

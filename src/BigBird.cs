@@ -461,7 +461,7 @@ public class BigBird : BirdCreatureBase, IBirdControl, IObserver
 		else
 		{
 			EmergencyLevel level = PlayerModel.emergencyController.currentLevel;
-			if (level >= EmergencyLevel.LEVEL3)
+			if (level >= EmergencyLevel.LEVEL_3)
 			{
 				model.SetQliphothCounter(0);
 			}

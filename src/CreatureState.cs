@@ -11,5 +11,7 @@ public enum CreatureState
 		WORKING_AUTO,
 		SUPPRESSED,
 		SUPPRESSED_RETURN,
-		OBSERVE
+		OBSERVE,
+		// A creature idle in its room.
+		IDLE = WAIT
 }

@@ -37,7 +37,7 @@ public class EffectInvoker : MonoBehaviour
         {
             // Registered only when the prefab carries an EffectInvoker; otherwise the loaded
             // object is never timed out.
-            EffectLayer.currentLayer.Apply(result, isUnscaled ? EffectLifetimeType.UNSCALED : EffectLifetimeType.NORMAL, lifeTime);
+            EffectLayer.currentLayer.Apply(result, isUnscaled ? EffectLifetimeType.Unscaled : EffectLifetimeType.Scaled, lifeTime);
             result._node = mov;
             result.SetMovableSetting(mov);
         }
@@ -56,7 +56,7 @@ public class EffectInvoker : MonoBehaviour
         result = prefab.GetComponent<EffectInvoker>();
         if (result != null)
         {
-            EffectLayer.currentLayer.Apply(result, isUnscaled ? EffectLifetimeType.UNSCALED : EffectLifetimeType.NORMAL, lifeTime);
+            EffectLayer.currentLayer.Apply(result, isUnscaled ? EffectLifetimeType.Unscaled : EffectLifetimeType.Scaled, lifeTime);
             prefab.transform.position = pos;
         }
         return result;

@@ -135,7 +135,7 @@ public class EffectLayer : MonoBehaviour
     public void Apply(EffectInvoker script, EffectLifetimeType type, float lifeTime)
     {
         Management management = new Management() { effect = script, lifeTime = lifeTime, elapsed = 0f };
-        if (type == EffectLifetimeType.NORMAL)
+        if (type == EffectLifetimeType.Scaled)
             _scaled.Add(management);
         else
             _unscaled.Add(management);

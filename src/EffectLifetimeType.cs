@@ -4,5 +4,8 @@
 public enum EffectLifetimeType
 {
 		NORMAL,
-		UNSCALED
+		UNSCALED,
+		// The names the effect scripts give them: scaled by the game's time, or not.
+		Scaled = NORMAL,
+		Unscaled = UNSCALED
 }

@@ -7,5 +7,9 @@ public enum EmergencyLevel
 		LEVEL1,
 		LEVEL2,
 		LEVEL3,
-		CHAOS
+		CHAOS,
+		// The names some scripts give the same levels.
+		LEVEL0 = NORMAL,
+		TWO = LEVEL2,
+		LEVEL_3 = LEVEL3
 }

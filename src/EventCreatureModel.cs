@@ -52,7 +52,7 @@ public class EventCreatureModel : CreatureModel
 	public void OnDestroy()
 	{
 		ClearCommand();
-		GetMovableNode().SetActive(false);
+		GetMovableNode().SetActive(isActive: false);
 	}
 
 	public override void OnFixedUpdate()

@@ -430,11 +430,15 @@ public class ExplodeGutEffect : MonoBehaviour
 
         return retValue;
     }
+    public void Shoot(Directional type) {
+        Shoot(type, null);
+    }
+
     /// <summary>
     /// LoadGuts must run first, because the velocity below divides by each piece's weight. Example:
     /// a drawn vector (4, 6), forceFactor 1 and weight 2 give a starting velocity of (2, 3).
     /// </summary>
-    public void Shoot(Directional type, System.Object param = null) {
+    public void Shoot(Directional type, System.Object param) {
 
         LoadGuts();
         particleController.gameObject.SetActive(true);

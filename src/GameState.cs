@@ -5,5 +5,8 @@ public enum GameState
 {
 		PLAYING,
 		STOP,
-		PAUSE
+		PAUSE,
+		// The names some scripts give the running state.
+		PLAY = PLAYING,
+		STAGE = PLAYING
 }

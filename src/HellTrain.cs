@@ -117,7 +117,7 @@ public class HellTrain : CreatureBase
 	public override void OnFixedUpdate(CreatureModel creature)
 	{
 		base.OnFixedUpdate(creature);
-		if (GameManager.currentGameManager.state != GameState.PLAYING)
+		if (GameManager.currentGameManager.state != GameState.PLAY)
 		{
 			return;
 		}

@@ -82,14 +82,14 @@ public class LightsHammer : CreatureBase
 
 	private void UpdateState()
 	{
-		// Score below 10 leaves usability to the emergency level: NORMAL or LEVEL1 lock it, LEVEL3
+		// Score below 10 leaves usability to the emergency level: LEVEL0 or LEVEL1 lock it, LEVEL3
 		// makes it usable, any other level shows it unlocked but unusable. Score 10 or more always
 		// makes it usable.
 		int conditionScore = this.GetConditionScore();
 		LightsHammer.HammerFilterState hammerFilterState = this.filterState;
 		if (this.GetConditionScore() < 10)
 		{
-			if (PlayerModel.emergencyController.currentLevel == EmergencyLevel.NORMAL || PlayerModel.emergencyController.currentLevel == EmergencyLevel.LEVEL1)
+			if (PlayerModel.emergencyController.currentLevel == EmergencyLevel.LEVEL0 || PlayerModel.emergencyController.currentLevel == EmergencyLevel.LEVEL1)
 			{
 				this.filterState = LightsHammer.HammerFilterState.LOCKED;
 			}

@@ -185,7 +185,8 @@ public class MagicalGirl : CreatureBase, IObserver
     {
         HERO,
         HYSTERIC,
-        VILLAIN
+        VILLAIN,
+        Hero = HERO
     }
 
     public MagicalGirlAnim animScript
@@ -873,7 +874,7 @@ public class MagicalGirl : CreatureBase, IObserver
 
     /// <summary>
     /// The hero leaves her cell only once per overload level. She needs a full counter, must not be
-    /// working, the emergency must be at LEVEL2 or higher, and there must be at least one
+    /// working, the emergency must be at level TWO or higher, and there must be at least one
     /// escaped creature.
     /// </summary>
     void CheckOutside()
@@ -884,7 +885,7 @@ public class MagicalGirl : CreatureBase, IObserver
             return;
         if (model.IsWorkingState())
             return;
-        if (PlayerModel.emergencyController.currentLevel < EmergencyLevel.LEVEL2)
+        if (PlayerModel.emergencyController.currentLevel < EmergencyLevel.TWO)
             return;
         if (GetEscapedCreatures().Count <= 0)
             return;

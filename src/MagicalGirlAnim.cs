@@ -559,7 +559,7 @@ public class MagicalGirlAnim : CreatureAnimEventCalled
     public void TeleportEffect(MagicalGirl.Camp camp, Vector3 position, bool isAppear)
     {
         string src = _teleportSrc;
-        if (camp == MagicalGirl.Camp.HERO)
+        if (camp == MagicalGirl.Camp.Hero)
             src += "_Hero";
         else
             src += "_Villain";
@@ -587,7 +587,7 @@ public class MagicalGirlAnim : CreatureAnimEventCalled
     public void OnMakeDamageEffect(MagicalGirl.Camp camp, Vector3 position)
     {
         string src = _dmgEffectSrc;
-        if (camp == MagicalGirl.Camp.HERO)
+        if (camp == MagicalGirl.Camp.Hero)
             src += "_Hero";
         else
             src += "_Villain";
@@ -828,7 +828,7 @@ public class MagicalGirlAnim : CreatureAnimEventCalled
     {
         // Sounds are only played while the game state is PLAY. This overload plays once at the
         // unit's current position.
-        if (GameManager.currentGameManager.state != GameState.PLAYING)
+        if (GameManager.currentGameManager.state != GameState.PLAY)
             return null;
 
         string path = GetSoundSrc(src);
@@ -844,7 +844,7 @@ public class MagicalGirlAnim : CreatureAnimEventCalled
     /// </summary>
     SoundEffectPlayer MakeSound(string src, Vector3 position)
     {
-        if (GameManager.currentGameManager.state != GameState.PLAYING)
+        if (GameManager.currentGameManager.state != GameState.PLAY)
             return null;
 
         string path = GetSoundSrc(src);
@@ -861,7 +861,7 @@ public class MagicalGirlAnim : CreatureAnimEventCalled
     /// </summary>
     SoundEffectPlayer MakeSoundLoop(string src)
     {
-        if (GameManager.currentGameManager.state != GameState.PLAYING)
+        if (GameManager.currentGameManager.state != GameState.PLAY)
             return null;
 
         string path = GetSoundSrc(src);

@@ -113,14 +113,14 @@ public class MovableObjectNode
     /// An active node walks and is listed in its passage; an inactive one stands still and is
     /// listed among the passage's deleted units.
     /// </summary>
-    public void SetActive(bool active)
+    public void SetActive(bool isActive)
     {
-        if (_active == active)
+        if (_active == isActive)
         {
             return;
         }
-        _active = active;
-        if (!active)
+        _active = isActive;
+        if (!isActive)
         {
             StopMoving();
             if (_registeredPassage != null)

@@ -87,8 +87,8 @@ public class Uncontrollable_Alriune : UncontrollableAction
 
     private void ClickTest()
     {
-        // Clicks are counted only while the game is in the PLAYING state.
-        if(GameManager.currentGameManager.state != GameState.PLAYING)
+        // Clicks are counted only while the game is in the PLAY state.
+        if(GameManager.currentGameManager.state != GameState.PLAY)
         {
             return;
         }

@@ -97,7 +97,7 @@ public class Uncontrollable_Sakura : UncontrollableAction
 	/// </summary>
 	public override void OnClick()
 	{
-		if (!wakeUp && GameManager.currentGameManager.state == GameState.PLAYING)
+		if (!wakeUp && GameManager.currentGameManager.state == GameState.PLAY)
 		{
 			remainClicked--;
 			model.movementMul = 0.2f;

@@ -87,7 +87,7 @@ public class Uncontrollable_Yggdrasil : UncontrollableAction {
     public override void OnClick() {
         if (wakeUp)
             return;
-        if (GameManager.currentGameManager.state != GameState.PLAYING)
+        if (GameManager.currentGameManager.state != GameState.STAGE)
             return;
 
         // With _neededClicked at 5, clicks one to four slow the worker and make an agent recoil,

@@ -82,7 +82,7 @@ public class Uncontrollable_YoungPrince : UncontrollableAction {
     public override void OnClick() {
         if (wakeUp)
             return;
-        if (GameManager.currentGameManager.state != GameState.PLAYING)
+        if (GameManager.currentGameManager.state != GameState.STAGE)
             return;
 
         // Five clicks are needed: the first four slow the worker and make an agent recoil, and the

@@ -189,7 +189,7 @@ public class Wraith : CreatureBase
         {
             switch (this.model.state)
             {
-                case CreatureState.WAIT:
+                case CreatureState.IDLE:
                     this._readyForEscape = false;
                     Escape();
                     break;

@@ -112,7 +112,7 @@ namespace Player
 
         /// <summary>A prefab asset named name carrying the components, wired with their parts as a prefab holds them
         /// (for a window's row or slot prefab); returns the last component.</summary>
-        public static Component NewPrefab(string name, params Type[] types)
+        internal static Component NewPrefab(string name, params Type[] types)
         {
             var go = Runtime.NewAsset(name);
             go.AddComponent<RectTransform>();
@@ -274,7 +274,7 @@ namespace Player
         };
 
         /// <summary>The story screen's leader list, speak log and the manual beside it.</summary>
-        public static void StoryParts(StoryUI story)
+        internal static void StoryParts(StoryUI story)
         {
             story.sefiraInfoUI.targetLayout = Part<RectTransform>(story.sefiraInfoUI.transform, "Layout");
             Part<StorySefiraInfoItemUI>(story.sefiraInfoUI.transform, "infoItemPrefab");

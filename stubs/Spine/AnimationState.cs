@@ -50,12 +50,12 @@ namespace Spine
         public bool Loop { get; set; }
         /// <summary>Seconds (after the previous entry started) before this entry plays; counts down once it is current.</summary>
         public float Delay { get; set; }
-        public float TrackTime { get; set; }
-        public float TrackEnd { get; set; } = float.MaxValue;
+        internal float TrackTime { get; set; }
+        internal float TrackEnd { get; set; } = float.MaxValue;
         public float AnimationStart { get; set; }
         public float AnimationEnd { get; set; }
         internal float AnimationLast = -1f;
-        public float TimeScale { get; set; } = 1f;
+        internal float TimeScale { get; set; } = 1f;
         public TrackEntry Next { get; internal set; }
         /// <summary>The animation time the pose would show: wrapped when looping, held at the end otherwise.</summary>
         public float AnimationTime
@@ -98,7 +98,7 @@ namespace Spine
         bool draining;
 
         public AnimationStateData Data { get; }
-        public float TimeScale { get; set; } = 1f;
+        internal float TimeScale { get; set; } = 1f;
         public event TrackEntryDelegate Start, Interrupt, End, Dispose, Complete;
         public event TrackEntryEventDelegate Event;
 

@@ -45,7 +45,7 @@ namespace Spine
         public object RendererObject { get; set; }
         /// <summary>The four corners (x, y pairs) in bone space, set by UpdateOffset.</summary>
         public float[] Offset { get; private set; } = new float[8];
-        public float[] UVs { get; private set; } = { 0, 1, 0, 0, 1, 0, 1, 1 };
+        internal float[] UVs { get; private set; } = { 0, 1, 0, 0, 1, 0, 1, 1 };
 
         public RegionAttachment(string name) : base(name) { Path = name; }
 

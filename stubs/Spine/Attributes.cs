@@ -4,7 +4,7 @@ namespace Spine.Unity
 {
     public class SpineSlot : SpineAttributeBase
     {
-        public bool containsBoundingBoxes;
+        internal bool containsBoundingBoxes;
         public SpineSlot(string startsWith = "", string dataField = "", bool containsBoundingBoxes = false, bool includeNone = true)
         {
             this.startsWith = startsWith; this.dataField = dataField;
@@ -14,8 +14,8 @@ namespace Spine.Unity
 
     public class SpineAttachment : SpineAttributeBase
     {
-        public bool returnAttachmentPath, currentSkinOnly, placeholdersOnly;
-        public string slotField = "", skinField = "";
+        internal bool returnAttachmentPath, currentSkinOnly, placeholdersOnly;
+        internal string slotField = "", skinField = "";
         public SpineAttachment(bool currentSkinOnly = true, bool returnAttachmentPath = false, bool placeholdersOnly = false,
             string slotField = "", string dataField = "", string skinField = "", bool includeNone = true)
         {

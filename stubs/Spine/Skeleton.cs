@@ -24,8 +24,8 @@ namespace Spine
     {
         public int Index { get; }
         public string Name { get; }
-        public BoneData BoneData { get; }
-        public string AttachmentName { get; set; }
+        internal BoneData BoneData { get; }
+        internal string AttachmentName { get; set; }
         public float R = 1f, G = 1f, B = 1f, A = 1f;
         public SlotData(int index, string name, BoneData boneData) { Index = index; Name = name; BoneData = boneData; }
         public override string ToString() => Name;
@@ -34,9 +34,9 @@ namespace Spine
     public class SkeletonData
     {
         public string Name { get; set; }
-        public List<BoneData> Bones { get; } = new List<BoneData>();
+        internal List<BoneData> Bones { get; } = new List<BoneData>();
         public List<SlotData> Slots { get; } = new List<SlotData>();
-        public List<Skin> Skins { get; } = new List<Skin>();
+        internal List<Skin> Skins { get; } = new List<Skin>();
         public Skin DefaultSkin { get; set; }
         public List<Animation> Animations { get; } = new List<Animation>();
 
@@ -44,7 +44,7 @@ namespace Spine
 
         public BoneData FindBone(string name) => Bones.Find(b => b.Name == name);
         public SlotData FindSlot(string name) => Slots.Find(s => s.Name == name);
-        public Skin FindSkin(string name) => Skins.Find(s => s.Name == name);
+        internal Skin FindSkin(string name) => Skins.Find(s => s.Name == name);
         public Animation FindAnimation(string name) => Animations.Find(a => a.Name == name);
 
         // ---- building on demand ----
@@ -142,7 +142,7 @@ namespace Spine
     public class Skeleton
     {
         public SkeletonData Data { get; }
-        public List<Bone> Bones { get; } = new List<Bone>();
+        internal List<Bone> Bones { get; } = new List<Bone>();
         public List<Slot> Slots { get; } = new List<Slot>();
         public Skin Skin { get; set; }
         public float Time { get; set; }
@@ -235,8 +235,8 @@ namespace Spine
         }
 
         public void SetToSetupPose() { SetBonesToSetupPose(); SetSlotsToSetupPose(); }
-        public void SetBonesToSetupPose() { foreach (var b in Bones) b.SetToSetupPose(); }
-        public void SetSlotsToSetupPose() { foreach (var s in Slots) s.SetToSetupPose(); }
+        internal void SetBonesToSetupPose() { foreach (var b in Bones) b.SetToSetupPose(); }
+        internal void SetSlotsToSetupPose() { foreach (var s in Slots) s.SetToSetupPose(); }
         public void UpdateWorldTransform() { foreach (var b in Bones) b.UpdateWorldTransform(); }
         public void Update(float delta) => Time += delta;
         public override string ToString() => Data.Name;

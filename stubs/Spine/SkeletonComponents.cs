@@ -13,12 +13,12 @@ namespace Spine.Unity
         [NonSerialized] SkeletonData skeletonData;
         [NonSerialized] AnimationStateData stateData;
 
-        public SkeletonData GetSkeletonData(bool quiet)
+        internal SkeletonData GetSkeletonData(bool quiet)
         {
             if (skeletonData == null) skeletonData = new SkeletonData(name);
             return skeletonData;
         }
-        public AnimationStateData GetAnimationStateData()
+        internal AnimationStateData GetAnimationStateData()
         {
             if (stateData == null) stateData = new AnimationStateData(GetSkeletonData(true));
             return stateData;
@@ -114,8 +114,8 @@ namespace Spine.Unity
     public class SkeletonGraphic : UnityEngine.UI.MaskableGraphic
     {
         public SkeletonDataAsset skeletonDataAsset;
-        public string startingAnimation;
-        public bool startingLoop;
+        internal string startingAnimation;
+        internal bool startingLoop;
         public float timeScale = 1f;
         [NonSerialized] Skeleton skeleton;
         [NonSerialized] AnimationState state;
@@ -162,7 +162,7 @@ namespace Spine.Unity
     {
         public SkeletonRenderer skeletonRenderer;
         public string boneName;
-        public bool followBoneRotation = true;
+        internal bool followBoneRotation = true;
         [NonSerialized] public Bone bone;
 
         /// <summary>Follows the named bone; returns whether the renderer has a skeleton to find it in.</summary>

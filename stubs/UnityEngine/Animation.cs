@@ -57,7 +57,7 @@ namespace UnityEngine
         public string stringParameter { get; set; } = "";
         public float floatParameter { get; set; }
         public int intParameter { get; set; }
-        public Object objectReferenceParameter { get; set; }
+        internal Object objectReferenceParameter { get; set; }
         public string functionName { get; set; } = "";
         public float time { get; set; }
         [Obsolete] public string data { get => stringParameter; set => stringParameter = value; }
@@ -96,7 +96,7 @@ namespace UnityEngine
         internal readonly List<Type> behaviourTypes = new List<Type>();
         internal readonly Dictionary<string, AnimationClip> stateClips = new Dictionary<string, AnimationClip>();
         public RuntimeAnimatorController() { }
-        public virtual AnimationClip[] animationClips => stateClips.Values.Distinct().ToArray();
+        internal virtual AnimationClip[] animationClips => stateClips.Values.Distinct().ToArray();
         /// <summary>The state that an Animator is in before anything is played (stand-in extension).</summary>
         public string defaultState { get; set; } = "";
         internal virtual IEnumerable<AnimatorControllerParameter> Parameters => declared;
@@ -115,7 +115,7 @@ namespace UnityEngine
             set => overrides[name] = value;
         }
         public AnimationClip this[AnimationClip clip] { get => clip == null ? null : this[clip.name]; set { if (clip != null) this[clip.name] = value; } }
-        public override AnimationClip[] animationClips => (runtimeAnimatorController?.animationClips ?? new AnimationClip[0]).Select(c => this[c] ?? c).ToArray();
+        internal override AnimationClip[] animationClips => (runtimeAnimatorController?.animationClips ?? new AnimationClip[0]).Select(c => this[c] ?? c).ToArray();
         internal override IEnumerable<AnimatorControllerParameter> Parameters => runtimeAnimatorController?.Parameters ?? declared;
         internal override RuntimeAnimatorController Base => runtimeAnimatorController?.Base ?? this;
     }
@@ -486,15 +486,15 @@ namespace UnityEngine
         public AnimationState this[string name] => States.FirstOrDefault(s => s.name == name);
         public IEnumerator GetEnumerator() => States.ToArray().GetEnumerator();
         public AnimationClip GetClip(string name) => this[name]?.clip;
-        public void AddClip(AnimationClip clip, string newName)
+        internal void AddClip(AnimationClip clip, string newName)
         {
             if (clip == null) return;
             var existing = this[newName];
             if (existing != null) { existing.clip = clip; return; }
             States.Add(new AnimationState { owner = this, clip = clip, name = newName, wrapMode = clip.wrapMode });
         }
-        public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame) => AddClip(clip, newName);
-        public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame, bool addLoopFrame) => AddClip(clip, newName);
+        internal void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame) => AddClip(clip, newName);
+        internal void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame, bool addLoopFrame) => AddClip(clip, newName);
         public bool IsPlaying(string name) => this[name]?.Playing ?? false;
         public bool Play() => Play(PlayMode.StopSameLayer);
         public bool Play(PlayMode mode) => m_clip != null ? Play(m_clip.name, mode) : (States.Count > 0 && Play(States[0].name, mode));
@@ -517,10 +517,10 @@ namespace UnityEngine
     {
         public float time { get; set; }
         public float value { get; set; }
-        public float inTangent { get; set; }
-        public float outTangent { get; set; }
-        public float inWeight { get; set; }
-        public float outWeight { get; set; }
+        internal float inTangent { get; set; }
+        internal float outTangent { get; set; }
+        internal float inWeight { get; set; }
+        internal float outWeight { get; set; }
         public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
         public Keyframe(float time, float value, float inTangent, float outTangent) : this()
         {
@@ -542,8 +542,8 @@ namespace UnityEngine
         [SerializeField] WrapMode m_PreInfinity = WrapMode.ClampForever, m_PostInfinity = WrapMode.ClampForever;
         public AnimationCurve() { }
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
-        public WrapMode preWrapMode { get => m_PreInfinity; set => m_PreInfinity = value; }
-        public WrapMode postWrapMode { get => m_PostInfinity; set => m_PostInfinity = value; }
+        internal WrapMode preWrapMode { get => m_PreInfinity; set => m_PreInfinity = value; }
+        internal WrapMode postWrapMode { get => m_PostInfinity; set => m_PostInfinity = value; }
         public Keyframe[] keys { get => (Keyframe[])m_Curve.Clone(); set => m_Curve = value == null ? new Keyframe[0] : value.OrderBy(k => k.time).ToArray(); }
         public int length => m_Curve.Length;
         public Keyframe this[int index] => m_Curve[index];

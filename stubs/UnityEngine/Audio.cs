@@ -84,7 +84,7 @@ namespace UnityEngine
         }
         public void Play() { if (!CanPlay() || m_clip == null) return; pausedTime = float.NaN; timeAtStart = 0f; playStart = Now; delayUntil = float.NegativeInfinity; }
         public void Play(ulong delay) => PlayDelayed(delay / 44100f);
-        public void PlayDelayed(float delay) { Play(); if (!float.IsNaN(playStart)) { playStart = Now + Math.Max(0f, delay); delayUntil = playStart; } }
+        internal void PlayDelayed(float delay) { Play(); if (!float.IsNaN(playStart)) { playStart = Now + Math.Max(0f, delay); delayUntil = playStart; } }
         public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
         public void PlayOneShot(AudioClip clip, float volumeScale)
         {

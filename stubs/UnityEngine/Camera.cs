@@ -11,18 +11,18 @@ namespace UnityEngine
 
         public float orthographicSize { get; set; } = 5f;
         /// <summary>Orthographic unless set otherwise: this is a 2D game.</summary>
-        public bool orthographic { get; set; } = true;
-        public float fieldOfView { get; set; } = 60f;
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
-        public Color backgroundColor { get; set; } = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
+        internal bool orthographic { get; set; } = true;
+        internal float fieldOfView { get; set; } = 60f;
+        internal float nearClipPlane { get; set; } = 0.3f;
+        internal float farClipPlane { get; set; } = 1000f;
+        internal Color backgroundColor { get; set; } = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-        public int cullingMask { get; set; } = -1;
+        internal int cullingMask { get; set; } = -1;
         public float depth { get; set; }
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
         public RenderTexture targetTexture { get; set; }
         public int targetDisplay { get; set; }
-        public bool allowHDR { get; set; }
+        internal bool allowHDR { get; set; }
         public bool hdr { get => allowHDR; set => allowHDR = value; }
 
         public float aspect { get => m_aspect > 0f ? m_aspect : (pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f); set => m_aspect = value; }
@@ -60,17 +60,17 @@ namespace UnityEngine
             if (Mathf.Abs(hh) < 1e-12f) return new Vector3(0.5f, 0.5f, p.z);
             return new Vector3(0.5f + p.x / (2f * hw), 0.5f + p.y / (2f * hh), p.z);
         }
-        public Vector3 ViewportToWorldPoint(Vector3 position)
+        internal Vector3 ViewportToWorldPoint(Vector3 position)
         {
             float hh = HalfHeightAt(position.z), hw = hh * aspect;
             return FromCamera(new Vector3((position.x - 0.5f) * 2f * hw, (position.y - 0.5f) * 2f * hh, position.z));
         }
-        public Vector3 ViewportToScreenPoint(Vector3 position)
+        internal Vector3 ViewportToScreenPoint(Vector3 position)
         {
             Rect r = pixelRect;
             return new Vector3(r.x + position.x * r.width, r.y + position.y * r.height, position.z);
         }
-        public Vector3 ScreenToViewportPoint(Vector3 position)
+        internal Vector3 ScreenToViewportPoint(Vector3 position)
         {
             Rect r = pixelRect;
             return new Vector3(r.width != 0f ? (position.x - r.x) / r.width : 0f, r.height != 0f ? (position.y - r.y) / r.height : 0f, position.z);

@@ -27,7 +27,7 @@ namespace UnityEngine
         public Camera worldCamera { get => m_worldCamera; set => m_worldCamera = value; }
         public float scaleFactor { get => isRootCanvas ? m_scaleFactor : rootCanvas.scaleFactor; set => m_scaleFactor = value; }
         public float referencePixelsPerUnit { get; set; } = 100f;
-        public float planeDistance { get; set; } = 100f;
+        internal float planeDistance { get; set; } = 100f;
         public bool overrideSorting { get; set; }
         public int sortingOrder { get; set; }
         public int sortingLayerID { get; set; }
@@ -209,21 +209,21 @@ namespace UnityEngine
         public Vector4 tangent;
         public Color32 color;
         public Vector4 uv0, uv1, uv2, uv3;
-        public static UIVertex simpleVert = new UIVertex { position = Vector3.zero, normal = Vector3.back, tangent = new Vector4(1f, 0f, 0f, -1f), color = new Color32(255, 255, 255, 255) };
+        internal static UIVertex simpleVert = new UIVertex { position = Vector3.zero, normal = Vector3.back, tangent = new Vector4(1f, 0f, 0f, -1f), color = new Color32(255, 255, 255, 255) };
     }
 
     public struct UICharInfo
     {
         public Vector2 cursorPos;
-        public float charWidth;
+        internal float charWidth;
     }
 
     public struct UILineInfo
     {
-        public int startCharIdx;
+        internal int startCharIdx;
         public int height;
-        public float topY;
-        public float leading;
+        internal float topY;
+        internal float leading;
     }
 
     public struct TextGenerationSettings
@@ -268,8 +268,8 @@ namespace UnityEngine
         public IList<UIVertex> verts => m_verts;
         public int characterCount => m_characters.Count;
         public int vertexCount => m_verts.Count;
-        public Rect rectExtents { get; private set; }
-        public int fontSizeUsedForBestFit { get; private set; }
+        internal Rect rectExtents { get; private set; }
+        internal int fontSizeUsedForBestFit { get; private set; }
         public void GetVertices(List<UIVertex> vertices) { vertices.Clear(); vertices.AddRange(m_verts); }
 
         public bool Populate(string str, TextGenerationSettings settings)

@@ -31,7 +31,7 @@ namespace UnityEngine
             public MinMaxCurve(float multiplier, AnimationCurve curve) : this() { m_Mode = ParticleSystemCurveMode.Curve; m_CurveMultiplier = multiplier; m_CurveMax = curve; }
             public MinMaxCurve(float multiplier, AnimationCurve min, AnimationCurve max) : this() { m_Mode = ParticleSystemCurveMode.TwoCurves; m_CurveMultiplier = multiplier; m_CurveMin = min; m_CurveMax = max; }
             public ParticleSystemCurveMode mode { get => m_Mode; set => m_Mode = value; }
-            public float curveMultiplier { get => m_CurveMultiplier; set => m_CurveMultiplier = value; }
+            internal float curveMultiplier { get => m_CurveMultiplier; set => m_CurveMultiplier = value; }
             public float constant { get => m_ConstantMax; set => m_ConstantMax = value; }
             public float constantMin { get => m_ConstantMin; set => m_ConstantMin = value; }
             public float constantMax { get => m_ConstantMax; set => m_ConstantMax = value; }
@@ -108,15 +108,15 @@ namespace UnityEngine
             public float time { get => m_Time; set => m_Time = value; }
             public MinMaxCurve count { get => m_Count; set => m_Count = value; }
             public short maxCount { get => (short)m_Count.constantMax; set => m_Count.constantMax = value; }
-            public int cycleCount { get => m_CycleCount; set => m_CycleCount = value; }
-            public float repeatInterval { get => m_RepeatInterval; set => m_RepeatInterval = value; }
+            internal int cycleCount { get => m_CycleCount; set => m_CycleCount = value; }
+            internal float repeatInterval { get => m_RepeatInterval; set => m_RepeatInterval = value; }
         }
 
         public struct Particle
         {
             public Vector3 position { get; set; }
             public Vector3 velocity { get; set; }
-            public float startLifetime { get; set; }
+            internal float startLifetime { get; set; }
             public Color32 startColor { get; set; }
             public float startSize { get; set; }
             public float rotation { get; set; }
@@ -127,7 +127,7 @@ namespace UnityEngine
         {
             public Vector3 position { get; set; }
             public Vector3 velocity { get; set; }
-            public float startLifetime { get; set; }
+            internal float startLifetime { get; set; }
             public float startSize { get; set; }
             public Color32 startColor { get; set; }
         }
@@ -165,8 +165,8 @@ namespace UnityEngine
         public float duration => main.duration;
         public bool loop { get => main.loop; set { var m = main; m.loop = value; } }
         public bool playOnAwake { get => main.playOnAwake; set { var m = main; m.playOnAwake = value; } }
-        public float startDelay { get => main.startDelay.constant; set { var m = main; m.startDelay = value; } }
-        public float startLifetime { get => main.startLifetime.constant; set { var m = main; m.startLifetime = value; } }
+        internal float startDelay { get => main.startDelay.constant; set { var m = main; m.startDelay = value; } }
+        internal float startLifetime { get => main.startLifetime.constant; set { var m = main; m.startLifetime = value; } }
         public float startSpeed { get => main.startSpeed.constant; set { var m = main; m.startSpeed = value; } }
         public float startSize { get => main.startSize.constant; set { var m = main; m.startSize = value; } }
         public Color startColor { get => main.startColor.color; set { var m = main; m.startColor = value; } }
@@ -319,8 +319,8 @@ namespace UnityEngine
             public bool loop { get => ps.Get("main.loop", true); set => ps.Put("main.loop", value); }
             public bool prewarm { get => ps.Get("main.prewarm", false); set => ps.Put("main.prewarm", value); }
             public bool playOnAwake { get => ps.Get("main.playOnAwake", true); set => ps.Put("main.playOnAwake", value); }
-            public MinMaxCurve startDelay { get => ps.Get("main.startDelay", new MinMaxCurve(0f)); set => ps.Put("main.startDelay", value); }
-            public MinMaxCurve startLifetime { get => ps.Get("main.startLifetime", new MinMaxCurve(5f)); set => ps.Put("main.startLifetime", value); }
+            internal MinMaxCurve startDelay { get => ps.Get("main.startDelay", new MinMaxCurve(0f)); set => ps.Put("main.startDelay", value); }
+            internal MinMaxCurve startLifetime { get => ps.Get("main.startLifetime", new MinMaxCurve(5f)); set => ps.Put("main.startLifetime", value); }
             public float startLifetimeMultiplier { get => ps.Get("main.startLifetimeMultiplier", 1f); set => ps.Put("main.startLifetimeMultiplier", value); }
             public MinMaxCurve startSpeed { get => ps.Get("main.startSpeed", new MinMaxCurve(5f)); set => ps.Put("main.startSpeed", value); }
             public MinMaxCurve startSize { get => ps.Get("main.startSize", new MinMaxCurve(1f)); set => ps.Put("main.startSize", value); }
@@ -328,8 +328,8 @@ namespace UnityEngine
             public MinMaxCurve startSizeY { get => ps.Get("main.startSizeY", new MinMaxCurve(1f)); set => ps.Put("main.startSizeY", value); }
             public MinMaxGradient startColor { get => ps.Get("main.startColor", new MinMaxGradient(Color.white)); set => ps.Put("main.startColor", value); }
             public MinMaxCurve gravityModifier { get => ps.Get("main.gravityModifier", new MinMaxCurve(0f)); set => ps.Put("main.gravityModifier", value); }
-            public float simulationSpeed { get => ps.Get("main.simulationSpeed", 1f); set => ps.Put("main.simulationSpeed", value); }
-            public bool useUnscaledTime { get => ps.Get("main.useUnscaledTime", false); set => ps.Put("main.useUnscaledTime", value); }
+            internal float simulationSpeed { get => ps.Get("main.simulationSpeed", 1f); set => ps.Put("main.simulationSpeed", value); }
+            internal bool useUnscaledTime { get => ps.Get("main.useUnscaledTime", false); set => ps.Put("main.useUnscaledTime", value); }
             public int maxParticles { get => ps.Get("main.maxParticles", 1000); set => ps.Put("main.maxParticles", value); }
         }
 
@@ -443,7 +443,7 @@ namespace UnityEngine
             public bool enabled { get => ps.Get("tsa.enabled", false); set => ps.Put("tsa.enabled", value); }
             public ParticleSystemAnimationMode mode { get => ps.Get("tsa.mode", ParticleSystemAnimationMode.Grid); set => ps.Put("tsa.mode", value); }
             public ParticleSystemAnimationType animation { get => ps.Get("tsa.animation", ParticleSystemAnimationType.WholeSheet); set => ps.Put("tsa.animation", value); }
-            public int cycleCount { get => ps.Get("tsa.cycleCount", 1); set => ps.Put("tsa.cycleCount", value); }
+            internal int cycleCount { get => ps.Get("tsa.cycleCount", 1); set => ps.Put("tsa.cycleCount", value); }
             public int spriteCount => ps.Get("tsa.sprites", new List<Sprite>()).Count;
             public Sprite GetSprite(int index) { var l = ps.Get("tsa.sprites", new List<Sprite>()); return index >= 0 && index < l.Count ? l[index] : null; }
             public void SetSprite(int index, Sprite sprite) { var l = new List<Sprite>(ps.Get("tsa.sprites", new List<Sprite>())); if (index >= 0 && index < l.Count) l[index] = sprite; ps.Put("tsa.sprites", l); }

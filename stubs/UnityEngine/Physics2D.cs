@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum RigidbodyType2D { Dynamic, Kinematic, Static }
+    internal enum RigidbodyType2D { Dynamic, Kinematic, Static }
     [Flags] public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4, FreezePosition = 3, FreezeAll = 7 }
     public enum CapsuleDirection2D { Vertical, Horizontal }
 
@@ -31,16 +31,16 @@ namespace UnityEngine
     {
         Vector2? m_movePosition;
         float? m_moveRotation;
-        public RigidbodyType2D bodyType { get; set; }
-        public bool simulated { get; set; } = true;
+        internal RigidbodyType2D bodyType { get; set; }
+        internal bool simulated { get; set; } = true;
         public Vector2 velocity { get; set; }
         public float angularVelocity { get; set; }
         public float drag { get; set; }
-        public float angularDrag { get; set; } = 0.05f;
-        public float gravityScale { get; set; } = 1f;
+        internal float angularDrag { get; set; } = 0.05f;
+        internal float gravityScale { get; set; } = 1f;
         public float inertia { get; set; } = 1f;
         public RigidbodyConstraints2D constraints { get; set; }
-        public bool freezeRotation { get => (constraints & RigidbodyConstraints2D.FreezeRotation) != 0; set => constraints = value ? constraints | RigidbodyConstraints2D.FreezeRotation : constraints & ~RigidbodyConstraints2D.FreezeRotation; }
+        internal bool freezeRotation { get => (constraints & RigidbodyConstraints2D.FreezeRotation) != 0; set => constraints = value ? constraints | RigidbodyConstraints2D.FreezeRotation : constraints & ~RigidbodyConstraints2D.FreezeRotation; }
         public PhysicsMaterial2D sharedMaterial { get; set; }
         bool asleep;
         public Vector2 position { get => transform.position; set => transform.position = new Vector3(value.x, value.y, transform.position.z); }
@@ -179,7 +179,7 @@ namespace UnityEngine
         public Vector2 point => m_Point;
         public Vector2 normal => m_Normal;
         public Collider2D collider => m_Collider;
-        public Rigidbody2D rigidbody => m_Collider?.attachedRigidbody;
+        internal Rigidbody2D rigidbody => m_Collider?.attachedRigidbody;
         public bool enabled => true;
     }
 
@@ -190,7 +190,7 @@ namespace UnityEngine
         internal Vector2 m_RelativeVelocity;
         /// <summary>The other object's collider.</summary>
         public Collider2D collider => m_Collider;
-        public Rigidbody2D rigidbody => m_Collider?.attachedRigidbody;
+        internal Rigidbody2D rigidbody => m_Collider?.attachedRigidbody;
         public Transform transform => rigidbody != null ? rigidbody.transform : m_Collider?.transform;
         public GameObject gameObject => rigidbody != null ? rigidbody.gameObject : m_Collider?.gameObject;
         public bool enabled => true;
@@ -205,7 +205,7 @@ namespace UnityEngine
         public Vector2 normal { get => m_Normal; set => m_Normal = value; }
         public float distance { get => m_Distance; set => m_Distance = value; }
         public Collider2D collider => m_Collider;
-        public Rigidbody2D rigidbody => m_Collider?.attachedRigidbody;
+        internal Rigidbody2D rigidbody => m_Collider?.attachedRigidbody;
         public Transform transform => rigidbody != null ? rigidbody.transform : m_Collider?.transform;
         public static implicit operator bool(RaycastHit2D hit) => hit.m_Collider != null;
     }
@@ -214,17 +214,17 @@ namespace UnityEngine
     /// (one with a Rigidbody2D, unless <see cref="requireRigidbody"/> is false) get OnTrigger*2D / OnCollision*2D messages.</summary>
     public static class Physics2D
     {
-        public const int DefaultRaycastLayers = -5;
+        internal const int DefaultRaycastLayers = -5;
         public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
-        public static bool queriesHitTriggers { get; set; } = true;
-        public static bool queriesStartInColliders { get; set; } = true;
-        public static bool callbacksOnDisable { get; set; } = true;
+        internal static bool queriesHitTriggers { get; set; } = true;
+        internal static bool queriesStartInColliders { get; set; } = true;
+        internal static bool callbacksOnDisable { get; set; } = true;
         public static bool autoSimulation { get; set; } = true;
         /// <summary>When true (the engine's rule), a pair makes contact only if one of its colliders has a Rigidbody2D.</summary>
-        public static bool requireRigidbody { get; set; } = true;
+        internal static bool requireRigidbody { get; set; } = true;
 
         static readonly int[] ignoreMask = new int[32];
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2) => (ignoreMask[layer1] & (1 << layer2)) != 0;
+        internal static bool GetIgnoreLayerCollision(int layer1, int layer2) => (ignoreMask[layer1] & (1 << layer2)) != 0;
 
         /// <summary>Pairs compared by reference (destroyed objects compare equal under the engine's ==).</summary>
         sealed class PairComparer : IEqualityComparer<(Collider2D, Collider2D)>

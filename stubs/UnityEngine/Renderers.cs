@@ -38,7 +38,7 @@ namespace UnityEngine
         public int sortingLayerID { get => m_layerId; set => m_layerId = value; }
         public string sortingLayerName { get => SortingLayer.IDToName(m_layerId); set => m_layerId = SortingLayer.NameToID(value); }
         public Material sharedMaterial { get => m_materials.Length > 0 ? m_materials[0] : null; set { var m = m_materials.Length == 0 ? new Material[1] : (Material[])m_materials.Clone(); m[0] = value; m_materials = m; } }
-        public Material[] sharedMaterials { get => (Material[])m_materials.Clone(); set => m_materials = value == null ? new Material[0] : (Material[])value.Clone(); }
+        internal Material[] sharedMaterials { get => (Material[])m_materials.Clone(); set => m_materials = value == null ? new Material[0] : (Material[])value.Clone(); }
         /// <summary>The renderer's own copy of its first material (made on first use, as the engine does).</summary>
         public Material material
         {
@@ -148,8 +148,8 @@ namespace UnityEngine
         Owned<List<Vector3>> m_points;
         List<Vector3> Points => Owned<List<Vector3>>.Get(ref m_points, this, () => new List<Vector3> { Vector3.zero, Vector3.zero }, p => new List<Vector3>(p));
         public bool loop { get; set; }
-        public float startWidth { get; set; } = 1f;
-        public float endWidth { get; set; } = 1f;
+        internal float startWidth { get; set; } = 1f;
+        internal float endWidth { get; set; } = 1f;
         public Color startColor { get; set; } = Color.white;
         public LineAlignment alignment { get; set; }
         public int positionCount
@@ -165,8 +165,8 @@ namespace UnityEngine
     public sealed class TrailRenderer : Renderer
     {
         public float time { get; set; } = 5f;
-        public float startWidth { get; set; } = 1f;
-        public float endWidth { get; set; } = 1f;
+        internal float startWidth { get; set; } = 1f;
+        internal float endWidth { get; set; } = 1f;
         public Color startColor { get; set; } = Color.white;
         public void Clear() { }
     }
@@ -209,7 +209,7 @@ namespace UnityEngine
             return i;
         }
         public static string IDToName(int id) => id >= 0 && id < names.Count ? names[id] : "<unknown layer>";
-        public static int GetLayerValueFromID(int id) => id;
+        internal static int GetLayerValueFromID(int id) => id;
         public static bool IsValid(int id) => id >= 0 && id < names.Count;
     }
 

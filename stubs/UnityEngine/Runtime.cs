@@ -36,7 +36,7 @@ namespace UnityEngine
 
         internal static void Register(GameObject go) => objects.Add(go);
         public static IEnumerable<GameObject> AllObjects() => objects.Where(o => !o.destroyed).ToArray();
-        public static IEnumerable<GameObject> RootObjects() => AllObjects().Where(o => o.transform.parent == null);
+        internal static IEnumerable<GameObject> RootObjects() => AllObjects().Where(o => o.transform.parent == null);
 
         /// <summary>Clears every object, coroutine and timer: a new run of the player (used between tests).</summary>
         public static void Reset()
@@ -434,13 +434,13 @@ namespace UnityEngine
         public float waitTime { get; set; }
         float until = -1f;
         public WaitForSecondsRealtime(float time) { waitTime = time; }
-        public override bool keepWaiting { get { if (until < 0f) until = Time.realtimeSinceStartup + waitTime; if (Time.realtimeSinceStartup < until) return true; until = -1f; return false; } }
+        internal override bool keepWaiting { get { if (until < 0f) until = Time.realtimeSinceStartup + waitTime; if (Time.realtimeSinceStartup < until) return true; until = -1f; return false; } }
     }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
     public sealed class WaitForFixedUpdate : YieldInstruction { }
     public abstract class CustomYieldInstruction : IEnumerator
     {
-        public abstract bool keepWaiting { get; }
+        internal abstract bool keepWaiting { get; }
         public object Current => null;
         public bool MoveNext() => keepWaiting;
         public virtual void Reset() { }

@@ -57,7 +57,7 @@ namespace UnityEngine
     public static class Application
     {
         /// <summary>The folder that the run's writable data lives under (GAME_RUN_DIR, else ./run).</summary>
-        public static string RunRoot => Folder(Environment.GetEnvironmentVariable("GAME_RUN_DIR") ?? Path.Combine(Environment.CurrentDirectory, "run"));
+        internal static string RunRoot => Folder(Environment.GetEnvironmentVariable("GAME_RUN_DIR") ?? Path.Combine(Environment.CurrentDirectory, "run"));
         static string Folder(string p) { Directory.CreateDirectory(p); return p; }
         public static string dataPath => Folder(Path.Combine(RunRoot, "Data"));
         public static string persistentDataPath => Folder(Path.Combine(RunRoot, "Persistent"));
@@ -65,7 +65,7 @@ namespace UnityEngine
         public static bool isEditor => false;
         public static bool isFocused => true;
         public static bool QuitRequested { get; private set; }
-        public static event Action quitting;
+        internal static event Action quitting;
         public static void Quit() { QuitRequested = true; Debug.Log("[Application] Quit"); quitting?.Invoke(); }
         public static void Quit(int exitCode) => Quit();
         public static void LoadLevel(string name) => SceneManagement.SceneManager.LoadScene(name);
@@ -195,7 +195,7 @@ namespace UnityEngine
     {
         public int width { get; set; }
         public int height { get; set; }
-        public int refreshRate { get; set; }
+        internal int refreshRate { get; set; }
         public override string ToString() => width + " x " + height + " @ " + refreshRate + "Hz";
     }
     public enum FullScreenMode { ExclusiveFullScreen, FullScreenWindow, MaximizedWindow, Windowed }
@@ -205,7 +205,7 @@ namespace UnityEngine
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
         public static bool fullScreen { get; set; } = true;
-        public static FullScreenMode fullScreenMode { get; set; }
+        internal static FullScreenMode fullScreenMode { get; set; }
         public static float dpi => 96f;
         public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
         public static Resolution[] resolutions => new[] { new Resolution { width = 1280, height = 720, refreshRate = 60 }, new Resolution { width = 1600, height = 900, refreshRate = 60 }, new Resolution { width = 1920, height = 1080, refreshRate = 60 } };

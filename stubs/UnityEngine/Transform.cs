@@ -14,7 +14,7 @@ namespace UnityEngine
         Vector3 m_localPosition = Vector3.zero;
         Quaternion m_localRotation = Quaternion.identity;
         Vector3 m_localScale = Vector3.one;
-        public bool hasChanged { get; set; }
+        internal bool hasChanged { get; set; }
 
         internal void TakeOver(Transform old)
         {
@@ -61,7 +61,7 @@ namespace UnityEngine
             return new Vector3(Div(v.x, m_localScale.x), Div(v.y, m_localScale.y), Div(v.z, m_localScale.z));
         }
         public Vector3 InverseTransformPoint(float x, float y, float z) => InverseTransformPoint(new Vector3(x, y, z));
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
+        internal Vector3 TransformDirection(Vector3 d) => rotation * d;
         public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
         static float Div(float a, float b) => b == 0f ? 0f : a / b;
 

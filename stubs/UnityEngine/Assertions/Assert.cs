@@ -14,7 +14,7 @@ namespace UnityEngine.Assertions
     public static class Assert
     {
         /// <summary>When true (the engine's default), a failed assertion throws; else it is only logged.</summary>
-        public static bool raiseExceptions = true;
+        internal static bool raiseExceptions = true;
 
         static void Fail(string message, string userMessage)
         {

@@ -25,7 +25,7 @@ namespace UnityEngine.Audio
         internal AudioMixerGroup() { }
     }
 
-    public class AudioMixerSnapshot : Object
+    internal class AudioMixerSnapshot : Object
     {
         internal AudioMixerSnapshot() { }
     }

@@ -27,7 +27,7 @@ namespace UnityEngine.EventSystems
 
     public class AxisEventData : BaseEventData
     {
-        public Vector2 moveVector { get; set; }
+        internal Vector2 moveVector { get; set; }
         public MoveDirection moveDir { get; set; }
         public AxisEventData(EventSystem eventSystem) : base(eventSystem) { moveVector = Vector2.zero; moveDir = MoveDirection.None; }
     }
@@ -55,7 +55,7 @@ namespace UnityEngine.EventSystems
         }
 
         public GameObject pointerEnter { get; set; }
-        public GameObject lastPress { get; private set; }
+        internal GameObject lastPress { get; private set; }
         public GameObject rawPointerPress { get; set; }
         public GameObject pointerDrag { get; set; }
         public RaycastResult pointerCurrentRaycast { get; set; }
@@ -110,7 +110,7 @@ namespace UnityEngine.EventSystems
         public Vector3 worldPosition;
         public Vector3 worldNormal;
         public Vector2 screenPosition;
-        public bool isValid => module != null && gameObject != null;
+        internal bool isValid => module != null && gameObject != null;
         public void Clear() => this = default(RaycastResult);
         public override string ToString() => isValid ? "Name: " + gameObject + "\nmodule: " + module + "\ndistance: " + distance + "\ndepth: " + depth : "";
     }

@@ -24,8 +24,8 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        public bool sendNavigationEvents { get; set; } = true;
-        public GameObject firstSelectedGameObject { get; set; }
+        internal bool sendNavigationEvents { get; set; } = true;
+        internal GameObject firstSelectedGameObject { get; set; }
         public GameObject currentSelectedGameObject => m_CurrentSelected;
         public bool alreadySelecting => m_SelectionGuard;
         public bool isFocused => true;
@@ -55,7 +55,7 @@ namespace UnityEngine.EventSystems
                 ExecuteEvents.Execute(m_CurrentSelected, baseEventDataCache, ExecuteEvents.updateSelectedHandler);
         }
 
-        public void UpdateModules() => currentInputModule = GetComponents<BaseInputModule>().FirstOrDefault(m => m.IsActive() && m.IsModuleSupported());
+        internal void UpdateModules() => currentInputModule = GetComponents<BaseInputModule>().FirstOrDefault(m => m.IsActive() && m.IsModuleSupported());
 
         BaseEventData baseEventDataCache => m_DummyData ?? (m_DummyData = new BaseEventData(this));
 
@@ -127,7 +127,7 @@ namespace UnityEngine.EventSystems
         protected List<RaycastResult> m_RaycastResultCache = new List<RaycastResult>();
         protected EventSystem eventSystem => GetComponent<EventSystem>();
         public abstract void Process();
-        public virtual bool IsModuleSupported() => true;
+        internal virtual bool IsModuleSupported() => true;
         protected static RaycastResult FindFirstRaycast(List<RaycastResult> candidates)
         {
             foreach (var r in candidates) if (r.gameObject != null) return r;

@@ -26,7 +26,7 @@ namespace UnityEngine.SceneManagement
         /// <summary>The scenes in build order (set by the player) so that a scene can be loaded by index.</summary>
         public static string[] BuildScenes = new string[0];
         internal static int IndexOf(string name) => Array.IndexOf(BuildScenes, name);
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
+        internal static event Action<Scene, LoadSceneMode> sceneLoaded;
         internal static void RaiseLoaded(Scene s) => sceneLoaded?.Invoke(s, LoadSceneMode.Single);
         public static Scene GetActiveScene() => activeScene;
         public static void LoadScene(string sceneName) => Runtime.RequestScene(sceneName, null);

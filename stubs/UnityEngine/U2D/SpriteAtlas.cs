@@ -23,7 +23,7 @@ namespace UnityEngine.U2D
     public static class SpriteAtlasManager
     {
         public static event Action<string, Action<SpriteAtlas>> atlasRequested;
-        public static event Action<SpriteAtlas> atlasRegistered;
+        internal static event Action<SpriteAtlas> atlasRegistered;
         internal static void Raise(SpriteAtlas a) => atlasRegistered?.Invoke(a);
         internal static bool Request(string tag, Action<SpriteAtlas> back) { if (atlasRequested == null) return false; atlasRequested(tag, back); return true; }
     }

@@ -11,19 +11,19 @@ namespace UnityEngine.UI
     [DisallowMultipleComponent]
     public class CanvasScaler : UIBehaviour
     {
-        public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
-        public enum ScreenMatchMode { MatchWidthOrHeight = 0, Expand = 1, Shrink = 2 }
+        internal enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
+        internal enum ScreenMatchMode { MatchWidthOrHeight = 0, Expand = 1, Shrink = 2 }
         public enum Unit { Centimeters, Millimeters, Inches, Points, Picas }
 
         protected CanvasScaler() { }
-        public ScaleMode uiScaleMode { get; set; } = ScaleMode.ConstantPixelSize;
+        internal ScaleMode uiScaleMode { get; set; } = ScaleMode.ConstantPixelSize;
         public float referencePixelsPerUnit { get; set; } = 100f;
         public float scaleFactor { get; set; } = 1f;
-        public Vector2 referenceResolution { get; set; } = new Vector2(800f, 600f);
-        public ScreenMatchMode screenMatchMode { get; set; } = ScreenMatchMode.MatchWidthOrHeight;
-        public float matchWidthOrHeight { get; set; }
-        public Unit physicalUnit { get; set; } = Unit.Points;
-        public float fallbackScreenDPI { get; set; } = 96f;
+        internal Vector2 referenceResolution { get; set; } = new Vector2(800f, 600f);
+        internal ScreenMatchMode screenMatchMode { get; set; } = ScreenMatchMode.MatchWidthOrHeight;
+        internal float matchWidthOrHeight { get; set; }
+        internal Unit physicalUnit { get; set; } = Unit.Points;
+        internal float fallbackScreenDPI { get; set; } = 96f;
 
         protected override void OnEnable() { base.OnEnable(); Handle(); }
         protected virtual void Update() => Handle();
@@ -64,7 +64,7 @@ namespace UnityEngine.UI
     public class GraphicRaycaster : BaseRaycaster
     {
         protected GraphicRaycaster() { }
-        public bool ignoreReversedGraphics { get; set; } = true;
+        internal bool ignoreReversedGraphics { get; set; } = true;
 
         Canvas canvas => GetComponent<Canvas>();
         public override int sortOrderPriority => canvas != null && canvas.renderMode == RenderMode.ScreenSpaceOverlay ? canvas.sortingOrder : base.sortOrderPriority;

@@ -84,7 +84,7 @@ namespace UnityEngine.UI
         protected override void Start() { base.Start(); RefreshShownValue(); }
         protected override void OnDisable() { ImmediateDestroyDropdownList(); base.OnDisable(); }
 
-        public void RefreshShownValue()
+        internal void RefreshShownValue()
         {
             var list = m_Options.options;
             OptionData data = list.Count > 0 ? list[Mathf.Clamp(m_Value, 0, list.Count - 1)] : null;

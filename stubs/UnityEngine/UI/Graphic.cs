@@ -49,7 +49,7 @@ namespace UnityEngine.UI
         bool m_VertsDirty, m_MaterialDirty, m_LayoutDirty;
         Coroutine m_Tween;
 
-        public static Material defaultGraphicMaterial => s_DefaultUI ?? (s_DefaultUI = Canvas.GetDefaultCanvasMaterial());
+        internal static Material defaultGraphicMaterial => s_DefaultUI ?? (s_DefaultUI = Canvas.GetDefaultCanvasMaterial());
 
         public virtual Color color { get => m_Color; set { if (m_Color == value) return; m_Color = value; SetVerticesDirty(); } }
         public virtual bool raycastTarget { get => m_RaycastTarget; set => m_RaycastTarget = value; }
@@ -112,7 +112,7 @@ namespace UnityEngine.UI
         }
         public virtual void LayoutComplete() { m_LayoutDirty = false; }
         public virtual void GraphicUpdateComplete() { }
-        public virtual void OnCullingChanged() { }
+        internal virtual void OnCullingChanged() { }
         protected virtual void UpdateMaterial()
         {
             if (!IsActive()) return;

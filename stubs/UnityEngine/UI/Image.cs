@@ -20,7 +20,7 @@ namespace UnityEngine.UI
     public class Image : MaskableGraphic, ICanvasRaycastFilter, ILayoutElement
     {
         public enum Type { Simple, Sliced, Tiled, Filled }
-        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
+        internal enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
 
         [SerializeField] Sprite m_Sprite;
         Sprite m_OverrideSprite;
@@ -114,7 +114,7 @@ namespace UnityEngine.UI
 
         protected RawImage() { }
         public Texture texture { get => m_Texture; set { if (m_Texture == value) return; m_Texture = value; SetVerticesDirty(); SetMaterialDirty(); } }
-        public Rect uvRect { get => m_UVRect; set { if (m_UVRect == value) return; m_UVRect = value; SetVerticesDirty(); } }
+        internal Rect uvRect { get => m_UVRect; set { if (m_UVRect == value) return; m_UVRect = value; SetVerticesDirty(); } }
         public override Texture mainTexture
         {
             get

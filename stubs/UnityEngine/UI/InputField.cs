@@ -10,12 +10,12 @@ namespace UnityEngine.UI
     /// and Return (single line) or deselection ends the edit, firing onEndEdit.</summary>
     public class InputField : Selectable, IUpdateSelectedHandler, IBeginDragHandler, IDragHandler, IEndDragHandler, IPointerClickHandler, ISubmitHandler, ICanvasElement, ILayoutElement
     {
-        public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
-        public enum InputType { Standard, AutoCorrect, Password }
-        public enum CharacterValidation { None, Integer, Decimal, Alphanumeric, Name, EmailAddress }
-        public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
-        public delegate char OnValidateInput(string text, int charIndex, char addedChar);
-        [Serializable] public class SubmitEvent : UnityEvent<string> { }
+        internal enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
+        internal enum InputType { Standard, AutoCorrect, Password }
+        internal enum CharacterValidation { None, Integer, Decimal, Alphanumeric, Name, EmailAddress }
+        internal enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
+        internal delegate char OnValidateInput(string text, int charIndex, char addedChar);
+        [Serializable] internal class SubmitEvent : UnityEvent<string> { }
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
 
         [SerializeField] protected Text m_TextComponent;
@@ -35,12 +35,12 @@ namespace UnityEngine.UI
 
         protected InputField() { }
 
-        public OnValidateInput onValidateInput { get; set; }
-        public SubmitEvent onEndEdit { get { EnsureOwnState(); return m_OnEndEdit; } set { EnsureOwnState(); m_OnEndEdit = value; } }
+        internal OnValidateInput onValidateInput { get; set; }
+        internal SubmitEvent onEndEdit { get { EnsureOwnState(); return m_OnEndEdit; } set { EnsureOwnState(); m_OnEndEdit = value; } }
         public OnChangeEvent onValueChanged { get { EnsureOwnState(); return m_OnValueChanged; } set { EnsureOwnState(); m_OnValueChanged = value; } }
         internal override void CopyOwnState() { base.CopyOwnState(); m_OnEndEdit = new SubmitEvent(); m_OnValueChanged = new OnChangeEvent(); m_Focused = false; }
         public bool isFocused => m_Focused;
-        public bool wasCanceled { get; private set; }
+        internal bool wasCanceled { get; private set; }
 
         public string text { get => m_Text; set => SetText(value, true); }
         void SetText(string value, bool sendCallback)
@@ -65,14 +65,14 @@ namespace UnityEngine.UI
             if (m_Placeholder != null) m_Placeholder.enabled = string.IsNullOrEmpty(m_Text);
         }
 
-        public void ActivateInputField()
+        internal void ActivateInputField()
         {
             if (m_TextComponent == null || !IsActive() || !IsInteractable()) return;
             m_Focused = true;
             wasCanceled = false;
             m_CaretPosition = m_Text.Length;
         }
-        public void DeactivateInputField()
+        internal void DeactivateInputField()
         {
             if (!m_Focused) return;
             m_Focused = false;

@@ -12,12 +12,12 @@ namespace UnityEngine.UI
         readonly List<int> m_Indices = new List<int>();
 
         public VertexHelper() { }
-        public int currentVertCount => m_Verts.Count;
+        internal int currentVertCount => m_Verts.Count;
         public void Clear() { m_Verts.Clear(); m_Indices.Clear(); }
         public void Dispose() => Clear();
 
-        public void PopulateUIVertex(ref UIVertex vertex, int i) => vertex = m_Verts[i];
-        public void SetUIVertex(UIVertex vertex, int i) => m_Verts[i] = vertex;
+        internal void PopulateUIVertex(ref UIVertex vertex, int i) => vertex = m_Verts[i];
+        internal void SetUIVertex(UIVertex vertex, int i) => m_Verts[i] = vertex;
 
         public void AddVert(Vector3 position, Color32 color, Vector4 uv0, Vector4 uv1, Vector4 uv2, Vector4 uv3, Vector3 normal, Vector4 tangent) =>
             m_Verts.Add(new UIVertex { position = position, color = color, uv0 = uv0, uv1 = uv1, uv2 = uv2, uv3 = uv3, normal = normal, tangent = tangent });
@@ -27,7 +27,7 @@ namespace UnityEngine.UI
             AddVert(position, color, uv0, Vector4.zero, Vector3.back, new Vector4(1f, 0f, 0f, -1f));
         public void AddVert(UIVertex v) => m_Verts.Add(v);
         public void AddTriangle(int idx0, int idx1, int idx2) { m_Indices.Add(idx0); m_Indices.Add(idx1); m_Indices.Add(idx2); }
-        public void AddUIVertexTriangleStream(List<UIVertex> verts)
+        internal void AddUIVertexTriangleStream(List<UIVertex> verts)
         {
             if (verts == null) return;
             int start = currentVertCount;
@@ -35,7 +35,7 @@ namespace UnityEngine.UI
             for (int i = 0; i < verts.Count; i++) m_Indices.Add(start + i);
         }
         /// <summary>The mesh as a triangle list (three vertices per triangle).</summary>
-        public void GetUIVertexStream(List<UIVertex> stream)
+        internal void GetUIVertexStream(List<UIVertex> stream)
         {
             stream.Clear();
             foreach (int i in m_Indices) stream.Add(m_Verts[i]);
@@ -55,7 +55,7 @@ namespace UnityEngine.UI
     /// <summary>Adds a copy of the mesh behind it, offset by effectDistance, in effectColor.</summary>
     public class Shadow : BaseMeshEffect
     {
-        public const float kMaxEffectDistance = 600f;
+        internal const float kMaxEffectDistance = 600f;
         [SerializeField] Color m_EffectColor = new Color(0f, 0f, 0f, 0.5f);
         [SerializeField] Vector2 m_EffectDistance = new Vector2(1f, -1f);
         [SerializeField] bool m_UseGraphicAlpha = true;

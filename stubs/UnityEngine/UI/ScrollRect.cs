@@ -16,7 +16,7 @@ namespace UnityEngine.UI
     public class ScrollRect : UIBehaviour, IInitializePotentialDragHandler, IBeginDragHandler, IEndDragHandler, IDragHandler, IScrollHandler, ICanvasElement, ILayoutElement, ILayoutGroup
     {
         public enum MovementType { Unrestricted, Elastic, Clamped }
-        public enum ScrollbarVisibility { Permanent, AutoHide, AutoHideAndExpandViewport }
+        internal enum ScrollbarVisibility { Permanent, AutoHide, AutoHideAndExpandViewport }
         [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
 
         [SerializeField] RectTransform m_Content;
@@ -106,8 +106,8 @@ namespace UnityEngine.UI
             get => new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition);
             set { SetNormalizedPosition(value.x, 0); SetNormalizedPosition(value.y, 1); }
         }
-        public float horizontalNormalizedPosition { get => GetNormalized(0); set => SetNormalizedPosition(value, 0); }
-        public float verticalNormalizedPosition { get => GetNormalized(1); set => SetNormalizedPosition(value, 1); }
+        internal float horizontalNormalizedPosition { get => GetNormalized(0); set => SetNormalizedPosition(value, 0); }
+        internal float verticalNormalizedPosition { get => GetNormalized(1); set => SetNormalizedPosition(value, 1); }
         void SetHorizontalNormalizedPosition(float value) { if (!m_UpdatingScrollbars) SetNormalizedPosition(value, 0); }
         void SetVerticalNormalizedPosition(float value) { if (!m_UpdatingScrollbars) SetNormalizedPosition(value, 1); }
 

@@ -10,13 +10,13 @@ namespace UnityEngine.UI
     public struct ColorBlock : IEquatable<ColorBlock>
     {
         public Color normalColor { get; set; }
-        public Color highlightedColor { get; set; }
-        public Color pressedColor { get; set; }
+        internal Color highlightedColor { get; set; }
+        internal Color pressedColor { get; set; }
         public Color selectedColor { get; set; }
         public Color disabledColor { get; set; }
-        public float colorMultiplier { get; set; }
-        public float fadeDuration { get; set; }
-        public static ColorBlock defaultColorBlock => new ColorBlock
+        internal float colorMultiplier { get; set; }
+        internal float fadeDuration { get; set; }
+        internal static ColorBlock defaultColorBlock => new ColorBlock
         {
             normalColor = new Color32(255, 255, 255, 255),
             highlightedColor = new Color32(245, 245, 245, 255),
@@ -39,7 +39,7 @@ namespace UnityEngine.UI
     {
         public Sprite highlightedSprite { get; set; }
         public Sprite pressedSprite { get; set; }
-        public Sprite selectedSprite { get; set; }
+        internal Sprite selectedSprite { get; set; }
         public Sprite disabledSprite { get; set; }
         public bool Equals(SpriteState o) => highlightedSprite == o.highlightedSprite && pressedSprite == o.pressedSprite && selectedSprite == o.selectedSprite && disabledSprite == o.disabledSprite;
         public override bool Equals(object obj) => obj is SpriteState o && Equals(o);
@@ -51,12 +51,12 @@ namespace UnityEngine.UI
     {
         [Flags] public enum Mode { None = 0, Horizontal = 1, Vertical = 2, Automatic = 3, Explicit = 4 }
         public Mode mode { get; set; }
-        public bool wrapAround { get; set; }
-        public Selectable selectOnUp { get; set; }
-        public Selectable selectOnDown { get; set; }
-        public Selectable selectOnLeft { get; set; }
-        public Selectable selectOnRight { get; set; }
-        public static Navigation defaultNavigation => new Navigation { mode = Mode.Automatic };
+        internal bool wrapAround { get; set; }
+        internal Selectable selectOnUp { get; set; }
+        internal Selectable selectOnDown { get; set; }
+        internal Selectable selectOnLeft { get; set; }
+        internal Selectable selectOnRight { get; set; }
+        internal static Navigation defaultNavigation => new Navigation { mode = Mode.Automatic };
         public bool Equals(Navigation o) => mode == o.mode && wrapAround == o.wrapAround && selectOnUp == o.selectOnUp && selectOnDown == o.selectOnDown && selectOnLeft == o.selectOnLeft && selectOnRight == o.selectOnRight;
         public override bool Equals(object obj) => obj is Navigation o && Equals(o);
         public override int GetHashCode() => (int)mode;
@@ -65,11 +65,11 @@ namespace UnityEngine.UI
     [Serializable]
     public class AnimationTriggers
     {
-        public string normalTrigger { get; set; } = "Normal";
-        public string highlightedTrigger { get; set; } = "Highlighted";
-        public string pressedTrigger { get; set; } = "Pressed";
-        public string selectedTrigger { get; set; } = "Selected";
-        public string disabledTrigger { get; set; } = "Disabled";
+        internal string normalTrigger { get; set; } = "Normal";
+        internal string highlightedTrigger { get; set; } = "Highlighted";
+        internal string pressedTrigger { get; set; } = "Pressed";
+        internal string selectedTrigger { get; set; } = "Selected";
+        internal string disabledTrigger { get; set; } = "Disabled";
     }
 
     /// <summary>Base of the interactive controls: interactable (also gated by CanvasGroups above), the visual
@@ -94,9 +94,9 @@ namespace UnityEngine.UI
 
         protected Selectable() { }
 
-        public static Selectable[] allSelectablesArray { get { s_Selectables.RemoveAll(s => s == null); return s_Selectables.ToArray(); } }
+        internal static Selectable[] allSelectablesArray { get { s_Selectables.RemoveAll(s => s == null); return s_Selectables.ToArray(); } }
 
-        public Navigation navigation { get => m_Navigation; set { m_Navigation = value; OnSetProperty(); } }
+        internal Navigation navigation { get => m_Navigation; set { m_Navigation = value; OnSetProperty(); } }
         public ColorBlock colors { get => m_Colors; set { m_Colors = value; OnSetProperty(); } }
         public SpriteState spriteState { get => m_SpriteState; set { m_SpriteState = value; OnSetProperty(); } }
         public AnimationTriggers animationTriggers
@@ -258,7 +258,7 @@ namespace UnityEngine.UI
         }
 
         /// <summary>The nearest other navigable selectable in a world direction (centres compared).</summary>
-        public Selectable FindSelectable(Vector3 dir)
+        internal Selectable FindSelectable(Vector3 dir)
         {
             dir = dir.normalized;
             Vector3 from = Center(this);

@@ -112,7 +112,7 @@ namespace UnityEngine.UI
         public virtual float flexibleHeight => -1f;
         public virtual int layoutPriority => 0;
 
-        public void FontTextureChanged() { if (IsActive()) SetAllDirty(); }
+        internal void FontTextureChanged() { if (IsActive()) SetAllDirty(); }
         public override void OnRebuildRequested() { FontTextureChanged(); base.OnRebuildRequested(); }
     }
 }

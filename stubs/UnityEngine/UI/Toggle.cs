@@ -11,10 +11,10 @@ namespace UnityEngine.UI
     /// hides the check graphic; in a group, turning one on turns the others off.</summary>
     public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler, ICanvasElement
     {
-        public enum ToggleTransition { None, Fade }
+        internal enum ToggleTransition { None, Fade }
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
 
-        public ToggleTransition toggleTransition = ToggleTransition.Fade;
+        internal ToggleTransition toggleTransition = ToggleTransition.Fade;
         public Graphic graphic;
         [SerializeField] ToggleGroup m_Group;
         [SerializeField] ToggleEvent m_OnValueChanged = new ToggleEvent();
@@ -31,7 +31,7 @@ namespace UnityEngine.UI
 
         public ToggleGroup group { get => m_Group; set { SetToggleGroup(value, true); PlayEffect(true); } }
         public bool isOn { get => m_IsOn; set => Set(value, true); }
-        public void SetIsOnWithoutNotify(bool value) => Set(value, false);
+        internal void SetIsOnWithoutNotify(bool value) => Set(value, false);
 
         protected override void OnEnable()
         {
@@ -109,7 +109,7 @@ namespace UnityEngine.UI
         readonly List<Toggle> m_Toggles = new List<Toggle>();
 
         protected ToggleGroup() { }
-        public bool allowSwitchOff { get => m_AllowSwitchOff; set => m_AllowSwitchOff = value; }
+        internal bool allowSwitchOff { get => m_AllowSwitchOff; set => m_AllowSwitchOff = value; }
         // A copy made by Instantiate keeps only the toggles that were copied with it.
         internal override void CopyOwnState() { base.CopyOwnState(); m_Toggles.RemoveAll(t => t == null || t.group != this); }
 
@@ -122,7 +122,7 @@ namespace UnityEngine.UI
                 throw new ArgumentException(string.Format("Toggle {0} is not part of ToggleGroup {1}", toggle, this));
         }
 
-        public void NotifyToggleOn(Toggle toggle, bool sendCallback = true)
+        internal void NotifyToggleOn(Toggle toggle, bool sendCallback = true)
         {
             ValidateToggleIsInGroup(toggle);
             foreach (var t in m_Toggles.ToArray())
@@ -131,10 +131,10 @@ namespace UnityEngine.UI
                 if (sendCallback) t.isOn = false; else t.SetIsOnWithoutNotify(false);
             }
         }
-        public void UnregisterToggle(Toggle toggle) { m_Toggles.Remove(toggle); }
-        public void RegisterToggle(Toggle toggle) { if (!m_Toggles.Contains(toggle)) m_Toggles.Add(toggle); }
+        internal void UnregisterToggle(Toggle toggle) { m_Toggles.Remove(toggle); }
+        internal void RegisterToggle(Toggle toggle) { if (!m_Toggles.Contains(toggle)) m_Toggles.Add(toggle); }
 
-        public void EnsureValidState()
+        internal void EnsureValidState()
         {
             if (!allowSwitchOff && !AnyTogglesOn() && m_Toggles.Count != 0)
             {
@@ -148,8 +148,8 @@ namespace UnityEngine.UI
                 foreach (var t in active) if (t != first) t.isOn = false;
             }
         }
-        public bool AnyTogglesOn() => m_Toggles.Find(x => x.isOn) != null;
-        public IEnumerable<Toggle> ActiveToggles() => m_Toggles.Where(x => x.isOn);
-        public Toggle GetFirstActiveToggle() => ActiveToggles().FirstOrDefault();
+        internal bool AnyTogglesOn() => m_Toggles.Find(x => x.isOn) != null;
+        internal IEnumerable<Toggle> ActiveToggles() => m_Toggles.Where(x => x.isOn);
+        internal Toggle GetFirstActiveToggle() => ActiveToggles().FirstOrDefault();
     }
 }

@@ -60,7 +60,7 @@ namespace UnityEngine.Video
         }
         public bool isPaused => !double.IsNaN(pausedAt);
 
-        public void Prepare() { prepared = true; prepareCompleted?.Invoke(this); }
+        internal void Prepare() { prepared = true; prepareCompleted?.Invoke(this); }
         public void Play()
         {
             if (!prepared) Prepare();
@@ -72,8 +72,8 @@ namespace UnityEngine.Video
         public void Stop() { startedAt = double.NaN; pausedAt = double.NaN; timeAtStart = 0; prepared = false; }
 
         public delegate void EventHandler(VideoPlayer source);
-        public event EventHandler prepareCompleted;
-        public event EventHandler loopPointReached;
+        internal event EventHandler prepareCompleted;
+        internal event EventHandler loopPointReached;
         public event EventHandler started;
     }
 }

@@ -203,11 +203,12 @@ public class AgentModel : WorkerModel
     }
 
     /// <summary>
-    /// The speed of work: temperance and the work bonus of the stat bufs.
+    /// The speed of work: temperance, the work bonus of the stat bufs and the department's
+    /// researches (percent).
     /// </summary>
     public int workSpeed
     {
-        get { return temperanceStat + GetStatBufList(b => b.cubeSpeed); }
+        get { return temperanceStat + GetStatBufList(b => b.cubeSpeed) + Mathf.RoundToInt(GetResearchBonus(b => b.workSpeed) * 100f); }
     }
 
     public static int CalculateStatLevel(int stat)
@@ -225,22 +226,30 @@ public class AgentModel : WorkerModel
 
     public override int maxHp
     {
-        get { return base.maxHp + fortitudeStat + GetResearchBonus(b => b.hp); }
+        get { return base.maxHp + fortitudeStat + (int)GetResearchBonus(b => b.hp); }
     }
 
     public override int maxMental
     {
-        get { return base.maxMental + prudenceStat + GetResearchBonus(b => b.mental); }
+        get { return base.maxMental + prudenceStat + (int)GetResearchBonus(b => b.mental); }
+    }
+
+    /// <summary>
+    /// The walking speed, raised by the department's researches (a fraction: 0.1 is 10% faster).
+    /// </summary>
+    public override float movement
+    {
+        get { return base.movement * (1f + GetResearchBonus(b => b.movement)); }
     }
 
     /// <summary>
     /// The stat bonus (agentStatBonus) of the researches done by the agent's department.
     /// </summary>
-    private int GetResearchBonus(System.Func<ResearchUnitStatUpgrade, int> stat)
+    public float GetResearchBonus(System.Func<ResearchUnitStatUpgrade, float> stat)
     {
         Sefira sefira = GetCurrentSefira();
         List<ResearchItemTypeInfo> infos = sefira == null ? null : ResearchItemTypeList.instance.GetDataBySefira(sefira.indexString);
-        int bonus = 0;
+        float bonus = 0f;
         if (infos != null)
         {
             foreach (ResearchItemTypeInfo info in infos)

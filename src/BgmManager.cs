@@ -1,7 +1,7 @@
 /*
  * Background music: fades the music volume out and back in over fadeTime seconds of real time,
  * calls fadeOutEvent once a fade-out ends, and can swap in a unique track that replaces the normal
- * music until it is cleared.
+ * music until it is cleared. The option window's sliders set the master and music volumes.
  */
 using UnityEngine;
 
@@ -120,7 +120,31 @@ public class BgmManager : MonoBehaviour
 
     void ApplyVolume()
     {
-        source.volume = currentMasterVolume * currentBgmVolume * _fadeLevel;
+        source.volume = currentBgmVolume * _fadeLevel;
+    }
+
+    /// <summary>
+    /// The master volume slider: every sound's volume, as the story's music sets it.
+    /// </summary>
+    public void SetMasterVolume(float val)
+    {
+        currentMasterVolume = Mathf.Clamp(val, 0f, 1f);
+        AudioListener.volume = currentMasterVolume;
+        Debug.Log("[Sound] master volume " + currentMasterVolume);
+    }
+
+    /// <summary>
+    /// The music volume slider: kept for the scenes that follow (the story's music reads it too).
+    /// </summary>
+    public void SetBgmVolume(float val)
+    {
+        currentBgmVolume = Mathf.Clamp(val, 0f, 1f);
+        if (GlobalGameManager.instance != null)
+        {
+            GlobalGameManager.instance.sceneDataSaver.currentBgmVolume = currentBgmVolume;
+        }
+        ApplyVolume();
+        Debug.Log("[Sound] music volume " + currentBgmVolume);
     }
 
     public void LoadUniqueBgm(string src)

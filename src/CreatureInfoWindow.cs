@@ -155,10 +155,12 @@ public class CreatureInfoWindow : MonoBehaviour
         int cost = _observeInfo.GetObserveCost(controller.AreaName);
         if (!MoneyModel.instance.Sub(cost))
         {
+            Debug.Log("[CreatureInfo] " + controller.AreaName + " refused: " + cost + " LOB asked, " + MoneyModel.instance.money + " held");
             return false;
         }
         _observeInfo.OnObserveRegion(controller.AreaName);
         controller.OnPurchase();
+        Debug.Log("[CreatureInfo] " + controller.AreaName + " bought for " + cost + " LOB, " + MoneyModel.instance.money + " left");
         return true;
     }
 

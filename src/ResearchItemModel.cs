@@ -27,8 +27,13 @@ public class ResearchItemModel
     /// </summary>
     public bool Research()
     {
-        if (IsResearched || !MoneyModel.instance.Sub(info.upgradeInfo.cost))
+        if (IsResearched)
         {
+            return false;
+        }
+        if (!MoneyModel.instance.Sub(info.upgradeInfo.cost))
+        {
+            UnityEngine.Debug.Log("[Research] " + GetKey(info) + " refused: " + info.upgradeInfo.cost + " LOB asked, " + MoneyModel.instance.money + " held");
             return false;
         }
         ResearchDataModel.instance.UpgradeAbility(GetKey(info));
@@ -36,6 +41,7 @@ public class ResearchItemModel
         {
             ResearchDataModel.instance.UpgradeAbility(info.upgradeInfo.specialAbility.name);
         }
+        UnityEngine.Debug.Log("[Research] " + GetKey(info) + " done for " + info.upgradeInfo.cost + " LOB, " + MoneyModel.instance.money + " left");
         return true;
     }
 }

@@ -2,7 +2,8 @@
  * One department's panel in the deployment window: a slot for each agent the department can
  * hold. An agent dropped on the panel is deployed to the department (and leaves the spare list or
  * its former department); an agent taken out of a slot leaves the department and, unless it went
- * to another panel, returns to the spare list. A closed department's slots are locked.
+ * to another panel, returns to the spare list. A closed department's slots are locked. A closed or
+ * full department refuses the agent, and says so in the log.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -70,13 +71,23 @@ public class SefiraPanel : MonoBehaviour
     private bool OnDropAgent(params object[] param)
     {
         AgentModel agent = param.Length > 0 ? param[0] as AgentModel : null;
-        if (agent == null || _sefira == null || _sefira.openLevel <= 0)
+        if (agent == null)
         {
             return false;
         }
-        Sefira former = agent.GetCurrentSefira();
-        if (former == _sefira || _sefira.agentList.Count >= maxAgentCount)
+        if (_sefira == null || _sefira.openLevel <= 0)
         {
+            Debug.Log("[Deploy] " + name + " is closed: " + agent.GetUnitName() + " is refused");
+            return false;
+        }
+        Sefira former = agent.GetCurrentSefira();
+        if (former == _sefira)
+        {
+            return false;
+        }
+        if (_sefira.agentList.Count >= maxAgentCount)
+        {
+            Debug.Log("[Deploy] " + name + " is full (" + maxAgentCount + "): " + agent.GetUnitName() + " is refused");
             return false;
         }
         if (former != null)

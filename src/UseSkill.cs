@@ -206,8 +206,8 @@ public class UseSkill
     /// <summary>
     /// The chance of one tick's success, 0 to maxSuccessProb: the creature's chance for the work
     /// type at the agent's level in the stat of that type, plus the observation, creature, gear
-    /// and stat-buf bonuses (percent), less the overload's reduction, then as the creature's
-    /// script turns it.
+    /// and stat-buf bonuses (percent) and the department's researches (a fraction), less the
+    /// overload's reduction, then as the creature's script turns it.
     /// </summary>
     public float GetWorkSuccessProb()
     {
@@ -224,7 +224,7 @@ public class UseSkill
                 bonus += statBuf.workProb;
             }
         }
-        prob += bonus / 100f;
+        prob += bonus / 100f + agent.GetResearchBonus(b => b.workProb);
         foreach (EquipmentModel gear in GetGear())
         {
             prob += (gear.script.GetBonus(agent).workProb + gear.script.GetWorkProbSpecialBonus(agent, skillTypeInfo)) / 100f;
@@ -378,7 +378,7 @@ public class UseSkill
         if (success)
         {
             successCount++;
-            energy += energyPerBox;
+            energy += energyPerBox * (1f + agent.GetResearchBonus(b => b.workEnergy));
         }
         else
         {

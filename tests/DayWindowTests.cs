@@ -12,14 +12,14 @@ public class DayWindowTests : GameTest
         foreach (var line in lines) Player.Program.Command(line);
     }
 
-    /// <summary>The first day from the boot scene; seed 2 draws the creature with a special attack.</summary>
+    /// <summary>The first day from the boot scene, with the creature that has a special attack (Paper Crane).</summary>
     static void StartDay()
     {
         Runtime.DoLoadScene(Player.Scenes.Boot);
         Play("frames 5");
         GlobalGameManager.instance.ReleaseGame();   // the game's models outlive a test, not a run
         GlobalGameManager.instance.InitStoryMode();
-        UnityEngine.Random.InitState(2);
+        PlaceCreatures(100002);
         Play("scene Main", "seconds 1");
         BeginDay();
     }
@@ -36,7 +36,7 @@ public class DayWindowTests : GameTest
         Play(FormattableString.Invariant($"mouse {screen.x} {screen.y}"), "key Mouse0");
     }
 
-    [Fact(Skip = "Fails since the parts were merged (creature data of every script, preparation phase): to be re-based on the merged day")]
+    [Fact]
     public void AnAgentsWindowAndACreaturesRecordOpenAndASectionIsBoughtOnce()
     {
         StartDay();
@@ -89,7 +89,7 @@ public class DayWindowTests : GameTest
         Assert.Equal(0, GlobalBulletWindow.CurrentWindow.remainBullet);
     }
 
-    [Fact(Skip = "Fails since the parts were merged (creature data of every script, preparation phase): to be re-based on the merged day")]
+    [Fact]
     public void TheEscapeMenusOptionsChangeTheLanguageOfTheTextsShown()
     {
         StartDay();
@@ -101,6 +101,13 @@ public class DayWindowTests : GameTest
         // The volume sliders stand where the music is.
         Assert.Equal(BgmManager.instance.currentBgmVolume, GameObject.Find("BGMSlider").GetComponent<Slider>().value);
         Assert.Equal(BgmManager.instance.currentMasterVolume, GameObject.Find("MASTERSlider").GetComponent<Slider>().value);
+        // A click on a slider sets the volume at the point clicked, its middle.
+        Play("click BGMSlider");
+        Assert.Equal(0.5f, BgmManager.instance.source.volume, 3);
+        Assert.Equal(0.5f, GlobalGameManager.instance.sceneDataSaver.currentBgmVolume, 3);
+        Play("click MASTERSlider");
+        Assert.Equal(0.5f, AudioListener.volume, 3);
+        AudioListener.volume = 1f;
 
         Play("click TextureDropdown", "click Item 2: " + LocalizeTextDataModel.instance.GetText("Option_Texture_Low"));
         Assert.Equal(2, GameSettingModel.instance.GetCurrentTextureQuality());

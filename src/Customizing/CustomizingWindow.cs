@@ -139,8 +139,13 @@ namespace Customizing
         /// </summary>
         public bool OnClickConfirm()
         {
-            if (!_isEnabled || !MoneyModel.instance.Sub(CurrentCost))
+            if (!_isEnabled)
             {
+                return false;
+            }
+            if (!MoneyModel.instance.Sub(CurrentCost))
+            {
+                Debug.Log("[Customizing] refused: " + CurrentCost + " LOB asked, " + MoneyModel.instance.money + " held");
                 return false;
             }
             _currentData.statBonus = statUI.GetBonus();
@@ -160,8 +165,14 @@ namespace Customizing
                 agent.spriteData = _appearance.spriteSet;
             }
             Notice.instance.Send(NoticeName.InitAgent, agent);
+            Debug.Log("[Customizing] " + agent.GetUnitName() + (_currentType == CustomizingType.GENERATE ? " hired (hair " + SpriteName(agent.spriteData.FrontHair) + ", eye " + SpriteName(agent.spriteData.Eye) + ")" : " revised") + " for " + CurrentCost + " LOB, " + MoneyModel.instance.money + " left");
             Close();
             return true;
+        }
+
+        private static string SpriteName(Sprite sprite)
+        {
+            return sprite == null ? "none" : sprite.name;
         }
     }
 }

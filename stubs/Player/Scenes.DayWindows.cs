@@ -100,7 +100,8 @@ namespace Player
 
         /// <summary>
         /// The options' dropdowns (resolution, texture, display and language, each with its caption
-        /// and the list its click shows), and the volume sliders, set from the music as the window opens.
+        /// and the list its click shows), and the volume sliders, set from the music as the window opens,
+        /// which set its volumes (a click sets the point clicked, the middle of the slider).
         /// </summary>
         static void OptionParts(OptionUI option)
         {
@@ -124,6 +125,11 @@ namespace Player
                 var slider = Part<AudioSlider>(window.transform, type + "Slider");
                 slider.sliderType = type;
                 slider.slider = slider.gameObject.AddComponent<Slider>();
+                var area = Part<RectTransform>(slider.transform, "Handle Slide Area");
+                area.sizeDelta = new Vector2(200f, 20f);
+                slider.slider.handleRect = Part<RectTransform>(area, "Handle");
+                if (type == AudioSliderType.MASTER) slider.slider.onValueChanged.AddListener(v => BgmManager.instance.SetMasterVolume(v));
+                else slider.slider.onValueChanged.AddListener(v => BgmManager.instance.SetBgmVolume(v));
                 messager.reciever.Add(slider);
             }
         }

@@ -128,9 +128,13 @@ public class BgmManager : MonoBehaviour
     /// </summary>
     public void SetMasterVolume(float val)
     {
-        currentMasterVolume = Mathf.Clamp(val, 0f, 1f);
+        val = Mathf.Clamp(val, 0f, 1f);
+        if (val != currentMasterVolume)
+        {
+            Debug.Log("[Sound] master volume " + val);
+        }
+        currentMasterVolume = val;
         AudioListener.volume = currentMasterVolume;
-        Debug.Log("[Sound] master volume " + currentMasterVolume);
     }
 
     /// <summary>
@@ -138,13 +142,17 @@ public class BgmManager : MonoBehaviour
     /// </summary>
     public void SetBgmVolume(float val)
     {
-        currentBgmVolume = Mathf.Clamp(val, 0f, 1f);
+        val = Mathf.Clamp(val, 0f, 1f);
+        if (val != currentBgmVolume)
+        {
+            Debug.Log("[Sound] music volume " + val);
+        }
+        currentBgmVolume = val;
         if (GlobalGameManager.instance != null)
         {
             GlobalGameManager.instance.sceneDataSaver.currentBgmVolume = currentBgmVolume;
         }
         ApplyVolume();
-        Debug.Log("[Sound] music volume " + currentBgmVolume);
     }
 
     public void LoadUniqueBgm(string src)

@@ -42,4 +42,27 @@ public class WindowTests : GameTest
         Assert.True(window.IsEnabled);
     }
 
+
+    [Fact]
+    public void TheFasterWorkResearchShortensTheWorksOfTheDepartmentsAgents()
+    {
+        Runtime.DoLoadScene(Player.Scenes.Boot);
+        Runtime.Frame();
+        GlobalGameManager.instance.ReleaseGame();
+        GlobalGameManager.instance.InitStoryMode();
+        Player.Program.Command("scene Main");
+        Player.Program.Command("seconds 1");
+        Player.Program.Command("drag DeployAgentSlot(Clone) -> SefiraPanel_MALKUT");
+        var agent = SefiraManager.instance.GetSefira(SefiraEnum.MALKUT).agentList[0];
+        int speed = agent.workSpeed;
+        MoneyModel.instance.money = 3;
+        Player.Program.Command("click ResearchButton");
+        for (int i = 0; i < 2; i++)   // the health research, then the work research it opens
+        {
+            Player.Program.Command("drag ResearchPanel0 -> dropTarget");
+            Player.Program.Command("click ResearchConfirmButton");
+        }
+        Assert.Equal(0, MoneyModel.instance.money);
+        Assert.Equal(speed + 10, agent.workSpeed);
+    }
 }

@@ -48,6 +48,8 @@ namespace Player
                 panel.slots.AddRange(Parts<DeploySefiraAgentSlot>(panel.transform, "Slot", SefiraPanel.maxAgentCount));
                 foreach (var slot in panel.slots)
                 {
+                    // The agent's grade, name and portrait are shown on the slot's character panel (hidden while empty or locked).
+                    foreach (Component part in new Component[] { slot.ui.Grade, slot.ui.GradeText, slot.ui.AgentName, slot.ui.setter }) part.transform.SetParent(slot.CharacterPanel, false);
                     slot.dragScript = OwnDrag(slot.dragScript, slot);
                     On(slot.gameObject, EventTriggerType.PointerEnter, _ => slot.OnPointerEnter());
                     On(slot.gameObject, EventTriggerType.PointerExit, _ => slot.OnPointerExit());

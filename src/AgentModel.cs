@@ -148,7 +148,7 @@ public class AgentModel : WorkerModel
     /// </summary>
     public int Rstat
     {
-        get { return fortitudeStat; }
+        get { return fortitudeLevel; }
     }
 
     public int fortitudeLevel
@@ -778,6 +778,6 @@ public class AgentModel : WorkerModel
     /// </summary>
     public int Bstat
     {
-        get { return temperanceStat; }
+        get { return temperanceLevel; }
     }
 }

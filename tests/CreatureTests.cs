@@ -22,30 +22,30 @@ public class CreatureTests : GameTest
         return CreatureManager.instance.FindCreature(100002);
     }
 
-    [Fact(Skip = "Fails since the parts were merged: the boxes a work fills depend on the officers' draws, to be re-based on the merged day")]
+    [Fact]
     public void WorkFromTheCommandWindowGathersEnergyAndTheScriptMovesTheCounter()
     {
         var creature = StartDayWith("Porccu");
         Assert.IsType<Porccu>(creature.script);
         Assert.Equal(2, creature.qliphothCounter);
-        var agent = AgentManager.instance.GetAgentList()[0];
-        agent.SetInvincible(true);
-        var window = CommandWindow.CommandWindow.CreateWindow(CommandType.Management, creature);
-        window.OnWorkSelected(1);
-        Random.InitState(6);   // 4 or 5 boxes: the officers' draws in between hang on what earlier tests left
-        window.OnAgentSelected(agent);
+        foreach (var a in AgentManager.instance.GetAgentList()) a.SetInvincible(true);
+        Player.Program.Command("click IsolateRoom Paper Crane");
+        Player.Program.Command("click WorkButton0");
+        Player.Program.Command("click ManagementSlotPrefab(Clone)");
+        var agent = AgentManager.instance.GetAgentList().Single(a => a.currentSkill != null);
         Assert.IsType<ManageCreatureAgentCommand>(agent.GetCurrentCommand());
         var work = agent.currentSkill;
         Runtime.RunSeconds(30f);
 
         Assert.Null(agent.GetCurrentCommand());
-        // One energy a filled box; the creature's bounds (6, 10, 14 boxes) give the feeling, and
-        // Porccu's OnReleaseWork lowers the counter after a bad one.
+        // One energy a filled box. The creature's bounds (6, 10, 14) make up to 6 boxes a bad
+        // feeling, 7 to 10 a normal one, more a good one; Porccu's OnReleaseWork lowers the counter
+        // after a bad one and raises it (here already at its most) after a good one.
         int boxes = work.GetSuccessCubeCount();
-        Assert.InRange(boxes, 1, 6);
+        Assert.Equal(14, work.workCount);
         Assert.Equal((float)boxes, EnergyModel.instance.GetEnergy());
-        Assert.Equal(CreatureFeelingState.BAD, creature.GetFeelingState());
-        Assert.Equal(1, creature.qliphothCounter);
+        Assert.Equal(boxes <= 6 ? CreatureFeelingState.BAD : boxes <= 10 ? CreatureFeelingState.NORM : CreatureFeelingState.GOOD, creature.GetFeelingState());
+        Assert.Equal(boxes <= 6 ? 1 : 2, creature.qliphothCounter);
     }
 
     [Fact]

@@ -14,7 +14,7 @@ public class EffectTests : GameTest
         GlobalGameManager.instance.ReleaseGame();
         GlobalGameManager.instance.InitStoryMode();
         CreatureTypeList.instance.GetData(100002).script = script;
-        CreatureManager.instance.AddCreature(100001, CreatureManager.instance.GetFreeRoom(null));
+        PlaceCreatures(100001, 100002);
         Random.InitState(3);
         Runtime.DoLoadScene("Main");
         Runtime.RunSeconds(0.5f);
@@ -22,7 +22,7 @@ public class EffectTests : GameTest
         return CreatureManager.instance.FindCreature(100002);
     }
 
-    [Fact(Skip = "Fails since the parts were merged (creature data of every script, preparation phase): to be re-based on the merged day")]
+    [Fact]
     public void TheJacketsTransformClipEndsItsStandStillAndItRoams()
     {
         var creature = StartDayWith("StraitJacket");
@@ -36,7 +36,7 @@ public class EffectTests : GameTest
         Assert.NotEqual(start, creature.GetMovableNode().GetCurrentViewPosition());
     }
 
-    [Fact(Skip = "Fails since the parts were merged (creature data of every script, preparation phase): to be re-based on the merged day")]
+    [Fact]
     public void TheLuredWorkersArriveOneIsEatenAndTheOthersComeBackHurt()
     {
         var creature = StartDayWith("Sakura");

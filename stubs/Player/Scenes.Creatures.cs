@@ -138,6 +138,12 @@ namespace Player
         static void AnimParts(Component anim)
         {
             Skeleton(anim.gameObject);
+            // Its animator is the one on its own object, whose clips' events (OnCalled...) it hears.
+            if (anim is AnimScript script && script.animator != null && script.animator.transform.parent == anim.transform && script.animator.name == "animator")
+            {
+                UnityEngine.Object.DestroyImmediate(script.animator.gameObject);
+                script.animator = anim.GetComponent<Animator>();
+            }
             Fill(anim, anim.transform, 0);
         }
 

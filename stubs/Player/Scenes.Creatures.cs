@@ -113,6 +113,17 @@ namespace Player
                     .Select(image => new SilentOrchestraAnim.Effect.EffectImage { image = image }).ToArray();
             };
 
+            // Each work button's icon and name, which a creature's script rewrites to offer its special work.
+            AddParts("Main", () =>
+            {
+                foreach (var button in UnityEngine.Object.FindObjectOfType<CommandWindow.CommandWindow>().WorkButton)
+                {
+                    Part<UnityEngine.UI.Image>(button.transform, "Icon");
+                    Part<UnityEngine.UI.Text>(button.transform, "WorkName");
+                    Part<Assets.Scripts.UI.Utils.LocalizeTextLoadScript>(button.transform, "WorkName");
+                }
+            });
+
             // The player's prefabs are built when first loaded; the creature views' parts are put
             // on them as they are built.
             AddParts("Main", () =>

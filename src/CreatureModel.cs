@@ -879,7 +879,7 @@ public class CreatureModel : UnitModel
         return AddChild(new ChildCreatureModel(CreatureManager.instance.NextInstanceId(), this, scriptName, prefabName));
     }
 
-    private long AddChild(ChildCreatureModel child)
+    public long AddChild(ChildCreatureModel child)
     {
         childs.Add(child);
         if (CreatureLayer.currentLayer != null)

@@ -49,6 +49,29 @@ public class CreatureTests : GameTest
     }
 
     [Fact]
+    public void TheWhiteNightsApostlesRiseWearingTheHairOfTheAgentsTheyWere()
+    {
+        var creature = StartDayWith("WhiteNightSpace.PlagueDoctor");
+        var doctor = Assert.IsType<WhiteNightSpace.PlagueDoctor>(creature.script);
+        // The blessed, as the doctor's kisses leave them.
+        var blessed = (System.Collections.Generic.List<WhiteNightSpace.ApostleData>)typeof(WhiteNightSpace.PlagueDoctor)
+            .GetField("apostles", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(doctor);
+        var agents = AgentManager.instance.GetAgentList();
+        blessed.AddRange(agents.Select(a => new WhiteNightSpace.ApostleData(a)));
+        var data = blessed.ToList();
+        int from = Debug.History.Count;
+        doctor.OnPlagueDoctorAdventEnd();
+        Runtime.RunSeconds(1f);
+
+        Assert.IsType<WhiteNightSpace.DeathAngel>(creature.script);
+        Assert.DoesNotContain(Debug.History.Skip(from), l => l.StartsWith("Exception"));
+        var apostles = creature.GetAliveChilds();
+        Assert.Equal(agents.Count, apostles.Count);
+        Assert.All(apostles, c => Assert.Same(((WhiteNightSpace.DeathAngelApostle)c.script).data.hairColor, data[((WhiteNightSpace.DeathAngelApostle)c.script).Index].hairColor));
+        Assert.All(apostles, c => Assert.IsAssignableFrom<WhiteNightSpace.DeathAngelApostleAnim>(c.Unit.animTarget));
+    }
+
+    [Fact]
     public void EscapedCreatureIsSuppressedByAgentsAndReturnsToItsRoom()
     {
         // Porccu's own script takes the suppressed body over through its animation events, which

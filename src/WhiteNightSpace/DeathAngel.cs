@@ -159,8 +159,8 @@ namespace WhiteNightSpace
                 string script;
                 string prefab;
                 ApostleStaticInfo.GetApostleGenInfo(type, out script, out prefab);
-                long id = model.AddChildCreatureModel(script, prefab);
-                ChildCreatureModel child = model.GetChildCreatureModel(id);
+                // The apostle knows its agent, angel and place before its view is bound, which reads them.
+                ChildCreatureModel child = new ChildCreatureModel(CreatureManager.instance.NextInstanceId(), model, script, prefab);
                 DeathAngelApostle apostle = child.script as DeathAngelApostle;
                 if (apostle == null)
                 {
@@ -171,6 +171,7 @@ namespace WhiteNightSpace
                 apostle.Index = i;
                 apostle.apostleType = type;
                 apostle.statType = System.Array.IndexOf(ApostleStaticInfo.GuardApostleAry, i) >= 0 ? ApostleStatType.GUARDIAN : ApostleStatType.NORMAL;
+                model.AddChild(child);
                 child.GetMovableNode().Assign(agent.GetMovableNode());
                 if (child.Unit != null)
                 {

@@ -32,6 +32,15 @@ namespace Player
             Prefabs["Prefabs/" + WhiteNightSpace.ApostleStaticInfo.ScytheApostlePrefab] = "WhiteNightSpace.ScytheApostleAnim";
             Prefabs["Prefabs/" + WhiteNightSpace.ApostleStaticInfo.WandApostlePrefab] = "WhiteNightSpace.WandApostleAnim";
             Prefabs["Prefabs/" + WhiteNightSpace.ApostleStaticInfo.SpearApostlePrefab] = "WhiteNightSpace.SpearAposlteAnim";
+            // The white night's masks, one for each apostle, and its advent clock's twelve names.
+            RootParts[typeof(WhiteNightSpace.DeathAngelAnim)] = c =>
+            {
+                AnimParts(c);
+                ((WhiteNightSpace.DeathAngelAnim)c).Masks = Parts<SpriteRenderer>(c.transform, "Mask", 12).Select(m => m.gameObject).ToArray();
+            };
+            Prefabs["Prefabs/UIComponent/AdventClockUI"] = "WhiteNightSpace.AdventClockUI";
+            RootParts[typeof(WhiteNightSpace.AdventClockUI)] = c =>
+                ((WhiteNightSpace.AdventClockUI)c).Names = Parts<UnityEngine.UI.Text>(c.transform, "Name", 12);
             // The tools an agent wears.
             foreach (var kit in new[] { "BigTreeSap", "DesireHeart", "ResearcherNote" })
                 Prefabs[Animators + kit] = "KitEquipCreatureAnim";

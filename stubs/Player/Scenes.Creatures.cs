@@ -32,6 +32,15 @@ namespace Player
             Prefabs["Prefabs/" + WhiteNightSpace.ApostleStaticInfo.ScytheApostlePrefab] = "WhiteNightSpace.ScytheApostleAnim";
             Prefabs["Prefabs/" + WhiteNightSpace.ApostleStaticInfo.WandApostlePrefab] = "WhiteNightSpace.WandApostleAnim";
             Prefabs["Prefabs/" + WhiteNightSpace.ApostleStaticInfo.SpearApostlePrefab] = "WhiteNightSpace.SpearAposlteAnim";
+            // The white night's masks, one for each apostle, and its advent clock's twelve names.
+            RootParts[typeof(WhiteNightSpace.DeathAngelAnim)] = c =>
+            {
+                AnimParts(c);
+                ((WhiteNightSpace.DeathAngelAnim)c).Masks = Parts<SpriteRenderer>(c.transform, "Mask", 12).Select(m => m.gameObject).ToArray();
+            };
+            Prefabs["Prefabs/UIComponent/AdventClockUI"] = "WhiteNightSpace.AdventClockUI";
+            RootParts[typeof(WhiteNightSpace.AdventClockUI)] = c =>
+                ((WhiteNightSpace.AdventClockUI)c).Names = Parts<UnityEngine.UI.Text>(c.transform, "Name", 12);
             // The tools an agent wears.
             foreach (var kit in new[] { "BigTreeSap", "DesireHeart", "ResearcherNote" })
                 Prefabs[Animators + kit] = "KitEquipCreatureAnim";
@@ -113,6 +122,17 @@ namespace Player
                     .Select(image => new SilentOrchestraAnim.Effect.EffectImage { image = image }).ToArray();
             };
 
+            // Each work button's icon and name, which a creature's script rewrites to offer its special work.
+            AddParts("Main", () =>
+            {
+                foreach (var button in UnityEngine.Object.FindObjectOfType<CommandWindow.CommandWindow>().WorkButton)
+                {
+                    Part<UnityEngine.UI.Image>(button.transform, "Icon");
+                    Part<UnityEngine.UI.Text>(button.transform, "WorkName");
+                    Part<Assets.Scripts.UI.Utils.LocalizeTextLoadScript>(button.transform, "WorkName");
+                }
+            });
+
             // The player's prefabs are built when first loaded; the creature views' parts are put
             // on them as they are built.
             AddParts("Main", () =>
@@ -138,6 +158,12 @@ namespace Player
         static void AnimParts(Component anim)
         {
             Skeleton(anim.gameObject);
+            // Its animator is the one on its own object, whose clips' events (OnCalled...) it hears.
+            if (anim is AnimScript script && script.animator != null && script.animator.transform.parent == anim.transform && script.animator.name == "animator")
+            {
+                UnityEngine.Object.DestroyImmediate(script.animator.gameObject);
+                script.animator = anim.GetComponent<Animator>();
+            }
             Fill(anim, anim.transform, 0);
         }
 

@@ -94,6 +94,8 @@ public class AgentUnit : WorkerUnit, IMouseOnSelectListener
     public void OnSelect()
     {
         selectIcon.SetActive(true);
+        // An agent out of the player's hands is clicked to be suppressed, as any worker is.
+        base.OnSelect();
     }
 
     public void OnUnselect()

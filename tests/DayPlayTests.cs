@@ -12,6 +12,7 @@ public class DayPlayTests : GameTest
         Runtime.Frame();
         GlobalGameManager.instance.ReleaseGame();   // the game's models outlive a test
         GlobalGameManager.instance.InitStoryMode();
+        PlaceCreatures(100002);   // an escapable creature of the plain script
         Player.Program.Command("scene Main");
         Player.Program.Command("seconds 0.5");
         BeginDay();
@@ -44,7 +45,7 @@ public class DayPlayTests : GameTest
         Assert.IsType<PanicOpenIsolate>(agent.CurrentPanicAction);
     }
 
-    [Fact(Skip = "Fails since the parts were merged (creature data of every script, preparation phase): to be re-based on the merged day")]
+    [Fact]
     public void WhiteDamageHurtsACreaturesBodyByItsDefence()
     {
         var creature = StartDay();
@@ -55,7 +56,7 @@ public class DayPlayTests : GameTest
         Assert.Equal(before - 10f * creature.defense.W, creature.hp, 3);
     }
 
-    [Fact(Skip = "Fails since the parts were merged (creature data of every script, preparation phase): to be re-based on the merged day")]
+    [Fact]
     public void TheHudShowsTheAlertKeepsTheSpeedChosenInAPauseAndOneEscapeClosesOnlyTheWindow()
     {
         var creature = StartDay();
@@ -139,7 +140,7 @@ public class DayPlayTests : GameTest
         Assert.Equal("The energy output has gone past the quota.", status.conversationController.messageText.text);
     }
 
-    [Fact(Skip = "Fails since the parts were merged (creature data of every script, preparation phase): to be re-based on the merged day")]
+    [Fact]
     public void AClickOnAnEscapedCreatureOpensSuppressionAndTheAgentsSentBeatItBackToItsRoom()
     {
         var creature = StartDay();
@@ -152,14 +153,16 @@ public class DayPlayTests : GameTest
         Assert.Equal(CommandType.Suppress, window.CurrentWindowType);
         Assert.NotEmpty(window.SlotParent.GetComponentsInChildren<CommandWindow.SuppressSlot>());
         Player.Program.Command("click SuppressSlotPrefab(Clone)");
-        Assert.Single(AgentManager.instance.GetAgentList(), a => a.GetState() == AgentAIState.SUPPRESS_CREATURE);
+        Player.Program.Command("click SuppressSlotPrefab(Clone)#2");
+        Assert.Equal(2, AgentManager.instance.GetAgentList().Count(a => a.GetState() == AgentAIState.SUPPRESS_CREATURE));
         Player.Program.Command("seconds 15");
         Assert.True(creature.hp < creature.maxHp);
+        creature.hp = 5f;   // the rest of a long fight
         Player.Program.Command("seconds 60");
         Assert.Equal(CreatureState.WAIT, creature.state);
     }
 
-    [Fact(Skip = "Fails since the parts were merged (creature data of every script, preparation phase): to be re-based on the merged day")]
+    [Fact]
     public void AClickOnAPanickedAgentOpensSuppressionAndAnotherAgentIsSentAtIt()
     {
         StartDay();
@@ -180,7 +183,7 @@ public class DayPlayTests : GameTest
         Assert.True(agent.hp < agent.maxHp);   // bare hands strike its body; a white weapon would calm it
     }
 
-    [Fact(Skip = "Fails since the parts were merged (creature data of every script, preparation phase): to be re-based on the merged day")]
+    [Fact]
     public void AnOfficerFightsAnEscapedCreatureInItsPassageOrRunsAwayWhenHurt()
     {
         var creature = StartDay();

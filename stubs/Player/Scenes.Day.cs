@@ -35,6 +35,13 @@ namespace Player
                 // restart button replays the day.
                 scene.NextDayButton.onClick.AddListener(() => ResultScreen.instance.Open());
                 scene.RestartButton.onClick.AddListener(scene.OnClickRestart);
+                // The play speed control is the scene's one too: two would each take the same key.
+                var speeds = UnityEngine.Object.FindObjectsOfType<PlaySpeedSettingUI>().FirstOrDefault(p => p.transform.parent == null);
+                if (speeds != null && speeds != status.playSpeedSetting)
+                {
+                    UnityEngine.Object.DestroyImmediate(status.playSpeedSetting.gameObject);
+                    status.playSpeedSetting = speeds;
+                }
                 var result = ResultScreen.instance;
                 Part<UnityEngine.UI.Button>(result.controller.transform, "ResultNextDay").onClick.AddListener(result.OnClickNextDay);
                 var checkPoint = UnityEngine.Object.FindObjectOfType<CheckPointUI>();

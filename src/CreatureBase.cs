@@ -179,6 +179,8 @@ public class CreatureBase
 
     public virtual void OnEnterRoom(UseSkill skill)
     {
+        // The work's sound, where the creature's sound table has one.
+        MakeSound("work");
     }
 
     public virtual void OnFixedUpdateInSkill(UseSkill skill)

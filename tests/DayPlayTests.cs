@@ -5,14 +5,14 @@ using Xunit;
 /// <summary>Issue 17: the day's play from the player (units, suppression, panic, HUD, end of day, sound, camera, map).</summary>
 public class DayPlayTests : GameTest
 {
-    static CreatureModel StartDay()
+    static CreatureModel StartDay(long creature = 100002)
     {
         Random.InitState(1);
         Runtime.DoLoadScene(Player.Scenes.Boot);
         Runtime.Frame();
         GlobalGameManager.instance.ReleaseGame();   // the game's models outlive a test
         GlobalGameManager.instance.InitStoryMode();
-        PlaceCreatures(100002);   // an escapable creature of the plain script
+        PlaceCreatures(creature);   // by default an escapable creature of the plain script
         Player.Program.Command("scene Main");
         Player.Program.Command("seconds 0.5");
         BeginDay();
@@ -242,5 +242,19 @@ public class DayPlayTests : GameTest
         Assert.Equal(0, MoneyModel.instance.money);
         BeginDay();
         Assert.Equal(GameState.PLAYING, GameManager.currentGameManager.state);
+    }
+
+    [Fact]
+    public void TheDaysMusicPlaysAndAWorkPlaysItsCreaturesWorkSound()
+    {
+        StartDay(100001);
+        Assert.True(BgmManager.instance.source.isPlaying);
+        Assert.Same(BgmManager.instance.normalBgm, BgmManager.instance.source.clip);
+        Assert.Same(LocalAudioManager.instance, GlobalAudioManager.instance.localManager);
+        Player.Program.Command("click IsolateRoom Humming Lamp");
+        Player.Program.Command("click WorkButton0");
+        Player.Program.Command("click ManagementSlotPrefab(Clone)");
+        Player.Program.Command("seconds 10");
+        Assert.Contains(Debug.History, l => l == "[Audio] SoundEffect creature/HummingLamp/Hum plays Hum");
     }
 }

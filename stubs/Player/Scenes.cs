@@ -313,7 +313,7 @@ namespace Player
                 registered = true;
                 // Each part's scene objects, parts and prefabs stand in a file of its own (Scenes.*.cs).
                 RegisterWindows(); RegisterDayWindows(); RegisterCreatures(); RegisterEffects();
-                RegisterDay(); RegisterGear(); RegisterTitle(); RegisterEvents();
+                RegisterDay(); RegisterGear(); RegisterTitle(); RegisterEvents(); RegisterSound();
             }
             Runtime.SceneBuilder = Build;
             Runtime.PrefabBuilder = BuildPrefab;

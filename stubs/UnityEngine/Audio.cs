@@ -114,7 +114,7 @@ namespace UnityEngine
             Debug.LogWarning("Can not play a disabled audio source");
             return false;
         }
-        public void Play() { if (!CanPlay() || m_clip == null) return; pausedTime = float.NaN; timeAtStart = 0f; playStart = Now; delayUntil = float.NegativeInfinity; }
+        public void Play() { if (!CanPlay() || m_clip == null) return; pausedTime = float.NaN; timeAtStart = 0f; playStart = Now; delayUntil = float.NegativeInfinity; Heard(m_clip); }
         public void Play(ulong delay) => PlayDelayed(delay / 44100f);
         public void PlayDelayed(float delay) { Play(); if (!float.IsNaN(playStart)) { playStart = Now + Math.Max(0f, delay); delayUntil = playStart; } }
         public void PlayScheduled(double time) => Play();
@@ -125,7 +125,10 @@ namespace UnityEngine
         {
             if (clip == null || !CanPlay()) return;
             oneShotsUntil = Math.Max(oneShotsUntil, Now + (Rate > 0f ? clip.length / Rate : 0f));
+            Heard(clip);
         }
+        /// <summary>What a source plays is logged, as nothing is heard: "[Audio] OBJECT plays CLIP".</summary>
+        void Heard(AudioClip c) => Debug.Log("[Audio] " + (transform.parent != null ? transform.parent.name + "/" : "") + gameObject.name + " plays " + c.name + (loop ? " (loop)" : ""));
         public void Stop() { playStart = float.NaN; pausedTime = float.NaN; timeAtStart = 0f; oneShotsUntil = float.NegativeInfinity; delayUntil = float.NegativeInfinity; }
         public void Pause() { if (ClipPlaying) pausedTime = time; }
         public void UnPause()

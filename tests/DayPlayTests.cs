@@ -257,4 +257,24 @@ public class DayPlayTests : GameTest
         Player.Program.Command("seconds 10");
         Assert.Contains(Debug.History, l => l == "[Audio] SoundEffect creature/HummingLamp/Hum plays Hum");
     }
+
+    [Fact]
+    public void TheSceneCameraMovesWithItsKeysAndAScreenEffectPlaysForItsTime()
+    {
+        StartDay();
+        var camera = Camera.main;
+        Assert.Same(camera, CameraMover.instance.targetCamera);
+        float x = camera.transform.position.x, y = camera.transform.position.y;
+        Player.Program.Command("key LeftArrow");
+        Assert.True(camera.transform.position.x < x);
+        Player.Program.Command("key UpArrow");
+        Assert.True(camera.transform.position.y > y);
+
+        var effects = UIEffectManager.instance;
+        effects.StartEffect(UIEffectName.Blackout);
+        Assert.True(effects.renderImage[(int)UIEffectType.FADE].enabled);
+        Assert.True(effects.renderImage[(int)UIEffectType.FADE].GetComponent<Animator>().GetBool("fade"));
+        Player.Program.Command("seconds 1.5");
+        Assert.False(effects.renderImage[(int)UIEffectType.FADE].enabled);
+    }
 }

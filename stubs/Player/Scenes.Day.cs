@@ -20,6 +20,34 @@ namespace Player
                 bar.failUnit.AddComponent<UnityEngine.UI.Image>();
             };
 
+            // The camera mover moves the camera it stands on, the scene's main camera.
+            RootParts[typeof(CameraMover)] = c =>
+            {
+                var mover = (CameraMover)c;
+                var camera = c.GetComponent<Camera>();
+                if (camera == null || mover.targetCamera == camera) return;
+                if (mover.targetCamera != null) UnityEngine.Object.DestroyImmediate(mover.targetCamera.gameObject);
+                mover.targetCamera = camera;
+            };
+            // The screen effects' overlays, one for each kind (display, fade, flash) with its
+            // animator, and the effects the code names (UIEffectName): the blackout fades in, the
+            // blood is shown, the noise flashes.
+            RootParts.TryGetValue(typeof(UIEffectManager), out var effectParts);
+            RootParts[typeof(UIEffectManager)] = c =>
+            {
+                effectParts?.Invoke(c);
+                var effects = (UIEffectManager)c;
+                foreach (UIEffectType type in Enum.GetValues(typeof(UIEffectType)))
+                {
+                    var overlay = Part<UnityEngine.UI.Image>(c.transform, "Overlay" + type);
+                    overlay.gameObject.AddComponent<Animator>();
+                    effects.renderImage.Add(overlay);
+                }
+                effects.modules.Add(new ScreenEffectModule { name = "Blackout", id = UIEffectName.Blackout, effectType = UIEffectType.FADE, SpriteSrc = "Sprites/UI/Effect/Blackout", defaultDisplayTime = 1f, hasAnim = true });
+                effects.modules.Add(new ScreenEffectModule { name = "Bloody", id = UIEffectName.Bloody, effectType = UIEffectType.DISPLAY, SpriteSrc = "Sprites/UI/Effect/Bloody", defaultDisplayTime = 2f });
+                effects.modules.Add(new ScreenEffectModule { name = "Noise", id = UIEffectName.Noise, effectType = UIEffectType.FLASH, SpriteSrc = "Sprites/UI/Effect/Noise", defaultDisplayTime = 0.5f, hasAnim = true });
+            };
+
             // The checkpoint banner of a checkpoint day, its day text on each of its bands.
             AddRoots("Main", "CheckPointUI");
 

@@ -176,7 +176,8 @@ public class Sefira : SefiraBase
 
     /// <summary>
     /// One fixed step of the department's watch: while it is in use and no agent is in control
-    /// the empty time runs, and after agentEmptyPanicTime seconds its officers panic.
+    /// the empty time runs, and after agentEmptyPanicTime seconds its officers panic and shoot
+    /// themselves (Uncontrollable_OfficerSuicide).
     /// </summary>
     public void UpdateAgentEmpty()
     {
@@ -192,10 +193,9 @@ public class Sefira : SefiraBase
         {
             foreach (OfficerModel officer in new List<OfficerModel>(officerList))
             {
-                if (!officer.IsDead() && !officer.IsPanic())
+                if (!officer.IsDead() && !officer.IsCrazy())
                 {
-                    officer.mental = 0f;
-                    officer.Panic();
+                    officer.SetUncontrollableAction(new Uncontrollable_OfficerSuicide(officer));
                 }
             }
             activatedEmptyCounter = false;

@@ -277,4 +277,22 @@ public class DayPlayTests : GameTest
         Player.Program.Command("seconds 1.5");
         Assert.False(effects.renderImage[(int)UIEffectType.FADE].enabled);
     }
+
+    [Fact]
+    public void ADepartmentLeftWithNoAgentForThirtySecondsSeesItsOfficersShootThemselves()
+    {
+        StartDay();
+        var malkut = SefiraManager.instance.GetSefira(SefiraEnum.MALKUT);
+        var officers = malkut.officerList.ToList();
+        Assert.NotEmpty(officers);
+        foreach (var agent in AgentManager.instance.GetAgentList().ToList()) agent.Die();
+        Player.Program.Command("seconds 29");
+        Assert.True(malkut.activatedEmptyCounter);
+        Assert.All(officers, o => Assert.Null(o.unconAction));
+        Player.Program.Command("seconds 1.5");
+        Assert.All(officers, o => Assert.IsType<Uncontrollable_OfficerSuicide>(o.unconAction));
+        Player.Program.Command("seconds 8");
+        Assert.All(officers, o => Assert.True(o.IsDead()));
+        Assert.Equal(officers.Count, Debug.History.Count(l => l == "[Audio] SoundEffect Weapons/officerGun plays officerGun"));
+    }
 }

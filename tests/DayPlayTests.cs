@@ -163,7 +163,7 @@ public class DayPlayTests : GameTest
     }
 
     [Fact]
-    public void AClickOnAPanickedAgentOpensSuppressionAndAnotherAgentIsSentAtIt()
+    public void AClickOnAPanickedAgentOpensSuppressionAndAnotherAgentCalmsIt()
     {
         StartDay();
         var agent = AgentManager.instance.GetAgentList().First();
@@ -175,12 +175,16 @@ public class DayPlayTests : GameTest
         Assert.True(window.IsEnabled);
         Assert.Equal(CommandType.Suppress, window.CurrentWindowType);
         Assert.Same(agent, window.CurrentTarget);
-        // The slots bear one name; the second is another agent's (the player's click, on that object).
+        // The slots bear one name; the second is another agent's (the player's click, on that
+        // object), one holding a white weapon, whose blows fill a panicked mind.
         var slot = window.SlotParent.GetComponentsInChildren<CommandWindow.SuppressSlot>()[1];
+        slot.CurrentAgent.SetWeapon(InventoryModel.Instance.CreateEquipment(200001) as WeaponModel);
         Assert.True(UnityEngine.EventSystems.PointerInput.Click(slot.gameObject));
         Assert.Single(AgentManager.instance.GetAgentList(), a => a.GetState() == AgentAIState.SUPPRESS_WORKER);
-        Player.Program.Command("seconds 10");
-        Assert.True(agent.hp < agent.maxHp);   // bare hands strike its body; a white weapon would calm it
+        Assert.Equal(agent.maxHp, agent.hp);
+        Player.Program.Command("seconds 30");
+        Assert.False(agent.IsPanic());
+        Assert.Equal(agent.maxHp, agent.hp);
     }
 
     [Fact]
@@ -251,11 +255,12 @@ public class DayPlayTests : GameTest
         Assert.True(BgmManager.instance.source.isPlaying);
         Assert.Same(BgmManager.instance.normalBgm, BgmManager.instance.source.clip);
         Assert.Same(LocalAudioManager.instance, GlobalAudioManager.instance.localManager);
+        int heard = Debug.History.Count;
         Player.Program.Command("click IsolateRoom Humming Lamp");
         Player.Program.Command("click WorkButton0");
         Player.Program.Command("click ManagementSlotPrefab(Clone)");
         Player.Program.Command("seconds 10");
-        Assert.Contains(Debug.History, l => l == "[Audio] SoundEffect creature/HummingLamp/Hum plays Hum");
+        Assert.Contains(Debug.History.Skip(heard), l => l == "[Audio] SoundEffect creature/HummingLamp/Hum plays Hum");
     }
 
     [Fact]
@@ -286,6 +291,7 @@ public class DayPlayTests : GameTest
         var officers = malkut.officerList.ToList();
         Assert.NotEmpty(officers);
         foreach (var agent in AgentManager.instance.GetAgentList().ToList()) agent.Die();
+        int heard = Debug.History.Count;
         Player.Program.Command("seconds 29");
         Assert.True(malkut.activatedEmptyCounter);
         Assert.All(officers, o => Assert.Null(o.unconAction));
@@ -293,6 +299,6 @@ public class DayPlayTests : GameTest
         Assert.All(officers, o => Assert.IsType<Uncontrollable_OfficerSuicide>(o.unconAction));
         Player.Program.Command("seconds 8");
         Assert.All(officers, o => Assert.True(o.IsDead()));
-        Assert.Equal(officers.Count, Debug.History.Count(l => l == "[Audio] SoundEffect Weapons/officerGun plays officerGun"));
+        Assert.Equal(officers.Count, Debug.History.Skip(heard).Count(l => l == "[Audio] SoundEffect Weapons/officerGun plays officerGun"));
     }
 }

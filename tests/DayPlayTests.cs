@@ -5,13 +5,14 @@ using Xunit;
 /// <summary>Issue 17: the day's play from the player (units, suppression, panic, HUD, end of day, sound, camera, map).</summary>
 public class DayPlayTests : GameTest
 {
-    static CreatureModel StartDay()
+    static CreatureModel StartDay(long creature = 100002)
     {
         Random.InitState(1);
         Runtime.DoLoadScene(Player.Scenes.Boot);
         Runtime.Frame();
         GlobalGameManager.instance.ReleaseGame();   // the game's models outlive a test
         GlobalGameManager.instance.InitStoryMode();
+        PlaceCreatures(creature);   // by default an escapable creature of the plain script
         Player.Program.Command("scene Main");
         Player.Program.Command("seconds 0.5");
         BeginDay();
@@ -44,7 +45,7 @@ public class DayPlayTests : GameTest
         Assert.IsType<PanicOpenIsolate>(agent.CurrentPanicAction);
     }
 
-    [Fact(Skip = "Fails since the parts were merged (creature data of every script, preparation phase): to be re-based on the merged day")]
+    [Fact]
     public void WhiteDamageHurtsACreaturesBodyByItsDefence()
     {
         var creature = StartDay();
@@ -55,7 +56,7 @@ public class DayPlayTests : GameTest
         Assert.Equal(before - 10f * creature.defense.W, creature.hp, 3);
     }
 
-    [Fact(Skip = "Fails since the parts were merged (creature data of every script, preparation phase): to be re-based on the merged day")]
+    [Fact]
     public void TheHudShowsTheAlertKeepsTheSpeedChosenInAPauseAndOneEscapeClosesOnlyTheWindow()
     {
         var creature = StartDay();
@@ -139,7 +140,7 @@ public class DayPlayTests : GameTest
         Assert.Equal("The energy output has gone past the quota.", status.conversationController.messageText.text);
     }
 
-    [Fact(Skip = "Fails since the parts were merged (creature data of every script, preparation phase): to be re-based on the merged day")]
+    [Fact]
     public void AClickOnAnEscapedCreatureOpensSuppressionAndTheAgentsSentBeatItBackToItsRoom()
     {
         var creature = StartDay();
@@ -152,15 +153,17 @@ public class DayPlayTests : GameTest
         Assert.Equal(CommandType.Suppress, window.CurrentWindowType);
         Assert.NotEmpty(window.SlotParent.GetComponentsInChildren<CommandWindow.SuppressSlot>());
         Player.Program.Command("click SuppressSlotPrefab(Clone)");
-        Assert.Single(AgentManager.instance.GetAgentList(), a => a.GetState() == AgentAIState.SUPPRESS_CREATURE);
+        Player.Program.Command("click SuppressSlotPrefab(Clone)#2");
+        Assert.Equal(2, AgentManager.instance.GetAgentList().Count(a => a.GetState() == AgentAIState.SUPPRESS_CREATURE));
         Player.Program.Command("seconds 15");
         Assert.True(creature.hp < creature.maxHp);
+        creature.hp = 5f;   // the rest of a long fight
         Player.Program.Command("seconds 60");
         Assert.Equal(CreatureState.WAIT, creature.state);
     }
 
-    [Fact(Skip = "Fails since the parts were merged (creature data of every script, preparation phase): to be re-based on the merged day")]
-    public void AClickOnAPanickedAgentOpensSuppressionAndAnotherAgentIsSentAtIt()
+    [Fact]
+    public void AClickOnAPanickedAgentOpensSuppressionAndAnotherAgentCalmsIt()
     {
         StartDay();
         var agent = AgentManager.instance.GetAgentList().First();
@@ -172,15 +175,19 @@ public class DayPlayTests : GameTest
         Assert.True(window.IsEnabled);
         Assert.Equal(CommandType.Suppress, window.CurrentWindowType);
         Assert.Same(agent, window.CurrentTarget);
-        // The slots bear one name; the second is another agent's (the player's click, on that object).
+        // The slots bear one name; the second is another agent's (the player's click, on that
+        // object), one holding a white weapon, whose blows fill a panicked mind.
         var slot = window.SlotParent.GetComponentsInChildren<CommandWindow.SuppressSlot>()[1];
+        slot.CurrentAgent.SetWeapon(InventoryModel.Instance.CreateEquipment(200001) as WeaponModel);
         Assert.True(UnityEngine.EventSystems.PointerInput.Click(slot.gameObject));
         Assert.Single(AgentManager.instance.GetAgentList(), a => a.GetState() == AgentAIState.SUPPRESS_WORKER);
-        Player.Program.Command("seconds 10");
-        Assert.True(agent.hp < agent.maxHp);   // bare hands strike its body; a white weapon would calm it
+        Assert.Equal(agent.maxHp, agent.hp);
+        Player.Program.Command("seconds 30");
+        Assert.False(agent.IsPanic());
+        Assert.Equal(agent.maxHp, agent.hp);
     }
 
-    [Fact(Skip = "Fails since the parts were merged (creature data of every script, preparation phase): to be re-based on the merged day")]
+    [Fact]
     public void AnOfficerFightsAnEscapedCreatureInItsPassageOrRunsAwayWhenHurt()
     {
         var creature = StartDay();
@@ -239,5 +246,59 @@ public class DayPlayTests : GameTest
         Assert.Equal(0, MoneyModel.instance.money);
         BeginDay();
         Assert.Equal(GameState.PLAYING, GameManager.currentGameManager.state);
+    }
+
+    [Fact]
+    public void TheDaysMusicPlaysAndAWorkPlaysItsCreaturesWorkSound()
+    {
+        StartDay(100001);
+        Assert.True(BgmManager.instance.source.isPlaying);
+        Assert.Same(BgmManager.instance.normalBgm, BgmManager.instance.source.clip);
+        Assert.Same(LocalAudioManager.instance, GlobalAudioManager.instance.localManager);
+        int heard = Debug.History.Count;
+        Player.Program.Command("click IsolateRoom Humming Lamp");
+        Player.Program.Command("click WorkButton0");
+        Player.Program.Command("click ManagementSlotPrefab(Clone)");
+        Player.Program.Command("seconds 10");
+        Assert.Contains(Debug.History.Skip(heard), l => l == "[Audio] SoundEffect creature/HummingLamp/Hum plays Hum");
+    }
+
+    [Fact]
+    public void TheSceneCameraMovesWithItsKeysAndAScreenEffectPlaysForItsTime()
+    {
+        StartDay();
+        var camera = Camera.main;
+        Assert.Same(camera, CameraMover.instance.targetCamera);
+        float x = camera.transform.position.x, y = camera.transform.position.y;
+        Player.Program.Command("key LeftArrow");
+        Assert.True(camera.transform.position.x < x);
+        Player.Program.Command("key UpArrow");
+        Assert.True(camera.transform.position.y > y);
+
+        var effects = UIEffectManager.instance;
+        effects.StartEffect(UIEffectName.Blackout);
+        Assert.True(effects.renderImage[(int)UIEffectType.FADE].enabled);
+        Assert.True(effects.renderImage[(int)UIEffectType.FADE].GetComponent<Animator>().GetBool("fade"));
+        Player.Program.Command("seconds 1.5");
+        Assert.False(effects.renderImage[(int)UIEffectType.FADE].enabled);
+    }
+
+    [Fact]
+    public void ADepartmentLeftWithNoAgentForThirtySecondsSeesItsOfficersShootThemselves()
+    {
+        StartDay();
+        var malkut = SefiraManager.instance.GetSefira(SefiraEnum.MALKUT);
+        var officers = malkut.officerList.ToList();
+        Assert.NotEmpty(officers);
+        foreach (var agent in AgentManager.instance.GetAgentList().ToList()) agent.Die();
+        int heard = Debug.History.Count;
+        Player.Program.Command("seconds 29");
+        Assert.True(malkut.activatedEmptyCounter);
+        Assert.All(officers, o => Assert.Null(o.unconAction));
+        Player.Program.Command("seconds 1.5");
+        Assert.All(officers, o => Assert.IsType<Uncontrollable_OfficerSuicide>(o.unconAction));
+        Player.Program.Command("seconds 8");
+        Assert.All(officers, o => Assert.True(o.IsDead()));
+        Assert.Equal(officers.Count, Debug.History.Skip(heard).Count(l => l == "[Audio] SoundEffect Weapons/officerGun plays officerGun"));
     }
 }

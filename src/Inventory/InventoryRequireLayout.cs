@@ -1,9 +1,8 @@
 /*
- * The requirements of a piece of gear in an owner slot left empty: one line per requirement, its
- * stat (or the agent's level) and the least level it asks.
+ * The requirements of a piece of gear in an owner slot left empty: one unit per requirement, its
+ * stat (or the agent's level) and the least grade it asks.
  */
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace Inventory
 {
@@ -12,19 +11,19 @@ namespace Inventory
         public const int maxRequireCount = 5;
 
         public GameObject ActiveControl;
-        public Text[] RequireText;
+        public InventoryRequireUnit[] RequireUnits;
 
         public void Init(EquipmentTypeInfo info)
         {
-            for (int i = 0; i < RequireText.Length; i++)
+            for (int i = 0; i < RequireUnits.Length; i++)
             {
                 bool shown = i < info.requires.Length;
-                RequireText[i].gameObject.SetActive(shown);
+                RequireUnits[i].gameObject.SetActive(shown);
                 if (shown)
                 {
                     EgoRequire require = info.requires[i];
                     string stat = require.type == EgoRequireType.level ? "Lv" : require.type.ToString();
-                    RequireText[i].text = stat + " " + AgentModel.GetLevelGradeText(require.value);
+                    RequireUnits[i].SetText(stat, AgentModel.GetLevelGradeText(require.value));
                 }
             }
         }

@@ -14,6 +14,13 @@ namespace Player
             // What the gear's scripts load as they act: the projectile and the wearer's camera sensor.
             Prefabs["Prefabs/Effect/Agent/SlimeGirlWeaponProjectile"] = "SlimeGirlWeaponProjectile";
             Prefabs["Prefabs/Agent/AgentCameraUtil"] = "CreatureCameraUtil.CreatureCameraUtil_Inspector";
+            // The inventory's owner slot prefab holds the requirement layout an empty slot shows.
+            var items = RootParts[typeof(Inventory.InventoryItemController)];
+            RootParts[typeof(Inventory.InventoryItemController)] = c =>
+            {
+                items(c);
+                ((Inventory.InventoryItemController)c).ownerSlotPrefab.HasRequireComponents = true;
+            };
         }
     }
 }

@@ -215,7 +215,7 @@ namespace Player
                 items.ownerSlotPrefab = PrefabOf<Inventory.InventoryAgentSlot>(items.ownerSlotPrefab);
             },
             [typeof(Inventory.InventoryRequireLayout)] = c =>
-                ((Inventory.InventoryRequireLayout)c).RequireText = Parts<UnityEngine.UI.Text>(((Inventory.InventoryRequireLayout)c).ActiveControl.transform, "Require", Inventory.InventoryRequireLayout.maxRequireCount),
+                ((Inventory.InventoryRequireLayout)c).RequireUnits = Parts<InventoryRequireUnit>(((Inventory.InventoryRequireLayout)c).ActiveControl.transform, "Require", Inventory.InventoryRequireLayout.maxRequireCount),
             // The inventory's three area buttons, and a panel of five agent slots for each department of the largest area.
             [typeof(Inventory.InventorySefiraController)] = c =>
             {

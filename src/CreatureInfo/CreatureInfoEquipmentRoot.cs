@@ -53,6 +53,8 @@ namespace CreatureInfo
                 GiftSlot.SetEmpty();
                 GiftSlot.CheckBlocked(false, 0);
                 GiftSlot.NoData("CreatureInfo_NoData");
+                GiftSlot.ItemName.text = string.Empty;
+                GiftSlot.ItemTrait.text = string.Empty;
                 return;
             }
             GiftSlot.SetModel(gift.equipTypeInfo);
@@ -68,6 +70,7 @@ namespace CreatureInfo
             {
                 slot.CheckBlocked(false, 0);
                 slot.NoData("CreatureInfo_NoData");
+                slot.ItemName.text = string.Empty;
                 cost.text = string.Empty;
                 return;
             }

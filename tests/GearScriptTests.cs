@@ -21,8 +21,11 @@ public class GearScriptTests : GameTest, System.IDisposable
 
     static void Input(string line) => Player.Program.Command(line);
 
-    /// <summary>The first day from the Main scene, with an empty stock of gear and the given LOB.</summary>
-    static CreatureModel StartDay(int money)
+    /// <summary>
+    /// The first day's preparation from the Main scene with the given creatures, an empty stock of
+    /// gear and the given LOB; the spare agents are deployed, the day not yet begun.
+    /// </summary>
+    static void StartDay(int money, params long[] creatures)
     {
         Random.InitState(3);
         Runtime.DoLoadScene(Player.Scenes.Boot);
@@ -30,39 +33,39 @@ public class GearScriptTests : GameTest, System.IDisposable
         GlobalGameManager.instance.ReleaseGame();   // the game's models outlive a test
         Stock.SetValue(null, null);
         GlobalGameManager.instance.InitStoryMode();
+        PlaceCreatures(creatures);
         Input("scene Main");
         Input("seconds 1");
-        BeginDay();
+        for (int i = DeployUI.instance.agentList.agentList.Count; i > 0; i--)
+            Input("drag DeployAgentSlot(Clone)#" + i + " -> SefiraPanel_MALKUT");
         MoneyModel.instance.money = money;
-        return CreatureManager.instance.GetCreatureList().First();
     }
 
-    /// <summary>The creature's record, as its window opens (the opening is the day's window part's).</summary>
-    static CreatureInfoWindow OpenRecord(CreatureModel creature)
+    /// <summary>The creature's record, opened by a click on its room's name.</summary>
+    static CreatureInfoWindow OpenRecord(long id)
     {
-        var window = CreatureInfoWindow.CreateWindow(creature);
-        Runtime.Frame();
-        return window;
+        var creature = CreatureManager.instance.GetCreatureList().Single(c => c.metadataId == id);
+        Input("click CreatureLayer/IsolateRoom " + creature.metaInfo.name + "/ClickNameArea");
+        return CreatureInfoWindow.CurrentWindow;
     }
 
-    /// <summary>The inventory, with the agent chosen and the first free copy of the gear clicked.</summary>
-    static void Give(EquipmentModel gear, AgentModel agent)
+    /// <summary>The inventory from the preparation's button: the tab, the agent's slot, then an owner slot.</summary>
+    static AgentModel Give(string tab, int agentSlot, string ownerSlot)
     {
-        SceneWindow<DeployUI>();   // the inventory opens from the preparation's window
-        var window = Inventory.InventoryUI.CreateWindow();
-        window.ItemController.OnClickTab((int)(gear is ArmorModel ? Inventory.InventoryItemType.ARMOR : Inventory.InventoryItemType.WEAPON));
-        var agentSlot = window.SefiraController.panels.SelectMany(p => p.slots).First(s => s.Model == agent);
-        if (window.CurrentSelectedAgent != agent) PointerInput.Click(agentSlot.gameObject);
-        var row = window.ItemController.Slots.Find(s => s.Info == gear.metaInfo);
-        PointerInput.Click(row.ownerSlot[row.equipments.IndexOf(gear)].gameObject);
-        window.CloseWindow();
+        Input("click InventoryButton");
+        Input("click " + tab);
+        Input("click AgentSlot" + agentSlot);
+        Input("click " + ownerSlot);
+        var agent = Inventory.InventoryUI.CurrentWindow.CurrentSelectedAgent;
+        Inventory.InventoryUI.CurrentWindow.CloseWindow();
+        return agent;
     }
 
-    [Fact(Skip = "Fails since the parts were merged (creature data of every script, preparation phase): to be re-based on the merged day")]
+    [Fact]
     public void WeaponMadeFromTheCreatureStrikesWithItsScript()
     {
-        var creature = StartDay(25);
-        var window = OpenRecord(creature);
+        StartDay(25, 100001);
+        var window = OpenRecord(100001);
         Assert.Equal("Helper weapon", window.equipRoot.WeaponSlot.ItemName.text);
         Assert.Equal("20", window.equipRoot.WeaponCost.text);
 
@@ -74,66 +77,67 @@ public class GearScriptTests : GameTest, System.IDisposable
         Input("click WeaponMake");
         Assert.Single(InventoryModel.Instance.GetAllEquipmentList());
         Assert.Equal(5, MoneyModel.instance.money);
+        window.CloseWindow();
 
-        var agents = AgentManager.instance.GetAgentList();
-        Give(weapon, agents[0]);
-        Assert.Same(weapon, agents[0].Equipment.weapon);
+        var wearer = Give("WeaponTab", 0, "Owner0");
+        Assert.Same(weapon, wearer.Equipment.weapon);
+        BeginDay();
         // The script strikes six times with the data's damage (3 to 5 white): more than one hit could.
-        var target = agents[1];
+        var target = AgentManager.instance.GetAgentList().First(a => a != wearer);
         float mental = target.mental;
-        agents[0].Attack(target);
+        wearer.Attack(target);
         Assert.InRange(mental - target.mental, 5f * target.defense.W + 0.01f, 6 * 5f * target.defense.W);
     }
 
-    [Fact(Skip = "Fails since the parts were merged (creature data of every script, preparation phase): to be re-based on the merged day")]
+    [Fact]
     public void ArmourFromASecondCreatureDefendsAndARequirementTheAgentLacksIsRefused()
     {
-        var lamp = StartDay(100);
-        var window = OpenRecord(lamp);
+        StartDay(100, 100001, 100002);
+        var window = OpenRecord(100001);
         // The lamp's armour needs observation level 1: blocked, and not made.
         Assert.True(window.equipRoot.ArmorSlot.BlockControl.activeSelf);
         Assert.Equal("Observation level 1", window.equipRoot.ArmorSlot.BlockText.text);
         Input("click ArmorMake");
         Assert.Empty(InventoryModel.Instance.GetAllEquipmentList());
-        window.CloseWindow();
 
-        // The next day brings a second creature; its armour and weapon are bought from its record.
-        PlayerModel.instance.SetDay(1);
-        Input("scene Main");
-        Input("seconds 1");
-        BeginDay();
-        var crane = CreatureManager.instance.GetCreatureList().Single(c => c != CreatureManager.instance.GetCreatureList()[0]);
-        window = OpenRecord(crane);
+        // The second creature's armour and weapon are bought from its record.
+        window = OpenRecord(100002);
         Assert.False(window.equipRoot.ArmorSlot.BlockControl.activeSelf);
         Input("click ArmorMake");
         var armour = (ArmorModel)InventoryModel.Instance.GetAllEquipmentList().Single();
         Assert.IsType<ButterflyArmor>(armour.script);
-
-        // The armour's defence is its wearer's: red damage is cut to 0.6.
-        var agents = AgentManager.instance.GetAgentList();
-        Give(armour, agents[1]);
-        Assert.Same(armour, agents[1].Equipment.armor);
-        float hp = agents[1].hp;
-        agents[1].TakeDamage(null, new DamageInfo(RwbpType.R, 10f));
-        Assert.Equal(6f, hp - agents[1].hp, 3);
-
         Input("click WeaponMake");
         Assert.Equal(100 - 20 - 30, MoneyModel.instance.money);
         var weapon = (WeaponModel)InventoryModel.Instance.GetAllEquipmentList().Single(e => e is WeaponModel);
         Assert.IsType<HappyTeddyWeapon>(weapon.script);
-        // The weapon asks temperance II, which the agent lacks: refused.
-        Assert.True(agents[2].temperanceLevel < 2);
-        Give(weapon, agents[2]);
+        window.CloseWindow();
+
+        // The weapon asks temperance II, which the agent lacks: refused, and its empty slot shows why.
+        var lacking = Give("WeaponTab", 1, "Owner0");
+        Assert.True(lacking.temperanceLevel < 2);
         Assert.Null(weapon.owner);
-        Assert.Null(agents[2].Equipment.weapon);
+        var require = Inventory.InventoryUI.CurrentWindow.ItemController.Slots.Single(s => s.Info == weapon.metaInfo).ownerSlot[0].require;
+        Assert.True(require.ActiveControl.activeSelf);
+        Assert.Equal("B", require.RequireUnits[0].StatType.text);
+        Assert.Equal("II", require.RequireUnits[0].Grade.text);
+
+        var wearer = Give("ArmorTab", 0, "Owner0");
+        Assert.Same(armour, wearer.Equipment.armor);
+        BeginDay();
+        // The armour's defence is its wearer's: red damage is cut to 0.6.
+        float hp = wearer.hp;
+        wearer.TakeDamage(null, new DamageInfo(RwbpType.R, 10f));
+        Assert.Equal(6f, hp - wearer.hp, 3);
     }
 
-    [Fact(Skip = "Fails since the parts were merged (creature data of every script, preparation phase): to be re-based on the merged day")]
+    [Fact]
     public void GiftComesAtAWorksEndAndShowsOnTheAgent()
     {
-        var creature = StartDay(0);
+        StartDay(0, 100001);
+        BeginDay();
+        var creature = CreatureManager.instance.GetCreatureList().Single();
         var gift = creature.metaInfo.GetGiftMakeInfo();
-        var window = OpenRecord(creature);
+        var window = OpenRecord(100001);
         Assert.Equal("Gift (Chance:20%)", window.equipRoot.GiftSlot.Title.text);
         Assert.Equal("Helper gift (Mouth)", window.equipRoot.GiftSlot.ItemName.text);
         window.CloseWindow();
@@ -141,8 +145,7 @@ public class GearScriptTests : GameTest, System.IDisposable
         gift.prob = 1f;   // sure to come
         try
         {
-            var agent = AgentManager.instance.GetAgentList()[0];
-            agent.SetInvincible(true);
+            foreach (var a in AgentManager.instance.GetAgentList()) a.SetInvincible(true);
             // No gift shows at the mouth before.
             var mouths = AgentManager.instance.GetAgentList().ToDictionary(a => a, a => a.GetUnit().spriteSetter.GetGiftPos(EGOgiftAttachRegion.MOUTH).GetComponent<SpriteRenderer>());
             foreach (var mouth in mouths.Values) mouth.enabled = false;
@@ -180,7 +183,8 @@ public class GearScriptTests : GameTest, System.IDisposable
     [Fact]
     public void EveryGearOfTheDataIsWornAndUsedThroughItsOwnScript()
     {
-        StartDay(0);
+        StartDay(0, 100001);
+        BeginDay();
         var agents = AgentManager.instance.GetAgentList();
         AgentModel wearer = agents[0], target = agents[1];
         target.SetInvincible(true);

@@ -395,7 +395,7 @@ public class GameManager : MonoBehaviour
     /// <summary>
     /// The day is done: its reward (LOB less the escape penalty, and new agents; the reward table
     /// counts days from 1) is given, the next
-    /// day is saved and the Main scene loads it.
+    /// day is saved and the story scene (in story mode) or the Main scene loads it.
     /// </summary>
     public void ClearStage()
     {
@@ -420,7 +420,8 @@ public class GameManager : MonoBehaviour
         GlobalGameManager.instance.SaveGlobalData();
         Debug.Log("[GameManager] day " + (day + 1) + " cleared");
 
-        LoadScene("DayEndScene", "Main");
+        // The next day opens with its story and the expansion, which then load Main.
+        LoadScene("DayEndScene", GlobalGameManager.instance.gameMode == GameMode.STORY_MODE ? "StoryV2" : "Main");
     }
 
     /// <summary>

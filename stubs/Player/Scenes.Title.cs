@@ -29,6 +29,16 @@ namespace Player
                 }).ToArray();
                 cont.daatLines = Enumerable.Range(0, 3).Select(i => new ContinueLoadingScene.DaatLine { line = Part<Image>(cont.transform, "DaatLine" + i) }).ToArray();
             });
+            // The story's choices: three option slots, the first option shown by the last slot; a click on
+            // the slot that shows option k (Option1..Option3) chooses it.
+            AddParts("StoryV2", () => SelectionParts(UnityEngine.Object.FindObjectOfType<StoryUI>().selectionUI));
+            AddParts("StoryViewer", () => SelectionParts(UnityEngine.Object.FindObjectOfType<StoryViewer>().storyUI.selectionUI));
+            // The department expansion, shown at the day's story's end.
+            AddRoots("StoryV2", "RectTransform,ExpandUI");
+            AddParts("StoryV2", () => ExpandParts(ExpandUI.instance));
+            clips["ExpandUI Appear"] = Clip("Appear", 0.5f, "OnCalled", 0);
+            clips["ExpandUI Disappear"] = Clip("Disappear", 0.5f, "OnCalled", 1);
+            clips["SceneLoadEvents Start"] = Clip("Start", 1f, "OnCalled", null);
             foreach (var title in new[] { "NewTitleScene", "AlterTitleScene" })
                 AddParts(title, () =>
                 {
@@ -57,6 +67,71 @@ namespace Player
                         game.loadingScreen.LoadScene("Tutorial_1");
                     });
                 });
+        }
+
+        static void SelectionParts(StorySelectionUI selection)
+        {
+            selection.optionUIs = Enumerable.Range(0, 3).Select(i => Part<StorySelectionOptionUI>(selection.transform, "Option" + (3 - i))).ToArray();
+            for (int i = 0; i < 3; i++)
+            {
+                int index = i;
+                Part<Button>(selection.transform, "Option" + (i + 1)).onClick.AddListener(() => selection.OnSelect(index));
+            }
+        }
+
+        /// <summary>
+        /// The expansion screen's three layers (SefiraLevelData's) and a tile for each department: in a layer each
+        /// tile opens once the one before it is full, the layer's first once the layer above is. A click on a tile
+        /// (ExpandPanel_MALKUT...) chooses it, ConfirmButton and CancelButton in the dialogue answer.
+        /// </summary>
+        static void ExpandParts(ExpandUI ui)
+        {
+            var layers = new[] { SefiraLevelData.Upper, SefiraLevelData.Middle, SefiraLevelData.Lower };
+            ui.levelData = Enumerable.Range(0, 3).Select(l => new ExpandUI.SefiraLevelData { level = (SefiraLevel)l, containsSefra = layers[l].ToList() }).ToArray();
+            ui.Deco_LayerColor = new[] { Color.white, Color.white, Color.white };
+            for (int l = 0; l < 3; l++)
+            {
+                SefiraEnum? previous = null;
+                foreach (var sefira in layers[l].Where(s => s != SefiraEnum.TIPERERTH2 && s != SefiraEnum.DAAT))
+                {
+                    var tile = Part<ExpandSefiraPanel>(ui.ActiveContorl.transform, "ExpandPanel_" + sefira);
+                    tile.Filled = Enumerable.Range(0, 5).Select(i => { var pip = Part<Image>(tile.transform, "Pip" + i); Part<Image>(pip.transform, "Fill"); return pip; }).ToArray();
+                    tile.initialScale = Vector3.one;
+                    Part<Button>(ui.ActiveContorl.transform, tile.name).onClick.AddListener(tile.OnClick);
+                    ui.panels.Add(new ExpandUI.ExpandPanelData { sefira = sefira, script = tile });
+                    ui.conditions.Add(new ExpandUI.ExpandCondition
+                    {
+                        sefira = sefira,
+                        RequireSefira = previous ?? sefira,
+                        hasPreviousSefira = previous != null,
+                        RequireLayer = (SefiraLevel)Math.Max(l - 1, 0),
+                        hasPreviousLayer = l > 0,
+                    });
+                    previous = sefira;
+                }
+            }
+            ui.BlockLayer = Part<RectTransform>(ui.transform, "BlockLayer");
+            ui.diaglogUI.gameObject.AddComponent<UIController>();
+            Part<Button>(ui.diaglogUI.transform, "ConfirmButton").onClick.AddListener(ui.OnClickConfirm);
+            Part<Button>(ui.diaglogUI.transform, "CancelButton").onClick.AddListener(ui.OnClickCancel);
+            // The supervisor appears by the screen's own animator, whose events it hears; the scene-load fade's
+            // end loads the day.
+            UnityEngine.Object.DestroyImmediate(ui.appearAnim.gameObject);
+            ui.appearAnim = ui.gameObject.AddComponent<Animator>();
+            ui.SceneLoadAnim.gameObject.AddComponent<SceneLoadEvents>();
+            ui.SceneLoadAnim.gameObject.SetActive(false);
+        }
+
+        sealed class SceneLoadEvents : MonoBehaviour
+        {
+            void OnCalled() => ExpandUI.instance.OnCalled();
+        }
+
+        static AnimatorClipData Clip(string name, float length, string function, int? argument)
+        {
+            var clip = new AnimationClip { name = name, length = length };
+            clip.AddEvent(new AnimationEvent { time = length, functionName = function, intParameter = argument ?? 0 });
+            return new AnimatorClipData { clip = clip };
         }
     }
 }

@@ -39,6 +39,27 @@ namespace Player
             clips["ExpandUI Appear"] = Clip("Appear", 0.5f, "OnCalled", 0);
             clips["ExpandUI Disappear"] = Clip("Disappear", 0.5f, "OnCalled", 1);
             clips["SceneLoadEvents Start"] = Clip("Start", 1f, "OnCalled", null);
+            // The credits: the camera the names' sparks are placed by, the rolling text's prefab (a line of
+            // outlined text) and the scene's timings.
+            AddRoots("Credit", "Camera");
+            RootParts[typeof(Credit.CreditController)] = c =>
+            {
+                var credit = (Credit.CreditController)c;
+                credit.CreditTextUnit = PrefabOf<Credit.CreditTextUnit>(credit.CreditTextUnit).gameObject;
+                credit.MainRevelFreq = 1f;
+                credit.TextRevealFreq = new MinMax(0.5f, 1f);
+                credit.TextSpeed = new MinMax(1f, 2f);
+                credit.TextLifeTime = new MinMax(4f, 6f);
+                credit.TextVerticalAppearList.Add(new MinMax(-600f, 600f));
+                credit.RegionAlphaCurve = AnimationCurve.Linear(0f, 1f, 1f, 0f);
+            };
+            RootParts[typeof(Credit.CreditTextUnit)] = c =>
+            {
+                var unit = (Credit.CreditTextUnit)c;
+                UnityEngine.Object.DestroyImmediate(unit.creditTextUi.gameObject);
+                unit.creditTextUi = unit.gameObject.AddComponent<Text>();
+                unit.gameObject.AddComponent<Outline>();
+            };
             foreach (var title in new[] { "NewTitleScene", "AlterTitleScene" })
                 AddParts(title, () =>
                 {

@@ -13,6 +13,7 @@ public class MissionTests : GameTest
         Runtime.Frame();
         GlobalGameManager.instance.ReleaseGame();
         GlobalGameManager.instance.InitStoryMode();
+        PlaceCreatures(100001);                             // the Humming Lamp, in Malkut
     }
 
     static void Work(int times)
@@ -35,7 +36,7 @@ public class MissionTests : GameTest
         foreach (var row in rows) Command("click " + row);
     }
 
-    [Fact(Skip = "Fails since the parts were merged (creature data of every script, preparation phase): to be re-based on the merged day")]
+    [Fact]
     public void MissionStartsIsCountedClearedAndTheNextIsStartedFromTheLeaderList()
     {
         NewGame();
@@ -96,7 +97,7 @@ public class MissionTests : GameTest
         Assert.Equal(1, missions.GetClearedOrClosedBossMissionNum());
     }
 
-    [Fact(Skip = "Fails since the parts were merged (creature data of every script, preparation phase): to be re-based on the merged day")]
+    [Fact]
     public void SecondDepartmentsFirstMissionStartsWithTheDayAndCountsOnlyItsOwnWorks()
     {
         NewGame();

@@ -84,7 +84,7 @@ namespace Player
 
         static void RegisterEffects()
         {
-            foreach (var line in Animations)
+            foreach (var line in Animations.Concat(EventAnimations))
             {
                 var f = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                 if (f[1] == "Entry") { clips[f[0] + " Entry"] = new AnimatorClipData { next = f[2] }; continue; }

@@ -7,8 +7,27 @@ namespace Player
 {
     public static partial class Scenes
     {
+        /// <summary>The animation data of the events' parts, read with Animations.</summary>
+        static readonly string[] EventAnimations =
+        {
+            // A falling leg's gate opens while a click may cancel it (slowed by the gate's speed until the
+            // window closes), it moves down and strikes, and goes up again, which ends its attack; a cancelled one goes up at once.
+            "ChopLegAnim Shoot 0.5 0.15:AttackCalled(-1) 0.5:StartMovement",
+            "ChopLegAnim Up 1 1:OnCalled(1)",
+            "ChopLegAnim Cancel 1 1:OnCalled(1)",
+        };
+
         static void RegisterEvents()
         {
+            // A standing item's animator, where its animation hears its events, is on the animation's object.
+            RootParts[typeof(ChopLegAnim)] = c =>
+            {
+                var unit = c.GetComponent<StandingItemUnit>();
+                UnityEngine.Object.DestroyImmediate(unit.animTargetAnim.gameObject);
+                unit.animTargetAnim = c.gameObject.AddComponent<Animator>();
+                // The leg's way down and up again (its curve over the move's time), hitting halfway.
+                ((ChopLegAnim)c).data.Add(new ChopLegAnim.AnimData { curve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.5f, 1), new Keyframe(1, 0)), damageRange = 0.5f });
+            };
             // The story screen's leader button opens the leader list (its window shows and hides
             // through its UIController); a click on a leader's row starts or closes its mission.
             AddParts("StoryV2", () =>
@@ -25,6 +44,13 @@ namespace Player
                             row.gameObject.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(row.OnClick);
                 });
             });
+            // A flood tentacle's canvas: its gauge, then the text of its count.
+            RootParts[typeof(FloodRestTentacleAnim)] = c =>
+            {
+                var canvas = c.GetComponent<StandingItemUnit>().canvas.transform;
+                Part<RectTransform>(canvas, "Gauge");
+                Part<UnityEngine.UI.Text>(canvas, "Text");
+            };
         }
     }
 }

@@ -1,15 +1,15 @@
 /*
  * The great bird the three birds become. It is made hidden each day as a child of LongBird
  * (SetBirds, SetCreatureActivateState(false)). When all three birds are loose at once
- * (OnBirdEscape) a gate opens in the facility (BossGateWay, made by a BossBirdEvent) and calls
+ * (OnBirdEscape) a gate opens in the facility (BossGateWay, made by the day's BossBirdEvent) and calls
  * them to it; each bird that arrives enters it (OnBirdArrived), and with the third the great bird
  * comes out of the gate, guarded by three eggs (BossEggBase). Beating the gate first sends the
  * birds back (OnGateWaySuppressed).
  *
  * While any egg stands the bird cannot be hurt; a hurt egg calls it to its side (OnEggHalfDamage,
  * a teleport), and when the last egg breaks (OnEggBreakDown) the bird falls: the three birds are
- * back, each agent still standing gets its gift, and its record opens in their place
- * (OpenBossBirdCollection). Meanwhile it fights: talons for a worker in reach (GiveMeleeDamage,
+ * back, each agent still standing gets its gift, the event ends, and its record opens in their
+ * place (OpenBossBirdCollection). Meanwhile it fights: talons for a worker in reach (GiveMeleeDamage,
  * EndNormalAttack), and every patternCoolTime one of its patterns: the eyes that draw workers to
  * it to be devoured (ATTRACT, Uncontrollable_BigBird, WakeUpWorker), the scale that judges all
  * around it (SCALE), or lasers at the workers of its department (LASER, OnLaserParticleArrived).
@@ -151,7 +151,12 @@ public class BossBird : BirdCreatureBase
         {
             return;
         }
-        birdEvent = new BossBirdEvent();
+        // The gate is the day's bird event's, which comes from its day on.
+        birdEvent = SpecialEventManager.instance.GetStartedEvent(EventBase.EventType.BOSS_BIRD) as BossBirdEvent;
+        if (birdEvent == null)
+        {
+            return;
+        }
         EventCreatureModel gateModel = birdEvent.MakeGate();
         if (gateModel == null)
         {
@@ -643,6 +648,7 @@ public class BossBird : BirdCreatureBase
         smallBird.OnBossSuppressed();
         bigBird.OnBossSuppressed();
         GiveGifts();
+        birdEvent.EventEnd();
     }
 
     private void GiveGifts()

@@ -43,6 +43,14 @@ public class SpecialEventManager
         }
     }
 
+    /// <summary>
+    /// The day's started event of the type; null when there is none.
+    /// </summary>
+    public EventBase GetStartedEvent(EventBase.EventType type)
+    {
+        return _eventList.Find(x => x.type == type && x.isStarted);
+    }
+
     public bool StartEvent(EventBase e)
     {
         if (!e.IsStartable())

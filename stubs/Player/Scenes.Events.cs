@@ -44,6 +44,21 @@ namespace Player
                             row.gameObject.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(row.OnClick);
                 });
             });
+            // The great bird's narration panel: a blank portrait for each of its lines, and its fades.
+            RootParts[typeof(BossBirdAnim)] = c =>
+            {
+                var narration = ((BossBirdAnim)c).narration;
+                foreach (BossBird.NarrationState state in Enum.GetValues(typeof(BossBird.NarrationState)))
+                    narration.narrationImages.Add(new BossBirdAnim.NarrationUI.NarrationImage { state = state, Rendererd = Resources.Load<Sprite>("Sprites/BossBird/Narration" + state) });
+                narration.FadeInGrad = narration.FadeInGrad ?? new Gradient();
+                narration.FadeOutGrad = narration.FadeOutGrad ?? new Gradient();
+                // Its gut shot: the object that shows it, where it starts and ends.
+                var gut = ((BossBirdAnim)c).gutScript;
+                gut.rootObject = gut.rootObject ?? Part<Transform>(gut.transform, "Root").gameObject;
+                gut.startPos = gut.startPos ?? Part<Transform>(gut.transform, "Start");
+                gut.endPos = gut.endPos ?? Part<Transform>(gut.transform, "End");
+                gut.gut = gut.gut ?? Part<Transform>(gut.rootObject.transform, "Gut");
+            };
             // A flood tentacle's canvas: its gauge, then the text of its count.
             RootParts[typeof(FloodRestTentacleAnim)] = c =>
             {

@@ -62,13 +62,16 @@ public class CoreSuppressionTests : GameTest
     }
 
     [Fact]
-    public void LastKetherStageLeadsToTheCredits()
+    public void LastKetherStageLeadsThroughTheCreditsToTheTitle()
     {
         Boot();
         Runtime.RunSeconds(0.5f);
         new KetherBoss.KetherLastBossBase().ToCredit();
         Runtime.RunSeconds(3f);
         Assert.Equal("Credit", ActiveScene);
+        for (int i = 0; i < 100 && ActiveScene == "Credit"; i++) { Player.Program.Command("key Space"); Runtime.RunSeconds(5f); }
+        Runtime.RunSeconds(3f);
+        Assert.Equal("AlterTitleScene", ActiveScene);
     }
 
     [Fact]

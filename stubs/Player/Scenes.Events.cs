@@ -59,6 +59,25 @@ namespace Player
                 gut.endPos = gut.endPos ?? Part<Transform>(gut.transform, "End");
                 gut.gut = gut.gut ?? Part<Transform>(gut.rootObject.transform, "Gut");
             };
+            // The credits' camera, where the names' bursts are placed.
+            AddRoots("Credit", "Camera");
+            // The credits' line prefab (its text, with an outline) that the roll copies, and the band the names rise in.
+            RootParts[typeof(Credit.CreditController)] = c =>
+            {
+                var credits = (Credit.CreditController)c;
+                credits.CreditTextUnit = PrefabOf<Credit.CreditTextUnit>(credits.CreditTextUnit, typeof(RectTransform), typeof(UnityEngine.UI.Text)).gameObject;
+                credits.TextVerticalAppearList.Add(new MinMax(-300f, 300f));
+            };
+            RootParts[typeof(Credit.CreditTextUnit)] = c =>
+            {
+                var line = (Credit.CreditTextUnit)c;
+                if (c.GetComponent<UnityEngine.UI.Text>() != null && line.creditTextUi != c.GetComponent<UnityEngine.UI.Text>())
+                {
+                    UnityEngine.Object.DestroyImmediate(line.creditTextUi.gameObject);
+                    line.creditTextUi = c.GetComponent<UnityEngine.UI.Text>();
+                }
+                line.creditTextUi.gameObject.AddComponent<UnityEngine.UI.Outline>();
+            };
             // A flood tentacle's canvas: its gauge, then the text of its count.
             RootParts[typeof(FloodRestTentacleAnim)] = c =>
             {

@@ -231,9 +231,24 @@ public class MissionManager : IObserver
         {
             if (mission.IsBossMission() && !mission.isCleared && !SefiraBossManager.Instance.IsAnyBossSessionActivated())
             {
-                SefiraBossManager.Instance.SetActivatedBoss(mission.metaInfo.sefira);
+                SefiraBossManager.Instance.SetActivatedBoss(mission.metaInfo.sefira, NextKetherStage());
             }
         }
+    }
+
+    /// <summary>
+    /// Kether's suppression runs its stages in turn: the first one not yet cleared.
+    /// </summary>
+    private static KetherBossType NextKetherStage()
+    {
+        for (int i = 0; i < SefiraBossManager.ketherSaveRegions.Length; i++)
+        {
+            if (!SefiraBossManager.Instance.ClearState[SefiraBossManager.ketherSaveRegions[i]])
+            {
+                return (KetherBossType)i;
+            }
+        }
+        return KetherBossType.E4;
     }
 
     public void OnNotice(string notice, params object[] param)

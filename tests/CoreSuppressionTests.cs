@@ -75,6 +75,24 @@ public class CoreSuppressionTests : GameTest
     }
 
     [Fact]
+    public void KethersMissionStartsItsFirstStageNotYetCleared()
+    {
+        Random.InitState(11);
+        Runtime.DoLoadScene(Player.Scenes.Boot);
+        GlobalGameManager.instance.ReleaseGame();
+        SefiraCharacterManager.instance.OnOpenSefira(SefiraEnum.KETHER);   // a save with Kether's first four stages cleared
+        PlayerModel.instance.SetAreaLevel(SefiraEnum.KETHER, 1);
+        var bosses = SefiraBossManager.Instance;
+        for (int i = 0; i < 4; i++) bosses.ClearState[SefiraBossManager.ketherSaveRegions[i]] = true;
+        var finished = new System.Collections.Generic.Dictionary<int, bool> { { 91, true }, { 92, true }, { 93, true }, { 94, true } };
+        MissionManager.instance.LoadData(new System.Collections.Generic.Dictionary<string, object> { { "finished", finished }, { "inProgress", new System.Collections.Generic.List<int> { 95 } } });
+        Runtime.DoLoadScene("Main");
+        BeginDay();
+        Runtime.RunSeconds(1f);
+        Assert.True(bosses.IsKetherBoss(KetherBossType.E4));               // the last stage
+    }
+
+    [Fact]
     public void SpecialEndingGoesBackToTheStartWhenItsMovieEnds()
     {
         Runtime.DoLoadScene(Player.Scenes.Boot);

@@ -59,6 +59,15 @@ namespace Player
                 gut.endPos = gut.endPos ?? Part<Transform>(gut.transform, "End");
                 gut.gut = gut.gut ?? Part<Transform>(gut.rootObject.transform, "Gut");
             };
+            // The frame Kether's last suppression puts around the facility: a background part first.
+            RootParts[typeof(BackgroundLayer)] = c =>
+            {
+                var layer = (BackgroundLayer)c;
+                if (layer.KetherFrame != null) UnityEngine.Object.DestroyImmediate(layer.KetherFrame);
+                layer.KetherFrame = Runtime.NewAsset("KetherFrame");
+                Part<BackgroundPart>(layer.KetherFrame.transform, "Frame");
+            };
+            Prefabs["Prefabs/EndingBackground"] = "EndingBackground";
             // The credits' camera, where the names' bursts are placed.
             AddRoots("Credit", "Camera");
             // The credits' line prefab (its text, with an outline) that the roll copies, and the band the names rise in.

@@ -62,13 +62,34 @@ public class CoreSuppressionTests : GameTest
     }
 
     [Fact]
-    public void LastKetherStageLeadsToTheCredits()
+    public void LastKetherStageLeadsThroughTheCreditsToTheTitle()
     {
         Boot();
         Runtime.RunSeconds(0.5f);
         new KetherBoss.KetherLastBossBase().ToCredit();
         Runtime.RunSeconds(3f);
         Assert.Equal("Credit", ActiveScene);
+        for (int i = 0; i < 100 && ActiveScene == "Credit"; i++) { Player.Program.Command("key Space"); Runtime.RunSeconds(5f); }
+        Runtime.RunSeconds(3f);
+        Assert.Equal("AlterTitleScene", ActiveScene);
+    }
+
+    [Fact]
+    public void KethersMissionStartsItsFirstStageNotYetCleared()
+    {
+        Random.InitState(11);
+        Runtime.DoLoadScene(Player.Scenes.Boot);
+        GlobalGameManager.instance.ReleaseGame();
+        SefiraCharacterManager.instance.OnOpenSefira(SefiraEnum.KETHER);   // a save with Kether's first four stages cleared
+        PlayerModel.instance.SetAreaLevel(SefiraEnum.KETHER, 1);
+        var bosses = SefiraBossManager.Instance;
+        for (int i = 0; i < 4; i++) bosses.ClearState[SefiraBossManager.ketherSaveRegions[i]] = true;
+        var finished = new System.Collections.Generic.Dictionary<int, bool> { { 91, true }, { 92, true }, { 93, true }, { 94, true } };
+        MissionManager.instance.LoadData(new System.Collections.Generic.Dictionary<string, object> { { "finished", finished }, { "inProgress", new System.Collections.Generic.List<int> { 95 } } });
+        Runtime.DoLoadScene("Main");
+        BeginDay();
+        Runtime.RunSeconds(1f);
+        Assert.True(bosses.IsKetherBoss(KetherBossType.E4));               // the last stage
     }
 
     [Fact]

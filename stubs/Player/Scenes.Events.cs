@@ -7,8 +7,27 @@ namespace Player
 {
     public static partial class Scenes
     {
+        /// <summary>The animation data of the events' parts, read with Animations.</summary>
+        static readonly string[] EventAnimations =
+        {
+            // A falling leg's gate opens while a click may cancel it (slowed by the gate's speed until the
+            // window closes), it moves down and strikes, and goes up again, which ends its attack; a cancelled one goes up at once.
+            "ChopLegAnim Shoot 0.5 0.15:AttackCalled(-1) 0.5:StartMovement",
+            "ChopLegAnim Up 1 1:OnCalled(1)",
+            "ChopLegAnim Cancel 1 1:OnCalled(1)",
+        };
+
         static void RegisterEvents()
         {
+            // A standing item's animator, where its animation hears its events, is on the animation's object.
+            RootParts[typeof(ChopLegAnim)] = c =>
+            {
+                var unit = c.GetComponent<StandingItemUnit>();
+                UnityEngine.Object.DestroyImmediate(unit.animTargetAnim.gameObject);
+                unit.animTargetAnim = c.gameObject.AddComponent<Animator>();
+                // The leg's way down and up again (its curve over the move's time), hitting halfway.
+                ((ChopLegAnim)c).data.Add(new ChopLegAnim.AnimData { curve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.5f, 1), new Keyframe(1, 0)), damageRange = 0.5f });
+            };
             // The story screen's leader button opens the leader list (its window shows and hides
             // through its UIController); a click on a leader's row starts or closes its mission.
             AddParts("StoryV2", () =>
@@ -25,6 +44,56 @@ namespace Player
                             row.gameObject.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(row.OnClick);
                 });
             });
+            // The great bird's narration panel: a blank portrait for each of its lines, and its fades.
+            RootParts[typeof(BossBirdAnim)] = c =>
+            {
+                var narration = ((BossBirdAnim)c).narration;
+                foreach (BossBird.NarrationState state in Enum.GetValues(typeof(BossBird.NarrationState)))
+                    narration.narrationImages.Add(new BossBirdAnim.NarrationUI.NarrationImage { state = state, Rendererd = Resources.Load<Sprite>("Sprites/BossBird/Narration" + state) });
+                narration.FadeInGrad = narration.FadeInGrad ?? new Gradient();
+                narration.FadeOutGrad = narration.FadeOutGrad ?? new Gradient();
+                // Its gut shot: the object that shows it, where it starts and ends.
+                var gut = ((BossBirdAnim)c).gutScript;
+                gut.rootObject = gut.rootObject ?? Part<Transform>(gut.transform, "Root").gameObject;
+                gut.startPos = gut.startPos ?? Part<Transform>(gut.transform, "Start");
+                gut.endPos = gut.endPos ?? Part<Transform>(gut.transform, "End");
+                gut.gut = gut.gut ?? Part<Transform>(gut.rootObject.transform, "Gut");
+            };
+            // The frame Kether's last suppression puts around the facility: a background part first.
+            RootParts[typeof(BackgroundLayer)] = c =>
+            {
+                var layer = (BackgroundLayer)c;
+                if (layer.KetherFrame != null) UnityEngine.Object.DestroyImmediate(layer.KetherFrame);
+                layer.KetherFrame = Runtime.NewAsset("KetherFrame");
+                Part<BackgroundPart>(layer.KetherFrame.transform, "Frame");
+            };
+            Prefabs["Prefabs/EndingBackground"] = "EndingBackground";
+            // The credits' camera, where the names' bursts are placed.
+            AddRoots("Credit", "Camera");
+            // The credits' line prefab (its text, with an outline) that the roll copies, and the band the names rise in.
+            RootParts[typeof(Credit.CreditController)] = c =>
+            {
+                var credits = (Credit.CreditController)c;
+                credits.CreditTextUnit = PrefabOf<Credit.CreditTextUnit>(credits.CreditTextUnit, typeof(RectTransform), typeof(UnityEngine.UI.Text)).gameObject;
+                credits.TextVerticalAppearList.Add(new MinMax(-300f, 300f));
+            };
+            RootParts[typeof(Credit.CreditTextUnit)] = c =>
+            {
+                var line = (Credit.CreditTextUnit)c;
+                if (c.GetComponent<UnityEngine.UI.Text>() != null && line.creditTextUi != c.GetComponent<UnityEngine.UI.Text>())
+                {
+                    UnityEngine.Object.DestroyImmediate(line.creditTextUi.gameObject);
+                    line.creditTextUi = c.GetComponent<UnityEngine.UI.Text>();
+                }
+                line.creditTextUi.gameObject.AddComponent<UnityEngine.UI.Outline>();
+            };
+            // A flood tentacle's canvas: its gauge, then the text of its count.
+            RootParts[typeof(FloodRestTentacleAnim)] = c =>
+            {
+                var canvas = c.GetComponent<StandingItemUnit>().canvas.transform;
+                Part<RectTransform>(canvas, "Gauge");
+                Part<UnityEngine.UI.Text>(canvas, "Text");
+            };
         }
     }
 }

@@ -140,12 +140,15 @@ public class DeployUI : MonoBehaviour, IObserver
         canvas.gameObject.SetActive(false);
         OnManagementStart();
         _isGameStarted = true;
-        GameManager.currentGameManager.StartGame();
     }
 
+    /// <summary>
+    /// The day's management begins with the agents as deployed (the tutorial starts it itself).
+    /// </summary>
     public void OnManagementStart()
     {
         sefiraList.OnManageStart();
+        GameManager.currentGameManager.StartGame();
     }
 
     public static Sprite GetGradeSprite(int level)

@@ -2,8 +2,8 @@
  * The view of a containment room: the creature's room sprite and its overlay filters (state,
  * special ability, escape), the damage flash, the work progress bar and work descriptions, the
  * counter and overload displays. Init binds it to the creature's view and lets the creature's
- * script dress the room. Clicking the room with TargetClick opens the work window of the
- * creature (tool creatures get the tool window); clicking its name area opens its record.
+ * script dress the room. Clicking the room with the left button (or the one a tutorial step limits
+ * it to, TargetClick; Middle is no limit) opens the work window of the creature (tool creatures get the tool window); clicking its name area opens its record.
  */
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -39,7 +39,7 @@ public class IsolateRoom : MonoBehaviour, IPointerClickHandler
 
     public Canvas ClickIsolateArea;
     public Canvas ClickNameArea;
-    public PointerEventData.InputButton TargetClick = PointerEventData.InputButton.Left;
+    public PointerEventData.InputButton TargetClick = PointerEventData.InputButton.Middle;
 
     private CreatureUnit _unit;
     private System.Collections.Generic.HashSet<int> _shownDesc = new System.Collections.Generic.HashSet<int>();
@@ -129,7 +129,8 @@ public class IsolateRoom : MonoBehaviour, IPointerClickHandler
 
     public void OnPointerClick(PointerEventData eventData)
     {
-        if (eventData.button != TargetClick || model == null)
+        PointerEventData.InputButton button = TargetClick == PointerEventData.InputButton.Middle ? PointerEventData.InputButton.Left : TargetClick;
+        if (eventData.button != button || model == null)
         {
             return;
         }

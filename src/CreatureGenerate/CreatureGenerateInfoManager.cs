@@ -60,8 +60,17 @@ namespace CreatureGenerate
             }
         }
 
+        /// <summary>
+        /// The tutorial's creature (DummyCreature in the data), the one creature of each tutorial scene.
+        /// </summary>
+        public const long tutorialCreatureId = 100025L;
+
         public List<long> GetCreature(int day)
         {
+            if (GlobalGameManager.instance.gameMode == GameMode.TUTORIAL)
+            {
+                return new List<long> { tutorialCreatureId };
+            }
             float[] dayWeights = weights[0];
             for (int i = 0; i < weightDays.Length; i++)
             {

@@ -314,6 +314,8 @@ namespace Player
                 // Each part's scene objects, parts and prefabs stand in a file of its own (Scenes.*.cs).
                 RegisterWindows(); RegisterDayWindows(); RegisterCreatures(); RegisterEffects();
                 RegisterDay(); RegisterGear(); RegisterTitle(); RegisterEvents();
+                // The tutorial scenes are the day's scene with their steps: registered after the day's parts.
+                RegisterTutorial();
             }
             Runtime.SceneBuilder = Build;
             Runtime.PrefabBuilder = BuildPrefab;

@@ -1,0 +1,132 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>J34 tutorials: the scenes Tutorial_1..3 from the title's button, their steps from the user's input.</summary>
+public class TutorialTests : GameTest, System.IDisposable
+{
+    // The tutorial's gear stays out of the stock the other tests see.
+    static readonly System.Reflection.FieldInfo Stock = typeof(InventoryModel).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+    readonly object otherStock = Stock.GetValue(null);
+
+    void System.IDisposable.Dispose()
+    {
+        Stock.SetValue(null, otherStock);
+        Dispose();
+    }
+
+    static void Run(params string[] lines)
+    {
+        foreach (var line in lines) Player.Program.Command(line);
+    }
+
+    static TutorialManager FromTheTitle()
+    {
+        Runtime.DoLoadScene(Player.Scenes.Boot);
+        Runtime.Frame();
+        GlobalGameManager.instance.ReleaseGame();
+        Run("scene NewTitleScene", "click TutorialButton", "seconds 5");
+        return TutorialManager.instance;
+    }
+
+    static string Narration => AngelaConversationUI.instance.messageText.text;
+
+    [Fact]
+    public void TheTutorialFromTheTitleRunsItsFirstStepsFromTheUsersInput()
+    {
+        var manager = FromTheTitle();
+        Assert.Equal("Tutorial_1", ActiveScene);
+        Assert.Equal(1, GlobalGameManager.instance.tutorialStep);
+        Assert.True(manager.tutorialObjs[0].activeSelf);
+        Assert.False(manager.tutorialObjs[1].activeSelf);
+        // The scene's one agent and the tutorial's creature; the day has begun (the step holds it paused).
+        Assert.Single(AgentManager.instance.GetAgentList());
+        Assert.Equal(CreatureGenerate.CreatureGenerateInfoManager.tutorialCreatureId, CreatureManager.instance.GetCreatureList().Single().metaInfo.id);
+        Assert.Equal(GameState.PAUSE, GameManager.currentGameManager.state);
+        Assert.Equal(0, manager.CurrentOrder);
+        Assert.Equal("Welcome, manager. Let us look at the facility.", Narration);
+
+        // A click ends the narration; one too soon after the next step began is not taken.
+        Run("key Mouse0", "key Mouse0");
+        Assert.Equal(1, manager.CurrentOrder);
+        Run("seconds 1", "key Mouse0", "seconds 0.5");
+        Assert.IsType<CameraMoveTutorial>(manager.CurrentTutorial);
+        for (int i = 0; i < 9; i++) Run("key D");
+        Run("seconds 1.5", "key Mouse0", "seconds 1");
+        Assert.IsType<SelectAgentTutorial>(manager.CurrentTutorial);
+
+        // The agent's record, the room's work window, a work and the agent for it.
+        var agent = AgentManager.instance.GetAgentList().Single();
+        var screen = Camera.main.WorldToScreenPoint(agent.GetMovableNode().GetCurrentViewPosition());
+        Run("mouse " + screen.x + " " + screen.y, "key Mouse0", "seconds 1", "key Mouse0", "seconds 1");
+        Assert.IsType<IsolateTutorial>(manager.CurrentTutorial);
+        Run("click IsolateRoom Dummy Creature", "seconds 1");
+        Assert.IsType<WorkTutorial>(manager.CurrentTutorial);
+        Run("click WorkButton0", "seconds 1", "click ManagementSlotPrefab(Clone)", "seconds 30");
+        Assert.IsType<ClickTutorial>(manager.CurrentTutorial);
+        Assert.Equal(11, manager.CurrentOrder);
+        Assert.Equal("Each success gives energy.", Narration);
+
+        // Once the step has let the room go, its name area still opens the record.
+        Run("key Mouse0", "seconds 30", "key Mouse0", "seconds 1.5", "key Mouse0", "seconds 1.5", "key Mouse0", "seconds 30");
+        Assert.IsType<EncyclopediaTutorial>(manager.CurrentTutorial);
+        Run("click CreatureLayer/IsolateRoom Dummy Creature/ClickNameArea", "seconds 1");
+        Assert.True(CreatureInfoWindow.CurrentWindow.IsEnabled);
+        Assert.Equal(19, manager.CurrentOrder);
+    }
+
+    [Fact]
+    public void TheLastStepOffersTheNextSceneWhichHoldsItsAgentsAndGear()
+    {
+        var manager = FromTheTitle();
+        // The scene's last step: its click ends the scene's tutorial.
+        manager.SetNextTutorial(41);
+        Run("seconds 1.5", "key Mouse0", "seconds 0.5");
+        Assert.Null(manager.CurrentTutorial);
+        Assert.True(manager.popUp.activeSelf);
+
+        Run("click PopUpYes", "seconds 8");
+        Assert.Equal("Tutorial_2", ActiveScene);
+        manager = TutorialManager.instance;
+        Assert.True(manager.tutorialObjs[1].activeSelf);
+        Assert.Equal("Before the day begins, you prepare the department.", Narration);
+        Assert.Equal(2, AgentManager.instance.GetAgentList().Count);
+        Assert.Equal(3, InventoryModel.Instance.GetAllEquipmentList().Count(e => e.metaInfo.id == 200000));
+        Assert.Equal(3, InventoryModel.Instance.GetAllEquipmentList().Count(e => e.metaInfo.id == 300000));
+        // The second scene begins in the preparation phase; its first step waits for a click.
+        Assert.Equal(GameState.STOP, GameManager.currentGameManager.state);
+        Run("seconds 1", "key Mouse0", "seconds 0.5");
+        Assert.IsType<HireButtonTutorial>(manager.CurrentTutorial);
+    }
+
+    [Fact]
+    public void AfterTheThirdSceneAndFromTheQuitPromptTheTutorialReturnsToTheTitle()
+    {
+        var manager = FromTheTitle();
+        // Escape shows the quit prompt; its "no" goes back to the step.
+        Run("key Escape");
+        Assert.True(manager.escape.activeSelf);
+        Run("click EscapeNo");
+        Assert.False(manager.escape.activeSelf);
+        Assert.Equal("Tutorial_1", ActiveScene);
+
+        // Each scene's tutorial over (no step after the last order), its pop-up's "yes" loads the next.
+        Run("seconds 3");
+        manager.SetNextTutorial(42);
+        Run("click PopUpYes", "seconds 8");
+        Assert.Equal("Tutorial_2", ActiveScene);
+        TutorialManager.instance.SetNextTutorial(21);
+        Run("click PopUpYes", "seconds 8");
+        Assert.Equal("Tutorial_3", ActiveScene);
+        manager = TutorialManager.instance;
+        Assert.True(manager.tutorialObjs[2].activeSelf);
+        Assert.Equal("Today an abnormality will escape.", Narration);
+        Assert.Equal(3, AgentManager.instance.GetAgentList().Count(a => a.Equipment.weapon?.metaInfo.id == 200000 && a.Equipment.armor?.metaInfo.id == 300000));
+
+        // No scene after the third: the last step's click goes back to the title.
+        manager.SetNextTutorial(23);
+        Run("seconds 1.5", "key Mouse0", "seconds 8");
+        Assert.Contains(ActiveScene, new[] { "NewTitleScene", "AlterTitleScene" });
+        Assert.Equal(GameMode.NONE, GlobalGameManager.instance.gameMode);
+    }
+}

@@ -5,9 +5,11 @@ using Xunit;
 /// <summary>J34 tutorials: the scenes Tutorial_1..3 from the title's button, their steps from the user's input.</summary>
 public class TutorialTests : GameTest, System.IDisposable
 {
-    // The tutorial's gear stays out of the stock the other tests see.
+    // The tutorial's gear is made in a stock of its own, out of the one the other tests see.
     static readonly System.Reflection.FieldInfo Stock = typeof(InventoryModel).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
     readonly object otherStock = Stock.GetValue(null);
+
+    public TutorialTests() => Stock.SetValue(null, null);
 
     void System.IDisposable.Dispose()
     {

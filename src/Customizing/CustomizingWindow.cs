@@ -160,6 +160,7 @@ namespace Customizing
                 agent.spriteData = _appearance.spriteSet;
             }
             Notice.instance.Send(NoticeName.InitAgent, agent);
+            Notice.instance.Send(NoticeName.OnWorkerReinforcementAccepted, agent);
             Close();
             return true;
         }

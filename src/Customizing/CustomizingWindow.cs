@@ -166,6 +166,7 @@ namespace Customizing
             }
             Notice.instance.Send(NoticeName.InitAgent, agent);
             Debug.Log("[Customizing] " + agent.GetUnitName() + (_currentType == CustomizingType.GENERATE ? " hired (hair " + SpriteName(agent.spriteData.FrontHair) + ", eye " + SpriteName(agent.spriteData.Eye) + ")" : " revised") + " for " + CurrentCost + " LOB, " + MoneyModel.instance.money + " left");
+            Notice.instance.Send(NoticeName.OnWorkerReinforcementAccepted, agent);
             Close();
             return true;
         }

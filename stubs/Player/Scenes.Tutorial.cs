@@ -19,6 +19,13 @@ namespace Player
                 SceneParts["Tutorial_" + step] = SceneParts["Main"];
             }
             RootParts[typeof(TutorialManager)] = c => TutorialParts((TutorialManager)c);
+            // The inventory's close button, the one way out of it in the tutorial (where Escape leaves it open).
+            RootParts.TryGetValue(typeof(Inventory.InventoryUI), out var inventoryParts);
+            RootParts[typeof(Inventory.InventoryUI)] = c =>
+            {
+                inventoryParts?.Invoke(c);
+                Part<Button>(c.transform, "InventoryCloseButton").onClick.AddListener(((Inventory.InventoryUI)c).CloseWindow);
+            };
 
             // The archive's day button prefab: its trigger hands the pointer's events to the button.
             AddParts("StoryViewer", () =>

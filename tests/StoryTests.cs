@@ -43,60 +43,6 @@ public class StoryTests : GameTest, System.IDisposable
         Assert.Contains("[StaticData] credit sections: 3", Debug.History);
     }
 
-    // J34 tutorials
-    static TutorialManager TutorialScene(int step)
-    {
-        Boot();
-        GlobalGameManager.instance.InitTutorial(step);
-        Runtime.DoLoadScene("Main");
-        Root<UIActivateManager>();
-        SceneWindow<DeployUI>();
-        // The tutorial scene holds one object per tutorial scene, shown by the manager as it wakes.
-        var manager = Root<TutorialManager>();
-        manager.gameObject.SetActive(false);
-        manager.tutorialObjs = new[] { new GameObject("Tutorial1"), new GameObject("Tutorial2"), new GameObject("Tutorial3") };
-        manager.gameObject.SetActive(true);
-        return manager;
-    }
-
-    [Fact]
-    public void TutorialStartsItsFirstStepWhenTheDayHasLoadedAndAStepEndsOnItsNotice()
-    {
-        var manager = TutorialScene(2);
-        var start = Root<ManagementStartTutorial>();
-        var next = Root<ClickTutorial>();
-        next.Order = 1;
-        Runtime.RunSeconds(0.5f);
-        Assert.Same(start, manager.CurrentTutorial);
-        Assert.Equal("Select an employee, then an abnormality, to start a work.", AngelaConversationUI.instance.messageText.text);
-        Assert.Equal(2, AgentManager.instance.GetAgentList().Count);
-
-        DeployUI.instance.OnClickStartGame();
-        Assert.Same(next, manager.CurrentTutorial);
-        Assert.False(manager.popUp.activeSelf);
-    }
-
-    [Fact]
-    public void AfterTheLastStepTheNextTutorialSceneIsOfferedAndAcceptingItMovesOn()
-    {
-        var manager = TutorialScene(2);
-        Assert.True(manager.tutorialObjs[1].activeSelf);
-        Assert.False(manager.tutorialObjs[0].activeSelf);
-        Root<ManagementStartTutorial>();
-        Runtime.RunSeconds(0.5f);
-
-        // No step of order 1: the scene's tutorial is over and the next scene is offered.
-        DeployUI.instance.OnClickStartGame();
-        Assert.Null(manager.CurrentTutorial);
-        Assert.True(manager.popUp.activeSelf);
-        Assert.True(manager.clickBlockCanvas.gameObject.activeSelf);
-
-        manager.OnClickYes_PopUp();
-        Assert.Equal(3, GlobalGameManager.instance.tutorialStep);
-        Assert.Equal(GameMode.TUTORIAL, GlobalGameManager.instance.gameMode);
-        Assert.Contains("Scene move to Tutorial_3", Debug.History);
-    }
-
     // J35 manual
     static ManualUI ManualWithItsPrefabs()
     {

@@ -102,6 +102,7 @@ public class CreatureScriptTests : GameTest
         Runtime.Frame();
         GlobalGameManager.instance.ReleaseGame();
         GlobalGameManager.instance.InitStoryMode();
+        PlayerModel.instance.SetDay(20);                    // the bird event's first day
         var birds = new[] { "LongBird", "SmallBird", "BigBird" }.Select(s => CreatureTypeList.instance.GetList().First(i => i.script == s).id).ToArray();
         var rooms = new[] { "Malkut-isolate-1-0", "Malkut-isolate-2-0", "Yesod-isolate-1-0" };
         CreatureManager.instance.LoadData(new Dictionary<string, object>

@@ -132,6 +132,8 @@ namespace Player
             Prefabs["Prefabs/Effect/Invoke/"] = "EffectInvoker";
             // The manager bullets' effects, each a particle system the resist bullets tint.
             Prefabs["Prefabs/Effect/Bullet/"] = "GlobalBullet.GlobalBulletEffect";
+            // The curtain the flower closes where it leaves and where it comes out.
+            Prefabs["Prefabs/Effect/Creature/Alriune/AlriuneCurtain"] = "Animator";
             // The infestation's gas.
             Prefabs["Prefabs/Effect/Creature/ViscusSnake/ViscusGas"] = "ParticleSystem";
             // The gut pool: effects of up to ten pieces, each a particle trail with its sprite on a spinning child,

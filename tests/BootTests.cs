@@ -9,10 +9,10 @@ public class BootTests : GameTest
     public void BootSceneLoadsStaticDataAndMapOnce()
     {
         Runtime.DoLoadScene(Player.Scenes.Boot);
-        Assert.Equal(5, SkillTypeList.instance.GetList().Length);
+        Assert.Equal(8, SkillTypeList.instance.GetList().Length);
         Assert.Equal("Cleaning", SkillTypeList.instance.GetData(2).calledName);
         Assert.Equal(96, MapGraph.instance.GetPassageObjectList().Length);
-        Assert.Contains("[StaticData] skills: 5", Debug.History);
+        Assert.Contains("[StaticData] skills: 8", Debug.History);
         Assert.Contains(Debug.History, l => l.StartsWith("[Map] nodes: 228"));
 
         // The intro scene comes again after an ending: its second boot object removes itself.

@@ -89,11 +89,7 @@ public class DayPlayTests : GameTest
         Runtime.Frame();
         AudioListener.volume = 0.8f;
         Player.Program.Command("scene StoryV2");
-        Player.Program.Command("seconds 3");
-        Player.Program.Command("click dialogueUI");
-        Player.Program.Command("seconds 3");
-        Player.Program.Command("click dialogueUI");
-        Player.Program.Command("seconds 10");
+        PlayStoryToTheDay();
         Assert.Equal("Main", ActiveScene);
         Assert.False(GlobalGameManager.instance.loadingScreen.gameObject.activeSelf);
         Assert.Equal(0.8f, AudioListener.volume, 3);
@@ -223,7 +219,7 @@ public class DayPlayTests : GameTest
         Assert.True(ResultScreen.instance.controller.gameObject.activeSelf);
         Assert.Equal("1", ResultScreen.instance.report.DayText.text);
         Player.Program.Command("click ResultNextDay");
-        Player.Program.Command("seconds 3");
+        PlayStoryToTheDay();
         Assert.Equal(1, PlayerModel.instance.GetDay());
         BeginDay();
         Assert.Equal(GameState.PLAYING, GameManager.currentGameManager.state);

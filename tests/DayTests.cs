@@ -45,7 +45,7 @@ public class DayTests : GameTest
         int clears = GlobalEtcDataModel.instance.day1clearCount;
         scene.OnClickNextDay();
         Assert.Equal(1, GlobalGameManager.instance.PreLoadData());
-        Runtime.RunSeconds(2f);
+        PlayStoryToTheDay();
         BeginDay();
 
         Assert.Equal("Main", ActiveScene);

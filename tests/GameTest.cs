@@ -48,6 +48,16 @@ public abstract class GameTest : IDisposable
     }
 
     /// <summary>
+    /// The story between days from the player's input (its sample: lines, a choice, its answer), then the
+    /// expansion, where Malkut is raised a level, and the day loads.
+    /// </summary>
+    public static void PlayStoryToTheDay()
+    {
+        foreach (var line in new[] { "seconds 3", "click dialogueUI", "seconds 3", "click dialogueUI", "seconds 2", "click Option1", "seconds 4", "click dialogueUI", "seconds 1", "click ExpandPanel_MALKUT", "seconds 1", "click ConfirmButton", "seconds 8" })
+            Player.Program.Command(line);
+    }
+
+    /// <summary>
     /// The day's creatures as a saved game holds them: the types given, one a room in order, and
     /// the day's draw already made (set after InitStoryMode, before the day's scene loads).
     /// </summary>

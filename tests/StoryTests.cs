@@ -43,6 +43,30 @@ public class StoryTests : GameTest, System.IDisposable
         Assert.Contains("[StaticData] credit sections: 3", Debug.History);
     }
 
+    [Fact]
+    public void TheCreditsRollEveryLineToTheLastAndReturnToTheTitle()
+    {
+        Boot();
+        Runtime.DoLoadScene("Credit");
+        var scene = Credit.CreditSceneController.Controller;
+        for (int i = 0; i < 16 && scene.conversationController.gameObject.activeSelf; i++)
+        {
+            Player.Program.Command("key Space");
+            Runtime.RunSeconds(3f);
+        }
+        var names = new HashSet<string>();
+        for (int i = 0; i < 30 && ActiveScene == "Credit"; i++)
+        {
+            names.UnionWith(Object.FindObjectsOfType<Credit.CreditTextUnit>().Select(u => u.creditTextUi.text));
+            Runtime.RunSeconds(4f);
+        }
+        Assert.Contains("Programming", names);
+        Assert.Contains("Thank you for playing.", names);
+        Runtime.RunSeconds(3f);
+        Assert.Equal("AlterTitleScene", ActiveScene);
+        Assert.False(GlobalGameManager.instance.loadingScreen.gameObject.activeSelf);
+    }
+
     // J34 tutorials
     static TutorialManager TutorialScene(int step)
     {
@@ -309,22 +333,97 @@ public class StoryTests : GameTest, System.IDisposable
     // J4 story scenes
     static string Line(StoryUI story) => story.dialogueUI.dialogueDisplay.GetComponent<UnityEngine.UI.Text>().text.Replace("\n", "");
 
-    [Fact]
-    public void TheStorySceneSpeaksTheDaysLinesFromTheDataFileInOrderThenLoadsTheDay()
+    static void Say(string line) => Player.Program.Command(line);
+
+    /// <summary>From the title's new game to the end of the first day's story, with its second choice made.</summary>
+    static StoryUI NewGameStory()
     {
         Boot();
-        Runtime.DoLoadScene("StoryV2");
+        GlobalGameManager.instance.ReleaseGame();
+        Say("scene NewTitleScene");
+        Say("click NewGameButton");
+        Say("seconds 3");
         var story = Object.FindObjectOfType<StoryUI>();
-        Runtime.RunSeconds(3f);
         Assert.Equal("Good morning, manager. Today's work is about to begin.", Line(story));
-
-        story.OnClickDialogue();
-        Runtime.RunSeconds(3f);
+        Say("click dialogueUI");
+        Say("seconds 3");
         Assert.Equal("Gather energy, and keep the employees alive.", Line(story));
+        Say("click dialogueUI");
+        Say("seconds 2");
+        Assert.Equal("Understood.", story.selectionUI.optionUIs[2].textUI.text);
+        Assert.Equal("What is the energy for?", story.selectionUI.optionUIs[1].textUI.text);
+        Say("click Option2");
+        Say("seconds 5");
+        Assert.Equal("It keeps the facility running. You will learn the rest as you work.", Line(story));
+        return story;
+    }
 
-        story.OnClickDialogue();
-        Runtime.RunSeconds(5f);
+    [Fact]
+    public void NewGamesStoryTakesAChoiceThenTheExpansionOpensADepartmentAndLoadsTheDay()
+    {
+        NewGameStory();
+        Say("click dialogueUI");
+        Say("seconds 1");
+        var ui = ExpandUI.instance;
+        Assert.True(ui.gameObject.activeSelf);
+        var yesod = ui.panels.Single(p => p.sefira == SefiraEnum.YESOD).script;
+        Assert.False(yesod.IsOpenable);
+
+        // A locked tile refuses; the open one is chosen, its supervisor speaks, and the confirm opens it further.
+        Say("click ExpandPanel_YESOD");
+        Assert.Null(ui.CurrentPanel);
+        Say("click ExpandPanel_MALKUT");
+        Say("seconds 1");
+        Assert.Equal("Shall Malkuth's department grow?", ui.diaglogUI.dialogueDisplay.GetComponent<UnityEngine.UI.Text>().text.Replace("\n", ""));
+        Say("click ConfirmButton");
+        Say("seconds 8");
         Assert.Equal("Main", ActiveScene);
+        Assert.Equal(2, SefiraManager.instance.GetSefiraOpenLevel(SefiraEnum.MALKUT));
+        Assert.False(GlobalGameManager.instance.loadingScreen.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void WhereNoDepartmentCanOpenTheStoryEndsInTheDay()
+    {
+        NewGameStory();
+        foreach (var sefira in SefiraManager.instance.sefiraList) sefira.openLevel = 5;
+        Say("click dialogueUI");
+        Say("seconds 8");
+        Assert.Equal("Main", ActiveScene);
+        Assert.Equal(5, SefiraManager.instance.GetSefiraOpenLevel(SefiraEnum.MALKUT));
+    }
+
+    [Fact]
+    public void AClearedDayOpensTheNextDaysStoryThenTheDay()
+    {
+        Boot();
+        GlobalGameManager.instance.ReleaseGame();
+        GlobalGameManager.instance.InitStoryMode();
+        Say("scene Main");
+        Say("seconds 0.5");
+        BeginDay();
+        EnergyModel.instance.AddEnergy(StageTypeInfo.instnace.GetEnergyNeed(0));
+        Say("seconds 0.5");
+        Say("click NextDayButton");
+        Say("click ResultNextDay");
+        Say("seconds 3");
+        Assert.Equal("StoryV2", ActiveScene);
+        Assert.False(GlobalGameManager.instance.loadingScreen.gameObject.activeSelf);
+        var story = Object.FindObjectOfType<StoryUI>();
+        Assert.Equal("Welcome back, manager. A new day's work is waiting.", Line(story));
+        Say("click dialogueUI");
+        Say("seconds 2");
+        Say("click Option1");
+        Say("seconds 3");
+        Assert.Equal("The rooms are ready for you.", Line(story));
+        Say("click dialogueUI");
+        Say("seconds 1");
+        Say("click ExpandPanel_MALKUT");
+        Say("seconds 1");
+        Say("click ConfirmButton");
+        Say("seconds 8");
+        Assert.Equal("Main", ActiveScene);
+        Assert.Equal(1, PlayerModel.instance.GetDay());
     }
 
     // J5 story archive

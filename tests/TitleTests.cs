@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -52,5 +53,47 @@ public class TitleTests : GameTest
             System.IO.File.WriteAllText(file, "broken");
         GlobalGameManager.instance.InitStoryMode();
         Assert.False(GlobalGameManager.instance.LoadData());
+    }
+
+    [Fact]
+    public void TheEscapeMenusTitleButtonGoesBackToTheTitleThroughItsPanelWhichThenCloses()
+    {
+        ToTitle();
+        GlobalGameManager.instance.InitStoryMode();
+        Player.Program.Command("scene Main");
+        Player.Program.Command("seconds 1");
+        BeginDay();
+        Player.Program.Command("key Escape");
+        Player.Program.Command("click TitleButton");
+        var screen = GlobalGameManager.instance.loadingScreen;
+        Assert.Same(screen.titleEndScene, screen.currentLoadingScene);
+        Player.Program.Command("seconds 2");
+        Assert.Equal("NewTitleScene", ActiveScene);
+        Assert.True(screen.gameObject.activeSelf);
+        Player.Program.Command("seconds 6");
+        Assert.False(screen.gameObject.activeSelf);
+        Assert.Equal(GameMode.NONE, GlobalGameManager.instance.gameMode);
+    }
+
+    [Fact]
+    public void InKoreanEveryCommonTextHasItsKoreanLine()
+    {
+        ToTitle();
+        GlobalGameManager.instance.InitStoryMode();
+        Player.Program.Command("scene Main");
+        Player.Program.Command("seconds 1");
+        BeginDay();
+        foreach (var line in new[] { "key Escape", "click OptionButton", "click LanguageDropdown", "click Item 1: 한국어" })
+            Player.Program.Command(line);
+        Assert.Equal("kr", GlobalGameManager.instance.GetCurrentLanguage());
+        var texts = LocalizeTextDataModel.instance;
+        Assert.Equal("말쿠트", texts.GetTextAppend("Malkut", "Name"));
+        Assert.Equal("완료", texts.GetText("GameState_Finish"));
+        // A file of the language stands for the whole file: each id of the English one is in it.
+        var english = System.Xml.Linq.XDocument.Parse(Resources.Load<TextAsset>("xml/Language/Localize/en/Common_en").text).Root.Elements("text").Select(e => e.Attribute("id").Value);
+        Assert.All(english, id => Assert.NotEqual(LocalizeTextDataModel.Failed, texts.GetText(id)));
+        // Files with no Korean copy come from English.
+        Assert.Equal("Good morning, manager. Today's work is about to begin.", texts.GetText("story_sample_1"));
+        GlobalGameManager.instance.ChangeLanguage("en");
     }
 }

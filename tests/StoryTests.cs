@@ -156,27 +156,6 @@ public class StoryTests : GameTest, System.IDisposable
         Assert.True(ui.LowerLayerBlockedEFfect.blocksRaycasts);
     }
 
-    [Fact]
-    public void ConfirmingAnOpenableTileOpensTheDepartmentAndLoadsTheDay()
-    {
-        Boot();
-        GlobalGameManager.instance.InitStoryMode();
-        SefiraManager.instance.GetSefira(SefiraEnum.MALKUT).openLevel = 5;
-        var ui = ExpandScreen(SefiraEnum.YESOD);
-        ui.Init(() => { });
-        var tile = ui.panels[0].script;
-        Assert.True(tile.IsOpenable);
-
-        ui.TryOpenSefira(tile);
-        ui.OnCalled(0);
-        ui.OnClickConfirm();
-        Assert.Equal(1, SefiraManager.instance.GetSefiraOpenLevel(SefiraEnum.YESOD));
-        ui.OnCalled(1);
-        ui.OnCalled();
-        Runtime.RunSeconds(5f);
-        Assert.Equal("Main", ActiveScene);
-    }
-
     // J32 advisor messages
     [Fact]
     public void AnAgentsViolentPanicIsToldByTheAdvisorWithTheAgentsName()

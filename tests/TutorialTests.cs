@@ -54,7 +54,8 @@ public class TutorialTests : GameTest, System.IDisposable
         Run("seconds 1", "key Mouse0", "seconds 0.5");
         Assert.IsType<CameraMoveTutorial>(manager.CurrentTutorial);
         for (int i = 0; i < 9; i++) Run("key D");
-        Run("seconds 1.5", "key Mouse0", "seconds 1");
+        // The camera comes to rest and the next narration's click block runs out before the click.
+        Run("seconds 3", "key Mouse0", "seconds 1");
         Assert.IsType<SelectAgentTutorial>(manager.CurrentTutorial);
 
         // The agent's record, the room's work window, a work and the agent for it.

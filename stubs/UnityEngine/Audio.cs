@@ -14,7 +14,7 @@ namespace UnityEngine
         internal AudioClip() { }
         public float length { get => m_length; set => m_length = Math.Max(0f, value); }
         public int frequency { get; internal set; } = 44100;
-        public int channels { get; internal set; } = 2;
+        internal int channels { get; set; } = 2;
         public bool isReadyToPlay => true;
         public AudioClipLoadType loadType => AudioClipLoadType.DecompressOnLoad;
         public bool GetData(float[] data, int offsetSamples) { if (data != null) Array.Clear(data, 0, data.Length); return true; }

@@ -4,25 +4,8 @@ using Xunit;
 using static Player.Program;
 
 /// <summary>J24 random events, J25 the boss-bird event.</summary>
-public class EventTests : GameTest, System.IDisposable
+public class EventTests : DayNumberTest
 {
-    void System.IDisposable.Dispose()
-    {
-        PlayerModel.instance.SetDay(0);
-        RandomEventManager.instance.UpdateDay();
-        Dispose();
-    }
-
-    static void StartDay(int day)
-    {
-        Runtime.DoLoadScene(Player.Scenes.Boot);
-        GlobalGameManager.instance.ReleaseGame();
-        PlayerModel.instance.SetDay(day);
-        Command("scene Main");
-        Command("seconds 0.5");
-        BeginDay();
-    }
-
     [Fact]
     public void EveryRandomEventOfTheListBuilds()
     {

@@ -71,3 +71,25 @@ public abstract class GameTest : IDisposable
 
     protected static string ActiveScene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 }
+
+/// <summary>Tests of a day given by its number, started from a new game through the player's scene.</summary>
+public abstract class DayNumberTest : GameTest, IDisposable
+{
+    /// <summary>The day number outlives the engine's reset: the next test starts from the first day again.</summary>
+    void IDisposable.Dispose()
+    {
+        PlayerModel.instance.SetDay(0);
+        RandomEventManager.instance.UpdateDay();
+        Dispose();
+    }
+
+    protected static void StartDay(int day)
+    {
+        Runtime.DoLoadScene(Player.Scenes.Boot);
+        GlobalGameManager.instance.ReleaseGame();   // a new game: no creature or agent left from another
+        PlayerModel.instance.SetDay(day);
+        Player.Program.Command("scene Main");
+        Player.Program.Command("seconds 0.5");
+        BeginDay();
+    }
+}

@@ -3,26 +3,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>J23 ordeals, J24 random events, J25 boss-bird event, J28 rabbit team.</summary>
-public class OrdealTests : GameTest, System.IDisposable
+public class OrdealTests : DayNumberTest
 {
-    /// <summary>The day number outlives the engine's reset: the next test starts from the first day again.</summary>
-    void System.IDisposable.Dispose()
-    {
-        PlayerModel.instance.SetDay(0);
-        RandomEventManager.instance.UpdateDay();
-        Dispose();
-    }
-
-    static void StartDay(int day)
-    {
-        Runtime.DoLoadScene(Player.Scenes.Boot);
-        GlobalGameManager.instance.ReleaseGame();   // a new game: no creature or agent left from another
-        PlayerModel.instance.SetDay(day);
-        Runtime.DoLoadScene("Main");
-        Runtime.RunSeconds(0.5f);
-        BeginDay();
-    }
-
     /// <summary>The levels (the ends of their names) of the ordeals that start on that day, every ordeal's time set to one second.</summary>
     static string[] LevelsThatCome(int day)
     {

@@ -55,14 +55,20 @@ public class TitleTests : GameTest
         Assert.False(GlobalGameManager.instance.LoadData());
     }
 
-    [Fact]
-    public void TheEscapeMenusTitleButtonGoesBackToTheTitleThroughItsPanelWhichThenCloses()
+    /// <summary>From the title, a new game's first day begun from its preparation phase.</summary>
+    static void NewGameToTheDay()
     {
         ToTitle();
         GlobalGameManager.instance.InitStoryMode();
         Player.Program.Command("scene Main");
         Player.Program.Command("seconds 1");
         BeginDay();
+    }
+
+    [Fact]
+    public void TheEscapeMenusTitleButtonGoesBackToTheTitleThroughItsPanelWhichThenCloses()
+    {
+        NewGameToTheDay();
         Player.Program.Command("key Escape");
         Player.Program.Command("click TitleButton");
         var screen = GlobalGameManager.instance.loadingScreen;
@@ -78,11 +84,7 @@ public class TitleTests : GameTest
     [Fact]
     public void InKoreanEveryCommonTextHasItsKoreanLine()
     {
-        ToTitle();
-        GlobalGameManager.instance.InitStoryMode();
-        Player.Program.Command("scene Main");
-        Player.Program.Command("seconds 1");
-        BeginDay();
+        NewGameToTheDay();
         foreach (var line in new[] { "key Escape", "click OptionButton", "click LanguageDropdown", "click Item 1: 한국어" })
             Player.Program.Command(line);
         Assert.Equal("kr", GlobalGameManager.instance.GetCurrentLanguage());

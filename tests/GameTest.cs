@@ -18,8 +18,12 @@ public abstract class GameTest : IDisposable
     {
         Environment.SetEnvironmentVariable("GAME_RUN_DIR", RunDir);
         Runtime.Reset();
+        UnityEngine.Random.InitState(Seed);   // the same draws on every run, as the player's `seed N`
         Player.Scenes.Install();
     }
+
+    /// <summary>The engine's seed for each test (GAME_TEST_SEED tries the suite under other draws).</summary>
+    static readonly int Seed = int.Parse(Environment.GetEnvironmentVariable("GAME_TEST_SEED") ?? "1");
 
     public void Dispose()
     {

@@ -20,6 +20,8 @@ namespace UnityEngine
         public static float unscaledTime => unscaledClock;
         public static float realtimeSinceStartup => unscaledClock;
         public static int frameCount => Runtime.FrameCount;
+        /// <summary>A new run's clocks start at zero.</summary>
+        internal static void Reset() { scaledTime = unscaledClock = scaledDelta = unscaledDelta = fixedTime = 0f; timeScale = 1f; fixedDeltaTime = 0.02f; }
         internal static void Advance(float dt)
         {
             unscaledDelta = dt; unscaledClock += dt;

@@ -769,7 +769,7 @@ public class CreatureModel : UnitModel
 
     /// <summary>
     /// Workers in the creature's passage within its radius; those met for the first time are
-    /// recorded in encounteredWorker.
+    /// recorded in encounteredWorker and take the horror of the sight.
     /// </summary>
     public List<WorkerModel> CheckNearWorkerEncounting()
     {
@@ -779,6 +779,7 @@ public class CreatureModel : UnitModel
             if (!encounteredWorker.Contains(worker))
             {
                 encounteredWorker.Add(worker);
+                worker.InitialEncounteredCreature(this);
             }
         }
         return near;

@@ -1,7 +1,8 @@
 /*
  * The result of the day, shown once the day's work is over: the day, the energy gathered, and a
  * card per living agent comparing its stats with those it had when the day began (taken at the
- * day's start, OnStageStart). Its next-day button clears the stage and the next day loads.
+ * day's start, OnStageStart). Its next-day button asks to go on (nextDayClicked), whose accept clears the
+ * stage and the next day loads; in the tutorial the accept only tells the tutorial, whose pop-up goes on.
  */
 using System;
 using System.Collections.Generic;
@@ -122,6 +123,16 @@ public class ResultScreen : MonoBehaviour, IObserver
     public void OnClickNextDay()
     {
         report.nextDayClicked.SetActive(true);
+    }
+
+    public void OnClickNextDayAccept()
+    {
+        Notice.instance.Send(NoticeName.OnClickNextDayAcceptInResult);
+        if (GlobalGameManager.instance.gameMode == GameMode.TUTORIAL)
+        {
+            return;
+        }
+        report.nextDayClicked.SetActive(false);
         controller.gameObject.SetActive(false);
         GameManager.currentGameManager.ClearStage();
     }

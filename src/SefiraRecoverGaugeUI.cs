@@ -1,7 +1,8 @@
 /*
  * A department's panel on the game screen, with the button that recalls its employees: every
  * living agent of the department that is free (not at work, not suppressing, under control) walks
- * back to a node of the department. The tutorials point their arrows at its frame and button.
+ * back to a node of the department, each so sent an agent move command (OnAgentMoveCommand). The
+ * tutorials point their arrows at its frame and button.
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -26,6 +27,7 @@ public class SefiraRecoverGaugeUI : MonoBehaviour
                 if (!agent.IsDead() && agent.GetState() == AgentAIState.IDLE)
                 {
                     agent.MoveToNode(MapGraph.instance.GetSepiraNodeByRandom(sefira.indexString));
+                    Notice.instance.Send(NoticeName.OnAgentMoveCommand, agent, sefiraEnum);
                 }
             }
         }

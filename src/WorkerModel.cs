@@ -585,6 +585,7 @@ public class WorkerModel : UnitModel
         if (over > 0)
         {
             TakeDamage(null, new DamageInfo(RwbpType.W, maxMental * 0.1f * over));
+            Notice.instance.Send(NoticeName.HorrorDamage, this, risk);
         }
     }
 
@@ -737,10 +738,15 @@ public class WorkerModel : UnitModel
 
     public override void Attack(UnitModel target)
     {
+        bool striking = target != null && !IsAttackState();
         base.Attack(target);
         if (target is WorkerModel)
         {
             OnAttackWorker((WorkerModel)target);
+        }
+        if (striking)
+        {
+            Notice.instance.Send(NoticeName.WorkerAttackEnd, this, target);
         }
     }
 

@@ -226,6 +226,7 @@ public class DayPlayTests : GameTest
         Assert.True(ResultScreen.instance.controller.gameObject.activeSelf);
         Assert.Equal("1", ResultScreen.instance.report.DayText.text);
         Player.Program.Command("click ResultNextDay");
+        Player.Program.Command("click ResultAccept");
         PlayStoryToTheDay();
         Assert.Equal(1, PlayerModel.instance.GetDay());
         BeginDay();

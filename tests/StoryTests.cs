@@ -331,6 +331,7 @@ public class StoryTests : GameTest, System.IDisposable
         Say("seconds 0.5");
         Say("click NextDayButton");
         Say("click ResultNextDay");
+        Say("click ResultAccept");
         Say("seconds 3");
         Assert.Equal("StoryV2", ActiveScene);
         Assert.False(GlobalGameManager.instance.loadingScreen.gameObject.activeSelf);

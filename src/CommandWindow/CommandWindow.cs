@@ -367,6 +367,7 @@ namespace CommandWindow
             if (_currentWindowType == CommandType.Suppress)
             {
                 agent.Suppress(_currentTarget, true);
+                Notice.instance.Send(NoticeName.OnCommandSuppress, agent, _currentTarget);
                 return;
             }
             CreatureModel creature = _currentTarget as CreatureModel;

@@ -1,7 +1,7 @@
 // Stand-in for the engine's player: starts at the boot scene (or the one named), runs frames at
 // 60 per second of game time, prints the log, and takes input lines from standard input:
 //   frames N | seconds S | key KEYCODE | click OBJECTNAME | show OBJECTNAME | drag OBJECTNAME -> OBJECTNAME
-//   | mouse X Y | scene NAME | seed N | quit
+//   | mouse X Y | scroll N | scene NAME | seed N | quit
 // (show prints the texts on screen under an object, as a screen would show them; NAME#2 is the second
 // active object of that name; seed N, like --seed N, seeds the engine's Random so that a run's draws repeat)
 // When the input ends it runs on for --seconds (default 15) and stops; Application.Quit stops it too.
@@ -75,6 +75,7 @@ namespace Player
                     var shown = Find(arg);
                     if (shown != null) foreach (var text in shown.GetComponentsInChildren<UnityEngine.UI.Text>()) Debug.Log("[Player] " + text.name + ": " + text.text);
                     break;
+                case "scroll": Input.mouseScrollDelta = new Vector2(0f, float.Parse(arg, CultureInfo.InvariantCulture)); Runtime.Frame(); break;
                 case "seed": UnityEngine.Random.InitState(int.Parse(arg)); break;
                 case "scene": UnityEngine.SceneManagement.SceneManager.LoadScene(arg); Runtime.Frame(); break;
                 case "quit": return false;

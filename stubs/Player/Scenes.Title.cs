@@ -60,6 +60,27 @@ namespace Player
                 unit.creditTextUi = unit.gameObject.AddComponent<Text>();
                 unit.gameObject.AddComponent<Outline>();
             };
+            // The archive's story screen: its leader list shows and hides through its UIController.
+            AddParts("StoryViewer", () =>
+            {
+                var leaders = UnityEngine.Object.FindObjectOfType<StoryViewer>().storyUI.sefiraInfoUI;
+                if (leaders.GetComponent<UIController>() == null) leaders.gameObject.AddComponent<UIController>();
+            });
+            AddParts("Main", () =>
+            {
+                // The result's next-day prompt and its accept button, which ends the day.
+                var result = ResultScreen.instance;
+                Part<Button>(result.report.nextDayClicked.transform, "ResultAccept").onClick.AddListener(result.OnClickNextDayAccept);
+                // Each department's panel with its recall button (RecallButton_MALKUT, ...).
+                var gauges = new GameObject("SefiraRecoverGauges").transform;
+                foreach (SefiraEnum sefira in Enum.GetValues(typeof(SefiraEnum)))
+                {
+                    if (sefira == SefiraEnum.TIPERERTH2 || sefira >= SefiraEnum.DAAT) continue;
+                    var gauge = Part<SefiraRecoverGaugeUI>(gauges, "SefiraRecoverGauge_" + sefira);
+                    gauge.sefiraEnum = sefira;
+                    Part<Button>(gauge.buttonCanvas.transform, "RecallButton_" + sefira).onClick.AddListener(gauge.OnClickRecall);
+                }
+            });
             foreach (var title in new[] { "NewTitleScene", "AlterTitleScene" })
                 AddParts(title, () =>
                 {

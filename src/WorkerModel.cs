@@ -573,7 +573,7 @@ public class WorkerModel : UnitModel
 
     /// <summary>
     /// The first sight of a creature of the given risk: the mind takes a blow that grows with
-    /// the risk above the worker's own level.
+    /// the risk above the worker's own level (none at or below it); HorrorDamage tells of it.
     /// </summary>
     public void InitialEncounteredCreature(RiskLevel risk)
     {
@@ -582,11 +582,12 @@ public class WorkerModel : UnitModel
             return;
         }
         int over = (int)risk + 2 - GetEncounterLevel();
+        float damage = maxMental * 0.1f * Mathf.Max(over, 0);
         if (over > 0)
         {
-            TakeDamage(null, new DamageInfo(RwbpType.W, maxMental * 0.1f * over));
-            Notice.instance.Send(NoticeName.HorrorDamage, this, risk);
+            TakeDamage(null, new DamageInfo(RwbpType.W, damage));
         }
+        Notice.instance.Send(NoticeName.HorrorDamage, this, damage);
     }
 
     public void InitialEncounteredCreature(CreatureModel creature)

@@ -132,4 +132,56 @@ public class TutorialTests : GameTest, System.IDisposable
         Assert.Contains(ActiveScene, new[] { "NewTitleScene", "AlterTitleScene" });
         Assert.Equal(GameMode.NONE, GlobalGameManager.instance.gameMode);
     }
+
+    [Fact]
+    public void TheSecondScenesDayEndsByTheResultsNextDayAndItsAcceptWhichOfferTheThirdScene()
+    {
+        var manager = FromTheTitle();
+        Run("seconds 3");
+        manager.SetNextTutorial(42);
+        Run("click PopUpYes", "seconds 8");
+        manager = TutorialManager.instance;
+        manager.SetNextTutorial(15);
+        Run("drag DeployAgentSlot(Clone) -> SefiraPanel_MALKUT", "drag DeployAgentSlot(Clone) -> SefiraPanel_MALKUT", "click StartButton", "seconds 1");
+        Assert.Equal(16, manager.CurrentOrder);
+        manager.SetNextTutorial(18);
+        EnergyModel.instance.AddEnergy(StageTypeInfo.instnace.GetEnergyNeed(0));
+        Run("seconds 0.5", "click NextDayButton");
+        Assert.IsType<NextDayTutorial>(manager.CurrentTutorial);
+        Run("click ResultNextDay");
+        Assert.IsType<NextDayAcceptTutorial>(manager.CurrentTutorial);
+        // The accept ends the scene's tutorial: its pop-up offers the next scene, and no day is cleared under it.
+        Run("click ResultAccept", "seconds 1");
+        Assert.Null(manager.CurrentTutorial);
+        Assert.True(manager.popUp.activeSelf);
+        Assert.Equal("Tutorial_2", ActiveScene);
+        Assert.Equal(0, PlayerModel.instance.GetDay());
+    }
+
+    [Fact]
+    public void InTheThirdSceneTheWheelZoomsAndTheRecallButtonsMovesAreTheMoveCommand()
+    {
+        var manager = FromTheTitle();
+        Run("seconds 3");
+        manager.SetNextTutorial(42);
+        Run("click PopUpYes", "seconds 8");
+        TutorialManager.instance.SetNextTutorial(21);
+        Run("click PopUpYes", "seconds 8");
+        manager = TutorialManager.instance;
+        manager.SetNextTutorial(2);
+        Run("seconds 1", "scroll -1");
+        Assert.IsType<ZoomTutorial>(manager.CurrentTutorial);
+        Run("scroll 1");
+        Assert.IsType<EncyclopediaOpenTutorial>(manager.CurrentTutorial);
+
+        manager.SetNextTutorial(20);
+        Run("seconds 1.5", "click RecallButton_MALKUT");
+        Assert.IsType<AgentMoveEndTutorial>(manager.CurrentTutorial);
+        manager.SetNextTutorial(22);
+        // A department with no free agent sends none on its way: no move command.
+        Run("seconds 1.5", "click RecallButton_CHOKHMAH");
+        Assert.Equal(22, manager.CurrentOrder);
+        Run("click RecallButton_MALKUT");
+        Assert.Equal(23, manager.CurrentOrder);
+    }
 }

@@ -37,8 +37,8 @@ public class EventTests : DayNumberTest
         Assert.Contains("Ready for disable", Debug.History);
     }
 
-    [Fact]
-    public void BossBirdEventRunsFromTheBirdsEscapeToTheGreatBirdsFall()
+    /// <summary>A save of day 20 with Yesod opened and the three birds in their rooms; the day begun.</summary>
+    static System.Collections.Generic.List<CreatureModel> BirdsOfDayTwenty()
     {
         Random.InitState(5);
         Runtime.DoLoadScene(Player.Scenes.Boot);
@@ -55,6 +55,13 @@ public class EventTests : DayNumberTest
         BeginDay();
         var birds = CreatureManager.instance.GetCreatureList().Where(c => c.script is LongBird || c.script is SmallBird || c.script is BigBird).ToList();
         Assert.Equal(3, birds.Count);
+        return birds;
+    }
+
+    [Fact]
+    public void BossBirdEventRunsFromTheBirdsEscapeToTheGreatBirdsFall()
+    {
+        var birds = BirdsOfDayTwenty();
         foreach (var bird in birds) bird.script.Escape();
         Command("seconds 1");
         var gate = SpecialEventManager.instance.GetCreatureList().Single();
@@ -69,5 +76,24 @@ public class EventTests : DayNumberTest
         Command("seconds 1");
         Assert.Empty(SpecialEventManager.instance.GetCreatureList());
         Assert.Null(SpecialEventManager.instance.GetStartedEvent(EventBase.EventType.BOSS_BIRD));
+    }
+
+    [Fact]
+    public void EscapedBirdsViewsTurnMadWhenStruckAndCastOnANearWorker()
+    {
+        var birds = BirdsOfDayTwenty();
+        foreach (var bird in birds.Where(b => !(b.script is BigBird))) bird.script.Escape();   // two birds out: no gate yet
+        Command("seconds 1");
+        var agent = AgentManager.instance.GetAgentList()[0];
+        var small = birds.Single(b => b.script is SmallBird);
+        small.TakeDamage(agent, new DamageInfo(RwbpType.R, 1, 1));     // struck by a worker, the small bird turns mad
+        Assert.True(((SmallBirdAnim)small.Unit.animTarget).angryEffect1.activeSelf);
+        var longBird = birds.Single(b => b.script is LongBird);
+        agent.GetMovableNode().SetCurrentNode(longBird.GetCurrentNode());  // a worker comes by the long bird
+        var phases = new System.Collections.Generic.List<LongBird.BirdPhase>();
+        for (int i = 0; i < 16; i++) { Command("seconds 0.5"); phases.Add(((LongBird)longBird.script).phase); }
+        Assert.Contains(LongBird.BirdPhase.CASTING, phases);                   // it casts at the worker by it,
+        Assert.NotEqual(LongBird.BirdPhase.CASTING, phases.Last());           // and its clip's end ends the casting
+        Assert.DoesNotContain(Debug.History, l => l.Contains("Exception") && l.Contains("Bird"));
     }
 }

@@ -87,6 +87,15 @@ namespace Player
                 }
                 line.creditTextUi.gameObject.AddComponent<UnityEngine.UI.Outline>();
             };
+            // The small bird's two anger effects, each turned by its first child; the long bird's casting clip,
+            // the one its animator plays for Casting, which the casting's time stretches.
+            RootParts[typeof(SmallBirdAnim)] = c =>
+            {
+                var bird = (SmallBirdAnim)c;
+                foreach (var effect in new[] { bird.angryEffect1, bird.angryEffect2 })
+                    if (effect.transform.childCount == 0) Part<Transform>(effect.transform, "Effect");
+            };
+            RootParts[typeof(LongBirdAnim)] = c => ((LongBirdAnim)c).castingAnimation = ((LongBirdAnim)c).castingAnimation ?? new AnimationClip { name = "Casting", length = 1f };
             // A flood tentacle's canvas: its gauge, then the text of its count.
             RootParts[typeof(FloodRestTentacleAnim)] = c =>
             {

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -74,8 +75,8 @@ public class CoreSuppressionTests : GameTest
         Assert.Equal("AlterTitleScene", ActiveScene);
     }
 
-    [Fact]
-    public void KethersMissionStartsItsFirstStageNotYetCleared()
+    /// <summary>A save with Kether's first four stages cleared and its last mission under way; the day begun.</summary>
+    static void KethersLastMissionDay()
     {
         Random.InitState(11);
         Runtime.DoLoadScene(Player.Scenes.Boot);
@@ -89,7 +90,24 @@ public class CoreSuppressionTests : GameTest
         Runtime.DoLoadScene("Main");
         BeginDay();
         Runtime.RunSeconds(1f);
-        Assert.True(bosses.IsKetherBoss(KetherBossType.E4));               // the last stage
+    }
+
+    [Fact]
+    public void KethersMissionStartsItsFirstStageNotYetCleared()
+    {
+        KethersLastMissionDay();
+        Assert.True(SefiraBossManager.Instance.IsKetherBoss(KetherBossType.E4));   // the last stage
+    }
+
+    [Fact]
+    public void LastKetherStageRisesLevelByLevelWithTheWorksEnergyUntilItIsCleared()
+    {
+        KethersLastMissionDay();
+        float need = StageTypeInfo.instnace.GetEnergyNeed(PlayerModel.instance.GetDay());
+        int from = Debug.History.Count;
+        for (int i = 0; i < 60 && !SefiraBossManager.Instance.ClearState[SefiraBossManager.ketherSaveRegions[4]]; i++) { EnergyModel.instance.AddEnergy(need / 20f); Runtime.RunSeconds(1f); }
+        Assert.Contains("[SefiraBoss] core suppression of KETHER cleared", Debug.History);
+        Assert.DoesNotContain(Debug.History.Skip(from), l => l.StartsWith("Exception"));   // each level's effects have their parts
     }
 
     [Fact]

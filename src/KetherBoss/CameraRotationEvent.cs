@@ -5,7 +5,7 @@ namespace KetherBoss
     /// <summary>
     /// The facility shakes as Kether's energy rises: the main camera leans over and back once,
     /// the further the higher the level (anglePerLevel degrees a level), over rotationTime
-    /// seconds, then the effect ends with the camera upright.
+    /// seconds, then the effect ends with the camera upright and the energy may fill again.
     /// </summary>
     public class CameraRotationEvent : KetherLastEffectBase
     {
@@ -36,6 +36,7 @@ namespace KetherBoss
             Camera.main.transform.localRotation = Quaternion.Euler(0f, 0f, _angle * Mathf.Sin(_timer.Rate * Mathf.PI));
             if (_timer.RunTimer())
             {
+                EnergyModel.instance.fillBlock = false;
                 Terminate();
             }
         }

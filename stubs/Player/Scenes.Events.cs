@@ -68,6 +68,17 @@ namespace Player
                 Part<BackgroundPart>(layer.KetherFrame.transform, "Frame");
             };
             Prefabs["Prefabs/EndingBackground"] = "EndingBackground";
+            // The mover Kether's last stage turns on from its sixth level, and the dust its shakes let fall.
+            Prefabs["Prefabs/Effect/SefiraBoss/Kether/KetherBackgroundMover"] = "KetherBoss.KetherBackgroundMover";
+            Prefabs["Prefabs/Effect/SefiraBoss/Kether/CameraDust"] = "KetherBoss.KetherBossDust";
+            Prefabs["Prefabs/Effect/SefiraBoss/Kether/EnergyConcentration"] = "ParticleSystem";
+            Prefabs["Prefabs/Effect/SefiraBoss/Kether/CameraConcentration"] = "KetherBoss.KetherBossDust";
+            RootParts[typeof(KetherBoss.KetherBackgroundMover)] = c =>
+            {
+                var mover = (KetherBoss.KetherBackgroundMover)c;   // its sprite (blank art) and the renderer it copies
+                mover.RenderedSprite = mover.RenderedSprite ?? Resources.Load<Sprite>("Sprites/SefiraBoss/Kether/Background");
+                if (c.GetComponent<SpriteRenderer>() == null) c.gameObject.AddComponent<SpriteRenderer>();
+            };
             // The credits' camera, where the names' bursts are placed.
             AddRoots("Credit", "Camera");
             // The credits' line prefab (its text, with an outline) that the roll copies, and the band the names rise in.

@@ -68,6 +68,17 @@ namespace Player
                 Part<BackgroundPart>(layer.KetherFrame.transform, "Frame");
             };
             Prefabs["Prefabs/EndingBackground"] = "EndingBackground";
+            // The mover Kether's last stage turns on from its sixth level, and the dust its shakes let fall.
+            Prefabs["Prefabs/Effect/SefiraBoss/Kether/KetherBackgroundMover"] = "KetherBoss.KetherBackgroundMover";
+            Prefabs["Prefabs/Effect/SefiraBoss/Kether/CameraDust"] = "KetherBoss.KetherBossDust";
+            Prefabs["Prefabs/Effect/SefiraBoss/Kether/EnergyConcentration"] = "ParticleSystem";
+            Prefabs["Prefabs/Effect/SefiraBoss/Kether/CameraConcentration"] = "KetherBoss.KetherBossDust";
+            RootParts[typeof(KetherBoss.KetherBackgroundMover)] = c =>
+            {
+                var mover = (KetherBoss.KetherBackgroundMover)c;   // its sprite (blank art) and the renderer it copies
+                mover.RenderedSprite = mover.RenderedSprite ?? Resources.Load<Sprite>("Sprites/SefiraBoss/Kether/Background");
+                if (c.GetComponent<SpriteRenderer>() == null) c.gameObject.AddComponent<SpriteRenderer>();
+            };
             // The credits' camera, where the names' bursts are placed.
             AddRoots("Credit", "Camera");
             // The credits' line prefab (its text, with an outline) that the roll copies, and the band the names rise in.
@@ -87,6 +98,15 @@ namespace Player
                 }
                 line.creditTextUi.gameObject.AddComponent<UnityEngine.UI.Outline>();
             };
+            // The small bird's two anger effects, each turned by its first child; the long bird's casting clip,
+            // the one its animator plays for Casting, which the casting's time stretches.
+            RootParts[typeof(SmallBirdAnim)] = c =>
+            {
+                var bird = (SmallBirdAnim)c;
+                foreach (var effect in new[] { bird.angryEffect1, bird.angryEffect2 })
+                    if (effect.transform.childCount == 0) Part<Transform>(effect.transform, "Effect");
+            };
+            RootParts[typeof(LongBirdAnim)] = c => ((LongBirdAnim)c).castingAnimation = ((LongBirdAnim)c).castingAnimation ?? new AnimationClip { name = "Casting", length = 1f };
             // A flood tentacle's canvas: its gauge, then the text of its count.
             RootParts[typeof(FloodRestTentacleAnim)] = c =>
             {

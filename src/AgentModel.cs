@@ -243,6 +243,14 @@ public class AgentModel : WorkerModel
     }
 
     /// <summary>
+    /// Taken off each red hit: raised by the department's researches.
+    /// </summary>
+    public override float physicalDefense
+    {
+        get { return base.physicalDefense + GetResearchBonus(b => b.physicalDefense); }
+    }
+
+    /// <summary>
     /// The stat bonus (agentStatBonus) of the researches done by the agent's department.
     /// </summary>
     public float GetResearchBonus(System.Func<ResearchUnitStatUpgrade, float> stat)

@@ -258,21 +258,17 @@ public class Sefira : SefiraBase
     #endregion
 
     /// <summary>
-    /// The department's ability level: how many of its researches are done.
+    /// The department's ability level: the highest that the departAbility of a done research gives it.
     /// </summary>
     public override int GetCurrentAbilityLevel()
     {
-        List<ResearchItemTypeInfo> infos = ResearchItemTypeList.instance.GetDataBySefira(indexString);
-        if (infos == null)
-        {
-            return 0;
-        }
         int level = 0;
-        foreach (ResearchItemTypeInfo info in infos)
+        foreach (ResearchItemTypeInfo info in ResearchItemTypeList.instance.GetList())
         {
-            if (ResearchDataModel.instance.IsUpgradedAbility(ResearchItemModel.GetKey(info)))
+            ResearchDepartability depart = info.upgradeInfo.departAbility;
+            if (depart != null && depart.sephira == indexString && depart.level > level && new ResearchItemModel(info).IsResearched)
             {
-                level++;
+                level = depart.level;
             }
         }
         return level;

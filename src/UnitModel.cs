@@ -36,7 +36,7 @@ public class UnitModel
     /// <summary>
     /// Taken off each red hit before the defence multiplier.
     /// </summary>
-    public float physicalDefense;
+    public virtual float physicalDefense { get; set; }
 
     /// <summary>
     /// Half the unit's width, for distances measured between bodies.

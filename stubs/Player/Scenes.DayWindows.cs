@@ -45,6 +45,10 @@ namespace Player
             AddParts("Main", () =>
             {
                 ManualParts(ManualUI.Instance);
+                // The manual's lists, page and texts stand in its window, which its controller shows and hides.
+                var manual = ManualUI.Instance;
+                foreach (var part in manual.transform.Cast<Transform>().ToList())
+                    if (part != manual.rootCanvas.transform && part != manual.controller.transform) part.SetParent(manual.controller.transform, false);
                 // The background behind the windows: a click on it closes them.
                 var background = new UnityEngine.EventSystems.EventTrigger.Entry { eventID = UnityEngine.EventSystems.EventTriggerType.PointerClick };
                 background.callback.AddListener(UIActivateManager.instance.OnClickBackGround);

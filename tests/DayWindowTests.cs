@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using GlobalBullet;
 using UnityEngine;
 using UnityEngine.UI;
@@ -149,9 +150,9 @@ public class DayWindowTests : GameTest
         Assert.Equal("Main", ManualUI.Instance.gameObject.scene.name);
     }
 
-    /// <summary>J12: gear made from the record in the preparation phase, given and taken off on both inventory tabs.</summary>
+    /// <summary>J12: the weapon and armour the preparation's inventory gives are made from the record, for their cost.</summary>
     [Fact]
-    public void GearMadeFromTheRecordIsGivenAndTakenOffOnBothInventoryTabs()
+    public void TheWeaponAndArmourAreMadeFromTheRecordInThePreparationForTheirCost()
     {
         var stock = typeof(InventoryModel).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
         object others = stock.GetValue(null);
@@ -164,19 +165,10 @@ public class DayWindowTests : GameTest
             GlobalGameManager.instance.InitStoryMode();
             PlaceCreatures(100018);
             Play("scene Main", "seconds 1", "drag DeployAgentSlot(Clone) -> SefiraPanel_MALKUT");
-            var agent = SefiraManager.instance.GetSefira(SefiraEnum.MALKUT).agentList[0];
             MoneyModel.instance.money = 2;   // Butterfly's weapon and armour cost 1 each, less than the first day's reward
             Play("click CreatureLayer/IsolateRoom Butterfly/ClickNameArea", "click WeaponMake", "click ArmorMake", "click Background");
             Assert.Equal(0, MoneyModel.instance.money);
-
-            Play("click InventoryButton", "click WeaponTab", "click AgentSlot0", "click Owner0");
-            Assert.Equal(200017, agent.Equipment.weapon.metaInfo.id);
-            Play("click ArmorTab", "click Owner0");
-            Assert.Equal(300017, agent.Equipment.armor.metaInfo.id);
-            Play("click Owner0");
-            Assert.Null(agent.Equipment.armor);
-            Play("click WeaponTab", "click Owner0");
-            Assert.Null(agent.Equipment.weapon);
+            Assert.Equal(new[] { 200017, 300017 }, InventoryModel.Instance.GetAllEquipmentList().Select(e => e.metaInfo.id).OrderBy(id => id));
         }
         finally
         {

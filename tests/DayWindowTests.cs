@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using GlobalBullet;
 using UnityEngine;
 using UnityEngine.UI;
@@ -147,5 +148,31 @@ public class DayWindowTests : GameTest
         Play("key Escape", "click ManualButton");
         Assert.True(ManualUI.Instance.IsActivated);
         Assert.Equal("Main", ManualUI.Instance.gameObject.scene.name);
+    }
+
+    /// <summary>J12: the weapon and armour the preparation's inventory gives are made from the record, for their cost.</summary>
+    [Fact]
+    public void TheWeaponAndArmourAreMadeFromTheRecordInThePreparationForTheirCost()
+    {
+        var stock = typeof(InventoryModel).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+        object others = stock.GetValue(null);
+        stock.SetValue(null, null);   // other tests' gear stays theirs
+        try
+        {
+            Runtime.DoLoadScene(Player.Scenes.Boot);
+            Play("frames 5");
+            GlobalGameManager.instance.ReleaseGame();
+            GlobalGameManager.instance.InitStoryMode();
+            PlaceCreatures(100018);
+            Play("scene Main", "seconds 1", "drag DeployAgentSlot(Clone) -> SefiraPanel_MALKUT");
+            MoneyModel.instance.money = 2;   // Butterfly's weapon and armour cost 1 each, less than the first day's reward
+            Play("click CreatureLayer/IsolateRoom Butterfly/ClickNameArea", "click WeaponMake", "click ArmorMake", "click Background");
+            Assert.Equal(0, MoneyModel.instance.money);
+            Assert.Equal(new[] { 200017, 300017 }, InventoryModel.Instance.GetAllEquipmentList().Select(e => e.metaInfo.id).OrderBy(id => id));
+        }
+        finally
+        {
+            stock.SetValue(null, others);
+        }
     }
 }

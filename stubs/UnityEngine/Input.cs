@@ -34,6 +34,12 @@ namespace UnityEngine
         public static void TapKey(KeyCode key) { PressKey(key); tapped.Add(key); }
         static readonly HashSet<KeyCode> tapped = new HashSet<KeyCode>();
 
+        /// <summary>A new run: no key held or pending, the pointer at the corner.</summary>
+        internal static void Reset()
+        {
+            held.Clear(); down.Clear(); up.Clear(); nextDown.Clear(); nextUp.Clear(); tapped.Clear(); axes.Clear();
+            mousePosition = Vector3.zero; mouseScrollDelta = Vector2.zero; inputString = "";
+        }
         internal static void BeginFrame()
         {
             foreach (var k in nextDown) { down.Add(k); held.Add(k); }

@@ -44,7 +44,7 @@ namespace UnityEngine
             foreach (var go in objects.ToArray()) if (!go.destroyed) DestroyNow(go);
             objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear(); delayedDestroy.Clear();
             pendingScene = null; pendingSceneOp = null; fixedAccumulator = 0f;
-            frame = 0; Time.Reset();
+            frame = 0; Time.Reset(); Input.Reset();
             SceneManager.activeScene = new Scene("");
         }
 

@@ -30,6 +30,8 @@ public class AgentInfoWindow : MonoBehaviour
     public Text Mental;
     public Text Weapon;
     public Text Armor;
+    /// <summary>One slot a region (its region set in the prefab): the gift the agent wears there.</summary>
+    public InGameUI.AgentGiftSlot[] GiftSlots;
     public Customizing.CustomizingWindow customizingWindow;
 
     private bool _isEnabled;
@@ -204,5 +206,13 @@ public class AgentInfoWindow : MonoBehaviour
         EquipmentModel armor = agent.Equipment.armor;
         Weapon.text = weapon == null ? string.Empty : weapon.metaInfo.Name;
         Armor.text = armor == null ? string.Empty : armor.metaInfo.Name;
+        foreach (InGameUI.AgentGiftSlot slot in GiftSlots)
+        {
+            EGOgiftModel gift = agent.Equipment.gifts == null ? null : agent.Equipment.gifts.GetGift((EGOgiftAttachRegion)slot.region);
+            if (gift != slot.CurrentModel || slot.gameObject.activeSelf != (gift != null))
+            {
+                slot.SetGift(agent, gift);
+            }
+        }
     }
 }

@@ -90,11 +90,14 @@ namespace CreatureInfo
             {
                 return false;
             }
-            if (!MoneyModel.instance.Sub(make.GetCostAfterUpgrade()))
+            int cost = make.GetCostAfterUpgrade();
+            if (!MoneyModel.instance.Sub(cost))
             {
+                Debug.Log("[CreatureInfo] " + make.equipTypeInfo.Name + " refused: " + cost + " LOB asked, " + MoneyModel.instance.money + " held");
                 return false;
             }
             InventoryModel.Instance.CreateEquipment(make.equipTypeInfo.id);
+            Debug.Log("[CreatureInfo] " + make.equipTypeInfo.Name + " made for " + cost + " LOB, " + MoneyModel.instance.money + " left");
             return true;
         }
     }

@@ -21,6 +21,20 @@ namespace Player
                 items(c);
                 ((Inventory.InventoryItemController)c).ownerSlotPrefab.HasRequireComponents = true;
             };
+            // The agent window's gift slots, one a body region.
+            var agentWindow = RootParts[typeof(AgentInfoWindow)];
+            RootParts[typeof(AgentInfoWindow)] = c =>
+            {
+                agentWindow(c);
+                var window = (AgentInfoWindow)c;
+                window.GiftSlots = Parts<InGameUI.AgentGiftSlot>(window.normalRoot.transform, "GiftSlot", Enum.GetValues(typeof(EGOgiftAttachRegion)).Length);
+                for (int i = 0; i < window.GiftSlots.Length; i++)
+                {
+                    var slot = window.GiftSlots[i];
+                    slot.region = i;
+                    slot.LockButton.image = Part<UnityEngine.UI.Image>(slot.transform, slot.LockButton.name);
+                }
+            };
         }
     }
 }

@@ -160,6 +160,14 @@ public class GearScriptTests : GameTest, System.IDisposable
             // It shows on the agent's body at its region, and its bonus is the wearer's.
             Assert.True(mouths[worker].enabled);
             Assert.Equal(3, worker.GetEGObonus().mental);
+            // The agent's window, opened by a click on the agent, shows it in its region's slot.
+            var view = System.Array.Find(Object.FindObjectsOfType<AgentUnit>(), u => u.model == worker);
+            Vector3 screen = Camera.main.WorldToScreenPoint(view.transform.position);
+            Input(System.FormattableString.Invariant($"mouse {screen.x} {screen.y}"));
+            Input("key Mouse0");
+            var shown = AgentInfoWindow.currentWindow.GetComponentsInChildren<UnityEngine.UI.Text>();
+            Assert.Equal(new[] { UnitEGOgiftSpace.GetRegionName(EGOgiftAttachRegion.MOUTH), worn.metaInfo.Name },
+                shown.Where(t => t.name == "RegionName" || t.name == "GiftName").Select(t => t.text));
 
             // Its script adds 3% to the chance of the second kind of work, seen in the next such work.
             Input("seconds 20");

@@ -10,9 +10,7 @@ namespace UnityEngine
 {
     public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
     public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
-    public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
-    public enum PlayMode { StopSameLayer, StopAll = 4 }
-    public enum GradientMode { Blend, Fixed }
+    internal enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
 
     public class AnimatorControllerParameter
     {
@@ -37,7 +35,7 @@ namespace UnityEngine
         public AnimationClip() { }
         public float length { get; set; } = 1f;
         public float frameRate { get; set; } = 60f;
-        public WrapMode wrapMode { get; set; }
+        internal WrapMode wrapMode { get; set; }
         public Bounds localBounds { get; set; }
         public bool empty => false;
         public AnimationEvent[] events { get => (AnimationEvent[])m_events.Clone(); set => m_events = value == null ? new AnimationEvent[0] : value.Where(e => e != null).ToArray(); }
@@ -414,9 +412,6 @@ namespace UnityEngine
             if (found == null && !typeof(T).IsAbstract) { found = ScriptableObject.CreateInstance<T>(); s.behaviours.Add(found); }
             return found;
         }
-
-        // ---- targets and IK (no skeleton) -------------------------------------------------------
-        public void SetTarget(AvatarTarget targetIndex, float targetNormalizedTime) { }
     }
 
     /// <summary>The clip a state or parameter of an animator plays, the state machine behaviours the state carries and the
@@ -428,29 +423,19 @@ namespace UnityEngine
         public string next;
     }
 
-    public enum AvatarTarget { Root, Body, LeftFoot, RightFoot, LeftHand, RightHand }
-
     // ---- legacy Animation ---------------------------------------------------------------------------
 
-    public class TrackedReference
-    {
-        public static bool operator ==(TrackedReference x, TrackedReference y) => ReferenceEquals(x, y);
-        public static bool operator !=(TrackedReference x, TrackedReference y) => !ReferenceEquals(x, y);
-        public override bool Equals(object o) => ReferenceEquals(this, o);
-        public override int GetHashCode() => base.GetHashCode();
-        public static implicit operator bool(TrackedReference exists) => !ReferenceEquals(exists, null);
-    }
-
     /// <summary>One clip of a legacy Animation: it plays for the clip's length at its speed, looping if its wrap mode loops.</summary>
-    public sealed class AnimationState : TrackedReference
+    public sealed class AnimationState
     {
+        public static implicit operator bool(AnimationState exists) => !ReferenceEquals(exists, null);
         internal Animation owner;
         internal float startedAt = float.NaN, timeAtStart;
         public AnimationClip clip { get; internal set; }
         public string name { get; set; }
         public bool enabled { get; set; }
         public float weight { get; set; } = 1f;
-        public WrapMode wrapMode { get; set; }
+        internal WrapMode wrapMode { get; set; }
         public float speed { get; set; } = 1f;
         public int layer { get; set; }
         public float length => clip != null ? clip.length : 0f;
@@ -480,7 +465,7 @@ namespace UnityEngine
         List<AnimationState> States => Owned<List<AnimationState>>.Get(ref m_states, this, () => new List<AnimationState>(), l => l.Select(s => new AnimationState { owner = this, clip = s.clip, name = s.name, wrapMode = s.wrapMode, speed = s.speed, layer = s.layer, weight = s.weight }).ToList());
         AnimationClip m_clip;
         public AnimationClip clip { get => m_clip; set { m_clip = value; if (value != null && this[value.name] == null) AddClip(value, value.name); } }
-        public WrapMode wrapMode { get; set; }
+        internal WrapMode wrapMode { get; set; }
         public Bounds localBounds { get; set; }
         public bool isPlaying => States.Any(s => s.Playing);
         public AnimationState this[string name] => States.FirstOrDefault(s => s.name == name);
@@ -496,14 +481,12 @@ namespace UnityEngine
         internal void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame) => AddClip(clip, newName);
         internal void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame, bool addLoopFrame) => AddClip(clip, newName);
         public bool IsPlaying(string name) => this[name]?.Playing ?? false;
-        public bool Play() => Play(PlayMode.StopSameLayer);
-        public bool Play(PlayMode mode) => m_clip != null ? Play(m_clip.name, mode) : (States.Count > 0 && Play(States[0].name, mode));
-        public bool Play(string animation) => Play(animation, PlayMode.StopSameLayer);
-        public bool Play(string animation, PlayMode mode)
+        public bool Play() => m_clip != null ? Play(m_clip.name) : (States.Count > 0 && Play(States[0].name));
+        public bool Play(string animation)
         {
             var st = this[animation];
             if (st == null) { Debug.LogWarning("The animation state " + animation + " could not be played because it couldn't be found!"); return false; }
-            foreach (var o in States) if (o != st && (mode == PlayMode.StopAll || o.layer == st.layer)) o.Halt();
+            foreach (var o in States) if (o != st && o.layer == st.layer) o.Halt();
             st.Start();
             return true;
         }
@@ -611,14 +594,12 @@ namespace UnityEngine
         public GradientAlphaKey(float alpha, float time) { this.alpha = alpha; this.time = time; }
     }
 
-    /// <summary>Colour and alpha keys over 0..1, blended linearly (or held, in Fixed mode). White and opaque by default.</summary>
+    /// <summary>Colour and alpha keys over 0..1, blended linearly. White and opaque by default.</summary>
     [Serializable]
     public class Gradient
     {
         [SerializeField] GradientColorKey[] m_colorKeys = { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };
         [SerializeField] GradientAlphaKey[] m_alphaKeys = { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
-        [SerializeField] GradientMode m_Mode;
-        public GradientMode mode { get => m_Mode; set => m_Mode = value; }
 
         public Color Evaluate(float time)
         {
@@ -633,7 +614,6 @@ namespace UnityEngine
             if (t >= timeOf(n - 1)) return valueOf(n - 1);
             int i = 1;
             while (timeOf(i) < t) i++;
-            if (mode == GradientMode.Fixed) return valueOf(i);
             float t0 = timeOf(i - 1), t1 = timeOf(i);
             return Color.LerpUnclamped(valueOf(i - 1), valueOf(i), t1 > t0 ? (t - t0) / (t1 - t0) : 1f);
         }

@@ -5,7 +5,6 @@ using System.Linq;
 namespace UnityEngine
 {
     public enum AudioRolloffMode { Logarithmic, Linear, Custom }
-    public enum AudioClipLoadType { DecompressOnLoad, CompressedInMemory, Streaming }
 
     /// <summary>A placeholder clip: silent samples for <see cref="length"/> seconds (1 unless set).</summary>
     public sealed class AudioClip : Object
@@ -16,15 +15,10 @@ namespace UnityEngine
         public int frequency { get; internal set; } = 44100;
         internal int channels { get; set; } = 2;
         public bool isReadyToPlay => true;
-        public AudioClipLoadType loadType => AudioClipLoadType.DecompressOnLoad;
         public bool GetData(float[] data, int offsetSamples) { if (data != null) Array.Clear(data, 0, data.Length); return true; }
         public bool SetData(float[] data, int offsetSamples) => true;
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
             new AudioClip { name = name, channels = channels, frequency = frequency, length = frequency > 0 ? (float)lengthSamples / frequency : 0f };
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream, PCMReaderCallback pcmreadercallback) => Create(name, lengthSamples, channels, frequency, stream);
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream, PCMReaderCallback pcmreadercallback, PCMSetPositionCallback pcmsetpositioncallback) => Create(name, lengthSamples, channels, frequency, stream);
-        public delegate void PCMReaderCallback(float[] data);
-        public delegate void PCMSetPositionCallback(int position);
     }
 
     /// <summary>A source that plays its clip for the clip's length (scaled by |pitch|), or forever while looping,

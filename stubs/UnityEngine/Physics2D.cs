@@ -6,8 +6,7 @@ using System.Linq;
 namespace UnityEngine
 {
     internal enum RigidbodyType2D { Dynamic, Kinematic, Static }
-    [Flags] public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4, FreezePosition = 3, FreezeAll = 7 }
-    public enum CapsuleDirection2D { Vertical, Horizontal }
+    [Flags] internal enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4, FreezePosition = 3, FreezeAll = 7 }
 
     /// <summary>A mask of layers (bit n = layer n). Layers 0, 1, 2, 4 and 5 have the engine's built-in names; the player may name others.</summary>
     public struct LayerMask
@@ -19,12 +18,6 @@ namespace UnityEngine
         public static implicit operator int(LayerMask mask) => mask.m_Mask;
         public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
         public static int NameToLayer(string layerName) => Array.IndexOf(names, layerName);
-    }
-
-    public class PhysicsMaterial2D : Object
-    {
-        public PhysicsMaterial2D() { }
-        public PhysicsMaterial2D(string name) { this.name = name; }
     }
 
     public sealed class Rigidbody2D : Component
@@ -39,9 +32,8 @@ namespace UnityEngine
         internal float angularDrag { get; set; } = 0.05f;
         internal float gravityScale { get; set; } = 1f;
         public float inertia { get; set; } = 1f;
-        public RigidbodyConstraints2D constraints { get; set; }
+        internal RigidbodyConstraints2D constraints { get; set; }
         internal bool freezeRotation { get => (constraints & RigidbodyConstraints2D.FreezeRotation) != 0; set => constraints = value ? constraints | RigidbodyConstraints2D.FreezeRotation : constraints & ~RigidbodyConstraints2D.FreezeRotation; }
-        public PhysicsMaterial2D sharedMaterial { get; set; }
         bool asleep;
         public Vector2 position { get => transform.position; set => transform.position = new Vector3(value.x, value.y, transform.position.z); }
         public float rotation { get => transform.eulerAngles.z; set => transform.rotation = Quaternion.Euler(0f, 0f, value); }
@@ -74,7 +66,6 @@ namespace UnityEngine
     {
         public bool isTrigger { get; set; }
         public Vector2 offset { get; set; }
-        public PhysicsMaterial2D sharedMaterial { get; set; }
         public Rigidbody2D attachedRigidbody
         {
             get { for (var t = transform; t != null; t = t.parent) { var rb = t.GetComponent<Rigidbody2D>(); if (rb != null) return rb; } return null; }
@@ -142,7 +133,6 @@ namespace UnityEngine
     public sealed class CapsuleCollider2D : Collider2D
     {
         public Vector2 size { get; set; } = new Vector2(0.5f, 1f);
-        public CapsuleDirection2D direction { get; set; }
         internal override Vector3[] WorldOutline()
         {
             Vector2 h = size * 0.5f;
@@ -152,21 +142,7 @@ namespace UnityEngine
 
     public sealed class PolygonCollider2D : Collider2D
     {
-        // Replaced (never changed in place) so that a copied collider never shares them.
         Vector2[][] paths = { new[] { new Vector2(-0.5f, -0.5f), new Vector2(0.5f, -0.5f), new Vector2(0.5f, 0.5f), new Vector2(-0.5f, 0.5f) } };
-        public int pathCount
-        {
-            get => paths.Length;
-            set { var l = paths.ToList(); while (l.Count < value) l.Add(new Vector2[0]); if (l.Count > value && value >= 1) l.RemoveRange(value, l.Count - value); paths = l.ToArray(); }
-        }
-        public void CreatePrimitive(int sides) => CreatePrimitive(sides, Vector2.one, Vector2.zero);
-        public void CreatePrimitive(int sides, Vector2 scale) => CreatePrimitive(sides, scale, Vector2.zero);
-        public void CreatePrimitive(int sides, Vector2 scale, Vector2 offset)
-        {
-            var pts = new Vector2[Math.Max(3, sides)];
-            for (int i = 0; i < pts.Length; i++) { float a = 2f * Mathf.PI * i / pts.Length; pts[i] = new Vector2(Mathf.Cos(a) * scale.x * 0.5f, Mathf.Sin(a) * scale.y * 0.5f) + offset; }
-            paths = new[] { pts };
-        }
         internal override Vector3[] WorldOutline() => Local(paths.SelectMany(p => p).ToArray());
         internal override bool ContainsPoint(Vector2 p) => paths.Any(path => PolygonContains(Local(path), p));
     }

@@ -4,8 +4,6 @@ using System.Linq;
 
 namespace UnityEngine.Audio
 {
-    public enum AudioMixerUpdateMode { Normal, UnscaledTime }
-
     public class AudioMixer : Object
     {
         readonly Dictionary<string, float> exposed = new Dictionary<string, float>();
@@ -13,7 +11,6 @@ namespace UnityEngine.Audio
         readonly List<AudioMixerSnapshot> snapshots = new List<AudioMixerSnapshot>();
         internal AudioMixer() { }
         public AudioMixerGroup outputAudioMixerGroup { get; set; }
-        public AudioMixerUpdateMode updateMode { get; set; }
         internal AudioMixerSnapshot current;
         /// <summary>Sets an exposed parameter (any name is accepted).</summary>
         public bool SetFloat(string name, float value) { exposed[name] = value; return true; }

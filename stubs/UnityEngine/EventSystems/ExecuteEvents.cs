@@ -26,7 +26,7 @@ namespace UnityEngine.EventSystems
     /// <summary>Sends an event to the handler components of an object: enabled behaviours (and other
     /// components) of an active object that implement the handler interface, in component order.
     /// An exception in one handler is logged and the others still run.</summary>
-    public static class ExecuteEvents
+    internal static class ExecuteEvents
     {
         public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
 

@@ -5,18 +5,8 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ParticleSystemCurveMode { Constant, Curve, TwoCurves, TwoConstants }
-    public enum ParticleSystemGradientMode { Color, Gradient, TwoColors, TwoGradients, RandomColor }
-    public enum ParticleSystemSimulationSpace { Local, World, Custom }
-    public enum ParticleSystemStopBehavior { StopEmittingAndClear, StopEmitting }
-    public enum ParticleSystemRenderMode { Billboard, Stretch, HorizontalBillboard, VerticalBillboard, Mesh, None }
-    public enum ParticleSystemRenderSpace { View, World, Local, Facing, Velocity }
-    public enum ParticleSystemAnimationMode { Grid, Sprites }
-    public enum ParticleSystemAnimationType { WholeSheet, SingleRow }
-    public enum ParticleSystemCollisionType { Planes, World }
-    public enum ParticleSystemCollisionMode { Collision3D, Collision2D }
-    public enum ParticleSystemNoiseQuality { Low, Medium, High }
-    public enum ParticleSystemTrailMode { PerParticle, Ribbon }
+    internal enum ParticleSystemCurveMode { Constant, Curve, TwoCurves, TwoConstants }
+    internal enum ParticleSystemGradientMode { Color, Gradient, TwoColors, TwoGradients, RandomColor }
 
     public sealed class ParticleSystem : Component
     {
@@ -30,7 +20,7 @@ namespace UnityEngine
             public MinMaxCurve(float min, float max) : this() { m_Mode = ParticleSystemCurveMode.TwoConstants; m_ConstantMin = min; m_ConstantMax = max; m_CurveMultiplier = 1f; }
             public MinMaxCurve(float multiplier, AnimationCurve curve) : this() { m_Mode = ParticleSystemCurveMode.Curve; m_CurveMultiplier = multiplier; m_CurveMax = curve; }
             public MinMaxCurve(float multiplier, AnimationCurve min, AnimationCurve max) : this() { m_Mode = ParticleSystemCurveMode.TwoCurves; m_CurveMultiplier = multiplier; m_CurveMin = min; m_CurveMax = max; }
-            public ParticleSystemCurveMode mode { get => m_Mode; set => m_Mode = value; }
+            internal ParticleSystemCurveMode mode { get => m_Mode; set => m_Mode = value; }
             internal float curveMultiplier { get => m_CurveMultiplier; set => m_CurveMultiplier = value; }
             public float constant { get => m_ConstantMax; set => m_ConstantMax = value; }
             public float constantMin { get => m_ConstantMin; set => m_ConstantMin = value; }
@@ -75,7 +65,7 @@ namespace UnityEngine
             public MinMaxGradient(Gradient gradient) : this() { m_Mode = ParticleSystemGradientMode.Gradient; m_GradientMax = gradient; }
             public MinMaxGradient(Color min, Color max) : this() { m_Mode = ParticleSystemGradientMode.TwoColors; m_ColorMin = min; m_ColorMax = max; }
             public MinMaxGradient(Gradient min, Gradient max) : this() { m_Mode = ParticleSystemGradientMode.TwoGradients; m_GradientMin = min; m_GradientMax = max; }
-            public ParticleSystemGradientMode mode { get => m_Mode; set => m_Mode = value; }
+            internal ParticleSystemGradientMode mode { get => m_Mode; set => m_Mode = value; }
             public Color color { get => m_ColorMax; set => m_ColorMax = value; }
             public Color colorMin { get => m_ColorMin; set => m_ColorMin = value; }
             public Color colorMax { get => m_ColorMax; set => m_ColorMax = value; }
@@ -257,9 +247,8 @@ namespace UnityEngine
                 p.playStart = ps.Clock; p.stopAt = float.NaN; p.pausedTotal = 0f; p.emitted.Clear(); p.clearedAt = float.NegativeInfinity;
             }
         }
-        public void Stop() => Stop(true, ParticleSystemStopBehavior.StopEmitting);
-        public void Stop(bool withChildren) => Stop(withChildren, ParticleSystemStopBehavior.StopEmitting);
-        public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior)
+        public void Stop() => Stop(true);
+        public void Stop(bool withChildren)
         {
             foreach (var ps in Family(withChildren))
             {
@@ -268,7 +257,6 @@ namespace UnityEngine
                 if (float.IsNaN(p.playStart)) continue;
                 if (!float.IsNaN(p.pausedAt)) { p.pausedTotal += ps.Clock - p.pausedAt; p.pausedAt = float.NaN; }
                 if (float.IsNaN(p.stopAt)) p.stopAt = ps.Clock;
-                if (stopBehavior == ParticleSystemStopBehavior.StopEmittingAndClear) { p.playStart = float.NaN; p.emitted.Clear(); }
             }
         }
         public void Pause() => Pause(true);
@@ -375,7 +363,6 @@ namespace UnityEngine
             public float xMultiplier { get => x.constant; set { var c = x; c.constant = value; x = c; } }
             public float yMultiplier { get => y.constant; set { var c = y; c.constant = value; y = c; } }
             public float zMultiplier { get => z.constant; set { var c = z; c.constant = value; z = c; } }
-            public ParticleSystemSimulationSpace space { get => ps.Get("vol.space", ParticleSystemSimulationSpace.Local); set => ps.Put("vol.space", value); }
         }
 
         public struct LimitVelocityOverLifetimeModule
@@ -397,7 +384,6 @@ namespace UnityEngine
             public float xMultiplier { get => x.constant; set { var c = x; c.constant = value; x = c; } }
             public float yMultiplier { get => y.constant; set { var c = y; c.constant = value; y = c; } }
             public float zMultiplier { get => z.constant; set { var c = z; c.constant = value; z = c; } }
-            public ParticleSystemSimulationSpace space { get => ps.Get("fol.space", ParticleSystemSimulationSpace.Local); set => ps.Put("fol.space", value); }
         }
 
         public struct ColorOverLifetimeModule
@@ -433,7 +419,6 @@ namespace UnityEngine
             internal NoiseModule(ParticleSystem ps) { this.ps = ps; }
             public bool enabled { get => ps.Get("noise.enabled", false); set => ps.Put("noise.enabled", value); }
             public float frequency { get => ps.Get("noise.frequency", 0.5f); set => ps.Put("noise.frequency", value); }
-            public ParticleSystemNoiseQuality quality { get => ps.Get("noise.quality", ParticleSystemNoiseQuality.High); set => ps.Put("noise.quality", value); }
         }
 
         public struct TextureSheetAnimationModule
@@ -441,8 +426,6 @@ namespace UnityEngine
             readonly ParticleSystem ps;
             internal TextureSheetAnimationModule(ParticleSystem ps) { this.ps = ps; }
             public bool enabled { get => ps.Get("tsa.enabled", false); set => ps.Put("tsa.enabled", value); }
-            public ParticleSystemAnimationMode mode { get => ps.Get("tsa.mode", ParticleSystemAnimationMode.Grid); set => ps.Put("tsa.mode", value); }
-            public ParticleSystemAnimationType animation { get => ps.Get("tsa.animation", ParticleSystemAnimationType.WholeSheet); set => ps.Put("tsa.animation", value); }
             internal int cycleCount { get => ps.Get("tsa.cycleCount", 1); set => ps.Put("tsa.cycleCount", value); }
             public int spriteCount => ps.Get("tsa.sprites", new List<Sprite>()).Count;
             public Sprite GetSprite(int index) { var l = ps.Get("tsa.sprites", new List<Sprite>()); return index >= 0 && index < l.Count ? l[index] : null; }
@@ -454,8 +437,6 @@ namespace UnityEngine
             readonly ParticleSystem ps;
             internal CollisionModule(ParticleSystem ps) { this.ps = ps; }
             public bool enabled { get => ps.Get("collision.enabled", false); set => ps.Put("collision.enabled", value); }
-            public ParticleSystemCollisionType type { get => ps.Get("collision.type", ParticleSystemCollisionType.Planes); set => ps.Put("collision.type", value); }
-            public ParticleSystemCollisionMode mode { get => ps.Get("collision.mode", ParticleSystemCollisionMode.Collision3D); set => ps.Put("collision.mode", value); }
         }
 
         public struct TrailModule
@@ -463,7 +444,6 @@ namespace UnityEngine
             readonly ParticleSystem ps;
             internal TrailModule(ParticleSystem ps) { this.ps = ps; }
             public bool enabled { get => ps.Get("trails.enabled", false); set => ps.Put("trails.enabled", value); }
-            public ParticleSystemTrailMode mode { get => ps.Get("trails.mode", ParticleSystemTrailMode.PerParticle); set => ps.Put("trails.mode", value); }
             public float ratio { get => ps.Get("trails.ratio", 1f); set => ps.Put("trails.ratio", value); }
             public MinMaxCurve lifetime { get => ps.Get("trails.lifetime", new MinMaxCurve(1f)); set => ps.Put("trails.lifetime", value); }
             public MinMaxGradient colorOverLifetime { get => ps.Get("trails.colorOverLifetime", new MinMaxGradient(Color.white)); set => ps.Put("trails.colorOverLifetime", value); }
@@ -480,8 +460,6 @@ namespace UnityEngine
 
     public sealed class ParticleSystemRenderer : Renderer
     {
-        public ParticleSystemRenderMode renderMode { get; set; }
-        public ParticleSystemRenderSpace alignment { get; set; }
         public Vector3 pivot { get; set; }
         public Mesh mesh { get; set; }
         public SpriteMaskInteraction maskInteraction { get; set; }

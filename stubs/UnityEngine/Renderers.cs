@@ -6,7 +6,6 @@ using System.Linq;
 namespace UnityEngine
 {
     public enum SpriteMaskInteraction { None, VisibleInsideMask, VisibleOutsideMask }
-    public enum LineAlignment { View, TransformZ, Local = 1 }
 
     /// <summary>Copies a reference-held state on first use by a clone (Instantiate copies fields by reference).</summary>
     internal sealed class Owned<T> where T : class
@@ -89,10 +88,8 @@ namespace UnityEngine
     {
     }
 
-    public enum SkinQuality { Auto, Bone1, Bone2, Bone4 = 4 }
     public class SkinnedMeshRenderer : Renderer
     {
-        public SkinQuality quality { get; set; }
         public Bounds localBounds { get; set; }
         public void BakeMesh(Mesh mesh) { }
     }
@@ -151,7 +148,6 @@ namespace UnityEngine
         internal float startWidth { get; set; } = 1f;
         internal float endWidth { get; set; } = 1f;
         public Color startColor { get; set; } = Color.white;
-        public LineAlignment alignment { get; set; }
         public int positionCount
         {
             get => Points.Count;
@@ -176,7 +172,6 @@ namespace UnityEngine
         public Sprite sprite { get; set; }
     }
 
-    public enum TextAlignment { Left, Center, Right }
     public sealed class TextMesh : Component
     {
         public string text { get; set; } = "";
@@ -184,7 +179,6 @@ namespace UnityEngine
         public int fontSize { get; set; }
         public FontStyle fontStyle { get; set; }
         public float offsetZ { get; set; }
-        public TextAlignment alignment { get; set; }
         public TextAnchor anchor { get; set; }
         public float lineSpacing { get; set; } = 1f;
         public bool richText { get; set; } = true;
@@ -213,19 +207,13 @@ namespace UnityEngine
         public static bool IsValid(int id) => id >= 0 && id < names.Count;
     }
 
-    public enum RenderTextureFormat { ARGB32, Depth, ARGBHalf, Shadowmap, RGB565, ARGB4444, ARGB1555, Default, ARGB2101010, DefaultHDR, ARGB64, ARGBFloat, RGFloat, RGHalf, RFloat, RHalf, R8 }
-    public enum RenderTextureReadWrite { Default, Linear, sRGB }
     public class RenderTexture : Texture
     {
         public int depth { get; set; }
-        public RenderTextureFormat format { get; set; }
         public int antiAliasing { get; set; } = 1;
         bool created;
         public static RenderTexture active { get; set; }
-        public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
-        public RenderTexture(int width, int height, int depth, RenderTextureFormat format) { this.width = width; this.height = height; this.depth = depth; this.format = format; }
-        public RenderTexture(int width, int height, int depth, RenderTextureFormat format, RenderTextureReadWrite readWrite) : this(width, height, depth, format) { }
-        public RenderTexture(RenderTexture other) : this(other.width, other.height, other.depth, other.format) { }
+        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
         internal RenderTexture() : this(256, 256, 24) { }
         public bool Create() { created = true; return true; }
         public void Release() => created = false;

@@ -194,7 +194,7 @@ namespace UnityEngine
                     continue;
                 }
                 object y = top.Current;
-                if (y is IEnumerator nested && !(y is CustomYieldInstruction)) { co.stack.Push(nested); continue; }
+                if (y is IEnumerator nested) { co.stack.Push(nested); continue; }
                 if (y is WaitForSeconds ws) co.waitUntil = Time.time + ws.seconds;
                 else if (y is WaitForSecondsRealtime wr) co.waitUntil = Time.realtimeSinceStartup + wr.waitTime;
                 co.waitingFor = y ?? NextFrame;
@@ -214,7 +214,6 @@ namespace UnityEngine
                 case WaitForSeconds _: return phase == Phase.Update && Time.time >= co.waitUntil;
                 case WaitForSecondsRealtime _: return phase == Phase.Update && Time.realtimeSinceStartup >= co.waitUntil;
                 case Coroutine other: return other.done;
-                case CustomYieldInstruction cy: return phase == Phase.Update && !cy.keepWaiting;
                 case AsyncOperation op: return phase == Phase.Update && op.isDone;
                 default: return phase == Phase.Update && frame > co.waitFrame;
             }
@@ -415,8 +414,7 @@ namespace UnityEngine
         }
     }
 
-    public class YieldInstruction { }
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour owner;
         internal IEnumerator root;
@@ -428,24 +426,11 @@ namespace UnityEngine
         internal Runtime.Phase waitPhase;
         internal bool done;
     }
-    public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        public float waitTime { get; set; }
-        float until = -1f;
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-        internal override bool keepWaiting { get { if (until < 0f) until = Time.realtimeSinceStartup + waitTime; if (Time.realtimeSinceStartup < until) return true; until = -1f; return false; } }
-    }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        internal abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public virtual void Reset() { }
-    }
-    public class AsyncOperation : YieldInstruction
+    public sealed class WaitForSeconds { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
+    public class WaitForSecondsRealtime { internal float waitTime; public WaitForSecondsRealtime(float time) { waitTime = time; } }
+    public sealed class WaitForEndOfFrame { }
+    public sealed class WaitForFixedUpdate { }
+    public class AsyncOperation
     {
         internal bool isDoneValue;
         internal float progressValue;

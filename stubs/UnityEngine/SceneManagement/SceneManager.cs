@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    internal enum LoadSceneMode { Single, Additive }
 
     public struct Scene
     {
@@ -30,11 +30,8 @@ namespace UnityEngine.SceneManagement
         internal static void RaiseLoaded(Scene s) => sceneLoaded?.Invoke(s, LoadSceneMode.Single);
         public static Scene GetActiveScene() => activeScene;
         public static void LoadScene(string sceneName) => Runtime.RequestScene(sceneName, null);
-        public static void LoadScene(string sceneName, LoadSceneMode mode) => LoadScene(sceneName);
         public static void LoadScene(int sceneBuildIndex) => LoadScene(BuildScenes[sceneBuildIndex]);
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => LoadScene(sceneBuildIndex);
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
+        public static AsyncOperation LoadSceneAsync(string sceneName)
         {
             var op = new AsyncOperation { sceneName = sceneName, progressValue = 0.9f };
             Runtime.RequestScene(sceneName, op);

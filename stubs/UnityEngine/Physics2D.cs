@@ -140,13 +140,6 @@ namespace UnityEngine
         }
     }
 
-    public sealed class PolygonCollider2D : Collider2D
-    {
-        Vector2[][] paths = { new[] { new Vector2(-0.5f, -0.5f), new Vector2(0.5f, -0.5f), new Vector2(0.5f, 0.5f), new Vector2(-0.5f, 0.5f) } };
-        internal override Vector3[] WorldOutline() => Local(paths.SelectMany(p => p).ToArray());
-        internal override bool ContainsPoint(Vector2 p) => paths.Any(path => PolygonContains(Local(path), p));
-    }
-
     public struct ContactPoint2D
     {
         internal Vector2 m_Point, m_Normal, m_RelativeVelocity;

@@ -29,8 +29,6 @@ namespace UnityEngine.UI
             [SerializeField] List<OptionData> m_Options = new List<OptionData>();
             public List<OptionData> options { get => m_Options; set => m_Options = value; }
         }
-        [Serializable] public class DropdownEvent : UnityEvent<int> { }
-
         [SerializeField] RectTransform m_Template;
         [SerializeField] Text m_CaptionText;
         [SerializeField] Image m_CaptionImage;
@@ -38,7 +36,7 @@ namespace UnityEngine.UI
         [SerializeField] Image m_ItemImage;
         [SerializeField] int m_Value;
         [SerializeField] OptionDataList m_Options = new OptionDataList();
-        [SerializeField] DropdownEvent m_OnValueChanged = new DropdownEvent();
+        [SerializeField] UnityEvent<int> m_OnValueChanged = new UnityEvent<int>();
         [SerializeField] float m_AlphaFadeSpeed = 0.15f;
         GameObject m_Dropdown;
 
@@ -52,7 +50,7 @@ namespace UnityEngine.UI
             get { EnsureOwnState(); return m_Options.options; }
             set { EnsureOwnState(); m_Options.options = value; RefreshShownValue(); }
         }
-        public DropdownEvent onValueChanged
+        public UnityEvent<int> onValueChanged
         {
             get { EnsureOwnState(); return m_OnValueChanged; }
             set { EnsureOwnState(); m_OnValueChanged = value; }
@@ -63,7 +61,7 @@ namespace UnityEngine.UI
             var copy = new OptionDataList();
             foreach (var o in m_Options.options) copy.options.Add(o == null ? null : new OptionData(o.text, o.image));
             m_Options = copy;
-            m_OnValueChanged = new DropdownEvent();
+            m_OnValueChanged = new UnityEvent<int>();
             m_Dropdown = null;
         }
         public int value { get => m_Value; set => Set(value); }

@@ -204,21 +204,11 @@ namespace UnityEngine.UI
     /// <summary>A graphic that masks and clip rects can cut.</summary>
     public abstract class MaskableGraphic : Graphic, IClippable, IMaskable, IMaterialModifier
     {
-        [Serializable] public class CullStateChangedEvent : UnityEvent<bool> { }
-
-        CullStateChangedEvent m_OnCullStateChanged = new CullStateChangedEvent();
         [SerializeField] bool m_Maskable = true;
         protected bool m_ShouldRecalculateStencil = true;
         protected Material m_MaskMaterial;
         protected bool m_IncludeForMasking;
         bool m_Culled;
-
-        public CullStateChangedEvent onCullStateChanged
-        {
-            get { EnsureOwnState(); return m_OnCullStateChanged; }
-            set { EnsureOwnState(); m_OnCullStateChanged = value; }
-        }
-        internal override void CopyOwnState() { base.CopyOwnState(); m_OnCullStateChanged = new CullStateChangedEvent(); }
 
         public virtual Material GetModifiedMaterial(Material baseMaterial) => baseMaterial;
         public virtual void Cull(Rect clipRect, bool validRect)
@@ -227,7 +217,6 @@ namespace UnityEngine.UI
             if (m_Culled == cull) return;
             m_Culled = cull;
             canvasRenderer.cull = cull;
-            onCullStateChanged.Invoke(cull);
             OnCullingChanged();
         }
         Rect rootCanvasRect

@@ -16,8 +16,6 @@ namespace UnityEngine.UI
         internal enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
         internal delegate char OnValidateInput(string text, int charIndex, char addedChar);
         [Serializable] internal class SubmitEvent : UnityEvent<string> { }
-        [Serializable] public class OnChangeEvent : UnityEvent<string> { }
-
         [SerializeField] protected Text m_TextComponent;
         [SerializeField] protected Graphic m_Placeholder;
         [SerializeField] ContentType m_ContentType = ContentType.Standard;
@@ -27,7 +25,7 @@ namespace UnityEngine.UI
         [SerializeField] CharacterValidation m_CharacterValidation = CharacterValidation.None;
         [SerializeField] int m_CharacterLimit;
         [SerializeField] SubmitEvent m_OnEndEdit = new SubmitEvent();
-        [SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
+        [SerializeField] UnityEvent<string> m_OnValueChanged = new UnityEvent<string>();
         [SerializeField] bool m_ReadOnly;
         [SerializeField] protected string m_Text = string.Empty;
         bool m_Focused;
@@ -37,8 +35,8 @@ namespace UnityEngine.UI
 
         internal OnValidateInput onValidateInput { get; set; }
         internal SubmitEvent onEndEdit { get { EnsureOwnState(); return m_OnEndEdit; } set { EnsureOwnState(); m_OnEndEdit = value; } }
-        public OnChangeEvent onValueChanged { get { EnsureOwnState(); return m_OnValueChanged; } set { EnsureOwnState(); m_OnValueChanged = value; } }
-        internal override void CopyOwnState() { base.CopyOwnState(); m_OnEndEdit = new SubmitEvent(); m_OnValueChanged = new OnChangeEvent(); m_Focused = false; }
+        public UnityEvent<string> onValueChanged { get { EnsureOwnState(); return m_OnValueChanged; } set { EnsureOwnState(); m_OnValueChanged = value; } }
+        internal override void CopyOwnState() { base.CopyOwnState(); m_OnEndEdit = new SubmitEvent(); m_OnValueChanged = new UnityEvent<string>(); m_Focused = false; }
         public bool isFocused => m_Focused;
         internal bool wasCanceled { get; private set; }
 

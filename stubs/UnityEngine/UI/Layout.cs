@@ -5,18 +5,16 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public interface ILayoutController { void SetLayoutHorizontal(); void SetLayoutVertical(); }
-    public interface ILayoutGroup : ILayoutController { }
+    internal interface ILayoutController { void SetLayoutHorizontal(); void SetLayoutVertical(); }
+    internal interface ILayoutGroup : ILayoutController { }
     internal interface ILayoutSelfController : ILayoutController { }
-    public interface ILayoutIgnorer { bool ignoreLayout { get; } }
 
     /// <summary>Overrides the min / preferred / flexible sizes the layout system reads for its object (-1 = unset).</summary>
     [ExecuteAlways]
     [RequireComponent(typeof(RectTransform))]
-    public class LayoutElement : UIBehaviour, ILayoutElement, ILayoutIgnorer
+    public class LayoutElement : UIBehaviour, ILayoutElement
     {
         protected LayoutElement() { }
-        public virtual bool ignoreLayout { get; set; }
         public virtual void CalculateLayoutInputHorizontal() { }
         public virtual void CalculateLayoutInputVertical() { }
         public virtual float minWidth { get; set; } = -1f;
@@ -59,13 +57,6 @@ namespace UnityEngine.UI
                 else if (prop > min) { min = prop; source = e; }
             }
             return min;
-        }
-
-        internal static bool IgnoresLayout(Component c)
-        {
-            foreach (var ig in c.GetComponents<ILayoutIgnorer>())
-                if ((!(ig is Behaviour b) || b.isActiveAndEnabled) && ig.ignoreLayout) return true;
-            return false;
         }
     }
 
@@ -128,7 +119,7 @@ namespace UnityEngine.UI
         {
             m_RectChildren.Clear();
             foreach (Transform t in rectTransform)
-                if (t is RectTransform rt && rt.gameObject.activeInHierarchy && !LayoutUtility.IgnoresLayout(rt)) m_RectChildren.Add(rt);
+                if (t is RectTransform rt && rt.gameObject.activeInHierarchy) m_RectChildren.Add(rt);
         }
         public abstract void CalculateLayoutInputVertical();
         public abstract void SetLayoutHorizontal();
@@ -345,15 +336,15 @@ namespace UnityEngine.UI
     /// <summary>Lays its children out in a grid of equal cells.</summary>
     public class GridLayoutGroup : LayoutGroup
     {
-        public enum Corner { UpperLeft, UpperRight, LowerLeft, LowerRight }
-        public enum Axis { Horizontal, Vertical }
-        public enum Constraint { Flexible, FixedColumnCount, FixedRowCount }
+        internal enum Corner { UpperLeft, UpperRight, LowerLeft, LowerRight }
+        internal enum Axis { Horizontal, Vertical }
+        internal enum Constraint { Flexible, FixedColumnCount, FixedRowCount }
 
-        [SerializeField] protected Corner m_StartCorner = Corner.UpperLeft;
-        [SerializeField] protected Axis m_StartAxis = Axis.Horizontal;
+        [SerializeField] Corner m_StartCorner = Corner.UpperLeft;
+        [SerializeField] Axis m_StartAxis = Axis.Horizontal;
         [SerializeField] protected Vector2 m_CellSize = new Vector2(100f, 100f);
         [SerializeField] protected Vector2 m_Spacing = Vector2.zero;
-        [SerializeField] protected Constraint m_Constraint = Constraint.Flexible;
+        [SerializeField] Constraint m_Constraint = Constraint.Flexible;
         [SerializeField] protected int m_ConstraintCount = 2;
 
         protected GridLayoutGroup() { }
@@ -361,7 +352,7 @@ namespace UnityEngine.UI
         internal Axis startAxis { get => m_StartAxis; set => SetProperty(ref m_StartAxis, value); }
         public Vector2 cellSize { get => m_CellSize; set => SetProperty(ref m_CellSize, value); }
         public Vector2 spacing { get => m_Spacing; set => SetProperty(ref m_Spacing, value); }
-        public Constraint constraint { get => m_Constraint; set => SetProperty(ref m_Constraint, value); }
+        internal Constraint constraint { get => m_Constraint; set => SetProperty(ref m_Constraint, value); }
 
         public override void CalculateLayoutInputHorizontal()
         {
@@ -456,9 +447,9 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public class ContentSizeFitter : UIBehaviour, ILayoutSelfController
     {
-        public enum FitMode { Unconstrained, MinSize, PreferredSize }
-        [SerializeField] protected FitMode m_HorizontalFit = FitMode.Unconstrained;
-        [SerializeField] protected FitMode m_VerticalFit = FitMode.Unconstrained;
+        internal enum FitMode { Unconstrained, MinSize, PreferredSize }
+        [SerializeField] FitMode m_HorizontalFit = FitMode.Unconstrained;
+        [SerializeField] FitMode m_VerticalFit = FitMode.Unconstrained;
 
         protected ContentSizeFitter() { }
         RectTransform rectTransform => transform as RectTransform;

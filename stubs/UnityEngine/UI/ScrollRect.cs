@@ -17,8 +17,6 @@ namespace UnityEngine.UI
     {
         public enum MovementType { Unrestricted, Elastic, Clamped }
         internal enum ScrollbarVisibility { Permanent, AutoHide, AutoHideAndExpandViewport }
-        [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
-
         [SerializeField] RectTransform m_Content;
         [SerializeField] bool m_Horizontal = true;
         [SerializeField] bool m_Vertical = true;
@@ -34,7 +32,7 @@ namespace UnityEngine.UI
         [SerializeField] ScrollbarVisibility m_VerticalScrollbarVisibility;
         [SerializeField] float m_HorizontalScrollbarSpacing;
         [SerializeField] float m_VerticalScrollbarSpacing;
-        [SerializeField] ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
+        [SerializeField] UnityEvent<Vector2> m_OnValueChanged = new UnityEvent<Vector2>();
 
         Vector2 m_PointerStartLocalCursor, m_ContentStartPosition;
         bool m_Dragging;
@@ -69,12 +67,12 @@ namespace UnityEngine.UI
                 if (m_VerticalScrollbar != null && isActiveAndEnabled) m_VerticalScrollbar.onValueChanged.AddListener(SetVerticalNormalizedPosition);
             }
         }
-        public ScrollRectEvent onValueChanged
+        public UnityEvent<Vector2> onValueChanged
         {
             get { EnsureOwnState(); return m_OnValueChanged; }
             set { EnsureOwnState(); m_OnValueChanged = value; }
         }
-        internal override void CopyOwnState() { base.CopyOwnState(); m_OnValueChanged = new ScrollRectEvent(); m_PrevNormalized = null; m_Dragging = false; m_Velocity = Vector2.zero; }
+        internal override void CopyOwnState() { base.CopyOwnState(); m_OnValueChanged = new UnityEvent<Vector2>(); m_PrevNormalized = null; m_Dragging = false; m_Velocity = Vector2.zero; }
         public Vector2 velocity { get => m_Velocity; set => m_Velocity = value; }
 
         protected RectTransform viewRect => m_Viewport != null ? m_Viewport : transform as RectTransform;

@@ -47,7 +47,7 @@ namespace UnityEngine.UI
     }
 
     [Serializable]
-    public struct Navigation : IEquatable<Navigation>
+    internal struct Navigation : IEquatable<Navigation>
     {
         [Flags] public enum Mode { None = 0, Horizontal = 1, Vertical = 2, Automatic = 3, Explicit = 4 }
         public Mode mode { get; set; }
@@ -60,16 +60,6 @@ namespace UnityEngine.UI
         public bool Equals(Navigation o) => mode == o.mode && wrapAround == o.wrapAround && selectOnUp == o.selectOnUp && selectOnDown == o.selectOnDown && selectOnLeft == o.selectOnLeft && selectOnRight == o.selectOnRight;
         public override bool Equals(object obj) => obj is Navigation o && Equals(o);
         public override int GetHashCode() => (int)mode;
-    }
-
-    [Serializable]
-    public class AnimationTriggers
-    {
-        internal string normalTrigger { get; set; } = "Normal";
-        internal string highlightedTrigger { get; set; } = "Highlighted";
-        internal string pressedTrigger { get; set; } = "Pressed";
-        internal string selectedTrigger { get; set; } = "Selected";
-        internal string disabledTrigger { get; set; } = "Disabled";
     }
 
     /// <summary>Base of the interactive controls: interactable (also gated by CanvasGroups above), the visual
@@ -88,7 +78,6 @@ namespace UnityEngine.UI
         [SerializeField] Transition m_Transition = Transition.ColorTint;
         [SerializeField] ColorBlock m_Colors = ColorBlock.defaultColorBlock;
         [SerializeField] SpriteState m_SpriteState;
-        [SerializeField] AnimationTriggers m_AnimationTriggers = new AnimationTriggers();
         [SerializeField] bool m_Interactable = true;
         [SerializeField] Graphic m_TargetGraphic;
 
@@ -99,22 +88,11 @@ namespace UnityEngine.UI
         internal Navigation navigation { get => m_Navigation; set { m_Navigation = value; OnSetProperty(); } }
         public ColorBlock colors { get => m_Colors; set { m_Colors = value; OnSetProperty(); } }
         public SpriteState spriteState { get => m_SpriteState; set { m_SpriteState = value; OnSetProperty(); } }
-        public AnimationTriggers animationTriggers
-        {
-            get { EnsureOwnState(); return m_AnimationTriggers; }
-            set { EnsureOwnState(); m_AnimationTriggers = value; OnSetProperty(); }
-        }
         internal override void CopyOwnState()
         {
             base.CopyOwnState();
-            m_AnimationTriggers = CopyTriggers(m_AnimationTriggers);
             isPointerInside = false; isPointerDown = false; hasSelection = false;
         }
-        static AnimationTriggers CopyTriggers(AnimationTriggers a) => a == null ? new AnimationTriggers() : new AnimationTriggers
-        {
-            normalTrigger = a.normalTrigger, highlightedTrigger = a.highlightedTrigger, pressedTrigger = a.pressedTrigger,
-            selectedTrigger = a.selectedTrigger, disabledTrigger = a.disabledTrigger,
-        };
         public Graphic targetGraphic { get => m_TargetGraphic; set { m_TargetGraphic = value; OnSetProperty(); } }
         public bool interactable
         {
@@ -285,19 +263,17 @@ namespace UnityEngine.UI
     /// <summary>Invokes onClick when clicked (left button) or submitted while active and interactable.</summary>
     public class Button : Selectable, IPointerClickHandler, ISubmitHandler
     {
-        [Serializable] public class ButtonClickedEvent : UnityEvent { }
-
-        [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
+        [SerializeField] UnityEvent m_OnClick = new UnityEvent();
 
         protected Button() { }
 
-        public ButtonClickedEvent onClick
+        public UnityEvent onClick
         {
             get { EnsureOwnState(); return m_OnClick; }
             set { EnsureOwnState(); m_OnClick = value; }
         }
 
-        internal override void CopyOwnState() { base.CopyOwnState(); m_OnClick = new ButtonClickedEvent(); }
+        internal override void CopyOwnState() { base.CopyOwnState(); m_OnClick = new UnityEvent(); }
 
         void Press()
         {

@@ -10,8 +10,6 @@ namespace UnityEngine.UI
     public class Slider : Selectable, IDragHandler, IInitializePotentialDragHandler, ICanvasElement
     {
         public enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
-        [Serializable] public class SliderEvent : UnityEvent<float> { }
-
         [SerializeField] RectTransform m_FillRect;
         [SerializeField] RectTransform m_HandleRect;
         [SerializeField] Direction m_Direction = Direction.LeftToRight;
@@ -19,7 +17,7 @@ namespace UnityEngine.UI
         [SerializeField] float m_MaxValue = 1f;
         [SerializeField] bool m_WholeNumbers;
         [SerializeField] protected float m_Value;
-        [SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();
+        [SerializeField] UnityEvent<float> m_OnValueChanged = new UnityEvent<float>();
 
         protected Slider() { }
 
@@ -34,12 +32,12 @@ namespace UnityEngine.UI
             get => Mathf.Approximately(minValue, maxValue) ? 0f : Mathf.InverseLerp(minValue, maxValue, value);
             set => this.value = Mathf.Lerp(minValue, maxValue, value);
         }
-        public SliderEvent onValueChanged
+        public UnityEvent<float> onValueChanged
         {
             get { EnsureOwnState(); return m_OnValueChanged; }
             set { EnsureOwnState(); m_OnValueChanged = value; }
         }
-        internal override void CopyOwnState() { base.CopyOwnState(); m_OnValueChanged = new SliderEvent(); }
+        internal override void CopyOwnState() { base.CopyOwnState(); m_OnValueChanged = new UnityEvent<float>(); }
 
         public virtual void SetValueWithoutNotify(float input) => Set(input, false);
         protected virtual void Set(float input, bool sendCallback = true)
@@ -130,14 +128,12 @@ namespace UnityEngine.UI
     public class Scrollbar : Selectable, IBeginDragHandler, IDragHandler, IInitializePotentialDragHandler, ICanvasElement
     {
         public enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
-        [Serializable] public class ScrollEvent : UnityEvent<float> { }
-
         [SerializeField] RectTransform m_HandleRect;
         [SerializeField] Direction m_Direction = Direction.LeftToRight;
         [SerializeField] float m_Value;
         [SerializeField] float m_Size = 0.2f;
         [SerializeField] int m_NumberOfSteps;
-        [SerializeField] ScrollEvent m_OnValueChanged = new ScrollEvent();
+        [SerializeField] UnityEvent<float> m_OnValueChanged = new UnityEvent<float>();
         Vector2 m_Offset;
 
         protected Scrollbar() { }
@@ -154,12 +150,12 @@ namespace UnityEngine.UI
             set => Set(value);
         }
         public float size { get => m_Size; set { m_Size = Mathf.Clamp01(value); UpdateVisuals(); } }
-        public ScrollEvent onValueChanged
+        public UnityEvent<float> onValueChanged
         {
             get { EnsureOwnState(); return m_OnValueChanged; }
             set { EnsureOwnState(); m_OnValueChanged = value; }
         }
-        internal override void CopyOwnState() { base.CopyOwnState(); m_OnValueChanged = new ScrollEvent(); }
+        internal override void CopyOwnState() { base.CopyOwnState(); m_OnValueChanged = new UnityEvent<float>(); }
 
         public virtual void SetValueWithoutNotify(float input) => Set(input, false);
         void Set(float input, bool sendCallback = true)

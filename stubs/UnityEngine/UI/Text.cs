@@ -43,7 +43,6 @@ namespace UnityEngine.UI
         public bool resizeTextForBestFit { get => m_BestFit; set { m_BestFit = value; SetVerticesDirty(); SetLayoutDirty(); } }
         public int resizeTextMinSize { get => m_MinSize; set { m_MinSize = value; SetVerticesDirty(); SetLayoutDirty(); } }
         public int resizeTextMaxSize { get => m_MaxSize; set { m_MaxSize = value; SetVerticesDirty(); SetLayoutDirty(); } }
-        public TextAnchor alignment { get => m_Alignment; set { m_Alignment = value; SetVerticesDirty(); SetLayoutDirty(); } }
         public bool alignByGeometry { get => m_AlignByGeometry; set { m_AlignByGeometry = value; SetVerticesDirty(); } }
         public HorizontalWrapMode horizontalOverflow { get => m_HorizontalOverflow; set { m_HorizontalOverflow = value; SetVerticesDirty(); SetLayoutDirty(); } }
         public VerticalWrapMode verticalOverflow { get => m_VerticalOverflow; set { m_VerticalOverflow = value; SetVerticesDirty(); SetLayoutDirty(); } }

@@ -3,9 +3,6 @@ using System;
 
 namespace UnityEngine.Video
 {
-    public enum VideoSource { VideoClip, Url }
-    public enum VideoRenderMode { CameraFarPlane, CameraNearPlane, RenderTexture, MaterialOverride, APIOnly }
-
     /// <summary>A placeholder clip: <see cref="length"/> seconds (1 unless set) at 30 frames a second.</summary>
     public sealed class VideoClip : Object
     {
@@ -21,13 +18,11 @@ namespace UnityEngine.Video
     {
         double startedAt = double.NaN, pausedAt = double.NaN, timeAtStart;
         bool prepared;
-        public VideoSource source { get; set; }
         public VideoClip clip { get; set; }
         public string url { get; set; }
         public bool playOnAwake { get; set; } = true;
         public bool isLooping { get; set; }
         public float playbackSpeed { get; set; } = 1f;
-        public VideoRenderMode renderMode { get; set; }
         public Camera targetCamera { get; set; }
         public RenderTexture targetTexture { get; set; }
         public Texture texture => null;

@@ -58,7 +58,7 @@ namespace Spine
         internal float TimeScale { get; set; } = 1f;
         public TrackEntry Next { get; internal set; }
         /// <summary>The animation time the pose would show: wrapped when looping, held at the end otherwise.</summary>
-        public float AnimationTime
+        internal float AnimationTime
         {
             get
             {

@@ -148,11 +148,6 @@ namespace UnityEngine
         internal float startWidth { get; set; } = 1f;
         internal float endWidth { get; set; } = 1f;
         public Color startColor { get; set; } = Color.white;
-        public int positionCount
-        {
-            get => Points.Count;
-            set { var p = Points; while (p.Count < value) p.Add(Vector3.zero); if (p.Count > value) p.RemoveRange(value, p.Count - value); }
-        }
         public void SetPosition(int index, Vector3 position) { var p = Points; if (index >= 0 && index < p.Count) p[index] = position; }
         public Vector3 GetPosition(int index) { var p = Points; return index >= 0 && index < p.Count ? p[index] : Vector3.zero; }
         public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }

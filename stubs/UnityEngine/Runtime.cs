@@ -439,7 +439,7 @@ namespace UnityEngine
         public int priority { get; set; }
         bool allow = true;
         internal string sceneName;
-        public bool allowSceneActivation
+        internal bool allowSceneActivation
         {
             get => allow;
             set { allow = value; if (value && sceneName != null && !isDoneValue) Runtime.RequestScene(sceneName, this); }

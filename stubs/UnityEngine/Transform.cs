@@ -154,16 +154,6 @@ namespace UnityEngine
             }
         }
         public Vector2 anchoredPosition { get => (Vector2)localPosition - AnchorPoint; set { Vector2 a = AnchorPoint + value; localPosition = new Vector3(a.x, a.y, localPosition.z); } }
-        public Vector2 offsetMin
-        {
-            get => anchoredPosition - Vector2.Scale(sizeDelta, pivot);
-            set { Vector2 d = value - offsetMin; sizeDelta -= d; anchoredPosition += Vector2.Scale(d, Vector2.one - pivot); }
-        }
-        public Vector2 offsetMax
-        {
-            get => anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot);
-            set { Vector2 d = value - offsetMax; sizeDelta += d; anchoredPosition += Vector2.Scale(d, pivot); }
-        }
         Vector2 ParentSize => m_parent is RectTransform p ? p.rect.size : Vector2.zero;
         public Rect rect
         {

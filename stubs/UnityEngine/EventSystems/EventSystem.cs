@@ -106,7 +106,7 @@ namespace UnityEngine.EventSystems
         public abstract Camera eventCamera { get; }
         public virtual int sortOrderPriority => int.MinValue;
         public virtual int renderOrderPriority => int.MinValue;
-        public BaseRaycaster rootRaycaster
+        internal BaseRaycaster rootRaycaster
         {
             get
             {

@@ -1,5 +1,4 @@
 // Stand-in for the engine's 2D namespace (UnityEngine.U2D): sprite atlases that hand out placeholder sprites by name.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -18,13 +17,5 @@ namespace UnityEngine.U2D
             if (s == null) { s = Sprite.Create(new Texture2D(1, 1) { name = name }, new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f)); s.name = name; sprites.Add(s); }
             return s;
         }
-    }
-
-    public static class SpriteAtlasManager
-    {
-        public static event Action<string, Action<SpriteAtlas>> atlasRequested;
-        internal static event Action<SpriteAtlas> atlasRegistered;
-        internal static void Raise(SpriteAtlas a) => atlasRegistered?.Invoke(a);
-        internal static bool Request(string tag, Action<SpriteAtlas> back) { if (atlasRequested == null) return false; atlasRequested(tag, back); return true; }
     }
 }

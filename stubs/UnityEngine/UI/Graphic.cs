@@ -78,7 +78,7 @@ namespace UnityEngine.UI
         }
         public virtual Material defaultMaterial => defaultGraphicMaterial;
         public virtual Material material { get => m_Material != null ? m_Material : defaultMaterial; set { if (m_Material == value) return; m_Material = value; SetMaterialDirty(); } }
-        public virtual Material materialForRendering
+        internal virtual Material materialForRendering
         {
             get
             {

@@ -32,7 +32,7 @@ namespace UnityEngine.UI
         protected RectMask2D() { }
         public Vector4 padding { get; set; }
         public RectTransform rectTransform => transform as RectTransform;
-        public Rect canvasRect
+        internal Rect canvasRect
         {
             get
             {

@@ -62,7 +62,7 @@ namespace UnityEngine.UI
 
         protected Shadow() { }
         public Color effectColor { get => m_EffectColor; set { m_EffectColor = value; graphic?.SetVerticesDirty(); } }
-        public Vector2 effectDistance
+        internal Vector2 effectDistance
         {
             get => m_EffectDistance;
             set

@@ -2,7 +2,8 @@
 // 60 per second of game time, prints the log, and takes input lines from standard input:
 //   frames N | seconds S | key KEYCODE | click OBJECTNAME | show OBJECTNAME | drag OBJECTNAME -> OBJECTNAME
 //   | mouse X Y | scene NAME | seed N | quit
-// (show prints the texts on screen under an object, as a screen would show them; NAME#2 is the second
+// (show prints what a screen would show of an object: its place or that it is hidden, and under it the
+// cameras, sliders, filled images, animators, rows, skeletons' animations and texts; NAME#2 is the second
 // active object of that name; seed N, like --seed N, seeds the engine's Random so that a run's draws repeat)
 // When the input ends it runs on for --seconds (default 15) and stops; Application.Quit stops it too.
 using System;
@@ -72,8 +73,8 @@ namespace Player
                     if (from != null && to != null) { Debug.Log("[Player] drag " + arg + (PointerInput.Drag(from, to) ? "" : " (no handler)")); Runtime.Frame(); }
                     break;
                 case "show":
-                    var shown = Find(arg);
-                    if (shown != null) foreach (var text in shown.GetComponentsInChildren<UnityEngine.UI.Text>()) Debug.Log("[Player] " + text.name + ": " + text.text);
+                    var shown = Find(arg, true);
+                    if (shown != null) Show(shown);
                     break;
                 case "seed": UnityEngine.Random.InitState(int.Parse(arg)); break;
                 case "scene": UnityEngine.SceneManagement.SceneManager.LoadScene(arg); Runtime.Frame(); break;
@@ -83,13 +84,43 @@ namespace Player
             return true;
         }
 
-        /// <summary>The active object named name; NAME#N is the Nth of them (in the order they were made).</summary>
-        static GameObject Find(string name)
+        /// <summary>What a screen shows of an object: where it stands, or that it is hidden; under it, each camera's
+        /// place and size, slider's value, filled image's (or gauge's) fill, animator's parameters that are set, row's shown
+        /// items, skeleton's animation and text.</summary>
+        static void Show(GameObject shown)
+        {
+            Debug.Log("[Player] " + shown.name + (shown.activeInHierarchy ? " at " + V(shown.transform.position) : " inactive"));
+            if (!shown.activeInHierarchy) return;
+            foreach (var c in shown.GetComponentsInChildren<Component>())
+            {
+                string seen = c is Camera camera ? "camera at " + V(camera.transform.position) + " size " + camera.orthographicSize
+                    : c is UnityEngine.UI.Slider slider ? "slider " + slider.value
+                    : c is UnityEngine.UI.Image image && (image.type == UnityEngine.UI.Image.Type.Filled || image.fillAmount < 1f) ? "fill " + image.fillAmount
+                    : c is Animator animator ? Set(animator)
+                    : c is UnityEngine.UI.LayoutGroup row ? row.transform.Cast<Transform>().Count(t => t.gameObject.activeSelf) + " shown"
+                    : c is Spine.Unity.SkeletonAnimation skeleton ? "animation " + skeleton.AnimationName
+                    : c is UnityEngine.UI.Text text ? text.text : null;
+                if (seen != null) Debug.Log("[Player] " + c.name + ": " + seen);
+            }
+        }
+
+        static string Set(Animator animator)
+        {
+            var set = animator.parameters.Where(q => q.name != "" && animator.GetFloat(q.name) != 0f).Select(q =>
+                q.type == AnimatorControllerParameterType.Float || q.type == AnimatorControllerParameterType.Int ? q.name + "=" + animator.GetFloat(q.name) : q.name).ToArray();
+            return set.Length == 0 ? null : "animator " + string.Join(" ", set);
+        }
+
+        static string V(Vector3 v) => string.Format(CultureInfo.InvariantCulture, "({0:0.##}, {1:0.##})", v.x, v.y);
+
+        /// <summary>The active object named name (or, for show, a hidden one); NAME#N is the Nth of them (in the order they were made).</summary>
+        static GameObject Find(string name, bool hidden = false)
         {
             int hash = name.LastIndexOf('#'), n = 1;
             if (hash > 0 && int.TryParse(name.Substring(hash + 1), out n) && n > 0) name = name.Substring(0, hash);
             else n = 1;
             var found = n == 1 ? GameObject.Find(name) : Runtime.AllObjects().Where(g => g.name == name && g.activeInHierarchy).Skip(n - 1).FirstOrDefault();
+            if (found == null && hidden) found = Runtime.AllObjects().Where(g => g.name == name).Skip(n - 1).FirstOrDefault();
             if (found == null) Debug.LogWarning("[Player] no active object named " + name + (n > 1 ? " #" + n : ""));
             return found;
         }

@@ -10,7 +10,7 @@ namespace Player
         static void RegisterDay()
         {
             // The containment room's prefab (Prefabs/Unit/IsolateRoom, listed with the creatures'):
-            // its work progress bar's success and failure units are images.
+            // its work progress bar's success and failure units are images, the failures lined up in a row.
             RootParts.TryGetValue(typeof(IsolateRoom), out var roomParts);
             RootParts[typeof(IsolateRoom)] = c =>
             {
@@ -18,6 +18,7 @@ namespace Player
                 var bar = ((IsolateRoom)c).ProgressBar;
                 bar.barUnit.AddComponent<UnityEngine.UI.Image>();
                 bar.failUnit.AddComponent<UnityEngine.UI.Image>();
+                bar.failureBar.gameObject.AddComponent<UnityEngine.UI.HorizontalLayoutGroup>();
             };
 
             // The camera mover moves the camera it stands on, the scene's main camera.

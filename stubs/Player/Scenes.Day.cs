@@ -21,6 +21,19 @@ namespace Player
                 bar.failureBar.gameObject.AddComponent<UnityEngine.UI.HorizontalLayoutGroup>();
             };
 
+            // A worker the wraith kills falls apart (its dead effect's prefab): copies of the wraith's
+            // head, right and left arm, leg and body parts, scattered over the effect's four pivots.
+            Prefabs["Prefabs/Agent/Dead/BloodyTree/WraithDeadPrefab"] = "DeadEffect.BloodyTreeDeadScript";
+            RootParts[typeof(DeadEffect.BloodyTreeDeadScript)] = c => ((DeadEffect.BloodyTreeDeadScript)c).Pivots = Parts<Transform>(c.transform, "Pivot", 4);
+            RootParts.TryGetValue(typeof(WraithAnim), out var wraithParts);
+            RootParts[typeof(WraithAnim)] = c =>
+            {
+                wraithParts?.Invoke(c);
+                ((WraithAnim)c).partRenderers = new System.Collections.Generic.List<DeadEffect.WorkerPartRenderer> { Part<DeadEffect.HeadPartRenderer>(c.transform, "Head"),
+                    Part<DeadEffect.ArmPartRenderer>(c.transform, "RightArm"), Part<DeadEffect.ArmPartRenderer>(c.transform, "LeftArm"),
+                    Part<DeadEffect.LegPartRenderer>(c.transform, "Leg"), Part<DeadEffect.BodyPartRenderer>(c.transform, "Body") };
+            };
+
             // The camera mover moves the camera it stands on, the scene's main camera.
             RootParts[typeof(CameraMover)] = c =>
             {

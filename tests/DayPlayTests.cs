@@ -297,4 +297,21 @@ public class DayPlayTests : GameTest
         Assert.All(officers, o => Assert.True(o.IsDead()));
         Assert.Equal(officers.Count, Debug.History.Skip(heard).Count(l => l == "[Audio] SoundEffect Weapons/officerGun plays officerGun"));
     }
+
+    [Fact]
+    public void AWraithLooseKillsTheAgentItMeetsWhoseBodyFallsApart()
+    {
+        var creature = StartDay(100080);
+        creature.SubQliphothCounter();   // its counter of one runs out: it escapes by its own script
+        Player.Program.Command("frames 2");
+        Assert.True(creature.IsEscaped());
+        Player.Program.Command("click Creature Wraith");
+        Player.Program.Command("click SuppressSlotPrefab(Clone)");
+        var agent = AgentManager.instance.GetAgentList().Single(a => a.GetState() == AgentAIState.SUPPRESS_CREATURE);
+        Player.Program.Command("seconds 30");
+        Assert.True(agent.IsDead());
+        var remains = Object.FindObjectOfType<DeadEffect.BloodyTreeDeadScript>();
+        Assert.NotNull(remains);
+        Assert.Equal(4, remains.Pivots.Count(p => p.childCount == 1));
+    }
 }

@@ -3,7 +3,7 @@
 //   frames N | seconds S | key KEYCODE | click OBJECTNAME | show OBJECTNAME | drag OBJECTNAME -> OBJECTNAME
 //   | mouse X Y | scene NAME | seed N | quit
 // (show prints what a screen would show of an object: its place or that it is hidden, and under it the
-// cameras, sliders, filled images, animators, rows, skeletons' animations and texts; NAME#2 is the second
+// cameras, sliders, gauges, animators, rows, skeletons' animations, sounds, the listener and texts; NAME#2 is the second
 // active object of that name; seed N, like --seed N, seeds the engine's Random so that a run's draws repeat)
 // When the input ends it runs on for --seconds (default 15) and stops; Application.Quit stops it too.
 using System;
@@ -86,7 +86,7 @@ namespace Player
 
         /// <summary>What a screen shows of an object: where it stands, or that it is hidden; under it, each camera's
         /// place and size, slider's value, filled image's (or gauge's) fill, animator's parameters that are set, row's shown
-        /// items, skeleton's animation and text.</summary>
+        /// items, skeleton's animation, source's clip, listener's volume and text.</summary>
         static void Show(GameObject shown)
         {
             Debug.Log("[Player] " + shown.name + (shown.activeInHierarchy ? " at " + V(shown.transform.position) : " inactive"));
@@ -99,6 +99,8 @@ namespace Player
                     : c is Animator animator ? Set(animator)
                     : c is UnityEngine.UI.LayoutGroup row ? row.transform.Cast<Transform>().Count(t => t.gameObject.activeSelf) + " shown"
                     : c is Spine.Unity.SkeletonAnimation skeleton ? "animation " + skeleton.AnimationName
+                    : c is AudioSource source && source.isPlaying && source.clip != null ? "plays " + source.clip.name + " at volume " + source.volume
+                    : c is AudioListener ? "hears at volume " + AudioListener.volume
                     : c is UnityEngine.UI.Text text ? text.text : null;
                 if (seen != null) Debug.Log("[Player] " + c.name + ": " + seen);
             }

@@ -34,9 +34,10 @@ namespace Player
                     Part<DeadEffect.LegPartRenderer>(c.transform, "Leg"), Part<DeadEffect.BodyPartRenderer>(c.transform, "Body") };
             };
 
-            // The camera mover moves the camera it stands on, the scene's main camera.
+            // The camera mover moves the camera it stands on, the scene's main camera, which hears.
             RootParts[typeof(CameraMover)] = c =>
             {
+                if (c.GetComponent<AudioListener>() == null) c.gameObject.AddComponent<AudioListener>();
                 var mover = (CameraMover)c;
                 var camera = c.GetComponent<Camera>();
                 if (camera == null || mover.targetCamera == camera) return;

@@ -10,7 +10,7 @@ namespace Player
         static void RegisterDay()
         {
             // The containment room's prefab (Prefabs/Unit/IsolateRoom, listed with the creatures'):
-            // its work progress bar's success and failure units are images.
+            // its work progress bar's success and failure units are images, the failures lined up in a row.
             RootParts.TryGetValue(typeof(IsolateRoom), out var roomParts);
             RootParts[typeof(IsolateRoom)] = c =>
             {
@@ -18,11 +18,26 @@ namespace Player
                 var bar = ((IsolateRoom)c).ProgressBar;
                 bar.barUnit.AddComponent<UnityEngine.UI.Image>();
                 bar.failUnit.AddComponent<UnityEngine.UI.Image>();
+                bar.failureBar.gameObject.AddComponent<UnityEngine.UI.HorizontalLayoutGroup>();
             };
 
-            // The camera mover moves the camera it stands on, the scene's main camera.
+            // A worker the wraith kills falls apart (its dead effect's prefab): copies of the wraith's
+            // head, right and left arm, leg and body parts, scattered over the effect's four pivots.
+            Prefabs["Prefabs/Agent/Dead/BloodyTree/WraithDeadPrefab"] = "DeadEffect.BloodyTreeDeadScript";
+            RootParts[typeof(DeadEffect.BloodyTreeDeadScript)] = c => ((DeadEffect.BloodyTreeDeadScript)c).Pivots = Parts<Transform>(c.transform, "Pivot", 4);
+            RootParts.TryGetValue(typeof(WraithAnim), out var wraithParts);
+            RootParts[typeof(WraithAnim)] = c =>
+            {
+                wraithParts?.Invoke(c);
+                ((WraithAnim)c).partRenderers = new System.Collections.Generic.List<DeadEffect.WorkerPartRenderer> { Part<DeadEffect.HeadPartRenderer>(c.transform, "Head"),
+                    Part<DeadEffect.ArmPartRenderer>(c.transform, "RightArm"), Part<DeadEffect.ArmPartRenderer>(c.transform, "LeftArm"),
+                    Part<DeadEffect.LegPartRenderer>(c.transform, "Leg"), Part<DeadEffect.BodyPartRenderer>(c.transform, "Body") };
+            };
+
+            // The camera mover moves the camera it stands on, the scene's main camera, which hears.
             RootParts[typeof(CameraMover)] = c =>
             {
+                if (c.GetComponent<AudioListener>() == null) c.gameObject.AddComponent<AudioListener>();
                 var mover = (CameraMover)c;
                 var camera = c.GetComponent<Camera>();
                 if (camera == null || mover.targetCamera == camera) return;

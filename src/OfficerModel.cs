@@ -158,7 +158,7 @@ public class OfficerModel : WorkerModel
         Sefira sefira = GetCurrentSefira();
         if (sefira != null)
         {
-            sefira.officerList.Remove(this);
+            sefira.officerList = sefira.officerList.FindAll(o => o != this);   // as Sefira.RemoveAgent
         }
         Notice.instance.Send(NoticeName.OnOfficerDie, this);
     }

@@ -127,9 +127,13 @@ public class Sefira : SefiraBase
         }
     }
 
+    /// <summary>
+    /// A new list without the agent, so that a loop over the department's agents that kills one
+    /// (an attack on all of them) goes on over the list it began with.
+    /// </summary>
     public void RemoveAgent(AgentModel agent)
     {
-        agentList.Remove(agent);
+        agentList = agentList.FindAll(a => a != agent);
     }
 
     /// <summary>

@@ -28,6 +28,18 @@ namespace Player
             Prefabs[Animators + "SingingMachine"] = "MachineAnim";
             Prefabs[Animators + "OneBadManyGood"] = "OneBadAnim";
             Prefabs[Animators + "BossEggBase"] = "BossEggAnim";
+            // The midnight ordeal's four kinds share one view; each kind's portal holds its attack, the P one roaming.
+            foreach (var kind in new[] { "R", "W", "B", "P" })
+            {
+                Prefabs[Animators + "OutterGodMidnight_" + kind] = "OutterGodMidnightAnim";
+                Prefabs["Prefabs/Effect/Creature/OutterGodMidnight/OutterGodMidnightAttack_" + kind] = "OutterGodMidnightAttack";
+            }
+            RootParts[typeof(OutterGodMidnightAttack)] = c =>
+            {
+                var attack = (OutterGodMidnightAttack)c;
+                attack.type_P = attack.name.EndsWith("_P");
+                attack.animator = attack.gameObject.AddComponent<Animator>();
+            };
             // The apostles' own prefabs.
             Prefabs["Prefabs/" + WhiteNightSpace.ApostleStaticInfo.ScytheApostlePrefab] = "WhiteNightSpace.ScytheApostleAnim";
             Prefabs["Prefabs/" + WhiteNightSpace.ApostleStaticInfo.WandApostlePrefab] = "WhiteNightSpace.WandApostleAnim";

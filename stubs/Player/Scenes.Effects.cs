@@ -61,6 +61,8 @@ namespace Player
             "OutterGodNoonGateAnimEventHandler Open 1 1:Falling",
             "OutterGodNoonAnimEventHandler Down 1 0.3:DownAttack",
             "OutterGodNoonAnimEventHandler Casting 3 3:Cast",
+            // The midnight portal opens its hit window, closes it and shuts.
+            "OutterGodMidnightAttack Attack 3 1:OnCalled(0) 2:OnCalled(1) 2.5:OnCalled(14) 3:OnCalled(2)",
         };
 
         /// <summary>

@@ -76,6 +76,34 @@ public class EffectTests : GameTest
     }
 
     [Fact]
+    public void TheMidnightGodShowsItsViewAndOpensItsPortals()
+    {
+        StartDayWith("CreatureBase");
+        var midnight = new OutterGodMidnightOrdeal();
+        OrdealManager.instance.AddOrdeal(midnight);
+        int logged = Debug.History.Count;
+        OrdealManager.instance.ActivateOrdeal(midnight);
+        Runtime.RunSeconds(16f);   // its first attack comes within 15 seconds
+        Assert.All(midnight.GetOrdealCreatureList(), c => Assert.IsType<OutterGodMidnightAnim>(c.Unit.animTarget));
+        Assert.Contains(Runtime.AllObjects(), o => o.GetComponent<OutterGodMidnightAttack>() != null && o.activeInHierarchy);
+        Assert.DoesNotContain(Debug.History.Skip(logged), l => l.StartsWith("Exception") || l.StartsWith("Error"));
+    }
+
+    [Fact]
+    public void AStrikeOnAllOfADepartmentKillsEachInReach()
+    {
+        StartDayWith("CreatureBase");
+        var noon = new OutterGodNoonOrdeal();
+        OrdealManager.instance.AddOrdeal(noon);
+        OrdealManager.instance.ActivateOrdeal(noon);
+        var god = (OutterGodNoon)noon.GetOrdealCreatureList()[0].script;
+        var agents = AgentManager.instance.GetAgentList();
+        foreach (var agent in agents) { agent.hp = 1; agent.GetMovableNode().SetCurrentNode(god.model.GetMovableNode().GetCurrentNode()); }
+        god.GiveAttackDmg(RwbpType.B, 100f, 10, true);
+        Assert.All(agents, a => Assert.True(a.IsDead()));
+    }
+
+    [Fact]
     public void AnAgentTheDawnMachineKillsBurstsAndIsGone()
     {
         StartDayWith("CreatureBase");

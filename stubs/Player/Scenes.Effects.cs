@@ -43,6 +43,9 @@ namespace Player
             "ViscusSnakeAgentCTRL Entry Infest",
             "ViscusSnakeAgentCTRL Infest 3 ->Default",
             "ViscusSnakeAgentCTRL Attack 1.5 0.7:Damage 1.5:AttackEnd",
+            // The machine's possessed worker swings at its target, and puts the body it dragged into the machine.
+            "SingingMachineAttackerAgentCTRL Attack 1 0.5:OnAnimCalled(0)",
+            "SingingMachineAttackerAgentCTRL Insert 1 1:OnAnimCalled(1)",
             // The clown appears in a puff once it has cast its teleport; its trick ends in the explosion its script times.
             "CircusMessageReciever Reset 0.5 0:MakeParticle 0.5:EndTeleport",
             // The dawn machine's strike, its kill and its end.

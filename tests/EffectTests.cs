@@ -56,6 +56,17 @@ public class EffectTests : GameTest
     }
 
     [Fact]
+    public void TheMachinesPossessedWorkerStrikesTheOthersByItsSwingsClip()
+    {
+        var creature = StartDayWith("SingingMachine");
+        var agents = AgentManager.instance.GetAgentList();
+        ((SingingMachine)creature.script).AttractWorker(agents[0]);
+        Assert.IsType<Uncontrollable_SingingMachine_attacker>(agents[0].unconAction);
+        for (int i = 0; i < 60 * 30 && agents.Skip(1).All(a => a.hp == a.maxHp); i++) Runtime.Frame();
+        Assert.Contains(agents.Skip(1), a => a.hp < a.maxHp);
+    }
+
+    [Fact]
     public void TheOrdealsOfDawnAndNoonBringTheirCreaturesWithTheirViews()
     {
         StartDayWith("CreatureBase");

@@ -179,8 +179,11 @@ public class CreatureBase
 
     public virtual void OnEnterRoom(UseSkill skill)
     {
-        // The work's sound, where the creature's sound table has one.
-        MakeSound("work");
+        // The work's sound, where the creature's sound table has one (a script's own MakeSound may not ask).
+        if (model.metaInfo.soundTable != null && model.metaInfo.soundTable.ContainsKey("work"))
+        {
+            MakeSound("work");
+        }
     }
 
     public virtual void OnFixedUpdateInSkill(UseSkill skill)

@@ -67,6 +67,19 @@ public class EffectTests : GameTest
     }
 
     [Fact]
+    public void AWorkBeginsWithoutAWorkSoundWhereTheCreaturesOwnSoundsHaveNone()
+    {
+        var creature = StartDayWith("LittleWitch");
+        int logged = Debug.History.Count;
+        Player.Program.Command("click IsolateRoom " + creature.metaInfo.name);
+        Player.Program.Command("click WorkButton3");
+        Player.Program.Command("click ManagementSlotPrefab(Clone)");
+        Runtime.RunSeconds(8f);
+        Assert.NotNull(AgentManager.instance.GetAgentList().FirstOrDefault(a => a.currentSkill != null));
+        Assert.DoesNotContain(Debug.History.Skip(logged), l => l.StartsWith("Exception"));
+    }
+
+    [Fact]
     public void TheOrdealsOfDawnAndNoonBringTheirCreaturesWithTheirViews()
     {
         StartDayWith("CreatureBase");

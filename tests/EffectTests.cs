@@ -56,6 +56,30 @@ public class EffectTests : GameTest
     }
 
     [Fact]
+    public void TheMachinesPossessedWorkerStrikesTheOthersByItsSwingsClip()
+    {
+        var creature = StartDayWith("SingingMachine");
+        var agents = AgentManager.instance.GetAgentList();
+        ((SingingMachine)creature.script).AttractWorker(agents[0]);
+        Assert.IsType<Uncontrollable_SingingMachine_attacker>(agents[0].unconAction);
+        for (int i = 0; i < 60 * 30 && agents.Skip(1).All(a => a.hp == a.maxHp); i++) Runtime.Frame();
+        Assert.Contains(agents.Skip(1), a => a.hp < a.maxHp);
+    }
+
+    [Fact]
+    public void AWorkBeginsWithoutAWorkSoundWhereTheCreaturesOwnSoundsHaveNone()
+    {
+        var creature = StartDayWith("LittleWitch");
+        int logged = Debug.History.Count;
+        Player.Program.Command("click IsolateRoom " + creature.metaInfo.name);
+        Player.Program.Command("click WorkButton3");
+        Player.Program.Command("click ManagementSlotPrefab(Clone)");
+        Runtime.RunSeconds(8f);
+        Assert.NotNull(AgentManager.instance.GetAgentList().FirstOrDefault(a => a.currentSkill != null));
+        Assert.DoesNotContain(Debug.History.Skip(logged), l => l.StartsWith("Exception"));
+    }
+
+    [Fact]
     public void TheOrdealsOfDawnAndNoonBringTheirCreaturesWithTheirViews()
     {
         StartDayWith("CreatureBase");
@@ -73,6 +97,34 @@ public class EffectTests : GameTest
         Assert.Contains(bugs.GetOrdealCreatureList(), c => c.Unit.animTarget is BugDawnAnim);
         Assert.Contains(machines.GetOrdealCreatureList(), c => c.Unit.animTarget is MachineNoonAnim);
         Assert.DoesNotContain(Debug.History.Skip(logged), l => l.StartsWith("Exception") || l.StartsWith("Error"));
+    }
+
+    [Fact]
+    public void TheMidnightGodShowsItsViewAndOpensItsPortals()
+    {
+        StartDayWith("CreatureBase");
+        var midnight = new OutterGodMidnightOrdeal();
+        OrdealManager.instance.AddOrdeal(midnight);
+        int logged = Debug.History.Count;
+        OrdealManager.instance.ActivateOrdeal(midnight);
+        Runtime.RunSeconds(16f);   // its first attack comes within 15 seconds
+        Assert.All(midnight.GetOrdealCreatureList(), c => Assert.IsType<OutterGodMidnightAnim>(c.Unit.animTarget));
+        Assert.Contains(Runtime.AllObjects(), o => o.GetComponent<OutterGodMidnightAttack>() != null && o.activeInHierarchy);
+        Assert.DoesNotContain(Debug.History.Skip(logged), l => l.StartsWith("Exception") || l.StartsWith("Error"));
+    }
+
+    [Fact]
+    public void AStrikeOnAllOfADepartmentKillsEachInReach()
+    {
+        StartDayWith("CreatureBase");
+        var noon = new OutterGodNoonOrdeal();
+        OrdealManager.instance.AddOrdeal(noon);
+        OrdealManager.instance.ActivateOrdeal(noon);
+        var god = (OutterGodNoon)noon.GetOrdealCreatureList()[0].script;
+        var agents = AgentManager.instance.GetAgentList();
+        foreach (var agent in agents) { agent.hp = 1; agent.GetMovableNode().SetCurrentNode(god.model.GetMovableNode().GetCurrentNode()); }
+        god.GiveAttackDmg(RwbpType.B, 100f, 10, true);
+        Assert.All(agents, a => Assert.True(a.IsDead()));
     }
 
     [Fact]

@@ -270,7 +270,7 @@ public class Sefira : SefiraBase
         foreach (ResearchItemTypeInfo info in ResearchItemTypeList.instance.GetList())
         {
             ResearchDepartability depart = info.upgradeInfo.departAbility;
-            if (depart != null && depart.sephira == indexString && depart.level > level && new ResearchItemModel(info).IsResearched)
+            if (depart != null && depart.sephira == indexString && depart.level > level && ResearchDataModel.instance.IsUpgradedAbility(ResearchItemModel.GetKey(info)))
             {
                 level = depart.level;
             }

@@ -1,0 +1,18 @@
+// Moves a save written by the game (GlobalGameManager.SaveData) to a later day or mission state, through the
+// game's own save reader and writer, so that a run's ContinueButton starts there (README, Commands).
+// Run from stubs/Player/bin/Debug/net48: GAME_RUN_DIR=DIR DAY=20 [OPEN=YESOD:1,HOD:1] [FINISHED=1,2] [IN_PROGRESS=3]
+//   csharp -r:Assembly-CSharp.dll -r:UnityEngine.dll ../../../../../tests/SaveAt.csx
+System.Func<string, string> Setting = name => System.Environment.GetEnvironmentVariable(name) ?? "";
+var file = Setting("GAME_RUN_DIR") + "/Persistent/saveData.dat";
+var save = SaveUtil.ReadSerializableFile(file);
+var player = (Dictionary<string, object>)save["player"];
+var missions = (Dictionary<string, object>)save["missions"];
+if (Setting("DAY") != "") player["day"] = int.Parse(Setting("DAY"));
+foreach (var area in Setting("OPEN").Split(new[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries))
+    ((Dictionary<string, int>)player["openedAreas"])[area.Split(':')[0]] = int.Parse(area.Split(':')[1]);
+foreach (var id in Setting("FINISHED").Split(new[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries))
+    ((Dictionary<int, bool>)missions["finished"])[int.Parse(id)] = true;
+if (Setting("IN_PROGRESS") != "")
+    missions["inProgress"] = new List<int>(System.Array.ConvertAll<string, int>(Setting("IN_PROGRESS").Split(','), int.Parse));
+SaveUtil.WriteSerializableFile(file, save);
+System.Console.WriteLine("[Save] " + file + ": day " + player["day"]);

@@ -11,7 +11,7 @@ namespace Spine
     public class EventData
     {
         public string Name { get; }
-        public EventData(string name) { Name = name ?? throw new ArgumentNullException(nameof(name)); }
+        internal EventData(string name) { Name = name ?? throw new ArgumentNullException(nameof(name)); }
         public override string ToString() => Name;
     }
 
@@ -68,8 +68,8 @@ namespace Spine
             }
         }
 
-        public event AnimationState.TrackEntryDelegate Start, Interrupt, End, Dispose, Complete;
-        public event AnimationState.TrackEntryEventDelegate Event;
+        public event Action<TrackEntry> Start, Interrupt, End, Dispose, Complete;
+        public event Action<TrackEntry, Event> Event;
 
         internal void Raise(int kind, Event e)
         {
@@ -88,8 +88,6 @@ namespace Spine
 
     public class AnimationState
     {
-        public delegate void TrackEntryDelegate(TrackEntry trackEntry);
-        public delegate void TrackEntryEventDelegate(TrackEntry trackEntry, Event e);
         const int StartKind = 0, InterruptKind = 1, EndKind = 2, DisposeKind = 3, CompleteKind = 4, EventKind = 5;
         static readonly Animation EmptyAnimation = new Animation("<empty>", 0f);
 
@@ -99,8 +97,8 @@ namespace Spine
 
         public AnimationStateData Data { get; }
         internal float TimeScale { get; set; } = 1f;
-        public event TrackEntryDelegate Start, Interrupt, End, Dispose, Complete;
-        public event TrackEntryEventDelegate Event;
+        public event Action<TrackEntry> Start, Interrupt, End, Dispose, Complete;
+        public event Action<TrackEntry, Event> Event;
 
         public AnimationState(AnimationStateData data) { Data = data ?? throw new ArgumentNullException(nameof(data)); }
 

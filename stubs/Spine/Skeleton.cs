@@ -16,7 +16,7 @@ namespace Spine
         public string Name { get; }
         public BoneData Parent { get; }
         public float X, Y, Rotation, ScaleX = 1f, ScaleY = 1f;
-        public BoneData(int index, string name, BoneData parent) { Index = index; Name = name; Parent = parent; }
+        internal BoneData(int index, string name, BoneData parent) { Index = index; Name = name; Parent = parent; }
         public override string ToString() => Name;
     }
 
@@ -27,7 +27,7 @@ namespace Spine
         internal BoneData BoneData { get; }
         internal string AttachmentName { get; set; }
         public float R = 1f, G = 1f, B = 1f, A = 1f;
-        public SlotData(int index, string name, BoneData boneData) { Index = index; Name = name; BoneData = boneData; }
+        internal SlotData(int index, string name, BoneData boneData) { Index = index; Name = name; BoneData = boneData; }
         public override string ToString() => Name;
     }
 

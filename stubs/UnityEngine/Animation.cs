@@ -42,13 +42,6 @@ namespace UnityEngine
         public void AddEvent(AnimationEvent evt) { if (evt != null) m_events = m_events.Concat(new[] { evt }).ToArray(); }
     }
 
-    public struct AnimatorClipInfo
-    {
-        internal AnimationClip m_clip;
-        internal float m_weight;
-        public AnimationClip clip => m_clip;
-        public float weight => m_weight;
-    }
 
     public sealed class AnimationEvent
     {
@@ -81,11 +74,6 @@ namespace UnityEngine
         public bool loop => m_loop;
     }
 
-    public struct AnimatorTransitionInfo
-    {
-        public bool IsName(string name) => false;
-        public int fullPathHash => 0;
-    }
 
     /// <summary>A placeholder controller: it declares no parameters, clips or state behaviours.</summary>
     public class RuntimeAnimatorController : Object
@@ -101,7 +89,7 @@ namespace UnityEngine
         internal virtual RuntimeAnimatorController Base => this;
     }
 
-    public class AnimatorOverrideController : RuntimeAnimatorController
+    internal class AnimatorOverrideController : RuntimeAnimatorController
     {
         readonly Dictionary<string, AnimationClip> overrides = new Dictionary<string, AnimationClip>();
         public AnimatorOverrideController() { }
@@ -581,17 +569,17 @@ namespace UnityEngine
         public static AnimationCurve Constant(float timeStart, float timeEnd, float value) => Linear(timeStart, value, timeEnd, value);
     }
 
-    public struct GradientColorKey
+    internal struct GradientColorKey
     {
         public Color color;
         public float time;
-        public GradientColorKey(Color col, float time) { color = col; this.time = time; }
+        internal GradientColorKey(Color col, float time) { color = col; this.time = time; }
     }
-    public struct GradientAlphaKey
+    internal struct GradientAlphaKey
     {
         public float alpha;
         public float time;
-        public GradientAlphaKey(float alpha, float time) { this.alpha = alpha; this.time = time; }
+        internal GradientAlphaKey(float alpha, float time) { this.alpha = alpha; this.time = time; }
     }
 
     /// <summary>Colour and alpha keys over 0..1, blended linearly. White and opaque by default.</summary>

@@ -68,8 +68,6 @@ namespace UnityEngine
         public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
         public void SetFloat(string name, float value) => props[name] = value;
         public float GetFloat(string name) => props.TryGetValue(name, out var v) && v is float f ? f : 0f;
-        public void SetInt(string name, int value) => props[name] = value;
-        public int GetInt(string name) => props.TryGetValue(name, out var v) && v is int i ? i : 0;
         public void SetColor(string name, Color value) => props[name] = value;
         public Color GetColor(string name) => props.TryGetValue(name, out var v) && v is Color c ? c : Color.white;
         public void SetVector(string name, Vector4 value) => props[name] = value;

@@ -38,7 +38,6 @@ namespace UnityEngine
         public float minDistance { get; set; } = 1f;
         public float maxDistance { get; set; } = 500f;
         public AudioRolloffMode rolloffMode { get; set; }
-        public Audio.AudioMixerGroup outputAudioMixerGroup { get; set; }
 
         static float Now => Time.unscaledTime;
         float ClipSeconds => m_clip == null ? 0f : m_clip.length;

@@ -45,7 +45,7 @@ namespace UnityEngine
                 return null;
             }
         }
-        public bool isRootCanvas => ParentCanvas == null;
+        internal bool isRootCanvas => ParentCanvas == null;
         public Canvas rootCanvas { get { var c = this; for (var p = c.ParentCanvas; p != null; p = p.ParentCanvas) c = p; return c; } }
         /// <summary>The camera that events on this canvas are seen through (none for an overlay canvas).</summary>
         internal Camera EventCamera => renderMode == RenderMode.ScreenSpaceOverlay ? null : rootCanvas.m_worldCamera;
@@ -130,8 +130,6 @@ namespace UnityEngine
         public void SetMaterial(Material material, int index) => m_material = material;
         public void SetMaterial(Material material, Texture texture) { m_material = material; m_texture = texture; }
         public void SetTexture(Texture texture) => m_texture = texture;
-        public void EnableRectClipping(Rect rect) { }
-        public void DisableRectClipping() { }
         public void Clear() { }
     }
 

@@ -1,4 +1,4 @@
-// Stand-in for the engine's small utility types: rays, planes and colour parsing.
+// Stand-in for the engine's small utility types: rays and colour parsing.
 using System;
 using System.Globalization;
 
@@ -14,32 +14,7 @@ namespace UnityEngine
         public override string ToString() => "Origin: " + m_Origin + ", Dir: " + m_Direction;
     }
 
-    public struct Ray2D
-    {
-        Vector2 m_Origin, m_Direction;
-        public Ray2D(Vector2 origin, Vector2 direction) { m_Origin = origin; m_Direction = direction.normalized; }
-        public Vector2 origin { get => m_Origin; set => m_Origin = value; }
-        public Vector2 direction { get => m_Direction; set => m_Direction = value.normalized; }
-        public Vector2 GetPoint(float distance) => m_Origin + m_Direction * distance;
-    }
 
-    public struct Plane
-    {
-        Vector3 m_Normal;
-        float m_Distance;
-        public Plane(Vector3 inNormal, Vector3 inPoint) { m_Normal = inNormal.normalized; m_Distance = -Vector3.Dot(m_Normal, inPoint); }
-        public Plane(Vector3 inNormal, float d) { m_Normal = inNormal.normalized; m_Distance = d; }
-        public Plane(Vector3 a, Vector3 b, Vector3 c) { m_Normal = Vector3.Cross(b - a, c - a).normalized; m_Distance = -Vector3.Dot(m_Normal, a); }
-        public Vector3 normal { get => m_Normal; set => m_Normal = value; }
-        public float distance { get => m_Distance; set => m_Distance = value; }
-        public bool Raycast(Ray ray, out float enter)
-        {
-            float vdot = Vector3.Dot(ray.direction, m_Normal), ndot = -Vector3.Dot(ray.origin, m_Normal) - m_Distance;
-            if (Mathf.Approximately(vdot, 0f)) { enter = 0f; return false; }
-            enter = ndot / vdot;
-            return enter > 0f;
-        }
-    }
 
     /// <summary>HTML colour strings: #RGB, #RRGGBB, #RGBA, #RRGGBBAA and the engine's colour names.</summary>
     public static class ColorUtility

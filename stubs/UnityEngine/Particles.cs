@@ -365,7 +365,7 @@ namespace UnityEngine
             public float zMultiplier { get => z.constant; set { var c = z; c.constant = value; z = c; } }
         }
 
-        public struct LimitVelocityOverLifetimeModule
+        internal struct LimitVelocityOverLifetimeModule
         {
             readonly ParticleSystem ps;
             internal LimitVelocityOverLifetimeModule(ParticleSystem ps) { this.ps = ps; }
@@ -373,7 +373,7 @@ namespace UnityEngine
             public float drag { get => ps.Get("lvol.drag", 0f); set => ps.Put("lvol.drag", value); }
         }
 
-        public struct ForceOverLifetimeModule
+        internal struct ForceOverLifetimeModule
         {
             readonly ParticleSystem ps;
             internal ForceOverLifetimeModule(ParticleSystem ps) { this.ps = ps; }
@@ -394,7 +394,7 @@ namespace UnityEngine
             public MinMaxGradient color { get => ps.Get("col.color", new MinMaxGradient(Color.white)); set => ps.Put("col.color", value); }
         }
 
-        public struct SizeOverLifetimeModule
+        internal struct SizeOverLifetimeModule
         {
             readonly ParticleSystem ps;
             internal SizeOverLifetimeModule(ParticleSystem ps) { this.ps = ps; }
@@ -402,7 +402,7 @@ namespace UnityEngine
             public MinMaxCurve size { get => ps.Get("sol.size", new MinMaxCurve(1f, AnimationCurve.Linear(0f, 0f, 1f, 1f))); set => ps.Put("sol.size", value); }
         }
 
-        public struct RotationOverLifetimeModule
+        internal struct RotationOverLifetimeModule
         {
             readonly ParticleSystem ps;
             internal RotationOverLifetimeModule(ParticleSystem ps) { this.ps = ps; }
@@ -421,7 +421,7 @@ namespace UnityEngine
             public float frequency { get => ps.Get("noise.frequency", 0.5f); set => ps.Put("noise.frequency", value); }
         }
 
-        public struct TextureSheetAnimationModule
+        internal struct TextureSheetAnimationModule
         {
             readonly ParticleSystem ps;
             internal TextureSheetAnimationModule(ParticleSystem ps) { this.ps = ps; }
@@ -439,7 +439,7 @@ namespace UnityEngine
             public bool enabled { get => ps.Get("collision.enabled", false); set => ps.Put("collision.enabled", value); }
         }
 
-        public struct TrailModule
+        internal struct TrailModule
         {
             readonly ParticleSystem ps;
             internal TrailModule(ParticleSystem ps) { this.ps = ps; }
@@ -458,7 +458,7 @@ namespace UnityEngine
         }
     }
 
-    public sealed class ParticleSystemRenderer : Renderer
+    internal sealed class ParticleSystemRenderer : Renderer
     {
         public Vector3 pivot { get; set; }
         public Mesh mesh { get; set; }

@@ -20,7 +20,7 @@ namespace UnityEngine
         public static int NameToLayer(string layerName) => Array.IndexOf(names, layerName);
     }
 
-    public sealed class Rigidbody2D : Component
+    internal sealed class Rigidbody2D : Component
     {
         Vector2? m_movePosition;
         float? m_moveRotation;
@@ -130,17 +130,8 @@ namespace UnityEngine
         internal override bool ContainsPoint(Vector2 p) { Circle(out Vector2 c, out float r); return (p - c).sqrMagnitude <= r * r; }
     }
 
-    public sealed class CapsuleCollider2D : Collider2D
-    {
-        public Vector2 size { get; set; } = new Vector2(0.5f, 1f);
-        internal override Vector3[] WorldOutline()
-        {
-            Vector2 h = size * 0.5f;
-            return Local(new Vector2(-h.x, -h.y), new Vector2(h.x, -h.y), new Vector2(h.x, h.y), new Vector2(-h.x, h.y));
-        }
-    }
 
-    public struct ContactPoint2D
+    internal struct ContactPoint2D
     {
         internal Vector2 m_Point, m_Normal, m_RelativeVelocity;
         internal float m_Separation;

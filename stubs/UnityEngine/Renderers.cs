@@ -51,7 +51,7 @@ namespace UnityEngine
         MaterialPropertyBlock block = new MaterialPropertyBlock();
     }
 
-    public class MaterialPropertyBlock
+    internal class MaterialPropertyBlock
     {
         readonly Dictionary<string, object> props = new Dictionary<string, object>();
         public void Clear() => props.Clear();
@@ -153,19 +153,7 @@ namespace UnityEngine
         public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
     }
 
-    public sealed class TrailRenderer : Renderer
-    {
-        public float time { get; set; } = 5f;
-        internal float startWidth { get; set; } = 1f;
-        internal float endWidth { get; set; } = 1f;
-        public Color startColor { get; set; } = Color.white;
-        public void Clear() { }
-    }
 
-    public sealed class SpriteMask : Renderer
-    {
-        public Sprite sprite { get; set; }
-    }
 
     public sealed class TextMesh : Component
     {

@@ -1,4 +1,4 @@
-// Stand-in for the engine's static services: Time, Debug, Application, Resources, PlayerPrefs, Screen.
+// Stand-in for the engine's static services: Time, Debug, Application, Resources, Screen.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -85,10 +85,6 @@ namespace UnityEngine
         public override string ToString() => m_text;
     }
 
-    public class ResourceRequest : AsyncOperation
-    {
-        public Object asset { get; internal set; }
-    }
 
     public static class Resources
     {
@@ -160,38 +156,6 @@ namespace UnityEngine
         public static void UnloadAsset(Object assetToUnload) { }
     }
 
-    public static class PlayerPrefs
-    {
-        static Dictionary<string, string> values;
-        static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt");
-        static Dictionary<string, string> Values
-        {
-            get
-            {
-                if (values != null) return values;
-                values = new Dictionary<string, string>();
-                if (File.Exists(FilePath))
-                    foreach (var line in File.ReadAllLines(FilePath))
-                    {
-                        int tab = line.IndexOf('\t');
-                        if (tab > 0) values[Unescape(line.Substring(0, tab))] = Unescape(line.Substring(tab + 1));
-                    }
-                return values;
-            }
-        }
-        static string Escape(string s) => s.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n");
-        static string Unescape(string s) => s.Replace("\\n", "\n").Replace("\\t", "\t").Replace("\\\\", "\\");
-        public static void SetInt(string key, int value) { Values[key] = value.ToString(); Save(); }
-        public static void SetFloat(string key, float value) { Values[key] = value.ToString("R", System.Globalization.CultureInfo.InvariantCulture); Save(); }
-        public static int GetInt(string key) => GetInt(key, 0);
-        public static int GetInt(string key, int defaultValue) => Values.TryGetValue(key, out var v) && int.TryParse(v, out int r) ? r : defaultValue;
-        public static float GetFloat(string key) => GetFloat(key, 0f);
-        public static float GetFloat(string key, float defaultValue) => Values.TryGetValue(key, out var v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float r) ? r : defaultValue;
-        public static void DeleteAll() { Values.Clear(); Save(); }
-        public static void Save() => File.WriteAllLines(FilePath, Values.Select(kv => Escape(kv.Key) + "\t" + Escape(kv.Value)));
-        /// <summary>Forgets the values held in memory so that the next read comes from the file.</summary>
-        public static void Reload() => values = null;
-    }
 
     public struct Resolution
     {
@@ -206,7 +170,6 @@ namespace UnityEngine
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
         public static bool fullScreen { get; set; } = true;
-        public static float dpi => 96f;
         public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
         public static Resolution[] resolutions => new[] { new Resolution { width = 1280, height = 720, refreshRate = 60 }, new Resolution { width = 1600, height = 900, refreshRate = 60 }, new Resolution { width = 1920, height = 1080, refreshRate = 60 } };
         public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }

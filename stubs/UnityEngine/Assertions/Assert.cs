@@ -4,10 +4,10 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Assertions
 {
-    public class AssertionException : Exception
+    internal class AssertionException : Exception
     {
         readonly string m_UserMessage;
-        public AssertionException(string message, string userMessage) : base(message) { m_UserMessage = userMessage; }
+        internal AssertionException(string message, string userMessage) : base(message) { m_UserMessage = userMessage; }
         public override string Message => m_UserMessage == null ? base.Message : base.Message + "\n" + m_UserMessage;
     }
 

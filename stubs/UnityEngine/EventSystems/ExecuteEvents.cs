@@ -4,31 +4,30 @@ using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
 {
-    public interface IEventSystemHandler { }
-    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
-    public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
-    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-    public interface IInitializePotentialDragHandler : IEventSystemHandler { void OnInitializePotentialDrag(PointerEventData eventData); }
-    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
-    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
-    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
-    public interface IDropHandler : IEventSystemHandler { void OnDrop(PointerEventData eventData); }
-    public interface IScrollHandler : IEventSystemHandler { void OnScroll(PointerEventData eventData); }
-    public interface IUpdateSelectedHandler : IEventSystemHandler { void OnUpdateSelected(BaseEventData eventData); }
-    public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
-    public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
-    public interface IMoveHandler : IEventSystemHandler { void OnMove(AxisEventData eventData); }
-    public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
-    public interface ICancelHandler : IEventSystemHandler { void OnCancel(BaseEventData eventData); }
+    public interface IPointerEnterHandler { void OnPointerEnter(PointerEventData eventData); }
+    public interface IPointerExitHandler { void OnPointerExit(PointerEventData eventData); }
+    public interface IPointerDownHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IPointerClickHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IInitializePotentialDragHandler { void OnInitializePotentialDrag(PointerEventData eventData); }
+    public interface IBeginDragHandler { void OnBeginDrag(PointerEventData eventData); }
+    public interface IDragHandler { void OnDrag(PointerEventData eventData); }
+    public interface IEndDragHandler { void OnEndDrag(PointerEventData eventData); }
+    public interface IDropHandler { void OnDrop(PointerEventData eventData); }
+    public interface IScrollHandler { void OnScroll(PointerEventData eventData); }
+    public interface IUpdateSelectedHandler { void OnUpdateSelected(BaseEventData eventData); }
+    public interface ISelectHandler { void OnSelect(BaseEventData eventData); }
+    public interface IDeselectHandler { void OnDeselect(BaseEventData eventData); }
+    public interface IMoveHandler { void OnMove(AxisEventData eventData); }
+    public interface ISubmitHandler { void OnSubmit(BaseEventData eventData); }
+    public interface ICancelHandler { void OnCancel(BaseEventData eventData); }
 
     /// <summary>Sends an event to the handler components of an object: enabled behaviours (and other
     /// components) of an active object that implement the handler interface, in component order.
     /// An exception in one handler is logged and the others still run.</summary>
     internal static class ExecuteEvents
     {
-        public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
+        internal delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
 
         internal static T ValidateEventData<T>(BaseEventData data) where T : class
         {
@@ -51,7 +50,7 @@ namespace UnityEngine.EventSystems
         public static EventFunction<ISelectHandler> selectHandler { get; } = (h, d) => h.OnSelect(d);
         public static EventFunction<IDeselectHandler> deselectHandler { get; } = (h, d) => h.OnDeselect(d);
 
-        static List<T> Handlers<T>(GameObject go) where T : IEventSystemHandler
+        static List<T> Handlers<T>(GameObject go) where T : class
         {
             var list = new List<T>();
             if (go == null || !go.activeInHierarchy) return list;
@@ -65,7 +64,7 @@ namespace UnityEngine.EventSystems
         }
 
         /// <summary>Runs the functor on every handler of the target; true when there was at least one.</summary>
-        public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
+        public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : class
         {
             var handlers = Handlers<T>(target);
             foreach (var h in handlers)
@@ -78,16 +77,16 @@ namespace UnityEngine.EventSystems
         }
 
         /// <summary>Executes on the first object, from root upwards, that has a handler; returns it (or null).</summary>
-        public static GameObject ExecuteHierarchy<T>(GameObject root, BaseEventData eventData, EventFunction<T> callbackFunction) where T : IEventSystemHandler
+        public static GameObject ExecuteHierarchy<T>(GameObject root, BaseEventData eventData, EventFunction<T> callbackFunction) where T : class
         {
             for (var t = root?.transform; t != null; t = t.parent)
                 if (Execute(t.gameObject, eventData, callbackFunction)) return t.gameObject;
             return null;
         }
 
-        internal static bool CanHandleEvent<T>(GameObject go) where T : IEventSystemHandler => Handlers<T>(go).Count > 0;
+        internal static bool CanHandleEvent<T>(GameObject go) where T : class => Handlers<T>(go).Count > 0;
 
-        public static GameObject GetEventHandler<T>(GameObject root) where T : IEventSystemHandler
+        public static GameObject GetEventHandler<T>(GameObject root) where T : class
         {
             for (var t = root?.transform; t != null; t = t.parent)
                 if (CanHandleEvent<T>(t.gameObject)) return t.gameObject;

@@ -1,12 +1,9 @@
-// Stand-in for the engine's events types: UnityAction delegates and UnityEvent with runtime listeners.
+// Stand-in for the engine's events types: UnityEvent with runtime listeners (plain Action delegates).
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
-
     /// <summary>Base of every UnityEvent: an ordered list of runtime listeners. Listeners added while the
     /// event is being invoked run from the next invocation on; listeners removed during it still run this once.</summary>
     [Serializable]
@@ -31,17 +28,17 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public UnityEvent() { }
-        public void AddListener(UnityAction call) => Add(call);
-        public void RemoveListener(UnityAction call) => Remove(call);
-        public void Invoke() { foreach (var d in Snapshot()) ((UnityAction)d)(); }
+        public void AddListener(Action call) => Add(call);
+        public void RemoveListener(Action call) => Remove(call);
+        public void Invoke() { foreach (var d in Snapshot()) ((Action)d)(); }
     }
 
     [Serializable]
     public class UnityEvent<T0> : UnityEventBase
     {
         public UnityEvent() { }
-        public void AddListener(UnityAction<T0> call) => Add(call);
-        public void RemoveListener(UnityAction<T0> call) => Remove(call);
-        public void Invoke(T0 arg0) { foreach (var d in Snapshot()) ((UnityAction<T0>)d)(arg0); }
+        public void AddListener(Action<T0> call) => Add(call);
+        public void RemoveListener(Action<T0> call) => Remove(call);
+        public void Invoke(T0 arg0) { foreach (var d in Snapshot()) ((Action<T0>)d)(arg0); }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the engine's rendering namespace (UnityEngine.Rendering): sorting groups and the enums scripts name.
+// Stand-in for the engine's rendering namespace (UnityEngine.Rendering): the sorting group, which gives the namespace that scripts name.
 namespace UnityEngine.Rendering
 {
 
@@ -9,13 +9,5 @@ namespace UnityEngine.Rendering
         public int sortingOrder { get; set; }
         public int sortingLayerID { get => m_layerId; set => m_layerId = value; }
         public string sortingLayerName { get => SortingLayer.IDToName(m_layerId); set => m_layerId = SortingLayer.NameToID(value); }
-    }
-
-    public sealed class CommandBuffer : System.IDisposable
-    {
-        public string name { get; set; } = "";
-        public void Clear() { }
-        public void Release() { }
-        public void Dispose() { }
     }
 }

@@ -24,7 +24,7 @@ namespace UnityEngine.UI
             public OptionData(string text, Sprite image) { this.text = text; this.image = image; }
         }
         [Serializable]
-        public class OptionDataList
+        internal class OptionDataList
         {
             [SerializeField] List<OptionData> m_Options = new List<OptionData>();
             public List<OptionData> options { get => m_Options; set => m_Options = value; }

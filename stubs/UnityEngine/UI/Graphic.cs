@@ -18,15 +18,6 @@ namespace UnityEngine.UI
         bool IsDestroyed();
     }
     public interface IMaskable { void RecalculateMasking(); }
-    public interface IClippable
-    {
-        GameObject gameObject { get; }
-        void RecalculateClipping();
-        RectTransform rectTransform { get; }
-        void Cull(Rect clipRect, bool validRect);
-        void SetClipRect(Rect value, bool validRect);
-    }
-    public interface IClipper { void PerformClipping(); }
     public interface IMaterialModifier { Material GetModifiedMaterial(Material baseMaterial); }
     public interface IMeshModifier { void ModifyMesh(VertexHelper verts); }
 
@@ -112,7 +103,6 @@ namespace UnityEngine.UI
         }
         public virtual void LayoutComplete() { m_LayoutDirty = false; }
         public virtual void GraphicUpdateComplete() { }
-        internal virtual void OnCullingChanged() { }
         protected virtual void UpdateMaterial()
         {
             if (!IsActive()) return;
@@ -202,38 +192,14 @@ namespace UnityEngine.UI
     }
 
     /// <summary>A graphic that masks and clip rects can cut.</summary>
-    public abstract class MaskableGraphic : Graphic, IClippable, IMaskable, IMaterialModifier
+    public abstract class MaskableGraphic : Graphic, IMaskable, IMaterialModifier
     {
         [SerializeField] bool m_Maskable = true;
         protected bool m_ShouldRecalculateStencil = true;
         protected Material m_MaskMaterial;
         protected bool m_IncludeForMasking;
-        bool m_Culled;
 
         public virtual Material GetModifiedMaterial(Material baseMaterial) => baseMaterial;
-        public virtual void Cull(Rect clipRect, bool validRect)
-        {
-            bool cull = !validRect || !clipRect.Overlaps(rootCanvasRect);
-            if (m_Culled == cull) return;
-            m_Culled = cull;
-            canvasRenderer.cull = cull;
-            OnCullingChanged();
-        }
-        Rect rootCanvasRect
-        {
-            get
-            {
-                var corners = new Vector3[4];
-                rectTransform.GetWorldCorners(corners);
-                var c = canvas;
-                if (c != null) { var root = c.rootCanvas.transform; for (int i = 0; i < 4; i++) corners[i] = root.InverseTransformPoint(corners[i]); }
-                Vector2 min = corners[0], max = corners[0];
-                for (int i = 1; i < 4; i++) { min = Vector2.Min(min, corners[i]); max = Vector2.Max(max, corners[i]); }
-                return new Rect(min, max - min);
-            }
-        }
-        public virtual void SetClipRect(Rect clipRect, bool validRect) { if (validRect) canvasRenderer.EnableRectClipping(clipRect); else canvasRenderer.DisableRectClipping(); }
-        public virtual void RecalculateClipping() { }
         public virtual void RecalculateMasking() { m_ShouldRecalculateStencil = true; SetMaterialDirty(); }
         protected override void OnEnable() { base.OnEnable(); m_ShouldRecalculateStencil = true; }
         protected override void OnDisable() { base.OnDisable(); m_ShouldRecalculateStencil = true; }

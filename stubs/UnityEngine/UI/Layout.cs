@@ -12,7 +12,7 @@ namespace UnityEngine.UI
     /// <summary>Overrides the min / preferred / flexible sizes the layout system reads for its object (-1 = unset).</summary>
     [ExecuteAlways]
     [RequireComponent(typeof(RectTransform))]
-    public class LayoutElement : UIBehaviour, ILayoutElement
+    internal class LayoutElement : UIBehaviour, ILayoutElement
     {
         protected LayoutElement() { }
         public virtual void CalculateLayoutInputHorizontal() { }
@@ -28,7 +28,7 @@ namespace UnityEngine.UI
 
     /// <summary>Reads layout sizes: of the ILayoutElement components on an object, those with the highest
     /// layoutPriority that give a value (>= 0) decide, the largest value winning.</summary>
-    public static class LayoutUtility
+    internal static class LayoutUtility
     {
         internal static float GetMinSize(RectTransform rect, int axis) => axis == 0 ? GetMinWidth(rect) : GetMinHeight(rect);
         internal static float GetPreferredSize(RectTransform rect, int axis) => axis == 0 ? GetPreferredWidth(rect) : GetPreferredHeight(rect);

@@ -123,19 +123,4 @@ namespace UnityEngine.UI
         }
     }
 
-    /// <summary>Writes each vertex's position into its second UV channel.</summary>
-    public class PositionAsUV1 : BaseMeshEffect
-    {
-        protected PositionAsUV1() { }
-        public override void ModifyMesh(VertexHelper vh)
-        {
-            var v = new UIVertex();
-            for (int i = 0; i < vh.currentVertCount; i++)
-            {
-                vh.PopulateUIVertex(ref v, i);
-                v.uv1 = new Vector2(v.position.x, v.position.y);
-                vh.SetUIVertex(v, i);
-            }
-        }
-    }
 }

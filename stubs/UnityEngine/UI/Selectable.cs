@@ -49,7 +49,7 @@ namespace UnityEngine.UI
     [Serializable]
     internal struct Navigation : IEquatable<Navigation>
     {
-        [Flags] public enum Mode { None = 0, Horizontal = 1, Vertical = 2, Automatic = 3, Explicit = 4 }
+        [Flags] internal enum Mode { None = 0, Horizontal = 1, Vertical = 2, Automatic = 3, Explicit = 4 }
         public Mode mode { get; set; }
         internal bool wrapAround { get; set; }
         internal Selectable selectOnUp { get; set; }

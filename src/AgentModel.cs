@@ -429,6 +429,20 @@ public class AgentModel : WorkerModel
         _specialSkills.Remove(skillId);
     }
 
+    /// <summary>
+    /// A worn tool creature hears each step it is worn, and its record counts the time.
+    /// </summary>
+    public override void OnFixedUpdate()
+    {
+        base.OnFixedUpdate();
+        CreatureModel kit = _equipment.kitCreature;
+        if (kit != null && !IsDead() && kit.script != null && kit.script.kitEvent != null)
+        {
+            kit.observeInfo.totalKitUseTime += Time.deltaTime;
+            kit.script.kitEvent.OnFixedUpdateInKitEquip(this);
+        }
+    }
+
     public override void ReleaseKitCreature(bool stageEnd)
     {
         if (_equipment.kitCreature != null && _equipment.kitCreature.script != null)

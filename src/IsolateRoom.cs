@@ -158,5 +158,10 @@ public class IsolateRoom : MonoBehaviour, IPointerClickHandler
         {
             overloadUI.SetActive(model.isOverloaded);
         }
+        // The boxes the work under way has gathered so far.
+        if (CumlativeCubeCount != null && model.currentSkill != null)
+        {
+            CumlativeCubeCount.text = model.currentSkill.successCount.ToString();
+        }
     }
 }

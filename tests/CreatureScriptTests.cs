@@ -157,6 +157,8 @@ public class CreatureScriptTests : GameTest
         Assert.NotNull(tool.kitEquipOwner);
         Assert.Same(tool, tool.kitEquipOwner.Equipment.kitCreature);
         Assert.True(tool.kitEquipOwner.HasUnitBuf(UnitBufType.DESIRE_HEART));   // its kit's buf, while worn
+        Player.Program.Command("click IsolateRoom Desire Heart");                // the time it is worn, in its window
+        Assert.NotEqual("0:00", CommandWindow.CommandWindow.CurrentWindow.KitRegion.UseCountText.text);
     }
 
     [Fact]

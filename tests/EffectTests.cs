@@ -6,20 +6,20 @@ using Xunit;
 public class EffectTests : GameTest
 {
     /// <summary>The first day from the player's Main scene, its escapable creature run by the script named.</summary>
-    static CreatureModel StartDayWith(string script)
+    static CreatureModel StartDayWith(string script, long id = 100002)
     {
         Random.InitState(3);
         Runtime.DoLoadScene(Player.Scenes.Boot);
         Runtime.Frame();
         GlobalGameManager.instance.ReleaseGame();
         GlobalGameManager.instance.InitStoryMode();
-        CreatureTypeList.instance.GetData(100002).script = script;
-        PlaceCreatures(100001, 100002);
+        CreatureTypeList.instance.GetData(id).script = script;
+        PlaceCreatures(100001, id);
         Random.InitState(3);
         Runtime.DoLoadScene("Main");
         Runtime.RunSeconds(0.5f);
         BeginDay();
-        return CreatureManager.instance.FindCreature(100002);
+        return CreatureManager.instance.FindCreature(id);
     }
 
     [Fact]
@@ -80,6 +80,36 @@ public class EffectTests : GameTest
     }
 
     [Fact]
+    public void TheWitchsHeartTurnsItsWorkerAtAnotherWorkIntoHerMonster()
+    {
+        var witch = StartDayWith("LittleWitch", 100037);
+        var other = CreatureManager.instance.FindCreature(100001);
+        AgentModel hearted = null;
+        // Her spell's clip sends the heart after a work that leaves her calm.
+        for (int work = 1; work <= 3 && hearted == null; work++)
+        {
+            Player.Program.Command("click IsolateRoom " + witch.metaInfo.name);
+            Player.Program.Command("click WorkButton3");
+            Player.Program.Command("click ManagementSlotPrefab(Clone)#" + work);
+            for (int i = 0; i < 60 * 40 && hearted == null; i++)
+            {
+                Runtime.Frame();
+                hearted = AgentManager.instance.GetAgentList().FirstOrDefault(a => a.HasUnitBuf(UnitBufType.LITTLEWITCH_HEART));
+            }
+        }
+        Assert.NotNull(hearted);
+        Runtime.RunSeconds(3f);
+        Player.Program.Command("click IsolateRoom " + other.metaInfo.name);
+        Player.Program.Command("click WorkButton0");
+        var slots = Runtime.AllObjects().Where(o => o.name == "ManagementSlotPrefab(Clone)" && o.activeInHierarchy).ToList();
+        Player.Program.Command("click ManagementSlotPrefab(Clone)#" + (slots.FindIndex(o => o.GetComponent<CommandWindow.AgentSlot>().CurrentAgent == hearted) + 1));
+        Runtime.RunSeconds(20f);
+        var monster = Assert.Single(witch.GetAliveChilds());
+        Assert.IsType<LittleWitchMonster>(monster.script);
+        Assert.True(hearted.IsDead());
+    }
+
+    [Fact]
     public void TheOrdealsOfDawnAndNoonBringTheirCreaturesWithTheirViews()
     {
         StartDayWith("CreatureBase");
@@ -100,6 +130,32 @@ public class EffectTests : GameTest
     }
 
     [Fact]
+    public void TheCircusOfNoonAndDuskComesToALongHall()
+    {
+        StartDayWith("CreatureBase");
+        var noon = new CircusNoonOrdeal();
+        var dusk = new CircusDuskOrdeal();
+        int logged = Debug.History.Count;
+        foreach (var ordeal in new OrdealBase[] { noon, dusk }) { OrdealManager.instance.AddOrdeal(ordeal); OrdealManager.instance.ActivateOrdeal(ordeal); }
+        Runtime.RunSeconds(2f);
+        Assert.Contains(noon.GetOrdealCreatureList(), c => c.Unit.animTarget is CircusNoonAnim && c.GetMovableNode().GetPassage().GetPassageType() == PassageType.HORIZONTAL);
+        Assert.Contains(dusk.GetOrdealCreatureList(), c => c.Unit.animTarget is CircusDuskAnim);
+        Assert.DoesNotContain(Debug.History.Skip(logged), l => l.StartsWith("Exception") || l.StartsWith("Error"));
+    }
+
+    [Fact]
+    public void ABugOfTheDawnClickedOpensItsSuppression()
+    {
+        StartDayWith("CreatureBase");
+        var bugs = new BugDawnOrdeal();
+        OrdealManager.instance.AddOrdeal(bugs);
+        OrdealManager.instance.ActivateOrdeal(bugs);
+        Runtime.RunSeconds(3f);
+        Player.Program.Command("click Creature " + bugs.GetOrdealCreatureList()[0].metaInfo.name);
+        Assert.Equal(CommandType.Suppress, CommandWindow.CommandWindow.CurrentWindow.CurrentWindowType);
+    }
+
+    [Fact]
     public void TheMidnightGodShowsItsViewAndOpensItsPortals()
     {
         StartDayWith("CreatureBase");
@@ -111,6 +167,14 @@ public class EffectTests : GameTest
         Assert.All(midnight.GetOrdealCreatureList(), c => Assert.IsType<OutterGodMidnightAnim>(c.Unit.animTarget));
         Assert.Contains(Runtime.AllObjects(), o => o.GetComponent<OutterGodMidnightAttack>() != null && o.activeInHierarchy);
         Assert.DoesNotContain(Debug.History.Skip(logged), l => l.StartsWith("Exception") || l.StartsWith("Error"));
+
+        // A portal opened on the agents strikes them by its beam's trigger.
+        var agents = AgentManager.instance.GetAgentList();
+        foreach (var agent in agents) { agent.hp = agent.maxHp; agent.mental = agent.maxMental; agent.GetMovableNode().SetCurrentNode(agents[0].GetMovableNode().GetCurrentNode()); agent.StopAction(); }
+        var god = (OutterGodMidnight)midnight.GetOrdealCreatureList().First(c => c.script.GetType() == typeof(OutterGodMidnight_R) || c.script.GetType() == typeof(OutterGodMidnight_W)).script;
+        god.Attack(agents[0].GetCurrentViewPosition(), Vector3.zero, Vector3.one);
+        Runtime.RunSeconds(15f);
+        Assert.Contains(agents, a => a.hp < a.maxHp || a.mental < a.maxMental);
     }
 
     [Fact]

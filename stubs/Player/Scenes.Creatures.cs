@@ -39,6 +39,16 @@ namespace Player
                 var attack = (OutterGodMidnightAttack)c;
                 attack.type_P = attack.name.EndsWith("_P");
                 attack.animator = attack.gameObject.AddComponent<Animator>();
+                // Its beam reaches out from the portal: a kinematic trigger that tells the attack whom it touches.
+                var beamObject = Runtime.NewAsset("Collider");
+                beamObject.transform.SetParent(attack.transform, false);
+                var beam = beamObject.AddComponent<OutterGodMidnightAttackCollider>();
+                beam.root = attack;
+                beam.gameObject.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+                var box = beam.gameObject.AddComponent<BoxCollider2D>();
+                box.isTrigger = true;
+                box.size = new Vector2(16f, 2f);
+                box.offset = new Vector2(8f, 0f);
             };
             // The apostles' own prefabs.
             Prefabs["Prefabs/" + WhiteNightSpace.ApostleStaticInfo.ScytheApostlePrefab] = "WhiteNightSpace.ScytheApostleAnim";
@@ -101,6 +111,18 @@ namespace Player
                 // The eaten workers it shows in its belly.
                 anim.WorkerEatenSpriteRenderer = Parts<SpriteRenderer>(anim.transform, "WorkerEaten", 2);
             };
+
+            // The witch's controller declares its triggers; the heart it puts on a worker beats by its own animator,
+            // and flies to the worker as a projectile.
+            RootParts[typeof(LittleWitchAnim)] = c =>
+            {
+                AnimParts(c);
+                var anim = (LittleWitchAnim)c;
+                foreach (var trigger in new[] { "Reset", "Work", "Skill" }) anim.animator.ResetTrigger(trigger);
+                anim.bufRenderer.gameObject.AddComponent<Animator>().SetFloat("Speed", 0f);
+                anim.bufRenderer.Render = anim.bufRenderer.gameObject.AddComponent<UnityEngine.UI.Image>();
+            };
+            Prefabs["Prefabs/Effect/Creature/LittleWitch/LittleWitch_Heart"] = "ProjectileUnit";
 
             // The sparks, shocks and blood it sheds.
             RootParts[typeof(LookAtMeAnim)] = c =>

@@ -46,6 +46,8 @@ namespace Player
             // The machine's possessed worker swings at its target, and puts the body it dragged into the machine.
             "SingingMachineAttackerAgentCTRL Attack 1 0.5:OnAnimCalled(0)",
             "SingingMachineAttackerAgentCTRL Insert 1 1:OnAnimCalled(1)",
+            // The witch's spell sends its heart.
+            "LittleWitchAnim Skill 2 1:OnCalled",
             // The clown appears in a puff once it has cast its teleport; its trick ends in the explosion its script times.
             "CircusMessageReciever Reset 0.5 0:MakeParticle 0.5:EndTeleport",
             // The dawn machine's strike, its kill and its end.
@@ -173,6 +175,8 @@ namespace Player
                 anim.coolDownEffect.AddComponent<ParticleSystem>();
                 anim.attackEffect.AddComponent<ParticleSystem>();
             });
+            // The noon clown bleeds by a particle system.
+            RootParts[typeof(CircusNoonAnim)] = c => { AnimParts(c); ((CircusNoonAnim)c).bleed.AddComponent<ParticleSystem>(); };
             // The scavengers wear one of three faces, shown as one is chosen.
             AnimatedView<ScavengerNoonAnim>("ScavengerNoon", null, anim =>
                 anim.faces = Enumerable.Range(0, 3).Select(i => { var face = Part<SpriteRenderer>(anim.transform, "Face" + i).gameObject; face.SetActive(false); return face; }).ToArray());

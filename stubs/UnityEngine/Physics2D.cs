@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    internal enum RigidbodyType2D { Dynamic, Kinematic, Static }
+    public enum RigidbodyType2D { Dynamic, Kinematic, Static }
     [Flags] internal enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4, FreezePosition = 3, FreezeAll = 7 }
 
     /// <summary>A mask of layers (bit n = layer n). Layers 0, 1, 2, 4 and 5 have the engine's built-in names; the player may name others.</summary>
@@ -24,7 +24,7 @@ namespace UnityEngine
     {
         Vector2? m_movePosition;
         float? m_moveRotation;
-        internal RigidbodyType2D bodyType { get; set; }
+        public RigidbodyType2D bodyType { get; set; }
         internal bool simulated { get; set; } = true;
         public Vector2 velocity { get; set; }
         public float angularVelocity { get; set; }

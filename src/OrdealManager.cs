@@ -225,18 +225,19 @@ public class OrdealManager
     public void AddOrdealCreature(OrdealCreatureModel creature)
     {
         _creatureList.Add(creature);
-        if (CreatureLayer.currentLayer == null)
+        if (CreatureLayer.currentLayer != null)
         {
-            return;
+            try
+            {
+                CreatureLayer.currentLayer.AddCreature(creature);
+            }
+            catch (System.Exception e)
+            {
+                Debug.LogError("[Ordeal] view of " + creature.metaInfo.script + " failed: " + e);
+            }
         }
-        try
-        {
-            CreatureLayer.currentLayer.AddCreature(creature);
-        }
-        catch (System.Exception e)
-        {
-            Debug.LogError("[Ordeal] view of " + creature.metaInfo.script + " failed: " + e);
-        }
+        // It comes in the middle of the day: its script starts as the day's creatures did at theirs.
+        creature.script.OnStageStart();
     }
 
     public void OnOrdealCreatureDie(OrdealCreatureModel creature)

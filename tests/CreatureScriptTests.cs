@@ -162,6 +162,19 @@ public class CreatureScriptTests : GameTest
     }
 
     [Fact]
+    public void SpecialWorkOfferedInPlaceOfAWorkPlaysForEveryAgent()
+    {
+        var piano = StartDayWith("Piano");
+        Runtime.RunSeconds(0.5f);
+        Player.Program.Command("click IsolateRoom " + piano.metaInfo.name);
+        Assert.Equal("Improvisation", CommandWindow.CommandWindow.CurrentWindow.WorkButton[1].transform.Find("WorkName").GetComponent<UnityEngine.UI.Text>().text);
+        Player.Program.Command("click WorkButton1");
+        Player.Program.Command("click ManagementSlotPrefab(Clone)");
+        for (int i = 0; i < 60 * 20 && piano.currentSkill == null; i++) Runtime.Frame();
+        Assert.All(AgentManager.instance.GetAgentList(), a => Assert.True(a.HasUnitBuf(UnitBufType.PIANO_BUF)));   // its buf, while it plays
+    }
+
+    [Fact]
     public void EscapedCreatureAttacksTheAgentsItMeets()
     {
         var creature = StartDayWith("Cosmos");

@@ -153,6 +153,8 @@ public class EffectTests : GameTest
         Runtime.RunSeconds(3f);
         Player.Program.Command("click Creature " + bugs.GetOrdealCreatureList()[0].metaInfo.name);
         Assert.Equal(CommandType.Suppress, CommandWindow.CommandWindow.CurrentWindow.CurrentWindowType);
+        Player.Program.Command("click SuppressSlotPrefab(Clone)");
+        Assert.Contains(AgentManager.instance.GetAgentList(), a => a.GetState() == AgentAIState.SUPPRESS_CREATURE);
     }
 
     [Fact]

@@ -20,7 +20,7 @@ namespace UnityEngine
         public static int NameToLayer(string layerName) => Array.IndexOf(names, layerName);
     }
 
-    internal sealed class Rigidbody2D : Component
+    public sealed class Rigidbody2D : Component
     {
         Vector2? m_movePosition;
         float? m_moveRotation;

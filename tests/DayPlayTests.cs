@@ -59,10 +59,9 @@ public class DayPlayTests : GameTest
     [Fact]
     public void TheHudShowsTheAlertKeepsTheSpeedChosenInAPauseAndOneEscapeClosesOnlyTheWindow()
     {
-        var creature = StartDay();
+        var creature = StartDay(100043);   // a WAW creature: its escape alone raises the first level
         var alert = Object.FindObjectOfType<GameStatusUI.EmergencyUI>();
-        creature.Escape();
-        PlayerModel.emergencyController.AddScore(20f);
+        creature.SubQliphothCounter();   // its counter at zero lets it out by its own script
         Runtime.Frame();
         Assert.True(alert.ActiveControl.activeSelf);
         var status = Object.FindObjectOfType<GameStatusUI.GameStatusUI>();
@@ -106,9 +105,13 @@ public class DayPlayTests : GameTest
         Assert.False(GameObject.Find("Passage " + passage.GetId()) != null);
         Assert.NotNull(GameObject.Find("Passage " + SefiraManager.instance.GetSefira(SefiraEnum.MALKUT).passageList[0].GetId()));
 
-        PlayerModel.instance.OpenArea(SefiraEnum.YESOD);
-        Player.Program.Command("scene Main");
-        Player.Program.Command("seconds 0.5");
+        // Malkut full, as a save holds it: the story's expansion offers Yesod, whose confirm loads the day.
+        PlayerModel.instance.SetAreaLevel(SefiraEnum.MALKUT, 5);
+        Player.Program.Command("scene StoryV2");
+        foreach (var line in new[] { "seconds 3", "click dialogueUI", "seconds 3", "click dialogueUI", "seconds 2", "click Option1", "seconds 4", "click dialogueUI", "seconds 1", "click ExpandPanel_YESOD", "seconds 1", "click ConfirmButton", "seconds 8" })
+            Player.Program.Command(line);
+        Assert.Equal("Main", ActiveScene);
+        Assert.Equal(1, yesod.openLevel);
         Assert.True(passage.isActivate);
         Assert.NotNull(GameObject.Find("Passage " + passage.GetId()));
     }
@@ -261,9 +264,9 @@ public class DayPlayTests : GameTest
     }
 
     [Fact]
-    public void TheSceneCameraMovesWithItsKeysAndAScreenEffectPlaysForItsTime()
+    public void TheSceneCameraMovesWithItsKeysAndACreaturesBlastShakesIt()
     {
-        StartDay();
+        StartDay(100043);
         var camera = Camera.main;
         Assert.Same(camera, CameraMover.instance.targetCamera);
         float x = camera.transform.position.x, y = camera.transform.position.y;
@@ -272,12 +275,19 @@ public class DayPlayTests : GameTest
         Player.Program.Command("key UpArrow");
         Assert.True(camera.transform.position.y > y);
 
-        var effects = UIEffectManager.instance;
-        effects.StartEffect(UIEffectName.Blackout);
-        Assert.True(effects.renderImage[(int)UIEffectType.FADE].enabled);
-        Assert.True(effects.renderImage[(int)UIEffectType.FADE].GetComponent<Animator>().GetBool("fade"));
-        Player.Program.Command("seconds 1.5");
-        Assert.False(effects.renderImage[(int)UIEffectType.FADE].enabled);
+        // The escaped match girl's blast shakes the camera, which ends where it stood.
+        var creature = CreatureManager.instance.GetCreatureList()[0];
+        x = camera.transform.position.x;
+        creature.SubQliphothCounter();
+        float shake = 0f;
+        for (int frame = 0; frame < 1800 && shake < 0.5f; frame++)
+        {
+            Player.Program.Command("frames 1");
+            shake = Mathf.Max(shake, Mathf.Abs(camera.transform.position.x - x));
+        }
+        Assert.True(shake >= 0.5f);
+        Player.Program.Command("seconds 1");
+        Assert.Equal(x, camera.transform.position.x, 3);
     }
 
     [Fact]

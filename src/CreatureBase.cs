@@ -472,9 +472,14 @@ public class CreatureBase
         return false;
     }
 
+    /// <summary>
+    /// Fills the escape UI's hp slider with the creature's hp; false hides it.
+    /// </summary>
     public virtual bool SetHpSlider(Slider slider)
     {
-        return false;
+        slider.maxValue = model.maxHp;
+        slider.value = model.hp;
+        return true;
     }
 
     public virtual bool SetCastingSlider(Slider castingSlider)

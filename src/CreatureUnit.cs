@@ -6,7 +6,8 @@
  * (<script>Anim) is put on it, or the plain CreatureAnimScript. The object must be inactive while
  * Init runs, so that the parts wake up together once it is switched on.
  *
- * Each frame the view stands where the creature stands and faces its way. Sounds are played by
+ * Each frame the view stands where the creature stands and faces its way; while the creature is
+ * out of its room, its escape UI shows the hp and casting sliders its script fills. Sounds are played by
  * the keys of the creature's sound table. The view is the creature's pointer target: a click on
  * the creature while it can be attacked opens the suppression window.
  */
@@ -27,6 +28,9 @@ public class CreatureUnit : MonoBehaviour, IMouseOnSelectListener, IPointerClick
     public RectTransform cameraSensingArea;
     public Text debugText;
     public UnitSpeech speech;
+    public GameObject escapeUI;
+    public Slider hpSlider;
+    public Slider castingSlider;
 
     public float zValue;
 
@@ -70,6 +74,21 @@ public class CreatureUnit : MonoBehaviour, IMouseOnSelectListener, IPointerClick
         {
             speech = UnitSpeech.Make(currentCreatureCanvas.transform, 3f);
         }
+        if (escapeUI == null)
+        {
+            escapeUI = new GameObject("EscapeUI", typeof(RectTransform));
+            escapeUI.transform.SetParent(currentCreatureCanvas.transform, false);
+            hpSlider = MakeSlider("HpSlider");
+            castingSlider = MakeSlider("CastingSlider");
+            escapeUI.SetActive(false);
+        }
+    }
+
+    private Slider MakeSlider(string sliderName)
+    {
+        GameObject slider = new GameObject(sliderName, typeof(RectTransform));
+        slider.transform.SetParent(escapeUI.transform, false);
+        return slider.AddComponent<Slider>();
     }
 
     private void Awake()
@@ -123,6 +142,22 @@ public class CreatureUnit : MonoBehaviour, IMouseOnSelectListener, IPointerClick
         }
         UpdateViewPosition();
         UpdateDirection();
+        UpdateEscapeUI();
+    }
+
+    private void UpdateEscapeUI()
+    {
+        if (escapeUI == null)
+        {
+            return;
+        }
+        bool shown = model.IsEscaped() && model.script.HasEscapeUI();
+        escapeUI.SetActive(shown);
+        if (shown)
+        {
+            hpSlider.gameObject.SetActive(model.script.SetHpSlider(hpSlider));
+            castingSlider.gameObject.SetActive(model.script.SetCastingSlider(castingSlider));
+        }
     }
 
     private void UpdateViewPosition()

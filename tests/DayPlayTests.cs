@@ -152,10 +152,14 @@ public class DayPlayTests : GameTest
         Player.Program.Command("click SuppressSlotPrefab(Clone)#2");
         Assert.Equal(2, AgentManager.instance.GetAgentList().Count(a => a.GetState() == AgentAIState.SUPPRESS_CREATURE));
         Player.Program.Command("seconds 15");
-        Assert.True(creature.hp < creature.maxHp);
+        var hpShown = creature.Unit.hpSlider;   // the escape UI over the creature
+        Assert.True(hpShown.gameObject.activeInHierarchy);
+        Assert.True(hpShown.value < creature.maxHp);
+        Assert.Equal(creature.hp, hpShown.value);
         creature.hp = 5f;   // the rest of a long fight
         Player.Program.Command("seconds 60");
         Assert.Equal(CreatureState.WAIT, creature.state);
+        Assert.False(creature.Unit.escapeUI.activeSelf);
     }
 
     [Fact]

@@ -304,6 +304,18 @@ public class DayPlayTests : GameTest
     }
 
     [Fact]
+    public void ALooseButterflyStrikesTheAgentItMeetsAndItsStrikeEnds()
+    {
+        var creature = StartDay(100018);
+        creature.SubQliphothCounter();   // out by its own script
+        var agent = AgentManager.instance.GetAgentList().First();
+        agent.GetMovableNode().SetCurrentNode(creature.GetMovableNode().GetCurrentNode());
+        Player.Program.Command("seconds 3");
+        // Strike after strike: each clip lands its white damage (4 to 6) and ends, so more than one lands.
+        Assert.True(agent.maxMental - agent.mental > 6f);
+    }
+
+    [Fact]
     public void AWraithLooseKillsTheAgentItMeetsWhoseBodyFallsApart()
     {
         var creature = StartDay(100080);

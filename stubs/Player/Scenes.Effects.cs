@@ -64,6 +64,9 @@ namespace Player
             "OutterGodNoonGateAnimEventHandler Open 1 1:Falling",
             "OutterGodNoonAnimEventHandler Down 1 0.3:DownAttack",
             "OutterGodNoonAnimEventHandler Casting 3 3:Cast",
+            // The butterflies' coffin strikes and ends its attack; its skill lets the swarm out, then ends.
+            "ButterflyAnim Attack 1 0.5:AttackDamageTimeCalled 1:OnCalled(0)",
+            "ButterflyAnim Skill 2 0.8:OnCalled(1) 2:OnCalled(2)",
             // The midnight portal opens its hit window, closes it and shuts.
             "OutterGodMidnightAttack Attack 3 1:OnCalled(0) 2:OnCalled(1) 2.5:OnCalled(14) 3:OnCalled(2)",
         };

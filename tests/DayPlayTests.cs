@@ -175,6 +175,7 @@ public class DayPlayTests : GameTest
         Assert.True(window.IsEnabled);
         Assert.Equal(CommandType.Suppress, window.CurrentWindowType);
         Assert.Same(agent, window.CurrentTarget);
+        Assert.Equal(agent.name, window.ManagementRegion.TargetName.text);
         // The slots bear one name; the second is another agent's (the player's click, on that
         // object), one holding a white weapon, whose blows fill a panicked mind.
         var slot = window.SlotParent.GetComponentsInChildren<CommandWindow.SuppressSlot>()[1];

@@ -169,7 +169,8 @@ namespace CommandWindow
         private void SetRegion(CommandType type, UnitModel target)
         {
             CommandWindowRegion[] regions = { ManagementRegion, SuppressRegion, KitRegion };
-            CommandWindowRegion shown = type == CommandType.Suppress ? SuppressRegion : (type == CommandType.KitCreature ? (CommandWindowRegion)KitRegion : ManagementRegion);
+            // The suppress region reads a creature; a worker to suppress is shown by its name alone.
+            CommandWindowRegion shown = type == CommandType.Suppress && target is CreatureModel ? SuppressRegion : (type == CommandType.KitCreature ? (CommandWindowRegion)KitRegion : ManagementRegion);
             foreach (CommandWindowRegion region in regions)
             {
                 if (region != null && region.ActiveControl != null)

@@ -155,10 +155,14 @@ public class DayPlayTests : GameTest
         Player.Program.Command("click SuppressSlotPrefab(Clone)#2");
         Assert.Equal(2, AgentManager.instance.GetAgentList().Count(a => a.GetState() == AgentAIState.SUPPRESS_CREATURE));
         Player.Program.Command("seconds 15");
-        Assert.True(creature.hp < creature.maxHp);
+        var hpShown = creature.Unit.hpSlider;   // the escape UI over the creature
+        Assert.True(hpShown.gameObject.activeInHierarchy);
+        Assert.True(hpShown.value < creature.maxHp);
+        Assert.Equal(creature.hp, hpShown.value);
         creature.hp = 5f;   // the rest of a long fight
         Player.Program.Command("seconds 60");
         Assert.Equal(CreatureState.WAIT, creature.state);
+        Assert.False(creature.Unit.escapeUI.activeSelf);
     }
 
     [Fact]
@@ -174,6 +178,7 @@ public class DayPlayTests : GameTest
         Assert.True(window.IsEnabled);
         Assert.Equal(CommandType.Suppress, window.CurrentWindowType);
         Assert.Same(agent, window.CurrentTarget);
+        Assert.Equal(agent.name, window.ManagementRegion.TargetName.text);
         // The slots bear one name; the second is another agent's (the player's click, on that
         // object), one holding a white weapon, whose blows fill a panicked mind.
         var slot = window.SlotParent.GetComponentsInChildren<CommandWindow.SuppressSlot>()[1];
@@ -307,6 +312,18 @@ public class DayPlayTests : GameTest
         Player.Program.Command("seconds 8");
         Assert.All(officers, o => Assert.True(o.IsDead()));
         Assert.Equal(officers.Count, Debug.History.Skip(heard).Count(l => l == "[Audio] SoundEffect Weapons/officerGun plays officerGun"));
+    }
+
+    [Fact]
+    public void ALooseButterflyStrikesTheAgentItMeetsAndItsStrikeEnds()
+    {
+        var creature = StartDay(100018);
+        creature.SubQliphothCounter();   // out by its own script
+        var agent = AgentManager.instance.GetAgentList().First();
+        agent.GetMovableNode().SetCurrentNode(creature.GetMovableNode().GetCurrentNode());
+        Player.Program.Command("seconds 3");
+        // Strike after strike: each clip lands its white damage (4 to 6) and ends, so more than one lands.
+        Assert.True(agent.maxMental - agent.mental > 6f);
     }
 
     [Fact]

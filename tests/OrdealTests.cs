@@ -43,6 +43,23 @@ public class OrdealTests : DayNumberTest
     }
 
     [Fact]
+    public void TheDawnMachineAndTheAgentsThatTheSuppressionWindowSendsHurtEachOther()
+    {
+        Random.InitState(1);
+        StartDay(1);
+        var machines = new MachineDawnOrdeal();
+        OrdealManager.instance.AddOrdeal(machines);
+        OrdealManager.instance.ActivateOrdeal(machines);
+        var agents = AgentManager.instance.GetAgentList();
+        Player.Program.Command("click Creature Ordeal_MachineDawn_name");
+        for (int i = 1; i <= agents.Count; i++) Player.Program.Command("click SuppressSlotPrefab(Clone)#" + i);
+        var machine = machines.GetOrdealCreatureList()[0];
+        Player.Program.Command("seconds 20");
+        Assert.InRange(machine.hp, 0f, machine.maxHp - 1f);                   // the agents' strikes
+        Assert.Contains(agents, a => a.IsDead() || a.hp < a.maxHp);          // and its own
+    }
+
+    [Fact]
     public void EachLevelOfOrdealComesFromItsFirstDay()
     {
         foreach (var (day, levels) in new[] { (0, 0), (4, 1), (5, 2), (19, 3), (20, 4) })

@@ -68,6 +68,13 @@ namespace Player
                 Part<BackgroundPart>(layer.KetherFrame.transform, "Frame");
             };
             Prefabs["Prefabs/EndingBackground"] = "EndingBackground";
+            // A department leader's line shown over the day while its core suppression runs.
+            Prefabs["Prefabs/" + SefiraBossDescUI.Src] = "SefiraBossDescUI";
+            RootParts[typeof(SefiraBossDescUI)] = c =>   // its glyph, a text with an outline that each letter copies
+            {
+                var glyph = ((SefiraBossDescUI)c).refText;
+                if (glyph.GetComponent<UnityEngine.UI.Outline>() == null) glyph.gameObject.AddComponent<UnityEngine.UI.Outline>();
+            };
             // The mover Kether's last stage turns on from its sixth level, and the dust its shakes let fall.
             Prefabs["Prefabs/Effect/SefiraBoss/Kether/KetherBackgroundMover"] = "KetherBoss.KetherBackgroundMover";
             Prefabs["Prefabs/Effect/SefiraBoss/Kether/CameraDust"] = "KetherBoss.KetherBossDust";

@@ -153,6 +153,7 @@ public class GlobalGameManager : MonoBehaviour
         dic.Add("money", MoneyModel.instance.GetSaveData());
         dic.Add("research", ResearchDataModel.instance.GetSaveData());
         dic.Add("missions", MissionManager.instance.GetSaveData());
+        dic.Add("bossClear", SefiraBossManager.Instance.ClearState);   // the suppressions cleared, Kether's stages at its save regions
         dic.Add("agents", AgentManager.instance.GetSaveData());
         dic.Add("creatures", CreatureManager.instance.GetSaveData());
         return dic;
@@ -166,6 +167,7 @@ public class GlobalGameManager : MonoBehaviour
         if (GameUtil.TryGetValue(dic, "money", ref part)) MoneyModel.instance.LoadData(part);
         if (GameUtil.TryGetValue(dic, "research", ref part)) ResearchDataModel.instance.LoadData(part);
         if (GameUtil.TryGetValue(dic, "missions", ref part)) MissionManager.instance.LoadData(part);
+        GameUtil.TryGetValue(dic, "bossClear", ref SefiraBossManager.Instance.ClearState);
         if (GameUtil.TryGetValue(dic, "agents", ref part)) AgentManager.instance.LoadData(part);
         if (GameUtil.TryGetValue(dic, "creatures", ref part)) CreatureManager.instance.LoadData(part);
     }
@@ -302,6 +304,7 @@ public class GlobalGameManager : MonoBehaviour
         MoneyModel.instance.Init();
         ResearchDataModel.instance.Init();
         MissionManager.instance.ResetData();
+        SefiraBossManager.Instance.ClearState = new bool[15];
         SefiraCharacterManager.instance.Init();
         AgentManager.instance.Clear();
         CreatureManager.instance.Clear();

@@ -78,7 +78,7 @@ public class CoreSuppressionTests : GameTest
         Assert.Equal("AlterTitleScene", ActiveScene);
     }
 
-    /// <summary>A save with Kether's first four stages cleared and its last mission under way; the day begun.</summary>
+    /// <summary>A save with Kether's first four stages cleared and its last mission under way, kept and loaded; the day begun.</summary>
     static void KethersLastMissionDay()
     {
         Random.InitState(11);
@@ -90,6 +90,11 @@ public class CoreSuppressionTests : GameTest
         for (int i = 0; i < 4; i++) bosses.ClearState[SefiraBossManager.ketherSaveRegions[i]] = true;
         var finished = new System.Collections.Generic.Dictionary<int, bool> { { 91, true }, { 92, true }, { 93, true }, { 94, true } };
         MissionManager.instance.LoadData(new System.Collections.Generic.Dictionary<string, object> { { "finished", finished }, { "inProgress", new System.Collections.Generic.List<int> { 95 } } });
+        GlobalGameManager.instance.InitStoryMode();
+        GlobalGameManager.instance.SaveData();                      // through the game's save, as a kept save starts a run
+        GlobalGameManager.instance.ReleaseGame();
+        GlobalGameManager.instance.InitStoryMode();
+        GlobalGameManager.instance.LoadData();
         Runtime.DoLoadScene("Main");
         BeginDay();
         Runtime.RunSeconds(1f);
@@ -111,6 +116,8 @@ public class CoreSuppressionTests : GameTest
         for (int i = 0; i < 60 && !SefiraBossManager.Instance.ClearState[SefiraBossManager.ketherSaveRegions[4]]; i++) { EnergyModel.instance.AddEnergy(need / 20f); Runtime.RunSeconds(1f); }
         Assert.Contains("[SefiraBoss] core suppression of KETHER cleared", Debug.History);
         Assert.DoesNotContain(Debug.History.Skip(from), l => l.StartsWith("Exception"));   // each level's effects have their parts
+        Runtime.RunSeconds(60f);                                    // the camera goes down to where the fade to the credits begins
+        Assert.Equal("Credit", ActiveScene);
     }
 
     [Fact]

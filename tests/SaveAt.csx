@@ -1,6 +1,6 @@
 // Moves a save written by the game (GlobalGameManager.SaveData) to a later day or mission state, through the
 // game's own save reader and writer, so that a run's ContinueButton starts there (README, Commands).
-// Run from stubs/Player/bin/Debug/net48: GAME_RUN_DIR=DIR DAY=20 [OPEN=YESOD:1,HOD:1] [FINISHED=1,2] [IN_PROGRESS=3]
+// Run from stubs/Player/bin/Debug/net48: GAME_RUN_DIR=DIR DAY=20 [OPEN=YESOD:1,HOD:1] [FINISHED=1,2] [IN_PROGRESS=3] [CLEARED=10,11]
 //   csharp -r:Assembly-CSharp.dll -r:UnityEngine.dll ../../../../../tests/SaveAt.csx
 System.Func<string, string> Setting = name => System.Environment.GetEnvironmentVariable(name) ?? "";
 var file = Setting("GAME_RUN_DIR") + "/Persistent/saveData.dat";
@@ -14,5 +14,8 @@ foreach (var id in Setting("FINISHED").Split(new[] { ',' }, System.StringSplitOp
     ((Dictionary<int, bool>)missions["finished"])[int.Parse(id)] = true;
 if (Setting("IN_PROGRESS") != "")
     missions["inProgress"] = new List<int>(System.Array.ConvertAll<string, int>(Setting("IN_PROGRESS").Split(','), int.Parse));
+if (!save.ContainsKey("bossClear")) save["bossClear"] = new bool[15];   // CLEARED: the core suppressions cleared (SefiraBossManager.ClearState)
+foreach (var slot in Setting("CLEARED").Split(new[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries))
+    ((bool[])save["bossClear"])[int.Parse(slot)] = true;
 SaveUtil.WriteSerializableFile(file, save);
 System.Console.WriteLine("[Save] " + file + ": day " + player["day"]);

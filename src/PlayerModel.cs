@@ -71,6 +71,7 @@ public class PlayerModel
         if (model != null)
         {
             model.openLevel = level;
+            if (level > 0) SefiraCharacterManager.instance.OnOpenSefira(sefira);   // its leader with it
         }
     }
 
@@ -106,6 +107,7 @@ public class PlayerModel
                 int level;
                 areas.TryGetValue(sefira.sefiraEnum.ToString(), out level);
                 sefira.openLevel = level;
+                if (level > 0) SefiraCharacterManager.instance.OnOpenSefira(sefira.sefiraEnum);
             }
         }
     }

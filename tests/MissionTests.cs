@@ -101,8 +101,7 @@ public class MissionTests : GameTest
     public void SecondDepartmentsFirstMissionStartsWithTheDayAndCountsOnlyItsOwnWorks()
     {
         NewGame();
-        SefiraCharacterManager.instance.OnOpenSefira(SefiraEnum.YESOD);   // a save with Yesod opened
-        PlayerModel.instance.SetAreaLevel(SefiraEnum.YESOD, 1);
+        PlayerModel.instance.SetAreaLevel(SefiraEnum.YESOD, 1);   // Yesod opened, its leader with it
         Command("scene Main");
         Command("seconds 1");
         BeginDay();

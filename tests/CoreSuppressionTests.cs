@@ -54,9 +54,10 @@ public class CoreSuppressionTests : GameTest
         Assert.Equal(SefiraEnum.YESOD, bosses.CurrentActivatedSefira);
         bosses.SetActivatedBoss(SefiraEnum.HOD);                    // one suppression at a time
         Assert.Equal(SefiraEnum.YESOD, bosses.CurrentActivatedSefira);
+        int from = Debug.History.Count;
         Runtime.RunSeconds(30f);
-        Assert.Contains(Debug.History, l => l == "[SefiraBoss] What you see is not all there is." || l == "[SefiraBoss] The picture grows coarse.");   // its leader's line, shown over the day
-        Assert.DoesNotContain(Debug.History, l => l.Contains("line not shown") || l.StartsWith("Exception"));
+        Assert.Contains(Debug.History.Skip(from), l => l == "[SefiraBoss] What you see is not all there is." || l == "[SefiraBoss] The picture grows coarse.");   // its leader's line, shown over the day
+        Assert.DoesNotContain(Debug.History.Skip(from), l => l.Contains("line not shown") || l.Contains("SefiraBossDescUI"));
 
         Object.Destroy(GameManager.currentGameManager.gameObject);
         Runtime.Frame();

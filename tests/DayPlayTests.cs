@@ -246,6 +246,9 @@ public class DayPlayTests : GameTest
     {
         StartDay();
         MoneyModel.instance.Add(40);
+        Player.Program.Command("click NextDayButton");                  // no day's end yet: the panel is hidden
+        Assert.False(ResultScreen.instance.controller.gameObject.activeSelf);
+        Player.Program.Command("key Escape");
         Player.Program.Command("click RestartButton");
         Player.Program.Command("seconds 3");
         Assert.Equal(0, MoneyModel.instance.money);

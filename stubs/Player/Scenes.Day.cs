@@ -78,6 +78,9 @@ namespace Player
                 // restart button replays the day.
                 scene.NextDayButton.onClick.AddListener(() => ResultScreen.instance.Open());
                 scene.RestartButton.onClick.AddListener(scene.OnClickRestart);
+                // The panel starts hidden: its buttons come when it appears (ButtonSelect), not before.
+                scene.NextDayButton.gameObject.SetActive(false);
+                scene.RestartButton.gameObject.SetActive(false);
                 // The play speed control is the scene's one too: two would each take the same key.
                 var speeds = UnityEngine.Object.FindObjectsOfType<PlaySpeedSettingUI>().FirstOrDefault(p => p.transform.parent == null);
                 if (speeds != null && speeds != status.playSpeedSetting)

@@ -5,7 +5,7 @@
  */
 using UnityEngine;
 
-public class AgentUnit : WorkerUnit, IMouseOnSelectListener
+public class AgentUnit : WorkerUnit, IMouseOnSelectListener, IMouseOnDragListener
 {
     public const string defaultAnimator = "Agent";
 
@@ -99,6 +99,24 @@ public class AgentUnit : WorkerUnit, IMouseOnSelectListener
     }
 
     public void OnUnselect()
+    {
+        selectIcon.SetActive(false);
+    }
+
+    /// <summary>
+    /// A box dragged on the map takes the agents in the player's hands; the icon shows while it covers one.
+    /// </summary>
+    public bool IsDragSelectable()
+    {
+        return IsSelectable() && !model.IsCrazy();
+    }
+
+    public void OnEnterDragArea()
+    {
+        selectIcon.SetActive(true);
+    }
+
+    public void OnExitDragArea()
     {
         selectIcon.SetActive(false);
     }

@@ -768,21 +768,23 @@ public class CreatureModel : UnitModel
     }
 
     /// <summary>
-    /// Workers in the creature's passage within its radius; those met for the first time are
-    /// recorded in encounteredWorker and take the horror of the sight.
+    /// Workers in the creature's passage within its radius. Each worker in its passage sees it (as
+    /// CensoredCreatureBase.CheckNear has it, out of a weapon's reach too): the first sight is
+    /// recorded in encounteredWorker and takes the horror of it.
     /// </summary>
     public List<WorkerModel> CheckNearWorkerEncounting()
     {
-        List<WorkerModel> near = GetNearWorkerEncounted();
-        foreach (WorkerModel worker in near)
+        PassageObjectModel passage = movableNode.GetPassage();
+        foreach (MovableObjectNode node in passage == null ? new MovableObjectNode[0] : passage.GetEnteredTargets(movableNode))
         {
-            if (!encounteredWorker.Contains(worker))
+            WorkerModel worker = node.GetUnit() as WorkerModel;
+            if (worker != null && !worker.IsDead() && !encounteredWorker.Contains(worker))
             {
                 encounteredWorker.Add(worker);
                 worker.InitialEncounteredCreature(this);
             }
         }
-        return near;
+        return GetNearWorkerEncounted();
     }
 
     public List<WorkerModel> GetNearWorkerEncounted()

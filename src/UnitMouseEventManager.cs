@@ -2,7 +2,9 @@
  * The mouse on the units of the map: which units are under the pointer (entering and leaving them
  * tells them so), and which are selected. A left click selects the first selectable unit under the
  * pointer, or clears the selection on empty ground; a selected agent is shown, pinned, in the agent
- * window. A creature's script may block these default clicks for a while (DefaultClickBlocked).
+ * window. From empty ground the held button drags a box: the units in it that take a drag
+ * (IMouseOnDragListener) are told as it covers and leaves them, and are selected where it is let go.
+ * A creature's script may block these default clicks for a while (DefaultClickBlocked).
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -25,6 +27,8 @@ public class UnitMouseEventManager : MonoBehaviour
 
     private readonly List<UnitMouseEventTarget> _selected = new List<UnitMouseEventTarget>();
     private List<UnitMouseEventTarget> _pointed = new List<UnitMouseEventTarget>();
+    private List<UnitMouseEventTarget> _dragged;
+    private Vector3 _dragStart;
 
     private void Awake()
     {
@@ -64,11 +68,49 @@ public class UnitMouseEventManager : MonoBehaviour
             if (clicked == null)
             {
                 UnselectAll();
+                _dragged = new List<UnitMouseEventTarget>();
+                _dragStart = Input.mousePosition;
             }
             else
             {
                 Select(clicked);
             }
+        }
+        else if (_dragged != null)
+        {
+            DragBox();
+        }
+    }
+
+    /// <summary>
+    /// The box from where the button went down to the pointer: the units it covers now hear it, and
+    /// where the button is let go they are the selection.
+    /// </summary>
+    private void DragBox()
+    {
+        Vector2 a = Camera.main.ScreenToWorldPoint(_dragStart), b = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+        Rect box = new Rect(Mathf.Min(a.x, b.x), Mathf.Min(a.y, b.y), Mathf.Abs(a.x - b.x), Mathf.Abs(a.y - b.y));
+        foreach (UnitMouseEventTarget target in FindObjectsOfType<UnitMouseEventTarget>())
+        {
+            bool inBox = target.IsDragSelectable() && box.Contains(target.transform.position);
+            if (inBox && !_dragged.Contains(target))
+            {
+                _dragged.Add(target);
+                target.OnEnterDragArea();
+            }
+            else if (!inBox && _dragged.Remove(target))
+            {
+                target.OnExitDragArea();
+            }
+        }
+        if (!Input.GetMouseButton(0))
+        {
+            foreach (UnitMouseEventTarget target in _dragged)
+            {
+                _selected.Add(target);
+                target.OnSelect();
+            }
+            _dragged = null;
         }
     }
 

@@ -184,4 +184,30 @@ public class TutorialTests : GameTest, System.IDisposable
         Run("click RecallButton_MALKUT");
         Assert.Equal(23, manager.CurrentOrder);
     }
+    [Fact]
+    public void InTheThirdSceneABoxSelectsTheAgentsAndTheHorrorIsHeardFromThoseSentAtTheEscapedCreature()
+    {
+        var manager = FromTheTitle();
+        Run("seconds 3");
+        manager.SetNextTutorial(42);
+        Run("click PopUpYes", "seconds 8");
+        TutorialManager.instance.SetNextTutorial(21);
+        Run("click PopUpYes", "seconds 8");
+        manager = TutorialManager.instance;
+        manager.SetNextTutorial(4);
+        // The disliked work: the creature escapes at its cool-down's end and meets the worked agent at its door.
+        Run("seconds 0.5", "click IsolateRoom Dummy Creature", "seconds 1", "click WorkButton3", "seconds 1", "click ManagementSlotPrefab(Clone)", "seconds 50");
+        Assert.IsType<SelectAgentsTutorial>(manager.CurrentTutorial);
+
+        // A box dragged over the department's main room selects the two agents standing there.
+        Vector3 from = Camera.main.WorldToScreenPoint(new Vector3(-10f, -12f)), to = Camera.main.WorldToScreenPoint(new Vector3(10f, -8f));
+        Run("drag " + from.x + " " + from.y + " -> " + to.x + " " + to.y, "seconds 0.5");
+        Assert.Equal(2, UnitMouseEventManager.instance.GetSelectedAgents().Count);
+        Assert.IsType<ClickEscapedCreatureTutorial>(manager.CurrentTutorial);
+        Run("click Creature Dummy Creature", "click SuppressSlotPrefab(Clone)", "click SuppressSlotPrefab(Clone)#2", "seconds 0.5", "click SuppressSlotPrefab(Clone)#3");
+        Assert.IsType<EncounterCreatureTutorial>(manager.CurrentTutorial);
+        // Those sent see it as they come into its passage, out of their batons' reach.
+        Run("seconds 10");
+        Assert.True(manager.CurrentOrder > 13);
+    }
 }

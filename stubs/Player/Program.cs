@@ -1,7 +1,7 @@
 // Stand-in for the engine's player: starts at the boot scene (or the one named), runs frames at
 // 60 per second of game time, prints the log, and takes input lines from standard input:
 //   frames N | seconds S | key KEYCODE | click OBJECTNAME | show OBJECTNAME | drag OBJECTNAME -> OBJECTNAME
-//   | mouse X Y | scroll N | scene NAME | seed N | quit
+//   | drag X Y -> X Y (on the screen) | mouse X Y | scroll N | scene NAME | seed N | quit
 // (show prints what a screen would show of an object: its place or that it is hidden, and under it the
 // cameras, sliders, gauges, animators, rows, skeletons' animations, sounds, the listener and texts; NAME#2 is the second
 // active object of that name; seed N, like --seed N, seeds the engine's Random so that a run's draws repeat)
@@ -69,6 +69,15 @@ namespace Player
                 case "drag":
                     var ends = arg.Split(new[] { "->" }, 2, StringSplitOptions.None);
                     if (ends.Length < 2) { Debug.LogWarning("[Player] drag FROM -> TO"); break; }
+                    if (Point(ends[0], out var down) && Point(ends[1], out var up))
+                    {
+                        // Points on the screen: the left button held from the first to the second, a frame at each.
+                        Input.mousePosition = down; Input.PressKey(KeyCode.Mouse0); Runtime.Frame();
+                        Input.mousePosition = up; Runtime.Frame();
+                        Input.ReleaseKey(KeyCode.Mouse0); Runtime.Frame();
+                        Debug.Log("[Player] drag " + arg);
+                        break;
+                    }
                     GameObject from = Find(ends[0].Trim()), to = Find(ends[1].Trim());
                     if (from != null && to != null) { Debug.Log("[Player] drag " + arg + (PointerInput.Drag(from, to) ? "" : " (no handler)")); Runtime.Frame(); }
                     break;
@@ -112,6 +121,17 @@ namespace Player
             var set = animator.parameters.Where(q => q.name != "" && animator.GetFloat(q.name) != 0f).Select(q =>
                 q.type == AnimatorControllerParameterType.Float || q.type == AnimatorControllerParameterType.Int ? q.name + "=" + animator.GetFloat(q.name) : q.name).ToArray();
             return set.Length == 0 ? null : "animator " + string.Join(" ", set);
+        }
+
+        /// <summary>A point on the screen written "X Y".</summary>
+        static bool Point(string text, out Vector3 point)
+        {
+            var xy = text.Trim().Split(' ');
+            point = Vector3.zero;
+            if (xy.Length != 2 || !float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float x)
+                || !float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float y)) return false;
+            point = new Vector3(x, y, 0f);
+            return true;
         }
 
         static string V(Vector3 v) => string.Format(CultureInfo.InvariantCulture, "({0:0.##}, {1:0.##})", v.x, v.y);

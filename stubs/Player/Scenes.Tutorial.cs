@@ -168,11 +168,12 @@ namespace Player
             Step<WorkAllocateTutorial>(g, pause: false);
             Step<WorkEndTutorial>(g, pause: false).isWorkTickTutorial = false;
             Step<CreatureEscapeTutorial>(g, 1, pause: false);
-            Step<EncounterCreatureTutorial>(g, pause: false);
             Step<SelectAgentsTutorial>(g, 3);
             Step<ClickEscapedCreatureTutorial>(g, 2, 1);
             Step<SuppressClickCommandTutorial>(g, 1);
             Step<SuppressCommandTutorial>(g);
+            // The worked agent met it at its door; the horror heard here is that of the agents sent at it.
+            Step<EncounterCreatureTutorial>(g, pause: false);
             Step<AgentAttackTutorial>(g, 1, pause: false);
             Step<SuppressCreatureTutorial>(g, 1, pause: false);
             Step<PanicAgentMoveTutorial>(g, pause: false);

@@ -1,6 +1,6 @@
 // Moves a save written by the game (GlobalGameManager.SaveData) to a later day or mission state, through the
 // game's own save reader and writer, so that a run's ContinueButton starts there (README, Commands).
-// Run from stubs/Player/bin/Debug/net48: GAME_RUN_DIR=DIR DAY=20 [OPEN=YESOD:1,HOD:1] [FINISHED=1,2] [IN_PROGRESS=3] [CLEARED=10,11]
+// Run from stubs/Player/bin/Debug/net48: GAME_RUN_DIR=DIR DAY=20 [OPEN=YESOD:1,HOD:1] [FINISHED=1,2] [IN_PROGRESS=3] [CLEARED=10,11] [MONEY=5]
 //   csharp -r:Assembly-CSharp.dll -r:UnityEngine.dll ../../../../../tests/SaveAt.csx
 System.Func<string, string> Setting = name => System.Environment.GetEnvironmentVariable(name) ?? "";
 var file = Setting("GAME_RUN_DIR") + "/Persistent/saveData.dat";
@@ -17,5 +17,6 @@ if (Setting("IN_PROGRESS") != "")
 if (!save.ContainsKey("bossClear")) save["bossClear"] = new bool[15];   // CLEARED: the core suppressions cleared (SefiraBossManager.ClearState)
 foreach (var slot in Setting("CLEARED").Split(new[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries))
     ((bool[])save["bossClear"])[int.Parse(slot)] = true;
+if (Setting("MONEY") != "") ((Dictionary<string, object>)save["money"])["money"] = int.Parse(Setting("MONEY"));
 SaveUtil.WriteSerializableFile(file, save);
 System.Console.WriteLine("[Save] " + file + ": day " + player["day"]);

@@ -39,11 +39,6 @@ public class OrdealManager
     private List<OrdealBase> _activatedList = new List<OrdealBase>();
     private List<OrdealCreatureModel> _creatureList = new List<OrdealCreatureModel>();
 
-    public float Elapsed
-    {
-        get { return _elapsed; }
-    }
-
     /// <summary>
     /// The creatures of the started ordeals still standing.
     /// </summary>

@@ -1,6 +1,6 @@
 // Moves a save written by the game (GlobalGameManager.SaveData) to a later day or mission state, through the
 // game's own save reader and writer, so that a run's ContinueButton starts there (README, Commands).
-// Run from stubs/Player/bin/Debug/net48: GAME_RUN_DIR=DIR DAY=20 [OPEN=YESOD:1,HOD:1] [FINISHED=1,2] [IN_PROGRESS=3]
+// Run from stubs/Player/bin/Debug/net48: GAME_RUN_DIR=DIR DAY=20 [OPEN=YESOD:1,HOD:1] [FINISHED=1,2] [IN_PROGRESS=3] [CREATURES=100038:Malkut-isolate-1-0,...]
 //   csharp -r:Assembly-CSharp.dll -r:UnityEngine.dll ../../../../../tests/SaveAt.csx
 System.Func<string, string> Setting = name => System.Environment.GetEnvironmentVariable(name) ?? "";
 var file = Setting("GAME_RUN_DIR") + "/Persistent/saveData.dat";
@@ -14,5 +14,8 @@ foreach (var id in Setting("FINISHED").Split(new[] { ',' }, System.StringSplitOp
     ((Dictionary<int, bool>)missions["finished"])[int.Parse(id)] = true;
 if (Setting("IN_PROGRESS") != "")
     missions["inProgress"] = new List<int>(System.Array.ConvertAll<string, int>(Setting("IN_PROGRESS").Split(','), int.Parse));
+if (Setting("CREATURES") != "")     // the day's creatures as CreatureManager.GetSaveData holds them: id:room
+    ((Dictionary<string, object>)save["creatures"])["creatures"] = Setting("CREATURES").Split(',').Select(c => new Dictionary<string, object> {
+        ["metadataId"] = long.Parse(c.Split(':')[0]), ["room"] = c.Split(':')[1] }).ToList();
 SaveUtil.WriteSerializableFile(file, save);
 System.Console.WriteLine("[Save] " + file + ": day " + player["day"]);

@@ -55,7 +55,7 @@ public class TastyBug : StandingItemScriptBase
 	// Token: 0x06002ED7 RID: 11991 RVA: 0x002FAD07 File Offset: 0x002F8F07
 	public override void OnFixedUpdate(StandingItemModel model)
 	{
-		// Once the delay ends, the bug turns on; until then it, and any dead bug, does nothing.
+		// Once the delay ends, the bug turns on; until then it does nothing, and a bug whose hp is gone breaks down.
 		if (this.enableDelay.started && this.enableDelay.RunTimer())
 		{
 			this.AppearEffect();
@@ -68,6 +68,7 @@ public class TastyBug : StandingItemScriptBase
 		}
 		if (model.hp <= 0f)
 		{
+			model.OnBreakDown();
 			return;
 		}
 		// Touching any valid target within 0.4 costs the bug 10 R damage every fixed step.
@@ -130,6 +131,7 @@ public class TastyBug : StandingItemScriptBase
 		this.model.StopCommand();
 		this.animScript.Dead();
 		this.model.unit.canvas.gameObject.SetActive(false);
+		this.randomEvent.DisableBugs(this);
 	}
 
 	// Token: 0x06002EDC RID: 11996 RVA: 0x00002FF8 File Offset: 0x000011F8

@@ -37,6 +37,19 @@ public class EventTests : DayNumberTest
         Assert.Contains("Ready for disable", Debug.History);
     }
 
+    [Fact]
+    public void TastyBugsShotByClicksEndTheirEvent()
+    {
+        Random.InitState(5);
+        StartDay(25);
+        var events = RandomEventManager.instance;
+        var e = (BugsForFoodEvent)events.randomEventTime[(int)RandomEventRank.DAWN].script;   // the dawn's one event
+        Assert.True(events.EnableRandomEvent(e));
+        Command("seconds 4");
+        for (int i = 0; i < 300 && e.IsEnabled; i++) Command("click TastyBug");
+        Assert.False(e.IsEnabled);
+    }
+
     /// <summary>A save of day 20 with Yesod opened and the three birds in their rooms; the day begun.</summary>
     static System.Collections.Generic.List<CreatureModel> BirdsOfDayTwenty()
     {

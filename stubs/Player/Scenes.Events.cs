@@ -28,6 +28,13 @@ namespace Player
                 // The leg's way down and up again (its curve over the move's time), hitting halfway.
                 ((ChopLegAnim)c).data.Add(new ChopLegAnim.AnimData { curve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.5f, 1), new Keyframe(1, 0)), damageRange = 0.5f });
             };
+            // A tasty bug's canvas holds its text second; a click on its click area shoots it.
+            RootParts[typeof(TastyBugAnim)] = c =>
+            {
+                Parts<UnityEngine.UI.Text>(c.GetComponent<StandingItemUnit>().canvas.transform, "Text", 2);
+                ((TastyBugAnim)c).click.name = "TastyBug";
+                ((TastyBugAnim)c).click.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(((TastyBugAnim)c).OnClick);
+            };
             // The story screen's leader button opens the leader list (its window shows and hides
             // through its UIController); a click on a leader's row starts or closes its mission.
             AddParts("StoryV2", () =>

@@ -1,6 +1,7 @@
 // Moves a save written by the game (GlobalGameManager.SaveData) to a later day or mission state, through the
 // game's own save reader and writer, so that a run's ContinueButton starts there (README, Commands).
 // Run from stubs/Player/bin/Debug/net48: GAME_RUN_DIR=DIR DAY=20 [OPEN=YESOD:1,HOD:1] [FINISHED=1,2] [IN_PROGRESS=3] [CLEARED=10,11] [MONEY=5]
+//   [CREATURES=100038:Malkut-isolate-1-0,...]
 //   csharp -r:Assembly-CSharp.dll -r:UnityEngine.dll ../../../../../tests/SaveAt.csx
 System.Func<string, string> Setting = name => System.Environment.GetEnvironmentVariable(name) ?? "";
 var file = Setting("GAME_RUN_DIR") + "/Persistent/saveData.dat";
@@ -18,5 +19,8 @@ if (!save.ContainsKey("bossClear")) save["bossClear"] = new bool[15];   // CLEAR
 foreach (var slot in Setting("CLEARED").Split(new[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries))
     ((bool[])save["bossClear"])[int.Parse(slot)] = true;
 if (Setting("MONEY") != "") ((Dictionary<string, object>)save["money"])["money"] = int.Parse(Setting("MONEY"));
+if (Setting("CREATURES") != "")     // the day's creatures as CreatureManager.GetSaveData holds them: id:room
+    ((Dictionary<string, object>)save["creatures"])["creatures"] = Setting("CREATURES").Split(',').Select(c => new Dictionary<string, object> {
+        ["metadataId"] = long.Parse(c.Split(':')[0]), ["room"] = c.Split(':')[1] }).ToList();
 SaveUtil.WriteSerializableFile(file, save);
 System.Console.WriteLine("[Save] " + file + ": day " + player["day"]);

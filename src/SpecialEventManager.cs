@@ -27,11 +27,6 @@ public class SpecialEventManager
     private List<EventBase> _eventList = new List<EventBase>();
     private List<EventCreatureModel> _creatureList = new List<EventCreatureModel>();
 
-    public List<EventCreatureModel> GetCreatureList()
-    {
-        return new List<EventCreatureModel>(_creatureList);
-    }
-
     public void OnStageStart()
     {
         Clear();

@@ -116,7 +116,7 @@ public class CreatureScriptTests : GameTest
         int from = Debug.History.Count;
         foreach (var id in birds) CreatureManager.instance.FindCreature(id).SetQliphothCounter(0);
         Runtime.RunSeconds(1f);
-        var gate = SpecialEventManager.instance.GetCreatureList().Single();
+        var gate = EventCreatures().Single();
         Assert.Equal(1000350, gate.metadataId);
         Assert.IsType<BossGateWay>(gate.script);
         Assert.IsType<BossGateWayAnim>(gate.Unit.animTarget);

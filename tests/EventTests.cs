@@ -77,17 +77,17 @@ public class EventTests : DayNumberTest
         var birds = BirdsOfDayTwenty();
         foreach (var bird in birds) bird.script.Escape();
         Command("seconds 1");
-        var gate = SpecialEventManager.instance.GetCreatureList().Single();
+        var gate = EventCreatures().Single();
         Assert.Equal(1000350, gate.metadataId);
         var boss = ((LongBird)birds.Single(b => b.script is LongBird).script).Boss;
         foreach (var bird in birds) boss.OnBirdArrived(bird.script);     // the three enter the gate
         Command("seconds 1");
-        var eggs = SpecialEventManager.instance.GetCreatureList().Where(c => c.script is BossEggBase).ToList();
+        var eggs = EventCreatures().Where(c => c.script is BossEggBase).ToList();
         Assert.Equal(new long[] { 1000351, 1000352, 1000353 }, eggs.Select(c => c.metadataId).OrderBy(x => x));
         Assert.True(boss.model.IsEscapedOnlyEscape());
         foreach (var egg in eggs) egg.Suppressed();
         Command("seconds 1");
-        Assert.Empty(SpecialEventManager.instance.GetCreatureList());
+        Assert.Empty(EventCreatures());
         Assert.Null(SpecialEventManager.instance.GetStartedEvent(EventBase.EventType.BOSS_BIRD));
     }
 

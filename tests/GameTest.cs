@@ -73,6 +73,9 @@ public abstract class GameTest : IDisposable
         CreatureManager.instance.LoadData(new System.Collections.Generic.Dictionary<string, object> { ["lastGeneratedDay"] = 0, ["creatures"] = creatures });
     }
 
+    /// <summary>The event creatures the scene shows (their views).</summary>
+    protected static System.Collections.Generic.List<EventCreatureModel> EventCreatures() => UnityEngine.Object.FindObjectsOfType<CreatureUnit>().Select(u => u.model).OfType<EventCreatureModel>().ToList();
+
     protected static string ActiveScene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 }
 

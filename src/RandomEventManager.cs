@@ -677,7 +677,8 @@ public class RandomEventManager : IObserver
             if (randomEventTime[i].script == null)
                 randomEventTime[i].enabled = false;
         }
-        if (_todayMax == RandomEventRank.MIDNIGHT)
+        // UpdateDay leaves the last rank in place before the event days, so the day is asked too.
+        if (PlayerModel.instance.GetDay() >= enableDay && _todayMax == RandomEventRank.MIDNIGHT)
             GenerateRandomEvent(RandomEventRank.MIDNIGHT);
     }
 

@@ -158,8 +158,8 @@ public class TutorialTests : GameTest, System.IDisposable
         Assert.Equal(0, PlayerModel.instance.GetDay());
     }
 
-    [Fact]
-    public void InTheThirdSceneTheWheelZoomsAndTheRecallButtonsMovesAreTheMoveCommand()
+    /// <summary>From the title through the first two scenes' last steps into the third scene; its manager.</summary>
+    static TutorialManager ToTheThirdScene()
     {
         var manager = FromTheTitle();
         Run("seconds 3");
@@ -168,6 +168,13 @@ public class TutorialTests : GameTest, System.IDisposable
         TutorialManager.instance.SetNextTutorial(21);
         Run("click PopUpYes", "seconds 8");
         manager = TutorialManager.instance;
+        return manager;
+    }
+
+    [Fact]
+    public void InTheThirdSceneTheWheelZoomsAndTheRecallButtonsMovesAreTheMoveCommand()
+    {
+        var manager = ToTheThirdScene();
         manager.SetNextTutorial(2);
         Run("seconds 1", "scroll -1");
         Assert.IsType<ZoomTutorial>(manager.CurrentTutorial);
@@ -184,16 +191,11 @@ public class TutorialTests : GameTest, System.IDisposable
         Run("click RecallButton_MALKUT");
         Assert.Equal(23, manager.CurrentOrder);
     }
+
     [Fact]
     public void InTheThirdSceneABoxSelectsTheAgentsAndTheHorrorIsHeardFromThoseSentAtTheEscapedCreature()
     {
-        var manager = FromTheTitle();
-        Run("seconds 3");
-        manager.SetNextTutorial(42);
-        Run("click PopUpYes", "seconds 8");
-        TutorialManager.instance.SetNextTutorial(21);
-        Run("click PopUpYes", "seconds 8");
-        manager = TutorialManager.instance;
+        var manager = ToTheThirdScene();
         manager.SetNextTutorial(4);
         // The disliked work: the creature escapes at its cool-down's end and meets the worked agent at its door.
         Run("seconds 0.5", "click IsolateRoom Dummy Creature", "seconds 1", "click WorkButton3", "seconds 1", "click ManagementSlotPrefab(Clone)", "seconds 50");

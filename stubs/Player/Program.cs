@@ -96,7 +96,7 @@ namespace Player
 
         /// <summary>What a screen shows of an object: where it stands, or that it is hidden; under it, each camera's
         /// place and size, slider's value, filled image's (or gauge's) fill, animator's parameters that are set, row's shown
-        /// items, skeleton's animation, source's clip, listener's volume and text.</summary>
+        /// items, skeleton's animation, source's clip, listener's volume and text (and its fade, when faded).</summary>
         static void Show(GameObject shown)
         {
             Debug.Log("[Player] " + shown.name + (shown.activeInHierarchy ? " at " + V(shown.transform.position) : " inactive"));
@@ -111,7 +111,7 @@ namespace Player
                     : c is Spine.Unity.SkeletonAnimation skeleton ? "animation " + skeleton.AnimationName
                     : c is AudioSource source && source.isPlaying && source.clip != null ? "plays " + source.clip.name + " at volume " + source.volume
                     : c is AudioListener ? "hears at volume " + AudioListener.volume
-                    : c is UnityEngine.UI.Text text ? text.text : null;
+                    : c is UnityEngine.UI.Text text ? text.text + (text.color.a < 1f ? " (faded to " + text.color.a.ToString("0.##", CultureInfo.InvariantCulture) + ")" : "") : null;
                 if (seen != null) Debug.Log("[Player] " + c.name + ": " + seen);
             }
         }

@@ -421,17 +421,6 @@ namespace UnityEngine
             public float frequency { get => ps.Get("noise.frequency", 0.5f); set => ps.Put("noise.frequency", value); }
         }
 
-        internal struct TextureSheetAnimationModule
-        {
-            readonly ParticleSystem ps;
-            internal TextureSheetAnimationModule(ParticleSystem ps) { this.ps = ps; }
-            public bool enabled { get => ps.Get("tsa.enabled", false); set => ps.Put("tsa.enabled", value); }
-            internal int cycleCount { get => ps.Get("tsa.cycleCount", 1); set => ps.Put("tsa.cycleCount", value); }
-            public int spriteCount => ps.Get("tsa.sprites", new List<Sprite>()).Count;
-            public Sprite GetSprite(int index) { var l = ps.Get("tsa.sprites", new List<Sprite>()); return index >= 0 && index < l.Count ? l[index] : null; }
-            public void SetSprite(int index, Sprite sprite) { var l = new List<Sprite>(ps.Get("tsa.sprites", new List<Sprite>())); if (index >= 0 && index < l.Count) l[index] = sprite; ps.Put("tsa.sprites", l); }
-        }
-
         public struct CollisionModule
         {
             readonly ParticleSystem ps;

@@ -40,6 +40,7 @@ public class RabbitManager {
         this.rabbitCount = 0;
         this.almostCount = 0;
         this.halfCount = 0;
+        Notice.instance.Send(NoticeName.ClearRabbit);
     }
 
     public void OnStageStart()

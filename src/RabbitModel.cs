@@ -97,7 +97,7 @@ public class RabbitModel : UnitModel
     }
 
     /// <summary>
-    /// The operation is over: the rabbit stops and leaves the map.
+    /// The operation is over: the rabbit stops and leaves the map, and its view goes (RemoveRabbit).
     /// </summary>
     public void ClearOperation()
     {
@@ -105,6 +105,7 @@ public class RabbitModel : UnitModel
         movableNode.StopMoving();
         movableNode.SetActive(false);
         SetUnitState(false);
+        Notice.instance.Send(NoticeName.RemoveRabbit, this);
     }
 
     public void OnFixedUpdate()
@@ -150,8 +151,8 @@ public class RabbitModel : UnitModel
     }
 
     /// <summary>
-    /// Shoots along the way the rabbit faces: every hostile unit of its passage on that side
-    /// takes a shot of its damage kind.
+    /// Shoots along the way the rabbit faces (its view plays the shot): every hostile unit of its
+    /// passage on that side takes a shot of its damage kind.
     /// </summary>
     public void Fire()
     {
@@ -160,6 +161,10 @@ public class RabbitModel : UnitModel
             return;
         }
         _fireRemain = fireTime;
+        if (_unit != null)
+        {
+            _unit.animator.Fire();
+        }
         PassageObjectModel passage = movableNode.GetPassage();
         if (passage == null)
         {

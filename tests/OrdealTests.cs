@@ -115,22 +115,34 @@ public class OrdealTests : DayNumberTest
     }
 
     [Fact]
-    public void RabbitSquadIsSentToAPickedDepartmentOnly()
+    public void RabbitSquadSentFromTheHudFightsTheEscapedCreatureAndLeaves()
     {
-        Random.InitState(9);
-        StartDay(0);
-        SefiraManager.instance.GetSefira(SefiraEnum.MALKUT).openLevel = Rabbit.RabbitProtocolWindow.squadOpenLevel;
+        Random.InitState(3);
+        Runtime.DoLoadScene(Player.Scenes.Boot);
+        Runtime.Frame();
+        GlobalGameManager.instance.ReleaseGame();
+        GlobalGameManager.instance.InitStoryMode();
+        PlaceCreatures(100018);   // Butterfly, in Malkut
+        Player.Program.Command("scene Main");
+        Player.Program.Command("seconds 0.5");
+        BeginDay();
         var window = Rabbit.RabbitProtocolWindow.Window;
-        window.OpenWindow();
-        Assert.False(window.OnTrySelectArea(SefiraEnum.YESOD, false));  // below the squad's level
-        Assert.True(window.OnTrySelectArea(SefiraEnum.MALKUT, false));
-        window.OnClickConfirm();
+        RabbitUnit[] Views() => Object.FindObjectOfType<RabbitLayer>().GetComponentsInChildren<RabbitUnit>(true);
+        Player.Program.Command("click RabbitButton");
+        Player.Program.Command("click Slot0");
+        Assert.Empty(window.Selected);   // below the squad's level
+        SefiraManager.instance.GetSefira(SefiraEnum.MALKUT).openLevel = Rabbit.RabbitProtocolWindow.squadOpenLevel;
+        var creature = CreatureManager.instance.GetCreatureList()[0];
+        creature.Escape();
+        foreach (var line in new[] { "click RabbitButton", "click Slot0", "click RabbitConfirmButton", "click RabbitButton", "click Slot0" })
+            Player.Program.Command(line);
         Assert.True(RabbitManager.instance.ExistsSquad(SefiraEnum.MALKUT));
-        Assert.False(RabbitManager.instance.ExistsSquad(SefiraEnum.YESOD));
-        Assert.True(RabbitManager.instance.IsAnyRabbitEnabled());
-        Assert.NotEmpty(Object.FindObjectOfType<RabbitLayer>().GetComponentsInChildren<RabbitUnit>());
-        Assert.False(window.OnTrySelectArea(SefiraEnum.MALKUT, false)); // one squad a department
-        RabbitManager.instance.ClearSquad(SefiraEnum.MALKUT);
+        Assert.Empty(window.Selected);   // one squad a department
+        Assert.Equal(8, Views().Length);
+        Player.Program.Command("seconds 40");
+        Assert.False(creature.IsEscaped());   // the squad brought it down
+        Player.Program.Command("seconds 10");
         Assert.False(RabbitManager.instance.ExistsSquad(SefiraEnum.MALKUT));
+        Assert.Empty(Views());   // and left
     }
 }

@@ -112,6 +112,9 @@ namespace Player
                 }
                 line.creditTextUi.gameObject.AddComponent<UnityEngine.UI.Outline>();
             };
+            // The day's HUD button that opens the rabbit protocol's window.
+            AddParts("Main", () => Part<UnityEngine.UI.Button>(UnityEngine.Object.FindObjectOfType<GameStatusUI.GameStatusUI>().transform, "RabbitButton")
+                .onClick.AddListener(Rabbit.RabbitProtocolWindow.Window.OpenWindow));
             // The small bird's two anger effects, each turned by its first child; the long bird's casting clip,
             // the one its animator plays for Casting, which the casting's time stretches.
             RootParts[typeof(SmallBirdAnim)] = c =>

@@ -172,7 +172,8 @@ namespace Player
                 slot.newStatTxt = Parts<UnityEngine.UI.Text>(slot.transform, "NewStat", 10);
                 slot.statChangedArrows = Parts<RectTransform>(slot.transform, "Arrow", 10).Select(t => t.gameObject).ToArray();
             },
-            // The rabbit protocol's department slots (the two halves of Tiphereth share one).
+            // The rabbit protocol's department slots (the two halves of Tiphereth share one), a click
+            // picking one, and its confirm button, which sends the squads.
             [typeof(Rabbit.RabbitProtocolWindow)] = c =>
             {
                 var window = (Rabbit.RabbitProtocolWindow)c;
@@ -181,8 +182,10 @@ namespace Player
                     if ((SefiraEnum)i == SefiraEnum.TIPERERTH2) continue;
                     var slot = Part<Rabbit.RabbitProtocolSefiraSlot>(window.ActiveControl.transform, "Slot" + i);
                     slot.sefiraEnum = (SefiraEnum)i;
+                    slot.gameObject.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(slot.OnClick);
                     window.slots.Add(slot);
                 }
+                Part<UnityEngine.UI.Button>(window.ActiveControl.transform, "RabbitConfirmButton").onClick.AddListener(window.OnClickConfirm);
             },
             // The creature window's works (R, W, B, P), caretaking notes (each after the one before),
             // feeling states and defense rows.

@@ -203,7 +203,10 @@ public class WindowTests3 : GameTest
         window.OnClickConfirm();
         Runtime.RunSeconds(6f);
         Assert.Equal(1, calls);
-        Assert.Contains(chosen, creature.sefira.agentList);
+        // The department's agents and officers are both on the wheel.
+        var staff = new List<WorkerModel>(creature.sefira.agentList);
+        staff.AddRange(creature.sefira.officerList);
+        Assert.Contains(chosen, staff);
         // The row left under the marker is the chosen one's.
         var camera = UIActivateManager.instance.UICamera;
         var marker = RectTransformUtility.WorldToScreenPoint(camera, window.raycastObject.transform.position);

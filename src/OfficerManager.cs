@@ -26,6 +26,10 @@ public class OfficerManager
     /// </summary>
     private const long firstInstanceId = 100000;
     private const int officersPerOpenLevel = 2;
+    /// <summary>
+    /// The gear data of the officers' gun (OfficerWeapon).
+    /// </summary>
+    private const int officerWeaponId = 200035;
 
     private List<OfficerModel> officerList = new List<OfficerModel>();
     private long nextInstanceId = firstInstanceId;
@@ -53,6 +57,7 @@ public class OfficerManager
                 officer.GetMovableNode().SetCurrentNode(node);
             }
         }
+        officer.SetWeapon(WeaponModel.MakeWeapon(EquipmentTypeList.instance.GetData(officerWeaponId)));
         officer.GetMovableNode().SetActive(true);
         officerList.Add(officer);
         return officer;

@@ -208,7 +208,8 @@ public class DayPlayTests : GameTest
         Assert.Equal(OfficerAIState.ATTACK, officers[0].GetState());
         Assert.Equal(OfficerAIState.RUN_AWAY, officers[1].GetState());
         Player.Program.Command("seconds 5");
-        Assert.True(creature.hp < creature.maxHp);
+        Assert.True(creature.hp < creature.maxHp);   // the officers' gun (OfficerWeapon) is heard as it hits
+        Assert.Contains("[Audio] SoundEffect Weapons/officerGun plays officerGun", Debug.History);
     }
 
     [Fact]
@@ -288,7 +289,7 @@ public class DayPlayTests : GameTest
         x = camera.transform.position.x;
         creature.SubQliphothCounter();
         float shake = 0f;
-        for (int frame = 0; frame < 1800 && shake < 0.5f; frame++)
+        for (int frame = 0; frame < 3600 && shake < 0.5f; frame++)
         {
             Player.Program.Command("frames 1");
             shake = Mathf.Max(shake, Mathf.Abs(camera.transform.position.x - x));

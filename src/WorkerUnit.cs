@@ -132,8 +132,8 @@ public class WorkerUnit : MonoBehaviour, IMouseOnSelectListener, IPointerClickHa
     }
 
     /// <summary>
-    /// A worker out of the player's hands (panicked, or controlled by a creature) is clicked to be
-    /// suppressed, unless its controller takes the click itself.
+    /// A worker out of the player's hands is clicked: a panicked one to be suppressed, a controlled
+    /// one's click goes to its controller (which may open the suppression itself).
     /// </summary>
     public void OnSelect()
     {
@@ -141,7 +141,7 @@ public class WorkerUnit : MonoBehaviour, IMouseOnSelectListener, IPointerClickHa
         {
             return;
         }
-        if (workerModel.unconAction != null && workerModel.unconAction.IsPreferredTouch())
+        if (workerModel.unconAction != null)
         {
             workerModel.unconAction.OnClick();
             return;

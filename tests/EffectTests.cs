@@ -56,6 +56,21 @@ public class EffectTests : GameTest
     }
 
     [Fact]
+    public void FiveClicksOnALuredAgentWakeItBeforeTheOthersArrive()
+    {
+        var creature = StartDayWith("Sakura");
+        creature.SetQliphothCounter(0);
+        var lured = WorkerManager.instance.GetWorkerList().Where(w => w.unconAction is Uncontrollable_Sakura).ToList();
+        var woken = lured.OfType<AgentModel>().First();
+        for (int i = 0; i < 5; i++) Player.Program.Command("click Agent " + woken.GetUnitName());
+        Runtime.RunSeconds(2.5f);
+
+        Assert.Null(woken.unconAction);
+        Assert.False(woken.CannotControll());
+        Assert.All(lured.Where(w => w != woken), w => Assert.IsType<Uncontrollable_Sakura>(w.unconAction));   // still on their way
+    }
+
+    [Fact]
     public void TheMachinesPossessedWorkerStrikesTheOthersByItsSwingsClip()
     {
         var creature = StartDayWith("SingingMachine");

@@ -449,7 +449,21 @@ public class AgentModel : WorkerModel
         {
             _equipment.kitCreature.script.kitEvent.OnReleaseKitEquip(this, stageEnd);
         }
+        if (_equipment.kitCreature != null)
+        {
+            _equipment.kitCreature.kitEquipOwner = null;
+        }
         base.ReleaseKitCreature(stageEnd);
+    }
+
+    /// <summary>
+    /// Sends the agent to give its worn tool back: it walks to the tool's room and leaves it there.
+    /// </summary>
+    public void ReturnKitCreature()
+    {
+        // The command goes first: the old command's end would reset the state set here.
+        SetAgentCommand(new ReturnKitCreatureCommand());
+        _state = AgentAIState.RETURN_CREATURE;
     }
 
     public void FinishReturnKitCreature()

@@ -162,6 +162,27 @@ public class CreatureScriptTests : GameTest
     }
 
     [Fact]
+    public void TheWearersSlotGivesAWornToolBackToItsRoom()
+    {
+        var tool = StartDayWith("Yang");
+        Runtime.RunSeconds(0.5f);
+        Player.Program.Command("click IsolateRoom Yang");
+        Player.Program.Command("click ManagementSlotPrefab(Clone)");
+        Runtime.RunSeconds(15f);
+        var wearer = tool.kitEquipOwner;
+        Assert.NotNull(wearer);
+        Player.Program.Command("click IsolateRoom Yang");
+        Player.Program.Command("click ManagementSlotPrefab(Clone)#" + (Runtime.AllObjects().Where(o => o.name == "ManagementSlotPrefab(Clone)" && o.activeInHierarchy)
+            .ToList().FindIndex(o => o.GetComponent<CommandWindow.AgentSlot>().CurrentAgent == wearer) + 1));
+        Runtime.RunSeconds(15f);
+
+        Assert.Null(wearer.Equipment.kitCreature);
+        Assert.Null(tool.kitEquipOwner);                        // free to be taken up again
+        Assert.False(wearer.HasUnitBuf(UnitBufType.YANG));
+        Assert.Equal(AgentAIState.IDLE, wearer.GetState());
+    }
+
+    [Fact]
     public void SpecialWorkOfferedInPlaceOfAWorkPlaysForEveryAgent()
     {
         var piano = StartDayWith("Piano");

@@ -1,10 +1,11 @@
 /*
  * The order window opened on a unit: management of a creature (pick a work type, then the agent to
  * do it), suppression of an escaped creature, a worker out of its mind or an object (pick the
- * agents to send), or a tool creature. It lists the agents of one department (the target's, or the
- * one chosen with OnSefiraMove) as slots; a slot's click gives its agent the order. The
- * creature's script may change the work buttons (OnOpenCommandWindow), refuse the window
- * (OnOpenWorkWindow) or take a work button for its own action (HasUniqueCommandAction).
+ * agents to send), or a tool creature (an agent takes it up, and its wearer's slot gives it back).
+ * It lists the agents of one department (the target's, or the one chosen with OnSefiraMove) as
+ * slots; a slot's click gives its agent the order. The creature's script may change the work
+ * buttons (OnOpenCommandWindow), refuse the window (OnOpenWorkWindow) or take a work button for its
+ * own action (HasUniqueCommandAction).
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -374,7 +375,12 @@ namespace CommandWindow
             CreatureModel creature = _currentTarget as CreatureModel;
             if (_currentWindowType == CommandType.KitCreature && creature != null)
             {
-                if (UseSkill.InitKitUseAction(agent, creature) != null)
+                if (creature.kitEquipOwner == agent)   // its wearer's slot gives the tool back
+                {
+                    agent.ReturnKitCreature();
+                    CloseWindow();
+                }
+                else if (UseSkill.InitKitUseAction(agent, creature) != null)
                 {
                     CloseWindow();
                 }

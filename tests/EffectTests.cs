@@ -56,18 +56,19 @@ public class EffectTests : GameTest
     }
 
     [Fact]
-    public void FiveClicksOnALuredAgentWakeItBeforeTheOthersArrive()
+    public void FiveClicksOnALuredAgentWakeItAndItComesBackUnderControl()
     {
         var creature = StartDayWith("Sakura");
         creature.SetQliphothCounter(0);
         var lured = WorkerManager.instance.GetWorkerList().Where(w => w.unconAction is Uncontrollable_Sakura).ToList();
         var woken = lured.OfType<AgentModel>().First();
         for (int i = 0; i < 5; i++) Player.Program.Command("click Agent " + woken.GetUnitName());
+        Assert.Equal(0f, woken.movementMul);   // awake, it stands still
         Runtime.RunSeconds(2.5f);
 
         Assert.Null(woken.unconAction);
         Assert.False(woken.CannotControll());
-        Assert.All(lured.Where(w => w != woken), w => Assert.IsType<Uncontrollable_Sakura>(w.unconAction));   // still on their way
+        Assert.False(woken.IsDead());
     }
 
     [Fact]

@@ -42,7 +42,8 @@ public class UncontrollableAction : HierarchicalData
     }
 
     /// <summary>
-    /// Whether clicking the worker reaches OnClick rather than opening the usual window.
+    /// Whether the action takes the worker's touch for itself; a click reaches OnClick either way
+    /// (WorkerUnit.OnSelect).
     /// </summary>
     public virtual bool IsPreferredTouch()
     {

@@ -56,6 +56,22 @@ public class EffectTests : GameTest
     }
 
     [Fact]
+    public void FiveClicksOnALuredAgentWakeItAndItComesBackUnderControl()
+    {
+        var creature = StartDayWith("Sakura");
+        creature.SetQliphothCounter(0);
+        var lured = WorkerManager.instance.GetWorkerList().Where(w => w.unconAction is Uncontrollable_Sakura).ToList();
+        var woken = lured.OfType<AgentModel>().First();
+        for (int i = 0; i < 5; i++) Player.Program.Command("click Agent " + woken.GetUnitName());
+        Assert.Equal(0f, woken.movementMul);   // awake, it stands still
+        Runtime.RunSeconds(2.5f);
+
+        Assert.Null(woken.unconAction);
+        Assert.False(woken.CannotControll());
+        Assert.False(woken.IsDead());
+    }
+
+    [Fact]
     public void TheMachinesPossessedWorkerStrikesTheOthersByItsSwingsClip()
     {
         var creature = StartDayWith("SingingMachine");

@@ -42,8 +42,8 @@ public class UncontrollableAction : HierarchicalData
     }
 
     /// <summary>
-    /// Whether the action takes the worker's touch for itself; a click reaches OnClick either way
-    /// (WorkerUnit.OnSelect).
+    /// Whether clicking the worker reaches OnClick rather than opening the usual window (as it
+    /// does too when the action has a click of its own, WorkerUnit.OnSelect).
     /// </summary>
     public virtual bool IsPreferredTouch()
     {

@@ -132,8 +132,9 @@ public class WorkerUnit : MonoBehaviour, IMouseOnSelectListener, IPointerClickHa
     }
 
     /// <summary>
-    /// A worker out of the player's hands is clicked: a panicked one to be suppressed, a controlled
-    /// one's click goes to its controller (which may open the suppression itself).
+    /// A worker out of the player's hands is clicked to be suppressed, unless its controller takes
+    /// the click: one that prefers the touch, or one with a click of its own (a wake, or the
+    /// suppression opened itself).
     /// </summary>
     public void OnSelect()
     {
@@ -141,7 +142,8 @@ public class WorkerUnit : MonoBehaviour, IMouseOnSelectListener, IPointerClickHa
         {
             return;
         }
-        if (workerModel.unconAction != null)
+        UncontrollableAction action = workerModel.unconAction;
+        if (action != null && (action.IsPreferredTouch() || action.GetType().GetMethod("OnClick").DeclaringType != typeof(UncontrollableAction)))
         {
             workerModel.unconAction.OnClick();
             return;

@@ -192,6 +192,18 @@ public class DayPlayTests : GameTest
     }
 
     [Fact]
+    public void AnAgentPanickedIntoViolenceStrikesTheAgentBesideIt()
+    {
+        StartDay();
+        var agents = AgentManager.instance.GetAgentList();
+        agents[1].GetMovableNode().SetCurrentNode(agents[0].GetMovableNode().GetCurrentNode());
+        agents[0].ForcelyPanic(RwbpType.R);   // the kind R: PanicData's violence
+        Assert.IsType<PanicViolence>(agents[0].CurrentPanicAction);
+        Player.Program.Command("seconds 10");
+        Assert.True(agents[1].hp < agents[1].maxHp);
+    }
+
+    [Fact]
     public void AnOfficerFightsAnEscapedCreatureInItsPassageOrRunsAwayWhenHurt()
     {
         var creature = StartDay();

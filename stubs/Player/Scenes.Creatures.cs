@@ -100,6 +100,27 @@ namespace Player
                 var anim = (ScytheClockAnim)c;
                 anim.needles.AddRange(Parts<Transform>(anim.transform, "Needle", 5));
             };
+            // The train's four lamps (it leaves when the fourth is lit): a slot each and its lit attachment.
+            RootParts[typeof(HellTrainAnim)] = c =>
+            {
+                AnimParts(c);
+                var anim = (HellTrainAnim)c;
+                anim.lamp = Enumerable.Range(1, 4).Select(i => "Lamp" + i).ToArray();
+                anim.lampAttach = anim.lamp.Select(l => l + "On").ToArray();
+            };
+            // The train that leaves with the lamps' souls, and its trigger.
+            Prefabs[Animators + "HellTrain/HellTrainAndGate"] = "HellTrainDeparture";
+            RootParts[typeof(HellTrainDeparture)] = c =>
+            {
+                var train = (HellTrainDeparture)c;
+                Fill(train, train.transform, 0);
+                var hit = Part<Transform>(train.train, "Collision").gameObject.AddComponent<HellTrainDepartureCollision>();
+                hit.root = train;
+                hit.gameObject.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+                var box = hit.gameObject.AddComponent<BoxCollider2D>();
+                box.isTrigger = true;
+                box.size = new Vector2(16f, 4f);
+            };
 
             // The moon's sphere and halo.
             RootParts[typeof(BigBadWolfAnim)] = c =>

@@ -209,4 +209,14 @@ public class CreatureScriptTests : GameTest
         Assert.Contains(agents, a => a.hp < a.maxHp);
         Assert.Empty(Faults(from).Select(Short));
     }
+
+    [Fact]
+    public void TimedLampsLightOneByOneUntilTheTrainLeaves()
+    {
+        StartDayWith("HellTrain");
+        int from = Debug.History.Count;
+        Runtime.RunSeconds(152f);   // a lamp each 30 s; the train when all four are lit
+        Assert.Contains(Debug.History.Skip(from), l => l.Contains("Train_Start"));
+        Assert.Empty(Faults(from).Select(Short));
+    }
 }

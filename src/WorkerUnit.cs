@@ -145,7 +145,7 @@ public class WorkerUnit : MonoBehaviour, IMouseOnSelectListener, IPointerClickHa
         UncontrollableAction action = workerModel.unconAction;
         if (action != null && (action.IsPreferredTouch() || action.GetType().GetMethod("OnClick").DeclaringType != typeof(UncontrollableAction)))
         {
-            workerModel.unconAction.OnClick();
+            action.OnClick();
             return;
         }
         CommandWindow.CommandWindow.CreateWindow(CommandType.Suppress, workerModel);

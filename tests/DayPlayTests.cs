@@ -7,12 +7,7 @@ public class DayPlayTests : GameTest
 {
     static CreatureModel StartDay(long creature = 100002)
     {
-        Random.InitState(1);
-        Runtime.DoLoadScene(Player.Scenes.Boot);
-        Runtime.Frame();
-        GlobalGameManager.instance.ReleaseGame();   // the game's models outlive a test
-        GlobalGameManager.instance.InitStoryMode();
-        PlaceCreatures(creature);   // by default an escapable creature of the plain script
+        NewGame(1, creature);   // by default an escapable creature of the plain script
         Player.Program.Command("scene Main");
         Player.Program.Command("seconds 0.5");
         BeginDay();

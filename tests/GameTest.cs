@@ -62,6 +62,20 @@ public abstract class GameTest : IDisposable
     }
 
     /// <summary>
+    /// A new story game from the boot scene, the engine's draws seeded, with the day's creatures
+    /// placed as a saved game holds them; its day's scene not yet loaded.
+    /// </summary>
+    protected static void NewGame(int seed, params long[] creatures)
+    {
+        UnityEngine.Random.InitState(seed);
+        Runtime.DoLoadScene(Player.Scenes.Boot);
+        Runtime.Frame();
+        GlobalGameManager.instance.ReleaseGame();   // the game's models outlive a test
+        GlobalGameManager.instance.InitStoryMode();
+        PlaceCreatures(creatures);
+    }
+
+    /// <summary>
     /// The day's creatures as a saved game holds them: the types given, one a room in order, and
     /// the day's draw already made (set after InitStoryMode, before the day's scene loads).
     /// </summary>

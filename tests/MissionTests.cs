@@ -8,12 +8,7 @@ public class MissionTests : GameTest
 {
     static void NewGame()
     {
-        Random.InitState(1);
-        Runtime.DoLoadScene(Player.Scenes.Boot);
-        Runtime.Frame();
-        GlobalGameManager.instance.ReleaseGame();
-        GlobalGameManager.instance.InitStoryMode();
-        PlaceCreatures(100001);                             // the Humming Lamp, in Malkut
+        NewGame(1, 100001);                                 // the Humming Lamp, in Malkut
     }
 
     static void Work(int times)

@@ -10,12 +10,7 @@ public class ObservationTests : GameTest
     /// <summary>The first day from the Main scene; an agent works on its creature until the work ends.</summary>
     static CreatureModel WorkOnTheFirstCreature()
     {
-        Random.InitState(1);
-        Runtime.DoLoadScene(Player.Scenes.Boot);
-        Runtime.Frame();
-        GlobalGameManager.instance.ReleaseGame();   // the game's models outlive a test
-        GlobalGameManager.instance.InitStoryMode();
-        PlaceCreatures(100001);
+        NewGame(1, 100001);
         Runtime.DoLoadScene("Main");
         Runtime.RunSeconds(1f);
         BeginDay();

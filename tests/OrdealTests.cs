@@ -117,12 +117,7 @@ public class OrdealTests : DayNumberTest
     [Fact]
     public void RabbitSquadSentFromTheHudFightsTheEscapedCreatureAndLeaves()
     {
-        Random.InitState(3);
-        Runtime.DoLoadScene(Player.Scenes.Boot);
-        Runtime.Frame();
-        GlobalGameManager.instance.ReleaseGame();
-        GlobalGameManager.instance.InitStoryMode();
-        PlaceCreatures(100018);   // Butterfly, in Malkut
+        NewGame(3, 100018);   // Butterfly, in Malkut
         Player.Program.Command("scene Main");
         Player.Program.Command("seconds 0.5");
         BeginDay();

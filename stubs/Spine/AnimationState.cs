@@ -18,8 +18,7 @@ namespace Spine
     public class Event
     {
         public EventData Data { get; }
-        public float Time { get; }
-        public Event(float time, EventData data) { Time = time; Data = data ?? throw new ArgumentNullException(nameof(data)); }
+        internal float Time { get; }
         public override string ToString() => Data.Name;
     }
 
@@ -29,7 +28,7 @@ namespace Spine
         public string Name { get; }
         public float Duration { get; set; }
         /// <summary>The events the animation declares, each at its time.</summary>
-        public List<Event> Events { get; } = new List<Event>();
+        internal List<Event> Events { get; } = new List<Event>();
         public Animation(string name, float duration) { Name = name ?? throw new ArgumentNullException(nameof(name)); Duration = duration; }
         public override string ToString() => Name;
     }
@@ -37,7 +36,7 @@ namespace Spine
     /// <summary>The skeleton data an AnimationState plays from (no mix durations are kept: every mix is 0).</summary>
     public class AnimationStateData
     {
-        public SkeletonData SkeletonData { get; }
+        internal SkeletonData SkeletonData { get; }
         /// <summary>The same data under the name some callers use.</summary>
         public SkeletonData skeletonData => SkeletonData;
         public AnimationStateData(SkeletonData skeletonData) { SkeletonData = skeletonData ?? throw new ArgumentNullException(nameof(skeletonData)); }
@@ -49,14 +48,14 @@ namespace Spine
         public int TrackIndex { get; internal set; }
         public bool Loop { get; set; }
         /// <summary>Seconds (after the previous entry started) before this entry plays; counts down once it is current.</summary>
-        public float Delay { get; set; }
+        internal float Delay { get; set; }
         internal float TrackTime { get; set; }
         internal float TrackEnd { get; set; } = float.MaxValue;
-        public float AnimationStart { get; set; }
-        public float AnimationEnd { get; set; }
+        internal float AnimationStart { get; set; }
+        internal float AnimationEnd { get; set; }
         internal float AnimationLast = -1f;
         internal float TimeScale { get; set; } = 1f;
-        public TrackEntry Next { get; internal set; }
+        internal TrackEntry Next { get; set; }
         /// <summary>The animation time the pose would show: wrapped when looping, held at the end otherwise.</summary>
         internal float AnimationTime
         {
@@ -68,8 +67,8 @@ namespace Spine
             }
         }
 
-        public event Action<TrackEntry> Start, Interrupt, End, Dispose, Complete;
-        public event Action<TrackEntry, Event> Event;
+        internal event Action<TrackEntry> Start, Interrupt, End, Dispose, Complete;
+        internal event Action<TrackEntry, Event> Event;
 
         internal void Raise(int kind, Event e)
         {
@@ -107,7 +106,7 @@ namespace Spine
         public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop) => SetAnimation(trackIndex, Data.SkeletonData.GetOrAddAnimation(animationName), loop);
 
         /// <summary>Replaces the track's current entry (Interrupt, End, Dispose) and its queue (Dispose) with a new entry (Start).</summary>
-        public TrackEntry SetAnimation(int trackIndex, Animation animation, bool loop)
+        internal TrackEntry SetAnimation(int trackIndex, Animation animation, bool loop)
         {
             if (animation == null) throw new ArgumentNullException(nameof(animation));
             var entry = NewEntry(trackIndex, animation, loop);

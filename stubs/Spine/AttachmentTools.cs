@@ -6,7 +6,7 @@ using UnityEngine;
 
 namespace Spine.Unity
 {
-    public static class SkeletonExtensions
+    internal static class SkeletonExtensions
     {
         public static void SetColor(this RegionAttachment a, Color c) { a.R = c.r; a.G = c.g; a.B = c.b; a.A = c.a; }
         public static void SetColor(this MeshAttachment a, Color c) { a.R = c.r; a.G = c.g; a.B = c.b; a.A = c.a; }
@@ -36,7 +36,7 @@ namespace Spine.Unity.Modules.AttachmentTools
         }
     }
 
-    public static class AttachmentCloneExtensions
+    internal static class AttachmentCloneExtensions
     {
         /// <summary>A copy of the attachment; a mesh copy made with cloneMeshesAsLinked keeps the original as its parent mesh.</summary>
         public static Attachment GetClone(this Attachment o, bool cloneMeshesAsLinked)
@@ -65,17 +65,17 @@ namespace Spine.Unity.Modules.AttachmentTools
         }
 
         public static AtlasRegion GetRegion(this RegionAttachment attachment) => attachment.RendererObject as AtlasRegion;
-        public static AtlasRegion GetRegion(this MeshAttachment attachment) => attachment.RendererObject as AtlasRegion;
+        internal static AtlasRegion GetRegion(this MeshAttachment attachment) => attachment.RendererObject as AtlasRegion;
     }
 
-    public static class AttachmentRegionExtensions
+    internal static class AttachmentRegionExtensions
     {
         public static void SetPositionOffset(this RegionAttachment a, float x, float y) { a.X = x; a.Y = y; }
         public static void SetScale(this RegionAttachment a, float x, float y) { a.ScaleX = x; a.ScaleY = y; }
         public static void SetScale(this RegionAttachment a, Vector2 scale) => a.SetScale(scale.x, scale.y);
     }
 
-    public static class AtlasUtilities
+    internal static class AtlasUtilities
     {
         /// <summary>A region attachment showing the sprite from a premultiplied-alpha copy of its pixels, in a material
         /// with the shader. Its size is the sprite's in world units; the attachment is named after the sprite.</summary>

@@ -21,7 +21,7 @@ namespace Spine
 
     public abstract class Attachment
     {
-        public string Name { get; }
+        internal string Name { get; }
         protected Attachment(string name) { Name = name ?? throw new ArgumentNullException(nameof(name)); }
         /// <summary>A copy of this attachment with its own values.</summary>
         internal Attachment Copy() => (Attachment)MemberwiseClone();
@@ -44,7 +44,7 @@ namespace Spine
         public string Path { get; set; }
         public object RendererObject { get; set; }
         /// <summary>The four corners (x, y pairs) in bone space, set by UpdateOffset.</summary>
-        public float[] Offset { get; private set; } = new float[8];
+        internal float[] Offset { get; private set; } = new float[8];
         internal float[] UVs { get; private set; } = { 0, 1, 0, 0, 1, 0, 1, 1 };
 
         public RegionAttachment(string name) : base(name) { Path = name; }
@@ -73,10 +73,10 @@ namespace Spine
         public float R = 1f, G = 1f, B = 1f, A = 1f;
         public string Path { get; set; }
         public object RendererObject { get; set; }
+        internal MeshAttachment(string name) : base(name) { Path = name; }
         public float RegionU, RegionV, RegionU2, RegionV2;
         public MeshAttachment ParentMesh { get; set; }
 
-        public MeshAttachment(string name) : base(name) { Path = name; }
     }
 
     public class Skin

@@ -10,40 +10,40 @@ using System.Collections.Generic;
 
 namespace Spine
 {
-    public class BoneData
+    internal class BoneData
     {
-        public int Index { get; }
-        public string Name { get; }
-        public BoneData Parent { get; }
-        public float X, Y, Rotation, ScaleX = 1f, ScaleY = 1f;
+        internal int Index { get; }
+        internal string Name { get; }
+        internal BoneData Parent { get; }
+        internal float X, Y, Rotation, ScaleX = 1f, ScaleY = 1f;
         internal BoneData(int index, string name, BoneData parent) { Index = index; Name = name; Parent = parent; }
         public override string ToString() => Name;
     }
 
-    public class SlotData
+    internal class SlotData
     {
-        public int Index { get; }
-        public string Name { get; }
+        internal int Index { get; }
+        internal string Name { get; }
         internal BoneData BoneData { get; }
         internal string AttachmentName { get; set; }
-        public float R = 1f, G = 1f, B = 1f, A = 1f;
+        internal float R = 1f, G = 1f, B = 1f, A = 1f;
         internal SlotData(int index, string name, BoneData boneData) { Index = index; Name = name; BoneData = boneData; }
         public override string ToString() => Name;
     }
 
     public class SkeletonData
     {
-        public string Name { get; set; }
+        internal string Name { get; set; }
         internal List<BoneData> Bones { get; } = new List<BoneData>();
-        public List<SlotData> Slots { get; } = new List<SlotData>();
+        internal List<SlotData> Slots { get; } = new List<SlotData>();
         internal List<Skin> Skins { get; } = new List<Skin>();
         public Skin DefaultSkin { get; set; }
-        public List<Animation> Animations { get; } = new List<Animation>();
+        internal List<Animation> Animations { get; } = new List<Animation>();
 
         public SkeletonData(string name = "") { Name = name; DefaultSkin = new Skin("default"); Skins.Add(DefaultSkin); }
 
-        public BoneData FindBone(string name) => Bones.Find(b => b.Name == name);
-        public SlotData FindSlot(string name) => Slots.Find(s => s.Name == name);
+        internal BoneData FindBone(string name) => Bones.Find(b => b.Name == name);
+        internal SlotData FindSlot(string name) => Slots.Find(s => s.Name == name);
         internal Skin FindSkin(string name) => Skins.Find(s => s.Name == name);
         public Animation FindAnimation(string name) => Animations.Find(a => a.Name == name);
 
@@ -77,33 +77,28 @@ namespace Spine
 
     public class Bone
     {
-        public BoneData Data { get; }
+        internal BoneData Data { get; }
         public Skeleton Skeleton { get; }
-        public Bone Parent { get; }
+        internal Bone Parent { get; }
         /// <summary>Local transform (the callers read the lower-case fields too).</summary>
         public float x, y, rotation, scaleX = 1f, scaleY = 1f;
-        public float X { get => x; set => x = value; }
-        public float Y { get => y; set => y = value; }
-        public float Rotation { get => rotation; set => rotation = value; }
-        public float ScaleX { get => scaleX; set => scaleX = value; }
-        public float ScaleY { get => scaleY; set => scaleY = value; }
         /// <summary>World transform in skeleton space, set by UpdateWorldTransform: [a b; c d] plus (WorldX, WorldY).</summary>
-        public float A { get; private set; } = 1f;
-        public float B { get; private set; }
-        public float C { get; private set; }
-        public float D { get; private set; } = 1f;
+        internal float A { get; private set; } = 1f;
+        internal float B { get; private set; }
+        internal float C { get; private set; }
+        internal float D { get; private set; } = 1f;
         public float WorldX { get; private set; }
         public float WorldY { get; private set; }
         public float WorldRotationX => (float)(Math.Atan2(C, A) * 180.0 / Math.PI);
 
-        public Bone(BoneData data, Skeleton skeleton, Bone parent)
+        internal Bone(BoneData data, Skeleton skeleton, Bone parent)
         {
             Data = data; Skeleton = skeleton; Parent = parent;
             SetToSetupPose();
         }
-        public void SetToSetupPose() { x = Data.X; y = Data.Y; rotation = Data.Rotation; scaleX = Data.ScaleX; scaleY = Data.ScaleY; }
+        internal void SetToSetupPose() { x = Data.X; y = Data.Y; rotation = Data.Rotation; scaleX = Data.ScaleX; scaleY = Data.ScaleY; }
 
-        public void UpdateWorldTransform()
+        internal void UpdateWorldTransform()
         {
             double r = rotation * Math.PI / 180.0;
             float la = (float)Math.Cos(r) * scaleX, lb = -(float)Math.Sin(r) * scaleY, lc = (float)Math.Sin(r) * scaleX, ld = (float)Math.Cos(r) * scaleY;
@@ -120,18 +115,18 @@ namespace Spine
     public class Slot
     {
         Attachment attachment;
-        public SlotData Data { get; }
+        internal SlotData Data { get; }
         public Bone Bone { get; }
-        public Skeleton Skeleton => Bone.Skeleton;
-        public float R, G, B, A;
+        internal Skeleton Skeleton => Bone.Skeleton;
+        internal float R, G, B, A;
         public Attachment Attachment
         {
             get => attachment;
             set => attachment = value;
         }
 
-        public Slot(SlotData data, Bone bone) { Data = data; Bone = bone; SetToSetupPose(); }
-        public void SetToSetupPose()
+        internal Slot(SlotData data, Bone bone) { Data = data; Bone = bone; SetToSetupPose(); }
+        internal void SetToSetupPose()
         {
             R = Data.R; G = Data.G; B = Data.B; A = Data.A;
             Attachment = Data.AttachmentName == null ? null : Skeleton.GetAttachment(Data.Index, Data.AttachmentName);
@@ -143,9 +138,9 @@ namespace Spine
     {
         public SkeletonData Data { get; }
         internal List<Bone> Bones { get; } = new List<Bone>();
-        public List<Slot> Slots { get; } = new List<Slot>();
+        internal List<Slot> Slots { get; } = new List<Slot>();
         public Skin Skin { get; set; }
-        public float Time { get; set; }
+        internal float Time { get; set; }
 
         public Skeleton(SkeletonData data)
         {
@@ -190,13 +185,6 @@ namespace Spine
         }
         public int FindSlotIndex(string slotName) => FindSlot(slotName).Data.Index;
 
-        /// <summary>Sets the skin by name; a skin the data lacks is created empty.</summary>
-        public void SetSkin(string skinName)
-        {
-            var skin = Data.FindSkin(skinName);
-            if (skin == null) Data.Skins.Add(skin = new Skin(skinName));
-            SetSkin(skin);
-        }
 
         /// <summary>Sets the skin. Slots showing an attachment of the old skin take the new skin's
         /// attachment of the same name; with no old skin, slots take their setup attachment from the new one.</summary>
@@ -214,7 +202,6 @@ namespace Spine
             Skin = newSkin;
         }
 
-        public Attachment GetAttachment(string slotName, string attachmentName) => GetAttachment(FindSlotIndex(slotName), attachmentName);
 
         /// <summary>The skin's attachment, else the default skin's; one neither has is created in the default skin as a region attachment.</summary>
         public Attachment GetAttachment(int slotIndex, string attachmentName)

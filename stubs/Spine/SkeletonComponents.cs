@@ -32,7 +32,6 @@ namespace Spine.Unity
         [NonSerialized] public bool valid;
         [NonSerialized] public Skeleton skeleton;
 
-        public SkeletonDataAsset SkeletonDataAsset => skeletonDataAsset;
         public Skeleton Skeleton { get { Initialize(false); return skeleton; } }
 
         /// <summary>Builds the skeleton (again when overwrite is true, or when none is built yet).</summary>
@@ -48,7 +47,7 @@ namespace Spine.Unity
             skeleton.UpdateWorldTransform();
             valid = true;
         }
-        public virtual void ClearState() { skeleton = null; valid = false; }
+        internal virtual void ClearState() { skeleton = null; valid = false; }
         public virtual void Awake() => Initialize(false);
         public virtual void LateUpdate()
         {
@@ -61,8 +60,8 @@ namespace Spine.Unity
     {
         [SerializeField] protected string _animationName;
         public bool loop;
-        public float timeScale = 1f;
-        [NonSerialized] public AnimationState state;
+        internal float timeScale = 1f;
+        [NonSerialized] internal AnimationState state;
 
         public AnimationState AnimationState { get { Initialize(false); return state; } }
 
@@ -88,7 +87,7 @@ namespace Spine.Unity
             state = new AnimationState(skeletonDataAsset.GetAnimationStateData());
             if (!string.IsNullOrEmpty(_animationName)) state.SetAnimation(0, _animationName, loop);
         }
-        public override void ClearState() { base.ClearState(); state?.ClearTracks(); }
+        internal override void ClearState() { base.ClearState(); state?.ClearTracks(); }
 
         public virtual void Update() => Update(Time.deltaTime);
         public virtual void Update(float deltaTime)
@@ -116,12 +115,11 @@ namespace Spine.Unity
         public SkeletonDataAsset skeletonDataAsset;
         internal string startingAnimation;
         internal bool startingLoop;
-        public float timeScale = 1f;
+        internal float timeScale = 1f;
         [NonSerialized] Skeleton skeleton;
         [NonSerialized] AnimationState state;
 
-        public SkeletonDataAsset SkeletonDataAsset => skeletonDataAsset;
-        public bool IsValid => skeleton != null;
+        internal bool IsValid => skeleton != null;
         public Skeleton Skeleton { get { Initialize(false); return skeleton; } }
         public AnimationState AnimationState { get { Initialize(false); return state; } }
 
@@ -131,7 +129,7 @@ namespace Spine.Unity
             Initialize(false);
         }
 
-        public void Initialize(bool overwrite)
+        internal void Initialize(bool overwrite)
         {
             if (IsValid && !overwrite) return;
             if (skeletonDataAsset == null)
@@ -161,9 +159,9 @@ namespace Spine.Unity
     public class BoneFollower : MonoBehaviour
     {
         public SkeletonRenderer skeletonRenderer;
-        public string boneName;
+        internal string boneName;
         internal bool followBoneRotation = true;
-        [NonSerialized] public Bone bone;
+        [NonSerialized] internal Bone bone;
 
         /// <summary>Follows the named bone; returns whether the renderer has a skeleton to find it in.</summary>
         public bool SetBone(string name)
@@ -200,7 +198,6 @@ namespace Spine.Unity
     /// <summary>Names the bone of the parent SkeletonUtility's skeleton that its GameObject stands for.</summary>
     public class SkeletonUtilityBone : MonoBehaviour
     {
-        public string boneName;
     }
 }
 

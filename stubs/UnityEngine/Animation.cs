@@ -25,7 +25,7 @@ namespace UnityEngine
 
     public class Motion : Object
     {
-        public bool isLooping { get; set; }
+        internal bool isLooping { get; set; }
     }
 
     /// <summary>A placeholder clip: a length (1 second unless set), a frame rate and the events added to it.</summary>
@@ -34,11 +34,8 @@ namespace UnityEngine
         AnimationEvent[] m_events = new AnimationEvent[0];
         public AnimationClip() { }
         public float length { get; set; } = 1f;
-        public float frameRate { get; set; } = 60f;
         internal WrapMode wrapMode { get; set; }
-        public Bounds localBounds { get; set; }
-        public bool empty => false;
-        public AnimationEvent[] events { get => (AnimationEvent[])m_events.Clone(); set => m_events = value == null ? new AnimationEvent[0] : value.Where(e => e != null).ToArray(); }
+        internal AnimationEvent[] events { get => (AnimationEvent[])m_events.Clone(); set => m_events = value == null ? new AnimationEvent[0] : value.Where(e => e != null).ToArray(); }
         public void AddEvent(AnimationEvent evt) { if (evt != null) m_events = m_events.Concat(new[] { evt }).ToArray(); }
     }
 
@@ -51,7 +48,6 @@ namespace UnityEngine
         internal Object objectReferenceParameter { get; set; }
         public string functionName { get; set; } = "";
         public float time { get; set; }
-        [Obsolete] public string data { get => stringParameter; set => stringParameter = value; }
     }
 
     /// <summary>The state an Animator last played (or its controller's default state) on one layer.</summary>
@@ -69,9 +65,6 @@ namespace UnityEngine
             return h == m_fullPathHash || h == m_shortNameHash;
         }
         public int fullPathHash => m_fullPathHash;
-        public float length => m_length;
-        public float speed => m_speed;
-        public bool loop => m_loop;
     }
 
 
@@ -81,10 +74,9 @@ namespace UnityEngine
         internal readonly List<AnimatorControllerParameter> declared = new List<AnimatorControllerParameter>();
         internal readonly List<Type> behaviourTypes = new List<Type>();
         internal readonly Dictionary<string, AnimationClip> stateClips = new Dictionary<string, AnimationClip>();
-        public RuntimeAnimatorController() { }
         internal virtual AnimationClip[] animationClips => stateClips.Values.Distinct().ToArray();
         /// <summary>The state that an Animator is in before anything is played (stand-in extension).</summary>
-        public string defaultState { get; set; } = "";
+        internal string defaultState { get; set; } = "";
         internal virtual IEnumerable<AnimatorControllerParameter> Parameters => declared;
         internal virtual RuntimeAnimatorController Base => this;
     }
@@ -201,7 +193,6 @@ namespace UnityEngine
         // ---- settings -----------------------------------------------------------------------------
         public float speed { get => m_speed; set { Fold(S); m_speed = value; } }
         public AnimatorUpdateMode updateMode { get; set; }
-        public Vector3 velocity => Vector3.zero;
         public void StopPlayback() { }
 
         // ---- parameters ---------------------------------------------------------------------------
@@ -226,24 +217,15 @@ namespace UnityEngine
         void Set(int h, float v) => S.values[h] = v;
 
         public void SetFloat(string name, float value) => Set(Hash(name, AnimatorControllerParameterType.Float), value);
-        public void SetFloat(string name, float value, float dampTime, float deltaTime) => SetFloat(name, value);
-        public void SetFloat(int id, float value) { Ensure(id, null, AnimatorControllerParameterType.Float); Set(id, value); }
-        public void SetFloat(int id, float value, float dampTime, float deltaTime) => SetFloat(id, value);
+        internal void SetFloat(int id, float value) { Ensure(id, null, AnimatorControllerParameterType.Float); Set(id, value); }
         public float GetFloat(string name) => Get(StringToHash(name));
-        public float GetFloat(int id) => Get(id);
         public void SetInteger(string name, int value) { Set(Hash(name, AnimatorControllerParameterType.Int), value); if (value != 0) StartClip(name, false); }
-        public void SetInteger(int id, int value) { Ensure(id, null, AnimatorControllerParameterType.Int); Set(id, value); if (value != 0) StartClip(S.hashNames[id], false); }
         public int GetInteger(string name) => (int)Get(StringToHash(name));
-        public int GetInteger(int id) => (int)Get(id);
         public void SetBool(string name, bool value) { Set(Hash(name, AnimatorControllerParameterType.Bool), value ? 1f : 0f); if (value) StartClip(name, false); }
-        public void SetBool(int id, bool value) { Ensure(id, null, AnimatorControllerParameterType.Bool); Set(id, value ? 1f : 0f); if (value) StartClip(S.hashNames[id], false); }
         public bool GetBool(string name) => Get(StringToHash(name)) != 0f;
-        public bool GetBool(int id) => Get(id) != 0f;
         /// <summary>Sets the trigger; with no state machine to consume it, it stays set until ResetTrigger.</summary>
         public void SetTrigger(string name) { Set(Hash(name, AnimatorControllerParameterType.Trigger), 1f); StartClip(name, false); }
-        public void SetTrigger(int id) { Ensure(id, null, AnimatorControllerParameterType.Trigger); Set(id, 1f); StartClip(S.hashNames[id], false); }
         public void ResetTrigger(string name) => Set(Hash(name, AnimatorControllerParameterType.Trigger), 0f);
-        public void ResetTrigger(int id) { Ensure(id, null, AnimatorControllerParameterType.Trigger); Set(id, 0f); }
 
         // ---- states -------------------------------------------------------------------------------
         const string BaseLayer = "Base Layer";
@@ -362,12 +344,9 @@ namespace UnityEngine
         }
         float StateLength(State s) { var c = StateClip(s); return c != null && c.length > 0f ? c.length : 1f; }
 
-        public void Play(string stateName) => Play(stateName, -1, float.NegativeInfinity);
-        public void Play(string stateName, int layer) => Play(stateName, layer, float.NegativeInfinity);
-        public void Play(string stateName, int layer, float normalizedTime) => Enter(stateName, StringToHash(stateName), normalizedTime);
-        public void Play(int stateNameHash) => Play(stateNameHash, -1, float.NegativeInfinity);
-        public void Play(int stateNameHash, int layer) => Play(stateNameHash, layer, float.NegativeInfinity);
-        public void Play(int stateNameHash, int layer, float normalizedTime) => Enter(null, stateNameHash, normalizedTime);
+        internal void Play(string stateName) => Play(stateName, -1, float.NegativeInfinity);
+        internal void Play(string stateName, int layer, float normalizedTime) => Enter(stateName, StringToHash(stateName), normalizedTime);
+        internal void Play(int stateNameHash, int layer, float normalizedTime) => Enter(null, stateNameHash, normalizedTime);
         /// <summary>Advances the current state's time by deltaTime (times speed).</summary>
         public void Update(float deltaTime) { var s = S; Fold(s); s.stateTime += deltaTime * m_speed; }
 
@@ -414,22 +393,21 @@ namespace UnityEngine
     // ---- legacy Animation ---------------------------------------------------------------------------
 
     /// <summary>One clip of a legacy Animation: it plays for the clip's length at its speed, looping if its wrap mode loops.</summary>
-    public sealed class AnimationState
+    internal sealed class AnimationState
     {
-        public static implicit operator bool(AnimationState exists) => !ReferenceEquals(exists, null);
         internal Animation owner;
         internal float startedAt = float.NaN, timeAtStart;
-        public AnimationClip clip { get; internal set; }
-        public string name { get; set; }
-        public bool enabled { get; set; }
-        public float weight { get; set; } = 1f;
+        internal AnimationClip clip { get; set; }
+        internal string name { get; set; }
+        internal bool enabled { get; set; }
+        internal float weight { get; set; } = 1f;
         internal WrapMode wrapMode { get; set; }
-        public float speed { get; set; } = 1f;
-        public int layer { get; set; }
-        public float length => clip != null ? clip.length : 0f;
+        internal float speed { get; set; } = 1f;
+        internal int layer { get; set; }
+        internal float length => clip != null ? clip.length : 0f;
         internal bool Loops => wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong || wrapMode == WrapMode.ClampForever
                           || (wrapMode == WrapMode.Default && owner != null && (owner.wrapMode == WrapMode.Loop || owner.wrapMode == WrapMode.PingPong || owner.wrapMode == WrapMode.ClampForever));
-        public float time
+        internal float time
         {
             get => float.IsNaN(startedAt) ? timeAtStart : timeAtStart + (Time.time - startedAt) * speed;
             set { timeAtStart = value; if (!float.IsNaN(startedAt)) startedAt = Time.time; }
@@ -452,13 +430,9 @@ namespace UnityEngine
         Owned<List<AnimationState>> m_states;
         List<AnimationState> States => Owned<List<AnimationState>>.Get(ref m_states, this, () => new List<AnimationState>(), l => l.Select(s => new AnimationState { owner = this, clip = s.clip, name = s.name, wrapMode = s.wrapMode, speed = s.speed, layer = s.layer, weight = s.weight }).ToList());
         AnimationClip m_clip;
-        public AnimationClip clip { get => m_clip; set { m_clip = value; if (value != null && this[value.name] == null) AddClip(value, value.name); } }
         internal WrapMode wrapMode { get; set; }
-        public Bounds localBounds { get; set; }
-        public bool isPlaying => States.Any(s => s.Playing);
-        public AnimationState this[string name] => States.FirstOrDefault(s => s.name == name);
+        internal AnimationState this[string name] => States.FirstOrDefault(s => s.name == name);
         public IEnumerator GetEnumerator() => States.ToArray().GetEnumerator();
-        public AnimationClip GetClip(string name) => this[name]?.clip;
         internal void AddClip(AnimationClip clip, string newName)
         {
             if (clip == null) return;
@@ -468,9 +442,7 @@ namespace UnityEngine
         }
         internal void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame) => AddClip(clip, newName);
         internal void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame, bool addLoopFrame) => AddClip(clip, newName);
-        public bool IsPlaying(string name) => this[name]?.Playing ?? false;
-        public bool Play() => m_clip != null ? Play(m_clip.name) : (States.Count > 0 && Play(States[0].name));
-        public bool Play(string animation)
+        internal bool Play(string animation)
         {
             var st = this[animation];
             if (st == null) { Debug.LogWarning("The animation state " + animation + " could not be played because it couldn't be found!"); return false; }
@@ -478,29 +450,23 @@ namespace UnityEngine
             st.Start();
             return true;
         }
-        public void Stop() { foreach (var s in States) s.Halt(); }
-        public void Stop(string name) => this[name]?.Halt();
     }
 
     // ---- curves ---------------------------------------------------------------------------------------
 
     public struct Keyframe
     {
-        public float time { get; set; }
+        internal float time { get; set; }
         public float value { get; set; }
         internal float inTangent { get; set; }
         internal float outTangent { get; set; }
         internal float inWeight { get; set; }
         internal float outWeight { get; set; }
         public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
-        public Keyframe(float time, float value, float inTangent, float outTangent) : this()
+        internal Keyframe(float time, float value, float inTangent, float outTangent) : this()
         {
             this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent;
             inWeight = outWeight = 1f / 3f;
-        }
-        public Keyframe(float time, float value, float inTangent, float outTangent, float inWeight, float outWeight) : this(time, value, inTangent, outTangent)
-        {
-            this.inWeight = inWeight; this.outWeight = outWeight;
         }
     }
 
@@ -517,7 +483,6 @@ namespace UnityEngine
         internal WrapMode postWrapMode { get => m_PostInfinity; set => m_PostInfinity = value; }
         public Keyframe[] keys { get => (Keyframe[])m_Curve.Clone(); set => m_Curve = value == null ? new Keyframe[0] : value.OrderBy(k => k.time).ToArray(); }
         public int length => m_Curve.Length;
-        public Keyframe this[int index] => m_Curve[index];
 
         public float Evaluate(float time)
         {
@@ -566,7 +531,6 @@ namespace UnityEngine
             if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
         }
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value) => Linear(timeStart, value, timeEnd, value);
     }
 
     internal struct GradientColorKey

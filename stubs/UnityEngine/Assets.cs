@@ -18,7 +18,7 @@ namespace UnityEngine
         /// <summary>The pixels, copied on first write by a copy of this texture (Instantiate copies fields by reference).</summary>
         Color[] pixels { get => m_pixels; set { m_pixels = value; pixelsOwner = new OwnerMark(this); } }
         Color[] Writable { get { if (!OwnerMark.Is(pixelsOwner, this)) pixels = (Color[])m_pixels.Clone(); return m_pixels; } }
-        public TextureFormat format { get; private set; }
+        internal TextureFormat format { get; private set; }
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, false) { }
         public Texture2D(int width, int height, TextureFormat format, bool mipChain)
         {
@@ -30,7 +30,6 @@ namespace UnityEngine
         public Color GetPixel(int x, int y) => pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
         public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) Writable[y * width + x] = c; }
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
     }
 }
 
@@ -41,12 +40,12 @@ namespace UnityEngine
         public Texture2D texture { get; internal set; } = new Texture2D(1, 1);
         public Rect rect { get; internal set; } = new Rect(0, 0, 1, 1);
         public Rect textureRect => rect;
-        public Vector2 pivot { get; internal set; }
+        internal Vector2 pivot { get; set; }
         public float pixelsPerUnit { get; internal set; } = 100f;
         public Bounds bounds => new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0f));
         public Vector4 border { get; internal set; }
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) => new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture?.name ?? "" };
+        internal static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) => new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture?.name ?? "" };
     }
 
     public class Shader : Object
@@ -67,23 +66,17 @@ namespace UnityEngine
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
         public void SetFloat(string name, float value) => props[name] = value;
-        public float GetFloat(string name) => props.TryGetValue(name, out var v) && v is float f ? f : 0f;
         public void SetColor(string name, Color value) => props[name] = value;
-        public Color GetColor(string name) => props.TryGetValue(name, out var v) && v is Color c ? c : Color.white;
-        public void SetVector(string name, Vector4 value) => props[name] = value;
-        public Vector4 GetVector(string name) => props.TryGetValue(name, out var v) && v is Vector4 c ? c : Vector4.zero;
-        public void SetTexture(string name, Texture value) => props[name] = value;
-        public Texture GetTexture(string name) => props.TryGetValue(name, out var v) ? v as Texture : null;
+        internal Color GetColor(string name) => props.TryGetValue(name, out var v) && v is Color c ? c : Color.white;
+        internal void SetTexture(string name, Texture value) => props[name] = value;
+        internal Texture GetTexture(string name) => props.TryGetValue(name, out var v) ? v as Texture : null;
     }
 
     public class Font : Object
     {
-        public Font() { }
         public Font(string name) { this.name = name; }
         public Material material { get; set; }
-        public int fontSize => 14;
         public bool dynamic => true;
         public static Font CreateDynamicFontFromOSFont(string fontname, int size) => new Font(fontname);
-        public static Font CreateDynamicFontFromOSFont(string[] fontnames, int size) => new Font(fontnames.Length > 0 ? fontnames[0] : "");
     }
 }

@@ -12,11 +12,8 @@ namespace UnityEngine
         float m_length = 1f;
         internal AudioClip() { }
         public float length { get => m_length; set => m_length = Math.Max(0f, value); }
-        public int frequency { get; internal set; } = 44100;
+        internal int frequency { get; set; } = 44100;
         internal int channels { get; set; } = 2;
-        public bool isReadyToPlay => true;
-        public bool GetData(float[] data, int offsetSamples) { if (data != null) Array.Clear(data, 0, data.Length); return true; }
-        public bool SetData(float[] data, int offsetSamples) => true;
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
             new AudioClip { name = name, channels = channels, frequency = frequency, length = frequency > 0 ? (float)lengthSamples / frequency : 0f };
     }
@@ -32,8 +29,6 @@ namespace UnityEngine
         public AudioClip clip { get => m_clip; set { if (m_clip == value) return; Stop(); m_clip = value; } }
         public float volume { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool playOnAwake { get; set; } = true;
-        public int priority { get; set; } = 128;
         public float spatialBlend { get; set; }
         public float minDistance { get; set; } = 1f;
         public float maxDistance { get; set; } = 500f;
@@ -76,7 +71,6 @@ namespace UnityEngine
             return false;
         }
         public void Play() { if (!CanPlay() || m_clip == null) return; pausedTime = float.NaN; timeAtStart = 0f; playStart = Now; delayUntil = float.NegativeInfinity; Heard(m_clip); }
-        public void Play(ulong delay) => PlayDelayed(delay / 44100f);
         internal void PlayDelayed(float delay) { Play(); if (!float.IsNaN(playStart)) { playStart = Now + Math.Max(0f, delay); delayUntil = playStart; } }
         public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
         public void PlayOneShot(AudioClip clip, float volumeScale)
@@ -99,7 +93,6 @@ namespace UnityEngine
     public sealed class AudioListener : Behaviour
     {
         public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
     }
 
 }

@@ -18,19 +18,17 @@ namespace UnityEngine
         internal Color backgroundColor { get; set; } = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         internal int cullingMask { get; set; } = -1;
-        public float depth { get; set; }
-        public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
+        internal float depth { get; set; }
+        internal Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
         public RenderTexture targetTexture { get; set; }
-        public int targetDisplay { get; set; }
         internal bool allowHDR { get; set; }
-        public bool hdr { get => allowHDR; set => allowHDR = value; }
 
         public float aspect { get => m_aspect > 0f ? m_aspect : (pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f); set => m_aspect = value; }
 
         // ---- pixel size ---------------------------------------------------------------------------
         float TargetWidth => targetTexture != null ? targetTexture.width : Screen.width;
         float TargetHeight => targetTexture != null ? targetTexture.height : Screen.height;
-        public Rect pixelRect
+        internal Rect pixelRect
         {
             get { Rect r = rect; float w = TargetWidth, h = TargetHeight; return new Rect(r.x * w, r.y * h, r.width * w, r.height * h); }
             set { float w = TargetWidth, h = TargetHeight; rect = new Rect(value.x / w, value.y / h, value.width / w, value.height / h); }
@@ -42,7 +40,6 @@ namespace UnityEngine
         static Camera[] Enabled() => FindObjectsOfType<Camera>().OrderBy(c => c.depth).ToArray();
         /// <summary>The first enabled camera tagged "MainCamera".</summary>
         public static Camera main => Enabled().FirstOrDefault(c => c.CompareTag("MainCamera"));
-        public static Camera current { get; internal set; }
         public static Camera[] allCameras => Enabled();
 
         // ---- matrices -------------------------------------------------------------------------------
@@ -79,15 +76,5 @@ namespace UnityEngine
         public Vector3 ScreenToWorldPoint(Vector3 position) => ViewportToWorldPoint(ScreenToViewportPoint(position));
 
         // ---- rendering (nothing is drawn) ---------------------------------------------------------
-        public void Render() { }
-        public void CopyFrom(Camera other)
-        {
-            if (other == null) return;
-            orthographicSize = other.orthographicSize; orthographic = other.orthographic; fieldOfView = other.fieldOfView;
-            nearClipPlane = other.nearClipPlane; farClipPlane = other.farClipPlane; backgroundColor = other.backgroundColor;
-            clearFlags = other.clearFlags; cullingMask = other.cullingMask; depth = other.depth; rect = other.rect;
-            targetTexture = other.targetTexture; m_aspect = other.m_aspect;
-            transform.position = other.transform.position; transform.rotation = other.transform.rotation;
-        }
     }
 }

@@ -32,7 +32,6 @@ namespace UnityEngine
         public int sortingOrder { get; set; }
         public int sortingLayerID { get; set; }
         public string sortingLayerName { get; set; } = "Default";
-        public int targetDisplay { get; set; }
         public int renderOrder => 0;
         public Rect pixelRect => new Rect(0f, 0f, Screen.width, Screen.height);
 
@@ -125,12 +124,8 @@ namespace UnityEngine
         public bool cull { get; set; }
         public void SetColor(Color color) { m_color = color; m_alpha = color.a; }
         public Color GetColor() => new Color(m_color.r, m_color.g, m_color.b, m_alpha);
-        public void SetAlpha(float alpha) => m_alpha = alpha;
-        public float GetAlpha() => m_alpha;
         public void SetMaterial(Material material, int index) => m_material = material;
-        public void SetMaterial(Material material, Texture texture) { m_material = material; m_texture = texture; }
         public void SetTexture(Texture texture) => m_texture = texture;
-        public void Clear() { }
     }
 
     /// <summary>Conversions between screen points and rect transforms. A null camera means an overlay canvas,
@@ -159,15 +154,13 @@ namespace UnityEngine
             localPoint = rect.InverseTransformPoint(world);
             return true;
         }
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint) => RectangleContainsScreenPoint(rect, screenPoint, null);
         public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
         {
             if (rect == null || !ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out Vector2 local)) return false;
             Rect r = rect.rect;
             return local.x >= r.xMin && local.x <= r.xMax && local.y >= r.yMin && local.y <= r.yMax;
         }
-        public static Vector2 PixelAdjustPoint(Vector2 point, Transform elementTransform, Canvas canvas) => point;
-        public static void FlipLayoutOnAxis(RectTransform rect, int axis, bool keepPositioning, bool recursive)
+        internal static void FlipLayoutOnAxis(RectTransform rect, int axis, bool keepPositioning, bool recursive)
         {
             if (rect == null) return;
             if (recursive) foreach (Transform c in rect) if (c is RectTransform rc) FlipLayoutOnAxis(rc, axis, false, true);
@@ -178,7 +171,7 @@ namespace UnityEngine
             float t = amin[axis]; amin[axis] = 1f - amax[axis]; amax[axis] = 1f - t;
             rect.anchorMin = amin; rect.anchorMax = amax;
         }
-        public static void FlipLayoutAxes(RectTransform rect, bool keepPositioning, bool recursive)
+        internal static void FlipLayoutAxes(RectTransform rect, bool keepPositioning, bool recursive)
         {
             if (rect == null) return;
             if (recursive) foreach (Transform c in rect) if (c is RectTransform rc) FlipLayoutAxes(rc, false, true);
@@ -216,10 +209,10 @@ namespace UnityEngine
         internal float charWidth;
     }
 
-    public struct UILineInfo
+    internal struct UILineInfo
     {
         internal int startCharIdx;
-        public int height;
+        internal int height;
         internal float topY;
         internal float leading;
     }
@@ -259,16 +252,11 @@ namespace UnityEngine
         bool m_valid;
 
         public TextGenerator() { }
-        public TextGenerator(int initialCapacity) { }
 
         public IList<UICharInfo> characters => m_characters;
-        public IList<UILineInfo> lines => m_lines;
-        public IList<UIVertex> verts => m_verts;
         public int characterCount => m_characters.Count;
-        public int vertexCount => m_verts.Count;
         internal Rect rectExtents { get; private set; }
         internal int fontSizeUsedForBestFit { get; private set; }
-        public void GetVertices(List<UIVertex> vertices) { vertices.Clear(); vertices.AddRange(m_verts); }
 
         public bool Populate(string str, TextGenerationSettings settings)
         {
@@ -457,8 +445,6 @@ namespace UnityEngine
         public int vertical => top + bottom;
         public RectOffset() { }
         public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
-        public Rect Add(Rect rect) => new Rect(rect.x - left, rect.y - bottom, rect.width + horizontal, rect.height + vertical);
-        public Rect Remove(Rect rect) => new Rect(rect.x + left, rect.y + bottom, rect.width - horizontal, rect.height - vertical);
         public override string ToString() => "RectOffset (l:" + left + " r:" + right + " t:" + top + " b:" + bottom + ")";
     }
 }

@@ -56,8 +56,6 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         internal static bool GetKeyUp(KeyCode key) => up.Contains(key);
-        public static bool GetKey(string name) => System.Enum.TryParse(Name(name), true, out KeyCode k) && GetKey(k);
-        public static bool GetKeyDown(string name) => System.Enum.TryParse(Name(name), true, out KeyCode k) && GetKeyDown(k);
         internal static bool GetKeyUp(string name) => System.Enum.TryParse(Name(name), true, out KeyCode k) && GetKeyUp(k);
         static string Name(string n) => n == "space" ? "Space" : n == "escape" ? "Escape" : n == "return" ? "Return" : n;
         public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);

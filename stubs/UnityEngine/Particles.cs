@@ -16,18 +16,15 @@ namespace UnityEngine
             ParticleSystemCurveMode m_Mode;
             float m_CurveMultiplier, m_ConstantMin, m_ConstantMax;
             AnimationCurve m_CurveMin, m_CurveMax;
-            public MinMaxCurve(float constant) : this() { m_Mode = ParticleSystemCurveMode.Constant; m_ConstantMin = m_ConstantMax = constant; m_CurveMultiplier = 1f; }
-            public MinMaxCurve(float min, float max) : this() { m_Mode = ParticleSystemCurveMode.TwoConstants; m_ConstantMin = min; m_ConstantMax = max; m_CurveMultiplier = 1f; }
-            public MinMaxCurve(float multiplier, AnimationCurve curve) : this() { m_Mode = ParticleSystemCurveMode.Curve; m_CurveMultiplier = multiplier; m_CurveMax = curve; }
-            public MinMaxCurve(float multiplier, AnimationCurve min, AnimationCurve max) : this() { m_Mode = ParticleSystemCurveMode.TwoCurves; m_CurveMultiplier = multiplier; m_CurveMin = min; m_CurveMax = max; }
+            internal MinMaxCurve(float constant) : this() { m_Mode = ParticleSystemCurveMode.Constant; m_ConstantMin = m_ConstantMax = constant; m_CurveMultiplier = 1f; }
+            internal MinMaxCurve(float min, float max) : this() { m_Mode = ParticleSystemCurveMode.TwoConstants; m_ConstantMin = min; m_ConstantMax = max; m_CurveMultiplier = 1f; }
+            internal MinMaxCurve(float multiplier, AnimationCurve curve) : this() { m_Mode = ParticleSystemCurveMode.Curve; m_CurveMultiplier = multiplier; m_CurveMax = curve; }
             internal ParticleSystemCurveMode mode { get => m_Mode; set => m_Mode = value; }
             internal float curveMultiplier { get => m_CurveMultiplier; set => m_CurveMultiplier = value; }
             public float constant { get => m_ConstantMax; set => m_ConstantMax = value; }
             public float constantMin { get => m_ConstantMin; set => m_ConstantMin = value; }
             public float constantMax { get => m_ConstantMax; set => m_ConstantMax = value; }
-            public AnimationCurve curve { get => m_CurveMax; set => m_CurveMax = value; }
-            public float Evaluate(float time) => Evaluate(time, 1f);
-            public float Evaluate(float time, float lerpFactor)
+            internal float Evaluate(float time, float lerpFactor)
             {
                 switch (m_Mode)
                 {
@@ -61,17 +58,13 @@ namespace UnityEngine
             ParticleSystemGradientMode m_Mode;
             Gradient m_GradientMin, m_GradientMax;
             Color m_ColorMin, m_ColorMax;
-            public MinMaxGradient(Color color) : this() { m_Mode = ParticleSystemGradientMode.Color; m_ColorMin = m_ColorMax = color; }
-            public MinMaxGradient(Gradient gradient) : this() { m_Mode = ParticleSystemGradientMode.Gradient; m_GradientMax = gradient; }
-            public MinMaxGradient(Color min, Color max) : this() { m_Mode = ParticleSystemGradientMode.TwoColors; m_ColorMin = min; m_ColorMax = max; }
-            public MinMaxGradient(Gradient min, Gradient max) : this() { m_Mode = ParticleSystemGradientMode.TwoGradients; m_GradientMin = min; m_GradientMax = max; }
+            internal MinMaxGradient(Color color) : this() { m_Mode = ParticleSystemGradientMode.Color; m_ColorMin = m_ColorMax = color; }
+            internal MinMaxGradient(Gradient gradient) : this() { m_Mode = ParticleSystemGradientMode.Gradient; m_GradientMax = gradient; }
             internal ParticleSystemGradientMode mode { get => m_Mode; set => m_Mode = value; }
             public Color color { get => m_ColorMax; set => m_ColorMax = value; }
             public Color colorMin { get => m_ColorMin; set => m_ColorMin = value; }
             public Color colorMax { get => m_ColorMax; set => m_ColorMax = value; }
-            public Gradient gradient { get => m_GradientMax; set => m_GradientMax = value; }
-            public Color Evaluate(float time) => Evaluate(time, 1f);
-            public Color Evaluate(float time, float lerpFactor)
+            internal Color Evaluate(float time, float lerpFactor)
             {
                 switch (m_Mode)
                 {
@@ -82,7 +75,6 @@ namespace UnityEngine
                 }
             }
             public static implicit operator MinMaxGradient(Color color) => new MinMaxGradient(color);
-            public static implicit operator MinMaxGradient(Gradient gradient) => new MinMaxGradient(gradient);
         }
 
         public struct Burst
@@ -90,36 +82,11 @@ namespace UnityEngine
             float m_Time, m_Probability, m_RepeatInterval;
             MinMaxCurve m_Count;
             int m_CycleCount;
-            public Burst(float _time, short _count) : this(_time, new MinMaxCurve(_count), 1, 0.01f) { }
-            public Burst(float _time, short _minCount, short _maxCount) : this(_time, new MinMaxCurve(_minCount, _maxCount), 1, 0.01f) { }
-            public Burst(float _time, short _minCount, short _maxCount, int _cycleCount, float _repeatInterval) : this(_time, new MinMaxCurve(_minCount, _maxCount), _cycleCount, _repeatInterval) { }
-            public Burst(float _time, MinMaxCurve _count) : this(_time, _count, 1, 0.01f) { }
-            public Burst(float _time, MinMaxCurve _count, int _cycleCount, float _repeatInterval) { m_Time = _time; m_Count = _count; m_CycleCount = _cycleCount; m_RepeatInterval = _repeatInterval; m_Probability = 1f; }
-            public float time { get => m_Time; set => m_Time = value; }
+            internal Burst(float _time, MinMaxCurve _count, int _cycleCount, float _repeatInterval) { m_Time = _time; m_Count = _count; m_CycleCount = _cycleCount; m_RepeatInterval = _repeatInterval; m_Probability = 1f; }
+            internal float time { get => m_Time; set => m_Time = value; }
             public MinMaxCurve count { get => m_Count; set => m_Count = value; }
-            public short maxCount { get => (short)m_Count.constantMax; set => m_Count.constantMax = value; }
             internal int cycleCount { get => m_CycleCount; set => m_CycleCount = value; }
             internal float repeatInterval { get => m_RepeatInterval; set => m_RepeatInterval = value; }
-        }
-
-        public struct Particle
-        {
-            public Vector3 position { get; set; }
-            public Vector3 velocity { get; set; }
-            internal float startLifetime { get; set; }
-            public Color32 startColor { get; set; }
-            public float startSize { get; set; }
-            public float rotation { get; set; }
-            public float angularVelocity { get; set; }
-        }
-
-        public struct EmitParams
-        {
-            public Vector3 position { get; set; }
-            public Vector3 velocity { get; set; }
-            internal float startLifetime { get; set; }
-            public float startSize { get; set; }
-            public Color32 startColor { get; set; }
         }
 
         // ---- the settings (one store of values per module property) -------------------------------
@@ -146,23 +113,11 @@ namespace UnityEngine
         public EmissionModule emission => new EmissionModule(this);
         public ShapeModule shape => new ShapeModule(this);
         public VelocityOverLifetimeModule velocityOverLifetime => new VelocityOverLifetimeModule(this);
-        public ColorOverLifetimeModule colorOverLifetime => new ColorOverLifetimeModule(this);
-        public NoiseModule noise => new NoiseModule(this);
-        public CollisionModule collision => new CollisionModule(this);
         public SubEmittersModule subEmitters => new SubEmittersModule(this);
 
         // ---- legacy shortcuts onto the modules ----------------------------------------------------
-        public float duration => main.duration;
-        public bool loop { get => main.loop; set { var m = main; m.loop = value; } }
-        public bool playOnAwake { get => main.playOnAwake; set { var m = main; m.playOnAwake = value; } }
         internal float startDelay { get => main.startDelay.constant; set { var m = main; m.startDelay = value; } }
         internal float startLifetime { get => main.startLifetime.constant; set { var m = main; m.startLifetime = value; } }
-        public float startSpeed { get => main.startSpeed.constant; set { var m = main; m.startSpeed = value; } }
-        public float startSize { get => main.startSize.constant; set { var m = main; m.startSize = value; } }
-        public Color startColor { get => main.startColor.color; set { var m = main; m.startColor = value; } }
-        public float gravityModifier { get => main.gravityModifier.constant; set { var m = main; m.gravityModifier = value; } }
-        public int maxParticles { get => main.maxParticles; set { var m = main; m.maxParticles = value; } }
-        public float playbackSpeed { get => main.simulationSpeed; set { var m = main; m.simulationSpeed = value; } }
 
         // ---- playback -----------------------------------------------------------------------------
         float Clock => (main.useUnscaledTime ? Time.unscaledTime : Time.time);
@@ -183,7 +138,7 @@ namespace UnityEngine
         IEnumerable<ParticleSystem> Family(bool withChildren) => withChildren && gameObject != null
             ? gameObject.GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
 
-        public bool isPlaying
+        internal bool isPlaying
         {
             get
             {
@@ -193,13 +148,6 @@ namespace UnityEngine
                 return t < EmitEnd(p) || CountAt(p, t) > 0;
             }
         }
-        public bool isPaused => !float.IsNaN(P.pausedAt);
-        public float time
-        {
-            get { var p = P; if (!AutoStarted(p)) return 0f; float t = Elapsed(p); float d = main.duration; return main.loop && d > 0f ? t % d : Math.Min(t, d); }
-            set { var p = P; p.everStarted = true; if (float.IsNaN(p.playStart)) p.playStart = Clock; p.playStart = Clock - value / Math.Max(1e-6f, main.simulationSpeed); p.pausedTotal = 0f; if (!float.IsNaN(p.pausedAt)) p.pausedAt = Clock; }
-        }
-        public int particleCount { get { var p = P; return AutoStarted(p) && !float.IsNaN(p.playStart) ? CountAt(p, Elapsed(p)) : 0; } }
 
         /// <summary>Particles alive at time t (seconds since play, simulation time): the rate over the last lifetime of
         /// the emission window, the bursts fired in it and the particles emitted by hand, at most maxParticles.</summary>
@@ -236,7 +184,7 @@ namespace UnityEngine
         }
 
         public void Play() => Play(true);
-        public void Play(bool withChildren)
+        internal void Play(bool withChildren)
         {
             foreach (var ps in Family(withChildren))
             {
@@ -247,8 +195,7 @@ namespace UnityEngine
                 p.playStart = ps.Clock; p.stopAt = float.NaN; p.pausedTotal = 0f; p.emitted.Clear(); p.clearedAt = float.NegativeInfinity;
             }
         }
-        public void Stop() => Stop(true);
-        public void Stop(bool withChildren)
+        internal void Stop(bool withChildren)
         {
             foreach (var ps in Family(withChildren))
             {
@@ -259,13 +206,11 @@ namespace UnityEngine
                 if (float.IsNaN(p.stopAt)) p.stopAt = ps.Clock;
             }
         }
-        public void Pause() => Pause(true);
-        public void Pause(bool withChildren)
+        internal void Pause(bool withChildren)
         {
             foreach (var ps in Family(withChildren)) { var p = ps.P; if (ps.AutoStarted(p) && !float.IsNaN(p.playStart) && float.IsNaN(p.pausedAt)) p.pausedAt = ps.Clock; }
         }
-        public void Clear() => Clear(true);
-        public void Clear(bool withChildren)
+        internal void Clear(bool withChildren)
         {
             foreach (var ps in Family(withChildren))
             {
@@ -274,18 +219,14 @@ namespace UnityEngine
                 if (!float.IsNaN(p.playStart)) p.clearedAt = ps.Elapsed(p);
             }
         }
-        public void Emit(int count)
+        internal void Emit(int count)
         {
             var p = P;
             p.everStarted = true;
             if (float.IsNaN(p.playStart)) { p.playStart = Clock; p.stopAt = Clock; }
             p.emitted.Add(new KeyValuePair<float, int>(Elapsed(p), count));
         }
-        public void Emit(EmitParams emitParams, int count) => Emit(count);
-        public void Simulate(float t) => Simulate(t, true, true, true);
-        public void Simulate(float t, bool withChildren) => Simulate(t, withChildren, true, true);
-        public void Simulate(float t, bool withChildren, bool restart) => Simulate(t, withChildren, restart, true);
-        public void Simulate(float t, bool withChildren, bool restart, bool fixedTimeStep)
+        internal void Simulate(float t, bool withChildren, bool restart, bool fixedTimeStep)
         {
             foreach (var ps in Family(withChildren))
             {
@@ -303,10 +244,9 @@ namespace UnityEngine
         {
             readonly ParticleSystem ps;
             internal MainModule(ParticleSystem ps) { this.ps = ps; }
-            public float duration { get => ps.Get("main.duration", 5f); set => ps.Put("main.duration", value); }
+            internal float duration { get => ps.Get("main.duration", 5f); set => ps.Put("main.duration", value); }
             public bool loop { get => ps.Get("main.loop", true); set => ps.Put("main.loop", value); }
-            public bool prewarm { get => ps.Get("main.prewarm", false); set => ps.Put("main.prewarm", value); }
-            public bool playOnAwake { get => ps.Get("main.playOnAwake", true); set => ps.Put("main.playOnAwake", value); }
+            internal bool playOnAwake { get => ps.Get("main.playOnAwake", true); set => ps.Put("main.playOnAwake", value); }
             internal MinMaxCurve startDelay { get => ps.Get("main.startDelay", new MinMaxCurve(0f)); set => ps.Put("main.startDelay", value); }
             internal MinMaxCurve startLifetime { get => ps.Get("main.startLifetime", new MinMaxCurve(5f)); set => ps.Put("main.startLifetime", value); }
             public float startLifetimeMultiplier { get => ps.Get("main.startLifetimeMultiplier", 1f); set => ps.Put("main.startLifetimeMultiplier", value); }
@@ -331,35 +271,23 @@ namespace UnityEngine
             internal float rateOverTimeMultiplierValue => 1f;
             public void SetBurst(int index, Burst burst) { var b = ps.Settings.bursts; if (index >= 0 && index < b.Count) b[index] = burst; else if (index == b.Count) b.Add(burst); }
             public Burst GetBurst(int index) { var b = ps.Settings.bursts; return index >= 0 && index < b.Count ? b[index] : default(Burst); }
-            [Obsolete] public MinMaxCurve rate { get => rateOverTime; set => rateOverTime = value; }
         }
 
         public struct ShapeModule
         {
             readonly ParticleSystem ps;
             internal ShapeModule(ParticleSystem ps) { this.ps = ps; }
-            public bool enabled { get => ps.Get("shape.enabled", true); set => ps.Put("shape.enabled", value); }
-            public float radius { get => ps.Get("shape.radius", 1f); set => ps.Put("shape.radius", value); }
             public float angle { get => ps.Get("shape.angle", 25f); set => ps.Put("shape.angle", value); }
-            public float length { get => ps.Get("shape.length", 5f); set => ps.Put("shape.length", value); }
-            public Vector3 position { get => ps.Get("shape.position", Vector3.zero); set => ps.Put("shape.position", value); }
-            public Vector3 rotation { get => ps.Get("shape.rotation", Vector3.zero); set => ps.Put("shape.rotation", value); }
             public Vector3 scale { get => ps.Get("shape.scale", Vector3.one); set => ps.Put("shape.scale", value); }
-            public Mesh mesh { get => ps.Get<Mesh>("shape.mesh", null); set => ps.Put("shape.mesh", value); }
-            public MeshRenderer meshRenderer { get => ps.Get<MeshRenderer>("shape.meshRenderer", null); set => ps.Put("shape.meshRenderer", value); }
-            public Sprite sprite { get => ps.Get<Sprite>("shape.sprite", null); set => ps.Put("shape.sprite", value); }
-            public SpriteRenderer spriteRenderer { get => ps.Get<SpriteRenderer>("shape.spriteRenderer", null); set => ps.Put("shape.spriteRenderer", value); }
-            [Obsolete] public Vector3 box { get => scale; set => scale = value; }
         }
 
         public struct VelocityOverLifetimeModule
         {
             readonly ParticleSystem ps;
             internal VelocityOverLifetimeModule(ParticleSystem ps) { this.ps = ps; }
-            public bool enabled { get => ps.Get("vol.enabled", false); set => ps.Put("vol.enabled", value); }
-            public MinMaxCurve x { get => ps.Get("vol.x", new MinMaxCurve(0f)); set => ps.Put("vol.x", value); }
-            public MinMaxCurve y { get => ps.Get("vol.y", new MinMaxCurve(0f)); set => ps.Put("vol.y", value); }
-            public MinMaxCurve z { get => ps.Get("vol.z", new MinMaxCurve(0f)); set => ps.Put("vol.z", value); }
+            internal MinMaxCurve x { get => ps.Get("vol.x", new MinMaxCurve(0f)); set => ps.Put("vol.x", value); }
+            internal MinMaxCurve y { get => ps.Get("vol.y", new MinMaxCurve(0f)); set => ps.Put("vol.y", value); }
+            internal MinMaxCurve z { get => ps.Get("vol.z", new MinMaxCurve(0f)); set => ps.Put("vol.z", value); }
             public float xMultiplier { get => x.constant; set { var c = x; c.constant = value; x = c; } }
             public float yMultiplier { get => y.constant; set { var c = y; c.constant = value; y = c; } }
             public float zMultiplier { get => z.constant; set { var c = z; c.constant = value; z = c; } }
@@ -386,12 +314,10 @@ namespace UnityEngine
             public float zMultiplier { get => z.constant; set { var c = z; c.constant = value; z = c; } }
         }
 
-        public struct ColorOverLifetimeModule
+        internal struct ColorOverLifetimeModule
         {
             readonly ParticleSystem ps;
             internal ColorOverLifetimeModule(ParticleSystem ps) { this.ps = ps; }
-            public bool enabled { get => ps.Get("col.enabled", false); set => ps.Put("col.enabled", value); }
-            public MinMaxGradient color { get => ps.Get("col.color", new MinMaxGradient(Color.white)); set => ps.Put("col.color", value); }
         }
 
         internal struct SizeOverLifetimeModule
@@ -413,19 +339,16 @@ namespace UnityEngine
             public float zMultiplier { get => z.constant; set { var c = z; c.constant = value; z = c; } }
         }
 
-        public struct NoiseModule
+        internal struct NoiseModule
         {
             readonly ParticleSystem ps;
             internal NoiseModule(ParticleSystem ps) { this.ps = ps; }
-            public bool enabled { get => ps.Get("noise.enabled", false); set => ps.Put("noise.enabled", value); }
-            public float frequency { get => ps.Get("noise.frequency", 0.5f); set => ps.Put("noise.frequency", value); }
         }
 
-        public struct CollisionModule
+        internal struct CollisionModule
         {
             readonly ParticleSystem ps;
             internal CollisionModule(ParticleSystem ps) { this.ps = ps; }
-            public bool enabled { get => ps.Get("collision.enabled", false); set => ps.Put("collision.enabled", value); }
         }
 
         internal struct TrailModule

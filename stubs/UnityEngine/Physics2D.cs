@@ -14,9 +14,6 @@ namespace UnityEngine
         static readonly string[] names = new string[32];
         static LayerMask() { names[0] = "Default"; names[1] = "TransparentFX"; names[2] = "Ignore Raycast"; names[4] = "Water"; names[5] = "UI"; }
         int m_Mask;
-        public int value { get => m_Mask; set => m_Mask = value; }
-        public static implicit operator int(LayerMask mask) => mask.m_Mask;
-        public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
         public static int NameToLayer(string layerName) => Array.IndexOf(names, layerName);
     }
 
@@ -26,20 +23,16 @@ namespace UnityEngine
         float? m_moveRotation;
         public RigidbodyType2D bodyType { get; set; }
         internal bool simulated { get; set; } = true;
-        public Vector2 velocity { get; set; }
-        public float angularVelocity { get; set; }
-        public float drag { get; set; }
+        internal Vector2 velocity { get; set; }
+        internal float angularVelocity { get; set; }
+        internal float drag { get; set; }
         internal float angularDrag { get; set; } = 0.05f;
         internal float gravityScale { get; set; } = 1f;
-        public float inertia { get; set; } = 1f;
         internal RigidbodyConstraints2D constraints { get; set; }
         internal bool freezeRotation { get => (constraints & RigidbodyConstraints2D.FreezeRotation) != 0; set => constraints = value ? constraints | RigidbodyConstraints2D.FreezeRotation : constraints & ~RigidbodyConstraints2D.FreezeRotation; }
         bool asleep;
-        public Vector2 position { get => transform.position; set => transform.position = new Vector3(value.x, value.y, transform.position.z); }
-        public float rotation { get => transform.eulerAngles.z; set => transform.rotation = Quaternion.Euler(0f, 0f, value); }
-        public void WakeUp() => asleep = false;
-        public Vector2 GetPoint(Vector2 point) => transform.InverseTransformPoint(point);
-        public Vector2 GetVector(Vector2 vector) => transform.InverseTransformDirection(vector);
+        internal Vector2 position { get => transform.position; set => transform.position = new Vector3(value.x, value.y, transform.position.z); }
+        internal float rotation { get => transform.eulerAngles.z; set => transform.rotation = Quaternion.Euler(0f, 0f, value); }
         internal Collider2D[] GetAttachedColliders() => gameObject.GetComponentsInChildren<Collider2D>(true).Where(c => c.attachedRigidbody == this).ToArray();
 
         /// <summary>Moves the body one step: MovePosition/MoveRotation targets, else velocity (with gravity when dynamic).</summary>
@@ -74,7 +67,7 @@ namespace UnityEngine
         protected Vector3 Scale => transform.lossyScale;
 
         /// <summary>The collider's world box (rotation taken into account by boxing the rotated shape).</summary>
-        public Bounds bounds
+        internal Bounds bounds
         {
             get
             {
@@ -148,26 +141,17 @@ namespace UnityEngine
         internal Collider2D m_Collider, m_OtherCollider;
         internal ContactPoint2D[] m_Contacts = new ContactPoint2D[0];
         internal Vector2 m_RelativeVelocity;
-        /// <summary>The other object's collider.</summary>
-        public Collider2D collider => m_Collider;
         internal Rigidbody2D rigidbody => m_Collider?.attachedRigidbody;
-        public Transform transform => rigidbody != null ? rigidbody.transform : m_Collider?.transform;
         public GameObject gameObject => rigidbody != null ? rigidbody.gameObject : m_Collider?.gameObject;
-        public bool enabled => true;
     }
 
-    public struct RaycastHit2D
+    internal struct RaycastHit2D
     {
         internal Vector2 m_Centroid, m_Point, m_Normal;
         internal float m_Distance, m_Fraction;
         internal Collider2D m_Collider;
-        public Vector2 point { get => m_Point; set => m_Point = value; }
-        public Vector2 normal { get => m_Normal; set => m_Normal = value; }
-        public float distance { get => m_Distance; set => m_Distance = value; }
-        public Collider2D collider => m_Collider;
+        internal float distance { get => m_Distance; set => m_Distance = value; }
         internal Rigidbody2D rigidbody => m_Collider?.attachedRigidbody;
-        public Transform transform => rigidbody != null ? rigidbody.transform : m_Collider?.transform;
-        public static implicit operator bool(RaycastHit2D hit) => hit.m_Collider != null;
     }
 
     /// <summary>2D physics. <see cref="Simulate"/> steps it: bodies move by their velocity, then overlapping colliders
@@ -175,7 +159,7 @@ namespace UnityEngine
     public static class Physics2D
     {
         internal const int DefaultRaycastLayers = -5;
-        public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
+        internal static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
         internal static bool queriesHitTriggers { get; set; } = true;
         internal static bool queriesStartInColliders { get; set; } = true;
         internal static bool callbacksOnDisable { get; set; } = true;
@@ -288,9 +272,7 @@ namespace UnityEngine
             Candidates(layerMask, minDepth, maxDepth).Where(c => c.ContainsPoint(point)).ToArray();
         static Bounds Flat(Bounds b) => new Bounds(new Vector3(b.center.x, b.center.y, 0f), new Vector3(b.size.x, b.size.y, 0f));
 
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity) =>
-            RaycastAll(origin, direction, distance, layerMask, minDepth, maxDepth).FirstOrDefault();
-        public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
+        internal static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
         {
             Vector2 d = direction.normalized;
             var hits = new List<RaycastHit2D>();

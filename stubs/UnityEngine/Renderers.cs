@@ -47,7 +47,6 @@ namespace UnityEngine
         OwnerMark materialOwner;
         public Material[] materials { get => sharedMaterials; set => sharedMaterials = value; }
         public virtual Bounds bounds => new Bounds(transform != null ? transform.position : Vector3.zero, Vector3.zero);
-        public Matrix4x4 localToWorldMatrix => transform.localToWorldMatrix;
         MaterialPropertyBlock block = new MaterialPropertyBlock();
     }
 
@@ -71,7 +70,6 @@ namespace UnityEngine
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
         public Vector2 size { get; set; } = Vector2.one;
-        public SpriteMaskInteraction maskInteraction { get; set; }
         public override Bounds bounds
         {
             get
@@ -90,7 +88,6 @@ namespace UnityEngine
 
     public class SkinnedMeshRenderer : Renderer
     {
-        public Bounds localBounds { get; set; }
         public void BakeMesh(Mesh mesh) { }
     }
 
@@ -125,32 +122,25 @@ namespace UnityEngine
         public Mesh() { name = ""; }
         public Vector3[] vertices { get => Copy(m_vertices); set => m_vertices = Copy(value); }
         public Vector2[] uv { get => Copy(m_uv); set => m_uv = Copy(value); }
-        public Vector2[] uv2 { get => Copy(m_uv2); set => m_uv2 = Copy(value); }
+        internal Vector2[] uv2 { get => Copy(m_uv2); set => m_uv2 = Copy(value); }
         public Color[] colors { get => Copy(m_colors); set => m_colors = Copy(value); }
         public int[] triangles { get => Copy(m_triangles); set => m_triangles = Copy(value); }
-        public int vertexCount => m_vertices.Length;
-        public Bounds bounds { get; set; }
         public void Clear() => Clear(true);
-        public void Clear(bool keepVertexLayout)
+        internal void Clear(bool keepVertexLayout)
         {
             m_vertices = new Vector3[0]; m_normals = new Vector3[0]; m_tangents = new Vector4[0];
             m_uv = new Vector2[0]; m_uv2 = new Vector2[0]; m_colors = new Color[0]; m_triangles = new int[0];
         }
-        public void SetUVs(int channel, List<Vector2> uvs) { if (channel == 0) uv = uvs.ToArray(); else uv2 = uvs.ToArray(); }
-        public void GetVertices(List<Vector3> result) { result.Clear(); result.AddRange(m_vertices); }
     }
 
     public class LineRenderer : Renderer
     {
         Owned<List<Vector3>> m_points;
         List<Vector3> Points => Owned<List<Vector3>>.Get(ref m_points, this, () => new List<Vector3> { Vector3.zero, Vector3.zero }, p => new List<Vector3>(p));
-        public bool loop { get; set; }
         internal float startWidth { get; set; } = 1f;
         internal float endWidth { get; set; } = 1f;
-        public Color startColor { get; set; } = Color.white;
         public void SetPosition(int index, Vector3 position) { var p = Points; if (index >= 0 && index < p.Count) p[index] = position; }
         public Vector3 GetPosition(int index) { var p = Points; return index >= 0 && index < p.Count ? p[index] : Vector3.zero; }
-        public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
     }
 
 
@@ -160,11 +150,7 @@ namespace UnityEngine
         public string text { get; set; } = "";
         public Font font { get; set; }
         public int fontSize { get; set; }
-        public FontStyle fontStyle { get; set; }
-        public float offsetZ { get; set; }
         public TextAnchor anchor { get; set; }
-        public float lineSpacing { get; set; } = 1f;
-        public bool richText { get; set; } = true;
         public Color color { get; set; } = Color.white;
     }
 
@@ -175,9 +161,6 @@ namespace UnityEngine
         static readonly List<string> names = new List<string> { "Default" };
         readonly int m_id;
         SortingLayer(int id) { m_id = id; }
-        public int id => m_id;
-        public string name => IDToName(m_id);
-        public int value => GetLayerValueFromID(m_id);
         public static int NameToID(string name)
         {
             if (string.IsNullOrEmpty(name)) return 0;
@@ -185,20 +168,16 @@ namespace UnityEngine
             if (i < 0) { names.Add(name); i = names.Count - 1; }
             return i;
         }
-        public static string IDToName(int id) => id >= 0 && id < names.Count ? names[id] : "<unknown layer>";
+        internal static string IDToName(int id) => id >= 0 && id < names.Count ? names[id] : "<unknown layer>";
         internal static int GetLayerValueFromID(int id) => id;
-        public static bool IsValid(int id) => id >= 0 && id < names.Count;
     }
 
     public class RenderTexture : Texture
     {
-        public int depth { get; set; }
-        public int antiAliasing { get; set; } = 1;
+        internal int depth { get; set; }
         bool created;
-        public static RenderTexture active { get; set; }
         public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
         internal RenderTexture() : this(256, 256, 24) { }
-        public bool Create() { created = true; return true; }
         public void Release() => created = false;
     }
 
@@ -207,8 +186,7 @@ namespace UnityEngine
     {
         float startedAt = -1f, pausedAt = -1f;
         public float duration { get; set; } = 1f;
-        public bool loop { get; set; }
-        public bool isReadyToPlay => true;
+        internal bool loop { get; set; }
         public bool isPlaying
         {
             get
@@ -219,7 +197,5 @@ namespace UnityEngine
             }
         }
         public void Play() { if (pausedAt >= 0f) { startedAt += Time.time - pausedAt; pausedAt = -1f; } else if (startedAt < 0f) startedAt = Time.time; }
-        public void Pause() { if (startedAt >= 0f && pausedAt < 0f) pausedAt = Time.time; }
-        public void Stop() { startedAt = -1f; pausedAt = -1f; }
     }
 }

@@ -435,8 +435,6 @@ namespace UnityEngine
         internal bool isDoneValue;
         internal float progressValue;
         public bool isDone => isDoneValue;
-        public float progress => progressValue;
-        public int priority { get; set; }
         bool allow = true;
         internal string sceneName;
         internal bool allowSceneActivation
@@ -444,7 +442,7 @@ namespace UnityEngine
             get => allow;
             set { allow = value; if (value && sceneName != null && !isDoneValue) Runtime.RequestScene(sceneName, this); }
         }
-        public event Action<AsyncOperation> completed;
+        internal event Action<AsyncOperation> completed;
         internal void Complete() => completed?.Invoke(this);
     }
 }

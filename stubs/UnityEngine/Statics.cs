@@ -40,20 +40,12 @@ namespace UnityEngine
             Console.WriteLine(line);
         }
         public static void Log(object message) => Write("", message);
-        public static void Log(object message, Object context) => Write("", message);
         public static void LogWarning(object message) => Write("Warning: ", message);
-        public static void LogWarning(object message, Object context) => Write("Warning: ", message);
         public static void LogError(object message) => Write("Error: ", message);
         public static void LogError(object message, Object context) => Write("Error: ", message);
         public static void LogException(Exception exception) => Write("Exception: ", exception);
-        public static void LogException(Exception exception, Object context) => Write("Exception: ", exception);
         public static void LogAssertion(object message) => Write("Assertion: ", message);
-        public static void Assert(bool condition) { if (!condition) Write("Assertion failed", ""); }
-        public static void Assert(bool condition, object message) { if (!condition) Write("Assertion failed: ", message); }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-        public static void Break() { }
     }
 
     public static class Application
@@ -65,21 +57,17 @@ namespace UnityEngine
         public static string persistentDataPath => Folder(Path.Combine(RunRoot, "Persistent"));
         public static bool isPlaying => true;
         public static bool isEditor => false;
-        public static bool isFocused => true;
         public static bool QuitRequested { get; private set; }
         internal static event Action quitting;
         public static void Quit() { QuitRequested = true; Debug.Log("[Application] Quit"); quitting?.Invoke(); }
-        public static void Quit(int exitCode) => Quit();
         public static void LoadLevel(string name) => SceneManagement.SceneManager.LoadScene(name);
-        public static void LoadLevel(int index) => SceneManagement.SceneManager.LoadScene(index);
     }
 
     public class TextAsset : Object
     {
         readonly string m_text;
         readonly byte[] m_bytes;
-        public TextAsset() : this("") { }
-        public TextAsset(string text) { m_text = text; m_bytes = System.Text.Encoding.UTF8.GetBytes(text); }
+        internal TextAsset(string text) { m_text = text; m_bytes = System.Text.Encoding.UTF8.GetBytes(text); }
         internal TextAsset(byte[] bytes) { m_bytes = bytes; m_text = System.Text.Encoding.UTF8.GetString(bytes).TrimStart('\uFEFF'); }
         public string text => m_text;
         public override string ToString() => m_text;
@@ -91,7 +79,7 @@ namespace UnityEngine
         static string root;
         static readonly string[] textExtensions = { ".xml", ".txt", ".json", ".bytes", ".csv", ".html", ".htm", ".yaml" };
         /// <summary>The Resources/ folder: GAME_RESOURCES, else the first Resources/ folder found from the run folder or the program's folder upwards.</summary>
-        public static string Root
+        internal static string Root
         {
             get
             {
@@ -135,9 +123,8 @@ namespace UnityEngine
             if (systemTypeInstance == typeof(TextAsset)) return null;
             return Placeholder(path, systemTypeInstance);
         }
-        public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
         public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
-        public static Object[] LoadAll(string path, Type type)
+        internal static Object[] LoadAll(string path, Type type)
         {
             if (type != typeof(TextAsset) && type != typeof(Object)) return (Object[])Array.CreateInstance(type, 0);
             string dir = Path.Combine(Root, path);
@@ -170,7 +157,6 @@ namespace UnityEngine
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
         public static bool fullScreen { get; set; } = true;
-        public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
         public static Resolution[] resolutions => new[] { new Resolution { width = 1280, height = 720, refreshRate = 60 }, new Resolution { width = 1600, height = 900, refreshRate = 60 }, new Resolution { width = 1920, height = 1080, refreshRate = 60 } };
         public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
     }
@@ -185,10 +171,7 @@ namespace UnityEngine
     public static class QualitySettings
     {
         static int level;
-        public static string[] names => new[] { "Low", "Medium", "High" };
-        public static int antiAliasing { get; set; }
         public static int GetQualityLevel() => level;
         public static void SetQualityLevel(int index) => level = index;
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) => level = index;
     }
 }

@@ -11,7 +11,7 @@ namespace UnityEngine.Assertions
         public override string Message => m_UserMessage == null ? base.Message : base.Message + "\n" + m_UserMessage;
     }
 
-    public static class Assert
+    internal static class Assert
     {
         /// <summary>When true (the engine's default), a failed assertion throws; else it is only logged.</summary>
         internal static bool raiseExceptions = true;
@@ -21,8 +21,7 @@ namespace UnityEngine.Assertions
             Debug.LogAssertion("Assertion failed. " + message + (userMessage == null ? "" : " " + userMessage));
             if (raiseExceptions) throw new AssertionException(message, userMessage);
         }
-        public static void IsNull<T>(T value) where T : class => IsNull(value, null);
-        public static void IsNull<T>(T value, string message) where T : class
+        internal static void IsNull<T>(T value, string message) where T : class
         {
             bool isNull = value is Object o ? o == null : value == null;
             if (!isNull) Fail("Value was not Null", message);

@@ -2,7 +2,7 @@
 
 namespace UnityEngine.Audio
 {
-    public class AudioMixerGroup : Object
+    internal class AudioMixerGroup : Object
     {
         internal AudioMixerGroup() { }
     }

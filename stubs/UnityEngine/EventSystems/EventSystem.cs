@@ -28,8 +28,7 @@ namespace UnityEngine.EventSystems
         internal GameObject firstSelectedGameObject { get; set; }
         public GameObject currentSelectedGameObject => m_CurrentSelected;
         public bool alreadySelecting => m_SelectionGuard;
-        public bool isFocused => true;
-        public BaseInputModule currentInputModule { get; private set; }
+        internal BaseInputModule currentInputModule { get; private set; }
 
         protected override void OnEnable()
         {
@@ -126,7 +125,7 @@ namespace UnityEngine.EventSystems
     {
         protected List<RaycastResult> m_RaycastResultCache = new List<RaycastResult>();
         protected EventSystem eventSystem => GetComponent<EventSystem>();
-        public abstract void Process();
+        internal abstract void Process();
         internal virtual bool IsModuleSupported() => true;
         protected static RaycastResult FindFirstRaycast(List<RaycastResult> candidates)
         {

@@ -99,15 +99,6 @@ namespace UnityEngine.EventSystems
             return pressed != null;
         }
 
-        /// <summary>Scrolls the wheel over the target; returns whether any handler ran.</summary>
-        public static bool Scroll(GameObject target, Vector2 scrollDelta)
-        {
-            if (target == null || !target.activeInHierarchy) return false;
-            var data = NewData(target);
-            bool any = MoveTo(target, data);
-            data.scrollDelta = scrollDelta;
-            return ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.scrollHandler) != null || any;
-        }
 
         static PointerEventData NewData(GameObject target)
         {

@@ -30,7 +30,6 @@ namespace UnityEngine.EventSystems
         protected virtual void OnValidate() { }
         protected virtual void Reset() { }
         public virtual bool IsActive() => isActiveAndEnabled;
-        public bool IsDestroyed() => this == null;
         protected virtual void OnRectTransformDimensionsChange() { }
         protected virtual void OnBeforeTransformParentChanged() { }
         protected virtual void OnTransformParentChanged() { }

@@ -29,7 +29,6 @@ namespace UnityEngine.Events
     {
         public UnityEvent() { }
         public void AddListener(Action call) => Add(call);
-        public void RemoveListener(Action call) => Remove(call);
         public void Invoke() { foreach (var d in Snapshot()) ((Action)d)(); }
     }
 

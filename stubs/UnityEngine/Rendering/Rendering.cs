@@ -3,11 +3,8 @@ namespace UnityEngine.Rendering
 {
 
     /// <summary>Groups the renderers under it for sorting: its layer and order hold their values.</summary>
-    public sealed class SortingGroup : Behaviour
+    internal sealed class SortingGroup : Behaviour
     {
         int m_layerId;
-        public int sortingOrder { get; set; }
-        public int sortingLayerID { get => m_layerId; set => m_layerId = value; }
-        public string sortingLayerName { get => SortingLayer.IDToName(m_layerId); set => m_layerId = SortingLayer.NameToID(value); }
     }
 }

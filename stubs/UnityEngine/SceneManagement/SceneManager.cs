@@ -11,9 +11,7 @@ namespace UnityEngine.SceneManagement
         readonly string m_name;
         internal Scene(string name) { m_name = name; }
         public string name => m_name ?? "";
-        public string path => "Assets/Scenes/" + name + ".unity";
-        public bool isLoaded => !string.IsNullOrEmpty(m_name);
-        public bool IsValid() => isLoaded;
+        internal bool isLoaded => !string.IsNullOrEmpty(m_name);
         public static bool operator ==(Scene a, Scene b) => a.name == b.name;
         public static bool operator !=(Scene a, Scene b) => a.name != b.name;
         public override bool Equals(object o) => o is Scene s && s == this;
@@ -30,13 +28,11 @@ namespace UnityEngine.SceneManagement
         internal static void RaiseLoaded(Scene s) => sceneLoaded?.Invoke(s, LoadSceneMode.Single);
         public static Scene GetActiveScene() => activeScene;
         public static void LoadScene(string sceneName) => Runtime.RequestScene(sceneName, null);
-        public static void LoadScene(int sceneBuildIndex) => LoadScene(BuildScenes[sceneBuildIndex]);
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
             var op = new AsyncOperation { sceneName = sceneName, progressValue = 0.9f };
             Runtime.RequestScene(sceneName, op);
             return op;
         }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => LoadSceneAsync(BuildScenes[sceneBuildIndex]);
     }
 }

@@ -17,11 +17,9 @@ namespace UnityEngine.UI
             [SerializeField] string m_Text;
             [SerializeField] Sprite m_Image;
             public string text { get => m_Text; set => m_Text = value; }
-            public Sprite image { get => m_Image; set => m_Image = value; }
-            public OptionData() { }
+            internal Sprite image { get => m_Image; set => m_Image = value; }
             public OptionData(string text) { this.text = text; }
-            public OptionData(Sprite image) { this.image = image; }
-            public OptionData(string text, Sprite image) { this.text = text; this.image = image; }
+            internal OptionData(string text, Sprite image) { this.text = text; this.image = image; }
         }
         [Serializable]
         internal class OptionDataList
@@ -65,7 +63,6 @@ namespace UnityEngine.UI
             m_Dropdown = null;
         }
         public int value { get => m_Value; set => Set(value); }
-        public void SetValueWithoutNotify(int input) => Set(input, false);
         void Set(int value, bool sendCallback = true)
         {
             if (Application.isPlaying && (value == m_Value || options.Count == 0)) return;
@@ -102,7 +99,7 @@ namespace UnityEngine.UI
 
         /// <summary>Builds the option list from the template: a copy of it, activated, with one copy of the
         /// template's item toggle per option.</summary>
-        public void Show()
+        internal void Show()
         {
             if (!IsActive() || !IsInteractable() || m_Dropdown != null || m_Template == null) return;
             var itemToggle = m_Template.GetComponentInChildren<Toggle>(true);
@@ -144,7 +141,7 @@ namespace UnityEngine.UI
             value = index;
             Hide();
         }
-        public void Hide()
+        internal void Hide()
         {
             if (m_Dropdown == null) return;
             var go = m_Dropdown;

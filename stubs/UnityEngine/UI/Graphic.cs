@@ -12,13 +12,10 @@ namespace UnityEngine.UI
     public interface ICanvasElement
     {
         void Rebuild(CanvasUpdate executing);
-        Transform transform { get; }
         void LayoutComplete();
         void GraphicUpdateComplete();
-        bool IsDestroyed();
     }
-    public interface IMaskable { void RecalculateMasking(); }
-    public interface IMaterialModifier { Material GetModifiedMaterial(Material baseMaterial); }
+    internal interface IMaterialModifier { Material GetModifiedMaterial(Material baseMaterial); }
     public interface IMeshModifier { void ModifyMesh(VertexHelper verts); }
 
     /// <summary>Base of the visible UI elements: colour, material, raycast target, the canvas it is under.
@@ -55,18 +52,6 @@ namespace UnityEngine.UI
             }
         }
         public CanvasRenderer canvasRenderer => GetComponent<CanvasRenderer>() ?? gameObject.AddComponent<CanvasRenderer>();
-        /// <summary>Draw order within the canvas (hierarchy order), -1 when not under an active canvas.</summary>
-        public int depth
-        {
-            get
-            {
-                var c = canvas;
-                if (c == null || !IsActive()) return -1;
-                int i = 0;
-                foreach (var g in c.GetComponentsInChildren<Graphic>()) { if (g == this) return i; if (g.IsActive()) i++; }
-                return -1;
-            }
-        }
         public virtual Material defaultMaterial => defaultGraphicMaterial;
         public virtual Material material { get => m_Material != null ? m_Material : defaultMaterial; set { if (m_Material == value) return; m_Material = value; SetMaterialDirty(); } }
         internal virtual Material materialForRendering
@@ -134,9 +119,8 @@ namespace UnityEngine.UI
 
         public virtual void SetNativeSize() { }
         public Rect GetPixelAdjustedRect() => rectTransform != null ? rectTransform.rect : new Rect();
-        public Vector2 PixelAdjustPoint(Vector2 point) => point;
 
-        /// <summary>True unless a raycast filter (CanvasGroup, Mask, ICanvasRaycastFilter script) on this object or
+        /// <summary>True unless a raycast filter (CanvasGroup, ICanvasRaycastFilter script) on this object or
         /// above it rejects the point; the walk stops above a canvas that overrides sorting.</summary>
         public virtual bool Raycast(Vector2 sp, Camera eventCamera)
         {
@@ -164,7 +148,7 @@ namespace UnityEngine.UI
 
         public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha) => CrossFadeColor(targetColor, duration, ignoreTimeScale, useAlpha, true);
         /// <summary>Tweens the renderer's colour (not the color property) to the target over the duration.</summary>
-        public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha, bool useRGB)
+        internal virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha, bool useRGB)
         {
             if (!useRGB && !useAlpha) return;
             var cr = canvasRenderer;
@@ -192,16 +176,12 @@ namespace UnityEngine.UI
     }
 
     /// <summary>A graphic that masks and clip rects can cut.</summary>
-    public abstract class MaskableGraphic : Graphic, IMaskable, IMaterialModifier
+    public abstract class MaskableGraphic : Graphic, IMaterialModifier
     {
         [SerializeField] bool m_Maskable = true;
-        protected bool m_ShouldRecalculateStencil = true;
         protected Material m_MaskMaterial;
         protected bool m_IncludeForMasking;
 
         public virtual Material GetModifiedMaterial(Material baseMaterial) => baseMaterial;
-        public virtual void RecalculateMasking() { m_ShouldRecalculateStencil = true; SetMaterialDirty(); }
-        protected override void OnEnable() { base.OnEnable(); m_ShouldRecalculateStencil = true; }
-        protected override void OnDisable() { base.OnDisable(); m_ShouldRecalculateStencil = true; }
     }
 }

@@ -44,7 +44,7 @@ namespace UnityEngine.UI
         public bool preserveAspect { get => m_PreserveAspect; set { m_PreserveAspect = value; SetVerticesDirty(); } }
         public float fillAmount { get => m_FillAmount; set { value = Mathf.Clamp01(value); if (m_FillAmount == value) return; m_FillAmount = value; SetVerticesDirty(); } }
 
-        public float pixelsPerUnit
+        internal float pixelsPerUnit
         {
             get
             {

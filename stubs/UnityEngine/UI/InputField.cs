@@ -35,9 +35,8 @@ namespace UnityEngine.UI
 
         internal OnValidateInput onValidateInput { get; set; }
         internal SubmitEvent onEndEdit { get { EnsureOwnState(); return m_OnEndEdit; } set { EnsureOwnState(); m_OnEndEdit = value; } }
-        public UnityEvent<string> onValueChanged { get { EnsureOwnState(); return m_OnValueChanged; } set { EnsureOwnState(); m_OnValueChanged = value; } }
+        internal UnityEvent<string> onValueChanged { get { EnsureOwnState(); return m_OnValueChanged; } set { EnsureOwnState(); m_OnValueChanged = value; } }
         internal override void CopyOwnState() { base.CopyOwnState(); m_OnEndEdit = new SubmitEvent(); m_OnValueChanged = new UnityEvent<string>(); m_Focused = false; }
-        public bool isFocused => m_Focused;
         internal bool wasCanceled { get; private set; }
 
         public string text { get => m_Text; set => SetText(value, true); }

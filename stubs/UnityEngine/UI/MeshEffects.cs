@@ -19,13 +19,12 @@ namespace UnityEngine.UI
         internal void PopulateUIVertex(ref UIVertex vertex, int i) => vertex = m_Verts[i];
         internal void SetUIVertex(UIVertex vertex, int i) => m_Verts[i] = vertex;
 
-        public void AddVert(Vector3 position, Color32 color, Vector4 uv0, Vector4 uv1, Vector4 uv2, Vector4 uv3, Vector3 normal, Vector4 tangent) =>
+        internal void AddVert(Vector3 position, Color32 color, Vector4 uv0, Vector4 uv1, Vector4 uv2, Vector4 uv3, Vector3 normal, Vector4 tangent) =>
             m_Verts.Add(new UIVertex { position = position, color = color, uv0 = uv0, uv1 = uv1, uv2 = uv2, uv3 = uv3, normal = normal, tangent = tangent });
-        public void AddVert(Vector3 position, Color32 color, Vector4 uv0, Vector4 uv1, Vector3 normal, Vector4 tangent) =>
+        internal void AddVert(Vector3 position, Color32 color, Vector4 uv0, Vector4 uv1, Vector3 normal, Vector4 tangent) =>
             AddVert(position, color, uv0, uv1, Vector4.zero, Vector4.zero, normal, tangent);
         public void AddVert(Vector3 position, Color32 color, Vector4 uv0) =>
             AddVert(position, color, uv0, Vector4.zero, Vector3.back, new Vector4(1f, 0f, 0f, -1f));
-        public void AddVert(UIVertex v) => m_Verts.Add(v);
         public void AddTriangle(int idx0, int idx1, int idx2) { m_Indices.Add(idx0); m_Indices.Add(idx1); m_Indices.Add(idx2); }
         internal void AddUIVertexTriangleStream(List<UIVertex> verts)
         {

@@ -15,7 +15,7 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public class ScrollRect : UIBehaviour, IInitializePotentialDragHandler, IBeginDragHandler, IEndDragHandler, IDragHandler, IScrollHandler, ICanvasElement, ILayoutElement, ILayoutGroup
     {
-        public enum MovementType { Unrestricted, Elastic, Clamped }
+        internal enum MovementType { Unrestricted, Elastic, Clamped }
         internal enum ScrollbarVisibility { Permanent, AutoHide, AutoHideAndExpandViewport }
         [SerializeField] RectTransform m_Content;
         [SerializeField] bool m_Horizontal = true;
@@ -42,18 +42,12 @@ namespace UnityEngine.UI
 
         protected ScrollRect() { }
 
-        public RectTransform content { get => m_Content; set => m_Content = value; }
-        public bool horizontal { get => m_Horizontal; set => m_Horizontal = value; }
-        public bool vertical { get => m_Vertical; set => m_Vertical = value; }
-        public MovementType movementType { get => m_MovementType; set => m_MovementType = value; }
-        public bool inertia { get => m_Inertia; set => m_Inertia = value; }
-        public UnityEvent<Vector2> onValueChanged
+        internal UnityEvent<Vector2> onValueChanged
         {
             get { EnsureOwnState(); return m_OnValueChanged; }
             set { EnsureOwnState(); m_OnValueChanged = value; }
         }
         internal override void CopyOwnState() { base.CopyOwnState(); m_OnValueChanged = new UnityEvent<Vector2>(); m_PrevNormalized = null; m_Dragging = false; m_Velocity = Vector2.zero; }
-        public Vector2 velocity { get => m_Velocity; set => m_Velocity = value; }
 
         protected RectTransform viewRect => m_Viewport != null ? m_Viewport : transform as RectTransform;
 
@@ -138,7 +132,6 @@ namespace UnityEngine.UI
             return offset;
         }
 
-        public virtual void StopMovement() => m_Velocity = Vector2.zero;
 
         public virtual void OnScroll(PointerEventData data)
         {

@@ -7,13 +7,13 @@ using UnityEngine.EventSystems;
 namespace UnityEngine.UI
 {
     [Serializable]
-    public struct ColorBlock : IEquatable<ColorBlock>
+    internal struct ColorBlock : IEquatable<ColorBlock>
     {
-        public Color normalColor { get; set; }
+        internal Color normalColor { get; set; }
         internal Color highlightedColor { get; set; }
         internal Color pressedColor { get; set; }
-        public Color selectedColor { get; set; }
-        public Color disabledColor { get; set; }
+        internal Color selectedColor { get; set; }
+        internal Color disabledColor { get; set; }
         internal float colorMultiplier { get; set; }
         internal float fadeDuration { get; set; }
         internal static ColorBlock defaultColorBlock => new ColorBlock
@@ -69,7 +69,7 @@ namespace UnityEngine.UI
     [DisallowMultipleComponent]
     public class Selectable : UIBehaviour, IMoveHandler, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
     {
-        public enum Transition { None, ColorTint, SpriteSwap, Animation }
+        internal enum Transition { None, ColorTint, SpriteSwap, Animation }
         protected enum SelectionState { Normal, Highlighted, Pressed, Selected, Disabled }
 
         static readonly List<Selectable> s_Selectables = new List<Selectable>();
@@ -86,14 +86,14 @@ namespace UnityEngine.UI
         internal static Selectable[] allSelectablesArray { get { s_Selectables.RemoveAll(s => s == null); return s_Selectables.ToArray(); } }
 
         internal Navigation navigation { get => m_Navigation; set { m_Navigation = value; OnSetProperty(); } }
-        public ColorBlock colors { get => m_Colors; set { m_Colors = value; OnSetProperty(); } }
+        internal ColorBlock colors { get => m_Colors; set { m_Colors = value; OnSetProperty(); } }
         public SpriteState spriteState { get => m_SpriteState; set { m_SpriteState = value; OnSetProperty(); } }
         internal override void CopyOwnState()
         {
             base.CopyOwnState();
             isPointerInside = false; isPointerDown = false; hasSelection = false;
         }
-        public Graphic targetGraphic { get => m_TargetGraphic; set { m_TargetGraphic = value; OnSetProperty(); } }
+        internal Graphic targetGraphic { get => m_TargetGraphic; set { m_TargetGraphic = value; OnSetProperty(); } }
         public bool interactable
         {
             get => m_Interactable;

@@ -9,7 +9,7 @@ namespace UnityEngine.UI
     /// and moves the fill and handle anchors.</summary>
     public class Slider : Selectable, IDragHandler, IInitializePotentialDragHandler, ICanvasElement
     {
-        public enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
+        internal enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
         [SerializeField] RectTransform m_FillRect;
         [SerializeField] RectTransform m_HandleRect;
         [SerializeField] Direction m_Direction = Direction.LeftToRight;
@@ -22,7 +22,7 @@ namespace UnityEngine.UI
         protected Slider() { }
 
         public RectTransform handleRect { get => m_HandleRect; set { m_HandleRect = value; UpdateVisuals(); } }
-        public Direction direction { get => m_Direction; set { m_Direction = value; UpdateVisuals(); } }
+        internal Direction direction { get => m_Direction; set { m_Direction = value; UpdateVisuals(); } }
         internal float minValue { get => m_MinValue; set { if (m_MinValue == value) return; m_MinValue = value; Set(m_Value); UpdateVisuals(); } }
         public float maxValue { get => m_MaxValue; set { if (m_MaxValue == value) return; m_MaxValue = value; Set(m_Value); UpdateVisuals(); } }
         internal bool wholeNumbers { get => m_WholeNumbers; set { if (m_WholeNumbers == value) return; m_WholeNumbers = value; Set(m_Value); UpdateVisuals(); } }
@@ -39,7 +39,6 @@ namespace UnityEngine.UI
         }
         internal override void CopyOwnState() { base.CopyOwnState(); m_OnValueChanged = new UnityEvent<float>(); }
 
-        public virtual void SetValueWithoutNotify(float input) => Set(input, false);
         protected virtual void Set(float input, bool sendCallback = true)
         {
             float newValue = ClampValue(input);
@@ -52,14 +51,6 @@ namespace UnityEngine.UI
         {
             float v = Mathf.Clamp(input, minValue, maxValue);
             return wholeNumbers ? Mathf.Round(v) : v;
-        }
-        public void SetDirection(Direction direction, bool includeRectLayouts)
-        {
-            int oldAxis = Axis; bool oldReverse = Reverse;
-            this.direction = direction;
-            if (!includeRectLayouts) return;
-            if (Axis != oldAxis) RectTransformUtility.FlipLayoutAxes(transform as RectTransform, true, true);
-            if (Reverse != oldReverse) RectTransformUtility.FlipLayoutOnAxis(transform as RectTransform, Axis, true, true);
         }
 
         int Axis => m_Direction == Direction.LeftToRight || m_Direction == Direction.RightToLeft ? 0 : 1;
@@ -127,7 +118,7 @@ namespace UnityEngine.UI
     /// <summary>A scroll position 0..1 (stepped when numberOfSteps > 1) with a handle of a given size.</summary>
     public class Scrollbar : Selectable, IBeginDragHandler, IDragHandler, IInitializePotentialDragHandler, ICanvasElement
     {
-        public enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
+        internal enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
         [SerializeField] RectTransform m_HandleRect;
         [SerializeField] Direction m_Direction = Direction.LeftToRight;
         [SerializeField] float m_Value;
@@ -138,7 +129,7 @@ namespace UnityEngine.UI
 
         protected Scrollbar() { }
 
-        public Direction direction { get => m_Direction; set { m_Direction = value; UpdateVisuals(); } }
+        internal Direction direction { get => m_Direction; set { m_Direction = value; UpdateVisuals(); } }
         public float value
         {
             get
@@ -157,7 +148,6 @@ namespace UnityEngine.UI
         }
         internal override void CopyOwnState() { base.CopyOwnState(); m_OnValueChanged = new UnityEvent<float>(); }
 
-        public virtual void SetValueWithoutNotify(float input) => Set(input, false);
         void Set(float input, bool sendCallback = true)
         {
             float current = m_Value;
@@ -165,14 +155,6 @@ namespace UnityEngine.UI
             if (current == value) return;
             UpdateVisuals();
             if (sendCallback) onValueChanged.Invoke(value);
-        }
-        public void SetDirection(Direction direction, bool includeRectLayouts)
-        {
-            int oldAxis = Axis; bool oldReverse = Reverse;
-            this.direction = direction;
-            if (!includeRectLayouts) return;
-            if (Axis != oldAxis) RectTransformUtility.FlipLayoutAxes(transform as RectTransform, true, true);
-            if (Reverse != oldReverse) RectTransformUtility.FlipLayoutOnAxis(transform as RectTransform, Axis, true, true);
         }
         int Axis => m_Direction == Direction.LeftToRight || m_Direction == Direction.RightToLeft ? 0 : 1;
         bool Reverse => m_Direction == Direction.RightToLeft || m_Direction == Direction.TopToBottom;

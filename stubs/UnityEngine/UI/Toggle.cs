@@ -11,7 +11,7 @@ namespace UnityEngine.UI
     {
         internal enum ToggleTransition { None, Fade }
         internal ToggleTransition toggleTransition = ToggleTransition.Fade;
-        public Graphic graphic;
+        internal Graphic graphic;
         [SerializeField] UnityEvent<bool> m_OnValueChanged = new UnityEvent<bool>();
         [SerializeField] bool m_IsOn;
 

@@ -4,34 +4,27 @@ using System;
 namespace UnityEngine.Video
 {
     /// <summary>A placeholder clip: <see cref="length"/> seconds (1 unless set) at 30 frames a second.</summary>
-    public sealed class VideoClip : Object
+    internal sealed class VideoClip : Object
     {
         internal VideoClip() { }
-        public double length { get; set; } = 1.0;
-        public double frameRate { get; set; } = 30.0;
-        public ulong frameCount => (ulong)(length * frameRate);
-        public uint width { get; set; } = 1920;
-        public uint height { get; set; } = 1080;
+        internal double length { get; set; } = 1.0;
+        internal double frameRate { get; set; } = 30.0;
+        internal ulong frameCount => (ulong)(length * frameRate);
     }
 
     public sealed class VideoPlayer : Behaviour
     {
         double startedAt = double.NaN, pausedAt = double.NaN, timeAtStart;
         bool prepared;
-        public VideoClip clip { get; set; }
-        public string url { get; set; }
-        public bool playOnAwake { get; set; } = true;
-        public bool isLooping { get; set; }
-        public float playbackSpeed { get; set; } = 1f;
+        internal VideoClip clip { get; set; }
+        internal bool isLooping { get; set; }
+        internal float playbackSpeed { get; set; } = 1f;
         public Camera targetCamera { get; set; }
-        public RenderTexture targetTexture { get; set; }
-        public Texture texture => null;
-        public double length => clip != null ? clip.length : 0.0;
-        public double frameRate => clip != null ? clip.frameRate : 0.0;
-        public ulong frameCount => clip != null ? clip.frameCount : 0;
+        internal double length => clip != null ? clip.length : 0.0;
+        internal double frameRate => clip != null ? clip.frameRate : 0.0;
         static double Now => Time.time;
 
-        public double time
+        internal double time
         {
             get
             {
@@ -40,7 +33,6 @@ namespace UnityEngine.Video
             }
             set { timeAtStart = value; if (!double.IsNaN(startedAt)) startedAt = Now; if (!double.IsNaN(pausedAt)) pausedAt = value; }
         }
-        public long frame { get => (long)(time * frameRate); set => time = frameRate > 0 ? value / frameRate : 0; }
 
         public bool isPlaying
         {
@@ -53,22 +45,12 @@ namespace UnityEngine.Video
                 return false;
             }
         }
-        public bool isPaused => !double.IsNaN(pausedAt);
 
         internal void Prepare() { prepared = true; prepareCompleted?.Invoke(this); }
-        public void Play()
-        {
-            if (!prepared) Prepare();
-            if (!double.IsNaN(pausedAt)) { timeAtStart = pausedAt; pausedAt = double.NaN; startedAt = Now; }
-            else if (double.IsNaN(startedAt)) { timeAtStart = 0; startedAt = Now; }
-            started?.Invoke(this);
-        }
-        public void Pause() { if (!double.IsNaN(startedAt) && double.IsNaN(pausedAt)) pausedAt = time; }
-        public void Stop() { startedAt = double.NaN; pausedAt = double.NaN; timeAtStart = 0; prepared = false; }
 
-        public delegate void EventHandler(VideoPlayer source);
+        internal delegate void EventHandler(VideoPlayer source);
         internal event EventHandler prepareCompleted;
         internal event EventHandler loopPointReached;
-        public event EventHandler started;
+        internal event EventHandler started;
     }
 }

@@ -74,6 +74,7 @@ namespace UnityEngine
 
     public class Font : Object
     {
+        internal Font() { }
         public Font(string name) { this.name = name; }
         public Material material { get; set; }
         public bool dynamic => true;

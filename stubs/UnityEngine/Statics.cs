@@ -67,6 +67,7 @@ namespace UnityEngine
     {
         readonly string m_text;
         readonly byte[] m_bytes;
+        internal TextAsset() : this("") { }
         internal TextAsset(string text) { m_text = text; m_bytes = System.Text.Encoding.UTF8.GetBytes(text); }
         internal TextAsset(byte[] bytes) { m_bytes = bytes; m_text = System.Text.Encoding.UTF8.GetString(bytes).TrimStart('\uFEFF'); }
         public string text => m_text;

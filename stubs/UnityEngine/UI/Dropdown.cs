@@ -18,6 +18,7 @@ namespace UnityEngine.UI
             [SerializeField] Sprite m_Image;
             public string text { get => m_Text; set => m_Text = value; }
             internal Sprite image { get => m_Image; set => m_Image = value; }
+            internal OptionData() { }
             public OptionData(string text) { this.text = text; }
             internal OptionData(string text, Sprite image) { this.text = text; this.image = image; }
         }

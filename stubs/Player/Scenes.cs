@@ -361,7 +361,7 @@ namespace Player
         public static T[] Parts<T>(Transform parent, string name, int count) where T : Component =>
             Enumerable.Range(0, count).Select(i => Part<T>(parent, name + i)).ToArray();
 
-        public static bool Build(string scene)
+        static bool Build(string scene)
         {
             if (!Roots.TryGetValue(scene, out var roots)) return false;
             foreach (var root in roots)

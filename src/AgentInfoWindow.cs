@@ -49,11 +49,6 @@ public class AgentInfoWindow : MonoBehaviour
         get { return _windowType; }
     }
 
-    public AgentModel CurrentAgent
-    {
-        get { return _currentAgent; }
-    }
-
     public AgentModel PinnedAgent
     {
         get { return _pinnedAgent; }

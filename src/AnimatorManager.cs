@@ -24,14 +24,13 @@ public class AnimatorManager
     }
 
     /// <summary>
-    /// An animator put on a unit: the id it was put on under, its name, and the local position,
+    /// An animator put on a unit: the id it was put on under and the local position,
     /// rotation and scale of the animated object before.
     /// </summary>
     public class SavedAnimator
     {
         public long unitId;
         public long id = -1;
-        public string animatorName = string.Empty;
         public Transform target;
         public Vector3 localPosition;
         public Quaternion localRotation = Quaternion.identity;
@@ -40,17 +39,6 @@ public class AnimatorManager
         public SavedAnimator(long unitId)
         {
             this.unitId = unitId;
-        }
-
-        /// <summary>
-        /// Records target's place so it can be put back.
-        /// </summary>
-        public void SaveTransform(Transform target)
-        {
-            this.target = target;
-            localPosition = target.localPosition;
-            localRotation = target.localRotation;
-            localScale = target.localScale;
         }
     }
 

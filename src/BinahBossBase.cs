@@ -29,11 +29,6 @@ public class BinahBossBase : SefiraBossBase
     {
     }
 
-    public BinahCoreScript Core
-    {
-        get { return _core; }
-    }
-
     public override void OnStageStart()
     {
         base.OnStageStart();

@@ -50,11 +50,6 @@ public class BinahCoreAnim : CreatureAnimEventCalled
     public Color _textInner = Color.black;
     public Color _textOutter = Color.white;
 
-    public BinahCoreScript Script
-    {
-        get { return _script; }
-    }
-
     public void SetScrpt(BinahCoreScript script)
     {
         _script = script;

@@ -831,12 +831,6 @@ public class CreatureModel : UnitModel
         commandQueue.SetCommand(new MoveCreatureCommand(node));
     }
 
-    public void MoveToNode(MapNode node, CreatureCommand.OnCommandEnd end)
-    {
-        MoveToNode(node);
-        GetCurrentCommand().SetEndCommand(end);
-    }
-
     public void MoveToMovable(MovableObjectNode target)
     {
         commandQueue.SetCommand(new MoveCreatureCommand(target));

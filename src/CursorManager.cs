@@ -21,11 +21,6 @@ public class CursorManager : MonoBehaviour
     private MouseCursorType _currentType = MouseCursorType.NORMAL;
     private bool _locked;
 
-    public bool IsLocked
-    {
-        get { return _locked; }
-    }
-
     private void Awake()
     {
         _instance = this;

@@ -5,13 +5,6 @@ using UnityEngine;
 
 public class DoorObjectModel
 {
-    public string id;
     public Vector3 position;
     public bool openMotion;
-
-    public DoorObjectModel(string id, Vector3 position)
-    {
-        this.id = id;
-        this.position = position;
-    }
 }

@@ -7,11 +7,6 @@ public class ElevatorPassageModel
 {
     private MapNode node;
 
-    public ElevatorPassageModel(MapNode node)
-    {
-        this.node = node;
-    }
-
     public MapNode GetNode()
     {
         return node;

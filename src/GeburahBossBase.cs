@@ -16,11 +16,6 @@ public class GeburahBossBase : SefiraBossBase
     {
     }
 
-    public GeburahCoreScript Core
-    {
-        get { return _core; }
-    }
-
     public override void OnStageStart()
     {
         base.OnStageStart();

@@ -25,11 +25,6 @@ public class GlobalAudioManager : MonoBehaviour
         }
     }
 
-    public LocalAudioManager localManager
-    {
-        get { return _localManager; }
-    }
-
     void Awake()
     {
         if (_instance != null && _instance != this)

@@ -83,14 +83,6 @@ public class IsolateRoom : MonoBehaviour, IPointerClickHandler
         Invoke("TurnOnRoomLight", lightOffTime);
     }
 
-    public void TurnOnRoomLight()
-    {
-        if (RoomLight != null)
-        {
-            RoomLight.SetActive(true);
-        }
-    }
-
     /// <summary>
     /// Flashes the damage filter (whose sprite the caller chose for the damage type).
     /// </summary>

@@ -22,11 +22,6 @@ public class MachineMidnight : MachineOrdealCreature
         get { return Unit == null ? null : Unit.animTarget as MachineMidnightAnim; }
     }
 
-    public bool IsAttacking
-    {
-        get { return _attacking; }
-    }
-
     public override void OnViewInit(CreatureUnit unit)
     {
         base.OnViewInit(unit);

@@ -10,11 +10,6 @@ public class MachineMidnightLaser : MonoBehaviour
 
     private bool _damageActivated;
 
-    public bool DamageActivated
-    {
-        get { return _damageActivated; }
-    }
-
     public void SetDamageActivation(bool activated)
     {
         _damageActivated = activated;

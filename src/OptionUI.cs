@@ -20,13 +20,6 @@ public class OptionUI : MonoBehaviour
     public TextureDropdown textureDropdown;
     public DisplayDropdown displayDropdown;
 
-    private bool _isOpened;
-
-    public bool IsOpened
-    {
-        get { return _isOpened; }
-    }
-
     private void Awake()
     {
         _instance = this;
@@ -42,17 +35,10 @@ public class OptionUI : MonoBehaviour
 
     public void OpenWindow()
     {
-        _isOpened = true;
         ActiveControl.SetActive(true);
         textureDropdown.Init();
         displayDropdown.Init();
         CheckCredit();
-    }
-
-    public void CloseWindow()
-    {
-        _isOpened = false;
-        ActiveControl.SetActive(false);
     }
 
     public void OnSetResolution(Resolution resolution)

@@ -19,11 +19,6 @@ public class OverlappedUIElement : MonoBehaviour, IPointerClickHandler
 
     private int _currentIndex = -1;
 
-    public int CurrentIndex
-    {
-        get { return _currentIndex; }
-    }
-
     /// <summary>
     /// The shot of the manager's gun, heard where the player clicked to shoot a creature.
     /// </summary>

@@ -25,11 +25,6 @@ public class OverlayManager : MonoBehaviour
         get { return _isActivated; }
     }
 
-    public string CurrentText
-    {
-        get { return TooltipText.text; }
-    }
-
     private void Awake()
     {
         _instance = this;

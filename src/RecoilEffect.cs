@@ -18,11 +18,6 @@ public class RecoilEffect
     private bool _running;
     private Vector3 _offset = Vector3.zero;
 
-    public bool isRunning
-    {
-        get { return _running; }
-    }
-
     public Vector3 offset
     {
         get { return _offset; }

@@ -35,16 +35,6 @@ public class ResearchWindow : MonoBehaviour
         get { return _dragging != null; }
     }
 
-    public ResearchItemModel SelectedItem
-    {
-        get { return _selected; }
-    }
-
-    public SefiraEnum CurrentSefira
-    {
-        get { return _currentSefira; }
-    }
-
     private static float[,] MakePositionFactor(int count)
     {
         float[,] factor = new float[count, count];

@@ -29,11 +29,6 @@ public class SmallBird : BirdCreatureBase, IBirdControl
         get { return otherBirdState; }
     }
 
-    public BossBird Boss
-    {
-        get { return boss; }
-    }
-
     public void SetBoss(BossBird boss)
     {
         this.boss = boss;

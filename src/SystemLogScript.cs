@@ -13,11 +13,6 @@ public class SystemLogScript : MonoBehaviour, IObserver
 
     private readonly List<string> _logs = new List<string>();
 
-    public List<string> Logs
-    {
-        get { return _logs; }
-    }
-
     private void OnEnable()
     {
         Notice.instance.Observe(NoticeName.AddNarrationLog, this);

@@ -11,16 +11,6 @@ public class TipherethCoreScript : CreatureBase
 
     public TipherethBossBase bossBase;
 
-    public TipherethCoreAnim AnimScript
-    {
-        get { return _animScript; }
-    }
-
-    public int Phase
-    {
-        get { return _phase; }
-    }
-
     public override void OnViewInit(CreatureUnit unit)
     {
         _animScript = unit.animTarget as TipherethCoreAnim;

@@ -270,7 +270,6 @@ public class DayPlayTests : GameTest
         StartDay(100001);
         Assert.True(BgmManager.instance.source.isPlaying);
         Assert.Same(BgmManager.instance.normalBgm, BgmManager.instance.source.clip);
-        Assert.Same(LocalAudioManager.instance, GlobalAudioManager.instance.localManager);
         int heard = Debug.History.Count;
         Player.Program.Command("click IsolateRoom Humming Lamp");
         Player.Program.Command("click WorkButton0");

@@ -97,7 +97,7 @@ public class DayWindowTests : GameTest
         Play("key Escape");
         Assert.Equal(GameState.PAUSE, GameManager.currentGameManager.state);
         Play("click OptionButton");
-        Assert.True(OptionUI.Instance.IsOpened);
+        Assert.True(OptionUI.Instance.ActiveControl.activeSelf);
         Assert.Equal("English", TextOf("OptionUI/ActiveControl/LanguageDropdown/Label"));
         // The volume sliders stand where the music is.
         Assert.Equal(BgmManager.instance.currentBgmVolume, GameObject.Find("BGMSlider").GetComponent<Slider>().value);

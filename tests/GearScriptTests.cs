@@ -116,7 +116,7 @@ public class GearScriptTests : GameTest, System.IDisposable
         var lacking = Give("WeaponTab", 1, "Owner0");
         Assert.True(lacking.temperanceLevel < 2);
         Assert.Null(weapon.owner);
-        var require = Inventory.InventoryUI.CurrentWindow.ItemController.Slots.Single(s => s.Info == weapon.metaInfo).ownerSlot[0].require;
+        var require = Inventory.InventoryUI.CurrentWindow.ItemController.listParent.GetComponentsInChildren<Inventory.InventorySlot>(true).Single(s => s.Info == weapon.metaInfo).ownerSlot[0].require;
         Assert.True(require.ActiveControl.activeSelf);
         Assert.Equal("B", require.RequireUnits[0].StatType.text);
         Assert.Equal("II", require.RequireUnits[0].Grade.text);

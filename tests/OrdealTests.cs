@@ -125,14 +125,14 @@ public class OrdealTests : DayNumberTest
         RabbitUnit[] Views() => Object.FindObjectOfType<RabbitLayer>().GetComponentsInChildren<RabbitUnit>(true);
         Player.Program.Command("click RabbitButton");
         Player.Program.Command("click Slot0");
-        Assert.Empty(window.Selected);   // below the squad's level
+        Assert.False(window.slots[0].selectedObject.activeSelf);   // below the squad's level
         SefiraManager.instance.GetSefira(SefiraEnum.MALKUT).openLevel = Rabbit.RabbitProtocolWindow.squadOpenLevel;
         var creature = CreatureManager.instance.GetCreatureList()[0];
         creature.Escape();
         foreach (var line in new[] { "click RabbitButton", "click Slot0", "click RabbitConfirmButton", "click RabbitButton", "click Slot0" })
             Player.Program.Command(line);
         Assert.True(RabbitManager.instance.ExistsSquad(SefiraEnum.MALKUT));
-        Assert.Empty(window.Selected);   // one squad a department
+        Assert.False(window.slots[0].selectedObject.activeSelf);   // one squad a department
         Assert.Equal(8, Views().Length);
         Player.Program.Command("seconds 40");
         Assert.False(creature.IsEscaped());   // the squad brought it down

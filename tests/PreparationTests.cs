@@ -80,7 +80,8 @@ public class PreparationTests : GameTest
 
         // Another look is drawn; the hired agent wears the one last drawn.
         Command("click AppearanceButton");
-        var look = Customizing.CustomizingWindow.CurrentWindow.CurrentAppearance;
+        // The window shows no look of its own, so the one drawn is read from the window.
+        var look = (Customizing.Appearance)typeof(Customizing.CustomizingWindow).GetField("_appearance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Customizing.CustomizingWindow.CurrentWindow);
         Assert.NotNull(look.FrontHair);
         Assert.NotNull(look.Eye_Def);
         MoneyModel.instance.money = cost;
@@ -154,11 +155,11 @@ public class PreparationTests : GameTest
         // The first copy of the first kind on each tab (the row's first owner slot).
         Command("click AgentSlot0");
         Assert.Same(agent, window.CurrentSelectedAgent);
-        var weapon = window.ItemController.Slots[0].equipments[0];
+        var weapon = window.ItemController.listParent.GetComponentsInChildren<Inventory.InventorySlot>()[0].equipments[0];
         Command("click Owner0");
         Assert.Same(weapon, agent.Equipment.weapon);
         Command("click ArmorTab");
-        var armor = window.ItemController.Slots[0].equipments[0];
+        var armor = window.ItemController.listParent.GetComponentsInChildren<Inventory.InventorySlot>()[0].equipments[0];
         Command("click Owner0");
         Assert.Same(armor, agent.Equipment.armor);
         Command("click Owner0");

@@ -14,7 +14,6 @@ public class SoundTests : GameTest
         var bell = Resources.Load<AudioClip>("Sounds/bell");
         local.audioData = new List<LocalAudioData> { new LocalAudioData { sourceName = "bell", clip = bell } };
         Runtime.Frame();
-        Assert.Same(local, global.localManager);
 
         var player = Root<AudioClipPlayer>();
         player.mainData.region = AudioRegion.LOCAL;

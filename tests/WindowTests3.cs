@@ -116,7 +116,7 @@ public class WindowTests3 : GameTest
         Inventory.InventoryUI.CreateWindow().CloseWindow();
         spear = InventoryModel.Instance.CreateEquipment(3);
         var window = Inventory.InventoryUI.CreateWindow();
-        row = window.ItemController.Slots.Find(s => s.Info.id == 3);
+        row = System.Array.Find(window.ItemController.listParent.GetComponentsInChildren<Inventory.InventorySlot>(), s => s.Info.id == 3);
         return window;
     }
 

@@ -91,11 +91,6 @@ namespace CommandWindow
             get { return _selectedSkill == null ? -1 : (int)_selectedSkill.id; }
         }
 
-        public SefiraEnum CurrentSefira
-        {
-            get { return _currentSefira; }
-        }
-
         private void Awake()
         {
             if (_currentWindow != null && _currentWindow != this && _currentWindow.gameObject != null)

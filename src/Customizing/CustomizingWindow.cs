@@ -37,24 +37,6 @@ namespace Customizing
             get { return _isEnabled; }
         }
 
-        public CustomizingType CurrentType
-        {
-            get { return _currentType; }
-        }
-
-        public AgentData CurrentData
-        {
-            get { return _currentData; }
-        }
-
-        /// <summary>
-        /// The look of the agent being hired.
-        /// </summary>
-        public Appearance CurrentAppearance
-        {
-            get { return _appearance; }
-        }
-
         /// <summary>
         /// LOB the confirm takes: the added stat levels.
         /// </summary>

@@ -29,16 +29,6 @@ namespace Inventory
         /// </summary>
         private int _sortLevel = -1;
 
-        public InventoryItemType CurrentType
-        {
-            get { return _currentType; }
-        }
-
-        public List<InventorySlot> Slots
-        {
-            get { return _slots; }
-        }
-
         /// <summary>
         /// Writes a gear grade ("1" to "5") as its risk level, in that level's colour.
         /// </summary>

@@ -36,17 +36,6 @@ namespace Rabbit
 
         private readonly List<SefiraEnum> _selected = new List<SefiraEnum>();
         private readonly Dictionary<string, List<SefiraFilterMgr>> _filters = new Dictionary<string, List<SefiraFilterMgr>>();
-        private bool _isOpened;
-
-        public bool IsOpened
-        {
-            get { return _isOpened; }
-        }
-
-        public List<SefiraEnum> Selected
-        {
-            get { return _selected; }
-        }
 
         private void Awake()
         {
@@ -64,7 +53,6 @@ namespace Rabbit
 
         public void OpenWindow()
         {
-            _isOpened = true;
             _selected.Clear();
             ActiveControl.SetActive(true);
             foreach (RabbitProtocolSefiraSlot slot in slots)
@@ -80,7 +68,6 @@ namespace Rabbit
 
         public void CloseWindow()
         {
-            _isOpened = false;
             ActiveControl.SetActive(false);
         }
 

@@ -204,7 +204,6 @@ namespace Player
             },
             [typeof(CreatureInfo.CreatureInfoWorkSlot)] = c =>
                 ((CreatureInfo.CreatureInfoWorkSlot)c).ProbText = Parts<UnityEngine.UI.Text>(c.transform, "Prob", CreatureInfo.CreatureInfoWorkSlot.levelCount),
-            [typeof(CreatureInfo.CreatureInfoCodex)] = c => ((CreatureInfo.CreatureInfoCodex)c).slotPrefab = PrefabOf<CreatureInfo.CreatureInfoCodexSlot>(((CreatureInfo.CreatureInfoCodex)c).slotPrefab),
             // The agent window's four stat levels.
             [typeof(AgentInfoWindow)] = c =>
                 ((AgentInfoWindow)c).StatLevel = Parts<UnityEngine.UI.Text>(((AgentInfoWindow)c).normalRoot.transform, "StatLevel", 4),

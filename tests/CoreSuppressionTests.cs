@@ -41,6 +41,21 @@ public class CoreSuppressionTests : GameTest
     }
 
     [Fact]
+    public void SuppressionLinesFollowTheStageOfTheOverloadLevel()
+    {
+        Boot();
+        Runtime.RunSeconds(0.5f);
+        var bosses = SefiraBossManager.Instance;
+        bosses.ClearState[(int)SefiraEnum.MALKUT] = false;
+        bosses.SetActivatedBoss(SefiraEnum.MALKUT);
+        RaiseOverloadTo(3);                                         // levels 3 and 4: the second stage
+        int from = Debug.History.Count;
+        Runtime.RunSeconds(90f);
+        Assert.Contains(Debug.History.Skip(from), l => l == "[SefiraBoss] Nothing stays where it was put.");
+        Assert.DoesNotContain(Debug.History.Skip(from), l => l == "[SefiraBoss] One file is out of its drawer.");
+    }
+
+    [Fact]
     public void SuppressionAskedBeforeTheDayWaitsForItAndFailsWithItsEnd()
     {
         Boot(false);

@@ -563,6 +563,7 @@ public class RandomEventLayer : MonoBehaviour
     public void AddTypo(TypoSession session, string color, string soundSrc)
     {
         session.soundSrc = soundSrc;
+        AddTypo(session, color);
     }
 
     /// <summary>

@@ -46,8 +46,11 @@ public class EventTests : DayNumberTest
         var e = (BugsForFoodEvent)events.randomEventTime[(int)RandomEventRank.DAWN].script;   // the dawn's one event
         Assert.True(events.EnableRandomEvent(e));
         Command("seconds 4");
+        Assert.True(e.IsEnabled);   // the bugs live until they are shot
         for (int i = 0; i < 300 && e.IsEnabled; i++) Command("click TastyBug");
         Assert.False(e.IsEnabled);
+        Command("seconds 2");
+        Assert.Contains(Debug.History, l => l.EndsWith("plays Bug_End"));   // its end banner shows
     }
 
     /// <summary>A save of day 20 with Yesod opened and the three birds in their rooms; the day begun.</summary>

@@ -17,6 +17,12 @@ namespace Player
             "ChopLegAnim Cancel 1 1:OnCalled(1)",
         };
 
+        /// <summary>A bug's click area, which each copy of the bug's prefab keeps: its button shoots that copy's bug.</summary>
+        sealed class TastyBugClick : MonoBehaviour
+        {
+            void Awake() => GetComponent<UnityEngine.UI.Button>().onClick.AddListener(GetComponentInParent<TastyBugAnim>().OnClick);
+        }
+
         static void RegisterEvents()
         {
             // A standing item's animator, where its animation hears its events, is on the animation's object.
@@ -33,7 +39,8 @@ namespace Player
             {
                 Parts<UnityEngine.UI.Text>(c.GetComponent<StandingItemUnit>().canvas.transform, "Text", 2);
                 ((TastyBugAnim)c).click.name = "TastyBug";
-                ((TastyBugAnim)c).click.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(((TastyBugAnim)c).OnClick);
+                ((TastyBugAnim)c).click.AddComponent<UnityEngine.UI.Button>();
+                ((TastyBugAnim)c).click.AddComponent<TastyBugClick>();
             };
             // The story screen's leader button opens the leader list (its window shows and hides
             // through its UIController); a click on a leader's row starts or closes its mission.

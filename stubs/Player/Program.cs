@@ -17,7 +17,7 @@ namespace Player
 {
     public static class Program
     {
-        public static int Main(string[] args)
+        static int Main(string[] args)
         {
             string scene = Scenes.Boot;
             float tail = 15f;

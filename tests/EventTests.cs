@@ -80,12 +80,12 @@ public class EventTests : DayNumberTest
         var gate = EventCreatures().Single();
         Assert.Equal(1000350, gate.metadataId);
         var boss = ((LongBird)birds.Single(b => b.script is LongBird).script).Boss;
-        foreach (var bird in birds) boss.OnBirdArrived(bird.script);     // the three enter the gate
-        Command("seconds 1");
+        for (int i = 0; i < 120 && !boss.model.IsEscapedOnlyEscape(); i++) Command("seconds 1");   // the gate calls the three in
         var eggs = EventCreatures().Where(c => c.script is BossEggBase).ToList();
         Assert.Equal(new long[] { 1000351, 1000352, 1000353 }, eggs.Select(c => c.metadataId).OrderBy(x => x));
         Assert.True(boss.model.IsEscapedOnlyEscape());
-        foreach (var egg in eggs) egg.Suppressed();
+        var agent = AgentManager.instance.GetAgentList()[0];
+        foreach (var egg in eggs) egg.TakeDamage(agent, new DamageInfo(RwbpType.R, egg.maxHp, egg.maxHp));   // broken by a worker's hits
         Command("seconds 1");
         Assert.Empty(EventCreatures());
         Assert.Null(SpecialEventManager.instance.GetStartedEvent(EventBase.EventType.BOSS_BIRD));

@@ -39,6 +39,10 @@ namespace Player
             "BigBirdAgentDead DeadScene 2 1:OnAnimCalled(100008)",
             // The long bird's cast is stretched over its casting time; its lights flash, then the cast ends.
             "LongBirdAnim Casting 1 0.8:OnCalled(1) 1:AttackCalled(0)",
+            // The great bird flies to a hurt egg through its portal and lands; its talons strike and end; its cast ends its pattern.
+            "BossBirdAnim Teleport 2 1:OnCalled(100) 2:OnCalled(101)",
+            "BossBirdAnim Attack 1.5 0.7:AttackDamageTimeCalled 1.5:OnCalled(10)",
+            "BossBirdAnim Casting 3 3:OnCalled(11)",
             // The infested worker's body opens, then strikes at whoever is near.
             "ViscusSnakeAgentCTRL Entry Infest",
             "ViscusSnakeAgentCTRL Infest 3 ->Default",

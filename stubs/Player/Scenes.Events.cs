@@ -54,6 +54,7 @@ namespace Player
             // The great bird's narration panel: a blank portrait for each of its lines, and its fades.
             RootParts[typeof(BossBirdAnim)] = c =>
             {
+                AnimParts(c);   // its animator is on its own object, whose clips' events it hears
                 var narration = ((BossBirdAnim)c).narration;
                 foreach (BossBird.NarrationState state in Enum.GetValues(typeof(BossBird.NarrationState)))
                     narration.narrationImages.Add(new BossBirdAnim.NarrationUI.NarrationImage { state = state, Rendererd = Resources.Load<Sprite>("Sprites/BossBird/Narration" + state) });
@@ -65,6 +66,8 @@ namespace Player
                 gut.startPos = gut.startPos ?? Part<Transform>(gut.transform, "Start");
                 gut.endPos = gut.endPos ?? Part<Transform>(gut.transform, "End");
                 gut.gut = gut.gut ?? Part<Transform>(gut.rootObject.transform, "Gut");
+                // The portal it opens as it flies to a hurt egg has an animator of its own.
+                if (((BossBirdAnim)c).portalEffect.GetComponent<Animator>() == null) ((BossBirdAnim)c).portalEffect.AddComponent<Animator>();
             };
             // The frame Kether's last suppression puts around the facility: a background part first.
             RootParts[typeof(BackgroundLayer)] = c =>

@@ -66,8 +66,9 @@ namespace Player
                 gut.startPos = gut.startPos ?? Part<Transform>(gut.transform, "Start");
                 gut.endPos = gut.endPos ?? Part<Transform>(gut.transform, "End");
                 gut.gut = gut.gut ?? Part<Transform>(gut.rootObject.transform, "Gut");
-                // The portal it opens as it flies to a hurt egg has an animator of its own.
+                // The portal it opens as it flies to a hurt egg has an animator of its own; its cast is the Casting clip.
                 if (((BossBirdAnim)c).portalEffect.GetComponent<Animator>() == null) ((BossBirdAnim)c).portalEffect.AddComponent<Animator>();
+                ((BossBirdAnim)c).castingAnim = ((BossBirdAnim)c).castingAnim ?? new AnimationClip { name = "Casting", length = 3f };
             };
             // The frame Kether's last suppression puts around the facility: a background part first.
             RootParts[typeof(BackgroundLayer)] = c =>

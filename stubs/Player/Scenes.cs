@@ -268,7 +268,11 @@ namespace Player
                 // and defense rows (R, W, B, P).
                 var bar = window.SefiraController.ActiveControl.transform;
                 window.SefiraController.SefiraColor.AddRange(Enumerable.Range(0, 10).Select(i =>
-                    Part<SefiraMovementUnit>(bar, "Sefira" + i).gameObject.AddComponent<UnityEngine.UI.Image>()));
+                {
+                    var selector = Part<SefiraMovementUnit>(bar, "Sefira" + i);   // a click lists that department's agents
+                    selector.gameObject.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(selector.OnClick);
+                    return selector.gameObject.AddComponent<UnityEngine.UI.Image>();
+                }));
                 var suppress = window.SuppressRegion;
                 suppress.RWBPAttackType = Parts<RectTransform>(suppress.ActiveControl.transform, "AttackType", 5).Select(t => t.gameObject).ToArray();
                 suppress.DefenseType = Parts<UnityEngine.UI.Text>(suppress.ActiveControl.transform, "DefenseType", 4);

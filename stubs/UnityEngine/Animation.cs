@@ -23,14 +23,10 @@ namespace UnityEngine
         public override int GetHashCode() => name.GetHashCode();
     }
 
-    public class Motion : Object
+    /// <summary>A placeholder clip: a length (1 second unless set), a frame rate and the events added to it.</summary>
+    public sealed class AnimationClip : Object
     {
         internal bool isLooping { get; set; }
-    }
-
-    /// <summary>A placeholder clip: a length (1 second unless set), a frame rate and the events added to it.</summary>
-    public sealed class AnimationClip : Motion
-    {
         AnimationEvent[] m_events = new AnimationEvent[0];
         public AnimationClip() { }
         public float length { get; set; } = 1f;

@@ -6,15 +6,11 @@ namespace UnityEngine.EventSystems
 {
     public enum MoveDirection { Left, Up, Right, Down, None }
 
-    public abstract class AbstractEventData
+    public class BaseEventData
     {
         protected bool m_Used;
         public virtual void Reset() => m_Used = false;
         public virtual void Use() => m_Used = true;
-    }
-
-    public class BaseEventData : AbstractEventData
-    {
         readonly EventSystem m_EventSystem;
         public BaseEventData(EventSystem eventSystem) { m_EventSystem = eventSystem; }
         public GameObject selectedObject

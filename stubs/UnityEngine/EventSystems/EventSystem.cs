@@ -121,7 +121,7 @@ namespace UnityEngine.EventSystems
     }
 
     [RequireComponent(typeof(EventSystem))]
-    public abstract class BaseInputModule : UIBehaviour
+    internal abstract class BaseInputModule : UIBehaviour
     {
         protected List<RaycastResult> m_RaycastResultCache = new List<RaycastResult>();
         protected EventSystem eventSystem => GetComponent<EventSystem>();

@@ -1,4 +1,4 @@
-// Stand-in for the engine's UI types: VertexHelper and the mesh effects (BaseMeshEffect, Shadow, Outline, PositionAsUV1).
+// Stand-in for the engine's UI types: VertexHelper and the outline mesh effect.
 using System;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
@@ -41,25 +41,20 @@ namespace UnityEngine.UI
         }
     }
 
+    /// <summary>Adds copies of the mesh behind it in the four diagonal directions, offset by effectDistance, in effectColor.</summary>
     [ExecuteAlways]
-    public abstract class BaseMeshEffect : UIBehaviour, IMeshModifier
-    {
-        protected Graphic graphic => GetComponent<Graphic>();
-        protected override void OnEnable() { base.OnEnable(); graphic?.SetVerticesDirty(); }
-        protected override void OnDisable() { graphic?.SetVerticesDirty(); base.OnDisable(); }
-        protected override void OnDidApplyAnimationProperties() { graphic?.SetVerticesDirty(); base.OnDidApplyAnimationProperties(); }
-        public abstract void ModifyMesh(VertexHelper vh);
-    }
-
-    /// <summary>Adds a copy of the mesh behind it, offset by effectDistance, in effectColor.</summary>
-    public class Shadow : BaseMeshEffect
+    public class Outline : UIBehaviour, IMeshModifier
     {
         internal const float kMaxEffectDistance = 600f;
         [SerializeField] Color m_EffectColor = new Color(0f, 0f, 0f, 0.5f);
         [SerializeField] Vector2 m_EffectDistance = new Vector2(1f, -1f);
         [SerializeField] bool m_UseGraphicAlpha = true;
 
-        protected Shadow() { }
+        protected Outline() { }
+        Graphic graphic => GetComponent<Graphic>();
+        protected override void OnEnable() { base.OnEnable(); graphic?.SetVerticesDirty(); }
+        protected override void OnDisable() { graphic?.SetVerticesDirty(); base.OnDisable(); }
+        protected override void OnDidApplyAnimationProperties() { graphic?.SetVerticesDirty(); base.OnDidApplyAnimationProperties(); }
         public Color effectColor { get => m_EffectColor; set { m_EffectColor = value; graphic?.SetVerticesDirty(); } }
         internal Vector2 effectDistance
         {
@@ -73,7 +68,7 @@ namespace UnityEngine.UI
             }
         }
 
-        protected void ApplyShadowZeroAlloc(List<UIVertex> verts, Color32 color, int start, int end, float x, float y)
+        void ApplyShadowZeroAlloc(List<UIVertex> verts, Color32 color, int start, int end, float x, float y)
         {
             for (int i = start; i < end; i++)
             {
@@ -86,24 +81,8 @@ namespace UnityEngine.UI
                 verts[i] = v;
             }
         }
-        protected void ApplyShadow(List<UIVertex> verts, Color32 color, int start, int end, float x, float y) => ApplyShadowZeroAlloc(verts, color, start, end, x, y);
 
-        public override void ModifyMesh(VertexHelper vh)
-        {
-            if (!IsActive()) return;
-            var output = new List<UIVertex>();
-            vh.GetUIVertexStream(output);
-            ApplyShadow(output, effectColor, 0, output.Count, effectDistance.x, effectDistance.y);
-            vh.Clear();
-            vh.AddUIVertexTriangleStream(output);
-        }
-    }
-
-    /// <summary>A shadow in the four diagonal directions.</summary>
-    public class Outline : Shadow
-    {
-        protected Outline() { }
-        public override void ModifyMesh(VertexHelper vh)
+        public void ModifyMesh(VertexHelper vh)
         {
             if (!IsActive()) return;
             var verts = new List<UIVertex>();

@@ -16,6 +16,17 @@ public class CoreSuppressionTests : GameTest
         if (begin) BeginDay();
     }
 
+    /// <summary>A booted day whose Malkut suppression, not yet cleared, has begun.</summary>
+    static SefiraBossManager StartMalkutSuppression()
+    {
+        Boot();
+        Runtime.RunSeconds(0.5f);
+        var bosses = SefiraBossManager.Instance;
+        bosses.ClearState[(int)SefiraEnum.MALKUT] = false;
+        bosses.SetActivatedBoss(SefiraEnum.MALKUT);
+        return bosses;
+    }
+
     static void RaiseOverloadTo(int level)
     {
         var overload = CreatureOverloadManager.instance;
@@ -25,11 +36,7 @@ public class CoreSuppressionTests : GameTest
     [Fact]
     public void SuppressionRunsUntilItsOverloadLevelThenClears()
     {
-        Boot();
-        Runtime.RunSeconds(0.5f);
-        var bosses = SefiraBossManager.Instance;
-        bosses.ClearState[(int)SefiraEnum.MALKUT] = false;
-        bosses.SetActivatedBoss(SefiraEnum.MALKUT);
+        var bosses = StartMalkutSuppression();
         Assert.Equal(SefiraEnum.MALKUT, bosses.CurrentActivatedSefira);
         RaiseOverloadTo(5);
         Runtime.Frame();
@@ -43,11 +50,7 @@ public class CoreSuppressionTests : GameTest
     [Fact]
     public void SuppressionLinesFollowTheStageOfTheOverloadLevel()
     {
-        Boot();
-        Runtime.RunSeconds(0.5f);
-        var bosses = SefiraBossManager.Instance;
-        bosses.ClearState[(int)SefiraEnum.MALKUT] = false;
-        bosses.SetActivatedBoss(SefiraEnum.MALKUT);
+        var bosses = StartMalkutSuppression();
         RaiseOverloadTo(3);                                         // levels 3 and 4: the second stage
         int from = Debug.History.Count;
         Runtime.RunSeconds(90f);

@@ -1,4 +1,4 @@
-// The player's scene table, part 12: creature data's prefabs (animators, rooms, ordeal creatures).
+// The stand-in player's scene table, part 12: creature data's prefabs (animators, rooms, ordeal creatures).
 using System;
 using System.Linq;
 using System.Reflection;

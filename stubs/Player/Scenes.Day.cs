@@ -1,4 +1,4 @@
-// The player's scene table, part 13: the day's play (units, HUD, end of day, sound, camera, map).
+// The stand-in player's scene table, part 13: the day's play (units, HUD, end of day, sound, camera, map).
 using System;
 using System.Linq;
 using UnityEngine;

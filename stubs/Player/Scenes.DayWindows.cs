@@ -1,4 +1,4 @@
-// The player's scene table, part 11: the day's other windows (info windows, roulette, bullets, escape menu, options, manual).
+// The stand-in player's scene table, part 11: the day's other windows (info windows, roulette, bullets, escape menu, options, manual).
 using System;
 using System.Linq;
 using CreatureInfo;

@@ -1,4 +1,4 @@
-// The player's scene table, part 12: effect prefabs and animation events.
+// The stand-in player's scene table, part 12: effect prefabs and animation events.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,4 +1,4 @@
-// The player's scene table, part 16: missions, core suppressions, endings, ordeals, events, rabbits.
+// The stand-in player's scene table, part 16: missions, core suppressions, endings, ordeals, events, rabbits.
 using System;
 using System.Linq;
 using UnityEngine;

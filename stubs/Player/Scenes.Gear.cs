@@ -1,4 +1,4 @@
-// The player's scene table, part 14: gear.
+// The stand-in player's scene table, part 14: gear.
 using System;
 using System.Linq;
 using UnityEngine;

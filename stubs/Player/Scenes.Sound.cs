@@ -1,4 +1,4 @@
-// The player's scene table, the sound: the scenes' local clip managers and the day's music.
+// The stand-in player's scene table, the sound: the scenes' local clip managers and the day's music.
 using System;
 using System.Linq;
 using UnityEngine;

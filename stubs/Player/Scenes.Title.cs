@@ -1,4 +1,4 @@
-// The player's scene table, part 15: title, story between days, expansion, tutorials, archive, credits.
+// The stand-in player's scene table, part 15: title, story between days, expansion, tutorials, archive, credits.
 using System;
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// The player's scene table, part 15: the tutorial scenes and the story archive's day buttons.
+// The stand-in player's scene table, part 15: the tutorial scenes and the story archive's day buttons.
 using System;
 using System.Linq;
 using UnityEngine;

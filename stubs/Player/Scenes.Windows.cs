@@ -1,4 +1,4 @@
-// The player's scene table, part 11: the management day's windows (deployment, hiring, research, inventory).
+// The stand-in player's scene table, part 11: the management day's windows (deployment, hiring, research, inventory).
 using System;
 using System.Linq;
 using UnityEngine;

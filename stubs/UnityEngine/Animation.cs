@@ -70,28 +70,8 @@ namespace UnityEngine
         internal readonly List<AnimatorControllerParameter> declared = new List<AnimatorControllerParameter>();
         internal readonly List<Type> behaviourTypes = new List<Type>();
         internal readonly Dictionary<string, AnimationClip> stateClips = new Dictionary<string, AnimationClip>();
-        internal virtual AnimationClip[] animationClips => stateClips.Values.Distinct().ToArray();
         /// <summary>The state that an Animator is in before anything is played (stand-in extension).</summary>
         internal string defaultState { get; set; } = "";
-        internal virtual IEnumerable<AnimatorControllerParameter> Parameters => declared;
-        internal virtual RuntimeAnimatorController Base => this;
-    }
-
-    internal class AnimatorOverrideController : RuntimeAnimatorController
-    {
-        readonly Dictionary<string, AnimationClip> overrides = new Dictionary<string, AnimationClip>();
-        public AnimatorOverrideController() { }
-        public AnimatorOverrideController(RuntimeAnimatorController controller) { runtimeAnimatorController = controller; }
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-        public AnimationClip this[string name]
-        {
-            get => overrides.TryGetValue(name, out var c) ? c : runtimeAnimatorController?.animationClips.FirstOrDefault(x => x.name == name);
-            set => overrides[name] = value;
-        }
-        public AnimationClip this[AnimationClip clip] { get => clip == null ? null : this[clip.name]; set { if (clip != null) this[clip.name] = value; } }
-        internal override AnimationClip[] animationClips => (runtimeAnimatorController?.animationClips ?? new AnimationClip[0]).Select(c => this[c] ?? c).ToArray();
-        internal override IEnumerable<AnimatorControllerParameter> Parameters => runtimeAnimatorController?.Parameters ?? declared;
-        internal override RuntimeAnimatorController Base => runtimeAnimatorController?.Base ?? this;
     }
 
     public abstract class StateMachineBehaviour : ScriptableObject
@@ -168,7 +148,7 @@ namespace UnityEngine
             var s = new State();
             if (controller != null)
             {
-                foreach (var p in controller.Parameters)
+                foreach (var p in controller.declared)
                 {
                     int h = StringToHash(p.name);
                     if (!s.meta.ContainsKey(h)) s.order.Add(h);
@@ -247,7 +227,7 @@ namespace UnityEngine
             var s = S;
             if (name == null && s.hashNames.TryGetValue(hash, out var known)) name = known;
             if (name == null && m_controller != null)
-                name = m_controller.Base.stateClips.Keys.FirstOrDefault(k => StringToHash(k) == hash || StringToHash(BaseLayer + "." + k) == hash);
+                name = m_controller.stateClips.Keys.FirstOrDefault(k => StringToHash(k) == hash || StringToHash(BaseLayer + "." + k) == hash);
             if (name != null && normalizedTime == float.NegativeInfinity && s.stateName == StripLayer(name)) return;
             SetState(s, name, hash);
             if (name != null) { s.hashNames[s.stateHash] = s.stateName; s.hashNames[s.stateFullHash] = BaseLayer + "." + s.stateName; }
@@ -334,8 +314,7 @@ namespace UnityEngine
         AnimationClip StateClip(State s)
         {
             if (m_controller == null || s.stateName == null) return null;
-            m_controller.Base.stateClips.TryGetValue(s.stateName, out var clip);
-            if (clip != null && m_controller is AnimatorOverrideController o) clip = o[clip] ?? clip;
+            m_controller.stateClips.TryGetValue(s.stateName, out var clip);
             return clip;
         }
         float StateLength(State s) { var c = StateClip(s); return c != null && c.length > 0f ? c.length : 1f; }
@@ -369,7 +348,7 @@ namespace UnityEngine
         {
             var s = S;
             if (m_controller != null)
-                foreach (var t in m_controller.Base.behaviourTypes)
+                foreach (var t in m_controller.behaviourTypes)
                     if (typeof(T).IsAssignableFrom(t) && !s.behaviours.Any(b => b.GetType() == t)) s.behaviours.Add((StateMachineBehaviour)ScriptableObject.CreateInstance(t));
             var found = s.behaviours.OfType<T>().FirstOrDefault();
             if (found == null && !typeof(T).IsAbstract) { found = ScriptableObject.CreateInstance<T>(); s.behaviours.Add(found); }

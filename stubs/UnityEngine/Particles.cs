@@ -374,6 +374,5 @@ namespace UnityEngine
     {
         public Vector3 pivot { get; set; }
         public Mesh mesh { get; set; }
-        public SpriteMaskInteraction maskInteraction { get; set; }
     }
 }

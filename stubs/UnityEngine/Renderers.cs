@@ -5,7 +5,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum SpriteMaskInteraction { None, VisibleInsideMask, VisibleOutsideMask }
 
     /// <summary>Copies a reference-held state on first use by a clone (Instantiate copies fields by reference).</summary>
     internal sealed class Owned<T> where T : class
@@ -57,11 +56,9 @@ namespace UnityEngine
         internal void CopyFrom(MaterialPropertyBlock o) { props.Clear(); foreach (var kv in o.props) props[kv.Key] = kv.Value; }
         public void SetFloat(string name, float value) => props[name] = value;
         public void SetColor(string name, Color value) => props[name] = value;
-        public void SetVector(string name, Vector4 value) => props[name] = value;
         public void SetTexture(string name, Texture value) => props[name] = value;
         public float GetFloat(string name) => props.TryGetValue(name, out var v) && v is float f ? f : 0f;
         public Color GetColor(string name) => props.TryGetValue(name, out var v) && v is Color c ? c : Color.clear;
-        public Vector4 GetVector(string name) => props.TryGetValue(name, out var v) && v is Vector4 c ? c : Vector4.zero;
         public Texture GetTexture(string name) => props.TryGetValue(name, out var v) ? v as Texture : null;
     }
 

@@ -2,7 +2,8 @@
  * The facility's emergency score (PlayerModel.emergencyController). An escape adds the score of
  * the creature's risk level, and so do events through AddScore; the level rises as the score
  * passes each threshold and falls again as the score drains away while nothing is escaped. Each
- * change of level is sent as OnEmergencyLevelChanged with the new level.
+ * change of level is sent as OnEmergencyLevelChanged with the new level, and shown by the HUD
+ * (GameStatusUI.EmergencyActivate).
  */
 using UnityEngine;
 
@@ -95,6 +96,10 @@ public class EmergencyController : IObserver
         }
         currentLevel = level;
         Notice.instance.Send(NoticeName.OnEmergencyLevelChanged, level);
+        if (GameStatusUI.GameStatusUI.Window != null)
+        {
+            GameStatusUI.GameStatusUI.Window.EmergencyActivate((int)level);
+        }
     }
 
     public void OnNotice(string notice, params object[] param)

@@ -695,15 +695,8 @@ public class RandomEventManager : IObserver
             list.Remove(info);
             RandomEventBase output = null;
             long instId = 0;
-            try
-            {
-                if (GenerateRandomEvent(info.id, ref output, ref instId))
-                    return output;
-            }
-            catch (Exception ex)
-            {
-                Debug.LogError("Error in Init RandomEventBase " + info.script + " " + ex);
-            }
+            if (GenerateRandomEvent(info.id, ref output, ref instId))
+                return output;
         }
         return null;
     }

@@ -55,7 +55,7 @@ public class TastyBug : StandingItemScriptBase
 	// Token: 0x06002ED7 RID: 11991 RVA: 0x002FAD07 File Offset: 0x002F8F07
 	public override void OnFixedUpdate(StandingItemModel model)
 	{
-		// Once the delay ends, the bug turns on; until then it does nothing, and a bug whose hp is gone breaks down.
+		// Once the delay ends, the bug turns on; until then it, and any dead bug, does nothing.
 		if (this.enableDelay.started && this.enableDelay.RunTimer())
 		{
 			this.AppearEffect();
@@ -68,7 +68,6 @@ public class TastyBug : StandingItemScriptBase
 		}
 		if (model.hp <= 0f)
 		{
-			model.OnBreakDown();
 			return;
 		}
 		// Touching any valid target within 0.4 costs the bug 10 R damage every fixed step.

@@ -8,7 +8,8 @@
  * Damage: TakeDamage(attacker, info) lets the worn gear change or stop the hit (its scripts'
  * OnTakeDamage), draws an amount from info, scales it by the bufs (UnitBuf.OnTakeDamage), the
  * defence against info.type and the attacker's level against this unit's, takes it from hp (R),
- * mental (W; hp for a unit without a mind), both (B) or a share of the maximum hp (P), and tells the gear (OnTakeDamage_After).
+ * mental (W; hp for a unit without a mind), both (B) or a share of the maximum hp (P), and tells the gear (OnTakeDamage_After);
+ * a standing item whose hp it empties breaks down (StandingItemModel.OnBreakDown).
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -218,6 +219,10 @@ public class UnitModel
         foreach (EquipmentModel equipment in _equipment.GetAll())
         {
             equipment.script.OnTakeDamage_After(amount, info.type);
+        }
+        if (hp <= 0f && this is StandingItemModel)
+        {
+            ((StandingItemModel)this).OnBreakDown();
         }
     }
 

@@ -2,7 +2,7 @@
  * Acts as the stage-start hub for the status widgets. Awake publishes the instance through the
  * static Window. OnEnable hides the log, speed setting, energy and Sefira conversation widgets and
  * subscribes to the OnStageStart notice; OnNotice turns them back on and passes the stage start to
- * the energy and scene controllers, and shows each new emergency level (OnEmergencyLevelChanged). OnDisable removes the subscription so a disabled instance is
+ * the energy and scene controllers. OnDisable removes the subscription so a disabled instance is
  * not notified.
  */
 using System;
@@ -56,13 +56,11 @@ namespace GameStatusUI
             sefiraConversationController.gameObject.SetActive(false);
 
             Notice.instance.Observe(NoticeName.OnStageStart, this);
-            Notice.instance.Observe(NoticeName.OnEmergencyLevelChanged, this);
         }
 
         void OnDisable()
         {
             Notice.instance.Remove(NoticeName.OnStageStart, this);
-            Notice.instance.Remove(NoticeName.OnEmergencyLevelChanged, this);
         }
 
 
@@ -78,10 +76,6 @@ namespace GameStatusUI
                 // Runs last: it clears the end-of-day flags and reloads the day labels for the new
                 // stage.
                 sceneController.OnStageStart();
-            }
-            else if (notice == NoticeName.OnEmergencyLevelChanged)
-            {
-                EmergencyActivate((int)(EmergencyLevel)param[0]);
             }
         }
     }

@@ -21,7 +21,10 @@ namespace Inventory
         public Color FailEqiup = Color.red;
         public List<InventoryRankButton> rankButtons = new List<InventoryRankButton>();
 
-        private readonly List<InventorySlot> _slots = new List<InventorySlot>();
+        /// <summary>
+        /// One row for each kind of gear (by id), made when the kind is first shown and kept for it.
+        /// </summary>
+        private readonly Dictionary<int, InventorySlot> _slots = new Dictionary<int, InventorySlot>();
         private InventoryItemType _currentType = InventoryItemType.WEAPON;
 
         /// <summary>
@@ -71,13 +74,14 @@ namespace Inventory
             infos.Sort((a, b) => a.id.CompareTo(b.id));
             for (int i = 0; i < infos.Count; i++)
             {
-                if (i >= _slots.Count)
+                InventorySlot slot;
+                if (!_slots.TryGetValue(infos[i].id, out slot))
                 {
-                    InventorySlot made = Instantiate(slotPrefab, listParent);
-                    made.name = slotName + i;
-                    _slots.Add(made);
+                    slot = Instantiate(slotPrefab, listParent);
+                    slot.name = slotName + _slots.Count;
+                    _slots.Add(infos[i].id, slot);
                 }
-                InventorySlot slot = _slots[i];
+                slot.transform.SetSiblingIndex(i);
                 List<EquipmentModel> copies = kinds[infos[i].id];
                 while (slot.ownerSlot.Count < copies.Count)
                 {
@@ -93,18 +97,21 @@ namespace Inventory
                     }
                 }
                 slot.gameObject.SetActive(true);
-                if (slot.Info == infos[i])
-                {
-                    slot.UpdateList(copies);
-                }
-                else
+                if (slot.Info == null)
                 {
                     slot.SetModel(infos[i], copies);
                 }
+                else
+                {
+                    slot.UpdateList(copies);
+                }
             }
-            for (int i = infos.Count; i < _slots.Count; i++)
+            foreach (KeyValuePair<int, InventorySlot> row in _slots)
             {
-                _slots[i].gameObject.SetActive(false);
+                if (!kinds.ContainsKey(row.Key))
+                {
+                    row.Value.gameObject.SetActive(false);
+                }
             }
         }
 
@@ -174,7 +181,7 @@ namespace Inventory
         /// </summary>
         public void CheckAgentContains(AgentModel agent, Color color)
         {
-            foreach (InventorySlot slot in _slots)
+            foreach (InventorySlot slot in _slots.Values)
             {
                 foreach (InventoryAgentSlot owner in slot.ownerSlot)
                 {
@@ -214,7 +221,7 @@ namespace Inventory
 
         private void Refresh()
         {
-            foreach (InventorySlot slot in _slots)
+            foreach (InventorySlot slot in _slots.Values)
             {
                 if (slot.gameObject.activeSelf)
                 {

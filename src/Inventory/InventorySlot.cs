@@ -51,17 +51,12 @@ namespace Inventory
 
         public void SetModel(EquipmentTypeInfo info, List<EquipmentModel> items)
         {
-            // A row reused for another kind of gear (another tab) keeps the handlers it was given.
-            bool attached = _info != null;
             _info = info;
             equipments = items;
             foreach (InventoryAgentSlot slot in ownerSlot)
             {
-                if (!attached)
-                {
-                    slot.AttachOnClickEvent(OnClickAgentSlot);
-                    slot.AttachNotice();
-                }
+                slot.AttachOnClickEvent(OnClickAgentSlot);
+                slot.AttachNotice();
                 slot.SetInfo(this);
             }
             UpdateUI();

@@ -600,11 +600,12 @@ public class AgentModel : WorkerModel
     }
 
     /// <summary>
-    /// A panicking agent goes after target.
+    /// A panicking agent goes after target; it holds its place until the chase moves it.
     /// </summary>
     public void PursueAgent(UnitModel target)
     {
         SetAgentCommand(new PanicPursueWorkerCommand(target));
+        movableNode.Halt();
         _state = AgentAIState.PANIC_VIOLENCE;
     }
 

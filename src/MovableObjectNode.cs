@@ -470,6 +470,17 @@ public class MovableObjectNode
     }
 
     /// <summary>
+    /// Ends the walk but holds the unit's place (STOP) instead of leaving it waiting (WAIT) for a
+    /// way: a chase just started, a unit standing to strike. A new walk or StopMoving ends it.
+    /// </summary>
+    public void Halt()
+    {
+        StopMoving();
+        isBlocked = false;
+        _state = MovableState.STOP;
+    }
+
+    /// <summary>
     /// Walks to node by the shortest way.
     /// </summary>
     public void MoveToNode(MapNode node, bool ignoreTeleport)

@@ -101,7 +101,7 @@ public class PanicViolence : PanicAction
         }
         // If no pursuit started, an idle agent walks to a random node of its Sefira and keeps
         // roaming until someone enters its passage.
-        if(!(actor.GetCurrentCommand() is PanicPursueWorkerCommand) && !actor.GetMovableNode().IsMoving() && actor.GetMovableNode().GetState() == MovableState.WAIT)
+        if(!actor.GetMovableNode().IsMoving() && actor.GetMovableNode().GetState() == MovableState.WAIT)
         {
             actor.MoveToNode(MapGraph.instance.GetSepiraNodeByRandom(actor.currentSefira));
         }

@@ -332,7 +332,8 @@ public class UnitModel
 
     /// <summary>
     /// Faces target and strikes it once, through the weapon and its script when the unit carries
-    /// one (else with the bare damage), then waits the attack delay before the next strike.
+    /// one (else with the bare damage), then waits the attack delay before the next strike; a unit
+    /// that strikes standing holds its place (MovableObjectNode.Halt).
     /// </summary>
     public virtual void Attack(UnitModel target)
     {
@@ -354,6 +355,10 @@ public class UnitModel
             target.TakeDamage(this, GetAttackDamage());
         }
         SetAttackDelay();
+        if (movableNode != null && !movableNode.IsMoving())
+        {
+            movableNode.Halt();
+        }
     }
 
     protected virtual DamageInfo GetAttackDamage()

@@ -3,17 +3,19 @@ using UnityEngine;
 namespace KetherBoss
 {
     /// <summary>
-    /// The facility shakes as Kether's energy rises: the main camera leans over and back once,
-    /// the further the higher the level (anglePerLevel degrees a level), over rotationTime
-    /// seconds, then the effect ends with the camera upright and the energy may fill again.
+    /// The facility turns over as Kether's energy rises: each of the five levels turns the main
+    /// camera anglePerLevel degrees further over rotationTime seconds, so that after the fifth it
+    /// stands upside down (its up is the world's down, which the last stage's camera flight,
+    /// MoveCameraEffect, takes); then the effect ends and the energy may fill again.
     /// </summary>
     public class CameraRotationEvent : KetherLastEffectBase
     {
-        public const float anglePerLevel = 1.5f;
+        public const float anglePerLevel = 36f;
         public const float rotationTime = 3f;
 
         private Timer _timer = new Timer();
-        private float _angle;
+        private float _from;
+        private float _to;
 
         public CameraRotationEvent(KetherLastBossBase bossBase) : base(bossBase)
         {
@@ -22,7 +24,8 @@ namespace KetherBoss
 
         public void StartRotation(int level)
         {
-            _angle = anglePerLevel * level * (Random.value < 0.5f ? -1f : 1f);
+            _from = anglePerLevel * (level - 1);
+            _to = anglePerLevel * level;
             _timer.StartTimer(rotationTime);
             BossBase.MakeKetherSound(KetherLastBossBase.ShakeMove);
         }
@@ -33,7 +36,7 @@ namespace KetherBoss
             {
                 return;
             }
-            Camera.main.transform.localRotation = Quaternion.Euler(0f, 0f, _angle * Mathf.Sin(_timer.Rate * Mathf.PI));
+            Camera.main.transform.localRotation = Quaternion.Euler(0f, 0f, Mathf.Lerp(_from, _to, _timer.Rate));
             if (_timer.RunTimer())
             {
                 EnergyModel.instance.fillBlock = false;
@@ -45,7 +48,7 @@ namespace KetherBoss
         {
             if (Camera.main != null)
             {
-                Camera.main.transform.localRotation = Quaternion.identity;
+                Camera.main.transform.localRotation = Quaternion.Euler(0f, 0f, _to);
             }
         }
     }

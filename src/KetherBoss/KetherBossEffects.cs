@@ -509,7 +509,7 @@ namespace KetherBoss
 
     /// <summary>
     /// Sends the camera to a fixed point with a camera-attached particle and locks out player
-    /// input. Once CameraMover reports arrival, it translates the camera downward every frame. When
+    /// input. Once CameraMover reports arrival, it translates the camera upward every frame. When
     /// the camera's world y is at or below _cameraYStd, it adds the FADEOUT stage and terminates
     /// itself.
     /// </summary>
@@ -569,9 +569,8 @@ namespace KetherBoss
                     // The speed goes from 10 toward 30 as the ramp timer's rate advances.
                     speedValue = speed.GetLerp(_speedMultiplyTimer.Rate);
                 }
-                // Down from -164 to _cameraYStd, where the fade to the credits begins (in the
-                // camera's local space, so it follows the camera's rotation).
-                Camera.main.transform.Translate(Vector3.down * Time.deltaTime * speedValue);
+                // Translate uses the camera's local space, so "up" follows the camera's rotation.
+                Camera.main.transform.Translate(Vector3.up * Time.deltaTime * speedValue);
                 if (Camera.main.transform.position.y <= _cameraYStd)
                 {
 

@@ -13,14 +13,9 @@ public class LoadingMap : MonoBehaviour
 
     void Update()
     {
-        // A scene load in progress keeps its screen (its panel may still hold, and the load puts the
-        // volume back when it ends); the screen is hidden once, on the first frame after that load
-        // and the map layer's async load are both finished.
-        if (GlobalGameManager.instance.loadingScreen.isLoading)
-        {
-            return;
-        }
-        if (!SefiraMapLayer.instance.nowLoading && !loadingScene)
+        // The loading screen is hidden once, on the first frame the map layer reports its async
+        // load is finished and no scene load holds the screen.
+        if (!SefiraMapLayer.instance.nowLoading && !loadingScene && !GlobalGameManager.instance.loadingScreen.isLoading)
         {
             GlobalGameManager.instance.loadingScreen.gameObject.SetActive(false);
             loadingScene = true;

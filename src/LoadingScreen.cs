@@ -131,12 +131,5 @@ public class LoadingScreen : MonoBehaviour
         }
 
         AudioListener.volume = GlobalGameManager.instance.sceneDataSaver.currentVolume;
-
-        // A scene with no map to build (the title, the story, the credits) has no LoadingMap to take
-        // the screen down once it is loaded.
-        if (FindObjectOfType<LoadingMap>() == null)
-        {
-            gameObject.SetActive(false);
-        }
     }
 }

@@ -131,6 +131,26 @@ public class GearScriptTests : GameTest, System.IDisposable
     }
 
     [Fact]
+    public void ArmourOfAnAgentHiredThatDayDressesItsViewAsTheDayStarts()
+    {
+        NewGame(3, 100041);
+        Stock.SetValue(null, null);
+        Input("scene Main");
+        Input("seconds 1");
+        MoneyModel.instance.money = 50;
+        foreach (var line in new[] { "click HireButton", "click RPlus", "click RPlus", "click RPlus", "click HireConfirmButton" }) Input(line);
+        var hired = AgentManager.instance.GetAgentList().Last();
+        OpenRecord(100041);
+        Input("click ArmorMake");
+        CreatureInfoWindow.CurrentWindow.CloseWindow();
+        Input("drag DeployAgentSlot(Clone)#" + DeployUI.instance.agentList.agentList.Count + " -> SefiraPanel_MALKUT");
+        Assert.Same(hired, Give("ArmorTab", 0, "Owner0"));
+        BeginDay();
+        Assert.True(GameManager.currentGameManager.state == GameState.PLAYING);
+        Assert.True(GameObject.Find("MagcialGirl Ribbon").transform.IsChildOf(hired.GetUnit().transform));
+    }
+
+    [Fact]
     public void GiftComesAtAWorksEndAndShowsOnTheAgent()
     {
         StartDay(0, 100001);

@@ -21,29 +21,7 @@ public class AgentUnit : WorkerUnit, IMouseOnSelectListener, IMouseOnDragListene
     public void Init(AgentModel agent)
     {
         model = agent;
-        Build(agent, defaultAnimator);
-        if (ui == null)
-        {
-            ui = MakeChild("UnitUI", uiRoot.transform).AddComponent<AgentUnitUI>();
-        }
-        if (agentUI == null)
-        {
-            agentUI = MakeChild("AgentUI", uiRoot.transform).AddComponent<InGameUI.AgentUI>();
-        }
-        if (selectIcon == null)
-        {
-            selectIcon = MakeChild("SelectIcon", uiRoot.transform);
-            selectIcon.SetActive(false);
-        }
-        if (overlay == null)
-        {
-            overlay = MakeChild("Overlay", animRoot);
-            overlay.SetActive(false);
-        }
-        if (GetComponent<UnitMouseEventTarget>() == null)
-        {
-            gameObject.AddComponent<UnitMouseEventTarget>().target = this;
-        }
+        Build(agent);
     }
 
     void Start()

@@ -1,7 +1,7 @@
 /*
  * The name panel over an agent: its name and title, and, once activated, its HP and mental
  * gauges. initUI shows the name panel alone; activateUI shows everything; DeactivateAllUI hides
- * it all. Parts left unassigned are made as children when the panel wakes.
+ * it all.
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -13,21 +13,6 @@ public class AgentUnitUI : MonoBehaviour
     public Text title;
     public Image hpGauge;
     public Image mentalGauge;
-
-    void Awake()
-    {
-        Name = Name ?? MakePart("Name").AddComponent<Text>();
-        title = title ?? MakePart("Title").AddComponent<Text>();
-        hpGauge = hpGauge ?? MakePart("HpGauge").AddComponent<Image>();
-        mentalGauge = mentalGauge ?? MakePart("MentalGauge").AddComponent<Image>();
-    }
-
-    private GameObject MakePart(string partName)
-    {
-        GameObject obj = new GameObject(partName, typeof(RectTransform));
-        obj.transform.SetParent(transform, false);
-        return obj;
-    }
 
     public void initUI()
     {

@@ -17,7 +17,7 @@ public class OfficerUnit : WorkerUnit
     public void Init(OfficerModel officer)
     {
         model = officer;
-        Build(officer, defaultAnimator);
+        Build(officer);
     }
 
     public override void SetPanic(bool panic)

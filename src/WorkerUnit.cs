@@ -1,10 +1,11 @@
 /*
- * The view of a worker (AgentUnit, OfficerUnit). Build puts together what the prefab does not
- * bring: the root (this object) holds the UnitAnimatorController and the shadow; animRoot, turned
- * to the way the worker faces, holds the puppet (Animator, skeleton, AgentSpriteChanger,
+ * The view of a worker (AgentUnit, OfficerUnit), made from its prefab: the root (this object)
+ * holds the UnitAnimatorController, the click area and the shadow; animRoot, turned to the way
+ * the worker faces, holds the puppet (Animator, skeleton, AgentSpriteChanger,
  * AnimatorEventHandler, WorkerSpriteSetter, WorkerAnimatorChanger); uiRoot holds the status
- * effect icons and the speech bubble. The object must be inactive while Build runs, so that the
- * parts wake up together once it is switched on.
+ * effect icons and the speech bubble. Build binds it to its worker and dresses the puppet in the
+ * worker's look; the object is inactive while Build runs, so that the parts wake up together once
+ * it is switched on.
  *
  * Each frame the view stands where the model stands (unless blockMoving: a creature holds the
  * body) and faces its way (unless blockRotation), and follows what the model keeps for it: the
@@ -51,74 +52,15 @@ public class WorkerUnit : MonoBehaviour, IMouseOnSelectListener, IPointerClickHa
     private int _recoilLevel = 1;
 
     /// <summary>
-    /// Binds the view to model and makes the parts it lacks; animatorName names the worker's own
-    /// animator (under WorkerAnimatorChanger.animatorSrc).
+    /// Binds the view to model and dresses the puppet in the worker's look.
     /// </summary>
-    protected void Build(WorkerModel model, string animatorName)
+    protected void Build(WorkerModel model)
     {
         workerModel = model;
-        if (animRoot == null)
-        {
-            animRoot = MakeChild("AnimRoot", transform).transform;
-        }
-        if (animChanger == null)
-        {
-            GameObject puppet = MakeChild("Puppet", animRoot);
-            Animator animator = puppet.AddComponent<Animator>();
-            animator.runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>(WorkerAnimatorChanger.animatorSrc + animatorName);
-            puppet.AddComponent<SkeletonAnimator>();
-            WorkerSpine.AgentSpriteChanger spriteChanger = puppet.AddComponent<WorkerSpine.AgentSpriteChanger>();
-            animEventHandler = puppet.AddComponent<AnimatorEventHandler>();
-            spriteSetter = puppet.AddComponent<WorkerSpriteSetter>();
-            spriteSetter.spriteChanger = spriteChanger;
-            animChanger = puppet.AddComponent<WorkerAnimatorChanger>();
-            animChanger.animator = animator;
-            animChanger.setter = spriteSetter;
-        }
-        if (animController == null)
-        {
-            animController = gameObject.AddComponent<UnitAnimatorController>();
-            animController.anim = animChanger.GetComponent<Animator>();
-        }
-        if (shadow == null)
-        {
-            shadow = MakeChild("Shadow", transform).AddComponent<SpriteRenderer>();
-        }
-        if (clickArea == null)
-        {
-            clickArea = gameObject.AddComponent<BoxCollider2D>();
-        }
-        if (uiRoot == null)
-        {
-            uiRoot = MakeChild("UI", transform);
-        }
-        if (bufUI == null)
-        {
-            GameObject buf = new GameObject("BufUI", typeof(RectTransform));
-            buf.transform.SetParent(uiRoot.transform, false);
-            bufUI = buf.AddComponent<BufStateUI>();
-            bufUI.parent = (RectTransform)buf.transform;
-        }
-        if (showSpeech == null)
-        {
-            showSpeech = UnitSpeech.Make(uiRoot.transform, 3f);
-        }
         model.workerAnimator = animChanger.GetComponent<Animator>();
         spriteSetter.Init(model);
         spriteSetter.UpdateBasicSpriteSet();
         spriteSetter.Reskin();
-    }
-
-    protected static GameObject MakeChild(string name, Transform parent)
-    {
-        GameObject obj = new GameObject(name);
-        obj.transform.SetParent(parent, false);
-        return obj;
-    }
-
-    protected virtual void Awake()
-    {
-        UnitMouseEventManager.MakeTarget(this);
     }
 
     public void OnPointerClick(PointerEventData eventData)

@@ -53,11 +53,11 @@ public abstract class WorkerViewLayer<TUnit, TModel> : MonoBehaviour, IObserver
 
     protected TUnit AddUnit(TModel worker)
     {
-        GameObject obj = Prefab.LoadPrefab(PrefabSrc) ?? new GameObject();
+        GameObject obj = Prefab.LoadPrefab(PrefabSrc);
         obj.SetActive(false);
         obj.name = NamePrefix + worker.name;
         obj.transform.SetParent(transform, false);
-        TUnit unit = obj.GetComponent<TUnit>() ?? obj.AddComponent<TUnit>();
+        TUnit unit = obj.GetComponent<TUnit>();
         unit.zValue = -zCount * 0.001f;
         zCount = (zCount + 1) % 1000;
         InitUnit(unit, worker);

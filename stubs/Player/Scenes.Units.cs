@@ -1,0 +1,93 @@
+// The player's scene table (stand-in for the engine's scenes and prefabs), the units' views as their
+// prefabs hold them: agents, officers, creatures and the creatures they make, rabbits.
+using Spine.Unity;
+using UnityEngine;
+
+namespace Player
+{
+    public static partial class Scenes
+    {
+        static void RegisterUnits()
+        {
+            Prefabs["Prefabs/" + AgentLayer.prefabSrc] = "AgentUnit";
+            Prefabs["Prefabs/" + OfficerLayer.prefabSrc] = "OfficerUnit";
+            RootParts[typeof(AgentUnit)] = c => AgentParts((AgentUnit)c);
+            RootParts[typeof(OfficerUnit)] = c => WorkerParts((WorkerUnit)c, OfficerUnit.defaultAnimator);
+        }
+
+        /// <summary>A child object of parent, plain (no parts wired).</summary>
+        static GameObject Child(Transform parent, string name, bool rect = false)
+        {
+            var go = buildingPrefab ? Runtime.NewAsset(name) : new GameObject(name);
+            if (rect) go.AddComponent<RectTransform>();
+            go.transform.SetParent(parent, false);
+            return go;
+        }
+
+        /// <summary>
+        /// A worker's view (WorkerUnit): the root holds the UnitAnimatorController, the click area, the
+        /// pointer target and the shadow; animRoot, turned to the way the worker faces, holds the puppet
+        /// (the worker's animator, skeleton, AgentSpriteChanger, AnimatorEventHandler, WorkerSpriteSetter,
+        /// WorkerAnimatorChanger); uiRoot holds the status effect icons and the speech bubble. The prefab
+        /// is kept inactive, so that its parts wake together once the layer has bound it to its worker.
+        /// </summary>
+        static void WorkerParts(WorkerUnit unit, string animatorName)
+        {
+            if (unit.animRoot != null) return;   // built once, however often its parts are asked for
+            // The wiring's loose objects give way to the view's own.
+            for (int i = unit.transform.childCount - 1; i >= 0; i--) Object.DestroyImmediate(unit.transform.GetChild(i).gameObject);
+            unit.animRoot = Child(unit.transform, "AnimRoot").transform;
+            GameObject puppet = Child(unit.animRoot, "Puppet");
+            Animator animator = puppet.AddComponent<Animator>();
+            animator.runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>(WorkerAnimatorChanger.animatorSrc + animatorName);
+            puppet.AddComponent<SkeletonAnimator>();
+            WorkerSpine.AgentSpriteChanger spriteChanger = puppet.AddComponent<WorkerSpine.AgentSpriteChanger>();
+            unit.animEventHandler = puppet.AddComponent<AnimatorEventHandler>();
+            unit.spriteSetter = puppet.AddComponent<WorkerSprite.WorkerSpriteSetter>();
+            unit.spriteSetter.spriteChanger = spriteChanger;
+            unit.animChanger = puppet.AddComponent<WorkerAnimatorChanger>();
+            unit.animChanger.animator = animator;
+            unit.animChanger.setter = unit.spriteSetter;
+            unit.animController = unit.gameObject.AddComponent<UnitAnimatorController>();
+            unit.animController.anim = animator;
+            unit.shadow = Child(unit.transform, "Shadow").AddComponent<SpriteRenderer>();
+            unit.clickArea = unit.gameObject.AddComponent<BoxCollider2D>();
+            unit.gameObject.AddComponent<UnitMouseEventTarget>().target = unit;
+            unit.uiRoot = Child(unit.transform, "UI");
+            unit.bufUI = Child(unit.uiRoot.transform, "BufUI", true).AddComponent<BufStateUI>();
+            unit.bufUI.parent = (RectTransform)unit.bufUI.transform;
+            unit.showSpeech = Speech(unit.uiRoot.transform, 3f);
+            unit.gameObject.SetActive(false);
+        }
+
+        /// <summary>An agent's view: a worker's, with its name panel and gauges, its in-game panel, its selection icon and
+        /// its hover overlay, both hidden.</summary>
+        static void AgentParts(AgentUnit unit)
+        {
+            if (unit.animRoot != null) return;
+            WorkerParts(unit, AgentUnit.defaultAnimator);
+            unit.ui = Child(unit.uiRoot.transform, "UnitUI").AddComponent<AgentUnitUI>();
+            unit.ui.Name = Child(unit.ui.transform, "Name", true).AddComponent<UnityEngine.UI.Text>();
+            unit.ui.title = Child(unit.ui.transform, "Title", true).AddComponent<UnityEngine.UI.Text>();
+            unit.ui.hpGauge = Child(unit.ui.transform, "HpGauge", true).AddComponent<UnityEngine.UI.Image>();
+            unit.ui.mentalGauge = Child(unit.ui.transform, "MentalGauge", true).AddComponent<UnityEngine.UI.Image>();
+            unit.agentUI = Child(unit.uiRoot.transform, "AgentUI").AddComponent<InGameUI.AgentUI>();
+            unit.selectIcon = Child(unit.uiRoot.transform, "SelectIcon");
+            unit.selectIcon.SetActive(false);
+            unit.overlay = Child(unit.animRoot, "Overlay");
+            unit.overlay.SetActive(false);
+        }
+
+        /// <summary>A unit's speech bubble under parent, at height above it: its text hidden.</summary>
+        static UnitSpeech Speech(Transform parent, float height)
+        {
+            GameObject obj = Child(parent, "Speech");
+            obj.transform.localPosition = new Vector3(0f, height, 0f);
+            UnitSpeech speech = obj.AddComponent<UnitSpeech>();
+            GameObject text = Child(obj.transform, "Text", true);
+            speech.textObject = text.AddComponent<UnityEngine.UI.Text>();
+            text.SetActive(false);
+            return speech;
+        }
+    }
+}

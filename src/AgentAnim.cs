@@ -20,10 +20,6 @@ public class AgentAnim : MonoBehaviour
             transform.SetParent(unit.animRoot, false);
             unit.animChanger.gameObject.SetActive(false);
         }
-        if (setter == null)
-        {
-            setter = GetComponent<WorkerSpriteSetter>() ?? gameObject.AddComponent<WorkerSpriteSetter>();
-        }
         setter.Init(model);
         setter.UpdateBasicSpriteSet();
     }

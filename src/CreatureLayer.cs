@@ -72,11 +72,11 @@ public class CreatureLayer : MonoBehaviour, IObserver
         CreatureUnit unit = MakeUnit<CreatureUnit>(creaturePrefabSrc, creature, creature.metaInfo.script);
         if (creature.roomNode != null)
         {
-            GameObject obj = Prefab.LoadPrefab(roomPrefabSrc) ?? new GameObject();
+            GameObject obj = Prefab.LoadPrefab(roomPrefabSrc);
             obj.name = "IsolateRoom " + creature.metaInfo.name;
             obj.transform.SetParent(transform, false);
             obj.transform.localPosition = creature.roomNode.GetPosition();
-            unit.room = obj.GetComponent<IsolateRoom>() ?? obj.AddComponent<IsolateRoom>();
+            unit.room = obj.GetComponent<IsolateRoom>();
         }
         creature.SetUnit(unit);
         if (unit.room != null)
@@ -99,11 +99,11 @@ public class CreatureLayer : MonoBehaviour, IObserver
 
     private T MakeUnit<T>(string prefabSrc, CreatureModel creature, string animName) where T : CreatureUnit
     {
-        GameObject obj = Prefab.LoadPrefab(prefabSrc) ?? new GameObject();
+        GameObject obj = Prefab.LoadPrefab(prefabSrc);
         obj.SetActive(false);
         obj.name = "Creature " + creature.metaInfo.name;
         obj.transform.SetParent(transform, false);
-        T unit = obj.GetComponent<T>() ?? obj.AddComponent<T>();
+        T unit = obj.GetComponent<T>();
         unit.zValue = -zCount * 0.001f;
         zCount = (zCount + 1) % 1000;
         unit.Init(creature, animName);

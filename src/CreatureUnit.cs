@@ -1,9 +1,8 @@
 /*
- * The view of a creature. Init puts together what the prefab does not bring: the animated object
- * (the prefab Unit/CreatureAnimator/<name>) with its animation script animTarget, and a canvas
- * over the creature holding the area the camera senses, a debug text and the speech bubble. When
- * the animated object carries no animation script, the one named after the creature's script
- * (<script>Anim) is put on it, or the plain CreatureAnimScript. The object must be inactive while
+ * The view of a creature, made from its prefab: a canvas over the creature holding the area the
+ * camera senses, a debug text, the speech bubble and the escape UI. Init binds it to its creature
+ * and puts on it the creature's animated object (the prefab Unit/CreatureAnimator/<name>) with its
+ * animation script animTarget; the canvas takes the scene's camera. The object is inactive while
  * Init runs, so that the parts wake up together once it is switched on.
  *
  * Each frame the view stands where the creature stands and faces its way; while the creature is
@@ -35,8 +34,8 @@ public class CreatureUnit : MonoBehaviour, IMouseOnSelectListener, IPointerClick
     public float zValue;
 
     /// <summary>
-    /// animName: the animated object's prefab under animPrefabSrc and the animation script's
-    /// name less "Anim"; a name holding '/' is the whole prefab path (a child's own prefab).
+    /// animName: the animated object's prefab under animPrefabSrc; a name holding '/' is the
+    /// whole prefab path (a child's own prefab).
     /// </summary>
     public void Init(CreatureModel model, string animName)
     {
@@ -44,56 +43,12 @@ public class CreatureUnit : MonoBehaviour, IMouseOnSelectListener, IPointerClick
         if (animTarget == null)
         {
             string src = animName.Contains("/") ? animName : animPrefabSrc + animName;
-            animName = animName.Substring(animName.LastIndexOf('/') + 1);
-            GameObject anim = Prefab.LoadPrefab(src) ?? new GameObject(animName);
+            GameObject anim = Prefab.LoadPrefab(src);
             anim.transform.SetParent(transform, false);
             anim.transform.localPosition = Vector3.zero;
-            animTarget = AddAnimScript(anim, animName);
+            animTarget = anim.GetComponent<CreatureAnimScript>();
         }
-        if (currentCreatureCanvas == null)
-        {
-            GameObject canvas = new GameObject("CreatureCanvas", typeof(RectTransform));
-            canvas.transform.SetParent(transform, false);
-            currentCreatureCanvas = canvas.AddComponent<Canvas>();
-            currentCreatureCanvas.renderMode = RenderMode.WorldSpace;
-            currentCreatureCanvas.worldCamera = Camera.main;
-        }
-        if (cameraSensingArea == null)
-        {
-            GameObject area = new GameObject("CameraSensingArea", typeof(RectTransform));
-            area.transform.SetParent(currentCreatureCanvas.transform, false);
-            cameraSensingArea = (RectTransform)area.transform;
-        }
-        if (debugText == null)
-        {
-            GameObject text = new GameObject("DebugText", typeof(RectTransform));
-            text.transform.SetParent(currentCreatureCanvas.transform, false);
-            debugText = text.AddComponent<Text>();
-        }
-        if (speech == null)
-        {
-            speech = UnitSpeech.Make(currentCreatureCanvas.transform, 3f);
-        }
-        if (escapeUI == null)
-        {
-            escapeUI = new GameObject("EscapeUI", typeof(RectTransform));
-            escapeUI.transform.SetParent(currentCreatureCanvas.transform, false);
-            hpSlider = MakeSlider("HpSlider");
-            castingSlider = MakeSlider("CastingSlider");
-            escapeUI.SetActive(false);
-        }
-    }
-
-    private Slider MakeSlider(string sliderName)
-    {
-        GameObject slider = new GameObject(sliderName, typeof(RectTransform));
-        slider.transform.SetParent(escapeUI.transform, false);
-        return slider.AddComponent<Slider>();
-    }
-
-    private void Awake()
-    {
-        UnitMouseEventManager.MakeTarget(this);
+        currentCreatureCanvas.worldCamera = Camera.main;
     }
 
     public void OnPointerClick(PointerEventData eventData)
@@ -113,25 +68,6 @@ public class CreatureUnit : MonoBehaviour, IMouseOnSelectListener, IPointerClick
 
     public void OnUnselect()
     {
-    }
-
-    private static CreatureAnimScript AddAnimScript(GameObject anim, string animName)
-    {
-        CreatureAnimScript script = anim.GetComponent<CreatureAnimScript>();
-        if (script == null)
-        {
-            System.Type type = System.Type.GetType(animName + "Anim");
-            if (type == null || !typeof(CreatureAnimScript).IsAssignableFrom(type))
-            {
-                type = typeof(CreatureAnimScript);
-            }
-            script = (CreatureAnimScript)anim.AddComponent(type);
-        }
-        if (script.animator == null)
-        {
-            script.animator = anim.GetComponent<Animator>() ?? anim.AddComponent<Animator>();
-        }
-        return script;
     }
 
     protected virtual void Update()

@@ -230,13 +230,15 @@ public class SefiraBossBase
         core.GetMovableNode().SetActive(true);
         core.GetMovableNode().SetCurrentNode(node);
 
-        GameObject obj = new GameObject("SefiraBossCore " + animName);
+        GameObject obj = Prefab.LoadPrefab(CreatureLayer.creaturePrefabSrc);
+        obj.name = "SefiraBossCore " + animName;
         if (CreatureLayer.currentLayer != null)
         {
             obj.transform.SetParent(CreatureLayer.currentLayer.transform, false);
         }
-        CreatureUnit unit = obj.AddComponent<CreatureUnit>();
+        CreatureUnit unit = obj.GetComponent<CreatureUnit>();
         unit.Init(core, animName);
+        obj.SetActive(true);
         core.SetUnit(unit);
         _cores.Add(core);
         return core;

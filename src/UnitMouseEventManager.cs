@@ -115,16 +115,6 @@ public class UnitMouseEventManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Makes a unit's view the pointer target of its object: the object's UnitMouseEventTarget
-    /// (added where its prefab holds none) forwards to the view.
-    /// </summary>
-    public static void MakeTarget(MonoBehaviour view)
-    {
-        UnitMouseEventTarget target = view.GetComponent<UnitMouseEventTarget>() ?? view.gameObject.AddComponent<UnitMouseEventTarget>();
-        target.target = view;
-    }
-
-    /// <summary>
     /// A click on a unit's own object selects it as a left click over it does.
     /// </summary>
     public void OnClickTarget(UnitMouseEventTarget target)

@@ -13,22 +13,6 @@ public class UnitSpeech : MonoBehaviour
 
     private float _remainTime;
 
-    /// <summary>
-    /// A hidden bubble made under parent, at height above it.
-    /// </summary>
-    public static UnitSpeech Make(Transform parent, float height)
-    {
-        GameObject obj = new GameObject("Speech");
-        obj.transform.SetParent(parent, false);
-        obj.transform.localPosition = new Vector3(0f, height, 0f);
-        UnitSpeech speech = obj.AddComponent<UnitSpeech>();
-        GameObject text = new GameObject("Text", typeof(RectTransform));
-        text.transform.SetParent(obj.transform, false);
-        speech.textObject = text.AddComponent<Text>();
-        text.SetActive(false);
-        return speech;
-    }
-
     public void Show(string text, float time)
     {
         if (textObject == null || string.IsNullOrEmpty(text))

@@ -13,6 +13,28 @@ namespace Player
             Prefabs["Prefabs/" + OfficerLayer.prefabSrc] = "OfficerUnit";
             RootParts[typeof(AgentUnit)] = c => AgentParts((AgentUnit)c);
             RootParts[typeof(OfficerUnit)] = c => WorkerParts((WorkerUnit)c, OfficerUnit.defaultAnimator);
+            Prefabs["Prefabs/" + CreatureLayer.creaturePrefabSrc] = "CreatureUnit";
+            Prefabs["Prefabs/" + CreatureLayer.childPrefabSrc] = "ChildCreatureUnit";
+            RootParts[typeof(CreatureUnit)] = c => CreatureParts((CreatureUnit)c);
+            // A creature's animated object with no view script of its own (Scenes.Creatures) holds the plain one,
+            // animated by its own animator.
+            Prefabs["Prefabs/" + CreatureUnit.animPrefabSrc] = "CreatureAnimScript";
+            RootParts[typeof(CreatureAnimScript)] = c =>
+            {
+                var anim = (CreatureAnimScript)c;
+                if (anim.GetType() != typeof(CreatureAnimScript) || anim.animator != null && anim.animator.gameObject == anim.gameObject) return;
+                if (anim.animator != null) Object.DestroyImmediate(anim.animator.gameObject);
+                anim.animator = anim.gameObject.AddComponent<Animator>();
+            };
+            // The body that plays a worker struck by the hammer: it dresses itself in the worker's look.
+            Prefabs["Prefabs/" + Uncontrollable_LightsHammer.animSrc] = "AgentAnim";
+            RootParts[typeof(AgentAnim)] = c =>
+            {
+                var anim = (AgentAnim)c;
+                if (anim.setter != null && anim.setter.gameObject == anim.gameObject) return;
+                if (anim.setter != null) Object.DestroyImmediate(anim.setter.gameObject);
+                anim.setter = anim.gameObject.AddComponent<WorkerSprite.WorkerSpriteSetter>();
+            };
         }
 
         /// <summary>A child object of parent, plain (no parts wired).</summary>
@@ -76,6 +98,33 @@ namespace Player
             unit.selectIcon.SetActive(false);
             unit.overlay = Child(unit.animRoot, "Overlay");
             unit.overlay.SetActive(false);
+        }
+
+        /// <summary>
+        /// A creature's view (CreatureUnit, ChildCreatureUnit) before its creature's animated object is put on it: a
+        /// canvas over the creature (its camera the scene's, given as the view is bound) holding the area the camera
+        /// senses, a debug text, the speech bubble and the escape UI (hidden) with its hp and casting sliders; the root
+        /// is the pointer target. Kept inactive, as a worker's view is.
+        /// </summary>
+        static void CreatureParts(CreatureUnit unit)
+        {
+            if (unit.transform.Find("CreatureCanvas") != null) return;   // built once
+            for (int i = unit.transform.childCount - 1; i >= 0; i--) Object.DestroyImmediate(unit.transform.GetChild(i).gameObject);
+            unit.animTarget = null;
+            unit.room = null;
+            unit._unitMouseEventTarget = null;
+            GameObject canvas = Child(unit.transform, "CreatureCanvas", true);
+            unit.currentCreatureCanvas = canvas.AddComponent<Canvas>();
+            unit.currentCreatureCanvas.renderMode = RenderMode.WorldSpace;
+            unit.cameraSensingArea = (RectTransform)Child(canvas.transform, "CameraSensingArea", true).transform;
+            unit.debugText = Child(canvas.transform, "DebugText", true).AddComponent<UnityEngine.UI.Text>();
+            unit.speech = Speech(canvas.transform, 3f);
+            unit.escapeUI = Child(canvas.transform, "EscapeUI", true);
+            unit.hpSlider = Child(unit.escapeUI.transform, "HpSlider", true).AddComponent<UnityEngine.UI.Slider>();
+            unit.castingSlider = Child(unit.escapeUI.transform, "CastingSlider", true).AddComponent<UnityEngine.UI.Slider>();
+            unit.escapeUI.SetActive(false);
+            unit.gameObject.AddComponent<UnitMouseEventTarget>().target = unit;
+            unit.gameObject.SetActive(false);
         }
 
         /// <summary>A unit's speech bubble under parent, at height above it: its text hidden.</summary>

@@ -1,12 +1,11 @@
 /*
- * The view of a rabbit (RabbitModel). SetModel binds it and makes the parts its prefab does not
- * bring: the animated object with its RabbitAnimatorController, the name label (ui) and the speech
- * bubble (speech), which takes the label's place while it shows. Each frame the view stands where
+ * The view of a rabbit (RabbitModel), made from its prefab: the animated object with its
+ * RabbitAnimatorController, the name label (ui) and the speech bubble (speech), which takes the
+ * label's place while it shows. SetModel binds it. Each frame the view stands where
  * the rabbit stands at its own z (SetDefaultZValue), faces its way, walks while the rabbit moves,
  * and shows its death once.
  */
 using UnityEngine;
-using UnityEngine.UI;
 
 public class RabbitUnit : MonoBehaviour
 {
@@ -21,35 +20,8 @@ public class RabbitUnit : MonoBehaviour
     public void SetModel(RabbitModel model)
     {
         this.model = model;
-        if (animator == null)
-        {
-            GameObject anim = new GameObject("Anim");
-            anim.transform.SetParent(transform, false);
-            animator = anim.AddComponent<RabbitAnimatorController>();
-            animator.anim = anim.AddComponent<Animator>();
-        }
-        if (ui.Name == null)
-        {
-            ui.Name = MakeUIPart("Name").AddComponent<Text>();
-        }
-        if (speech.rootActiveControl == null)
-        {
-            speech.rootActiveControl = MakeUIPart("Speech");
-            speech.speechBg = speech.rootActiveControl.AddComponent<Image>();
-            speech.layout = speech.rootActiveControl.AddComponent<VerticalLayoutGroup>();
-            GameObject text = new GameObject("Text", typeof(RectTransform));
-            text.transform.SetParent(speech.rootActiveControl.transform, false);
-            speech.speechText = text.AddComponent<Text>();
-        }
         speech.Init(this);
         ui.activateUI(model);
-    }
-
-    private GameObject MakeUIPart(string partName)
-    {
-        GameObject obj = new GameObject(partName, typeof(RectTransform));
-        obj.transform.SetParent(transform, false);
-        return obj;
     }
 
     public void SetDefaultZValue(float z)

@@ -26,6 +26,22 @@ namespace Player
                 if (anim.animator != null) Object.DestroyImmediate(anim.animator.gameObject);
                 anim.animator = anim.gameObject.AddComponent<Animator>();
             };
+            // A rabbit's view: its animated object, its name label and its speech bubble (a text on a background).
+            RootParts[typeof(RabbitUnit)] = c =>
+            {
+                var unit = (RabbitUnit)c;
+                if (unit.transform.Find("Anim") != null) return;   // built once
+                if (unit.animator != null) Object.DestroyImmediate(unit.animator.gameObject);
+                GameObject anim = Child(unit.transform, "Anim");
+                unit.animator = anim.AddComponent<RabbitAnimatorController>();
+                unit.animator.anim = anim.AddComponent<Animator>();
+                unit.ui.Name = Child(unit.transform, "Name", true).AddComponent<UnityEngine.UI.Text>();
+                var speech = unit.speech;
+                speech.rootActiveControl = Child(unit.transform, "Speech", true);
+                speech.speechBg = speech.rootActiveControl.AddComponent<UnityEngine.UI.Image>();
+                speech.layout = speech.rootActiveControl.AddComponent<UnityEngine.UI.VerticalLayoutGroup>();
+                speech.speechText = Child(speech.rootActiveControl.transform, "Text", true).AddComponent<UnityEngine.UI.Text>();
+            };
             // The body that plays a worker struck by the hammer: it dresses itself in the worker's look.
             Prefabs["Prefabs/" + Uncontrollable_LightsHammer.animSrc] = "AgentAnim";
             RootParts[typeof(AgentAnim)] = c =>

@@ -20,7 +20,7 @@ public class RandomEventRoot : StandingItemScriptBase
             if (_audioSrc == null)
             {
                 GameObject root = model.unit.rootGameObject != null ? model.unit.rootGameObject : model.unit.gameObject;
-                _audioSrc = root.GetComponent<AudioSource>() ?? root.AddComponent<AudioSource>();
+                _audioSrc = root.GetComponent<AudioSource>();
             }
             return _audioSrc;
         }

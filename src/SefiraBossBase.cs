@@ -245,8 +245,8 @@ public class SefiraBossBase
     }
 
     /// <summary>
-    /// A panel of the play-speed control that vetoes what the boss forbids, with the group it fades
-    /// and the text it shows; null when the day's screen has no play-speed control.
+    /// The play-speed control's panel that vetoes what the boss forbids, switched on, with the group
+    /// it fades and the text it shows; null when the day's screen has no play-speed control.
     /// </summary>
     protected static T MakeBlockUI<T>(out CanvasGroup group, out Text text) where T : PlaySpeedSettingBlockedUI
     {
@@ -256,13 +256,11 @@ public class SefiraBossBase
         {
             return null;
         }
-        GameObject obj = new GameObject(typeof(T).Name, typeof(RectTransform));
-        obj.transform.SetParent(PlaySpeedSettingUI.instance.transform, false);
-        group = obj.AddComponent<CanvasGroup>();
-        GameObject textObj = new GameObject("Text", typeof(RectTransform));
-        textObj.transform.SetParent(obj.transform, false);
-        text = textObj.AddComponent<Text>();
-        return obj.AddComponent<T>();
+        T ui = PlaySpeedSettingUI.instance.GetComponentInChildren<T>(true);
+        group = ui.GetComponent<CanvasGroup>();
+        text = ui.GetComponentInChildren<Text>(true);
+        ui.gameObject.SetActive(true);
+        return ui;
     }
 
     /// <summary>

@@ -2,8 +2,7 @@
  * The screen layer of the core suppressions: canvas holds the bosses' lines (SefiraBossDescUI),
  * finishCanvas the lines of a suppression's end, and the UI camera may carry the screen filter a
  * boss turns on or off (GetUICamFilter). GetRatio is the part of the canvas where lines may show,
- * as ratios from the centre (-1 to 1). Instance is the scene's object, or one made on first use
- * with its two canvases.
+ * as ratios from the centre (-1 to 1). Instance is the scene's object.
  */
 using UnityEngine;
 
@@ -34,14 +33,7 @@ public class SefiraBossUI : MonoBehaviour
 
     public static SefiraBossUI Instance
     {
-        get
-        {
-            if (_instance == null)
-            {
-                new GameObject("SefiraBossUI").AddComponent<SefiraBossUI>();
-            }
-            return _instance;
-        }
+        get { return _instance; }
     }
 
     public static PositionRatio DefaultRatio
@@ -58,14 +50,6 @@ public class SefiraBossUI : MonoBehaviour
     void Awake()
     {
         _instance = this;
-        if (canvas == null)
-        {
-            canvas = MakeCanvas("SefiraBossCanvas");
-        }
-        if (finishCanvas == null)
-        {
-            finishCanvas = MakeCanvas("SefiraBossFinishCanvas");
-        }
     }
 
     void OnDestroy()
@@ -74,16 +58,6 @@ public class SefiraBossUI : MonoBehaviour
         {
             _instance = null;
         }
-    }
-
-    private Canvas MakeCanvas(string name)
-    {
-        GameObject obj = new GameObject(name, typeof(RectTransform));
-        obj.transform.SetParent(transform, false);
-        obj.GetComponent<RectTransform>().sizeDelta = new Vector2(1920f, 1080f);
-        Canvas result = obj.AddComponent<Canvas>();
-        result.renderMode = RenderMode.ScreenSpaceOverlay;
-        return result;
     }
 
     public PositionRatio GetRatio()

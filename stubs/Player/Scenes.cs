@@ -319,7 +319,7 @@ namespace Player
                 registered = true;
                 // Each part's scene objects, parts and prefabs stand in a file of its own (Scenes.*.cs).
                 RegisterWindows(); RegisterDayWindows(); RegisterCreatures(); RegisterEffects();
-                RegisterDay(); RegisterUnits(); RegisterGear(); RegisterTitle(); RegisterEvents(); RegisterSound();
+                RegisterDay(); RegisterViews(); RegisterGear(); RegisterTitle(); RegisterEvents(); RegisterSound();
                 // The tutorial scenes are the day's scene with their steps: registered after the day's parts.
                 RegisterTutorial();
             }

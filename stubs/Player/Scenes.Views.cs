@@ -1,5 +1,6 @@
-// The player's scene table (stand-in for the engine's scenes and prefabs), the units' views as their
-// prefabs hold them: agents, officers, creatures and the creatures they make, rabbits.
+// The player's scene table (stand-in for the engine's scenes and prefabs), the views as their prefabs hold
+// them: agents, officers, creatures and the creatures they make, rabbits; the core suppressions' screen layer
+// and the play-speed control's boss panels; a random event's root item.
 using Spine.Unity;
 using UnityEngine;
 
@@ -7,7 +8,7 @@ namespace Player
 {
     public static partial class Scenes
     {
-        static void RegisterUnits()
+        static void RegisterViews()
         {
             Prefabs["Prefabs/" + AgentLayer.prefabSrc] = "AgentUnit";
             Prefabs["Prefabs/" + OfficerLayer.prefabSrc] = "OfficerUnit";
@@ -41,6 +42,39 @@ namespace Player
                 speech.speechBg = speech.rootActiveControl.AddComponent<UnityEngine.UI.Image>();
                 speech.layout = speech.rootActiveControl.AddComponent<UnityEngine.UI.VerticalLayoutGroup>();
                 speech.speechText = Child(speech.rootActiveControl.transform, "Text", true).AddComponent<UnityEngine.UI.Text>();
+            };
+            // The core suppressions' screen layer in the day: the bosses' lines and a suppression's end lines each on a
+            // canvas of the screen's size.
+            AddRoots("Main", "SefiraBossUI");
+            RootParts[typeof(SefiraBossUI)] = c =>
+            {
+                var ui = (SefiraBossUI)c;
+                foreach (var wired in new Component[] { ui.canvas, ui.finishCanvas, ui.uiCamera })
+                    if (wired != null) Object.DestroyImmediate(wired.gameObject);
+                ui.canvas = ScreenCanvas(ui.transform, "SefiraBossCanvas");
+                ui.finishCanvas = ScreenCanvas(ui.transform, "SefiraBossFinishCanvas");
+            };
+            // The play-speed control's panels that a boss turns on to veto its functions, hidden until then: a group that
+            // fades, with its text.
+            RootParts[typeof(PlaySpeedSettingUI)] = c =>
+            {
+                foreach (var type in new[] { typeof(GameStatusUI.BinahPlaySpeedBlockUI), typeof(GameStatusUI.ChokhmahPlaySpeedBlockUI) })
+                {
+                    GameObject panel = Child(c.transform, type.Name, true);
+                    panel.SetActive(false);
+                    panel.AddComponent<CanvasGroup>();
+                    Child(panel.transform, "Text", true).AddComponent<UnityEngine.UI.Text>();
+                    panel.AddComponent(type);
+                }
+            };
+            // A random event's root item holds the event's sound source, where its sound is attached.
+            RootParts.TryGetValue(typeof(StandingItemUnit), out var itemParts);
+            RootParts[typeof(StandingItemUnit)] = c =>
+            {
+                itemParts?.Invoke(c);
+                var item = (StandingItemUnit)c;
+                if (c.name == RandomEventBase.rootObjectSrc.Substring(RandomEventBase.rootObjectSrc.LastIndexOf('/') + 1) && item.rootGameObject.GetComponent<AudioSource>() == null)
+                    item.rootGameObject.AddComponent<AudioSource>();
             };
             // The body that plays a worker struck by the hammer: it dresses itself in the worker's look.
             Prefabs["Prefabs/" + Uncontrollable_LightsHammer.animSrc] = "AgentAnim";
@@ -141,6 +175,16 @@ namespace Player
             unit.escapeUI.SetActive(false);
             unit.gameObject.AddComponent<UnitMouseEventTarget>().target = unit;
             unit.gameObject.SetActive(false);
+        }
+
+        /// <summary>A canvas over the whole screen (1920 by 1080).</summary>
+        static Canvas ScreenCanvas(Transform parent, string name)
+        {
+            GameObject obj = Child(parent, name, true);
+            obj.GetComponent<RectTransform>().sizeDelta = new Vector2(1920f, 1080f);
+            Canvas canvas = obj.AddComponent<Canvas>();
+            canvas.renderMode = RenderMode.ScreenSpaceOverlay;
+            return canvas;
         }
 
         /// <summary>A unit's speech bubble under parent, at height above it: its text hidden.</summary>

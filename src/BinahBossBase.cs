@@ -98,7 +98,7 @@ public class BinahBossBase : SefiraBossBase
             {
                 return;
             }
-            _blizzard = Camera.main.GetComponent<CameraFilterPack_Blizzard>() ?? Camera.main.gameObject.AddComponent<CameraFilterPack_Blizzard>();
+            _blizzard = Camera.main.gameObject.AddComponent<CameraFilterPack_Blizzard>();
         }
         _blizzard.enabled = true;
         switch (effect)

@@ -4,8 +4,7 @@
  * core has cast on its body and the colour of the attack it readies, and places its lines on its
  * own canvas. The animator's events (damage, attack end, numbered events) go back to the core.
  * The points the core's effects start from (heart, hand, the eight column pivots) and the effect
- * templates are the prefab's; missing ones are made on SetScrpt, the pivots in a ring around the
- * core. Each attack clip's events (and those of the clip that ends the eight-column cast) are
+ * templates are the prefab's. Each attack clip's events (and those of the clip that ends the eight-column cast) are
  * played on the clip's timeline (GetClip), from the start of the clip.
  */
 using System.Collections.Generic;
@@ -14,9 +13,6 @@ using UnityEngine;
 
 public class BinahCoreAnim : CreatureAnimEventCalled
 {
-    public const int columnCount = 8;
-    public const float columnPivotRadius = 3f;
-
     /// <summary>
     /// Clip event codes beside the numbered events: the damage event and the attack-end event.
     /// </summary>
@@ -53,102 +49,10 @@ public class BinahCoreAnim : CreatureAnimEventCalled
     public void SetScrpt(BinahCoreScript script)
     {
         _script = script;
-        MakeMissingParts();
         _eventHandler.SetDamageEvent(script.OnGiveDamage);
         _eventHandler.SetAttackEndEvent(script.OnAttackEnd);
         _eventHandler.SetAnimEvent(script.OnAnimEventCalled);
         TurnOffAttackType();
-    }
-
-    private void MakeMissingParts()
-    {
-        if (_eventHandler == null)
-        {
-            _eventHandler = gameObject.GetComponent<AnimatorEventHandler>() ?? gameObject.AddComponent<AnimatorEventHandler>();
-        }
-        if (HeartFollower == null)
-        {
-            HeartFollower = MakeChild("HeartFollower", new Vector3(0f, 3f, 0f)).transform;
-        }
-        if (HandFollower == null)
-        {
-            HandFollower = MakeChild("HandFollower", new Vector3(1.5f, 2f, 0f)).transform;
-        }
-        if (ColumnPivots == null || ColumnPivots.Length == 0)
-        {
-            ColumnPivots = new Transform[columnCount];
-            for (int i = 0; i < columnCount; i++)
-            {
-                float angle = 360f * i / columnCount;
-                float rad = angle * Mathf.Deg2Rad;
-                Transform pivot = MakeChild("ColumnPivot" + i, new Vector3(Mathf.Cos(rad), Mathf.Sin(rad), 0f) * columnPivotRadius).transform;
-                pivot.localRotation = Quaternion.Euler(0f, 0f, angle);
-                ColumnPivots[i] = pivot;
-            }
-        }
-        if (ColumnCurve == null || ColumnCurve.length == 0)
-        {
-            ColumnCurve = AnimationCurve.Linear(0f, 1f, 1f, 1f);
-        }
-        if (BinahCastDefaultOverload == null)
-        {
-            BinahCastDefaultOverload = MakeTemplate("BinahCastDefaultOverload");
-        }
-        if (BinahArrived == null)
-        {
-            BinahArrived = MakeTemplate("BinahArrived");
-        }
-        if (BinahOverloadClearExplode == null)
-        {
-            BinahOverloadClearExplode = MakeTemplate("BinahOverloadClearExplode");
-        }
-        if (BinahBladeAttackParticle == null)
-        {
-            BinahBladeAttackParticle = MakeTemplate("BinahBladeAttackParticle");
-            BinahBladeAttackParticle.AddComponent<ParticleSystem>();
-        }
-        if (attackTypeEffect == null)
-        {
-            attackTypeEffect = MakeChild("AttackTypeEffect", Vector3.zero);
-            attackTypeEffect.AddComponent<SpriteRenderer>();
-        }
-        if (bodyEffects == null || bodyEffects.Length == 0)
-        {
-            OverloadType[] types = (OverloadType[])System.Enum.GetValues(typeof(OverloadType));
-            bodyEffects = new GameObject[types.Length];
-            foreach (OverloadType type in types)
-            {
-                GameObject effect = MakeChild("BodyEffect " + type, Vector3.zero);
-                effect.AddComponent<SpriteRenderer>().color = GetOverloadTypeColor(type);
-                effect.SetActive(false);
-                bodyEffects[(int)type] = effect;
-            }
-        }
-        if (BinahCanvas == null)
-        {
-            GameObject canvas = new GameObject("BinahCanvas", typeof(RectTransform));
-            canvas.transform.SetParent(transform, false);
-            BinahCanvas = canvas.AddComponent<Canvas>();
-            BinahCanvas.renderMode = RenderMode.WorldSpace;
-        }
-    }
-
-    private GameObject MakeChild(string name, Vector3 localPosition)
-    {
-        GameObject obj = new GameObject(name);
-        obj.transform.SetParent(transform, false);
-        obj.transform.localPosition = localPosition;
-        return obj;
-    }
-
-    /// <summary>
-    /// An inactive object the core copies for an effect.
-    /// </summary>
-    private GameObject MakeTemplate(string name)
-    {
-        GameObject obj = MakeChild(name, Vector3.zero);
-        obj.SetActive(false);
-        return obj;
     }
 
     public Color GetOverloadTypeColor(OverloadType type)

@@ -223,6 +223,7 @@ public class SefiraBossBase
 
         SefiraBossCreatureModel core = new SefiraBossCreatureModel(CreatureManager.instance.NextInstanceId());
         core.SetMetaInfo(info);
+        core.observeInfo = CreatureManager.instance.GetObserveInfo(info.id);
         core.SetSefiraBoss(this);
         core.speed = speed;
         core.sefira = Sefira;

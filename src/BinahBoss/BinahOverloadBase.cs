@@ -72,12 +72,8 @@ namespace BinahBoss
         {
             overloadedCreatures.Remove(creature);
             creature.ClearProbReduction();
-            GameObject obj = Prefab.LoadPrefab(BinahCoreScript.PrefabFolder + "BinahOverloadClearParticle") ?? new GameObject();
-            BinahOverloadClearParticle particle = obj.GetComponent<BinahOverloadClearParticle>() ?? obj.AddComponent<BinahOverloadClearParticle>();
-            if (particle.curve == null || particle.curve.length == 0)
-            {
-                particle.curve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-            }
+            GameObject obj = Prefab.LoadPrefab(BinahCoreScript.PrefabFolder + "BinahOverloadClearParticle");
+            BinahOverloadClearParticle particle = obj.GetComponent<BinahOverloadClearParticle>();
             particle.Init(binah, creature.GetEntryNode().GetPosition(), overloadType);
             if (overloadedCreatures.Count == 0)
             {

@@ -4,7 +4,7 @@ namespace BinahBoss
     {
         THORN,
         COLUMN,
-        BLACKTHORN,
-        WAVE
+        WAVE,
+        BLACKTHORN = THORN     // the black thorn (BlackThron) throws the thorns whose look GetProjectileSrc loads
     }
 }

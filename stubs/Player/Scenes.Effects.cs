@@ -98,7 +98,7 @@ namespace Player
 
         static void RegisterEffects()
         {
-            foreach (var line in Animations.Concat(EventAnimations))
+            foreach (var line in Animations.Concat(EventAnimations).Concat(CoreAnimations))
             {
                 var f = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                 if (f[1] == "Entry") { clips[f[0] + " Entry"] = new AnimatorClipData { next = f[2] }; continue; }
@@ -141,7 +141,11 @@ namespace Player
                 effect.level_Color = Enumerable.Repeat(Color.white, levels).ToArray();
             };
             Prefabs["Prefabs/Effect/Invoke/ShockwaveEffect"] = "ShockwaveEffect";
-            RootParts[typeof(ShockwaveEffect)] = c => ((ShockwaveEffect)c).effectTransform = Part<RectTransform>(c.transform, "effectTransform");
+            RootParts[typeof(ShockwaveEffect)] = c =>   // its mesh's distortion material, of which each wave draws a copy
+            {
+                ((ShockwaveEffect)c).effectTransform = Part<RectTransform>(c.transform, "effectTransform");
+                ((ShockwaveEffect)c).referenceMat = new Material((Shader)null) { name = "Shockwave" };
+            };
             // Any other timed effect at a unit (the slow bullet's, the ordeals' casts).
             Prefabs["Prefabs/Effect/Invoke/"] = "EffectInvoker";
             // The manager bullets' effects, each a particle system the resist bullets tint.

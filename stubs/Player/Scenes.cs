@@ -320,6 +320,7 @@ namespace Player
                 // Each part's scene objects, parts and prefabs stand in a file of its own (Scenes.*.cs).
                 RegisterWindows(); RegisterDayWindows(); RegisterCreatures(); RegisterEffects();
                 RegisterDay(); RegisterGear(); RegisterTitle(); RegisterEvents(); RegisterSound();
+                RegisterCores();
                 // The tutorial scenes are the day's scene with their steps: registered after the day's parts.
                 RegisterTutorial();
             }

@@ -600,26 +600,22 @@ public class GeburahCoreScript : CreatureBase
     /// </summary>
     public bool GenProjectile(Transform origin, ProjectileType type, out GeburahProjectile projectile)
     {
-        GameObject obj = Prefab.LoadPrefab(PrefabFolder + "GeburahProjectile") ?? new GameObject();
+        GameObject obj = Prefab.LoadPrefab(PrefabFolder + "GeburahProjectile");
         obj.name = "GeburahProjectile : " + type;
         obj.transform.SetParent(EffectLayer.currentLayer.transform);
         obj.transform.position = origin.position;
         obj.transform.localScale = Vector3.one;
-        projectile = obj.GetComponent<GeburahProjectile>() ?? obj.AddComponent<GeburahProjectile>();
-        if (projectile.collider == null)
-        {
-            projectile.collider = obj.GetComponent<BoxCollider2D>() ?? obj.AddComponent<BoxCollider2D>();
-        }
+        projectile = obj.GetComponent<GeburahProjectile>();
         projectile.geburah = this;
         projectile.projectileType = type;
         try
         {
-            GameObject look = Prefab.LoadPrefab(PrefabFolder + "Geburah" + type) ?? new GameObject("Geburah" + type);
+            GameObject look = Prefab.LoadPrefab(PrefabFolder + "Geburah" + type);
             look.transform.SetParent(obj.transform);
             look.transform.localPosition = Vector3.zero;
             look.transform.localScale = Vector3.one;
             look.transform.localRotation = Quaternion.Euler(Vector3.zero);
-            projectile.animator = look.GetComponent<Animator>() ?? look.AddComponent<Animator>();
+            projectile.animator = look.GetComponent<Animator>();
         }
         catch (Exception e)
         {
@@ -631,13 +627,9 @@ public class GeburahCoreScript : CreatureBase
 
     public GeburahTeleport MakeTeleprot()
     {
-        GameObject obj = Prefab.LoadPrefab(PrefabFolder + "GeburahTeleport") ?? new GameObject();
+        GameObject obj = Prefab.LoadPrefab(PrefabFolder + "GeburahTeleport");
         obj.transform.SetParent(EffectLayer.currentLayer.transform);
-        GeburahTeleport teleport = obj.GetComponent<GeburahTeleport>() ?? obj.AddComponent<GeburahTeleport>();
-        if (teleport.collider == null)
-        {
-            teleport.collider = obj.GetComponent<BoxCollider2D>() ?? obj.AddComponent<BoxCollider2D>();
-        }
+        GeburahTeleport teleport = obj.GetComponent<GeburahTeleport>();
         teleport.geburah = this;
         return teleport;
     }
@@ -647,7 +639,7 @@ public class GeburahCoreScript : CreatureBase
     /// </summary>
     public void MakeSlash(UnitModel target)
     {
-        GameObject slash = Prefab.LoadPrefab(PrefabFolder + "GeburahSlash" + Random.Range(0, 2)) ?? new GameObject();
+        GameObject slash = Prefab.LoadPrefab(PrefabFolder + "GeburahSlash" + Random.Range(0, 2));
         float scale = target.GetMovableNode().currentScale;
         Vector3 position = target.GetCurrentViewPosition();
         position.y += scale * 1.5f;

@@ -90,6 +90,19 @@ namespace Player
             // The light a reduced creature sends back to the core's heart.
             Prefabs[binah + "BinahOverloadClearParticle"] = "BinahBoss.BinahOverloadClearParticle";
             RootParts[typeof(BinahBoss.BinahOverloadClearParticle)] = c => ((BinahBoss.BinahOverloadClearParticle)c).curve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+            RegisterGeburah();
+        }
+
+        static void RegisterGeburah()
+        {
+            const string geburah = "Prefabs/" + GeburahCoreScript.PrefabFolder;
+            // Geburah's thrown weapons and its teleport: triggers that meet the units they cross; a weapon's look (one for
+            // each kind) plays on its own animator.
+            Prefabs[geburah + "GeburahProjectile"] = "GeburahProjectile";
+            Prefabs[geburah + "GeburahTeleport"] = "GeburahTeleport";
+            RootParts[typeof(GeburahProjectile)] = c => ((GeburahProjectile)c).collider = Trigger(c, ((GeburahProjectile)c).collider);
+            RootParts[typeof(GeburahTeleport)] = c => ((GeburahTeleport)c).collider = Trigger(c, ((GeburahTeleport)c).collider);
+            foreach (var type in Enum.GetNames(typeof(GeburahBoss.ProjectileType))) Prefabs[geburah + "Geburah" + type] = "Animator";
         }
 
         /// <summary>A kinematic trigger on the component's own object, in the place of the child the wiring gave its field.</summary>

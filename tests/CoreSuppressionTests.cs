@@ -84,6 +84,38 @@ public class CoreSuppressionTests : GameTest
         Assert.Contains("[SefiraBoss] core suppression of YESOD failed", Debug.History);
     }
 
+    /// <summary>A booted day whose department's suppression, not yet cleared, has begun.</summary>
+    static SefiraBossManager StartSuppression(SefiraEnum sefira)
+    {
+        Boot();
+        Runtime.RunSeconds(0.5f);
+        var bosses = SefiraBossManager.Instance;
+        bosses.ClearState[(int)sefira] = false;
+        bosses.SetActivatedBoss(sefira);
+        return bosses;
+    }
+
+    [Theory]
+    [InlineData(SefiraEnum.BINAH, "[BinahCore]</color> Next Action : BinahBoss.BinahOverloadActivation")]   // after its black thorns at each agent
+    [InlineData(SefiraEnum.GEBURAH, "[GeburahCore] Next Action : MoveNodeAction")]
+    [InlineData(SefiraEnum.CHESED, "core suppression of CHESED started")]
+    [InlineData(SefiraEnum.CHOKHMAH, "core suppression of CHOKHMAH started")]
+    public void UpperCoreRunsItsActionsWithTheirPrefabsParts(SefiraEnum sefira, string seen)
+    {
+        StartSuppression(sefira);
+        Runtime.RunSeconds(40f);
+        Assert.Contains(Debug.History, l => l.EndsWith(seen));
+        Assert.DoesNotContain(Debug.History, l => l.StartsWith("Exception") || l.StartsWith("Error"));
+    }
+
+    [Fact]
+    public void ChokhmahIsClearedByStoppingTimeAtEachLevel()
+    {
+        var bosses = StartSuppression(SefiraEnum.CHOKHMAH);
+        for (int i = 0; i < 200 && !bosses.ClearState[(int)SefiraEnum.CHOKHMAH]; i++) Player.Program.Command("key Space");   // a stop fills the gauge, the next resumes
+        Assert.True(bosses.ClearState[(int)SefiraEnum.CHOKHMAH]);
+    }
+
     [Fact]
     public void LastKetherStageLeadsThroughTheCreditsToTheTitle()
     {

@@ -7,64 +7,46 @@ using Xunit;
 /// <summary>J20 maximum observation: the dialogue a creature offers when a work on it ends.</summary>
 public class ObservationTests : GameTest
 {
-    /// <summary>The first day from the Main scene; an agent works on its creature until the work ends.</summary>
-    static CreatureModel WorkOnTheFirstCreature()
+    /// <summary>The first day from the Main scene: an agent's work on the lamp ends, yes to the check that opens,
+    /// and a click on the arrow for each page until the choices show and take clicks; the pages read.</summary>
+    static List<string> WorkOnTheLampToTheChoices()
     {
         NewGame(1, 100001);
         Runtime.DoLoadScene("Main");
         Runtime.RunSeconds(1f);
         BeginDay();
-        var creature = CreatureManager.instance.GetCreatureList().Single();
-        var agent = AgentManager.instance.GetAgentList()[0];
-        agent.SetInvincible(true);
-        var window = CommandWindow.CommandWindow.CreateWindow(CommandType.Management, creature);
-        window.OnWorkSelected(1);
-        window.OnAgentSelected(agent);
-        Runtime.RunSeconds(30f);
-        return creature;
-    }
-
-    /// <summary>Yes to the check, then each page in turn until the choices show and take clicks.</summary>
-    static List<string> ReadToTheChoices(MaxObservation observation)
-    {
-        observation.OnCheckYes();
-        Runtime.RunSeconds(1.5f);   // the camera closes in; the first page shows on arrival
-        var pages = new List<string> { observation.descTextBox.text };
-        observation.Select(0);
-        pages.Add(observation.descTextBox.text);
-        observation.Select(0);   // past the last page: the choices
-        Runtime.RunSeconds(1.5f);   // the choices' click delay
+        AgentManager.instance.GetAgentList()[0].SetInvincible(true);
+        foreach (var line in new[] { "click IsolateRoom Humming Lamp", "click WorkButton1", "click ManagementSlotPrefab(Clone)", "seconds 30", "click CheckText0", "seconds 1.5" })
+            Player.Program.Command(line);
+        var pages = new List<string> { MaxObservation.instance.descTextBox.text };
+        Player.Program.Command("click arrow");
+        pages.Add(MaxObservation.instance.descTextBox.text);
+        Player.Program.Command("click arrow");   // past the last page: the choices
+        Player.Program.Command("seconds 1.5");   // the choices' click delay
         return pages;
     }
 
     [Fact]
     public void WorkEndOpensTheCheckAndTheRightAnswerRaisesTheObservationLevel()
     {
-        var creature = WorkOnTheFirstCreature();
-        int level = creature.GetObservationLevel();
+        Assert.Equal(new[] { "The lamp hums one low note, over and over.", "When the room falls quiet, the hum falls quiet with it." }, WorkOnTheLampToTheChoices());
         var observation = MaxObservation.instance;
-        Assert.True(observation.CheckSection.activeSelf);
-        Assert.True(observation.Root.activeSelf);
-
-        Assert.Equal(new[] { "The lamp hums one low note, over and over.", "When the room falls quiet, the hum falls quiet with it." }, ReadToTheChoices(observation));
         Assert.Equal("Keep the room quiet while working.", observation.selectBox[0].text);
-        observation.Select(0);
-        Assert.Equal(level + 1, creature.GetObservationLevel());
+        Player.Program.Command("click Select0");
+        Assert.Equal(1, CreatureManager.instance.GetCreatureList().Single().GetObservationLevel());
         Assert.False(observation.Root.activeSelf);
     }
 
     [Fact]
     public void WrongAnswerLeadsToItsPageThenEndsLeavingTheObservationLevel()
     {
-        var creature = WorkOnTheFirstCreature();
-        int level = creature.GetObservationLevel();
+        WorkOnTheLampToTheChoices();
         var observation = MaxObservation.instance;
-        ReadToTheChoices(observation);
-        observation.Select(1);
+        Player.Program.Command("click Select1");
         Assert.Equal("The hum turns sharp, and the lamp goes dark.", observation.descTextBox.text);
         Assert.True(observation.Root.activeSelf);
-        observation.Select(0);   // past the wrong answer's last page: the dialogue ends as a failure
-        Assert.Equal(level, creature.GetObservationLevel());
+        Player.Program.Command("click arrow");   // past the wrong answer's last page: the dialogue ends as a failure
+        Assert.Equal(0, CreatureManager.instance.GetCreatureList().Single().GetObservationLevel());
         Assert.False(observation.Root.activeSelf);
         Assert.Empty(GlobalGameManager.instance.sceneDataSaver.maxObservedCreauture);
     }

@@ -247,13 +247,23 @@ namespace Player
                 if (unit.anim != null && unit.anim != c) UnityEngine.Object.DestroyImmediate(unit.anim.gameObject);
                 unit.anim = (StandingItemAnim)c;
             },
-            // The maximum observation's answer boxes with their hover overlays, and the check's texts.
+            // The maximum observation's answer boxes with their hover overlays, a click on a box answering it;
+            // the check's yes and no (CheckText0, CheckText1); the arrow, whose click turns the page.
             [typeof(MaxObservation)] = c =>
             {
                 var observation = (MaxObservation)c;
+                observation.normalColor = Color.white;
                 observation.selectBox.AddRange(Parts<UnityEngine.UI.Text>(observation.ProcessSetion.transform, "Select", 3));
+                for (int i = 0; i < observation.selectBox.Count; i++)
+                {
+                    int index = i;
+                    observation.selectBox[i].gameObject.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => observation.Select(index));
+                }
                 observation.SelectOverlay = Parts<UnityEngine.UI.Image>(observation.ProcessSetion.transform, "SelectOverlay", 3);
-                observation.OverlayText = Parts<UnityEngine.UI.Text>(observation.CheckSection.transform, "CheckText", 3);
+                observation.OverlayText = Parts<UnityEngine.UI.Text>(observation.CheckSection.transform, "CheckText", 2);
+                observation.OverlayText[0].gameObject.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(observation.OnCheckYes);
+                observation.OverlayText[1].gameObject.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(observation.OnCheckNo);
+                observation.arrow.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(observation.ProcessDesc);
             },
             // The command window's four work buttons and its special work's, the list its agent slots
             // go in, and the gear texts of its suppression slot.

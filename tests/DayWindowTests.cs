@@ -71,6 +71,21 @@ public class DayWindowTests : GameTest
     }
 
     [Fact]
+    public void TheRecordsCodexListsTheFacilitysTypesAndASlotOpensItsTypesRecord()
+    {
+        NewGame(1, 100002, 100001);
+        Play("scene Main", "seconds 1");
+        BeginDay();
+        Play("click CreatureLayer/IsolateRoom Paper Crane/ClickNameArea");
+        var slots = CreatureInfo.CreatureInfoCodex.Codex.GetComponentsInChildren<CreatureInfo.CreatureInfoCodexSlot>();
+        Assert.Equal(new[] { "F-02-102", "T-01-101" }, Array.ConvertAll(slots, s => s.Text.text));
+        Play("click CodexSlot(Clone)#2");
+        Assert.Equal("T-01-101", TextOf("OverlayName"));
+        Assert.True(CreatureInfoWindow.IsCurrentModelNull());
+        Assert.Equal("Humming Lamp", TextOf("CreatureInfoWindow/statRoot/Name"));
+    }
+
+    [Fact]
     public void ABulletIsFiredAtAClickedAgentUntilNoneAreLeft()
     {
         StartDay();

@@ -18,14 +18,29 @@ namespace Player
             AddRoots("Main", "EventSystems.EventSystem", "UIActivateManager", "OverlappedUIManager", "RouletteWindow", "GlobalBullet.GlobalBulletWindow", "ManualUI", "BgmManager");
             // A special attack's row in the creature's record.
             Prefabs["Prefabs/UIComponent/CreatureInfo/DamageSlot"] = "CreatureInfo.CreatureInfoEscapePatternSlot";
-            // The roulette's row (a worker's name on an image), kept out of the strip as a prefab; its
-            // canvas, seen by the interface camera, with the marker its choice is read under; its buttons.
+            // The roulette's row (a worker's name on an image, a row's height high, the name turning from white
+            // to red when chosen), kept out of the strip as a prefab; its canvas, seen by the interface camera,
+            // with the marker its choice is read under; its buttons; the spin's run-up, loop, slowing and snap.
             RootParts[typeof(RouletteWindow)] = c =>
             {
                 var roulette = (RouletteWindow)c;
                 Part<Image>(roulette.panel, "textItem");
-                roulette.textItem = Part<RouletteItem>(roulette.panel, "textItem").gameObject;
+                var row = Part<RouletteItem>(roulette.panel, "textItem");
+                row.rect.sizeDelta = new Vector2(400f, roulette.unitRectHeight);
+                row.startColor = Color.white;
+                row.selectedColor = Color.red;
+                roulette.textItem = row.gameObject;
                 roulette.textItem.transform.SetParent(null, false);
+                // Its animator is on its own object, which hears the animator's events, and runs while the day is paused.
+                UnityEngine.Object.DestroyImmediate(roulette.anim.gameObject);
+                roulette.anim = roulette.gameObject.AddComponent<Animator>();
+                roulette.anim.updateMode = AnimatorUpdateMode.UnscaledTime;
+                roulette.prewarm = 0.5f;
+                roulette.loopRange = new Vector2(1f, 2f);
+                roulette.loopSpeedRange = new Vector2(20f, 40f);
+                roulette.stopTime = new Vector2(0.5f, 1f);
+                roulette.endTime = 1f;
+                roulette.findingSpeed = new Vector2(10f, 2f);
                 var canvas = roulette.gameObject.AddComponent<Canvas>();
                 canvas.renderMode = RenderMode.ScreenSpaceCamera;
                 canvas.worldCamera = UIActivateManager.instance.UICamera;
@@ -33,6 +48,13 @@ namespace Player
                 roulette.raycastObject.AddComponent<RectTransform>();
                 roulette.ConfirmButton.onClick.AddListener(roulette.OnClickConfirm);
                 roulette.CancelButton.onClick.AddListener(roulette.OnClickCancel);
+            };
+            // The codex's slot prefab (CodexSlot), whose pointer events go to its slot.
+            RootParts[typeof(CreatureInfoCodex)] = c =>
+            {
+                var codex = (CreatureInfoCodex)c;
+                codex.slotPrefab.name = "CodexSlot";
+                codex.slotPrefab = PrefabOf<CreatureInfoCodexSlot>(codex.slotPrefab, typeof(CodexSlotTrigger));
             };
             // A button for each bullet (named after it) and the count of those left.
             RootParts[typeof(GlobalBulletWindow)] = c =>
@@ -55,6 +77,8 @@ namespace Player
                 Part<UnityEngine.EventSystems.EventTrigger>(UIActivateManager.instance.transform, "Background").triggers.Add(background);
                 // Units under the pointer and the selected agent's window.
                 _ = UnitMouseEventManager.instance;
+                // The codex stands in the creature's record, whose sounds its slots play.
+                Part<CreatureInfoCodex>(CreatureInfoWindow.CurrentWindow.transform, "CreatureInfoCodex");
                 RecordParts(CreatureInfoWindow.CurrentWindow);
                 Notice.instance.Observe(NoticeName.OnInitGameManager, RoomNameAreas.instance);
                 Notice.instance.Observe(NoticeName.OnStageStart, RoomNameAreas.instance);
@@ -64,6 +88,14 @@ namespace Player
             // The story screen's option button opens the manual (in the day's story and in the archive).
             AddParts("StoryV2", () => StoryOptionParts(UnityEngine.Object.FindObjectOfType<StoryUI>().optionUI));
             AddParts("StoryViewer", () => StoryOptionParts(UnityEngine.Object.FindObjectOfType<StoryViewer>().storyUI.optionUI));
+        }
+
+        /// <summary>The event trigger of the codex's slot prefab: in each copy, pointing, clicking and leaving go to its own slot.</summary>
+        sealed class CodexSlotTrigger : MonoBehaviour, UnityEngine.EventSystems.IPointerEnterHandler, UnityEngine.EventSystems.IPointerClickHandler, UnityEngine.EventSystems.IPointerExitHandler
+        {
+            public void OnPointerEnter(UnityEngine.EventSystems.PointerEventData data) => GetComponent<CreatureInfoCodexSlot>().OnPointerEnter();
+            public void OnPointerClick(UnityEngine.EventSystems.PointerEventData data) => GetComponent<CreatureInfoCodexSlot>().OnPointerClick();
+            public void OnPointerExit(UnityEngine.EventSystems.PointerEventData data) => GetComponent<CreatureInfoCodexSlot>().OnPointerExit();
         }
 
         static void StoryOptionParts(StoryOptionUI options) => options.OptionButton.onClick.AddListener(options.OnClickOption);

@@ -12,8 +12,8 @@ namespace Player
         /// <summary>
         /// The animation data, one clip a line: "owner key seconds event...". owner is a component on the animator's
         /// object (an animation script) or the name of its controller; key is the state whose clip plays, or the
-        /// parameter whose setting plays it (a trigger, a bool set true, an int set to non-zero); seconds is the
-        /// clip's length. An event "time:Function(argument)" is sent to the components of the animator's object at
+        /// parameter whose setting plays it (a trigger, a bool set true, "!name" a bool set false once true, an int set to
+        /// non-zero); seconds is the clip's length. An event "time:Function(argument)" is sent to the components of the animator's object at
         /// that second of the clip; "+Type" is a state machine behaviour the state carries; "->State" the state the
         /// animator goes to when the clip ends. "owner Entry State" names the state a controller starts in.
         /// </summary>
@@ -27,6 +27,9 @@ namespace Player
             "SakuraAgentDead Sacrificed 3 1:OnAnimCalled(100059)",
             "SakuraAnim Sacrifice 4 0:OnCalled(11) 3:OnCalled(2)",
             "SakuraAnim Healing 3 0:OnCalled(10) 1:OnCalled(0) 3:OnCalled(1)",
+            // The roulette opens, its filter fading in, and closes, its filter fading out (then the day goes on).
+            "RouletteWindow Open 0.5 0.5:OnCalled(0)",
+            "RouletteWindow !Open 0.5 0.5:OnCalled(1)",
             // A worker's death motion (its kind drawn as it starts); a panicking officer's shot at itself.
             "Agent Dead 2 +WorkerDeadBehavior",
             "Officer Dead 2 +WorkerDeadBehavior",

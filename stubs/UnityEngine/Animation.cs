@@ -101,7 +101,7 @@ namespace UnityEngine
     }
 
     /// <summary>An Animator without a state machine: parameters hold their values, Play/CrossFade set the current state.
-    /// A state played, or a parameter set (a trigger, a bool set true, an int set to non-zero), plays the clip the player's
+    /// A state played, or a parameter set (a trigger, a bool set true, or false once true as "!name", an int set to non-zero), plays the clip the player's
     /// animation data gives it: its events are sent to the animator's object as time passes, and the behaviours it
     /// carries hear OnStateEnter as it starts and OnStateExit as it ends.</summary>
     public class Animator : Behaviour
@@ -217,7 +217,13 @@ namespace UnityEngine
         public float GetFloat(string name) => Get(StringToHash(name));
         public void SetInteger(string name, int value) { Set(Hash(name, AnimatorControllerParameterType.Int), value); if (value != 0) StartClip(name, false); }
         public int GetInteger(string name) => (int)Get(StringToHash(name));
-        public void SetBool(string name, bool value) { Set(Hash(name, AnimatorControllerParameterType.Bool), value ? 1f : 0f); if (value) StartClip(name, false); }
+        public void SetBool(string name, bool value)
+        {
+            bool was = GetBool(name);
+            Set(Hash(name, AnimatorControllerParameterType.Bool), value ? 1f : 0f);
+            if (value) StartClip(name, false);
+            else if (was) StartClip("!" + name, false);
+        }
         public bool GetBool(string name) => Get(StringToHash(name)) != 0f;
         /// <summary>Sets the trigger; with no state machine to consume it, it stays set until ResetTrigger.</summary>
         public void SetTrigger(string name) { Set(Hash(name, AnimatorControllerParameterType.Trigger), 1f); StartClip(name, false); }

@@ -1,8 +1,8 @@
 /*
- * Holds the views of the agents (AgentUnit), one for each agent of AgentManager, made from the
- * prefab Unit/AgentUnit (WorkerViewLayer does the work). An agent's view also goes with it
- * (RemoveAgent), and all go when the agents are cleared (ClearAgent). The last layer woken is
- * currentLayer.
+ * Holds the views of the agents (AgentUnit), one for each agent of AgentManager deployed in a
+ * department (a spare agent is not in the day), made from the prefab Unit/AgentUnit
+ * (WorkerViewLayer does the work). An agent's view also goes with it (RemoveAgent), and all go
+ * when the agents are cleared (ClearAgent). The last layer woken is currentLayer.
  */
 using System.Collections.Generic;
 
@@ -24,7 +24,7 @@ public class AgentLayer : WorkerViewLayer<AgentUnit, AgentModel>
 
     protected override List<AgentModel> Workers
     {
-        get { return AgentManager.instance.GetAgentList(); }
+        get { return AgentManager.instance.GetAgentList().FindAll(x => x.GetCurrentSefira() != null); }
     }
 
     void Awake()

@@ -255,12 +255,12 @@ namespace Player
                 observation.SelectOverlay = Parts<UnityEngine.UI.Image>(observation.ProcessSetion.transform, "SelectOverlay", 3);
                 observation.OverlayText = Parts<UnityEngine.UI.Text>(observation.CheckSection.transform, "CheckText", 3);
             },
-            // The command window's four work buttons and its special work's, the list its agent slots
+            // The command window's four work buttons and its special work's (shown while it is open), the list its agent slots
             // go in, and the gear texts of its suppression slot.
             [typeof(CommandWindow.CommandWindow)] = c =>
             {
                 var window = (CommandWindow.CommandWindow)c;
-                window.WorkButton = Parts<UnityEngine.UI.Button>(window.transform, "WorkButton", 5);
+                window.WorkButton = Parts<UnityEngine.UI.Button>(window.ActiveControl.transform, "WorkButton", 5);
                 window.SlotParent = Part<RectTransform>(window.transform, "SlotParent");
                 Wire(window.SuppressSlotPrefab.equipment, window.SuppressSlotPrefab, 1);
                 // Its department bar's ten selectors, and the suppression region's attack-type marks (N, R, W, B, P)

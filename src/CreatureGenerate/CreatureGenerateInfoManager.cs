@@ -2,7 +2,8 @@
  * Chooses the creatures offered on a day. Init fills the pools, by risk level, with every
  * creature type of the data that may come to the facility (not a tool kept for events, not one
  * already there); GetCreature(day) draws up to three of them with the day's risk weights
- * (CreatureSelectData), taking each drawn id out of its pool.
+ * (CreatureSelectData), taking each drawn id out of its pool. The tutorial's creature is the
+ * tutorial's only one and is removed from the draw of any other game.
  */
 using System.Collections.Generic;
 
@@ -61,7 +62,8 @@ namespace CreatureGenerate
         }
 
         /// <summary>
-        /// The tutorial's creature (DummyCreature in the data), the one creature of each tutorial scene.
+        /// The tutorial's creature (DummyCreature in the data), the one creature of each tutorial scene
+        /// and never drawn outside it.
         /// </summary>
         public const long tutorialCreatureId = 100025L;
 
@@ -82,7 +84,7 @@ namespace CreatureGenerate
             List<float> prob = new List<float>(dayWeights);
             CreatureSelectData select = new CreatureSelectData(day);
             select.SetProb(prob, prob, prob);
-            select.SetActionType(GenerateCommonAction.NONE);
+            select.SetActionType(GenerateCommonAction.REMOVE, tutorialCreatureId);
             return select.GetCreature();
         }
     }

@@ -1,7 +1,7 @@
 /*
  * The energy panel of the day's screen. Its gauge is the EnergyGatheringScript (the slider, the
  * quota counter, its sounds and the advisor's message), readied at the stage start; the panel adds
- * the energy gathered against the day's quota (StageTypeInfo) as text.
+ * the energy gathered against the day's quota (StageTypeInfo) as text, from the day's load on.
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -12,11 +12,8 @@ public class EnergyController : MonoBehaviour
     public EnergyGatheringScript gathering;
     public Text EnergyText;
 
-    private float _need;
-
     public void OnStageStart()
     {
-        _need = StageTypeInfo.instnace.GetEnergyNeed(PlayerModel.instance.GetDay());
         gathering.Init();
         UpdateUI();
     }
@@ -28,6 +25,7 @@ public class EnergyController : MonoBehaviour
 
     private void UpdateUI()
     {
-        EnergyText.text = Mathf.FloorToInt(EnergyModel.instance.GetEnergy()) + "/" + Mathf.FloorToInt(_need);
+        float need = StageTypeInfo.instnace.GetEnergyNeed(PlayerModel.instance.GetDay());
+        EnergyText.text = Mathf.FloorToInt(EnergyModel.instance.GetEnergy()) + "/" + Mathf.FloorToInt(need);
     }
 }

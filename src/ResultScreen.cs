@@ -1,8 +1,9 @@
 /*
  * The result of the day, shown once the day's work is over: the day, the energy gathered, and a
- * card per living agent comparing its stats with those it had when the day began (taken at the
- * day's start, OnStageStart). Its next-day button asks to go on (nextDayClicked), whose accept clears the
- * stage and the next day loads; in the tutorial the accept only tells the tutorial, whose pop-up goes on.
+ * card per living agent comparing its stats, grown by the day's experience as the result opens,
+ * with those it had when the day began (taken at the day's start, OnStageStart). Its next-day
+ * button asks to go on (nextDayClicked), whose accept clears the stage and the next day loads; in
+ * the tutorial the accept only tells the tutorial, whose pop-up goes on.
  */
 using System;
 using System.Collections.Generic;
@@ -89,7 +90,7 @@ public class ResultScreen : MonoBehaviour, IObserver
     }
 
     /// <summary>
-    /// Shows the result of the day.
+    /// Shows the result of the day; the day's experience grows the agents' stats first.
     /// </summary>
     public void Open()
     {
@@ -98,6 +99,10 @@ public class ResultScreen : MonoBehaviour, IObserver
         report.DayText.text = (PlayerModel.instance.GetDay() + 1).ToString();
         report.EnergyText.text = Mathf.FloorToInt(EnergyModel.instance.GetEnergy()).ToString();
         List<AgentModel> agents = new List<AgentModel>(AgentManager.instance.GetAgentList()).FindAll(a => !a.IsDead());
+        foreach (AgentModel agent in agents)
+        {
+            agent.UpdatePrimaryStat();
+        }
         for (int i = 0; i < agents.Count; i++)
         {
             if (i >= agentSlots.Count)

@@ -1,6 +1,7 @@
 /*
- * Holds the views of the agents (AgentUnit), one for each agent of AgentManager, made from the
- * prefab Unit/AgentUnit (WorkerViewLayer does the work). An agent hired into the day gets its view
+ * Holds the views of the agents (AgentUnit), one for each agent of AgentManager deployed in a
+ * department (a spare agent is not in the day), made from the prefab Unit/AgentUnit
+ * (WorkerViewLayer does the work). An agent hired into the day gets its view
  * as it is made (InitAgent), so that its gear finds it at the day's start; a view whose agent is
  * made again (its look and data applied) is bound to it again. An agent's view also goes with it
  * (RemoveAgent), and all go when the agents are cleared (ClearAgent). The last layer woken is
@@ -26,7 +27,7 @@ public class AgentLayer : WorkerViewLayer<AgentUnit, AgentModel>
 
     protected override List<AgentModel> Workers
     {
-        get { return AgentManager.instance.GetAgentList(); }
+        get { return AgentManager.instance.GetAgentList().FindAll(x => x.GetCurrentSefira() != null); }
     }
 
     void Awake()

@@ -26,7 +26,10 @@ public class OutterGodMidnightOrdeal : OutterGodOrdeal
             _kindInfo = new Dictionary<RwbpType, CreatureTypeInfo>();
             foreach (RwbpType kind in _kinds)
             {
-                _kindInfo.Add(kind, MakeTypeInfo("OutterGodMidnight_" + kind, RiskLevel.ALEPH, 2500, 0f, kind, 45, 90));
+                // The four kinds share one name.
+                CreatureTypeInfo info = MakeTypeInfo("OutterGodMidnight_" + kind, RiskLevel.ALEPH, 2500, 0f, kind, 45, 90);
+                info.name = "Ordeal_OutterGodMidnight_name";
+                _kindInfo.Add(kind, info);
             }
         }
         return _kindInfo[_nextKind];

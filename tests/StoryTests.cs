@@ -308,6 +308,26 @@ public class StoryTests : GameTest, System.IDisposable
     }
 
     [Fact]
+    public void EscapeInTheStoryOpensItsMenuAndTheSkipButtonRunsToTheChoiceThenToTheEnd()
+    {
+        Boot();
+        GlobalGameManager.instance.ReleaseGame();
+        Say("scene NewTitleScene");
+        Say("click NewGameButton");
+        Say("seconds 3");
+        Say("key Escape");
+        Assert.True(EscapeUI.instance.IsOpened);
+        Say("click ContinueButton");
+        Say("click dialogueSkipUI");
+        Say("seconds 5");
+        Assert.True(Object.FindObjectOfType<StoryUI>().selectionUI.gameObject.activeInHierarchy);
+        Say("click Option1");
+        Say("click dialogueSkipUI");
+        Say("seconds 10");
+        Assert.True(ExpandUI.instance.gameObject.activeSelf);
+    }
+
+    [Fact]
     public void WhereNoDepartmentCanOpenTheStoryEndsInTheDay()
     {
         NewGameStory();

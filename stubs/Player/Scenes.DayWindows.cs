@@ -63,6 +63,7 @@ namespace Player
             });
             // The story screen's option button opens the manual (in the day's story and in the archive).
             AddParts("StoryV2", () => StoryOptionParts(UnityEngine.Object.FindObjectOfType<StoryUI>().optionUI));
+            AddParts("StoryV2", () => EscapeParts(EscapeUI.instance));
             AddParts("StoryViewer", () => StoryOptionParts(UnityEngine.Object.FindObjectOfType<StoryViewer>().storyUI.optionUI));
         }
 

@@ -22,7 +22,7 @@ namespace Player
             ["PAXIntro"] = new[] { "IntroPlayer" },
             ["NewTitleScene"] = new[] { "Camera,TitleCameraAnim" },
             ["AlterTitleScene"] = new[] { "Camera,TitleCameraAnim" },
-            ["StoryV2"] = new[] { "UIColorManager", "CursorManager", "ManualUI", "StoryUI,DayStoryPlayer" },
+            ["StoryV2"] = new[] { "UIColorManager", "CursorManager", "ManualUI", "StoryUI,DayStoryPlayer", "EscapeUI" },
             // The story archive; no line of the game loads it by name, the player starts there.
             ["StoryViewer"] = new[] { "UIColorManager", "CursorManager", "ManualUI", "AudioSource,StoryBgm", "StoryViewer" },
             ["Main"] = new[] { "Camera,CameraMover", "UIColorManager", "IconManager", "CursorManager", "RectTransform,OverlayManager", "UnitMouseEventManager", "GameManager", "SefiraMapLayer", "CreatureLayer", "AgentLayer", "OfficerLayer", "RabbitLayer", "UIEffectManager", "EffectLayer", "ExplodeGutManager", "BackgroundLayer", "RandomEventLayer", "GameSceneController", "GameStatusUI.GameStatusUI", "EscapeUI", "Inventory.InventoryUI", "CommandWindow.CommandWindow", "LoadingMap", "MaxObservation", "RectTransform,ResultScreen", "RectTransform,Rabbit.RabbitProtocolWindow", "RectTransform,CreatureInfoWindow", "RectTransform,OptionUI", "RectTransform,AgentInfoWindow", "RectTransform,CreatureInfo.CreatureInfoCodex" },
@@ -291,6 +291,7 @@ namespace Player
             ManualParts(ManualUI.Instance);
             // A click on the dialogue box moves the story on.
             Part<UnityEngine.UI.Button>(story.transform, "dialogueUI").onClick.AddListener(story.OnClickDialogue);
+            Part<UnityEngine.UI.Button>(story.dialogueUI.transform, "dialogueSkipUI").onClick.AddListener(story.OnClickSkip);
         }
 
         /// <summary>The manual's slot prefabs and its main category's button.</summary>

@@ -2,7 +2,7 @@
  * Holds the views of the agents (AgentUnit), one for each agent of AgentManager deployed in a
  * department (a spare agent is not in the day), made from the prefab Unit/AgentUnit
  * (WorkerViewLayer does the work). An agent hired into the day gets its view
- * as it is made (InitAgent), so that its gear finds it at the day's start; a view whose agent is
+ * as it is made (InitAgent), so that its gear finds it at the day's start (the view of one not deployed goes as the day starts); a view whose agent is
  * made again (its look and data applied) is bound to it again. An agent's view also goes with it
  * (RemoveAgent), and all go when the agents are cleared (ClearAgent). The last layer woken is
  * currentLayer.

@@ -260,6 +260,8 @@ public class SefiraBossManager : IObserver
     {
         switch (sefira)
         {
+            case SefiraEnum.YESOD:
+                return new YesodBossBase();
             case SefiraEnum.HOD:
                 return new HodBossBase();
             case SefiraEnum.TIPERERTH1:

@@ -48,6 +48,46 @@ public class CoreSuppressionTests : GameTest
     }
 
     [Fact]
+    public void FinishedWorksRaiseTheOverloadLevelUntilTheSuppressionIsCleared()
+    {
+        NewGame(1, 100001);                                         // one Humming Lamp: one finished work a level
+        Player.Program.Command("scene Main");
+        Player.Program.Command("seconds 0.5");
+        BeginDay();
+        var bosses = SefiraBossManager.Instance;
+        bosses.SetActivatedBoss(SefiraEnum.MALKUT);
+        RaiseOverloadTo(5);
+        foreach (var line in new[] { "click IsolateRoom Humming Lamp", "click WorkButton1", "click ManagementSlotPrefab(Clone)", "seconds 45" })
+            Player.Program.Command(line);
+        Assert.True(bosses.ClearState[(int)SefiraEnum.MALKUT]);
+    }
+
+    [Fact]
+    public void EachLowerDepartmentsSuppressionRunsItsEffectsToItsClearLevel()
+    {
+        foreach (var sefira in new[] { SefiraEnum.YESOD, SefiraEnum.HOD, SefiraEnum.NETZACH, SefiraEnum.TIPERERTH1 })
+        {
+            Boot();
+            Runtime.RunSeconds(0.5f);
+            var bosses = SefiraBossManager.Instance;
+            int from = Debug.History.Count;
+            bosses.SetActivatedBoss(sefira);
+            var agent = AgentManager.instance.GetAgentList()[0];
+            var uiCamera = UIActivateManager.instance.UICamera;
+            Assert.Equal(sefira == SefiraEnum.HOD, agent.HasUnitBuf(UnitBufType.HODBOSS));             // Hod weakens the agents
+            Assert.Equal(sefira == SefiraEnum.YESOD, uiCamera.GetComponent<CameraFilterPack_Pixel_Pixelisation>() != null);   // Yesod pixelates the UI
+            EnergyModel.instance.AddEnergy(10f);
+            RaiseOverloadTo(2);
+            Assert.Equal(sefira == SefiraEnum.TIPERERTH1 ? 9f : 10f, EnergyModel.instance.GetEnergy(), 3);   // Tiphereth takes a tenth at each level
+            for (int level = 3, clear = bosses.CurrentBossBase.ClearQliphothLevel; level <= clear; level++) { RaiseOverloadTo(level); Runtime.RunSeconds(1f); }
+            Assert.True(bosses.ClearState[(int)sefira]);
+            Assert.False(bosses.IsAnyBossSessionActivated());
+            Assert.Null(uiCamera.GetComponent<CameraFilterPack_Pixel_Pixelisation>());
+            Assert.DoesNotContain(Debug.History.Skip(from), l => l.StartsWith("Exception") || l.Contains("line not shown"));
+        }
+    }
+
+    [Fact]
     public void SuppressionLinesFollowTheStageOfTheOverloadLevel()
     {
         var bosses = StartMalkutSuppression();

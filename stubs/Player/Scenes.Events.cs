@@ -93,6 +93,8 @@ namespace Player
                 var glyph = ((SefiraBossDescUI)c).refText;
                 if (glyph.GetComponent<UnityEngine.UI.Outline>() == null) glyph.gameObject.AddComponent<UnityEngine.UI.Outline>();
             };
+            // Yesod's boss camera, with its camera and the image that shows the pixelated UI.
+            Prefabs["Prefabs/" + YesodBossBase.cameraSrc] = "YesodBossCameraScript";
             // The mover Kether's last stage turns on from its sixth level, and the dust its shakes let fall.
             Prefabs["Prefabs/Effect/SefiraBoss/Kether/KetherBackgroundMover"] = "KetherBoss.KetherBackgroundMover";
             Prefabs["Prefabs/Effect/SefiraBoss/Kether/CameraDust"] = "KetherBoss.KetherBossDust";

@@ -167,58 +167,29 @@ public class WindowTests3 : GameTest
         Assert.Null(spear.owner);
     }
 
-    /// <summary>The roulette window on the day's screen, on a canvas seen by the interface camera, with a scene's spin settings.</summary>
-    static RouletteWindow Roulette()
-    {
-        new GameObject("EventSystem").AddComponent<EventSystem>();
-        var ui = Root<UIActivateManager>();
-        var window = SceneWindow<RouletteWindow>();
-        var canvas = window.gameObject.AddComponent<Canvas>();
-        canvas.renderMode = RenderMode.ScreenSpaceCamera;
-        canvas.worldCamera = ui.UICamera;
-        window.gameObject.AddComponent<GraphicRaycaster>();
-        window.unitRectHeight = 100f;
-        window.prewarm = 0.5f;
-        window.loopRange = new Vector2(1f, 2f);
-        window.loopSpeedRange = new Vector2(20f, 40f);
-        window.stopTime = new Vector2(0.5f, 1f);
-        window.endTime = 1f;
-        window.findingSpeed = new Vector2(10f, 2f);
-        return window;
-    }
-
     [Fact]
-    public void TheSpunRouletteChoosesTheWorkerUnderTheMarkerAndTheDayResumesOnceItCloses()
+    public void CensoredsWorkSpinsTheRouletteWhichChoosesTheWorkerUnderTheMarkerAndTheDayResumesOnceItCloses()
     {
-        var creature = StartDay();
+        NewGame(1, 100019);
+        Runtime.DoLoadScene("Main");
+        Runtime.RunSeconds(0.5f);
+        BeginDay();
         var game = GameManager.currentGameManager;
-        var window = Roulette();
-        UnityEngine.Random.InitState(7);
-        WorkerModel chosen = null;
-        int calls = 0;
-        window.OpenWindowLocal(creature, creature.sefira, w => { chosen = w; calls++; });
+        var window = RouletteWindow.currentWindow;
+        foreach (var line in new[] { "click IsolateRoom Censored", "click WorkButton3", "click ConfirmButton", "click ConfirmButton", "seconds 6" })
+            Player.Program.Command(line);
         Assert.Equal(GameState.PAUSE, game.state);
-
-        window.OnClickConfirm();
-        window.OnClickConfirm();
-        Runtime.RunSeconds(6f);
-        Assert.Equal(1, calls);
-        // The department's agents and officers are both on the wheel.
-        var staff = new List<WorkerModel>(creature.sefira.agentList);
-        staff.AddRange(creature.sefira.officerList);
-        Assert.Contains(chosen, staff);
-        // The row left under the marker is the chosen one's.
+        // The row left under the marker is the chosen one's, who gives up control to walk to the creature.
         var camera = UIActivateManager.instance.UICamera;
         var marker = RectTransformUtility.WorldToScreenPoint(camera, window.raycastObject.transform.position);
         var under = System.Array.FindAll(Object.FindObjectsOfType<RouletteItem>(), i => i.GetModel() != null && RectTransformUtility.RectangleContainsScreenPoint(i.rect, marker, camera));
         Assert.Single(under);
-        Assert.Same(chosen, under[0].GetModel());
-        Assert.False(window.anim.GetBool("Open"));
+        var staff = new List<WorkerModel>(AgentManager.instance.GetAgentList());
+        staff.AddRange(OfficerManager.instance.GetOfficerList());
+        Assert.Equal(new[] { under[0].GetModel() }, staff.FindAll(w => w.unconAction is Uncontrollable_Censored));
 
-        // The closing animation's end fades the filter out, and then the day goes on.
-        Assert.Equal(GameState.PAUSE, game.state);
-        window.OnCalled(1);
-        Runtime.RunSeconds(1f);
+        // Its walk closes the roulette, whose closing fades the filter out, and then the day goes on.
+        Player.Program.Command("seconds 3");
         Assert.Equal(GameState.PLAYING, game.state);
         Assert.False(window.integrate.activeSelf);
     }

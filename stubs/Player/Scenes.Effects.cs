@@ -12,10 +12,11 @@ namespace Player
         /// <summary>
         /// The animation data, one clip a line: "owner key seconds event...". owner is a component on the animator's
         /// object (an animation script) or the name of its controller; key is the state whose clip plays, or the
-        /// parameter whose setting plays it (a trigger, a bool set true, "!name" a bool set false once true, an int set to
-        /// non-zero); seconds is the clip's length. An event "time:Function(argument)" is sent to the components of the animator's object at
-        /// that second of the clip; "+Type" is a state machine behaviour the state carries; "->State" the state the
-        /// animator goes to when the clip ends. "owner Entry State" names the state a controller starts in.
+        /// parameter whose setting plays it (a trigger, a bool set true, "!name" a bool set false once true, an int set
+        /// to non-zero); seconds is the clip's length. An event "time:Function(argument)" is sent to the components of
+        /// the animator's object at that second of the clip; "+Type" is a state machine behaviour the state carries;
+        /// "->State" the state the animator goes to when the clip ends. "owner Entry State" names the state a
+        /// controller starts in.
         /// </summary>
         static readonly string[] Animations =
         {

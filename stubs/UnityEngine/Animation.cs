@@ -101,9 +101,9 @@ namespace UnityEngine
     }
 
     /// <summary>An Animator without a state machine: parameters hold their values, Play/CrossFade set the current state.
-    /// A state played, or a parameter set (a trigger, a bool set true, or false once true as "!name", an int set to non-zero), plays the clip the player's
-    /// animation data gives it: its events are sent to the animator's object as time passes, and the behaviours it
-    /// carries hear OnStateEnter as it starts and OnStateExit as it ends.</summary>
+    /// A state played, or a parameter set (a trigger, a bool set true, or false once true as "!name", an int set to
+    /// non-zero), plays the clip the player's animation data gives it: its events are sent to the animator's object as
+    /// time passes, and the behaviours it carries hear OnStateEnter as it starts and OnStateExit as it ends.</summary>
     public class Animator : Behaviour
     {
         /// <summary>What the state or parameter of this name plays on an animator; null where it raises nothing. The name

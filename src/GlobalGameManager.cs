@@ -70,6 +70,12 @@ public class GlobalGameManager : MonoBehaviour
     void Update()
     {
         playTime += Time.unscaledDeltaTime;
+        // A scene without a map (the title, a story, the credits) has no LoadingMap to take the
+        // loading screen down once its load has ended.
+        if (loadingScreen != null && loadingScreen.gameObject.activeSelf && !loadingScreen.isLoading && FindObjectOfType<LoadingMap>() == null)
+        {
+            loadingScreen.gameObject.SetActive(false);
+        }
     }
 
     /// <summary>

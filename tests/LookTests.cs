@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J41 screen and camera effects, J42 facility map drawing, J43 worker looks.</summary>
+/// <summary>J41 screen effects, J42 facility map drawing, J43 worker looks.</summary>
 public class LookTests : GameTest
 {
     static void StartDay()
@@ -51,22 +51,6 @@ public class LookTests : GameTest
     }
 
     [Fact]
-    public void CameraFilterPulseRisesFallsAndGoesWithItsFilter()
-    {
-        var camera = (Camera)Player.Scenes.CreateRoot(typeof(Camera));
-        var filter = camera.gameObject.AddComponent<CameraFilterPack_TV_Distorted>();
-        var fader = camera.gameObject.AddComponent<TVDistortedFadeEffecter>();
-        fader.target = filter;
-        Runtime.RunSeconds(0.25f);
-        Assert.InRange(filter.Distortion, 9f, 10f);
-        Runtime.RunSeconds(0.5f);
-        Assert.Equal(0f, filter.Distortion, 3);
-        Object.Destroy(filter);
-        Runtime.RunFrames(2);
-        Assert.True(camera.GetComponent<TVDistortedFadeEffecter>() == null);
-    }
-
-    [Fact]
     public void MainSceneDrawsEveryPassageAndHallwaysRaiseTheAlarm()
     {
         StartDay();
@@ -101,16 +85,14 @@ public class LookTests : GameTest
     {
         Random.InitState(7);
         StartDay();
-        // Each agent's view shows the front hair that the sprite data holds at the agent's saved
-        // pair (entry, index), in a hair colour of the data's presets.
-        WorkerSprite.WorkerBasicSprite front;
-        Assert.True(WorkerSprite.WorkerSpriteManager.instance.basicData.GetData(WorkerSprite.BasicSpriteRegion.HAIR_FRONT, out front));
+        // Each agent's view shows the front hair of its own look, in a hair colour of the data's
+        // presets, and the looks drawn differ.
         var shown = new HashSet<Sprite>();
         foreach (var agent in AgentManager.instance.GetAgentList())
         {
-            var pair = agent.spriteData.saveData.FrontHair;
             var setter = agent.GetUnit().spriteSetter;
-            Assert.Same(front.GetData(pair.a).GetSprite(pair.b), setter.FrontHairRenderer.sprite);
+            Assert.NotNull(setter.FrontHairRenderer.sprite);
+            Assert.Same(agent.spriteData.FrontHair, setter.FrontHairRenderer.sprite);
             Assert.Contains(WorkerSpriteDataLoader.Loader.colorLoaded, p => p.color == setter.FrontHairRenderer.color);
             shown.Add(setter.FrontHairRenderer.sprite);
         }

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J37 credits, J34 tutorials, J35 manual, J7 missions, J6 department expansion, J32 advisor messages, J4 story scenes, J5 story archive.</summary>
+/// <summary>J37 credits, J34 tutorials, J35 manual, J7 missions, J6 department expansion, J32 advisor messages, J4 story scenes (with J40 a click sound, J41 a camera filter), J5 story archive.</summary>
 public class StoryTests : GameTest, System.IDisposable
 {
     // The tutorial's gear stays out of the stock the other tests see.
@@ -271,10 +271,17 @@ public class StoryTests : GameTest, System.IDisposable
         var story = Object.FindObjectOfType<StoryUI>();
         Assert.Equal("Good morning, manager. Today's work is about to begin.", Line(story));
         Say("click dialogueUI");
+        Assert.Contains("[Audio] GlobalAudioManager/source plays CANCEL", Debug.History);   // the click's sound
+        // The second line comes with a pulse of the camera's distortion filter, which rises and falls.
+        var filter = Camera.main.GetComponent<CameraFilterPack_TV_Distorted>();
+        Say("seconds 0.2");
+        Assert.InRange(filter.Distortion, 6f, 10f);
         Say("seconds 3");
+        Assert.Equal(0f, filter.Distortion, 3);
         Assert.Equal("Gather energy, and keep the employees alive.", Line(story));
         Say("click dialogueUI");
         Say("seconds 2");
+        Assert.Null(Camera.main.GetComponent<TVDistortedFadeEffecter>());   // gone with its filter
         Assert.Equal("Understood.", story.selectionUI.optionUIs[2].textUI.text);
         Assert.Equal("What is the energy for?", story.selectionUI.optionUIs[1].textUI.text);
         Say("click Option2");

@@ -33,6 +33,9 @@ namespace Player
             // the slot that shows option k (Option1..Option3) chooses it.
             AddParts("StoryV2", () => SelectionParts(UnityEngine.Object.FindObjectOfType<StoryUI>().selectionUI));
             AddParts("StoryViewer", () => SelectionParts(UnityEngine.Object.FindObjectOfType<StoryViewer>().storyUI.selectionUI));
+            // The story's camera, which its filters stand on.
+            AddRoots("StoryV2", "Camera");
+            AddRoots("StoryViewer", "Camera");
             // The department expansion, shown at the day's story's end.
             AddRoots("StoryV2", "RectTransform,ExpandUI");
             AddParts("StoryV2", () => ExpandParts(ExpandUI.instance));

@@ -1,10 +1,9 @@
 /*
  * Holds the views of the agents (AgentUnit), one for each agent of AgentManager, made from the
  * prefab Unit/AgentUnit (WorkerViewLayer does the work). An agent hired into the day gets its view
- * as it is made (InitAgent), so that its gear finds it at the day's start; a view whose agent is
- * made again (its look and data applied) is bound to it again. An agent's view also goes with it
- * (RemoveAgent), and all go when the agents are cleared (ClearAgent). The last layer woken is
- * currentLayer.
+ * once its hire is accepted (OnWorkerReinforcementAccepted), so that its gear finds it at the
+ * day's start. An agent's view also goes with it (RemoveAgent), and all go when the agents are
+ * cleared (ClearAgent). The last layer woken is currentLayer.
  */
 using System.Collections.Generic;
 
@@ -45,7 +44,7 @@ public class AgentLayer : WorkerViewLayer<AgentUnit, AgentModel>
     protected override void OnEnable()
     {
         base.OnEnable();
-        Notice.instance.Observe(NoticeName.InitAgent, this);
+        Notice.instance.Observe(NoticeName.OnWorkerReinforcementAccepted, this);
         Notice.instance.Observe(NoticeName.RemoveAgent, this);
         Notice.instance.Observe(NoticeName.ClearAgent, this);
     }
@@ -53,7 +52,7 @@ public class AgentLayer : WorkerViewLayer<AgentUnit, AgentModel>
     protected override void OnDisable()
     {
         base.OnDisable();
-        Notice.instance.Remove(NoticeName.InitAgent, this);
+        Notice.instance.Remove(NoticeName.OnWorkerReinforcementAccepted, this);
         Notice.instance.Remove(NoticeName.RemoveAgent, this);
         Notice.instance.Remove(NoticeName.ClearAgent, this);
     }
@@ -86,18 +85,9 @@ public class AgentLayer : WorkerViewLayer<AgentUnit, AgentModel>
     public override void OnNotice(string notice, params object[] param)
     {
         base.OnNotice(notice, param);
-        if (notice == NoticeName.InitAgent)
+        if (notice == NoticeName.OnWorkerReinforcementAccepted)
         {
-            AgentModel agent = (AgentModel)param[0];
-            AgentUnit unit = GetUnit(agent.instanceId);
-            if (unit == null)
-            {
-                AddUnit(agent);
-            }
-            else
-            {
-                InitUnit(unit, agent);
-            }
+            UpdateUnits();
         }
         else if (notice == NoticeName.RemoveAgent)
         {

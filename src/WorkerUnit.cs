@@ -13,7 +13,6 @@
  * dead motion of its DeadType).
  */
 using CommandWindow;
-using Spine.Unity;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using WorkerSprite;

@@ -1,7 +1,7 @@
 /*
  * An agent's in-game panel: its level grade, and EncounterActiveControl, shown while the agent
  * works on a creature or fights. Init binds the panel to the agent (again after its stats
- * change). Parts left unassigned are made as children when the panel wakes.
+ * change).
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -14,22 +14,6 @@ namespace InGameUI
         public GameObject EncounterActiveControl;
 
         private AgentModel _agent;
-
-        void Awake()
-        {
-            if (levelText == null)
-            {
-                GameObject text = new GameObject("Level", typeof(RectTransform));
-                text.transform.SetParent(transform, false);
-                levelText = text.AddComponent<Text>();
-            }
-            if (EncounterActiveControl == null)
-            {
-                EncounterActiveControl = new GameObject("Encounter", typeof(RectTransform));
-                EncounterActiveControl.transform.SetParent(transform, false);
-                EncounterActiveControl.SetActive(false);
-            }
-        }
 
         public void Init(AgentModel agent)
         {

@@ -8,7 +8,6 @@ namespace WorkerSprite
     /// Puts a worker's look on its view: the face and hair renderers on the head, the body sprites
     /// on the skeleton through the AgentSpriteChanger, and the expression of the worker's current
     /// face type. A worker that has no look yet gets a random one from WorkerSpriteManager in Init.
-    /// Renderers left unassigned are made as children of the head when Init runs.
     /// </summary>
     public class WorkerSpriteSetter : MonoBehaviour
     {
@@ -47,24 +46,6 @@ namespace WorkerSprite
             if (model.spriteData.saveData.FrontHair == null)
             {
                 WorkerSpriteManager.instance.SetRandomSprite(model.spriteData);
-            }
-            if (head == null)
-            {
-                head = transform;
-            }
-            HeadRenderer = HeadRenderer ?? MakeRenderer("Head");
-            RearHairRenderer = RearHairRenderer ?? MakeRenderer("HairBack");
-            EyeRenderer = EyeRenderer ?? MakeRenderer("Eye");
-            EyebrowRenderer = EyebrowRenderer ?? MakeRenderer("EyeBrow");
-            MouthRenderer = MouthRenderer ?? MakeRenderer("Mouth");
-            MouthReplaceGiftRender = MouthReplaceGiftRender ?? MakeRenderer("MouthGift");
-            FrontHairRenderer = FrontHairRenderer ?? MakeRenderer("HairFront");
-            HairAttachRenderer = HairAttachRenderer ?? MakeRenderer("HairAttach");
-            SymbolRenderer = SymbolRenderer ?? MakeRenderer("Symbol");
-            if (PanicShadow == null)
-            {
-                PanicShadow = MakeRenderer("PanicShadow");
-                PanicShadow.enabled = false;
             }
         }
 

@@ -83,7 +83,7 @@ namespace Player
                 var anim = (AgentAnim)c;
                 if (anim.setter != null && anim.setter.gameObject == anim.gameObject) return;
                 if (anim.setter != null) Object.DestroyImmediate(anim.setter.gameObject);
-                anim.setter = anim.gameObject.AddComponent<WorkerSprite.WorkerSpriteSetter>();
+                anim.setter = SpriteSetter(anim.gameObject);
             };
         }
 
@@ -115,7 +115,7 @@ namespace Player
             puppet.AddComponent<SkeletonAnimator>();
             WorkerSpine.AgentSpriteChanger spriteChanger = puppet.AddComponent<WorkerSpine.AgentSpriteChanger>();
             unit.animEventHandler = puppet.AddComponent<AnimatorEventHandler>();
-            unit.spriteSetter = puppet.AddComponent<WorkerSprite.WorkerSpriteSetter>();
+            unit.spriteSetter = SpriteSetter(puppet);
             unit.spriteSetter.spriteChanger = spriteChanger;
             unit.animChanger = puppet.AddComponent<WorkerAnimatorChanger>();
             unit.animChanger.animator = animator;
@@ -144,6 +144,9 @@ namespace Player
             unit.ui.hpGauge = Child(unit.ui.transform, "HpGauge", true).AddComponent<UnityEngine.UI.Image>();
             unit.ui.mentalGauge = Child(unit.ui.transform, "MentalGauge", true).AddComponent<UnityEngine.UI.Image>();
             unit.agentUI = Child(unit.uiRoot.transform, "AgentUI").AddComponent<InGameUI.AgentUI>();
+            unit.agentUI.levelText = Child(unit.agentUI.transform, "Level", true).AddComponent<UnityEngine.UI.Text>();
+            unit.agentUI.EncounterActiveControl = Child(unit.agentUI.transform, "Encounter", true);
+            unit.agentUI.EncounterActiveControl.SetActive(false);
             unit.selectIcon = Child(unit.uiRoot.transform, "SelectIcon");
             unit.selectIcon.SetActive(false);
             unit.overlay = Child(unit.animRoot, "Overlay");
@@ -175,6 +178,26 @@ namespace Player
             unit.escapeUI.SetActive(false);
             unit.gameObject.AddComponent<UnitMouseEventTarget>().target = unit;
             unit.gameObject.SetActive(false);
+        }
+
+        /// <summary>A worker's look on body, its head: the face and hair renderers, the panic shadow hidden.</summary>
+        static WorkerSprite.WorkerSpriteSetter SpriteSetter(GameObject body)
+        {
+            var setter = body.AddComponent<WorkerSprite.WorkerSpriteSetter>();
+            setter.head = body.transform;
+            SpriteRenderer Renderer(string name) => Child(body.transform, name).AddComponent<SpriteRenderer>();
+            setter.HeadRenderer = Renderer("Head");
+            setter.RearHairRenderer = Renderer("HairBack");
+            setter.EyeRenderer = Renderer("Eye");
+            setter.EyebrowRenderer = Renderer("EyeBrow");
+            setter.MouthRenderer = Renderer("Mouth");
+            setter.MouthReplaceGiftRender = Renderer("MouthGift");
+            setter.FrontHairRenderer = Renderer("HairFront");
+            setter.HairAttachRenderer = Renderer("HairAttach");
+            setter.SymbolRenderer = Renderer("Symbol");
+            setter.PanicShadow = Renderer("PanicShadow");
+            setter.PanicShadow.enabled = false;
+            return setter;
         }
 
         /// <summary>A canvas over the whole screen (1920 by 1080).</summary>

@@ -1,11 +1,10 @@
 /*
- * Holds the views of the agents (AgentUnit), one for each agent of AgentManager deployed in a
- * department (a spare agent is not in the day), made from the prefab Unit/AgentUnit
- * (WorkerViewLayer does the work). An agent hired into the day gets its view
- * as it is made (InitAgent), so that its gear finds it at the day's start (the view of one not deployed goes as the day starts); a view whose agent is
- * made again (its look and data applied) is bound to it again. An agent's view also goes with it
- * (RemoveAgent), and all go when the agents are cleared (ClearAgent). The last layer woken is
- * currentLayer.
+ * Holds the views of the agents (AgentUnit), one for each agent of AgentManager, made from the
+ * prefab Unit/AgentUnit (WorkerViewLayer does the work); when the day starts, the views of the
+ * agents left spare in the deployment go (a spare agent is not in the day). An agent hired into
+ * the day gets its view once its hire is accepted (OnWorkerReinforcementAccepted), so that its gear
+ * finds it at the day's start. An agent's view also goes with it (RemoveAgent), and all go when the
+ * agents are cleared (ClearAgent). The last layer woken is currentLayer.
  */
 using System.Collections.Generic;
 
@@ -27,7 +26,7 @@ public class AgentLayer : WorkerViewLayer<AgentUnit, AgentModel>
 
     protected override List<AgentModel> Workers
     {
-        get { return AgentManager.instance.GetAgentList().FindAll(x => x.GetCurrentSefira() != null); }
+        get { return AgentManager.instance.GetAgentList(); }
     }
 
     void Awake()
@@ -46,7 +45,7 @@ public class AgentLayer : WorkerViewLayer<AgentUnit, AgentModel>
     protected override void OnEnable()
     {
         base.OnEnable();
-        Notice.instance.Observe(NoticeName.InitAgent, this);
+        Notice.instance.Observe(NoticeName.OnWorkerReinforcementAccepted, this);
         Notice.instance.Observe(NoticeName.RemoveAgent, this);
         Notice.instance.Observe(NoticeName.ClearAgent, this);
     }
@@ -54,7 +53,7 @@ public class AgentLayer : WorkerViewLayer<AgentUnit, AgentModel>
     protected override void OnDisable()
     {
         base.OnDisable();
-        Notice.instance.Remove(NoticeName.InitAgent, this);
+        Notice.instance.Remove(NoticeName.OnWorkerReinforcementAccepted, this);
         Notice.instance.Remove(NoticeName.RemoveAgent, this);
         Notice.instance.Remove(NoticeName.ClearAgent, this);
     }
@@ -87,17 +86,18 @@ public class AgentLayer : WorkerViewLayer<AgentUnit, AgentModel>
     public override void OnNotice(string notice, params object[] param)
     {
         base.OnNotice(notice, param);
-        if (notice == NoticeName.InitAgent)
+        if (notice == NoticeName.OnWorkerReinforcementAccepted)
         {
-            AgentModel agent = (AgentModel)param[0];
-            AgentUnit unit = GetUnit(agent.instanceId);
-            if (unit == null)
+            UpdateUnits();
+        }
+        else if (notice == NoticeName.OnStageStart)
+        {
+            foreach (AgentModel agent in AgentManager.instance.GetAgentList())
             {
-                AddUnit(agent);
-            }
-            else
-            {
-                InitUnit(unit, agent);
+                if (agent.GetCurrentSefira() == null)
+                {
+                    RemoveUnit(agent);
+                }
             }
         }
         else if (notice == NoticeName.RemoveAgent)

@@ -219,4 +219,17 @@ public class CreatureScriptTests : GameTest
         Assert.Contains(Debug.History.Skip(from), l => l.Contains("Train_Start"));
         Assert.Empty(Faults(from).Select(Short));
     }
+
+    [Fact]
+    public void LightsHammersRoomRefusesItsWorksWhileLockedAndOpensOnceTheAlertRises()
+    {
+        StartDayWith(100036);
+        Player.Program.Command("click IsolateRoom Lights Hammer");
+        Assert.False(CommandWindow.CommandWindow.CurrentWindow.WorkButton[0].gameObject.activeInHierarchy);
+        PlayerModel.emergencyController.AddScore(60f);   // the second alert level (50) unlocks it
+        Player.Program.Command("seconds 0.5");
+        Player.Program.Command("click IsolateRoom Lights Hammer");
+        Player.Program.Command("click WorkButton0");
+        Assert.NotEmpty(CommandWindow.CommandWindow.CurrentWindow.SlotParent.GetComponentsInChildren<CommandWindow.ManagementSlot>());
+    }
 }

@@ -237,10 +237,16 @@ public class DayPlayTests : GameTest
         StartDay();
         Assert.Single(Object.FindObjectsOfType<GameSceneController>());
         EnergyModel.instance.AddEnergy(StageTypeInfo.instnace.GetEnergyNeed(0));
+        var agent = AgentManager.instance.GetAgentList()[0];
+        agent.primaryStatExp.mental += 2.5f;   // the day's experience, as its works give it
+        int mind = agent.primaryStat.maxMental;
         Player.Program.Command("seconds 0.5");
         Player.Program.Command("click NextDayButton");
         Assert.True(ResultScreen.instance.controller.gameObject.activeSelf);
         Assert.Equal("1", ResultScreen.instance.report.DayText.text);
+        var card = ResultScreen.instance.agentSlots[0];
+        Assert.Equal((mind + 2).ToString(), card.newStatTxt[5].text);
+        Assert.True(card.newStatTxt[5].gameObject.activeSelf);
         Player.Program.Command("click ResultNextDay");
         Player.Program.Command("click ResultAccept");
         PlayStoryToTheDay();

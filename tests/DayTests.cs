@@ -97,6 +97,7 @@ public class DayTests : GameTest
         Assert.NotEmpty(first);
         Assert.All(first, id => Assert.Contains(CreatureTypeList.instance.GetData(id).GetRiskLevel(), new[] { RiskLevel.ZAYIN, RiskLevel.TETH }));
         Assert.All(first, id => Assert.DoesNotContain(id, manager.CreatureList[CreatureTypeList.instance.GetData(id).GetRiskLevel()]));
+        Assert.DoesNotContain(CreatureGenerateInfoManager.tutorialCreatureId, manager.CreatureList[RiskLevel.ZAYIN]);   // the tutorial's, never drawn
         manager.Init();
         // Day 11 weighs no ALEPH.
         Assert.All(manager.GetCreature(10), id => Assert.NotEqual(RiskLevel.ALEPH, CreatureTypeList.instance.GetData(id).GetRiskLevel()));

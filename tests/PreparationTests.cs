@@ -61,6 +61,8 @@ public class PreparationTests : GameTest
         Assert.DoesNotContain(agent, Malkut.agentList);
         Assert.Null(agent.GetCurrentSefira());
         Assert.Contains(agent, DeployUI.instance.agentList.agentList);
+        Command("click StartButton");
+        Assert.Null(agent.GetUnit());   // the agent sent back is not in the day
     }
 
     [Fact]

@@ -1,8 +1,9 @@
 /*
- * Holds the views of the agents (AgentUnit), one for each agent of AgentManager deployed in a
- * department (a spare agent is not in the day), made from the prefab Unit/AgentUnit
- * (WorkerViewLayer does the work). An agent's view also goes with it (RemoveAgent), and all go
- * when the agents are cleared (ClearAgent). The last layer woken is currentLayer.
+ * Holds the views of the agents (AgentUnit), one for each agent of AgentManager, made from the
+ * prefab Unit/AgentUnit (WorkerViewLayer does the work); when the day starts, the views of the
+ * agents left spare in the deployment go (a spare agent is not in the day). An agent's view also
+ * goes with it (RemoveAgent), and all go when the agents are cleared (ClearAgent). The last layer
+ * woken is currentLayer.
  */
 using System.Collections.Generic;
 
@@ -24,7 +25,7 @@ public class AgentLayer : WorkerViewLayer<AgentUnit, AgentModel>
 
     protected override List<AgentModel> Workers
     {
-        get { return AgentManager.instance.GetAgentList().FindAll(x => x.GetCurrentSefira() != null); }
+        get { return AgentManager.instance.GetAgentList(); }
     }
 
     void Awake()
@@ -82,7 +83,17 @@ public class AgentLayer : WorkerViewLayer<AgentUnit, AgentModel>
     public override void OnNotice(string notice, params object[] param)
     {
         base.OnNotice(notice, param);
-        if (notice == NoticeName.RemoveAgent)
+        if (notice == NoticeName.OnStageStart)
+        {
+            foreach (AgentModel agent in AgentManager.instance.GetAgentList())
+            {
+                if (agent.GetCurrentSefira() == null)
+                {
+                    RemoveUnit(agent);
+                }
+            }
+        }
+        else if (notice == NoticeName.RemoveAgent)
         {
             foreach (object obj in param)
             {

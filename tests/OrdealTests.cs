@@ -60,6 +60,17 @@ public class OrdealTests : DayNumberTest
     }
 
     [Fact]
+    public void TheOuterGodsMidnightShowsItsNameInTheSuppressionWindow()
+    {
+        StartDay(20);
+        var god = new OutterGodMidnightOrdeal();
+        OrdealManager.instance.AddOrdeal(god);
+        OrdealManager.instance.ActivateOrdeal(god);
+        Player.Program.Command("click Creature Ordeal_OutterGodMidnight_name");
+        Assert.Equal("Outer God of Midnight", Object.FindObjectOfType<CommandWindow.CommandWindow>().SuppressRegion.CodeNo.text);
+    }
+
+    [Fact]
     public void EachLevelOfOrdealComesFromItsFirstDay()
     {
         foreach (var (day, levels) in new[] { (0, 0), (4, 1), (5, 2), (19, 3), (20, 4) })

@@ -18,6 +18,12 @@ namespace Player
             // A black thorn rises under its target and pins whoever stands in it.
             "BinahThorn Entry Rise",
             "BinahThorn Rise 3 1.5:Damage",
+            // Geburah's core strikes (its damage, then the attack's end), throws its spear, and runs through its portals:
+            // the run starts a second into the teleport, and its end strikes where it lands.
+            "GeburahCoreAnim Attack 1.5 0.7:Damage 1.5:AttackEnd",
+            "GeburahCoreAnim Spear 1.5 0.7:Damage 1.5:AttackEnd",
+            "GeburahCoreAnim TeleportStart 1 0.5:OnAnimCalled(10) 1:OnAnimCalled(11)",
+            "GeburahCoreAnim TeleportEnd 1 0.5:Damage 1:OnAnimCalled(12)",
         };
 
         static void RegisterCores()
@@ -103,6 +109,15 @@ namespace Player
             RootParts[typeof(GeburahProjectile)] = c => ((GeburahProjectile)c).collider = Trigger(c, ((GeburahProjectile)c).collider);
             RootParts[typeof(GeburahTeleport)] = c => ((GeburahTeleport)c).collider = Trigger(c, ((GeburahTeleport)c).collider);
             foreach (var type in Enum.GetNames(typeof(GeburahBoss.ProjectileType))) Prefabs[geburah + "Geburah" + type] = "Animator";
+            Prefabs[geburah + "Portal"] = "Animator";
+            // Its core's animator's events reach the core through the handler beside it.
+            RootParts[typeof(GeburahCoreAnim)] = c =>
+            {
+                var anim = (GeburahCoreAnim)c;
+                UnityEngine.Object.DestroyImmediate(anim._eventHandler.gameObject);
+                anim._eventHandler = anim.gameObject.AddComponent<AnimatorEventHandler>();
+                AnimParts(c);
+            };
         }
 
         /// <summary>A kinematic trigger on the component's own object, in the place of the child the wiring gave its field.</summary>

@@ -102,10 +102,11 @@ public class CoreSuppressionTests : GameTest
     [InlineData(SefiraEnum.CHOKHMAH, "core suppression of CHOKHMAH started")]
     public void UpperCoreRunsItsActionsWithTheirPrefabsParts(SefiraEnum sefira, string seen)
     {
+        int from = Debug.History.Count;
         StartSuppression(sefira);
         Runtime.RunSeconds(40f);
-        Assert.Contains(Debug.History, l => l.EndsWith(seen));
-        Assert.DoesNotContain(Debug.History, l => l.StartsWith("Exception") || l.StartsWith("Error"));
+        Assert.Contains(Debug.History.Skip(from), l => l.EndsWith(seen));
+        Assert.DoesNotContain(Debug.History.Skip(from), l => l.StartsWith("Exception") || l.StartsWith("Error"));
     }
 
     [Fact]

@@ -133,11 +133,13 @@ public class CreatureLayer : MonoBehaviour, IObserver
 
     /// <summary>
     /// Makes the views the creatures of CreatureManager and their living children lack, and drops
-    /// those of creatures no longer there, children with their makers.
+    /// those of creatures no longer there (neither there nor among the ordeals'), children with
+    /// their makers.
     /// </summary>
     public void UpdateUnits()
     {
         List<CreatureModel> creatures = new List<CreatureModel>(CreatureManager.instance.GetCreatureList());
+        creatures.AddRange(OrdealManager.instance.GetOrdealCreatureList().ConvertAll(x => (CreatureModel)x));
         foreach (CreatureUnit unit in new List<CreatureUnit>(creatureList))
         {
             ChildCreatureModel child = unit.model as ChildCreatureModel;

@@ -29,7 +29,9 @@ public class FixerOrdeal : OrdealBase
                 { "FixerBlack", MakeTypeInfo("FixerBlack", RiskLevel.WAW, 1500, 3f, RwbpType.B, 10, 15) },
                 { "FixerWhite", MakeTypeInfo("FixerWhite", RiskLevel.WAW, 1500, 2.5f, RwbpType.W, 10, 15) },
                 { "FixerRed", MakeTypeInfo("FixerRed", RiskLevel.WAW, 1500, 3f, RwbpType.R, 10, 15) },
-                { "FixerPale", MakeTypeInfo("FixerPale", RiskLevel.WAW, 1500, 3.5f, RwbpType.P, 10, 15) }
+                { "FixerPale", MakeTypeInfo("FixerPale", RiskLevel.WAW, 1500, 3.5f, RwbpType.P, 10, 15) },
+                // The claw, which the first stage of Kether's core suppression brings in.
+                { "FixerClaw", MakeTypeInfo("FixerClaw", RiskLevel.ALEPH, 1500, 3f, RwbpType.R, 15, 25) }
             };
         }
         return _typeInfo[_nextFixer];

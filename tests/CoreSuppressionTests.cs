@@ -84,19 +84,6 @@ public class CoreSuppressionTests : GameTest
         Assert.Contains("[SefiraBoss] core suppression of YESOD failed", Debug.History);
     }
 
-    [Fact]
-    public void LastKetherStageLeadsThroughTheCreditsToTheTitle()
-    {
-        Boot();
-        Runtime.RunSeconds(0.5f);
-        new KetherBoss.KetherLastBossBase().ToCredit();
-        Runtime.RunSeconds(3f);
-        Assert.Equal("Credit", ActiveScene);
-        for (int i = 0; i < 100 && ActiveScene == "Credit"; i++) { Player.Program.Command("key Space"); Runtime.RunSeconds(5f); }
-        Runtime.RunSeconds(3f);
-        Assert.Equal("AlterTitleScene", ActiveScene);
-    }
-
     /// <summary>A save with Kether's first four stages cleared and its last mission under way, kept and loaded; the day begun.</summary>
     static void KethersLastMissionDay()
     {
@@ -127,7 +114,7 @@ public class CoreSuppressionTests : GameTest
     }
 
     [Fact]
-    public void LastKetherStageRisesLevelByLevelWithTheWorksEnergyUntilItIsCleared()
+    public void LastKetherStageRisesLevelByLevelWithTheEnergyThenLeadsThroughTheCreditsToTheTitle()
     {
         KethersLastMissionDay();
         float need = StageTypeInfo.instnace.GetEnergyNeed(PlayerModel.instance.GetDay());
@@ -137,6 +124,9 @@ public class CoreSuppressionTests : GameTest
         Assert.DoesNotContain(Debug.History.Skip(from), l => l.StartsWith("Exception"));   // each level's effects have their parts
         Runtime.RunSeconds(60f);                                    // the camera goes down to where the fade to the credits begins
         Assert.Equal("Credit", ActiveScene);
+        for (int i = 0; i < 100 && ActiveScene == "Credit"; i++) { Player.Program.Command("key Space"); Runtime.RunSeconds(5f); }
+        Runtime.RunSeconds(3f);
+        Assert.Equal("AlterTitleScene", ActiveScene);
     }
 
     [Fact]

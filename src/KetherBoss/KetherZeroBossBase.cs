@@ -1,6 +1,7 @@
 /*
- * The first stage of Kether's core suppression (E0): it is cleared when the claw of the fixers is
- * suppressed (FixerClaw reports it through OnFixerClawSuppressed).
+ * The first stage of Kether's core suppression (E0): the claw of the fixers comes into Kether's main
+ * room as the stage starts, and the stage is cleared when the claw is suppressed (FixerClaw reports
+ * it through OnFixerClawSuppressed).
  */
 namespace KetherBoss
 {
@@ -12,6 +13,12 @@ namespace KetherBoss
         {
             type = KetherBossType.E0;
             sefiraEnum = SefiraEnum.KETHER;
+        }
+
+        public override void OnStageStart()
+        {
+            base.OnStageStart();
+            new FixerOrdeal().MakeOrdealCreature("FixerClaw", SefiraManager.instance.GetSefira(SefiraEnum.KETHER).sefiraPassage.centerNode);
         }
 
         public void OnFixerClawSuppressed()

@@ -75,6 +75,21 @@ namespace Player
             "ButterflyAnim Skill 2 0.8:OnCalled(1) 2:OnCalled(2)",
             // The midnight portal opens its hit window, closes it and shuts.
             "OutterGodMidnightAttack Attack 3 1:OnCalled(0) 2:OnCalled(1) 2.5:OnCalled(14) 3:OnCalled(2)",
+            // The claw strikes (its strong kind twice) and ends; a capsule (CapsuleType: 1 orange, 2 blue, 3 green, 4 all)
+            // starts its skill: the orange run, the blue strikes, the heal, the ultimate's strikes; its last ends the skill (the
+            // ultimate's goes on to the heal). Stunned, it stands up again.
+            "FixerClawAnim Attack 1.2 0.6:AttackDamageTimeCalled 1.2:OnCalled(2)",
+            "FixerClawAnim Attack@AttackType=2 2 0.3:OnCalled(5) 0.8:AttackCalled(40) 1.4:AttackCalled(41) 2:OnCalled(2)",
+            "FixerClawAnim Skill@CapsuleType=1 1 1:AttackCalled(11)",
+            "FixerClawAnim AttackLast@CapsuleType=1 1 0.5:AttackCalled(10) 1:OnCalled(0)",
+            "FixerClawAnim Skill@CapsuleType=2 1.5 1.5:AttackCalled(1)",
+            "FixerClawAnim AttackNext@CapsuleType=2 0.3 0.3:AttackCalled(0)",
+            "FixerClawAnim AttackLast@CapsuleType=2 1 1:OnCalled(0)",
+            "FixerClawAnim Skill@CapsuleType=3 1 1:OnCalled(10)",
+            "FixerClawAnim AttackLast@CapsuleType=3 1 1:OnCalled(0)",
+            "FixerClawAnim AttackNext@CapsuleType=4 0.4 0:AttackCalled(31) 0.4:AttackCalled(30)",
+            "FixerClawAnim AttackLast@CapsuleType=4 1 0.5:OnCalled(4) 1:OnCalled(1)",
+            "FixerClawAnim Groggy 12.5 12.5:OnCalled(3)",
         };
 
         /// <summary>
@@ -198,7 +213,12 @@ namespace Player
                 var owners = animator.GetComponents<MonoBehaviour>().Select(c => c.GetType().Name);
                 if (animator.runtimeAnimatorController != null) owners = owners.Concat(new[] { animator.runtimeAnimatorController.name });
                 foreach (var owner in owners)
+                {
+                    // A clip may be that of one value of an int parameter: "Skill@CapsuleType=1".
+                    var byValue = clips.Keys.FirstOrDefault(k => k.StartsWith(owner + " " + key + "@") && animator.GetInteger(k.Split('@')[1].Split('=')[0]) == int.Parse(k.Split('=')[1]));
+                    if (byValue != null) return clips[byValue];
                     if (clips.TryGetValue(owner + " " + key, out var clip)) return clip;
+                }
                 return null;
             };
         }

@@ -39,6 +39,8 @@ namespace Player
             clips["ExpandUI Appear"] = Clip("Appear", 0.5f, "OnCalled", 0);
             clips["ExpandUI Disappear"] = Clip("Disappear", 0.5f, "OnCalled", 1);
             clips["SceneLoadEvents Start"] = Clip("Start", 1f, "OnCalled", null);
+            // The rolling text after an ending (AutoMover); no line of the game loads it by name, the player starts there.
+            AddRoots("AutoMover", "RectTransform,AutoMover");
             // The credits: the camera the names' sparks are placed by, the rolling text's prefab (a line of
             // outlined text) and the scene's timings.
             AddRoots("Credit", "Camera");

@@ -291,6 +291,8 @@ namespace Player
             ManualParts(ManualUI.Instance);
             // A click on the dialogue box moves the story on.
             Part<UnityEngine.UI.Button>(story.transform, "dialogueUI").onClick.AddListener(story.OnClickDialogue);
+            // The ending's canvas (its movie) stands hidden until a story's ending command shows it.
+            story.endingCanvas.gameObject.SetActive(false);
         }
 
         /// <summary>The manual's slot prefabs and its main category's button.</summary>

@@ -1,4 +1,5 @@
-// Stand-in for the engine's video playback (namespace UnityEngine.Video): a player that runs for the clip's length on the game clock.
+// Stand-in for the engine's video playback (namespace UnityEngine.Video): a player that runs for the clip's length on the game clock,
+// from when it is first found active (the engine's play on awake); its clip, the movie a scene gives it, is a blank placeholder.
 using System;
 
 namespace UnityEngine.Video
@@ -15,8 +16,8 @@ namespace UnityEngine.Video
     public sealed class VideoPlayer : Behaviour
     {
         double startedAt = double.NaN, pausedAt = double.NaN, timeAtStart;
-        bool prepared;
-        internal VideoClip clip { get; set; }
+        bool prepared, everStarted;
+        internal VideoClip clip { get; set; } = new VideoClip();
         internal bool isLooping { get; set; }
         internal float playbackSpeed { get; set; } = 1f;
         public Camera targetCamera { get; set; }
@@ -38,6 +39,7 @@ namespace UnityEngine.Video
         {
             get
             {
+                if (!everStarted && isActiveAndEnabled) { everStarted = true; startedAt = Now; }
                 if (double.IsNaN(startedAt) || !double.IsNaN(pausedAt)) return false;
                 if (isLooping || timeAtStart + (Now - startedAt) * playbackSpeed < length) return true;
                 startedAt = double.NaN; timeAtStart = 0;

@@ -84,8 +84,8 @@ public class CoreSuppressionTests : GameTest
         Assert.Contains("[SefiraBoss] core suppression of YESOD failed", Debug.History);
     }
 
-    /// <summary>A save with Kether's first four stages cleared and its last mission under way, kept and loaded; the day begun.</summary>
-    static void KethersLastMissionDay()
+    /// <summary>A save with Kether's stages before stage cleared and its mission under way, kept and loaded; the day begun.</summary>
+    static void KethersMissionDay(int stage = 4)
     {
         Random.InitState(11);
         Runtime.DoLoadScene(Player.Scenes.Boot);
@@ -93,9 +93,9 @@ public class CoreSuppressionTests : GameTest
         SefiraCharacterManager.instance.OnOpenSefira(SefiraEnum.KETHER);   // a save with Kether's first four stages cleared
         PlayerModel.instance.SetAreaLevel(SefiraEnum.KETHER, 1);
         var bosses = SefiraBossManager.Instance;
-        for (int i = 0; i < 4; i++) bosses.ClearState[SefiraBossManager.ketherSaveRegions[i]] = true;
-        var finished = new System.Collections.Generic.Dictionary<int, bool> { { 91, true }, { 92, true }, { 93, true }, { 94, true } };
-        MissionManager.instance.LoadData(new System.Collections.Generic.Dictionary<string, object> { { "finished", finished }, { "inProgress", new System.Collections.Generic.List<int> { 95 } } });
+        var finished = new System.Collections.Generic.Dictionary<int, bool>();
+        for (int i = 0; i < stage; i++) { bosses.ClearState[SefiraBossManager.ketherSaveRegions[i]] = true; finished[91 + i] = true; }
+        MissionManager.instance.LoadData(new System.Collections.Generic.Dictionary<string, object> { { "finished", finished }, { "inProgress", new System.Collections.Generic.List<int> { 91 + stage } } });
         GlobalGameManager.instance.InitStoryMode();
         GlobalGameManager.instance.SaveData();                      // through the game's save, as a kept save starts a run
         GlobalGameManager.instance.ReleaseGame();
@@ -109,14 +109,14 @@ public class CoreSuppressionTests : GameTest
     [Fact]
     public void KethersMissionStartsItsFirstStageNotYetCleared()
     {
-        KethersLastMissionDay();
+        KethersMissionDay();
         Assert.True(SefiraBossManager.Instance.IsKetherBoss(KetherBossType.E4));   // the last stage
     }
 
     [Fact]
     public void LastKetherStageRisesLevelByLevelWithTheEnergyThenLeadsThroughTheCreditsToTheTitle()
     {
-        KethersLastMissionDay();
+        KethersMissionDay();
         float need = StageTypeInfo.instnace.GetEnergyNeed(PlayerModel.instance.GetDay());
         int from = Debug.History.Count;
         for (int i = 0; i < 60 && !SefiraBossManager.Instance.ClearState[SefiraBossManager.ketherSaveRegions[4]]; i++) { EnergyModel.instance.AddEnergy(need / 20f); Runtime.RunSeconds(1f); }
@@ -127,6 +127,48 @@ public class CoreSuppressionTests : GameTest
         for (int i = 0; i < 100 && ActiveScene == "Credit"; i++) { Player.Program.Command("key Space"); Runtime.RunSeconds(5f); }
         Runtime.RunSeconds(3f);
         Assert.Equal("AlterTitleScene", ActiveScene);
+    }
+
+    [Fact]
+    public void KethersFirstStageBringsTheClawAndIsClearedWhenItIsSuppressed()
+    {
+        KethersMissionDay(0);
+        var claw = OrdealManager.instance.GetOrdealCreatureList().Single();
+        Assert.IsType<FixerClaw>(claw.script);
+        Player.Program.Command("click Creature Ordeal_FixerClaw_name");
+        for (int i = 1; i <= 5; i++) Player.Program.Command("click SuppressSlotPrefab(Clone)#" + i);
+        Runtime.RunSeconds(20f);
+        Assert.True(claw.hp < claw.maxHp);                          // the agents sent fight it
+        Assert.False(SefiraBossManager.Instance.ClearState[SefiraBossManager.ketherSaveRegions[0]]);
+        claw.hp = 1f;                                               // the rest of the fight, which takes minutes
+        for (int i = 0; i < 30 && !SefiraBossManager.Instance.ClearState[SefiraBossManager.ketherSaveRegions[0]]; i++) Runtime.RunSeconds(1f);
+        Assert.Contains("[SefiraBoss] core suppression of KETHER cleared", Debug.History);
+    }
+
+    [Fact]
+    public void TheStoryAfterTheLastDayPlaysTheEndingThenTheTitle()
+    {
+        Runtime.DoLoadScene(Player.Scenes.Boot);
+        PlayerModel.instance.SetDay(50);                            // the fiftieth day cleared
+        Player.Program.Command("scene StoryV2");
+        Player.Program.Command("seconds 0.5");
+        Assert.True(Object.FindObjectOfType<PostEndingCanvas>().gameObject.activeInHierarchy);
+        Runtime.RunSeconds(2f);
+        PlayerModel.instance.SetDay(0);
+        Assert.Equal("AlterTitleScene", ActiveScene);
+    }
+
+    [Fact]
+    public void AutoMoverScrollsUntilAKeyGoesToTheTitle()
+    {
+        Runtime.DoLoadScene(Player.Scenes.Boot);
+        Player.Program.Command("scene AutoMover");
+        var rect = Object.FindObjectOfType<AutoMover>().rect;
+        Runtime.RunSeconds(1f);
+        Assert.True(rect.anchoredPosition.y > 0f);
+        Player.Program.Command("key Space");
+        Runtime.RunSeconds(1f);
+        Assert.Equal("NewTitleScene", ActiveScene);
     }
 
     [Fact]

@@ -302,6 +302,8 @@ namespace Player
             // A click on the dialogue box moves the story on.
             Part<UnityEngine.UI.Button>(story.transform, "dialogueUI").onClick.AddListener(story.OnClickDialogue);
             Part<UnityEngine.UI.Button>(story.dialogueUI.transform, "dialogueSkipUI").onClick.AddListener(story.OnClickSkip);
+            // The ending's canvas (its movie) stands hidden until a story's ending command shows it.
+            story.endingCanvas.gameObject.SetActive(false);
         }
 
         /// <summary>The manual's slot prefabs and its main category's button.</summary>

@@ -294,7 +294,7 @@ public class SefiraBossManager : IObserver
             case KetherBossType.E1:
                 kether = new KetherBoss.KetherBossBase();
                 kether.bossBaseList.Add(new SefiraBossBase(SefiraEnum.MALKUT));
-                kether.bossBaseList.Add(new SefiraBossBase(SefiraEnum.YESOD));
+                kether.bossBaseList.Add(new YesodBossBase());
                 kether.bossBaseList.Add(new HodBossBase());
                 kether.bossBaseList.Add(new SefiraBossBase(SefiraEnum.NETZACH));
                 break;

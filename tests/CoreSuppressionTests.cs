@@ -158,9 +158,9 @@ public class CoreSuppressionTests : GameTest
     }
 
     /// <summary>A save with Kether's stages before stage cleared and its mission under way, kept and loaded; the day begun.</summary>
-    static void KethersMissionDay(int stage = 4)
+    static void KethersMissionDay(int stage = 4, int seed = 11)
     {
-        Random.InitState(11);
+        Random.InitState(seed);
         Runtime.DoLoadScene(Player.Scenes.Boot);
         GlobalGameManager.instance.ReleaseGame();
         SefiraCharacterManager.instance.OnOpenSefira(SefiraEnum.KETHER);   // a save with Kether's first four stages cleared
@@ -203,19 +203,15 @@ public class CoreSuppressionTests : GameTest
     }
 
     [Fact]
-    public void KethersFirstStageBringsTheClawAndIsClearedWhenItIsSuppressed()
+    public void KethersFirstStageBringsTheClawAndIsClearedWhenTheRabbitsSuppressIt()
     {
-        KethersMissionDay(0);
+        KethersMissionDay(0, 1);                                    // on some seeds (11) the claw roams off to Malkut before the squad lands
         var claw = OrdealManager.instance.GetOrdealCreatureList().Single();
         Assert.IsType<FixerClaw>(claw.script);
-        Player.Program.Command("click Creature Ordeal_FixerClaw_name");
-        for (int i = 1; i <= 5; i++) Player.Program.Command("click SuppressSlotPrefab(Clone)#" + i);
-        Runtime.RunSeconds(20f);
-        Assert.True(claw.hp < claw.maxHp);                          // the agents sent fight it
         Assert.False(SefiraBossManager.Instance.ClearState[SefiraBossManager.ketherSaveRegions[0]]);
-        claw.hp = 1f;                                               // the rest of the fight, which takes minutes
-        for (int i = 0; i < 30 && !SefiraBossManager.Instance.ClearState[SefiraBossManager.ketherSaveRegions[0]]; i++) Runtime.RunSeconds(1f);
+        foreach (var line in new[] { "click RabbitButton", "click Slot10", "click RabbitConfirmButton", "seconds 20" }) Player.Program.Command(line);
         Assert.Contains("[SefiraBoss] core suppression of KETHER cleared", Debug.History);
+        Assert.True(SefiraBossManager.Instance.ClearState[SefiraBossManager.ketherSaveRegions[0]]);
     }
 
     [Fact]

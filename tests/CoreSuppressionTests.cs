@@ -245,10 +245,8 @@ public class CoreSuppressionTests : GameTest
     {
         Runtime.DoLoadScene(Player.Scenes.Boot);
         PlayerModel.instance.SetDay(20);
-        Runtime.DoLoadScene("SpecialEnding");                      // no line of the game names the ending's scene
-        var ending = Root<SpecialEnding>();
-        ending.endingImg.texture = new MovieTexture { duration = 0.5f };
-        Runtime.RunSeconds(0.2f);
+        Player.Program.Command("scene SpecialEnding");             // no line of the game names the ending's scene
+        Runtime.RunSeconds(0.5f);
         Assert.Equal("SpecialEnding", ActiveScene);
         Assert.Equal(20, PlayerModel.instance.GetDay());
         Runtime.RunSeconds(1f);

@@ -44,6 +44,9 @@ namespace Player
             clips["SceneLoadEvents Start"] = Clip("Start", 1f, "OnCalled", null);
             // The rolling text after an ending (AutoMover); no line of the game loads it by name, the player starts there.
             AddRoots("AutoMover", "RectTransform,AutoMover");
+            // The special ending, started by name too: its movie is a blank placeholder of a second.
+            AddRoots("SpecialEnding", "RectTransform,SpecialEnding");
+            RootParts[typeof(SpecialEnding)] = c => ((SpecialEnding)c).endingImg.texture = new MovieTexture();
             // The credits: the camera the names' sparks are placed by, the rolling text's prefab (a line of
             // outlined text) and the scene's timings.
             AddRoots("Credit", "Camera");

@@ -157,18 +157,31 @@ public class CoreSuppressionTests : GameTest
         Assert.True(bosses.ClearState[(int)SefiraEnum.CHOKHMAH]);
     }
 
-    /// <summary>A save with Kether's stages before stage cleared and its mission under way, kept and loaded; the day begun.</summary>
-    static void KethersMissionDay(int stage = 4, int seed = 11)
+    [Fact]
+    public void GeburahGoesThroughItsFourPhasesUnderRabbitSquadsAndIsCleared()
+    {
+        MissionDay(53, 1, 0, (SefiraEnum.MALKUT, 4), (SefiraEnum.GEBURAH, 4));   // the rabbit protocol's level; its core roams between the two
+        for (int i = 0; i < 12 && !SefiraBossManager.Instance.ClearState[(int)SefiraEnum.GEBURAH]; i++)
+            foreach (var line in new[] { "click RabbitButton", "click Slot0", "click Slot6", "click RabbitConfirmButton", "seconds 30" }) Player.Program.Command(line);
+        Assert.Contains("[GeburahCore] Phase P4", Debug.History);  // each shift ends with its clip
+        Assert.Contains("[SefiraBoss] core suppression of GEBURAH cleared", Debug.History);
+    }
+
+    /// <summary>A save with the departments opened at their levels, Kether's first stages cleared and mission under way, kept and loaded; the day begun.</summary>
+    static void MissionDay(int mission, int seed, int ketherStages, params (SefiraEnum sefira, int level)[] opened)
     {
         Random.InitState(seed);
         Runtime.DoLoadScene(Player.Scenes.Boot);
         GlobalGameManager.instance.ReleaseGame();
-        SefiraCharacterManager.instance.OnOpenSefira(SefiraEnum.KETHER);   // a save with Kether's first four stages cleared
-        PlayerModel.instance.SetAreaLevel(SefiraEnum.KETHER, 1);
+        foreach (var area in opened)
+        {
+            SefiraCharacterManager.instance.OnOpenSefira(area.sefira);
+            PlayerModel.instance.SetAreaLevel(area.sefira, area.level);
+        }
         var bosses = SefiraBossManager.Instance;
         var finished = new System.Collections.Generic.Dictionary<int, bool>();
-        for (int i = 0; i < stage; i++) { bosses.ClearState[SefiraBossManager.ketherSaveRegions[i]] = true; finished[91 + i] = true; }
-        MissionManager.instance.LoadData(new System.Collections.Generic.Dictionary<string, object> { { "finished", finished }, { "inProgress", new System.Collections.Generic.List<int> { 91 + stage } } });
+        for (int i = 0; i < ketherStages; i++) { bosses.ClearState[SefiraBossManager.ketherSaveRegions[i]] = true; finished[91 + i] = true; }
+        MissionManager.instance.LoadData(new System.Collections.Generic.Dictionary<string, object> { { "finished", finished }, { "inProgress", new System.Collections.Generic.List<int> { mission } } });
         GlobalGameManager.instance.InitStoryMode();
         GlobalGameManager.instance.SaveData();                      // through the game's save, as a kept save starts a run
         GlobalGameManager.instance.ReleaseGame();
@@ -178,6 +191,8 @@ public class CoreSuppressionTests : GameTest
         BeginDay();
         Runtime.RunSeconds(1f);
     }
+
+    static void KethersMissionDay(int stage = 4, int seed = 11) => MissionDay(91 + stage, seed, stage, (SefiraEnum.KETHER, 1));
 
     [Fact]
     public void KethersMissionStartsItsFirstStageNotYetCleared()

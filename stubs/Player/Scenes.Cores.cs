@@ -22,6 +22,8 @@ namespace Player
             // the run starts a second into the teleport, and its end strikes where it lands.
             "GeburahCoreAnim Attack 1.5 0.7:Damage 1.5:AttackEnd",
             "GeburahCoreAnim Spear 1.5 0.7:Damage 1.5:AttackEnd",
+            // Its shift into the third or fourth phase throws or strikes, and the next phase begins at its end.
+            "GeburahCoreAnim PhaseShift 3 1.5:Damage 3:AttackEnd",
             "GeburahCoreAnim TeleportStart 1 0.5:OnAnimCalled(10) 1:OnAnimCalled(11)",
             "GeburahCoreAnim TeleportEnd 1 0.5:Damage 1:OnAnimCalled(12)",
         };

@@ -527,8 +527,8 @@ public class BinahCoreScript : CreatureBase
 
     /// <summary>
     /// The recovery timer takes priority. While it runs, HP climbs linearly from 1 to max, and
-    /// actions, phase updates and overloads all pause. When it finishes, movement is released and
-    /// the next phase begins.
+    /// actions, phase updates and overloads all pause. When it finishes, movement is released, the
+    /// invincibility of OnPrevSuppressed is lifted and the next phase begins.
     /// </summary>
     public override void OnFixedUpdate(CreatureModel creature)
     {
@@ -551,6 +551,7 @@ public class BinahCoreScript : CreatureBase
             {
                 MovementModule.RelaseMovement();
                 model.hp = model.maxHp;
+                IsInvincible = false;
                 MoveToNextPhase();
             }
             return;

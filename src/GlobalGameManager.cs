@@ -314,6 +314,7 @@ public class GlobalGameManager : MonoBehaviour
         SefiraCharacterManager.instance.Init();
         AgentManager.instance.Clear();
         CreatureManager.instance.Clear();
+        InventoryModel.Instance.Clear();
     }
 
     /// <summary>

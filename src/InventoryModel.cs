@@ -53,6 +53,14 @@ public class InventoryModel
     }
 
     /// <summary>
+    /// Empties the stock, for a new game (GlobalGameManager.ReleaseGame).
+    /// </summary>
+    public void Clear()
+    {
+        equipList.Clear();
+    }
+
+    /// <summary>
     /// Every piece of gear in the stock, worn or not.
     /// </summary>
     public List<EquipmentModel> GetAllEquipmentList()

@@ -167,6 +167,23 @@ public class CoreSuppressionTests : GameTest
         Assert.Contains("[SefiraBoss] core suppression of GEBURAH cleared", Debug.History);
     }
 
+    [Fact]
+    public void BinahHeldAtTheEndOfAPhaseIsUnhurtUntilTheNextBeginsThenHurtAgain()
+    {
+        StartSuppression(SefiraEnum.BINAH);
+        Runtime.RunSeconds(1f);
+        var core = GameObject.Find("SefiraBossCore BinahCore").GetComponent<CreatureUnit>().model;
+        var agent = AgentManager.instance.GetAgentList()[0];
+        core.TakeDamage(agent, new DamageInfo(RwbpType.R, 5000, 5000));
+        Assert.Equal(1f, core.hp);                                  // held for the next phase
+        core.TakeDamage(agent, new DamageInfo(RwbpType.R, 10, 10));
+        Assert.Equal(1f, core.hp);
+        Runtime.RunSeconds(2f);
+        Assert.Contains("[SefiraBoss] Binah core enters P2", Debug.History);
+        core.TakeDamage(agent, new DamageInfo(RwbpType.R, 10, 10));
+        Assert.True(core.hp < core.maxHp);
+    }
+
     /// <summary>A save with the departments opened at their levels, Kether's first stages cleared and mission under way, kept and loaded; the day begun.</summary>
     static void MissionDay(int mission, int seed, int ketherStages, params (SefiraEnum sefira, int level)[] opened)
     {

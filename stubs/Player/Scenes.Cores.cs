@@ -86,6 +86,7 @@ namespace Player
             RootParts[typeof(BinahWave)] = c =>
             {
                 var wave = (BinahWave)c;
+                UnityEngine.Object.DestroyImmediate(wave.unit.gameObject);
                 wave.unit = c.GetComponent<ProjectileUnit>();
                 UnityEngine.Object.DestroyImmediate(wave.binahProjectile.gameObject);
                 wave.binahProjectile = c.GetComponent<BinahBoss.BinahProjectile>();

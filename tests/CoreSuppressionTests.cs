@@ -190,11 +190,7 @@ public class CoreSuppressionTests : GameTest
         Random.InitState(seed);
         Runtime.DoLoadScene(Player.Scenes.Boot);
         GlobalGameManager.instance.ReleaseGame();
-        foreach (var area in opened)
-        {
-            SefiraCharacterManager.instance.OnOpenSefira(area.sefira);
-            PlayerModel.instance.SetAreaLevel(area.sefira, area.level);
-        }
+        foreach (var area in opened) PlayerModel.instance.SetAreaLevel(area.sefira, area.level);   // its leader opened with it
         var bosses = SefiraBossManager.Instance;
         var finished = new System.Collections.Generic.Dictionary<int, bool>();
         for (int i = 0; i < ketherStages; i++) { bosses.ClearState[SefiraBossManager.ketherSaveRegions[i]] = true; finished[91 + i] = true; }

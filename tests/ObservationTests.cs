@@ -16,7 +16,9 @@ public class ObservationTests : GameTest
         Runtime.RunSeconds(1f);
         BeginDay();
         AgentManager.instance.GetAgentList()[0].SetInvincible(true);
-        foreach (var line in new[] { "click IsolateRoom Humming Lamp", "click WorkButton1", "click ManagementSlotPrefab(Clone)", "seconds 30", "click CheckText0", "seconds 1.5" })
+        // No check is open yet: its yes is hidden with it, so a click on it finds nothing.
+        Assert.False(MaxObservation.instance.OverlayText[0].gameObject.activeInHierarchy);
+        foreach (var line in new[] { "click CheckText0", "click IsolateRoom Humming Lamp", "click WorkButton1", "click ManagementSlotPrefab(Clone)", "seconds 30", "click CheckText0", "seconds 1.5" })
             Player.Program.Command(line);
         var pages = new List<string> { MaxObservation.instance.descTextBox.text };
         Player.Program.Command("click arrow");

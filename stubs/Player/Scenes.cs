@@ -264,6 +264,8 @@ namespace Player
                 observation.OverlayText[0].gameObject.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(observation.OnCheckYes);
                 observation.OverlayText[1].gameObject.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(observation.OnCheckNo);
                 observation.arrow.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(observation.ProcessDesc);
+                // The check, the pages and the arrow stand in Root, which shows only while an observation is open.
+                foreach (GameObject part in new[] { observation.CheckSection, observation.ProcessSetion, observation.arrow }) part.transform.SetParent(observation.Root.transform, false);
             },
             // The command window's four work buttons and its special work's (shown while it is open), the list its agent slots
             // go in, and the gear texts of its suppression slot.

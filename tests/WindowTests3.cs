@@ -168,7 +168,7 @@ public class WindowTests3 : GameTest
     }
 
     [Fact]
-    public void CensoredsWorkSpinsTheRouletteWhichChoosesTheWorkerUnderTheMarkerAndTheDayResumesOnceItCloses()
+    public void CensoredsWorkSpinsTheRouletteWhoseChosenWalksToTheRoomAndIsEatenThenTheWorkWindowOpensAgain()
     {
         NewGame(1, 100019);
         Runtime.DoLoadScene("Main");
@@ -192,5 +192,42 @@ public class WindowTests3 : GameTest
         Player.Program.Command("seconds 3");
         Assert.Equal(GameState.PLAYING, game.state);
         Assert.False(window.integrate.activeSelf);
+
+        // Its animator's first clip sets it walking to the room, where the creature eats it; meanwhile the room opens no work.
+        var chosen = (WorkerModel)under[0].GetModel();
+        var start = chosen.GetMovableNode().GetCurrentViewPosition();
+        Player.Program.Command("seconds 2");
+        Assert.NotEqual(start, chosen.GetMovableNode().GetCurrentViewPosition());
+        Player.Program.Command("click IsolateRoom Censored");
+        Assert.False(CommandWindow.CommandWindow.CurrentWindow.WorkButton[0].gameObject.activeInHierarchy);
+        Player.Program.Command("seconds 20");
+        Assert.True(chosen.IsDead());
+        Assert.False(chosen.GetWorkerUnit().gameObject.activeSelf);
+        Player.Program.Command("click IsolateRoom Censored");
+        Assert.True(CommandWindow.CommandWindow.CurrentWindow.WorkButton[0].gameObject.activeInHierarchy);
+    }
+
+    [Fact]
+    public void TheCryingFetussRouletteSendsTheChosenToItsRoomWhereItIsEatenAndTheCryEnds()
+    {
+        NewGame(1, 100046);
+        Runtime.DoLoadScene("Main");
+        Runtime.RunSeconds(0.5f);
+        BeginDay();
+        var fetus = CreatureManager.instance.GetCreatureList()[0];
+        fetus.SetQliphothCounter(0);   // it cries
+        foreach (var line in new[] { "click IsolateRoom Nameless Fetus", "click ConfirmButton", "seconds 13" })
+            Player.Program.Command(line);
+        var chosen = Assert.Single(WorkerManager.instance.GetWorkerList(), w => w.unconAction is Uncontrollable_Fetus);
+        var start = chosen.GetMovableNode().GetCurrentViewPosition();
+        Player.Program.Command("seconds 2");
+        Assert.NotEqual(start, chosen.GetMovableNode().GetCurrentViewPosition());
+
+        // At the room the fetus picks it up and eats it, and its cry ends, its counter full again.
+        Player.Program.Command("seconds 40");
+        Assert.True(chosen.IsDead());
+        Assert.False(chosen.GetWorkerUnit().gameObject.activeSelf);
+        Assert.False(((NamelessFetus)fetus.script).animScript.animator.GetBool("Cry"));
+        Assert.Equal(fetus.metaInfo.qliphothMax, fetus.qliphothCounter);
     }
 }

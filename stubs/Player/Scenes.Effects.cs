@@ -14,7 +14,8 @@ namespace Player
         /// object (an animation script) or the name of its controller; key is the state whose clip plays, or the
         /// parameter whose setting plays it (a trigger, a bool set true, "!name" a bool set false once true, an int set
         /// to non-zero); seconds is the clip's length. An event "time:Function(argument)" is sent to the components of
-        /// the animator's object at that second of the clip; "+Type" is a state machine behaviour the state carries;
+        /// the animator's object at that second of the clip; "time:Name=value" a curve of the clip that sets the animator's
+        /// parameter Name to value from that second on (0 before); "+Type" is a state machine behaviour the state carries;
         /// "->State" the state the animator goes to when the clip ends. "owner Entry State" names the state a
         /// controller starts in.
         /// </summary>
@@ -31,6 +32,14 @@ namespace Player
             // The roulette opens, its filter fading in, and closes, its filter fading out (then the day goes on).
             "RouletteWindow Open 0.5 0.5:OnCalled(0)",
             "RouletteWindow !Open 0.5 0.5:OnCalled(1)",
+            // The roulette's chosen worker is seized, then walks to the creature (StartMove); picked up there (Arrived),
+            // its face twists. The crying creature picks it up, bursts it, eats it and ends its cry; the censored one's
+            // sacrifice eats it and ends.
+            "NamelessFetusAgentDead Entry Seized",
+            "NamelessFetusAgentDead Seized 1 1:StartMove=1",
+            "NamelessFetusAgentDead Arrived 2 0:OnAnimCalled(1) 0.5:OnAnimCalled(2) 1:OnAnimCalled(0) 1.5:OnAnimCalled(3)",
+            "NamelessFetusAnim Sacrifice 6 1:OnCalled(1) 3:OnCalled(3) 4:OnCalled(2) 6:OnCalled(4)",
+            "CensoredAnim Sacrifice 4 1:OnCalled(10) 2:OnCalled(7) 4:OnCalled(6)",
             // A worker's death motion (its kind drawn as it starts); a panicking officer's shot at itself.
             "Agent Dead 2 +WorkerDeadBehavior",
             "Officer Dead 2 +WorkerDeadBehavior",
@@ -122,7 +131,13 @@ namespace Player
                 var f = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                 if (f[1] == "Entry") { clips[f[0] + " Entry"] = new AnimatorClipData { next = f[2] }; continue; }
                 var clip = new AnimationClip { name = f[1], length = float.Parse(f[2], CultureInfo.InvariantCulture) };
-                foreach (var e in f.Skip(3).Where(e => char.IsDigit(e[0])))
+                foreach (var e in f.Skip(3).Where(e => char.IsDigit(e[0]) && e.Contains('=')))
+                {
+                    int colon = e.IndexOf(':'), equals = e.IndexOf('=');
+                    clip.SetCurve("", typeof(Animator), e.Substring(colon + 1, equals - colon - 1), new AnimationCurve(new Keyframe(0f, 0f, 0f, float.PositiveInfinity),
+                        new Keyframe(float.Parse(e.Substring(0, colon), CultureInfo.InvariantCulture), float.Parse(e.Substring(equals + 1), CultureInfo.InvariantCulture))));
+                }
+                foreach (var e in f.Skip(3).Where(e => char.IsDigit(e[0]) && !e.Contains('=')))
                 {
                     int colon = e.IndexOf(':'), open = e.IndexOf('(');
                     string arg = open < 0 ? "" : e.Substring(open + 1, e.Length - open - 2);

@@ -1,6 +1,6 @@
-// Stand-in for the engine's animation: Animator parameters and current state kept for real (no state machine), clip events
-// and state behaviours fired as time passes from the player's animation data, legacy Animation timing, placeholder clips,
-// real AnimationCurve/Gradient interpolation.
+// Stand-in for the engine's animation: Animator parameters and current state kept for real (no state machine), clip events,
+// parameter curves and state behaviours played as time passes from the player's animation data, legacy Animation timing,
+// placeholder clips, real AnimationCurve/Gradient interpolation.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -33,6 +33,9 @@ namespace UnityEngine
         internal WrapMode wrapMode { get; set; }
         internal AnimationEvent[] events { get => (AnimationEvent[])m_events.Clone(); set => m_events = value == null ? new AnimationEvent[0] : value.Where(e => e != null).ToArray(); }
         public void AddEvent(AnimationEvent evt) { if (evt != null) m_events = m_events.Concat(new[] { evt }).ToArray(); }
+        /// <summary>The curves of an Animator's parameters (type Animator, the parameter's name), which drive them while the clip plays.</summary>
+        internal readonly Dictionary<string, AnimationCurve> parameterCurves = new Dictionary<string, AnimationCurve>();
+        public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve) { if (type == typeof(Animator)) parameterCurves[propertyName] = curve; }
     }
 
 
@@ -83,7 +86,8 @@ namespace UnityEngine
     /// <summary>An Animator without a state machine: parameters hold their values, Play/CrossFade set the current state.
     /// A state played, or a parameter set (a trigger, a bool set true, or false once true as "!name", an int set to
     /// non-zero), plays the clip the player's animation data gives it: its events are sent to the animator's object as
-    /// time passes, and the behaviours it carries hear OnStateEnter as it starts and OnStateExit as it ends.</summary>
+    /// time passes, its parameter curves set their parameters, and the behaviours it carries hear OnStateEnter as it starts and
+    /// OnStateExit as it ends.</summary>
     public class Animator : Behaviour
     {
         /// <summary>What the state or parameter of this name plays on an animator; null where it raises nothing. The name
@@ -281,6 +285,8 @@ namespace UnityEngine
                 {
                     p.time += dt;
                     while (p.next < p.events.Length && p.events[p.next].time <= p.time && a != null && s.playing.Contains(p)) a.Fire(p.events[p.next++]);
+                    if (a != null && s.playing.Contains(p))
+                        foreach (var c in p.data.clip.parameterCurves) a.SetFloat(c.Key, c.Value.Evaluate(Math.Min(p.time, p.data.clip.length)));
                     if (a == null || !s.playing.Contains(p) || p.time < p.data.clip.length) continue;
                     if (p.data.clip.isLooping || p.data.clip.wrapMode == WrapMode.Loop) { p.time -= p.data.clip.length; p.next = 0; continue; }
                     s.playing.Remove(p);
@@ -444,7 +450,7 @@ namespace UnityEngine
         internal float inWeight { get; set; }
         internal float outWeight { get; set; }
         public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
-        internal Keyframe(float time, float value, float inTangent, float outTangent) : this()
+        public Keyframe(float time, float value, float inTangent, float outTangent) : this()
         {
             this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent;
             inWeight = outWeight = 1f / 3f;

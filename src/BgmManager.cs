@@ -49,10 +49,6 @@ public class BgmManager : MonoBehaviour
     void Awake()
     {
         _instance = this;
-        if (source == null)
-        {
-            source = gameObject.AddComponent<AudioSource>();
-        }
         source.loop = true;
         if (GlobalGameManager.instance != null)
         {

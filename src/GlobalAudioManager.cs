@@ -34,10 +34,6 @@ public class GlobalAudioManager : MonoBehaviour
         }
         _instance = this;
         DontDestroyOnLoad(gameObject);
-        if (source == null)
-        {
-            source = gameObject.AddComponent<AudioSource>();
-        }
     }
 
     public void RegisterLocalManager(LocalAudioManager manager)

@@ -55,10 +55,6 @@ public class GlobalGameManager : MonoBehaviour
         }
         _instance = this;
         DontDestroyOnLoad(gameObject);
-        if (sceneDataSaver == null)
-        {
-            sceneDataSaver = gameObject.AddComponent<SceneDataSave>();
-        }
         if (loadingScreen != null)
         {
             loadingScreen.gameObject.SetActive(false);

@@ -66,8 +66,7 @@ public class SefiraBossUI : MonoBehaviour
     }
 
     /// <summary>
-    /// The screen filter of the UI camera; with add, made when it has none. Null without a UI
-    /// camera.
+    /// The screen filter of the UI camera. Null without a UI camera or filter.
     /// </summary>
     public CameraFilterPack_AAA_SuperComputer GetUICamFilter(bool add)
     {
@@ -75,11 +74,6 @@ public class SefiraBossUI : MonoBehaviour
         {
             return null;
         }
-        CameraFilterPack_AAA_SuperComputer filter = uiCamera.GetComponent<CameraFilterPack_AAA_SuperComputer>();
-        if (filter == null && add)
-        {
-            filter = uiCamera.gameObject.AddComponent<CameraFilterPack_AAA_SuperComputer>();
-        }
-        return filter;
+        return uiCamera.GetComponent<CameraFilterPack_AAA_SuperComputer>();
     }
 }

@@ -125,15 +125,10 @@ namespace CommandWindow
         }
 
         /// <summary>
-        /// Opens the window of type on target, making the window first if the scene has none.
-        /// Null when the creature refuses it.
+        /// Opens the scene's window of type on target. Null when the creature refuses it.
         /// </summary>
         public static CommandWindow CreateWindow(CommandType type, UnitModel target)
         {
-            if (_currentWindow == null)
-            {
-                new GameObject("CommandWindow").AddComponent<CommandWindow>();
-            }
             return _currentWindow.OpenWindow(type, target) ? _currentWindow : null;
         }
 

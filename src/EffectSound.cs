@@ -3,8 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// Plays the interface's effect sounds (clicks, alarms...) on one AudioSource. The clip of a type
-/// is the entry of clips at that type's index, else Resources/Sounds/Effect/&lt;TYPE&gt;. Made on
-/// first use when the scene has none.
+/// is the entry of clips at that type's index, else Resources/Sounds/Effect/&lt;TYPE&gt;. It wakes
+/// with the boot scene and lives across scene loads.
 /// </summary>
 public class EffectSound : MonoBehaviour, IEffectSoundPlayer
 {
@@ -16,25 +16,13 @@ public class EffectSound : MonoBehaviour, IEffectSoundPlayer
 
     public static EffectSound instance
     {
-        get
-        {
-            if (_instance == null)
-            {
-                GameObject obj = new GameObject("EffectSound");
-                DontDestroyOnLoad(obj);
-                _instance = obj.AddComponent<EffectSound>();
-            }
-            return _instance;
-        }
+        get { return _instance; }
     }
 
     private void Awake()
     {
         _instance = this;
-        if (source == null)
-        {
-            source = gameObject.AddComponent<AudioSource>();
-        }
+        DontDestroyOnLoad(gameObject);
     }
 
     public static void PlaySound(EffectSoundType type)

@@ -7,6 +7,9 @@ using UnityEngine;
 /// </summary>
 public class PassageObject : MonoBehaviour, IObserver
 {
+    public const string filterPrefabSrc = "Map/PassageFilter";
+    public const string rabbitFilterPrefabSrc = "Map/RabbitFilter";
+
     public SpaceObjectType type = SpaceObjectType.NONE;
 
     private PassageObjectModel _model;
@@ -115,7 +118,7 @@ public class PassageObject : MonoBehaviour, IObserver
     /// </summary>
     public GameObject SetPassageFilter(Texture2D texture, string filterName, string sortingLayer, int order)
     {
-        GameObject filter = MakeFilter(filterName);
+        GameObject filter = MakeFilter(filterPrefabSrc, filterName);
         SpriteRenderer renderer = filter.GetComponent<SpriteRenderer>();
         if (texture != null)
         {
@@ -132,16 +135,16 @@ public class PassageObject : MonoBehaviour, IObserver
     /// </summary>
     public GameObject GenRabbitFilter()
     {
-        GameObject filter = MakeFilter("RabbitFilter");
-        filter.AddComponent<SefiraFilterMgr>();
-        return filter;
+        return MakeFilter(rabbitFilterPrefabSrc, "RabbitFilter");
     }
 
-    private GameObject MakeFilter(string filterName)
+    /// <summary>A filter from its prefab (a sprite renderer), laid over the passage's whole area.</summary>
+    private GameObject MakeFilter(string prefabSrc, string filterName)
     {
-        GameObject filter = new GameObject(filterName);
+        GameObject filter = Prefab.LoadPrefab(prefabSrc);
+        filter.name = filterName;
         filter.transform.SetParent(transform, false);
-        SpriteRenderer renderer = filter.AddComponent<SpriteRenderer>();
+        SpriteRenderer renderer = filter.GetComponent<SpriteRenderer>();
         if (_model != null)
         {
             renderer.size = new Vector2(_model.width, _model.height);

@@ -4,12 +4,17 @@ using System.Linq;
 using UnityEngine;
 
 /// <summary>
-/// The map's view layer in the Main scene. LoadLayerAsync makes one PassageObject (for a hallway,
-/// a PassageWayObject) for each passage of MapGraph, a few each frame, and nowLoading stays true
-/// until all are made. GetSefiraObject makes a department's view when first asked.
+/// The map's view layer in the Main scene. LoadLayerAsync makes one passage view for each passage
+/// of MapGraph from its prefab (a hallway's, a PassageWayObject, shows the alarm frame of an escaped
+/// creature inside it), a few each frame, and nowLoading stays true until all are made.
+/// GetSefiraObject makes a department's view from its prefab when first asked.
 /// </summary>
 public class SefiraMapLayer : MonoBehaviour
 {
+    public const string passagePrefabSrc = "Map/Passage";
+    public const string hallwayPrefabSrc = "Map/Hallway";
+    public const string sefiraPrefabSrc = "Map/Sefira";
+
     private static SefiraMapLayer _instance;
 
     public int passagesPerFrame = 8;
@@ -51,10 +56,10 @@ public class SefiraMapLayer : MonoBehaviour
             {
                 continue;
             }
-            GameObject obj = new GameObject("Passage " + model.GetId());
+            GameObject obj = Prefab.LoadPrefab(model.GetPassageType() == PassageType.HORIZONTAL ? hallwayPrefabSrc : passagePrefabSrc);
+            obj.name = "Passage " + model.GetId();
             obj.transform.SetParent(transform, false);
-            // Hallways show the alarm frame of an escaped creature inside them.
-            PassageObject passage = model.GetPassageType() == PassageType.HORIZONTAL ? obj.AddComponent<PassageWayObject>() : obj.AddComponent<PassageObject>();
+            PassageObject passage = obj.GetComponent<PassageObject>();
             passage.Init(model);
             obj.SetActive(model.isActivate);
             passageObjects.Add(model, passage);
@@ -98,9 +103,10 @@ public class SefiraMapLayer : MonoBehaviour
         {
             return null;
         }
-        GameObject obj = new GameObject("Sefira " + sefira.name);
+        GameObject obj = Prefab.LoadPrefab(sefiraPrefabSrc);
+        obj.name = "Sefira " + sefira.name;
         obj.transform.SetParent(transform, false);
-        sefiraObject = obj.AddComponent<SefiraObject>();
+        sefiraObject = obj.GetComponent<SefiraObject>();
         sefiraObject.Init(sefira);
         sefiraObjects.Add(indexString, sefiraObject);
         return sefiraObject;

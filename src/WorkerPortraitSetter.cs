@@ -19,15 +19,7 @@ public class WorkerPortraitSetter : MonoBehaviour
 
     public CanvasGroup CanvasGroup
     {
-        get
-        {
-            CanvasGroup group = GetComponent<CanvasGroup>();
-            if (group == null)
-            {
-                group = gameObject.AddComponent<CanvasGroup>();
-            }
-            return group;
-        }
+        get { return GetComponent<CanvasGroup>(); }
     }
 
     public void SetWorker(WorkerModel worker)

@@ -1,20 +1,17 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 /// <summary>J41 screen effects, J42 facility map drawing, J43 worker looks.</summary>
 public class LookTests : GameTest
 {
-    static void StartDay()
+    /// <summary>The first day from the player's Main scene, a new game's, with the creature given in its room.</summary>
+    static void StartDay(long creature = 100001)
     {
-        Random.InitState(11);
-        Runtime.DoLoadScene(Player.Scenes.Boot);
-        GlobalGameManager.instance.ReleaseGame();   // a new game: no creature or agent left from another
-        PlayerModel.instance.SetDay(0);
-        Runtime.DoLoadScene("Main");
-        Runtime.RunSeconds(0.5f);
+        NewGame(1, creature);
+        Player.Program.Command("scene Main");
+        Player.Program.Command("seconds 0.5");
         BeginDay();
     }
 
@@ -22,18 +19,10 @@ public class LookTests : GameTest
     public void ScreenEffectPlaysItsTimeThenFreesItsSlot()
     {
         StartDay();
-        // The effect manager as its scene holds it: a siren, the overlays and one fade module.
-        var go = new GameObject("UIEffectManager");
-        go.SetActive(false);
-        var manager = go.AddComponent<UIEffectManager>();
-        manager.Siren = new GameObject("Siren");
-        manager.Siren.AddComponent<Image>();
-        var overlay = new GameObject("Overlay").AddComponent<Image>();
-        var anim = overlay.gameObject.AddComponent<Animator>();
-        manager.renderImage = new List<Image> { overlay, overlay, overlay };
-        manager.modules = new List<ScreenEffectModule> { new ScreenEffectModule { name = "Blackout", id = UIEffectName.Blackout, effectType = UIEffectType.FADE, defaultDisplayTime = 1f, hasAnim = true, SpriteSrc = "Sprites/Black" } };
-        go.SetActive(true);
-        Runtime.Frame();
+        // The scene's effect manager, its blackout fading its overlay in for a second.
+        var manager = UIEffectManager.instance;
+        var overlay = manager.renderImage[(int)UIEffectType.FADE];
+        var anim = overlay.GetComponent<Animator>();
 
         manager.StartEffect(UIEffectName.Blackout);
         Assert.True(overlay.enabled);
@@ -44,7 +33,7 @@ public class LookTests : GameTest
         Assert.Contains("Currently Playing Effect FADE", Debug.History);
         Assert.Contains("Not Acceptable Param", Debug.History);
 
-        Runtime.RunSeconds(1.2f);
+        Player.Program.Command("seconds 1.2");
         Assert.False(overlay.enabled);
         Assert.True(anim.GetBool("Terminal"));
         Assert.False(manager.isUsingAry[(int)UIEffectType.FADE]);
@@ -53,37 +42,39 @@ public class LookTests : GameTest
     [Fact]
     public void MainSceneDrawsEveryPassageAndHallwaysRaiseTheAlarm()
     {
-        StartDay();
+        StartDay(100043);
         var views = SefiraMapLayer.instance.GetComponentsInChildren<PassageObject>(true);
         Assert.Equal(MapGraph.instance.GetPassageObjectList().Length, views.Length);
         Assert.Equal(MapGraph.instance.GetPassageObjectList().Count(p => p.GetPassageType() == PassageType.HORIZONTAL), views.OfType<PassageWayObject>().Count());
-        var hall = views.OfType<PassageWayObject>().First();
+        var hall = (PassageWayObject)GameObject.Find("SefiraMapLayer/Passage Malkut-hall-left").GetComponent<PassageObject>();
         Assert.Equal(hall.model.position, hall.transform.position);
+        Assert.False(hall.EscapeFrame.gameObject.activeSelf);
+        Assert.True(hall.LightObjects.activeSelf);
 
-        // A hallway as its prefab holds it, with an alarm frame and lights; an escaped creature walks in.
-        var go = new GameObject("Hall");
-        go.SetActive(false);
-        var way = go.AddComponent<PassageWayObject>();
-        way.EscapeFrame = new GameObject("Frame").AddComponent<SpriteRenderer>();
-        way.EscapeFrame.transform.SetParent(go.transform);
-        way.EscapeFrame.gameObject.SetActive(false);
-        way.LightObjects = new GameObject("Lights");
-        way.Init(hall.model);
-        go.SetActive(true);
-        Runtime.Frame();
-        Assert.False(way.EscapeFrame.gameObject.activeSelf);
-        var creature = CreatureManager.instance.GetCreatureList()[0];
-        creature.state = CreatureState.ESCAPE;
-        creature.GetMovableNode().SetCurrentNode(hall.model.GetNodeList()[0]);
-        Runtime.Frame();
-        Assert.True(way.EscapeFrame.gameObject.activeSelf);
-        Assert.False(way.LightObjects.activeSelf);
+        // Match Girl out (her counter at zero lets her out by her own script) walks to the staff; the agents, sent at her
+        // as she nears the hallway, meet her in it: its alarm frame shows in place of its lights.
+        var creature = CreatureManager.instance.GetCreatureList().Single();
+        creature.SubQliphothCounter();
+        for (int i = 0; i < 30 && creature.GetMovableNode().GetCurrentViewPosition().x < -28f; i++) Player.Program.Command("seconds 0.5");
+        Player.Program.Command("click Creature " + creature.metaInfo.name);
+        for (int i = 1; i <= 5; i++) Player.Program.Command("click SuppressSlotPrefab(Clone)#" + i);
+        for (int i = 0; i < 30 && !hall.model.GetEnteredTargets().Any(t => t.GetUnit() == creature); i++) Player.Program.Command("seconds 1");
+        Player.Program.Command("frames 1");
+        Assert.True(hall.EscapeFrame.gameObject.activeSelf);
+        Assert.False(hall.LightObjects.activeSelf);
+
+        // Her blast there suppresses her: the frame goes, the lights come back.
+        for (int i = 0; i < 30 && creature.state == CreatureState.ESCAPE; i++) Player.Program.Command("seconds 1");
+        Player.Program.Command("frames 1");
+        Assert.Equal(CreatureState.SUPPRESSED, creature.state);
+        Assert.Contains(hall.model.GetEnteredTargets(), t => t.GetUnit() == creature);
+        Assert.False(hall.EscapeFrame.gameObject.activeSelf);
+        Assert.True(hall.LightObjects.activeSelf);
     }
 
     [Fact]
     public void AgentsOfTheDayWearALookFromTheSpriteData()
     {
-        Random.InitState(7);
         StartDay();
         // Each agent's view shows the front hair of its own look, in a hair colour of the data's
         // presets, and the looks drawn differ.

@@ -15,8 +15,6 @@ namespace WorkerSprite
 
         public AgentSpriteChanger spriteChanger;
 
-        public Transform head;
-
         public SpriteRenderer HeadRenderer;
         public SpriteRenderer EyeRenderer;
         public SpriteRenderer EyebrowRenderer;
@@ -29,7 +27,7 @@ namespace WorkerSprite
         public SpriteRenderer PanicShadow;
 
         /// <summary>
-        /// Where each gift region sits; GetGiftPos adds an entry for a region that has none.
+        /// Where each gift region sits: its renderer on the head.
         /// </summary>
         public List<EGOGiftRenderData> giftRenderData = new List<EGOGiftRenderData>();
 
@@ -47,13 +45,6 @@ namespace WorkerSprite
             {
                 WorkerSpriteManager.instance.SetRandomSprite(model.spriteData);
             }
-        }
-
-        private SpriteRenderer MakeRenderer(string partName)
-        {
-            GameObject obj = new GameObject(partName);
-            obj.transform.SetParent(head, false);
-            return obj.AddComponent<SpriteRenderer>();
         }
 
         private void Update()
@@ -223,8 +214,8 @@ namespace WorkerSprite
         }
 
         /// <summary>
-        /// The transform a gift of that region hangs on; one is made on the head the first time a
-        /// region is asked for.
+        /// The transform a gift of that region hangs on: its renderer's in giftRenderData; null for a
+        /// region that has none.
         /// </summary>
         public Transform GetGiftPos(EGOgiftAttachRegion region)
         {
@@ -235,9 +226,7 @@ namespace WorkerSprite
                     return data.renderer.transform;
                 }
             }
-            EGOGiftRenderData added = new EGOGiftRenderData() { region = region, renderer = MakeRenderer("Gift " + region) };
-            giftRenderData.Add(added);
-            return added.renderer.transform;
+            return null;
         }
 
         /// <summary>

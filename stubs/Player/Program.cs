@@ -134,16 +134,19 @@ namespace Player
             return true;
         }
 
+        /// <summary>An object's path from its root (ROOT/CHILD/...), as a name may give it.</summary>
+        static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+
         static string V(Vector3 v) => string.Format(CultureInfo.InvariantCulture, "({0:0.##}, {1:0.##})", v.x, v.y);
 
-        /// <summary>The active object named name (or, for show, a hidden one); NAME#N is the Nth of them (in the order they were made).</summary>
+        /// <summary>The active object named name (or, for show, a hidden one, also by its path); NAME#N is the Nth of them (in the order they were made).</summary>
         static GameObject Find(string name, bool hidden = false)
         {
             int hash = name.LastIndexOf('#'), n = 1;
             if (hash > 0 && int.TryParse(name.Substring(hash + 1), out n) && n > 0) name = name.Substring(0, hash);
             else n = 1;
             var found = n == 1 ? GameObject.Find(name) : Runtime.AllObjects().Where(g => g.name == name && g.activeInHierarchy).Skip(n - 1).FirstOrDefault();
-            if (found == null && hidden) found = Runtime.AllObjects().Where(g => g.name == name).Skip(n - 1).FirstOrDefault();
+            if (found == null && hidden) found = Runtime.AllObjects().Where(g => g.name == name || PathOf(g.transform) == name).Skip(n - 1).FirstOrDefault();
             if (found == null) Debug.LogWarning("[Player] no active object named " + name + (n > 1 ? " #" + n : ""));
             return found;
         }

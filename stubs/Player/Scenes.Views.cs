@@ -1,6 +1,7 @@
 // The player's scene table (stand-in for the engine's scenes and prefabs), the views as their prefabs hold
-// them: agents, officers, creatures and the creatures they make, rabbits; the core suppressions' screen layer
-// and the play-speed control's boss panels; a random event's root item.
+// them: agents, officers, creatures and the creatures they make, rabbits, workers' portraits; the map's passages,
+// hallways and departments and a passage's filters; the core suppressions' screen layer and the play-speed
+// control's boss panels; a random event's root item.
 using Spine.Unity;
 using UnityEngine;
 
@@ -27,6 +28,17 @@ namespace Player
                 if (anim.animator != null) Object.DestroyImmediate(anim.animator.gameObject);
                 anim.animator = anim.gameObject.AddComponent<Animator>();
             };
+            // A worker's portrait fades as a group.
+            RootParts[typeof(WorkerPortraitSetter)] = c => c.gameObject.AddComponent<CanvasGroup>();
+            // The map's views: a passage, with its tint (overlayShader), its mouse highlight (mouseFocus) and its lights
+            // (LightObjects); a hallway, with its escape alarm frame beside them, hidden; a department; a passage's filter, a
+            // sprite, and the rabbits' filter, with its tint control.
+            Prefabs["Prefabs/" + SefiraMapLayer.passagePrefabSrc] = "PassageObject";
+            Prefabs["Prefabs/" + SefiraMapLayer.hallwayPrefabSrc] = "PassageWayObject";
+            Prefabs["Prefabs/" + SefiraMapLayer.sefiraPrefabSrc] = "SefiraObject";
+            Prefabs["Prefabs/" + PassageObject.filterPrefabSrc] = "SpriteRenderer";
+            Prefabs["Prefabs/" + PassageObject.rabbitFilterPrefabSrc] = "SpriteRenderer,SefiraFilterMgr";
+            RootParts[typeof(PassageWayObject)] = c => ((PassageWayObject)c).EscapeFrame.gameObject.SetActive(false);
             // A rabbit's view: its animated object, its name label and its speech bubble (a text on a background).
             RootParts[typeof(RabbitUnit)] = c =>
             {
@@ -180,11 +192,11 @@ namespace Player
             unit.gameObject.SetActive(false);
         }
 
-        /// <summary>A worker's look on body, its head: the face and hair renderers, the panic shadow hidden.</summary>
+        /// <summary>A worker's look on body, its head: the face and hair renderers, a gift's renderer for each region (the
+        /// mouth's replaces the mouth), the panic shadow hidden.</summary>
         static WorkerSprite.WorkerSpriteSetter SpriteSetter(GameObject body)
         {
             var setter = body.AddComponent<WorkerSprite.WorkerSpriteSetter>();
-            setter.head = body.transform;
             SpriteRenderer Renderer(string name) => Child(body.transform, name).AddComponent<SpriteRenderer>();
             setter.HeadRenderer = Renderer("Head");
             setter.RearHairRenderer = Renderer("HairBack");
@@ -195,6 +207,8 @@ namespace Player
             setter.FrontHairRenderer = Renderer("HairFront");
             setter.HairAttachRenderer = Renderer("HairAttach");
             setter.SymbolRenderer = Renderer("Symbol");
+            foreach (EGOgiftAttachRegion region in System.Enum.GetValues(typeof(EGOgiftAttachRegion)))
+                setter.giftRenderData.Add(new WorkerSprite.EGOGiftRenderData { region = region, renderer = region == EGOgiftAttachRegion.MOUTH ? setter.MouthReplaceGiftRender : Renderer("Gift " + region) });
             setter.PanicShadow = Renderer("PanicShadow");
             setter.PanicShadow.enabled = false;
             return setter;

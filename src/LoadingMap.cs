@@ -14,8 +14,8 @@ public class LoadingMap : MonoBehaviour
     void Update()
     {
         // The loading screen is hidden once, on the first frame the map layer reports its async
-        // load is finished and no scene load holds the screen.
-        if (!SefiraMapLayer.instance.nowLoading && !loadingScene && !GlobalGameManager.instance.loadingScreen.isLoading)
+        // load is finished.
+        if (!SefiraMapLayer.instance.nowLoading && !loadingScene)
         {
             GlobalGameManager.instance.loadingScreen.gameObject.SetActive(false);
             loadingScene = true;

@@ -62,6 +62,7 @@ public class StoryTests : GameTest, System.IDisposable
         }
         Assert.Contains("Programming", names);
         Assert.Contains("Thank you for playing.", names);
+        Assert.Same(GlobalGameManager.instance.loadingScreen.creditLoadingScene, GlobalGameManager.instance.loadingScreen.currentLoadingScene);
         Runtime.RunSeconds(3f);
         Assert.Equal("AlterTitleScene", ActiveScene);
         Assert.False(GlobalGameManager.instance.loadingScreen.gameObject.activeSelf);

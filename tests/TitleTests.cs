@@ -74,9 +74,9 @@ public class TitleTests : GameTest
         var screen = GlobalGameManager.instance.loadingScreen;
         Assert.Same(screen.titleEndScene, screen.currentLoadingScene);
         Player.Program.Command("seconds 2");
-        Assert.Equal("NewTitleScene", ActiveScene);
         Assert.True(screen.gameObject.activeSelf);
         Player.Program.Command("seconds 6");
+        Assert.Equal("NewTitleScene", ActiveScene);
         Assert.False(screen.gameObject.activeSelf);
         Assert.Equal(GameMode.NONE, GlobalGameManager.instance.gameMode);
     }

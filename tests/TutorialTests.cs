@@ -27,7 +27,7 @@ public class TutorialTests : GameTest, System.IDisposable
         Runtime.DoLoadScene(Player.Scenes.Boot);
         Runtime.Frame();
         GlobalGameManager.instance.ReleaseGame();
-        Run("scene NewTitleScene", "click TutorialButton", "seconds 5");
+        Run("scene NewTitleScene", "click TutorialButton", "seconds 10");
         return TutorialManager.instance;
     }
 

@@ -15,6 +15,8 @@ namespace UnityEngine
         public static Func<string, bool> SceneBuilder;
         /// <summary>Builds the prefab asset at a resource path, or null where only a blank placeholder stands; set by the player.</summary>
         public static Func<string, GameObject> PrefabBuilder;
+        /// <summary>True while an asynchronous scene load goes on (a real load takes its time; this one reads no files); set by the player.</summary>
+        public static Func<bool> SceneLoadHeld;
         /// <summary>A new object of a prefab asset: out of the scene, never woken; Instantiate makes live copies.</summary>
         public static GameObject NewAsset(string name) => new GameObject(name, true);
         public static float FrameTime = 1f / 60f;
@@ -43,7 +45,7 @@ namespace UnityEngine
         {
             foreach (var go in objects.ToArray()) if (!go.destroyed) DestroyNow(go);
             objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear(); delayedDestroy.Clear();
-            pendingScene = null; pendingSceneOp = null; fixedAccumulator = 0f;
+            pendingScene = null; pendingSceneOp = null; sceneUnloaded = false; fixedAccumulator = 0f;
             frame = 0; Time.Reset(); Input.Reset();
             SceneManager.activeScene = new Scene("");
         }
@@ -274,17 +276,29 @@ namespace UnityEngine
             foreach (var kv in delayedDestroy.Where(kv => kv.Key <= Time.time).ToArray()) { delayedDestroy.Remove(kv); QueueDestroy(kv.Value); }
             foreach (var o in destroyQueue.ToArray()) DestroyNow(o);
             destroyQueue.Clear();
-            if (pendingScene != null && (pendingSceneOp == null || pendingSceneOp.allowSceneActivation)) { string s = pendingScene; pendingScene = null; DoLoadScene(s); }
+            if (pendingScene != null && (pendingSceneOp == null || pendingSceneOp.allowSceneActivation))
+            {
+                // A load that the loading screen holds: the old scene goes now, the new one comes when the hold ends.
+                if (pendingSceneOp != null && SceneLoadHeld != null && SceneLoadHeld()) { if (!sceneUnloaded) Unload(); }
+                else { string s = pendingScene; pendingScene = null; DoLoadScene(s); }
+            }
         }
         public static void RunFrames(int count) { for (int i = 0; i < count; i++) Frame(); }
         public static void RunSeconds(float seconds) { int n = Mathf.CeilToInt(seconds / FrameTime); RunFrames(n); }
 
         // ---- scenes ---------------------------------------------------------------------------
         internal static void RequestScene(string name, AsyncOperation op) { pendingScene = name; pendingSceneOp = op; }
+        static bool sceneUnloaded;
+        static void Unload()
+        {
+            foreach (var go in RootObjects().Where(g => !g.dontDestroy).ToArray()) DestroyNow(go);
+            sceneUnloaded = true;
+        }
         /// <summary>Unloads the current scene's objects and builds the named one now.</summary>
         public static void DoLoadScene(string name)
         {
-            foreach (var go in RootObjects().Where(g => !g.dontDestroy).ToArray()) DestroyNow(go);
+            Unload();
+            sceneUnloaded = false;
             SceneManager.activeScene = new Scene(name);
             Debug.Log("[Scene] " + name);
             bool known = SceneBuilder != null && SceneBuilder(name);

@@ -88,7 +88,6 @@ namespace Spine
     public class AnimationState
     {
         const int StartKind = 0, InterruptKind = 1, EndKind = 2, DisposeKind = 3, CompleteKind = 4, EventKind = 5;
-        static readonly Animation EmptyAnimation = new Animation("<empty>", 0f);
 
         readonly List<TrackEntry> tracks = new List<TrackEntry>();
         readonly Queue<(int kind, TrackEntry entry, Event e)> queue = new Queue<(int, TrackEntry, Event)>();

@@ -44,7 +44,6 @@ namespace Spine
 
         internal BoneData FindBone(string name) => Bones.Find(b => b.Name == name);
         internal SlotData FindSlot(string name) => Slots.Find(s => s.Name == name);
-        internal Skin FindSkin(string name) => Skins.Find(s => s.Name == name);
         public Animation FindAnimation(string name) => Animations.Find(a => a.Name == name);
 
         // ---- building on demand ----

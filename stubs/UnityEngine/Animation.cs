@@ -53,7 +53,6 @@ namespace UnityEngine
         internal int m_fullPathHash, m_shortNameHash;
         internal float m_normalizedTime, m_length, m_speed, m_speedMultiplier;
         internal bool m_loop;
-        internal int m_tagHash;
         public bool IsName(string name)
         {
             if (string.IsNullOrEmpty(name)) return false;

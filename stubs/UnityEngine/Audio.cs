@@ -71,7 +71,6 @@ namespace UnityEngine
             return false;
         }
         public void Play() { if (!CanPlay() || m_clip == null) return; pausedTime = float.NaN; timeAtStart = 0f; playStart = Now; delayUntil = float.NegativeInfinity; Heard(m_clip); }
-        internal void PlayDelayed(float delay) { Play(); if (!float.IsNaN(playStart)) { playStart = Now + Math.Max(0f, delay); delayUntil = playStart; } }
         public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
         public void PlayOneShot(AudioClip clip, float volumeScale)
         {

@@ -13,15 +13,10 @@ namespace UnityEngine
         /// <summary>Orthographic unless set otherwise: this is a 2D game.</summary>
         internal bool orthographic { get; set; } = true;
         internal float fieldOfView { get; set; } = 60f;
-        internal float nearClipPlane { get; set; } = 0.3f;
-        internal float farClipPlane { get; set; } = 1000f;
-        internal Color backgroundColor { get; set; } = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-        internal int cullingMask { get; set; } = -1;
         internal float depth { get; set; }
         internal Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
         public RenderTexture targetTexture { get; set; }
-        internal bool allowHDR { get; set; }
 
         public float aspect { get => m_aspect > 0f ? m_aspect : (pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f); set => m_aspect = value; }
 

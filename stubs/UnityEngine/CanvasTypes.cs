@@ -110,7 +110,6 @@ namespace UnityEngine
             }
         }
         internal static bool AllowsInteraction(GameObject go) { foreach (var g in GroupsAbove(go)) if (!g.interactable) return false; return true; }
-        internal static bool BlocksRaycasts(GameObject go) { foreach (var g in GroupsAbove(go)) if (!g.blocksRaycasts) return false; return true; }
         internal static float Alpha(GameObject go) { float a = 1f; foreach (var g in GroupsAbove(go)) a *= g.alpha; return a; }
     }
 

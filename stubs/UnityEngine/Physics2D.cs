@@ -33,7 +33,6 @@ namespace UnityEngine
         bool asleep;
         internal Vector2 position { get => transform.position; set => transform.position = new Vector3(value.x, value.y, transform.position.z); }
         internal float rotation { get => transform.eulerAngles.z; set => transform.rotation = Quaternion.Euler(0f, 0f, value); }
-        internal Collider2D[] GetAttachedColliders() => gameObject.GetComponentsInChildren<Collider2D>(true).Where(c => c.attachedRigidbody == this).ToArray();
 
         /// <summary>Moves the body one step: MovePosition/MoveRotation targets, else velocity (with gravity when dynamic).</summary>
         internal void Step(float dt)
@@ -127,7 +126,6 @@ namespace UnityEngine
     internal struct ContactPoint2D
     {
         internal Vector2 m_Point, m_Normal, m_RelativeVelocity;
-        internal float m_Separation;
         internal Collider2D m_Collider, m_OtherCollider;
         public Vector2 point => m_Point;
         public Vector2 normal => m_Normal;
@@ -207,7 +205,6 @@ namespace UnityEngine
             return !ignoredPairs.Contains(Key(a, b));
         }
         internal static bool Touching(Collider2D a, Collider2D b) => contacts.Contains(Key(a, b)) || (a.Live && b.Live && CanTouch(a, b) && Overlaps(a, b));
-        internal static bool TouchingAny(Collider2D a, int layerMask) => AllLive().Any(b => b != a && ((1 << b.gameObject.layer) & layerMask) != 0 && Touching(a, b));
 
         // ---- stepping -----------------------------------------------------------------------------
         static HashSet<(Collider2D, Collider2D)> contacts = new HashSet<(Collider2D, Collider2D)>(pairs);
@@ -270,7 +267,6 @@ namespace UnityEngine
 
         public static Collider2D[] OverlapPointAll(Vector2 point, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity) =>
             Candidates(layerMask, minDepth, maxDepth).Where(c => c.ContainsPoint(point)).ToArray();
-        static Bounds Flat(Bounds b) => new Bounds(new Vector3(b.center.x, b.center.y, 0f), new Vector3(b.size.x, b.size.y, 0f));
 
         internal static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
         {

@@ -53,7 +53,6 @@ namespace UnityEngine
     {
         readonly Dictionary<string, object> props = new Dictionary<string, object>();
         public void Clear() => props.Clear();
-        internal void CopyFrom(MaterialPropertyBlock o) { props.Clear(); foreach (var kv in o.props) props[kv.Key] = kv.Value; }
         public void SetFloat(string name, float value) => props[name] = value;
         public void SetColor(string name, Color value) => props[name] = value;
         public void SetTexture(string name, Texture value) => props[name] = value;
@@ -134,8 +133,6 @@ namespace UnityEngine
     {
         Owned<List<Vector3>> m_points;
         List<Vector3> Points => Owned<List<Vector3>>.Get(ref m_points, this, () => new List<Vector3> { Vector3.zero, Vector3.zero }, p => new List<Vector3>(p));
-        internal float startWidth { get; set; } = 1f;
-        internal float endWidth { get; set; } = 1f;
         public void SetPosition(int index, Vector3 position) { var p = Points; if (index >= 0 && index < p.Count) p[index] = position; }
         public Vector3 GetPosition(int index) { var p = Points; return index >= 0 && index < p.Count ? p[index] : Vector3.zero; }
     }
@@ -166,7 +163,6 @@ namespace UnityEngine
             return i;
         }
         internal static string IDToName(int id) => id >= 0 && id < names.Count ? names[id] : "<unknown layer>";
-        internal static int GetLayerValueFromID(int id) => id;
     }
 
     public class RenderTexture : Texture

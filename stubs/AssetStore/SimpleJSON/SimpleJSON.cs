@@ -1,5 +1,4 @@
 // Stand-in for SimpleJSON (an asset-store script): its callers only import the namespace.
 namespace SimpleJSON
 {
-    internal static class JSONNamespace { }
 }

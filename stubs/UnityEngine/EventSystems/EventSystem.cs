@@ -123,14 +123,8 @@ namespace UnityEngine.EventSystems
     [RequireComponent(typeof(EventSystem))]
     internal abstract class BaseInputModule : UIBehaviour
     {
-        protected List<RaycastResult> m_RaycastResultCache = new List<RaycastResult>();
         protected EventSystem eventSystem => GetComponent<EventSystem>();
         internal abstract void Process();
         internal virtual bool IsModuleSupported() => true;
-        protected static RaycastResult FindFirstRaycast(List<RaycastResult> candidates)
-        {
-            foreach (var r in candidates) if (r.gameObject != null) return r;
-            return new RaycastResult();
-        }
     }
 }

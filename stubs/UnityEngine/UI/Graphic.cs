@@ -28,7 +28,6 @@ namespace UnityEngine.UI
     {
         static Material s_DefaultUI;
         static Texture2D s_WhiteTexture;
-        protected static Material s_DefaultUIMaterial => defaultGraphicMaterial;
         protected static Texture2D s_WhiteTexture2D => s_WhiteTexture ?? (s_WhiteTexture = Texture2D.whiteTexture);
 
         protected Material m_Material;
@@ -179,8 +178,6 @@ namespace UnityEngine.UI
     public abstract class MaskableGraphic : Graphic, IMaterialModifier
     {
         [SerializeField] bool m_Maskable = true;
-        protected Material m_MaskMaterial;
-        protected bool m_IncludeForMasking;
 
         public virtual Material GetModifiedMaterial(Material baseMaterial) => baseMaterial;
     }

@@ -191,7 +191,6 @@ namespace UnityEngine.UI
         protected override void OnEnable() { base.OnEnable(); SetDirty(); }
         protected override void OnDisable() { SetDirty(); base.OnDisable(); }
         protected override void OnRectTransformDimensionsChange() { base.OnRectTransformDimensionsChange(); SetDirty(); }
-        protected virtual void OnTransformChildrenChanged() => SetDirty();
 
         protected virtual void LateUpdate()
         {

@@ -16,8 +16,6 @@ namespace UnityEngine.UI
         public void Clear() { m_Verts.Clear(); m_Indices.Clear(); }
         public void Dispose() => Clear();
 
-        internal void PopulateUIVertex(ref UIVertex vertex, int i) => vertex = m_Verts[i];
-        internal void SetUIVertex(UIVertex vertex, int i) => m_Verts[i] = vertex;
 
         internal void AddVert(Vector3 position, Color32 color, Vector4 uv0, Vector4 uv1, Vector4 uv2, Vector4 uv3, Vector3 normal, Vector4 tangent) =>
             m_Verts.Add(new UIVertex { position = position, color = color, uv0 = uv0, uv1 = uv1, uv2 = uv2, uv3 = uv3, normal = normal, tangent = tangent });

@@ -184,8 +184,6 @@ namespace UnityEngine.UI
         void DoSpriteSwap(Sprite newSprite) { if (image != null) image.overrideSprite = newSprite; }
         void EvaluateAndTransitionToSelectionState() { if (IsActive() && IsInteractable()) DoStateTransition(currentSelectionState, false); }
 
-        protected bool IsHighlighted() => IsActive() && IsInteractable() && isPointerInside && !isPointerDown && !hasSelection;
-        protected bool IsPressed() => IsActive() && IsInteractable() && isPointerDown;
 
         public virtual void OnPointerDown(PointerEventData eventData)
         {

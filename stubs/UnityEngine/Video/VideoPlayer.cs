@@ -48,7 +48,6 @@ namespace UnityEngine.Video
             }
         }
 
-        internal void Prepare() { prepared = true; prepareCompleted?.Invoke(this); }
 
         internal delegate void EventHandler(VideoPlayer source);
         internal event EventHandler prepareCompleted;

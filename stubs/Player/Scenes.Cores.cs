@@ -1,4 +1,4 @@
-// The player's scene table, part 17: the prefabs of the upper departments' core suppressions (Binah, Geburah).
+// The stand-in player's scene table, part 17: the prefabs of the upper departments' core suppressions (Binah, Geburah).
 using System;
 using System.Linq;
 using UnityEngine;

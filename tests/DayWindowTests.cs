@@ -131,6 +131,7 @@ public class DayWindowTests : GameTest
         Play("click LanguageDropdown", "click Item 1: 한국어");
         Assert.Equal("kr", GlobalGameManager.instance.language);
         Assert.Equal("한국어", TextOf("OptionUI/ActiveControl/LanguageDropdown/Label"));
+        Assert.Equal("Arial", GameObject.Find("OptionUI/ActiveControl/LanguageDropdown/Label").GetComponent<Text>().font.name);   // in its language's title font (the font data's)
         Play("key Escape", "click CreatureLayer/IsolateRoom Paper Crane/ClickNameArea");
         Assert.Equal("보통", TextOf("CreatureInfoWindow/escapeRoot/DefenseType0"));
         Play("key Escape", "click OptionButton", "click LanguageDropdown", "click Item 0: English");

@@ -1,34 +1,29 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>J2: the intro plays, then the title scene comes.</summary>
+/// <summary>J2: the intro of the boot scene plays, then the title scene comes.</summary>
 public class IntroTests : GameTest
 {
-    static void ClickAfter(float seconds)
+    static void Play(params string[] lines)
     {
-        Runtime.RunSeconds(seconds);
-        Input.TapKey(KeyCode.Mouse0);
+        foreach (var line in lines) Player.Program.Command(line);
     }
 
     [Fact]
     public void IntroIgnoresClicksInItsLockedTimesAndLoadsTitleAfterTwelveSeconds()
     {
-        Root<IntroPlayer>();
-        ClickAfter(1f);
-        ClickAfter(5f);
-        Runtime.RunSeconds(5.5f);
-        Assert.Equal("", ActiveScene);
-        Runtime.RunSeconds(1f);
+        Runtime.DoLoadScene(Player.Scenes.Boot);
+        Play("seconds 1", "key Mouse0", "seconds 5", "key Mouse0", "seconds 5.5");
+        Assert.Equal(Player.Scenes.Boot, ActiveScene);
+        Play("seconds 1");
         Assert.Equal("NewTitleScene", ActiveScene);
     }
 
     [Fact]
     public void ClicksSkipBothScreens()
     {
-        Root<IntroPlayer>();
-        ClickAfter(2.5f);
-        ClickAfter(2.6f);
-        Runtime.RunSeconds(1.2f);
+        Runtime.DoLoadScene(Player.Scenes.Boot);
+        Play("seconds 2.5", "key Mouse0", "seconds 2.6", "key Mouse0", "seconds 1.2");
         Assert.Equal("NewTitleScene", ActiveScene);
     }
 }

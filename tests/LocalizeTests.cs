@@ -1,8 +1,6 @@
-using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J39: texts by id in the current language, and fonts by language.</summary>
+/// <summary>J39: texts by id in the current language (the fonts by language: DayWindowTests' options).</summary>
 public class LocalizeTests : GameTest
 {
     [Fact]
@@ -18,27 +16,5 @@ public class LocalizeTests : GameTest
         // A language with no files of its own falls back to the English files.
         new LocalizeTextDataLoader("xx").LoadLocalizeTextData();
         Assert.Equal("Angela", LocalizeTextDataModel.instance.GetText("angela_name"));
-    }
-
-    [Fact]
-    public void FontsLoadPerLanguageAndFontSetterAppliesOnlyForKorean()
-    {
-        var manager = Root<GlobalGameManager>();
-        new ExternalFontDataLoader().Load();
-        Assert.Equal("Arial", manager.GetLanguageFont("en").GetFont(FontType.SUBTITLE).fontName);
-
-        var go = new GameObject("label");
-        go.SetActive(false);
-        var text = go.AddComponent<Text>();
-        var setter = go.AddComponent<FontSetter>();
-        setter.font = new Font("Korean");
-        go.SetActive(true);
-        Runtime.Frame();
-        Assert.NotSame(setter.font, text.font);
-
-        manager.language = "kr";
-        var go2 = Object.Instantiate(go);
-        Runtime.Frame();
-        Assert.Equal("Korean", go2.GetComponent<Text>().font.name);
     }
 }

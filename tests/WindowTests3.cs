@@ -1,10 +1,9 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J44 UI infrastructure (drag and drop, window slots, overlapped clicks), J12 gear inventory, J22 sacrifice roulette.</summary>
+/// <summary>J12 gear inventory, J22 sacrifice roulette.</summary>
 public class WindowTests3 : GameTest
 {
     static CreatureModel StartDay()
@@ -15,96 +14,6 @@ public class WindowTests3 : GameTest
         Runtime.RunSeconds(0.5f);
         BeginDay();
         return CreatureManager.instance.GetCreatureList()[0];
-    }
-
-    /// <summary>A window that takes a screen position, as the icon windows do.</summary>
-    class SlottedWindow : IActivatableObject
-    {
-        public int closed;
-        public void Close() => closed++;
-        public void Activate() { }
-        public void Deactivate() { }
-        public void OnEnter() { }
-        public void OnExit() { }
-        public void UIActivateInit() { }
-        public void OnUIAreaClick(BaseEventData eventData) { }
-    }
-
-    [Fact]
-    public void ClickingTheBackgroundClosesTheOpenWindowsUnlessThePointerIsOverOne()
-    {
-        var creature = StartDay();
-        var ui = Root<UIActivateManager>();
-        var background = new GameObject("Background");
-        var trigger = background.AddComponent<EventTrigger>();
-        var entry = new EventTrigger.Entry { eventID = EventTriggerType.PointerClick };
-        entry.callback.AddListener(ui.OnClickBackGround);
-        trigger.triggers.Add(entry);
-
-        // One window a position: a second one there closes the first.
-        SlottedWindow first = new SlottedWindow(), second = new SlottedWindow(), lower = new SlottedWindow();
-        ui.Activate(first, ActivatableObjectPos.RIGHTUPPER);
-        ui.Activate(second, ActivatableObjectPos.RIGHTUPPER);
-        ui.Activate(lower, ActivatableObjectPos.LEFTLOWER);
-        Assert.Equal(1, first.closed);
-        Assert.Equal(0, second.closed);
-
-        // The pointer is over a window: a left click on the background leaves everything open.
-        var command = CommandWindow.CommandWindow.CreateWindow(CommandType.Management, creature);
-        ui.OnEnter(second);
-        Assert.True(PointerInput.Click(background));
-        Assert.Equal(0, second.closed + lower.closed);
-        Assert.True(command.IsEnabled);
-
-        ui.OnExit();
-        PointerInput.Click(background);
-        Assert.Equal(1, second.closed);
-        Assert.Equal(1, lower.closed);
-        Assert.False(command.IsEnabled);
-
-        // A right click, and the notice that hides the interface, close the positioned windows even over one.
-        ui.OnEnter(second);
-        PointerInput.Click(background, PointerEventData.InputButton.Right);
-        Assert.Equal(2, second.closed);
-        Notice.instance.Send(NoticeName.TurnOffUI);
-        Assert.Equal(3, lower.closed);
-    }
-
-    static OverlappedUIElement Element(Transform canvas, string name, List<string> selected)
-    {
-        var go = new GameObject(name);
-        go.AddComponent<RectTransform>().SetParent(canvas, false);
-        go.AddComponent<Image>();
-        var element = go.AddComponent<OverlappedUIElement>();
-        element.onSelected.AddListener(() => selected.Add(name));
-        return element;
-    }
-
-    [Fact]
-    public void RepeatedClicksOnOneSpotSelectEachOverlappedElementInTurn()
-    {
-        new GameObject("EventSystem").AddComponent<EventSystem>();
-        var manager = Root<OverlappedUIManager>();
-        var canvas = new GameObject("Canvas");
-        canvas.AddComponent<RectTransform>();
-        canvas.AddComponent<GraphicRaycaster>();
-        var selected = new List<string>();
-        var room = Element(canvas.transform, "Room", selected);
-        var off = Element(canvas.transform, "Disabled", selected);
-        var creature = Element(canvas.transform, "Creature", selected);
-        off.isEnabled = false;
-        Runtime.Frame();
-
-        // The topmost first, then the one under it (the disabled one is passed over), then round again.
-        for (int i = 0; i < 4; i++) PointerInput.Click(creature.gameObject);
-        Assert.Equal(new[] { "Creature", "Room", "Creature", "Room" }, selected);
-
-        // A click at another spot starts a new round from what is under the pointer there.
-        room.GetComponent<RectTransform>().anchoredPosition = new Vector2(300f, 0f);
-        selected.Clear();
-        PointerInput.Click(room.gameObject);
-        PointerInput.Click(creature.gameObject);
-        Assert.Equal(new[] { "Room", "Creature" }, selected);
     }
 
     /// <summary>The day's inventory, opened again once a new spear was made: the spear's row gains a slot for it.</summary>

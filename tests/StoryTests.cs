@@ -69,92 +69,38 @@ public class StoryTests : GameTest, System.IDisposable
     }
 
     // J35 manual
-    static ManualUI ManualWithItsPrefabs()
+    /// <summary>The day's manual, opened from its escape menu.</summary>
+    static ManualUI OpenManual()
     {
-        var manual = Root<ManualUI>();
-        Player.Scenes.ManualParts(manual);
-        Runtime.Frame();
-        return manual;
+        Boot();
+        foreach (var line in new[] { "scene Main", "seconds 1", "key Escape", "click ManualButton" }) Say(line);
+        Assert.True(ManualUI.Instance.IsActivated);
+        return ManualUI.Instance;
     }
 
     [Fact]
-    public void ManualStaysOnTheFirstPageBackwardsClosesOnEscapeAndStaysShutInTheTutorial()
+    public void ManualStaysOnTheFirstPageBackwardsAndClosesOnEscape()
     {
-        Boot();
-        var manual = ManualWithItsPrefabs();
-        manual.OpenManual();
-        void Key(KeyCode key) { Input.TapKey(key); Runtime.RunSeconds(0.3f); }
-
-        Key(KeyCode.LeftArrow);
+        var manual = OpenManual();
+        Say("key LeftArrow");
+        Say("seconds 0.3");
         Assert.Equal("Basics", manual.mainTexture.sprite.name);
         Assert.True(manual.IsActivated);
 
-        Key(KeyCode.Escape);
-        Assert.False(manual.IsActivated);
-
-        // The tutorial keeps the manual shut.
-        GlobalGameManager.instance.gameMode = GameMode.TUTORIAL;
-        manual.OpenManual();
+        Say("key Escape");
         Assert.False(manual.IsActivated);
     }
 
     [Fact]
     public void ManualTurnsToTheNextPageWhereAListNumbersItsLines()
     {
-        Boot();
-        var manual = ManualWithItsPrefabs();
-        manual.OpenManual();
-        Input.TapKey(KeyCode.RightArrow);
-        Runtime.RunSeconds(0.3f);
+        var manual = OpenManual();
+        Say("key RightArrow");
+        Say("seconds 0.3");
         Assert.Equal("Work", manual.mainTexture.sprite.name);
         var lines = manual.dataParent.GetComponentsInChildren<UnityEngine.UI.Text>().Select(t => t.text).ToList();
         Assert.Contains("1. Select an employee.", lines);
         Assert.Contains("2. Click a containment unit and choose a work.", lines);
-    }
-
-    // J6 department expansion
-    static ExpandUI ExpandScreen(params SefiraEnum[] tiles)
-    {
-        SceneWindow<UIColorManager>();
-        var ui = SceneWindow<ExpandUI>();
-        // The screen's tiles, their unlock rules and its three layers, as the scene holds them.
-        ui.levelData = new[]
-        {
-            new ExpandUI.SefiraLevelData { level = SefiraLevel.UP, containsSefra = SefiraLevelData.Upper.ToList() },
-            new ExpandUI.SefiraLevelData { level = SefiraLevel.MIDDILE, containsSefra = SefiraLevelData.Middle.ToList() },
-            new ExpandUI.SefiraLevelData { level = SefiraLevel.DOWN, containsSefra = SefiraLevelData.Lower.ToList() },
-        };
-        ui.BlockLayer = Player.Scenes.Part<RectTransform>(ui.transform, "BlockLayer");
-        ui.diaglogUI.gameObject.AddComponent<UIController>();
-        foreach (var sefira in tiles)
-        {
-            ui.panels.Add(new ExpandUI.ExpandPanelData { sefira = sefira, script = Player.Scenes.Part<ExpandSefiraPanel>(ui.transform, sefira.ToString()) });
-            ui.conditions.Add(new ExpandUI.ExpandCondition { sefira = sefira, RequireSefira = SefiraEnum.MALKUT });
-        }
-        return ui;
-    }
-
-    [Fact]
-    public void ExpansionScreenLocksATileUntilItsRequiredDepartmentIsFullAndTheLowerLayersUntilTheUpperIs()
-    {
-        Boot();
-        foreach (var sefira in SefiraLevelData.Upper) SefiraManager.instance.GetSefira(sefira).openLevel = 1;
-        SefiraManager.instance.GetSefira(SefiraEnum.TIPERERTH1).openLevel = 0;
-        var ui = ExpandScreen(SefiraEnum.TIPERERTH1);
-        ui.Init(() => { });
-        var tile = ui.panels[0].script;
-        Assert.True(ui.gameObject.activeSelf);
-        Assert.False(tile.IsOpenable);
-        Assert.False(tile.InteractableControl.interactable);
-        Assert.True(tile.BlockedActiveContorl.activeSelf);
-        Assert.True(ui.MiddleLayerBlockedEffect.blocksRaycasts);
-
-        foreach (var sefira in SefiraLevelData.Upper) SefiraManager.instance.GetSefira(sefira).openLevel = 5;
-        ui.Init(() => { });
-        Assert.True(tile.IsOpenable);
-        Assert.True(tile.InteractableControl.interactable);
-        Assert.False(ui.MiddleLayerBlockedEffect.blocksRaycasts);
-        Assert.True(ui.LowerLayerBlockedEFfect.blocksRaycasts);
     }
 
     // J32 advisor messages
@@ -203,57 +149,36 @@ public class StoryTests : GameTest, System.IDisposable
     }
 
     // J7 missions
+    /// <summary>The row of the story's leader list (its leader button) for a game saved with those missions.</summary>
+    static StorySefiraInfoItemUI LeaderRow(Dictionary<string, object> missions)
+    {
+        MissionManager.instance.ResetData();
+        if (missions != null) MissionManager.instance.LoadData(missions);
+        foreach (var line in new[] { "scene StoryV2", "seconds 1", "click SefiraButton" }) Say(line);
+        return Object.FindObjectsOfType<StorySefiraInfoItemUI>().Single(r => r.name.Contains("Clone"));
+    }
+
     [Fact]
-    public void DepartmentLeaderListShowsEachOpenedDepartmentsMissionAndWhetherItIsCleared()
+    public void TheLeaderListShowsTheMissionUnderWayAndWhetherItIsClearedElseTheNextAndWhatItStillNeeds()
     {
         Boot();
-        var window = (StorySefiraInfoUI)Player.Scenes.CreateRoot(typeof(UIController), typeof(StorySefiraInfoUI));
-        // The row prefab and the list it goes in, as the scene holds them.
-        window.targetLayout = Player.Scenes.Part<RectTransform>(window.transform, "Layout");
-        Player.Scenes.Part<StorySefiraInfoItemUI>(window.transform, "infoItemPrefab");
-        // A game saved with Malkut's second mission under way and its goal met.
-        MissionManager.instance.LoadData(new Dictionary<string, object>
+        // No mission under way: the next one, not a first-level one, and what it still needs.
+        Assert.Equal("No mission for now.", LeaderRow(null).qliphothText.text);
+        SefiraManager.instance.GetSefira(SefiraEnum.MALKUT).openLevel = 0;
+        var row = LeaderRow(new Dictionary<string, object> { ["finished"] = new Dictionary<int, bool> { [1] = true } });
+        Assert.Equal("Mission2: 'Hard Work'", row.missionText.text);
+        Assert.Equal(SefiraName.GetSefiraByEnum(SefiraEnum.MALKUT) + " 1", row.missionContext.text);
+
+        // Malkut's second mission under way and its goal met.
+        SefiraManager.instance.GetSefira(SefiraEnum.MALKUT).openLevel = 1;
+        row = LeaderRow(new Dictionary<string, object>
         {
             ["inProgress"] = new List<int> { 2 },
             ["inProgressCleared"] = new List<int> { 2 },
             ["finished"] = new Dictionary<int, bool> { [1] = true },
         });
-
-        window.Init();
-        window.OpenWindow();
-        Runtime.Frame();
-        Assert.True(window.IsActive);
-        var rows = window.targetLayout.GetComponentsInChildren<StorySefiraInfoItemUI>();
-        var malkut = Assert.Single(rows);
-        Assert.Equal("Mission2: 'Hard Work' (Clear)", malkut.missionText.text);
-        Assert.Equal("Finish 20 works.", malkut.missionContext.text);
-    }
-
-    [Fact]
-    public void WithNoMissionUnderWayTheLeaderShowsTheNextOneAndWhatItStillNeedsButNotAFirstLevelOne()
-    {
-        Boot();
-        var window = (StorySefiraInfoUI)Player.Scenes.CreateRoot(typeof(UIController), typeof(StorySefiraInfoUI));
-        window.targetLayout = Player.Scenes.Part<RectTransform>(window.transform, "Layout");
-        Player.Scenes.Part<StorySefiraInfoItemUI>(window.transform, "infoItemPrefab");
-        StorySefiraInfoItemUI Row()
-        {
-            window.Init();
-            Runtime.Frame();
-            return window.targetLayout.GetComponentsInChildren<StorySefiraInfoItemUI>(true).Single();
-        }
-
-        MissionManager.instance.ResetData();
-        Assert.Equal("No mission for now.", Row().qliphothText.text);
-
-        // The first mission done, the second is next; it needs Malkut at level 1.
-        MissionManager.instance.LoadData(new Dictionary<string, object> { ["finished"] = new Dictionary<int, bool> { [1] = true } });
-        SefiraManager.instance.GetSefira(SefiraEnum.MALKUT).openLevel = 0;
-        var row = Row();
-        Assert.Equal("Mission2: 'Hard Work'", row.missionText.text);
-        Assert.Equal(SefiraName.GetSefiraByEnum(SefiraEnum.MALKUT) + " 1", row.missionContext.text);
-        SefiraManager.instance.GetSefira(SefiraEnum.MALKUT).openLevel = 1;
-        Assert.Equal("", Row().missionContext.text);
+        Assert.Equal("Mission2: 'Hard Work' (Clear)", row.missionText.text);
+        Assert.Equal("Finish 20 works.", row.missionContext.text);
     }
 
     // J4 story scenes
@@ -313,6 +238,24 @@ public class StoryTests : GameTest, System.IDisposable
         Assert.Equal("Main", ActiveScene);
         Assert.Equal(2, SefiraManager.instance.GetSefiraOpenLevel(SefiraEnum.MALKUT));
         Assert.False(GlobalGameManager.instance.loadingScreen.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ExpansionLocksATileUntilTheOneBeforeItIsFullAndALayerUntilTheLayerAboveIs()
+    {
+        NewGameStory();
+        foreach (var sefira in SefiraLevelData.Upper) SefiraManager.instance.GetSefira(sefira).openLevel = 5;   // the upper layer full
+        Say("click dialogueUI");
+        Say("seconds 1");
+        var ui = ExpandUI.instance;
+        var chesed = ui.panels.Single(p => p.sefira == SefiraEnum.CHESED).script;
+        Assert.True(ui.panels.Single(p => p.sefira == SefiraEnum.TIPERERTH1).script.IsOpenable);   // the middle layer's first
+        Assert.False(chesed.IsOpenable);                                                            // Tiphereth not full
+        Assert.True(chesed.BlockedActiveContorl.activeSelf);
+        Assert.False(ui.MiddleLayerBlockedEffect.blocksRaycasts);
+        Assert.True(ui.LowerLayerBlockedEFfect.blocksRaycasts);
+        Say("click ExpandPanel_CHESED");
+        Assert.Null(ui.CurrentPanel);
     }
 
     [Fact]

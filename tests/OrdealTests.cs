@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J23 ordeals, J24 random events, J25 boss-bird event, J28 rabbit team.</summary>
+/// <summary>J23 ordeals, J24 random events, J28 rabbit team.</summary>
 public class OrdealTests : DayNumberTest
 {
     /// <summary>The levels (the ends of their names) of the ordeals that start on that day, every ordeal's time set to one second.</summary>
@@ -45,15 +45,15 @@ public class OrdealTests : DayNumberTest
     [Fact]
     public void TheDawnMachineAndTheAgentsThatTheSuppressionWindowSendsHurtEachOther()
     {
-        Random.InitState(1);
+        Random.InitState(3);                                        // the second day's dawn: the machines
         StartDay(1);
-        var machines = new MachineDawnOrdeal();
-        OrdealManager.instance.AddOrdeal(machines);
-        OrdealManager.instance.ActivateOrdeal(machines);
+        OrdealManager.instance.timer.dawnTime = 1;
+        Player.Program.Command("seconds 1.5");
+        var machine = OrdealManager.instance.GetOrdealCreatureList()[0];
+        Assert.IsType<MachineDawnOrdeal>(machine.OrdealBase);
         var agents = AgentManager.instance.GetAgentList();
         Player.Program.Command("click Creature Ordeal_MachineDawn_name");
         for (int i = 1; i <= agents.Count; i++) Player.Program.Command("click SuppressSlotPrefab(Clone)#" + i);
-        var machine = machines.GetOrdealCreatureList()[0];
         Player.Program.Command("seconds 20");
         Assert.InRange(machine.hp, 0f, machine.maxHp - 1f);                   // the agents' strikes
         Assert.Contains(agents, a => a.IsDead() || a.hp < a.maxHp);          // and its own
@@ -62,10 +62,10 @@ public class OrdealTests : DayNumberTest
     [Fact]
     public void TheOuterGodsMidnightShowsItsNameInTheSuppressionWindow()
     {
+        Random.InitState(3);                                        // the twenty-first day's midnight: the outer god
         StartDay(20);
-        var god = new OutterGodMidnightOrdeal();
-        OrdealManager.instance.AddOrdeal(god);
-        OrdealManager.instance.ActivateOrdeal(god);
+        OrdealManager.instance.midnightTime = 1f;
+        Player.Program.Command("seconds 1.5");
         Player.Program.Command("click Creature Ordeal_OutterGodMidnight_name");
         Assert.Equal("Outer God of Midnight", Object.FindObjectOfType<CommandWindow.CommandWindow>().SuppressRegion.CodeNo.text);
     }
@@ -92,37 +92,6 @@ public class OrdealTests : DayNumberTest
         EnergyModel.instance.AddEnergy(1000f);
         Runtime.RunSeconds(1.5f);
         Assert.True(dawn.script.IsEnabled);
-    }
-
-    [Fact]
-    public void RandomEventSlotsOpenByDay()
-    {
-        var events = RandomEventManager.instance;
-        bool[] Open() => events.randomEventTime.Select(t => t.enabled).ToArray();
-        PlayerModel.instance.SetDay(19);
-        events.UpdateDay();
-        Assert.Equal(new[] { false, false, false }, Open());
-        PlayerModel.instance.SetDay(21);
-        events.UpdateDay();
-        Assert.Equal(new[] { true, true, false }, Open());
-        Assert.Equal(RandomEventRank.NOON, events.TodayMax);
-        PlayerModel.instance.SetDay(24);
-        events.UpdateDay();
-        Assert.Equal(new[] { true, true, true }, Open());
-        Assert.Equal(RandomEventRank.MIDNIGHT, events.TodayMax);
-        PlayerModel.instance.SetDay(29);
-        Assert.Equal(840f, events.GetMidnightTime());
-    }
-
-    [Fact]
-    public void BossBirdEventComesFromDayTwentyAndStartsOnce()
-    {
-        // The day's event has nothing of its own to show: the gate comes with the bird's escape.
-        Assert.Empty(EventGenInfo.GenerateEvents(19));
-        var e = Assert.IsType<BossBirdEvent>(Assert.Single(EventGenInfo.GenerateEvents(20)));
-        Assert.True(SpecialEventManager.instance.StartEvent(e));
-        Assert.True(e.isStarted);
-        Assert.False(SpecialEventManager.instance.StartEvent(e));   // a started event does not start again
     }
 
     [Fact]

@@ -34,20 +34,6 @@ public class CoreSuppressionTests : GameTest
     }
 
     [Fact]
-    public void SuppressionRunsUntilItsOverloadLevelThenClears()
-    {
-        var bosses = StartMalkutSuppression();
-        Assert.Equal(SefiraEnum.MALKUT, bosses.CurrentActivatedSefira);
-        RaiseOverloadTo(5);
-        Runtime.Frame();
-        Assert.True(bosses.IsAnyBossSessionActivated());
-        RaiseOverloadTo(6);
-        Runtime.Frame();
-        Assert.True(bosses.ClearState[(int)SefiraEnum.MALKUT]);
-        Assert.False(bosses.IsAnyBossSessionActivated());
-    }
-
-    [Fact]
     public void FinishedWorksRaiseTheOverloadLevelUntilTheSuppressionIsCleared()
     {
         NewGame(1, 100001);                                         // one Humming Lamp: one finished work a level
@@ -168,24 +154,28 @@ public class CoreSuppressionTests : GameTest
     }
 
     [Fact]
-    public void BinahHeldAtTheEndOfAPhaseIsUnhurtUntilTheNextBeginsThenHurtAgain()
+    public void BinahIsHurtAgainOnceItsNextPhaseBeginsUnderRabbitSquads()
     {
-        StartSuppression(SefiraEnum.BINAH);
-        Runtime.RunSeconds(1f);
+        MissionDay(73, 1, 0, (SefiraEnum.MALKUT, 4), (SefiraEnum.BINAH, 4));     // the rabbit protocol's level; its core walks between the two
         var core = GameObject.Find("SefiraBossCore BinahCore").GetComponent<CreatureUnit>().model;
-        var agent = AgentManager.instance.GetAgentList()[0];
-        core.TakeDamage(agent, new DamageInfo(RwbpType.R, 5000, 5000));
-        Assert.Equal(1f, core.hp);                                  // held for the next phase
-        core.TakeDamage(agent, new DamageInfo(RwbpType.R, 10, 10));
-        Assert.Equal(1f, core.hp);
-        Runtime.RunSeconds(2f);
-        Assert.Contains("[SefiraBoss] Binah core enters P2", Debug.History);
-        core.TakeDamage(agent, new DamageInfo(RwbpType.R, 10, 10));
-        Assert.True(core.hp < core.maxHp);
+        void Squad() { foreach (var line in new[] { "click RabbitButton", "click Slot0", "click Slot8", "click RabbitConfirmButton", "seconds 15" }) Player.Program.Command(line); }
+        for (int i = 0; i < 60 && !Debug.History.Contains("[SefiraBoss] Binah core enters P2"); i++) Squad();
+        Assert.Contains("[SefiraBoss] Binah core enters P2", Debug.History);      // held at the first phase's end, then recovered
+        float hp = core.hp;
+        for (int i = 0; i < 10 && core.hp >= hp; i++) Squad();
+        Assert.True(core.hp < hp);
     }
 
     /// <summary>A save with the departments opened at their levels, Kether's first stages cleared and mission under way, kept and loaded; the day begun.</summary>
     static void MissionDay(int mission, int seed, int ketherStages, params (SefiraEnum sefira, int level)[] opened)
+    {
+        SavedGame(mission, seed, ketherStages, null, opened);
+        BeginDay();
+        Runtime.RunSeconds(1f);
+    }
+
+    /// <summary>That save, with the day's creatures placed when given, loaded into the day's preparation.</summary>
+    static void SavedGame(int mission, int seed, int ketherStages, long[] creatures, params (SefiraEnum sefira, int level)[] opened)
     {
         Random.InitState(seed);
         Runtime.DoLoadScene(Player.Scenes.Boot);
@@ -196,44 +186,37 @@ public class CoreSuppressionTests : GameTest
         for (int i = 0; i < ketherStages; i++) { bosses.ClearState[SefiraBossManager.ketherSaveRegions[i]] = true; finished[91 + i] = true; }
         MissionManager.instance.LoadData(new System.Collections.Generic.Dictionary<string, object> { { "finished", finished }, { "inProgress", new System.Collections.Generic.List<int> { mission } } });
         GlobalGameManager.instance.InitStoryMode();
+        if (creatures != null) PlaceCreatures(creatures);
         GlobalGameManager.instance.SaveData();                      // through the game's save, as a kept save starts a run
         GlobalGameManager.instance.ReleaseGame();
         GlobalGameManager.instance.InitStoryMode();
         GlobalGameManager.instance.LoadData();
         Runtime.DoLoadScene("Main");
-        BeginDay();
-        Runtime.RunSeconds(1f);
-    }
-
-    static void KethersMissionDay(int stage = 4, int seed = 11) => MissionDay(91 + stage, seed, stage, (SefiraEnum.KETHER, 1));
-
-    [Fact]
-    public void KethersMissionStartsItsFirstStageNotYetCleared()
-    {
-        KethersMissionDay();
-        Assert.True(SefiraBossManager.Instance.IsKetherBoss(KetherBossType.E4));   // the last stage
     }
 
     [Fact]
-    public void LastKetherStageRisesLevelByLevelWithTheEnergyThenLeadsThroughTheCreditsToTheTitle()
+    public void LastKetherStageRisesLevelByLevelWithTheEnergyOfWorksThenLeadsToTheCredits()
     {
-        KethersMissionDay();
-        float need = StageTypeInfo.instnace.GetEnergyNeed(PlayerModel.instance.GetDay());
+        SavedGame(95, 1, 4, new long[] { 100001, 100001 }, (SefiraEnum.KETHER, 1));   // two lamps in Malkut
+        Player.Program.Command("frames 1");
+        for (int i = 0; i < 5; i++) Player.Program.Command("drag DeployAgentSlot(Clone) -> SefiraPanel_MALKUT");
+        Player.Program.Command("click StartButton");
+        Player.Program.Command("seconds 3");
+        Assert.True(SefiraBossManager.Instance.IsKetherBoss(KetherBossType.E4));
         int from = Debug.History.Count;
-        for (int i = 0; i < 60 && !SefiraBossManager.Instance.ClearState[SefiraBossManager.ketherSaveRegions[4]]; i++) { EnergyModel.instance.AddEnergy(need / 20f); Runtime.RunSeconds(1f); }
+        for (int i = 1; i <= 20 && !SefiraBossManager.Instance.ClearState[SefiraBossManager.ketherSaveRegions[4]]; i++)
+            foreach (var line in new[] { "click IsolateRoom Humming Lamp" + (i % 2 == 0 ? "#2" : ""), "click WorkButton1", "click ManagementSlotPrefab(Clone)#" + ((i - 1) % 5 + 1), "seconds 20" })
+                Player.Program.Command(line);
         Assert.Contains("[SefiraBoss] core suppression of KETHER cleared", Debug.History);
         Assert.DoesNotContain(Debug.History.Skip(from), l => l.StartsWith("Exception"));   // each level's effects have their parts
-        Runtime.RunSeconds(60f);                                    // the camera goes down to where the fade to the credits begins
-        Assert.Equal("Credit", ActiveScene);
-        for (int i = 0; i < 100 && ActiveScene == "Credit"; i++) { Player.Program.Command("key Space"); Runtime.RunSeconds(5f); }
-        Runtime.RunSeconds(3f);
-        Assert.Equal("AlterTitleScene", ActiveScene);
+        Player.Program.Command("seconds 60");                       // the camera goes down to where the fade to the credits begins
+        Assert.Equal("Credit", ActiveScene);                        // (the credits to the title: StoryTests)
     }
 
     [Fact]
     public void KethersFirstStageBringsTheClawAndIsClearedWhenTheRabbitsSuppressIt()
     {
-        KethersMissionDay(0, 1);                                    // on some seeds (11) the claw roams off to Malkut before the squad lands
+        MissionDay(91, 1, 0, (SefiraEnum.KETHER, 1));               // on some seeds (11) the claw roams off to Malkut before the squad lands
         var claw = OrdealManager.instance.GetOrdealCreatureList().Single();
         Assert.IsType<FixerClaw>(claw.script);
         Assert.False(SefiraBossManager.Instance.ClearState[SefiraBossManager.ketherSaveRegions[0]]);

@@ -341,7 +341,7 @@ namespace Player
             }
             Runtime.SceneBuilder = Build;
             Runtime.PrefabBuilder = BuildPrefab;
-            // A scene loaded behind the loading screen comes once its panel has played: the old scene runs meanwhile.
+            // A scene loaded behind the loading screen comes once its panel has played; the old scene goes at once.
             Runtime.SceneLoadHeld = () => GlobalGameManager.instance != null && GlobalGameManager.instance.loadingScreen.isLoading && GlobalGameManager.instance.loadingScreen.currentLoadingScene.isLoading;
             UnityEngine.SceneManagement.SceneManager.BuildScenes = Roots.Keys.ToArray();
         }

@@ -41,6 +41,9 @@ namespace Player
             "PorccuAgentDead DeadScene 3 0.3:OnAnimCalled(10) 1:OnAnimCalled(11) 1.2:OnAnimCalled(12) 2:OnAnimCalled(0)",
             "BigBirdAgentDead Entry DeadScene",
             "BigBirdAgentDead DeadScene 2 1:OnAnimCalled(100008)",
+            // The big bird's own bite (its two sounds, then its end) and its successful lure, which ends its cast.
+            "BigBirdAnim DeadScene 2 0.5:OnCalled(11) 1:OnCalled(12) 2:OnCalled(1)",
+            "BigBirdAnim SuccessCast 1 1:OnCalled(0)",
             // The long bird's cast is stretched over its casting time; its lights flash, then the cast ends.
             "LongBirdAnim Casting 1 0.8:OnCalled(1) 1:AttackCalled(0)",
             // The great bird flies to a hurt egg through its portal and lands; its talons strike and end; its cast ends its pattern.

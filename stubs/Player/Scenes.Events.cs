@@ -77,6 +77,9 @@ namespace Player
                 if (((BossBirdAnim)c).portalEffect.GetComponent<Animator>() == null) ((BossBirdAnim)c).portalEffect.AddComponent<Animator>();
                 ((BossBirdAnim)c).castingAnim = ((BossBirdAnim)c).castingAnim ?? new AnimationClip { name = "Casting", length = 3f };
             };
+            // The scale its cast raises: the first child hands the scale's animation events on to the bird.
+            Prefabs["Prefabs/Effect/Creature/BossBird/Particle/ScaleEffect"] = "AnimatorEventScript";
+            RootParts[typeof(AnimatorEventScript)] = c => { if (c.transform.parent == null) Part<AnimatorEventScript>(c.transform, "Scale"); };
             // The frame Kether's last suppression puts around the facility: a background part first.
             RootParts[typeof(BackgroundLayer)] = c =>
             {

@@ -29,7 +29,7 @@ public class CameraMover : MonoBehaviour, IObserver
     public Camera targetCamera;
 
     /// <summary>
-    /// The allowed areas, one per range level. When none is set, Start and each stage start make
+    /// The allowed areas, one per range level. When none is set, Start and each stage start make anew
     /// one level from the bounds of the map's active passages.
     /// </summary>
     public List<CameraMoveRange> Range = new List<CameraMoveRange>();
@@ -43,6 +43,7 @@ public class CameraMover : MonoBehaviour, IObserver
     public float observeSize = 6f;
     public float rangeMargin = 10f;
 
+    private bool _rangeFromMap = false;
     private bool _movable = true;
     private bool _observing = false;
     private IScrollTarget _scrollTarget;
@@ -107,6 +108,11 @@ public class CameraMover : MonoBehaviour, IObserver
 
     private void MakeRangeFromMap()
     {
+        if (_rangeFromMap)
+        {
+            Range.Clear();
+            _rangeFromMap = false;
+        }
         if (Range.Count > 0)
         {
             return;
@@ -130,6 +136,7 @@ public class CameraMover : MonoBehaviour, IObserver
         }
         Vector2 margin = new Vector2(rangeMargin, rangeMargin);
         Range.Add(new CameraMoveRange() { min = min - margin, max = max + margin });
+        _rangeFromMap = true;
         currentRangeLevel = 0;
     }
 

@@ -309,6 +309,11 @@ public class DayPlayTests : GameTest
         Assert.True(shake >= 0.5f);
         Player.Program.Command("seconds 1");
         Assert.Equal(x, camera.transform.position.x, 3);
+
+        // Its bound is the day's departments: Malkut's passages (x -32 to 32) and a margin of 10.
+        Player.Program.Command("scroll -20");
+        for (int i = 0; i < 100; i++) Player.Program.Command("key LeftArrow");
+        Assert.Equal(-42f, camera.transform.position.x, 3);
     }
 
     [Fact]

@@ -62,6 +62,9 @@ namespace UnityEngine
         internal static Object[] FindObjectsOfType(Type type)
         {
             var result = new List<Object>();
+            var indexed = Runtime.Indexed(type);
+            if (indexed != null)
+                return indexed.Where(c => c.gameObject.activeInHierarchy && (!(c is Behaviour b) || b.enabled)).ToArray<Object>();
             foreach (var go in Runtime.AllObjects())
             {
                 if (!go.activeInHierarchy) continue;

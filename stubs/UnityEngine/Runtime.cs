@@ -37,6 +37,16 @@ namespace UnityEngine
         class InvokeEntry { public MonoBehaviour owner; public string method; public float due; public float repeat; }
 
         internal static void Register(GameObject go) => objects.Add(go);
+        /// <summary>The components of the types that the engine's own loop looks up every frame (cameras, physics), kept apart so that a look-up needn't walk every object.</summary>
+        static readonly Dictionary<Type, List<Component>> indexed = new Dictionary<Type, List<Component>> { [typeof(Camera)] = new List<Component>(), [typeof(Collider2D)] = new List<Component>(), [typeof(Rigidbody2D)] = new List<Component>() };
+        internal static void Index(Component c) { foreach (var kv in indexed) if (kv.Key.IsInstanceOfType(c)) kv.Value.Add(c); }
+        /// <summary>The live components of an indexed type, in the order of their objects; null for another type.</summary>
+        internal static List<Component> Indexed(Type type)
+        {
+            if (!indexed.TryGetValue(type, out var list)) return null;
+            list.RemoveAll(c => c.destroyed);
+            return list.OrderBy(c => c.gameObject.GetInstanceID()).ToList();
+        }
         public static IEnumerable<GameObject> AllObjects() => objects.Where(o => !o.destroyed).ToArray();
         internal static IEnumerable<GameObject> RootObjects() => AllObjects().Where(o => o.transform.parent == null);
 
@@ -44,6 +54,7 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (var go in objects.ToArray()) if (!go.destroyed) DestroyNow(go);
+            foreach (var list in indexed.Values) list.Clear();
             objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear(); delayedDestroy.Clear();
             pendingScene = null; pendingSceneOp = null; sceneUnloaded = false; fixedAccumulator = 0f;
             frame = 0; Time.Reset(); Input.Reset();
@@ -89,6 +100,7 @@ namespace UnityEngine
         // ---- life cycle -----------------------------------------------------------------------
         internal static void OnComponentAdded(Component c)
         {
+            Index(c);
             if (!(c is MonoBehaviour mb)) return;
             behaviours.Add(mb);
             if (mb.gameObject.activeInHierarchy) Wake(mb);
@@ -349,6 +361,7 @@ namespace UnityEngine
                 var nc = (Component)Activator.CreateInstance(c.GetType(), true);
                 nc.gameObject = go;
                 go.components.Add(nc);
+                Index(nc);
                 if (nc is MonoBehaviour mb) { mb.enabledValue = ((MonoBehaviour)c).enabledValue; behaviours.Add(mb); }
                 else if (nc is Behaviour b) b.enabledValue = ((Behaviour)c).enabledValue;
                 map[c] = nc;

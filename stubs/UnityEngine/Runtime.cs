@@ -37,6 +37,8 @@ namespace UnityEngine
         class InvokeEntry { public MonoBehaviour owner; public string method; public float due; public float repeat; }
 
         internal static void Register(GameObject go) => objects.Add(go);
+        /// <summary>Drops the destroyed objects and behaviours from the lists at once (each list filters them out meanwhile).</summary>
+        static void Compact() { objects.RemoveAll(o => o.destroyed); behaviours.RemoveAll(b => b.destroyed); }
         /// <summary>The components of the types that the engine's own loop looks up every frame (cameras, physics), kept apart so that a look-up needn't walk every object.</summary>
         static readonly Dictionary<Type, List<Component>> indexed = new Dictionary<Type, List<Component>> { [typeof(Camera)] = new List<Component>(), [typeof(Collider2D)] = new List<Component>(), [typeof(Rigidbody2D)] = new List<Component>() };
         internal static void Index(Component c) { foreach (var kv in indexed) if (kv.Key.IsInstanceOfType(c)) kv.Value.Add(c); }
@@ -147,7 +149,6 @@ namespace UnityEngine
                 foreach (var c in go.components.ToArray()) DestroyComponent(c, wasActive);
                 go.transform.m_parent?.children.Remove(go.transform);
                 go.destroyed = true;
-                objects.Remove(go);
             }
             else if (o is Component c)
             {
@@ -163,7 +164,6 @@ namespace UnityEngine
             {
                 if (active && mb.awoken && mb.enabledValue) Call(mb, "OnDisable");
                 if (mb.awoken) Call(mb, "OnDestroy");
-                behaviours.Remove(mb);
                 coroutines.RemoveAll(co => co.owner == mb);
                 invokes.RemoveAll(i => i.owner == mb);
             }
@@ -287,6 +287,7 @@ namespace UnityEngine
             foreach (var kv in delayedDestroy.Where(kv => kv.Key <= Time.time).ToArray()) { delayedDestroy.Remove(kv); QueueDestroy(kv.Value); }
             foreach (var o in destroyQueue.ToArray()) DestroyNow(o);
             destroyQueue.Clear();
+            Compact();
             if (pendingScene != null && (pendingSceneOp == null || pendingSceneOp.allowSceneActivation))
             {
                 // A load that the loading screen holds: the old scene goes now, the new one comes when the hold ends.
@@ -303,6 +304,7 @@ namespace UnityEngine
         static void Unload()
         {
             foreach (var go in RootObjects().Where(g => !g.dontDestroy).ToArray()) DestroyNow(go);
+            Compact();
             sceneUnloaded = true;
         }
         /// <summary>Unloads the current scene's objects and builds the named one now.</summary>

@@ -28,7 +28,7 @@ namespace UnityEngine
         static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
         static readonly List<Object> destroyQueue = new List<Object>();
         static readonly List<KeyValuePair<float, Object>> delayedDestroy = new List<KeyValuePair<float, Object>>();
-        static readonly Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
+        static readonly Dictionary<(Type, string, bool), MethodInfo> methodCache = new Dictionary<(Type, string, bool), MethodInfo>();
         static string pendingScene;
         internal static AsyncOperation pendingSceneOp;
         static int frame;
@@ -66,7 +66,7 @@ namespace UnityEngine
         // ---- messages -------------------------------------------------------------------------
         internal static MethodInfo FindMethod(Type type, string name, object arg)
         {
-            string key = type.FullName + "::" + name + "::" + (arg == null ? "" : "1");
+            var key = (type, name, arg != null);
             if (methodCache.TryGetValue(key, out var m)) return m;
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
             for (var t = type; t != null && m == null; t = t.BaseType)

@@ -85,7 +85,8 @@ public class WindowTests3 : GameTest
         BeginDay();
         var game = GameManager.currentGameManager;
         var window = RouletteWindow.currentWindow;
-        foreach (var line in new[] { "click IsolateRoom Censored", "click WorkButton3", "click ConfirmButton", "click ConfirmButton", "seconds 6" })
+        // Before the roulette opens its button is hidden with it: a click on it finds nothing to spin.
+        foreach (var line in new[] { "click ConfirmButton", "seconds 1", "click IsolateRoom Censored", "click WorkButton3", "click ConfirmButton", "click ConfirmButton", "seconds 6" })
             Player.Program.Command(line);
         Assert.Equal(GameState.PAUSE, game.state);
         // The row left under the marker is the chosen one's, who gives up control to walk to the creature.

@@ -21,6 +21,12 @@ namespace Player
                 items(c);
                 ((Inventory.InventoryItemController)c).ownerSlotPrefab.HasRequireComponents = true;
             };
+            // A gear slot's block text stands in its block, which the record hides once the observation level opens the gear.
+            RootParts[typeof(CreatureInfo.CreatureInfoEquipmentRoot)] = c =>
+            {
+                var gear = (CreatureInfo.CreatureInfoEquipmentRoot)c;
+                foreach (var slot in new CreatureInfo.EquipSlot[] { gear.WeaponSlot, gear.ArmorSlot, gear.GiftSlot }) slot.BlockText.transform.SetParent(slot.BlockControl.transform, false);
+            };
             // The agent window's gift slots, one a body region.
             var agentWindow = RootParts[typeof(AgentInfoWindow)];
             RootParts[typeof(AgentInfoWindow)] = c =>

@@ -44,7 +44,7 @@ public class DayWindowTests : GameTest
         var agent = AgentManager.instance.GetAgentList()[0];
         ClickUnit(agent);
         Assert.Same(agent, AgentInfoWindow.currentWindow.PinnedAgent);
-        Assert.Equal(agent.GetUnitName(), TextOf("AgentInfoWindow/AgentName"));
+        Assert.Equal(agent.GetUnitName(), TextOf("AgentInfoWindow/normalRoot/AgentName"));
 
         // The room's name area opens the record; the creature's special attack has its row.
         var creature = CreatureManager.instance.GetCreatureList()[0];
@@ -55,13 +55,13 @@ public class DayWindowTests : GameTest
         Assert.Equal("R", record.escapeRoot.GetComponentInChildren<CreatureInfo.CreatureInfoEscapePatternSlot>().Label.text);
 
         // With no LOB the stat section is refused; with its cost it is bought, once.
-        Play("click CreatureInfoWindow/statRoot/Open");
+        Play("click CreatureInfoWindow/normalRoot/statRoot/Open");
         Assert.False(creature.observeInfo.GetObserveState("stat"));
         MoneyModel.instance.money = 7;
-        Play("click CreatureInfoWindow/statRoot/Open");
+        Play("click CreatureInfoWindow/normalRoot/statRoot/Open");
         Assert.True(creature.observeInfo.GetObserveState("stat"));
         Assert.Equal(2, MoneyModel.instance.money);
-        Play("click CreatureInfoWindow/statRoot/Open");
+        Play("click CreatureInfoWindow/normalRoot/statRoot/Open");
         Assert.Equal(2, MoneyModel.instance.money);
 
         // A click on the background closes both windows.
@@ -82,7 +82,7 @@ public class DayWindowTests : GameTest
         Play("click CodexSlot(Clone)#2");
         Assert.Equal("T-01-101", TextOf("OverlayName"));
         Assert.True(CreatureInfoWindow.IsCurrentModelNull());
-        Assert.Equal("Humming Lamp", TextOf("CreatureInfoWindow/statRoot/Name"));
+        Assert.Equal("Humming Lamp", TextOf("CreatureInfoWindow/normalRoot/statRoot/Name"));
     }
 
     [Fact]
@@ -133,7 +133,7 @@ public class DayWindowTests : GameTest
         Assert.Equal("한국어", TextOf("OptionUI/ActiveControl/LanguageDropdown/Label"));
         Assert.Equal("Arial", GameObject.Find("OptionUI/ActiveControl/LanguageDropdown/Label").GetComponent<Text>().font.name);   // in its language's title font (the font data's)
         Play("key Escape", "click CreatureLayer/IsolateRoom Paper Crane/ClickNameArea");
-        Assert.Equal("보통", TextOf("CreatureInfoWindow/escapeRoot/DefenseType0"));
+        Assert.Equal("보통", TextOf("CreatureInfoWindow/normalRoot/escapeRoot/DefenseType0"));
         Play("key Escape", "click OptionButton", "click LanguageDropdown", "click Item 0: English");
         Assert.Equal("en", GlobalGameManager.instance.language);
     }

@@ -37,6 +37,7 @@ public class ObservationTests : GameTest
         Player.Program.Command("click Select0");
         Assert.Equal(1, CreatureManager.instance.GetCreatureList().Single().GetObservationLevel());
         Assert.False(observation.Root.activeSelf);
+        Assert.False(observation.CurrentTime.gameObject.activeInHierarchy);   // its clock goes with it
         // The armour it opens shows no block, nor the block's text, in the creature's record.
         Player.Program.Command("click CreatureLayer/IsolateRoom Humming Lamp/ClickNameArea");
         Assert.False(CreatureInfoWindow.CurrentWindow.equipRoot.ArmorSlot.BlockText.gameObject.activeInHierarchy);

@@ -25,6 +25,15 @@ namespace Player
 
         static void RegisterEvents()
         {
+            // The event banner's texts and its top line (with the line's text), and the time banner's texts, stand in
+            // their banners, which show only while a session plays.
+            RootParts[typeof(RandomEventLayer)] = c =>
+            {
+                var layer = (RandomEventLayer)c;
+                foreach (Component part in new Component[] { layer.typoType, layer.typoName, layer.typoDesc, layer.typoTopRoot.transform }) part.transform.SetParent(layer.typoRoot.transform, false);
+                layer.typoTopText.transform.SetParent(layer.typoTopRoot.transform, false);
+                foreach (Component part in new Component[] { layer.timeName, layer.timeDesc }) part.transform.SetParent(layer.timeRoot.transform, false);
+            };
             // A standing item's animator, where its animation hears its events, is on the animation's object.
             RootParts[typeof(ChopLegAnim)] = c =>
             {

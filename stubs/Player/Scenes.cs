@@ -201,12 +201,19 @@ namespace Player
                 window.statRoot.slots.AddRange(Parts<CreatureInfo.CreatureInfoStatFeelingStateSlot>(window.statRoot.transform, "FeelingStateSlot", 3));
                 window.escapeRoot.DefenseType = Parts<UnityEngine.UI.Text>(window.escapeRoot.transform, "DefenseType", 4);
                 window.escapeRoot.DefenseFactor = Parts<UnityEngine.UI.Text>(window.escapeRoot.transform, "DefenseFactor", 4);
+                // The sections it opens for a creature stand in its normal view, a tool creature's in its tool view.
+                foreach (Component part in new Component[] { window.statRoot, window.escapeRoot, window.workRoot, window.caretakingRoot.scroll }) part.transform.SetParent(window.normalRoot.transform, false);
+                window.kitStatRoot.transform.SetParent(window.kitRoot.transform, false);
             },
             [typeof(CreatureInfo.CreatureInfoWorkSlot)] = c =>
                 ((CreatureInfo.CreatureInfoWorkSlot)c).ProbText = Parts<UnityEngine.UI.Text>(c.transform, "Prob", CreatureInfo.CreatureInfoWorkSlot.levelCount),
-            // The agent window's four stat levels.
+            // The agent window's four stat levels, with its name, grade, health, mind and gear, in its normal view.
             [typeof(AgentInfoWindow)] = c =>
-                ((AgentInfoWindow)c).StatLevel = Parts<UnityEngine.UI.Text>(((AgentInfoWindow)c).normalRoot.transform, "StatLevel", 4),
+            {
+                var window = (AgentInfoWindow)c;
+                window.StatLevel = Parts<UnityEngine.UI.Text>(window.normalRoot.transform, "StatLevel", 4);
+                foreach (Component part in new Component[] { window.AgentName, window.Grade, window.Hp, window.Mental, window.Weapon, window.Armor }) part.transform.SetParent(window.normalRoot.transform, false);
+            },
             [typeof(ResearchWindow)] = c => ((ResearchWindow)c).panelPrefab = PrefabOf<ResearchPanel>(((ResearchWindow)c).panelPrefab),
             // A research panel's picture lies under its texts.
             [typeof(ResearchPanel)] = c => Part<UnityEngine.UI.Image>(c.transform, "Texture").transform.SetAsFirstSibling(),
@@ -264,16 +271,19 @@ namespace Player
                 observation.OverlayText[0].gameObject.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(observation.OnCheckYes);
                 observation.OverlayText[1].gameObject.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(observation.OnCheckNo);
                 observation.arrow.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(observation.ProcessDesc);
-                // The check, the pages and the arrow stand in Root, which shows only while an observation is open.
+                // The check, the pages and the arrow, the creature's number and the clock stand in Root, which shows only
+                // while an observation is open; the page's text stands in the pages.
                 foreach (GameObject part in new[] { observation.CheckSection, observation.ProcessSetion, observation.arrow }) part.transform.SetParent(observation.Root.transform, false);
+                observation.descTextBox.transform.SetParent(observation.ProcessSetion.transform, false);
+                foreach (Component part in new Component[] { observation.CreatureIndex, observation.CreatureSerialNumber, observation.CurrentTime }) part.transform.SetParent(observation.Root.transform, false);
             },
-            // The command window's four work buttons and its special work's (shown while it is open), the list its agent slots
-            // go in, and the gear texts of its suppression slot.
+            // The command window's four work buttons and its special work's, and the list its agent slots go in (shown while
+            // it is open), and the gear texts of its suppression slot.
             [typeof(CommandWindow.CommandWindow)] = c =>
             {
                 var window = (CommandWindow.CommandWindow)c;
                 window.WorkButton = Parts<UnityEngine.UI.Button>(window.ActiveControl.transform, "WorkButton", 5);
-                window.SlotParent = Part<RectTransform>(window.transform, "SlotParent");
+                window.SlotParent = Part<RectTransform>(window.ActiveControl.transform, "SlotParent");
                 Wire(window.SuppressSlotPrefab.equipment, window.SuppressSlotPrefab, 1);
                 // Its department bar's ten selectors, and the suppression region's attack-type marks (N, R, W, B, P)
                 // and defense rows (R, W, B, P).
@@ -288,6 +298,16 @@ namespace Player
                 suppress.RWBPAttackType = Parts<RectTransform>(suppress.ActiveControl.transform, "AttackType", 5).Select(t => t.gameObject).ToArray();
                 suppress.DefenseType = Parts<UnityEngine.UI.Text>(suppress.ActiveControl.transform, "DefenseType", 4);
                 suppress.DefenseFactor = Parts<UnityEngine.UI.Text>(suppress.ActiveControl.transform, "DefenseFactor", 4);
+                // Each region's texts and pictures stand in it: only the region shown holds the target's.
+                var kit = window.KitRegion;
+                foreach (var region in new[] { window.ManagementRegion, kit, suppress })
+                    foreach (Component part in new Component[] { region.TargetImage, region.TargetName }) part.transform.SetParent(region.ActiveControl.transform, false);
+                foreach (Component part in new Component[] { kit.CodeNo, kit.RiskLevel, kit.UseCountTitleText, kit.UseCountText, kit.ObserveLevelText, kit.ObserveLevelZeroImage }) part.transform.SetParent(kit.ActiveControl.transform, false);
+                foreach (Component part in new Component[] { suppress.CodeNo, suppress.Name, suppress.RiskLevel, suppress.Portrait }) part.transform.SetParent(suppress.ActiveControl.transform, false);
+                // The regions and the department bar (its arrows, name and frame) stand in the window, hidden as it closes.
+                var areas = window.SefiraController;
+                foreach (Component part in new Component[] { window.ManagementRegion.ActiveControl.transform, kit.ActiveControl.transform, suppress.ActiveControl.transform, bar, areas.LeftArrow, areas.RightArrow, areas.AreaName, areas.FrameControl })
+                    part.transform.SetParent(window.ActiveControl.transform, false);
             },
         };
 

@@ -47,8 +47,7 @@ namespace Player
                 roulette.gameObject.AddComponent<GraphicRaycaster>();
                 roulette.raycastObject.AddComponent<RectTransform>();
                 // The strip, its marker, the title and the buttons stand in integrate, which shows only while a roulette is open.
-                foreach (Component part in new Component[] { roulette.scrollArea, roulette.panel, roulette.raycastObject.transform, roulette.currentIndexDisplay_Debug, roulette.title, roulette.ConfirmButton, roulette.CancelButton })
-                    part.transform.SetParent(roulette.integrate.transform, false);
+                StandIn(roulette.integrate.transform, roulette.scrollArea, roulette.panel, roulette.raycastObject.transform, roulette.currentIndexDisplay_Debug, roulette.title, roulette.ConfirmButton, roulette.CancelButton);
                 roulette.ConfirmButton.onClick.AddListener(roulette.OnClickConfirm);
                 roulette.CancelButton.onClick.AddListener(roulette.OnClickCancel);
             };

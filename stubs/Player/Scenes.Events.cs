@@ -30,9 +30,9 @@ namespace Player
             RootParts[typeof(RandomEventLayer)] = c =>
             {
                 var layer = (RandomEventLayer)c;
-                foreach (Component part in new Component[] { layer.typoType, layer.typoName, layer.typoDesc, layer.typoTopRoot.transform }) part.transform.SetParent(layer.typoRoot.transform, false);
-                layer.typoTopText.transform.SetParent(layer.typoTopRoot.transform, false);
-                foreach (Component part in new Component[] { layer.timeName, layer.timeDesc }) part.transform.SetParent(layer.timeRoot.transform, false);
+                StandIn(layer.typoRoot.transform, layer.typoType, layer.typoName, layer.typoDesc, layer.typoTopRoot.transform);
+                StandIn(layer.typoTopRoot.transform, layer.typoTopText);
+                StandIn(layer.timeRoot.transform, layer.timeName, layer.timeDesc);
             };
             // A standing item's animator, where its animation hears its events, is on the animation's object.
             RootParts[typeof(ChopLegAnim)] = c =>

@@ -25,7 +25,7 @@ namespace Player
             RootParts[typeof(CreatureInfo.CreatureInfoEquipmentRoot)] = c =>
             {
                 var gear = (CreatureInfo.CreatureInfoEquipmentRoot)c;
-                foreach (var slot in new CreatureInfo.EquipSlot[] { gear.WeaponSlot, gear.ArmorSlot, gear.GiftSlot }) slot.BlockText.transform.SetParent(slot.BlockControl.transform, false);
+                foreach (var slot in new CreatureInfo.EquipSlot[] { gear.WeaponSlot, gear.ArmorSlot, gear.GiftSlot }) StandIn(slot.BlockControl.transform, slot.BlockText);
             };
             // The agent window's gift slots, one a body region.
             var agentWindow = RootParts[typeof(AgentInfoWindow)];

@@ -107,7 +107,7 @@ namespace Player
             Part<Button>(inventory.transform, "ArmorTab").onClick.AddListener(() => items.OnClickTab((int)Inventory.InventoryItemType.ARMOR));
             // The chosen agent's name, grade and gear stand in its panel, hidden while no agent is chosen.
             var agent = inventory.AgentController;
-            foreach (Component part in new Component[] { agent.AgentName, agent.Grade, agent.WeaponName, agent.ArmorName }) part.transform.SetParent(agent.ActiveControl.transform, false);
+            StandIn(agent.ActiveControl.transform, agent.AgentName, agent.Grade, agent.WeaponName, agent.ArmorName);
         }
 
         /// <summary>A component on the owner's own object in place of the child part the wiring made for it.</summary>

@@ -202,8 +202,8 @@ namespace Player
                 window.escapeRoot.DefenseType = Parts<UnityEngine.UI.Text>(window.escapeRoot.transform, "DefenseType", 4);
                 window.escapeRoot.DefenseFactor = Parts<UnityEngine.UI.Text>(window.escapeRoot.transform, "DefenseFactor", 4);
                 // The sections it opens for a creature stand in its normal view, a tool creature's in its tool view.
-                foreach (Component part in new Component[] { window.statRoot, window.escapeRoot, window.workRoot, window.caretakingRoot.scroll }) part.transform.SetParent(window.normalRoot.transform, false);
-                window.kitStatRoot.transform.SetParent(window.kitRoot.transform, false);
+                StandIn(window.normalRoot.transform, window.statRoot, window.escapeRoot, window.workRoot, window.caretakingRoot.scroll);
+                StandIn(window.kitRoot.transform, window.kitStatRoot);
             },
             [typeof(CreatureInfo.CreatureInfoWorkSlot)] = c =>
                 ((CreatureInfo.CreatureInfoWorkSlot)c).ProbText = Parts<UnityEngine.UI.Text>(c.transform, "Prob", CreatureInfo.CreatureInfoWorkSlot.levelCount),
@@ -212,7 +212,7 @@ namespace Player
             {
                 var window = (AgentInfoWindow)c;
                 window.StatLevel = Parts<UnityEngine.UI.Text>(window.normalRoot.transform, "StatLevel", 4);
-                foreach (Component part in new Component[] { window.AgentName, window.Grade, window.Hp, window.Mental, window.Weapon, window.Armor }) part.transform.SetParent(window.normalRoot.transform, false);
+                StandIn(window.normalRoot.transform, window.AgentName, window.Grade, window.Hp, window.Mental, window.Weapon, window.Armor);
             },
             [typeof(ResearchWindow)] = c => ((ResearchWindow)c).panelPrefab = PrefabOf<ResearchPanel>(((ResearchWindow)c).panelPrefab),
             // A research panel's picture lies under its texts.
@@ -274,8 +274,8 @@ namespace Player
                 // The check, the pages and the arrow, the creature's number and the clock stand in Root, which shows only
                 // while an observation is open; the page's text stands in the pages.
                 foreach (GameObject part in new[] { observation.CheckSection, observation.ProcessSetion, observation.arrow }) part.transform.SetParent(observation.Root.transform, false);
-                observation.descTextBox.transform.SetParent(observation.ProcessSetion.transform, false);
-                foreach (Component part in new Component[] { observation.CreatureIndex, observation.CreatureSerialNumber, observation.CurrentTime }) part.transform.SetParent(observation.Root.transform, false);
+                StandIn(observation.ProcessSetion.transform, observation.descTextBox);
+                StandIn(observation.Root.transform, observation.CreatureIndex, observation.CreatureSerialNumber, observation.CurrentTime);
             },
             // The command window's four work buttons and its special work's, and the list its agent slots go in (shown while
             // it is open), and the gear texts of its suppression slot.
@@ -300,14 +300,12 @@ namespace Player
                 suppress.DefenseFactor = Parts<UnityEngine.UI.Text>(suppress.ActiveControl.transform, "DefenseFactor", 4);
                 // Each region's texts and pictures stand in it: only the region shown holds the target's.
                 var kit = window.KitRegion;
-                foreach (var region in new[] { window.ManagementRegion, kit, suppress })
-                    foreach (Component part in new Component[] { region.TargetImage, region.TargetName }) part.transform.SetParent(region.ActiveControl.transform, false);
-                foreach (Component part in new Component[] { kit.CodeNo, kit.RiskLevel, kit.UseCountTitleText, kit.UseCountText, kit.ObserveLevelText, kit.ObserveLevelZeroImage }) part.transform.SetParent(kit.ActiveControl.transform, false);
-                foreach (Component part in new Component[] { suppress.CodeNo, suppress.Name, suppress.RiskLevel, suppress.Portrait }) part.transform.SetParent(suppress.ActiveControl.transform, false);
+                foreach (var region in new[] { window.ManagementRegion, kit, suppress }) StandIn(region.ActiveControl.transform, region.TargetImage, region.TargetName);
+                StandIn(kit.ActiveControl.transform, kit.CodeNo, kit.RiskLevel, kit.UseCountTitleText, kit.UseCountText, kit.ObserveLevelText, kit.ObserveLevelZeroImage);
+                StandIn(suppress.ActiveControl.transform, suppress.CodeNo, suppress.Name, suppress.RiskLevel, suppress.Portrait);
                 // The regions and the department bar (its arrows, name and frame) stand in the window, hidden as it closes.
                 var areas = window.SefiraController;
-                foreach (Component part in new Component[] { window.ManagementRegion.ActiveControl.transform, kit.ActiveControl.transform, suppress.ActiveControl.transform, bar, areas.LeftArrow, areas.RightArrow, areas.AreaName, areas.FrameControl })
-                    part.transform.SetParent(window.ActiveControl.transform, false);
+                StandIn(window.ActiveControl.transform, window.ManagementRegion.ActiveControl.transform, kit.ActiveControl.transform, suppress.ActiveControl.transform, bar, areas.LeftArrow, areas.RightArrow, areas.AreaName, areas.FrameControl);
             },
         };
 
@@ -396,6 +394,12 @@ namespace Player
             component = (T)AddWired(go, new[] { typeof(T) }, 1);
             go.SetActive(active);
             return component;
+        }
+
+        /// <summary>Puts the parts in the holder, where the code that shows and hides the holder expects them.</summary>
+        static void StandIn(Transform holder, params Component[] parts)
+        {
+            foreach (var part in parts) part.transform.SetParent(holder, false);
         }
 
         /// <summary>count parts of type T named name0, name1...</summary>

@@ -37,8 +37,12 @@ namespace UnityEngine
         class InvokeEntry { public MonoBehaviour owner; public string method; public float due; public float repeat; }
 
         internal static void Register(GameObject go) => objects.Add(go);
-        /// <summary>Drops the destroyed objects and behaviours from the lists at once (each list filters them out meanwhile).</summary>
-        static void Compact() { objects.RemoveAll(o => o.destroyed); behaviours.RemoveAll(b => b.destroyed); }
+        /// <summary>Drops the destroyed objects, behaviours and indexed components from the lists at once (each list filters them out meanwhile).</summary>
+        static void Compact()
+        {
+            objects.RemoveAll(o => o.destroyed); behaviours.RemoveAll(b => b.destroyed);
+            foreach (var list in indexed.Values) list.RemoveAll(c => c.destroyed);
+        }
         /// <summary>The components of the types that the engine's own loop looks up every frame (cameras, physics), kept apart so that a look-up needn't walk every object.</summary>
         static readonly Dictionary<Type, List<Component>> indexed = new Dictionary<Type, List<Component>> { [typeof(Camera)] = new List<Component>(), [typeof(Collider2D)] = new List<Component>(), [typeof(Rigidbody2D)] = new List<Component>() };
         internal static void Index(Component c) { foreach (var kv in indexed) if (kv.Key.IsInstanceOfType(c)) kv.Value.Add(c); }
@@ -46,8 +50,7 @@ namespace UnityEngine
         internal static List<Component> Indexed(Type type)
         {
             if (!indexed.TryGetValue(type, out var list)) return null;
-            list.RemoveAll(c => c.destroyed);
-            return list.OrderBy(c => c.gameObject.GetInstanceID()).ToList();
+            return list.Where(c => !c.destroyed).OrderBy(c => c.gameObject.GetInstanceID()).ToList();
         }
         public static IEnumerable<GameObject> AllObjects() => objects.Where(o => !o.destroyed).ToArray();
         internal static IEnumerable<GameObject> RootObjects() => AllObjects().Where(o => o.transform.parent == null);

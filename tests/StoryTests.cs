@@ -226,6 +226,9 @@ public class StoryTests : GameTest, System.IDisposable
         Assert.True(ui.gameObject.activeSelf);
         var yesod = ui.panels.Single(p => p.sefira == SefiraEnum.YESOD).script;
         Assert.False(yesod.IsOpenable);
+        // An open department's tile hides its block with the block's text; a locked one shows both.
+        Assert.False(ui.panels.Single(p => p.sefira == SefiraEnum.MALKUT).script.BlockedStateText.gameObject.activeInHierarchy);
+        Assert.True(yesod.BlockedStateText.gameObject.activeInHierarchy);
 
         // A locked tile refuses; the open one is chosen, its supervisor speaks, and the confirm opens it further.
         Say("click ExpandPanel_YESOD");

@@ -147,6 +147,8 @@ namespace Player
                     var tile = Part<ExpandSefiraPanel>(ui.ActiveContorl.transform, "ExpandPanel_" + sefira);
                     tile.Filled = Enumerable.Range(0, 5).Select(i => { var pip = Part<Image>(tile.transform, "Pip" + i); Part<Image>(pip.transform, "Fill"); return pip; }).ToArray();
                     tile.initialScale = Vector3.one;
+                    // The block's text stands in the block, which SetUI hides once the department is open.
+                    StandIn(tile.BlockedActiveContorl.transform, tile.BlockedStateText);
                     Part<Button>(ui.ActiveContorl.transform, tile.name).onClick.AddListener(tile.OnClick);
                     ui.panels.Add(new ExpandUI.ExpandPanelData { sefira = sefira, script = tile });
                     ui.conditions.Add(new ExpandUI.ExpandCondition

@@ -33,7 +33,7 @@ namespace Player
         static void DeployParts(DeployUI deploy)
         {
             var canvas = deploy.canvas.transform;
-            foreach (Component part in new Component[] { deploy.agentList, deploy.sefiraList, deploy.researchWindow }) part.transform.SetParent(canvas, false);
+            StandIn(canvas, deploy.agentList, deploy.sefiraList, deploy.researchWindow);
             var list = deploy.agentList;
             list.scroll.scrollRect = list.scrollRect;
             Part<Button>(canvas, "StartButton").onClick.AddListener(deploy.OnClickStartGame);
@@ -49,7 +49,7 @@ namespace Player
                 foreach (var slot in panel.slots)
                 {
                     // The agent's grade, name and portrait are shown on the slot's character panel (hidden while empty or locked).
-                    foreach (Component part in new Component[] { slot.ui.Grade, slot.ui.GradeText, slot.ui.AgentName, slot.ui.setter }) part.transform.SetParent(slot.CharacterPanel, false);
+                    StandIn(slot.CharacterPanel, slot.ui.Grade, slot.ui.GradeText, slot.ui.AgentName, slot.ui.setter);
                     slot.dragScript = OwnDrag(slot.dragScript, slot);
                     On(slot.gameObject, EventTriggerType.PointerEnter, _ => slot.OnPointerEnter());
                     On(slot.gameObject, EventTriggerType.PointerExit, _ => slot.OnPointerExit());

@@ -273,9 +273,8 @@ namespace Player
                 observation.arrow.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(observation.ProcessDesc);
                 // The check, the pages and the arrow, the creature's number and the clock stand in Root, which shows only
                 // while an observation is open; the page's text stands in the pages.
-                foreach (GameObject part in new[] { observation.CheckSection, observation.ProcessSetion, observation.arrow }) part.transform.SetParent(observation.Root.transform, false);
+                StandIn(observation.Root.transform, observation.CheckSection.transform, observation.ProcessSetion.transform, observation.arrow.transform, observation.CreatureIndex, observation.CreatureSerialNumber, observation.CurrentTime);
                 StandIn(observation.ProcessSetion.transform, observation.descTextBox);
-                StandIn(observation.Root.transform, observation.CreatureIndex, observation.CreatureSerialNumber, observation.CurrentTime);
             },
             // The command window's four work buttons and its special work's, and the list its agent slots go in (shown while
             // it is open), and the gear texts of its suppression slot.

@@ -1,7 +1,7 @@
 /*
  * A weapon that shoots: each attack sends a projectile along the passage from the wielder to the
  * target's side, and the first unit the wielder fights that it touches takes the hit and stops
- * it. Without the projectile's prefab the hit lands on the target at once.
+ * it.
  */
 using UnityEngine;
 
@@ -12,25 +12,13 @@ public class SlimeGirlWeapon : EquipmentScriptBase
     public override WeaponDamageInfo OnAttackStart(UnitModel actor, UnitModel target)
     {
         string animationName = model.metaInfo.animationNames.Length > 0 ? model.metaInfo.animationNames[0] : string.Empty;
-        if (!Shoot(actor, target))
-        {
-            CheckHit(target);
-        }
+        Shoot(actor, target);
         return new WeaponDamageInfo(animationName, new DamageInfo[0]);
     }
 
-    private bool Shoot(UnitModel actor, UnitModel target)
+    private void Shoot(UnitModel actor, UnitModel target)
     {
-        GameObject obj = Prefab.LoadPrefab(_projectileSrc);
-        SlimeGirlWeaponProjectile projectile = obj == null ? null : obj.GetComponent<SlimeGirlWeaponProjectile>();
-        if (projectile == null || projectile._effect == null)
-        {
-            if (obj != null)
-            {
-                Object.Destroy(obj);
-            }
-            return false;
-        }
+        SlimeGirlWeaponProjectile projectile = Prefab.LoadPrefab(_projectileSrc).GetComponent<SlimeGirlWeaponProjectile>();
         Vector3 from = actor.GetCurrentViewPosition();
         Vector3 to = target.GetCurrentViewPosition();
         projectile.script = this;
@@ -38,7 +26,6 @@ public class SlimeGirlWeapon : EquipmentScriptBase
         projectile._effect.position = from;
         projectile.target = to;
         projectile.isEnabled = true;
-        return true;
     }
 
     /// <summary>

@@ -150,6 +150,86 @@ public class GearScriptTests : GameTest, System.IDisposable
         Assert.True(GameObject.Find("MagcialGirl Ribbon").transform.IsChildOf(hired.GetUnit().transform));
     }
 
+    /// <summary>The creature's weapon, made from its record and given to an agent of justice II; the day begun.</summary>
+    static AgentModel Wield(long creature, params long[] others)
+    {
+        StartDay(4, new[] { creature }.Concat(others).ToArray());
+        foreach (var agent in AgentManager.instance.GetAgentList()) agent.primaryStat.battle = 30;
+        OpenRecord(creature);
+        Input("click WeaponMake");
+        CreatureInfoWindow.CurrentWindow.CloseWindow();
+        var wielder = Give("WeaponTab", 0, "Owner0");
+        BeginDay();
+        return wielder;
+    }
+
+    [Fact]
+    public void FreischutzsWeaponShootsABulletToThePassagesBoundAtEachAttack()
+    {
+        var wielder = Wield(100029);
+        var target = AgentManager.instance.GetAgentList().First(a => a != wielder);
+        target.SetInvincible(true);
+        wielder.remainAttackDelay = 0f;
+        wielder.Attack(target);
+        var bullet = Object.FindObjectOfType<FreischutzWeaponBullet>();
+        float east = 0f, west = 0f;
+        wielder.GetMovableNode().currentPassage.GetVerticalRange(ref east, ref west);
+        Assert.Equal(bullet.dir < 0 ? east : west, bullet.target.x);
+        Input("frames 1");
+        Assert.Equal("Freischutz_Shoot", bullet._bullet.GetComponentInChildren<AudioSource>().clip.name);
+        // At 100 a second it passes the bound and is gone.
+        Input("seconds 1");
+        Assert.True(bullet == null);
+    }
+
+    [Fact]
+    public void SlimeGirlsWeaponSendsAProjectileThatHitsTheFirstHostileItTouches()
+    {
+        var wielder = Wield(100071, 100018);
+        var butterfly = CreatureManager.instance.GetCreatureList().Single(c => c.metadataId == 100018);
+        butterfly.Escape();
+        var at = wielder.GetMovableNode().GetCurrentViewPosition();
+        butterfly.GetMovableNode().SetCurrentNode(MapGraph.instance.GetNodeById("Malkut-sefira-0"));
+        float hp = butterfly.hp;
+        wielder.remainAttackDelay = 0f;
+        wielder.Attack(butterfly);
+        // Nothing is hit as the attack starts: the projectile flies from the wielder along the floor.
+        Assert.Equal(hp, butterfly.hp);
+        var projectile = Object.FindObjectOfType<SlimeGirlWeaponProjectile>();
+        Assert.Equal(at.x, projectile._effect.position.x, 2);
+        Input("frames 6");
+        Assert.True(System.Math.Abs(projectile._effect.position.x - at.x) > 0.4f);
+        Input("seconds 3");
+        Assert.True(projectile == null);
+        Assert.True(butterfly.hp < hp);
+    }
+
+    [Fact]
+    public void LookAtMesArmourGivesItsBonusWhileTheCameraShowsItsWearer()
+    {
+        StartDay(2, 100039);
+        foreach (var agent in AgentManager.instance.GetAgentList())   // B IV and level III, as the armour asks
+        {
+            agent.primaryStat.work = 65;
+            agent.primaryStat.hp = agent.primaryStat.mental = 45;
+            agent.primaryStat.battle = 40;
+        }
+        OpenRecord(100039);
+        Input("click ArmorMake");
+        CreatureInfoWindow.CurrentWindow.CloseWindow();
+        var wearer = Give("ArmorTab", 0, "Owner0");
+        Assert.IsType<LookAtMeArmor>(wearer.Equipment.armor.script);
+        BeginDay();
+        int battle = wearer.justiceStat;
+        Input("scroll -3");   // the camera draws back over the floor the wearer stands on
+        Input("frames 2");
+        Assert.Equal(battle + 10, wearer.justiceStat);
+        Assert.Equal(0.8f, wearer.defense.R);
+        for (int i = 0; i < 100; i++) Input("key D");
+        Assert.Equal(battle, wearer.justiceStat);
+        Assert.Equal(1.2f, wearer.defense.R);
+    }
+
     [Fact]
     public void GiftComesAtAWorksEndAndShowsOnTheAgent()
     {
@@ -204,10 +284,6 @@ public class GearScriptTests : GameTest, System.IDisposable
         finally { gift.prob = prob; }
     }
 
-    // Scripts whose effect prefabs hold child parts (a bullet's transforms, a sensor's sprite) that
-    // the player's prefab table doesn't give yet.
-    static readonly string[] NeedPrefabParts = { "FreischutzWeapon", "LookAtMeArmor" };
-
     [Fact]
     public void EveryGearOfTheDataIsWornAndUsedThroughItsOwnScript()
     {
@@ -216,7 +292,7 @@ public class GearScriptTests : GameTest, System.IDisposable
         var agents = AgentManager.instance.GetAgentList();
         AgentModel wearer = agents[0], target = agents[1];
         target.SetInvincible(true);
-        foreach (var info in EquipmentTypeList.instance.GetAllData().Where(i => i.script != string.Empty && !NeedPrefabParts.Contains(i.script)))
+        foreach (var info in EquipmentTypeList.instance.GetAllData().Where(i => i.script != string.Empty))
         {
             var gear = InventoryModel.Instance.CreateEquipment(info.id);
             Assert.Equal(info.script, gear.script.GetType().Name);

@@ -1,7 +1,7 @@
 // Moves a save written by the game (GlobalGameManager.SaveData) to a later day or mission state, through the
 // game's own save reader and writer, so that a run's ContinueButton starts there (README, Commands).
 // Run from stubs/Player/bin/Debug/net48: GAME_RUN_DIR=DIR DAY=20 [OPEN=YESOD:1,HOD:1] [FINISHED=1,2] [IN_PROGRESS=3] [CLEARED=10,11] [MONEY=5]
-//   [CREATURES=100038:Malkut-isolate-1-0,...]
+//   [CREATURES=100038:Malkut-isolate-1-0,...] [STATS=45,45,65,40]
 //   csharp -r:Assembly-CSharp.dll -r:UnityEngine.dll ../../../../../tests/SaveAt.csx
 System.Func<string, string> Setting = name => System.Environment.GetEnvironmentVariable(name) ?? "";
 var file = Setting("GAME_RUN_DIR") + "/Persistent/saveData.dat";
@@ -22,5 +22,11 @@ if (Setting("MONEY") != "") ((Dictionary<string, object>)save["money"])["money"]
 if (Setting("CREATURES") != "")     // the day's creatures as CreatureManager.GetSaveData holds them: id:room
     ((Dictionary<string, object>)save["creatures"])["creatures"] = Setting("CREATURES").Split(',').Select(c => new Dictionary<string, object> {
         ["metadataId"] = long.Parse(c.Split(':')[0]), ["room"] = c.Split(':')[1] }).ToList();
+if (Setting("STATS") != "")     // the first agent's stats as a played game grows them: R, W, B, P (AgentModel.GetSaveData)
+{
+    var agent = ((List<Dictionary<string, object>>)((Dictionary<string, object>)save["agents"])["agents"])[0];
+    var stats = Setting("STATS").Split(',');
+    for (int i = 0; i < 4; i++) agent[new[] { "hp", "mental", "work", "battle" }[i]] = int.Parse(stats[i]);
+}
 SaveUtil.WriteSerializableFile(file, save);
 System.Console.WriteLine("[Save] " + file + ": day " + player["day"]);

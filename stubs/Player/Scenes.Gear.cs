@@ -11,9 +11,25 @@ namespace Player
         {
             // The record's row of a creature's own attack (a creature with gear to make may have one).
             Prefabs["Prefabs/UIComponent/CreatureInfo/DamageSlot"] = "CreatureInfo.CreatureInfoEscapePatternSlot";
-            // What the gear's scripts load as they act: the projectile and the wearer's camera sensor.
+            // What the gear's scripts load as they act: the bullet, the projectile and the wearer's camera sensor.
+            Prefabs["Prefabs/Effect/Invoke/DamageInfo/FreischutzWeaponBullet"] = "FreischutzWeaponBullet";
             Prefabs["Prefabs/Effect/Agent/SlimeGirlWeaponProjectile"] = "SlimeGirlWeaponProjectile";
             Prefabs["Prefabs/Agent/AgentCameraUtil"] = "CreatureCameraUtil.CreatureCameraUtil_Inspector";
+            // The bullet and its ring.
+            RootParts[typeof(FreischutzWeaponBullet)] = c => Fill(c, c.transform, 0);
+            // The projectile's effect carries a kinematic trigger, as high as a department's passage, that tells the
+            // projectile whom it touches.
+            RootParts[typeof(SlimeGirlWeaponProjectile)] = c =>
+            {
+                var projectile = (SlimeGirlWeaponProjectile)c;
+                Fill(projectile, projectile.transform, 0);
+                var hit = Part<Transform>(projectile._effect, "Collider").gameObject.AddComponent<SlimeGirlWeaponProjectileCollider>();
+                hit.root = projectile;
+                Trigger(hit, null).size = new Vector2(1f, 6f);
+            };
+            // The sensor's sprite, which it measures to tell whether the camera shows the wearer, as a creature's inspector.
+            RootParts[typeof(CreatureCameraUtil.CreatureCameraUtil_Inspector)] = c =>
+                (c.GetComponent<SpriteRenderer>() ?? c.gameObject.AddComponent<SpriteRenderer>()).sprite = Blank(c.name);
             // The inventory's owner slot prefab holds the requirement layout an empty slot shows.
             var items = RootParts[typeof(Inventory.InventoryItemController)];
             RootParts[typeof(Inventory.InventoryItemController)] = c =>

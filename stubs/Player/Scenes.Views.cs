@@ -169,7 +169,7 @@ namespace Player
         /// A creature's view (CreatureUnit, ChildCreatureUnit) before its creature's animated object is put on it: a
         /// canvas over the creature (its camera the scene's, given as the view is bound) holding the area the camera
         /// senses, a debug text, the speech bubble and the escape UI (hidden) with its hp and casting sliders; the root
-        /// is the pointer target. Kept inactive, as a worker's view is.
+        /// is the pointer target, with its click area as a worker's. Kept inactive, as a worker's view is.
         /// </summary>
         static void CreatureParts(CreatureUnit unit)
         {
@@ -188,6 +188,7 @@ namespace Player
             unit.hpSlider = Child(unit.escapeUI.transform, "HpSlider", true).AddComponent<UnityEngine.UI.Slider>();
             unit.castingSlider = Child(unit.escapeUI.transform, "CastingSlider", true).AddComponent<UnityEngine.UI.Slider>();
             unit.escapeUI.SetActive(false);
+            unit.gameObject.AddComponent<BoxCollider2D>();
             unit.gameObject.AddComponent<UnitMouseEventTarget>().target = unit;
             unit.gameObject.SetActive(false);
         }

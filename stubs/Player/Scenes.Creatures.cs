@@ -28,6 +28,10 @@ namespace Player
             Prefabs[Animators + "SingingMachine"] = "MachineAnim";
             Prefabs[Animators + "OneBadManyGood"] = "OneBadAnim";
             Prefabs[Animators + "BossEggBase"] = "BossEggAnim";
+            // A camera inspector (a creature view's, the wearer's sensor of Look At Me's armour) measures its sprite to
+            // tell whether the camera shows it.
+            RootParts[typeof(CreatureCameraUtil.CreatureCameraUtil_Inspector)] = c =>
+                (c.GetComponent<SpriteRenderer>() ?? c.gameObject.AddComponent<SpriteRenderer>()).sprite = Blank(c.name);
             // The midnight ordeal's four kinds share one view; each kind's portal holds its attack, the P one roaming.
             foreach (var kind in new[] { "R", "W", "B", "P" })
             {
@@ -250,8 +254,6 @@ namespace Player
                         Skeleton(form);
                     else if (value is Animator animator && animator.transform.parent == at && depth == 0)
                         Skeleton(animator.gameObject);
-                    else if (value is CreatureCameraUtil.CreatureCameraUtil_Inspector inspector)
-                        (inspector.GetComponent<SpriteRenderer>() ?? inspector.gameObject.AddComponent<SpriteRenderer>()).sprite = Blank(f.Name);
                     else if (depth < 1 && value is MonoBehaviour part && part.GetType().Assembly == Game && part.transform.parent == at)
                         Fill(part, part.transform, depth + 1);
                     else if (depth < 1 && !(value is UnityEngine.Object) && type.IsClass && type.IsSerializable && type.Assembly == Game)

@@ -27,9 +27,6 @@ namespace Player
                 hit.root = projectile;
                 Trigger(hit, null).size = new Vector2(1f, 6f);
             };
-            // The sensor's sprite, which it measures to tell whether the camera shows the wearer, as a creature's inspector.
-            RootParts[typeof(CreatureCameraUtil.CreatureCameraUtil_Inspector)] = c =>
-                (c.GetComponent<SpriteRenderer>() ?? c.gameObject.AddComponent<SpriteRenderer>()).sprite = Blank(c.name);
             // The inventory's owner slot prefab holds the requirement layout an empty slot shows.
             var items = RootParts[typeof(Inventory.InventoryItemController)];
             RootParts[typeof(Inventory.InventoryItemController)] = c =>

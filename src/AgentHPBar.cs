@@ -27,9 +27,17 @@ public class AgentHPBar : MonoBehaviour
         float unitWidth = width * scale;
         this.maxHP = maxHP;
 
+        if (this.barList != null)
+        {
+            foreach (GameObject old in this.barList)
+            {
+                Destroy(old);
+            }
+        }
+
         for (int i = 0; i < maxHP; i++)
         {
-            // Calling this again adds new segments without destroying the old ones.
+            // Calling this again replaces the old segments with new ones.
             GameObject go = new GameObject();
             go.AddComponent<SpriteRenderer>().sprite = barSprite;
             go.transform.SetParent(gameObject.transform);

@@ -71,9 +71,10 @@ public class AgentName : ISerializablePlayData
 		// Only custom names carry their text in the save; other names are rebuilt from id.
 		if (isCustom)
 		{
-			foreach (string langCode in nameDic.Keys)
+			Dictionary<string, string> source = metaInfo != null ? metaInfo.nameDic : nameDic;
+			foreach (string langCode in source.Keys)
 			{
-				string langName = nameDic[langCode];
+				string langName = source[langCode];
 				dic.Add(langCode, langName);
 			}
 		}
@@ -624,6 +625,17 @@ public class AgentNameList : ISerializablePlayData
 			_used.Clear();
 			item.isUsed = false;
 			item.canUse = true;
+			if (item.isCredit)
+			{
+				if (!_creditNameNotUsed.Contains(item))
+				{
+					_creditNameNotUsed.Add(item);
+				}
+			}
+			else if (!_notUsed.Contains(item))
+			{
+				_notUsed.Add(item);
+			}
 		}
 
 		InitializeDefaultPool();
@@ -650,7 +662,14 @@ public class AgentNameList : ISerializablePlayData
 				_used.Remove(name);
 			}
 
-			if (!_notUsed.Contains(name))
+			if (name.isCredit)
+			{
+				if (!_creditNameNotUsed.Contains(name))
+				{
+					_creditNameNotUsed.Add(name);
+				}
+			}
+			else if (!_notUsed.Contains(name))
 			{
 				_notUsed.Add(name);
 			}

@@ -174,6 +174,7 @@ public class AgentSlotUI : IObserver {
     {
         if (!observeNotice)
             return;
+        observeNotice = false;
         Notice.instance.Remove(NoticeName.InitAgent, this);
     }
 }

@@ -287,8 +287,8 @@ public class AngelaConversationUI : MonoBehaviour, ILanguageLinkedData
         _fadeOut = false;
         isDisplayed = true;
         rootGameObject.SetActive(true);
-        // Starts at alpha 0 even when FadeIn is off, which leaves the popup invisible.
-        currentAlpha = 0.0f;
+        // Starts at alpha 0 when fading in, otherwise fully visible.
+        currentAlpha = FadeIn ? 0.0f : 1.0f;
         SetAlpha(currentAlpha);
         displayElapsed = 0.0f;
         elapsed = 0.0f;
@@ -327,6 +327,11 @@ public class AngelaConversationUI : MonoBehaviour, ILanguageLinkedData
             if (FadeOut)
             {
                 _fadeOut = true;
+            }
+            else
+            {
+                isDisplayed = false;
+                ForceDisable();
             }
             _fadeIn = false;
             elapsed = 0f;

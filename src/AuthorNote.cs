@@ -197,14 +197,15 @@ public class AuthorNote : CreatureBase
                                 Finale();
                             }
                         }
-                        else
+                        else if (killCount < 4)
                         {
                             // A victim that died or was freed without OnKillCharacter is dropped,
                             // and the first living agent, or else officer, takes its place with
-                            // the same sprite id.
+                            // the same sprite id, or an unused one if that is unknown.
                             if (action.currentTarget.IsDead() || !(action.currentTarget.unconAction is Uncontrollable_AuthorNoteOther))
                             {
-                                int spriteId = (action.currentTarget.unconAction as Uncontrollable_AuthorNoteOther).spriteId;
+                                var lostAction = action.currentTarget.unconAction as Uncontrollable_AuthorNoteOther;
+                                int spriteId = lostAction != null ? lostAction.spriteId : GetFreeSpriteId();
                                 otherCharacters.Remove(action.currentTarget);
 
                                 var newCharacter = AddPlayCharacter();
@@ -212,6 +213,7 @@ public class AuthorNote : CreatureBase
                                 {
                                     newCharacter.LoseControl();
                                     newCharacter.SetUncontrollableAction(new Uncontrollable_AuthorNoteOther(newCharacter, this, spriteId));
+                                    action.ChangeTarget(newCharacter);
                                 }
                             }
                         }
@@ -437,6 +439,8 @@ public class AuthorNote : CreatureBase
         otherCharacters = GetPlayableCharacters(target);
         if (!IsEnoughNumberOfCharacters())
         {
+            AngelaConversationUI.instance.ClearAngelaMessage();
+            AngelaConversationUI.instance.Unlock();
             return false;
         } 
         else
@@ -538,14 +542,15 @@ public class AuthorNote : CreatureBase
     }
 
     /// <summary>
-    /// Takes the first living, sane agent, else the first living officer, appends it to the cast
+    /// Takes the first living, sane agent not already in the play, else the first such living
+    /// officer, appends it to the cast
     /// and returns it; returns null when nobody qualifies.
     /// </summary>
     WorkerModel AddPlayCharacter()
     {
         foreach (var agent in model.sefira.agentList)
         {
-            if (agent.IsDead() || agent.IsCrazy())
+            if (agent == mainCharacter || otherCharacters.Contains(agent) || agent.IsDead() || agent.IsCrazy())
             {
                 continue;
             }
@@ -556,7 +561,7 @@ public class AuthorNote : CreatureBase
 
         foreach (var officer in model.sefira.officerList)
         {
-            if (officer.IsDead())
+            if (otherCharacters.Contains(officer) || officer.IsDead())
             {
                 continue;
             }
@@ -621,6 +626,27 @@ public class AuthorNote : CreatureBase
         // Must equal exactly 4: kills so far plus the cast still in play must cover the four
         // victims.
         return killCount + otherCharacters.Count == 4;
+    }
+
+    private int GetFreeSpriteId()
+    {
+        for (int id = 1; id <= 4; id++)
+        {
+            bool used = false;
+            foreach (var c in otherCharacters)
+            {
+                var other = c.unconAction as Uncontrollable_AuthorNoteOther;
+                if (other != null && other.spriteId == id)
+                {
+                    used = true;
+                }
+            }
+            if (!used)
+            {
+                return id;
+            }
+        }
+        return 1;
     }
 
     public override void RoomSpriteInit()

@@ -84,11 +84,11 @@ public class BackgroundLayer : MonoBehaviour,IObserver
     public void KetherFrameEarthquake(bool state)
     {
         // Requires a loaded frame, because this throws when _ketherFrame is null. The earthquake
-        // flag is switched off only when the component exists.
+        // flag is set only when the component exists.
         KetherBlackFrame kbf = _ketherFrame.GetComponent<KetherBlackFrame>();
         if (kbf != null)
         {
-            kbf.TurnOnEarthQuake = false;
+            kbf.TurnOnEarthQuake = state;
         }
     }
 

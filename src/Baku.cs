@@ -570,14 +570,13 @@ public class Baku : CreatureBase
 			WorkerModel workerModel = unit as WorkerModel;
 			if (unit == null)
 			{
-				// This is return, not continue: a null or dead unit stops the loop, and the cry
-				// effect after the loop is not spawned.
-				return;
+				// A null or dead unit is skipped, and the loop goes on to the remaining units.
+				continue;
 			}
 
 			if (unit.hp <= 0)
 			{
-				return;
+				continue;
 			}
 
 			unit.TakeDamage(model, cryDmg);

@@ -198,7 +198,7 @@ public class BakuAnim : CreatureAnimEventCalled
 	public SoundEffectPlayer MakeSound(string src, Vector3 position, float vol = 1)
 	{	
 		src = this.GetSoundSrc (src);
-		if (src == string.Empty) {
+		if (string.IsNullOrEmpty (src)) {
 			return null;
 		}
         return SoundEffectPlayer.PlayOnce(src, position, vol);	

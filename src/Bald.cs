@@ -127,9 +127,9 @@ public class Bald : CreatureBase
     {
         if (delayTimer.RunTimer())
         {
-            // At stack 0 and 1 each target gets a coin flip between the two bald levels. At stack
-            // 2 everyone gets level 2.
-            if (stack < 2)
+            // For work done at stack 0 and 1 each target gets a coin flip between the two bald
+            // levels. For work done at stack 2 everyone gets level 2. stack has already advanced here.
+            if (stack != 0)
             {
                 foreach (WorkerModel worker in currentiList)
                 {

@@ -205,6 +205,10 @@ public class BigBadWolfWeapon : EquipmentScriptBase
         catch (System.Exception e)
         {
             Debug.LogError(e);
+            if (effect != null)
+            {
+                Object.Destroy(effect);
+            }
             return null;
         }
         return effect;

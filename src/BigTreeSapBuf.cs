@@ -109,7 +109,7 @@ public class BigTreeSapBuf : UnitBuf
     public override void OnStageRelease()
     {
         WorkerModel worker = model as WorkerModel;
-        if (worker != null && worker.IsDead())
+        if (worker != null && !worker.IsDead())
             worker.Die();
         base.OnStageRelease();
     }

@@ -48,7 +48,7 @@ public class BlackLoveBuf : UnitBuf, IObserver
 		Notice.instance.Remove(NoticeName.OnAgentPanicReturn, this);
 		if (this.renderer)
 		{
-			UnityEngine.Object.Destroy(this.renderer);
+			UnityEngine.Object.Destroy(this.renderer.gameObject);
 		}
 		if (this.actor is AgentModel)
 		{

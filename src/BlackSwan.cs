@@ -374,7 +374,7 @@ public class BlackSwan : CreatureBase, IObserver
 	public override SoundEffectPlayer MakeSound(string src)
 	{
 		string soundSrc = this.GetSoundSrc(src);
-		if (soundSrc == string.Empty)
+		if (string.IsNullOrEmpty(soundSrc))
 		{
 			return null;
 		}

@@ -386,11 +386,11 @@ public class BloodyTree : CreatureBase
     public string GetSoundSrc(string key)
     {
         string soundSrc = string.Empty;
-        // A missing key is logged, and the out value is returned as is.
+        // A missing key is logged, and an empty path is returned.
         if (!model.metaInfo.soundTable.TryGetValue(key, out soundSrc))
             Log("Failed To load Sound src : " + key);
 
-        return soundSrc;
+        return soundSrc ?? string.Empty;
     }
     public string GetSkillSoundSrc()
     {

@@ -132,9 +132,9 @@ public class BlueStar : CreatureBase, IObserver
         // kills the worker; only this death blocks escape through _currentDeadSceneBuf.
         if (_workTimeEstimate.elapsed >= WorkLimitTime)
         {
-            base.model.SubQliphothCounter();
             var buf = MakeDeadScene(skill.agent);
             _currentDeadSceneBuf = buf;
+            base.model.SubQliphothCounter();
         }
 
         // Checked after the timeout so a low-prudence worker can take a second point; the counter
@@ -385,7 +385,7 @@ public class BlueStar : CreatureBase, IObserver
         {
             MakeDeadScene(item);
         }
-        deadSceneList.Clear();
+        deadSceneList.RemoveRange(0, otherList.Count);
     }
 
     public void OnTargetDestroied(BlueStarBuf b)

@@ -2,7 +2,7 @@
  * Keeps one icon per status-effect type under a shared parent and resizes the icons so they fit a
  * fixed width. The dictionary is the only record of which effects are shown. Adding a type that is
  * already present returns its existing entry, and removing a type destroys its icon's GameObject.
- * Icon sizes are recomputed after the renderer-based add and after every removal.
+ * Icon sizes are recomputed after every add and after every removal.
  */
 using System;
 using System.Collections.Generic;
@@ -61,6 +61,7 @@ public class BufStateUI : MonoBehaviour
 		component.Render.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
 		bufData3.render = component;
 		this.dictionary.Add(bufData3.bufType, bufData3);
+		this.SetList();
 		return bufData3;
 	}
 

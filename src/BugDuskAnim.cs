@@ -212,6 +212,11 @@ public class BugDuskAnim : CreatureAnimScript
                 }
             case BugDusk.AnimationState.DEAD:
                 {
+                    if (defaultSound != null)
+                    {
+                        defaultSound.Stop();
+                        defaultSound = null;
+                    }
                     break;
                 }
             case BugDusk.AnimationState.MADE_BY_THIRD:

@@ -216,7 +216,7 @@ public class BunnyAnim : CreatureAnimEventCalled
         if (script.model.metaInfo.soundTable.TryGetValue(key, out src))
             return src;
         else
-            return src;
+            return string.Empty;
     }
 
     private SoundEffectPlayer MakeSound(string src)

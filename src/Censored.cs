@@ -551,10 +551,10 @@ public class Censored : CensoredCreatureBase, IRouletteWindowMessage
             return;
 
         CheckNear();
-        if (IsInDeadScene() && IsMovable())
+        if (IsInDeadScene())
         {
             var originNode = _childOrigin.GetMovableNode();
-            if (!IsInRange(_childOrigin, _lootRange))
+            if (IsMovable() && !IsInRange(_childOrigin, _lootRange))
             {
                 model.movementScale = 8f;
                 model.MoveToMovable(originNode);

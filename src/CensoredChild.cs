@@ -132,7 +132,7 @@ public class CensoredChild : CensoredCreatureBase
     public override SoundEffectPlayer MakeSound(string src)
     {
         string path = GetSoundSrc(src);
-        if (path == string.Empty)
+        if (string.IsNullOrEmpty(path))
             return null;
 
         return SoundEffectPlayer.PlayOnce(path, model.Unit.transform.position);

@@ -119,7 +119,7 @@ public class CharacterResourceDataModel
         _dic.Add("Gebura", temp);
         _dic.Add("Geburah", temp);
         _dic.Add("GeburahPast", new CharacterResourceInfo("CharSprites/GeburaPast", "GeburaPastPortrait", "geburaPast_name", new Color(0.827451f, 0.08627451f, 0.1019608f)));
-        temp = new CharacterResourceInfo("CharSprites/Gebura", "GeburahPortrait", "gebura_name", new Color(0.827451f, 0.08627451f, 0.1019608f));
+        temp = new CharacterResourceInfo("CharSprites/GeburahRobot", "GeburahRobotPortrait", "gebura_name", new Color(0.827451f, 0.08627451f, 0.1019608f));
         _dic.Add("GeburaRobot", temp);
         _dic.Add("GeburahRobot", new CharacterResourceInfo("CharSprites/GeburahRobot", "GeburahRobotPortrait", "gebura_name", new Color(0.827451f, 0.08627451f, 0.1019608f)));
         _dic.Add("Chesed", new CharacterResourceInfo("CharSprites/Chesed", "ChesedPortrait", "chesed_name", new Color(0.2705882f, 0.4352941f, 1)));

@@ -46,6 +46,7 @@ public class CheckPointUI : MonoBehaviour, IObserver
             _interactable = true;
             CanClose = true;
             OnClose();
+            CanClose = false;
         }
 
         // Key presses only close the banner after effectTime has elapsed.

@@ -120,7 +120,7 @@ public class ChopLegAnim : StandingItemAnim, IAnimatorEventCalled
             {
                 // damageRange is a fraction of the movement timer, 0 to 1, so 0.5 lands the hit
                 // halfway down; damageGived keeps it to one hit per strike.
-                if (movementTimer.elapsed >= currentData.damageRange)
+                if (movementTimer.Rate >= currentData.damageRange)
                 {
                     damageGived = true;
                     skeletonControl.UpdateAnimationOnce("Attack");

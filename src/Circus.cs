@@ -199,6 +199,8 @@ public class CircusDusk : CircusOrdealCreature
 		}
 		model.CheckNearWorkerEncounting();
 		CheckInElevator();
+		moveCoolTimer.RunTimer();
+		specialCoolTimer.RunTimer();
 		// Iterates backwards so that RemoveAt does not skip the entry that shifts into the removed
 		// slot.
 		for (int num = attackDelays.Count - 1; num >= 0; num--)

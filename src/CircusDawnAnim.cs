@@ -94,7 +94,7 @@ public class CircusDawnAnim : CreatureAnimEventCalled{
 		}
 		else if(telportType == 2)	//다시 투명해질때
 		{
-			animator.SetInteger("Telpeort", 0);
+			animator.SetInteger("Teleport", 0);
 		}
 	}
 

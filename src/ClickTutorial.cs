@@ -41,7 +41,12 @@ public class ClickTutorial : Tutorial
 		{
 			// The global tutorial step picks the arrow layout; any value other than 2 or 3 falls
 			// back to the first step's layout.
+			this.completedEarly = false;
 			this.SetArrow(GlobalGameManager.instance.tutorialStep);
+			if (this.completedEarly)
+			{
+				return;
+			}
 		}
 		base.StartTutorial();
 	}
@@ -80,6 +85,7 @@ public class ClickTutorial : Tutorial
 					if (!sefiraRecoverGaugeUI2 || !sefiraRecoverGaugeUI2.buttonCanvas)
 					{
 						Debug.LogError("no sefira?");
+						this.completedEarly = true;
 						this.CompleteTutorial();
 						return;
 					}
@@ -142,4 +148,6 @@ public class ClickTutorial : Tutorial
 	private bool clicked;
 
 	public float blockTime = 1f;
+
+	private bool completedEarly;
 }

@@ -72,8 +72,8 @@ namespace CommandWindow
             {
                 SefiraEnum sef = Opened[i];
                 Color color = UIColorManager.instance.GetSefiraColor(sef).imageColor;
-                int index = (int)sef;
-                // An enum value past the last selector is clamped onto the last selector.
+                int index = i;
+                // A position past the last selector is clamped onto the last selector.
                 if (index >= SefiraColor.Count)
                     index = SefiraColor.Count - 1;
                 SefiraColor[index].color = color;

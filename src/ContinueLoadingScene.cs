@@ -100,6 +100,9 @@ public class ContinueLoadingScene : LoadingScene
 			this.sefiraIndexer.Add(10);
 		}
 		this.layerInited = false;
+		this.textLoaded = false;
+		this.sefiraLoaded = false;
+		this.loadingCountDown = 30;
         this.currentIndex = 0;
 		this.currentSefiraIndex = 0;
 		this.isLoading = true;
@@ -226,7 +229,7 @@ public class ContinueLoadingScene : LoadingScene
 		}
 		if (this.textLoaded && this.sefiraLoaded)
 		{
-			// loadingCountDown is not reset in OnEnable, so only the first run after load waits
+			// loadingCountDown is reset in OnEnable, so every run waits
 			// the 30 frames.
 			if (this.loadingCountDown > 0)
 			{

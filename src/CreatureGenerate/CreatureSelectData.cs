@@ -151,8 +151,13 @@ namespace CreatureGenerate
             // All three levels are drawn before any pick is made, so the reduced arguments stand
             // in for removals that have not happened yet.
             bool enable1 = GetRiskLevel(d1, out target1);
-            bool enable2 = GetRiskLevel(d2, out target2, target1);
-            bool enable3 = GetRiskLevel(d3, out target3, target1, target2);
+            var reduced = new List<RiskLevel>();
+            if (enable1)
+                reduced.Add(target1);
+            bool enable2 = GetRiskLevel(d2, out target2, reduced.ToArray());
+            if (enable2)
+                reduced.Add(target2);
+            bool enable3 = GetRiskLevel(d3, out target3, reduced.ToArray());
             if (enable1)
             {
                 long picked = PickCreature(target1);

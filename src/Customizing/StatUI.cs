@@ -73,9 +73,8 @@ namespace Customizing
             WStat.Init(data.WLevel, data.statBonus.wBonus, generate);
             BStat.Init(data.BLevel, data.statBonus.bBonus, generate);
             PStat.Init(data.PLevel, data.statBonus.pBonus, generate);
-            // Reset here, although the controllers' SetCost calls above have already run CheckCost
-            // and set it.
-            CurrentAdditionalCost = 0;
+            // Recompute the total from the controllers' current costs.
+            CheckCost();
         }
 
         [System.Serializable]

@@ -284,12 +284,9 @@ public class DangoCreature : CreatureBase, IObserver
         float prev = _movementScale[animParam];
         float cur = _movementScale[animParam];
 
-        // Levels only ever change by one step here, so the neighbouring index is the previous
-        // level; animParam - 1 is never below zero because ascending means level >= FIRST.
-        if (isAscend)
-            prev = _movementScale[animParam - 1];
-        else
-            prev = _movementScale[animParam + 1];
+        // _dangoLevel still holds the previous level here because the setter assigns it after
+        // this handler, so levels may change by more than one step.
+        prev = _movementScale[(int)_dangoLevel];
 
         // Rescales the current movement rather than overwriting it, e.g. ZERO to FIRST gives scale
         // * 2 / 1, and FIRST to SECOND gives scale * 1.5 / 2.
@@ -1011,6 +1008,7 @@ public class DangoCreature : CreatureBase, IObserver
         if (!model.metaInfo.soundTable.TryGetValue(key, out result))
         {
             Debug.Log("finidng " + key + " sound failed");
+            result = string.Empty;
         }
         return result;
     }

@@ -331,6 +331,7 @@ public class DaughterBug : HordeOfBugsScript
         teleportDelayTimer.StartTimer((float)teleportDelay);
         
         // Hits workers within 2 units (scaled) right where the bug surfaces.
+        oldPosX = Movable.GetCurrentViewPosition().x;
         ProccessAttack(teleportFreq);
     }
 

@@ -102,7 +102,7 @@ public class DaughterBugAnim : StandingItemAnim, IAnimatorEventCalled, IOverlapO
         string entryName = entry.Animation.Name;
         // The dig effects are hidden on End, which also fires when the animation is interrupted,
         // not only when it completes.
-        if (entryName == "DigIn")
+        if (entryName == "DigOut" || (entryName == "DigIn" && _curState != DaughterBug.AnimationState.DIG_OUT))
         {
             creator1.SetActive(false);
             creator2.SetActive(false);

@@ -264,6 +264,8 @@ public class DayUnitButton : MonoBehaviour {
 
 	public void OnClick()
 	{
+		if (!_interactable)
+			return;
 		onClick.Invoke ();
 		StoryViewer.Controller.AudioCilp.OnPlayInList (1);
 		// Resets to NORMAL and clears _isEntered after the click.

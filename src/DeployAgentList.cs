@@ -61,8 +61,9 @@ public class DeployAgentList : MonoBehaviour, IScrollMessageReciever
         {
             agentList.Add(agent);
         }
-        // Resets the scroll line, but listParent's anchored position is not reset here.
+        // Resets the scroll line and listParent's anchored position to the top.
         _currentLinePos = 0;
+        listParent.anchoredPosition = new Vector2(listParent.anchoredPosition.x, 0f);
         ListInit();
         sortData.Init();
         ListSort();
@@ -311,7 +312,7 @@ public class DeployAgentList : MonoBehaviour, IScrollMessageReciever
         }
 
         
-        return sorted;
+        return tempList;
     }
 
     /// <summary>
@@ -508,6 +509,13 @@ public class DeployAgentList : MonoBehaviour, IScrollMessageReciever
                 trans.SetParent(disableParent);
                 script.gameObject.SetActive(false);
                 SetList();
+                int maxLinePos = Mathf.Max(0, LineCount - _minimumScrollLineCount);
+                if (_currentLinePos > maxLinePos)
+                {
+                    _currentLinePos = maxLinePos;
+                    listParent.anchoredPosition = new Vector2(listParent.anchoredPosition.x, _currentLinePos * (Spacing.y + UnitSize.y));
+                }
+                CheckArrow();
                 return true;
             }
         }

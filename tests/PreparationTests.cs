@@ -98,6 +98,22 @@ public class PreparationTests : GameTest
     }
 
     [Fact]
+    public void TheSpareListShowsAHigherLevelAgentFirst()
+    {
+        Preparation();
+        MoneyModel.instance.money = 100;
+        Command("click HireButton");
+        foreach (var stat in new[] { "RPlus", "RPlus", "WPlus", "WPlus" }) Command("click " + stat);
+        Command("click HireConfirmButton");
+        var hired = AgentManager.instance.GetAgentList().Last();
+        Assert.Equal(2, hired.level);
+        // The list is sorted again as the next hire joins it, highest level first.
+        Command("click HireButton");
+        Command("click HireConfirmButton");
+        Assert.Same(hired, DeployUI.instance.agentList.agentList[0]);
+    }
+
+    [Fact]
     public void TheCustomizeButtonRaisesAStatOfTheAgentPinnedFromItsCard()
     {
         Preparation();

@@ -26,6 +26,7 @@ public class DialogueDisplay : MonoBehaviour
     private float _timeWait;
     private bool _pause;
     private bool _nowProcessing;
+    private Coroutine _processRoutine;
 
     private GameObject _nextGuide;
     private Animator _nextGuideAnim;
@@ -120,6 +121,12 @@ public class DialogueDisplay : MonoBehaviour
     /// </summary>
     public void SetText(string str)
     {
+        if (_processRoutine != null)
+        {
+            StopCoroutine(_processRoutine);
+            _processRoutine = null;
+            _nowProcessing = false;
+        }
         Init();
         
         for (int i = 0; i < _delimeters.Length; i++)
@@ -191,7 +198,7 @@ public class DialogueDisplay : MonoBehaviour
         }
 
         _textUI.text = string.Empty;
-        StartCoroutine(ProcessText(_timeWait));
+        _processRoutine = StartCoroutine(ProcessText(_timeWait));
     }
 
     private bool IsEnglish(char c)

@@ -159,6 +159,10 @@ public class Drag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHand
 
     public void OnBeginDrag(PointerEventData eventData)
     {
+        if (_isDragging)
+        {
+            return;
+        }
         dragStarted = true;
         generated = false;
         startedPos = eventData.position;
@@ -189,7 +193,8 @@ public class Drag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHand
             return;
         }
         // Moves the copy only after it was generated for this gesture.
-        if (_draggingImages[eventData.pointerId] != null)
+        GameObject draggingImage;
+        if (_draggingImages.TryGetValue(eventData.pointerId, out draggingImage) && draggingImage != null)
         {
             SetDraggedPosition(eventData);
         }
@@ -197,6 +202,10 @@ public class Drag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHand
 
     public void OnEndDrag(PointerEventData eventData)
     {
+        if (_isDragging && eventData.pointerId != _pointerId)
+        {
+            return;
+        }
         dragStarted = false;
 
         // A gesture that never crossed the threshold leaves nothing to clean up.
@@ -207,7 +216,10 @@ public class Drag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHand
 
         generated = false;
 
-        OnManualEnd();
+        if (_isDragging)
+        {
+            OnManualEnd();
+        }
 
         GameObject.Destroy(_currentDragging);
     }

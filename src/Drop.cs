@@ -39,7 +39,7 @@ public class Drop : MonoBehaviour, IDropHandler, IPointerEnterHandler, IPointerE
 
     public void OnDrop(PointerEventData eventData)
     {
-        if (highlightEffect)
+        if (highlightEffect && containter != null)
         {
             // The highlight is cleared first, whether or not the drop is accepted.
             containter.color = _normalColor;

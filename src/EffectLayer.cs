@@ -67,7 +67,7 @@ public class EffectLayer : MonoBehaviour
         {
             Management _temp = _scaled[i];
             _temp.elapsed += delta;
-            if (_temp.elapsed >= _temp.lifeTime)
+            if (_temp.lifeTime != -1f && _temp.elapsed >= _temp.lifeTime)
             {
                 _deleted.Add(_temp);
                 _emptyPos.Add(i);
@@ -87,7 +87,7 @@ public class EffectLayer : MonoBehaviour
         {
             Management _temp = _unscaled[i];
             _temp.elapsed += u_delta;
-            if (_temp.elapsed >= _temp.lifeTime)
+            if (_temp.lifeTime != -1f && _temp.elapsed >= _temp.lifeTime)
             {
                 _deleted.Add(_temp);
                 _emptyPos.Add(i);
@@ -107,10 +107,11 @@ public class EffectLayer : MonoBehaviour
     {
         if (_deleted.Count == 0) return;
 
-        // Entries whose effect was already destroyed elsewhere throw here, since the list keeps
+        // Entries whose effect was already destroyed elsewhere are skipped, since the list keeps
         // the reference.
         foreach (Management it in _deleted)
-            Destroy(it.effect.gameObject);
+            if (it.effect != null)
+                Destroy(it.effect.gameObject);
 
         _deleted.Clear();
     }
@@ -129,8 +130,8 @@ public class EffectLayer : MonoBehaviour
     #endregion
 
     /// <summary>
-    /// A lifetime of -1 is described as infinite by EffectInvoker; the check elapsed &gt;=
-    /// lifeTime, however, is true on the first frame for any negative value.
+    /// A lifetime of -1 is described as infinite by EffectInvoker and is never expired by
+    /// Process.
     /// </summary>
     public void Apply(EffectInvoker script, EffectLifetimeType type, float lifeTime)
     {

@@ -251,7 +251,7 @@ public class ExpandSefiraPanel : MonoBehaviour {
             OpenText.color = Color.cyan;
         } else {
             OpenText.text = LocalizeTextDataModel.instance.GetTextAppend("Expand", "OpenLevel");
-            BlockedStateText.color = Color.yellow;
+            OpenText.color = Color.yellow;
         }
 
 

@@ -48,7 +48,7 @@ public class ExternalFontDataLoader
 			XmlNode antique = node.SelectSingleNode("antique");
 			if(antique != null
 				&& antique.InnerText.Trim() != string.Empty)
-				GlobalGameManager.instance.ChangeFont(language, FontType.CONTEXT, antique.InnerText);
+				GlobalGameManager.instance.ChangeFont(language, FontType.ANTIQUE, antique.InnerText);
 		}
 	}
 }

@@ -120,6 +120,7 @@ public class FadeEffecter : MonoBehaviour
         {
             _fadeOut = false;
             _fadeIn = true;
+            elapsed = currentAlpha * fadeInTime;
         }
     }
 

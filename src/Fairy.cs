@@ -63,7 +63,7 @@ public class Fairy : CreatureBase
     public override SoundEffectPlayer MakeSound(string src)
     {
         string scriptSoundSrc = GetSoundSrc(src);
-        if (scriptSoundSrc == string.Empty)
+        if (string.IsNullOrEmpty(scriptSoundSrc))
         {
             return null;
         }

@@ -130,7 +130,9 @@ public class FireBirdAnim : CreatureAnimEventCalled {
         if (script == null) {
             return src;
         }
-        script.model.metaInfo.soundTable.TryGetValue(key, out src);
+        if (!script.model.metaInfo.soundTable.TryGetValue(key, out src)) {
+            src = string.Empty;
+        }
         return src;
     }
     public void MakeHitSound() {

@@ -217,7 +217,7 @@ public class FixerBlackAnim : CreatureAnimEventCalled {
             return src;
         }
         script.model.metaInfo.soundTable.TryGetValue(key, out src);
-        return src;
+        return src ?? string.Empty;
     }
 
     public SoundEffectPlayer MakeSound(string src, float vol = 1f) {

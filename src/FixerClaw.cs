@@ -790,7 +790,7 @@ public class FixerClaw : FixerCreature
 	    StopMovement();
 	    // Only blue and orange restart the capsule cooldown. Green and ALL have their own
 	    // triggers.
-	    if (_phase == Phase.SKILL_BLUE || _phase == Phase.SKILL_ORANGE)
+	    if (_phase == Phase.SKILL_BLUE || _phase == Phase.SKILL_ORANGE || _phase == Phase.DELAY_BLUE || _phase == Phase.DELAY_ORANGE)
 	    {
 		    capsuleCoolTimer.StartTimer(capsuleCoolTime);
 	    }

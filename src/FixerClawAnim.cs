@@ -146,6 +146,9 @@ public class FixerClawAnim : CreatureAnimEventCalled
         animator.SetBool("Groggy", true);
         animator.SetBool("Attack", false);
         animator.SetBool("Skill", false);
+        SetOrangeSparks(false);
+        SetUltimateTrail(false);
+        SetStrongEffect(false);
         RemoveLoopSound();
     }
     public void OnGroggyTimerEnd()

@@ -77,7 +77,7 @@ public class FixerWhite : FixerCreature
 		List<UnitModel> targets = this.GetTargets(float.MaxValue, false);
 		foreach (UnitModel unitModel in targets)
 		{
-			unitModel.TakeDamage(unitModel, FixerWhite.dSceneDamage);
+			unitModel.TakeDamage(this.model, FixerWhite.dSceneDamage);
 			DamageParticleEffect damageParticleEffect = DamageParticleEffect.Invoker(unitModel, FixerWhite.dSceneDamage.type, this.model);
 		}
 	}

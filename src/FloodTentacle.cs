@@ -237,6 +237,8 @@ public class FloodTentacle : StandingItemScriptBase
     private List<UnitModel> GetDirectionTarget(List<UnitModel> targets)
     {
         var result = new List<UnitModel>();
+        if(targets == null)
+            return result;
         UnitDirection dir = Movable.GetDirection();
         float cur = current;
         foreach(UnitModel unit in targets)
@@ -335,6 +337,7 @@ public class FloodTentacle : StandingItemScriptBase
 		Movable.SetActive(true);
         model.unit.canvas.gameObject.SetActive(true);
         _state = StandingItemState.DEFAULT;
+        _phase = TentaclePhase.IDLE;
         // Random facing each time it appears.
         if(UnityEngine.Random.value < 0.5f)
             Movable.SetDirection(UnitDirection.LEFT);

@@ -43,8 +43,8 @@ public class FontLoadScript : MonoBehaviour, ILanguageLinkedData, IObserver
     bool failOnEnable;
 
     /// <summary>
-    /// Once CheckIgnore sets this, only Awake clears it, so later language changes are skipped as
-    /// well.
+    /// CheckIgnore updates this on each language change, so it clears again once the current
+    /// language is no longer in IgnoreLanguage.
     /// </summary>
     bool ignoreChange = false;
 
@@ -129,7 +129,7 @@ public class FontLoadScript : MonoBehaviour, ILanguageLinkedData, IObserver
     #endregion
 
     /// <summary>
-    /// Sets ignoreChange when the current language is in IgnoreLanguage. Any exception while
+    /// Sets ignoreChange to whether the current language is in IgnoreLanguage. Any exception while
     /// reading the language is swallowed and leaves the flag as it was.
     /// </summary>
     public void CheckIgnore()
@@ -143,10 +143,7 @@ public class FontLoadScript : MonoBehaviour, ILanguageLinkedData, IObserver
             if (IgnoreLanguage.Count > 0)
             {
                 var language = GlobalGameManager.instance.GetCurrentLanguage();
-                if (IgnoreLanguage.Contains(language))
-                {
-                    ignoreChange = true;
-                }
+                ignoreChange = IgnoreLanguage.Contains(language);
             }
         }
         catch (Exception)

@@ -165,7 +165,7 @@ namespace GameStatusUI
                 Emergency(_waiting);
                 _waiting=EmergencyLevel.NORMAL;
             }
-            else
+            if(!_isPlaying)
             {
                 animator.SetBool("Alert", false);
                 ActiveControl.gameObject.SetActive(false);

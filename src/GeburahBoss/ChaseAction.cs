@@ -296,13 +296,15 @@ namespace GeburahBoss
                 tracking = true;
                 geburah.model.GetCurrentCommand().SetEndCommand(null);
                 geburah.model.MoveToNode(targetOldNode);
-                geburah.model.GetCurrentCommand().SetEndCommand(EndAction);
+                if(!_arriveAttack)
+                    geburah.model.GetCurrentCommand().SetEndCommand(EndAction);
             }
             else if(!isd && tracking)
             {
                 tracking = false;
                 geburah.model.MoveToMovable(target);
-                geburah.model.GetCurrentCommand().SetEndCommand(EndAction);
+                if(!_arriveAttack)
+                    geburah.model.GetCurrentCommand().SetEndCommand(EndAction);
             }
 
             // Running swings happen only on horizontal passages.

@@ -146,9 +146,9 @@ namespace GeburahBoss
                         var eLastEffect = Prefab.LoadPrefab("Effect/SefiraBoss/GeburahProjectile/GeburahLastPhaseEffect");
                         tr = this.AnimScript.LeftHandFollower;
                         eLastEffect.transform.position = tr.position;
-                        // This resizes and rotates the hand follower itself, not the new effect.
-                        tr.transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);
-                        tr.transform.localRotation = Quaternion.Euler(new Vector3(-90, 0, 0));
+                        // This resizes and rotates the new effect, leaving the hand follower as is.
+                        eLastEffect.transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);
+                        eLastEffect.transform.localRotation = Quaternion.Euler(new Vector3(-90, 0, 0));
                         geburah.MakeBattleDesc(GeburahStaticInfo.Id_P4Start);
                         geburah.MakeSound(GeburahSoundInfo.P3_To_P4_1);
                     }

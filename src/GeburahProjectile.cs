@@ -129,11 +129,11 @@ public class GeburahProjectile : MonoBehaviour
             this.animator.transform.localScale = s;
             
         }
-        // On the last leg the position is not reset and OnArrived becomes the callback, so a
+        // On the last leg the position is not reset and the callback is cleared, so a
         // MAGICALGIRL projectile is destroyed when it arrives.
         if (currentInfo._isLast) 
         {
-            SetArrivedAction(OnArrived);
+            SetArrivedAction(null);
             return;
         }
         else if (!currentInfo._isInitial) 

@@ -91,7 +91,7 @@ public class QueenBeeBuf : UnitBuf
 		if (effect != null)
 			UnityEngine.Object.Destroy(effect);
 		if (buzz != null)
-			UnityEngine.Object.Destroy(buzz);
+			UnityEngine.Object.Destroy(buzz.gameObject);
 		base.Destroy();
 	}
 
@@ -106,7 +106,7 @@ public class QueenBeeBuf : UnitBuf
         if (effect != null)
 			UnityEngine.Object.Destroy(effect);
 		if (buzz != null)
-			UnityEngine.Object.Destroy(buzz);
+			UnityEngine.Object.Destroy(buzz.gameObject);
 
 		GameObject go = Prefab.LoadPrefab(src);
 		Vector3 pos = model.GetMovableNode().GetCurrentViewPosition();

@@ -104,6 +104,10 @@ public class HellTrain : CreatureBase
 
 	public void SellTicket()
 	{
+		if (this._otherCreatureWorkCount == 0)
+		{
+			return;
+		}
 		this._anim.TurnOffLamp(this._otherCreatureWorkCount);
 		this.RecoverAgents(this.curAgent, this._otherCreatureWorkCount - 1);
 		this._otherCreatureWorkCount = 0;

@@ -254,7 +254,7 @@ public class Helper : CreatureBase
         int tryCount = 5;
         // Previous target: 현재 부서 제외 (randomInt  != formerTarget)
         int randomInt;
-        while (formerMovementTarget == (randomInt = Random.Range(0, currentSefira.openedDepartmentList.Count - 1)))
+        while (formerMovementTarget == (randomInt = Random.Range(0, currentSefira.openedDepartmentList.Count + 1)))
         {
             if (--tryCount <= 0)
             {
@@ -568,7 +568,7 @@ public class Helper : CreatureBase
                     Shoot();
                 }
             }
-            else if (!waking && !movable.IsMoving() && model.GetCreatureCurrentCmd() == null)
+            else if (!prepareAttack && !waking && !movable.IsMoving() && model.GetCreatureCurrentCmd() == null)
             {
                 // WakeUp Sounded already
                 EndAttack();

@@ -186,7 +186,7 @@ namespace InGameUI
 		private void SetLayout()
 		{
 			// Example: a preferred height of 100 gives a description height of 105 and a slot
-			// height of 195. The Frame gets half the slot's width and a height of 97.5.
+			// height of 195. The Frame gets the same size as the slot.
 			float y = GiftDescription.preferredHeight + 5f;
 			Vector2 sizeDelta = ((Graphic)GiftDescription).rectTransform.sizeDelta;
 			sizeDelta = new Vector2(sizeDelta.x, y);
@@ -194,7 +194,7 @@ namespace InGameUI
 			Vector2 sizeDelta2 = rectTransform.sizeDelta;
 			sizeDelta2.y = y + 90f;
 			rectTransform.sizeDelta = sizeDelta2;
-			((Graphic)Frame).rectTransform.sizeDelta = sizeDelta2 * 0.5f;
+			((Graphic)Frame).rectTransform.sizeDelta = sizeDelta2;
 		}
 
 		private void SetRegionName()

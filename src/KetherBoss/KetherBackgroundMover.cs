@@ -131,8 +131,9 @@ namespace KetherBoss
 
             this.transform.localPosition = new Vector3(0, initialPosition, 0);
             // Removes images from an earlier Init so only the two new ones remain.
-            foreach (Transform it in transform)
+            for (int i = transform.childCount - 1; i >= 0; --i)
             {
+                Transform it = transform.GetChild(i);
                 if (it == transform) continue;//self
                 DestroyImmediate(it.gameObject);
             }

@@ -801,7 +801,7 @@ public class KnightOfDespair : CreatureBase
         string src = string.Empty;
         src = GetSoundSrc(key);
 
-        if (!src.Equals(string.Empty))
+        if (!string.IsNullOrEmpty(src))
         {
             player = SoundEffectPlayer.PlayOnce(src, pos);
         }

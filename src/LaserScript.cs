@@ -634,6 +634,7 @@ public class LaserScript : MonoBehaviour
         line.enabled = false;
         endSpriteRenderer.enabled = false;
         currentAttackMainTarget = null;
+        elap = 0f;
         prewarmEnded = false;
         animChanged = false;
         // endCall is called without a null check, so DelegateInit must have run before any

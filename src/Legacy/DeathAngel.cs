@@ -317,8 +317,8 @@ namespace Legacy
             isEscaped = false;
             if (isAdvented)
             {
-                OnHaltEffect();
                 OnHaltKill();
+                OnHaltEffect();
             }
             if (docAdventCall)
             {
@@ -1080,7 +1080,7 @@ namespace Legacy
             {
                 // An apostle is a target only while alive, driven by an action and not invincible.
                 // The angel is a target only once descended and escaped.
-                if (apo.apostle != null && !apo.apostle.IsDead() && apo.uncon != null && !apo.apostle.invincible)
+                if (apo != null && apo.apostle != null && !apo.apostle.IsDead() && apo.uncon != null && !apo.apostle.invincible)
                 {
                     units.Add(apo.apostle);
                 }

@@ -102,6 +102,7 @@ namespace Legacy
         /// <param name="agent"></param>
         public void SetAgent(AgentModel agent, bool bet)
 		{
+			isBetrayer = bet;
 			SetWorker(agent);
 			name = agent._agentName;
 			hairSprite = agent.hairSprite;

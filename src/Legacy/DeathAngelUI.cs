@@ -179,7 +179,8 @@ namespace Legacy {
         /// <summary>
         /// Adds names from index current onward. If reading a name throws, that entry's name is set
         /// to a custom "Error" name and the walk restarts from the same index, so names already
-        /// added are not added again.
+        /// added are not added again. A missing entry gets the "Error" name added in its place and
+        /// the walk restarts from the next index.
         /// </summary>
         private void AddNameAposte(PlagueDoctor doctor, int current, List<DeathAngelApostle> list) {
             int i = current;
@@ -191,6 +192,11 @@ namespace Legacy {
                 }
             }
             catch (System.NullReferenceException) {
+                if (doctor.apostleList[i] == null) {
+                    nameList.Add(AgentNameList.instance.GetCustomName("Error"));
+                    AddNameAposte(doctor, i + 1, list);
+                    return;
+                }
                 doctor.apostleList[i].name = AgentNameList.instance.GetCustomName("Error");
                 AddNameAposte(doctor, i, list);
             }

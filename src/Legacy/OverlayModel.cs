@@ -65,7 +65,7 @@ namespace Legacy
             get
             {
                 if (detailContext == null)
-                    return false;
+                    return true;
                 else
                     return _detail;
             }

@@ -207,14 +207,14 @@ namespace Legacy
         {
             if (pos.x + rectWidth / 2 + width > overlayArea.pixelRect.width)
             {
-                if (pos.y + rectHeight / 2 + height < 0)
+                if (pos.y - rectHeight / 2 - height < 0)
                 {
                     return OverlayPos.LEFTUP;
                 }
                 return OverlayPos.LEFTDOWN;
             }
 
-            if (pos.y + rectHeight / 2 + height < 0)
+            if (pos.y - rectHeight / 2 - height < 0)
             {
                 return OverlayPos.RIGHTUP;
             }
@@ -239,11 +239,11 @@ namespace Legacy
                     y = posData[3].y;
                     break;
                 case OverlayPos.LEFTUP:
-                    x = pos.x;
+                    x = posData[0].x;
                     y = posData[2].y;
                     break;
                 case OverlayPos.LEFTDOWN:
-                    x = pos.x;
+                    x = posData[0].x;
                     y = posData[3].y;
                     break;
                 default:

@@ -276,6 +276,7 @@ namespace Legacy
         {
             isTranforming = true;
             GameObject animObj = Prefab.LoadPrefab(AnimSrc);
+            animObj.transform.SetParent(model.GetWorkerUnit().transform);
             DeathAngelApostleAnim animator = animObj.GetComponent<DeathAngelApostleAnim>();
             animScript = animator;
 

@@ -202,7 +202,7 @@ namespace Legacy
                     else if (tempPos.x < curDist)
                     {
                         tempResult = node;
-                        tempDist = tempPos.x;
+                        curDist = tempPos.x;
                     }
                 }
                 else
@@ -215,7 +215,7 @@ namespace Legacy
                     else if (tempPos.x > curDist)
                     {
                         tempResult = node;
-                        tempDist = tempPos.x;
+                        curDist = tempPos.x;
                     }
                 }
             }

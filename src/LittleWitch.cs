@@ -213,6 +213,7 @@ public class LittleWitch : CreatureBase
 		if (!this.model.metaInfo.soundTable.TryGetValue(key, out result))
 		{
 			Debug.Log("Failed To load Sound src : " + key);
+			result = string.Empty;
 		}
 		return result;
 	}

@@ -287,6 +287,7 @@ public class LittleWitchMonster : CreatureBase
 		if (!this.ModelCasted.parent.metaInfo.soundTable.TryGetValue(key, out result))
 		{
 			Debug.Log("Failed To load Sound src : " + key);
+			result = string.Empty;
 		}
 		return result;
 	}

@@ -414,7 +414,7 @@ public class LookAtMe : CreatureBase
             {
                 var targetAgent = i.GetUnit();
                 if (targetAgent.hp <= 0) continue;
-                if (!IsInRange(targetAgent, _atkDmgRange)) continue;
+                if (!IsInRange(targetAgent, _skillDmgRange)) continue;
                 MakeSound(sound_Blood);
                 targetAgent.TakeDamage(model, new DamageInfo(RwbpType.R, sklDmg));
                 var particle = DamageParticleEffect.Invoker(targetAgent, RwbpType.R, model);
@@ -434,8 +434,9 @@ public class LookAtMe : CreatureBase
     public string GetSoundSrc(string key)
     {
         string path = string.Empty;
-        if (model.metaInfo.soundTable.TryGetValue(key, out path))
+        if (!model.metaInfo.soundTable.TryGetValue(key, out path))
         {
+            path = string.Empty;
             
         }
         return path;

@@ -98,6 +98,7 @@ public class LookAtMeArmor : EquipmentScriptBase
         catch(Exception e)
         {
             UnityEngine.Debug.Log(e);
+            RemoveCamera();
             SetCamera();
             ret = cameraUtil.CheckCamera();
         }

@@ -486,7 +486,7 @@ public class MagicalGirl : CreatureBase, IObserver
 
         if (_camp == Camp.VILLAIN)
         {
-            if(IsMovable())
+            if(!motionDelayTimer.started && !IsInSkill() && !IsInGroggy() && !IsAttacking())
             {
                 float currentCondition = model.hp / model.maxHp;
                 // Damage teleports trigger at falling health fractions: below 0.7 for the first,
@@ -1244,8 +1244,8 @@ public class MagicalGirl : CreatureBase, IObserver
 
     /// <summary>
     /// This is not a pure query. It advances the motion delay, skill, laser pattern and groggy
-    /// timers, so it must run exactly once per tick. OnTakeDamage calls it a second time in a tick
-    /// where she is hit.
+    /// timers, so it must run exactly once per tick. OnTakeDamage checks the same states without
+    /// calling it.
     /// </summary>
     bool IsMovable()
     {

@@ -817,8 +817,9 @@ public class MagicalGirlAnim : CreatureAnimEventCalled
         if (script == null)
             return src;
 
-        if (script.model.metaInfo.soundTable.TryGetValue(key, out src))
+        if (!script.model.metaInfo.soundTable.TryGetValue(key, out src))
         {
+            src = string.Empty;
         }
 
         return src;

@@ -167,9 +167,10 @@ public class MagicalGirl_2 : CreatureBase
         }
 
         // Once a kill has started bloodMakeTimer, MakeBlood repeats every bloodCycleFreq seconds.
-        // bloodMakeTimer itself is never run here; it only gates the cycle.
+        // bloodMakeTimer is run here as well, so the cycle stops once bloodMakeTime has passed.
         if (bloodMakeTimer.started)
         {
+            bloodMakeTimer.RunTimer();
             if (bloodCycleTimer.started)
                 bloodCycleTimer.RunTimer();
             else

@@ -90,9 +90,9 @@ namespace Manual
                 }
                 else
                 {
-                    // For example, on the second unit with text "Open door", "{0}. Open door" is
-                    // formatted with i = 2 into "2. Open door".
-                    result = string.Format(prefix + result, i); i++;
+                    // For example, on the second unit with text "Open door", "{0}. " is
+                    // formatted with i = 2 into "2. " and followed by "Open door".
+                    result = string.Format(prefix, i) + result; i++;
                     text.text = result;
                 }
 

@@ -5,6 +5,7 @@
  * rect.
  */
 using System;
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 
@@ -90,26 +91,26 @@ namespace Manual
 
             if (xNode != null)
             {
-                // float.Parse uses the current culture and throws on malformed text; nothing here
+                // float.Parse uses the invariant culture and throws on malformed text; nothing here
                 // catches it, so one bad attribute aborts the parse.
-                x = float.Parse(xNode.InnerText);
+                x = float.Parse(xNode.InnerText, CultureInfo.InvariantCulture);
             }
             if (yNode != null)
             {
-                y = float.Parse(yNode.InnerText);
+                y = float.Parse(yNode.InnerText, CultureInfo.InvariantCulture);
             }
             if (wNode != null)
             {
-                w = float.Parse(wNode.InnerText);
+                w = float.Parse(wNode.InnerText, CultureInfo.InvariantCulture);
             }
             if (hNode != null)
             {
-                h = float.Parse(hNode.InnerText);
+                h = float.Parse(hNode.InnerText, CultureInfo.InvariantCulture);
             }
             if (sizeNode != null)
             {
                 // Read as a float and truncated, so size "12.7" gives 12.
-                fontSize = (int)float.Parse(sizeNode.InnerText);
+                fontSize = (int)float.Parse(sizeNode.InnerText, CultureInfo.InvariantCulture);
             }
             if (typeNode != null)
             {

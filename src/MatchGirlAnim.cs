@@ -117,6 +117,6 @@ public class MatchGirlAttackState : StateMachineBehaviour
     // OnStateExit is called when a transition ends and the state machine finishes evaluating this state
     override public void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
-        animator.SetBool("attack", false);
+        animator.SetBool("Attack", false);
     }
 }

@@ -78,8 +78,8 @@ public class NamelessFetusAnim : CreatureAnimScript, IAnimatorEventCalled
     private void PosCalc()
     {
         // Runs every frame while the worker is attached, writing the pick point's world position
-        // into the worker's localPosition.
-        unit.transform.localPosition = pickPoint.transform.position; 
+        // into the worker's world position.
+        unit.transform.position = pickPoint.transform.position; 
     }
 
     public override void Move()

@@ -76,6 +76,7 @@ public class ResolutionDropdown : MonoBehaviour
         
         // The caption shows the actual window size from Screen.width and Screen.height, even when
         // that size is not among the listed options.
+        dropDown.value = currentIndex;
         dropDown.captionText.text = GetText(currentResolution);
     }
 

@@ -127,6 +127,10 @@ public class DayWindowTests : GameTest
 
         Play("click TextureDropdown", "click Item 2: " + LocalizeTextDataModel.instance.GetText("Option_Texture_Low"));
         Assert.Equal(2, GameSettingModel.instance.GetCurrentTextureQuality());
+        // The list starts at the screen's own size, so the first size can be chosen.
+        Play("click ResolutionDropdown", "click Item 0: 1280x720");
+        Assert.Equal(1280, Screen.width);
+        Play("click ResolutionDropdown", "click Item 2: 1920x1080");
 
         Play("click LanguageDropdown", "click Item 1: 한국어");
         Assert.Equal("kr", GlobalGameManager.instance.language);

@@ -111,7 +111,7 @@ public class OutterGodDawnAnim : CreatureAnimEventCalled
 	{
 		string text = string.Empty;
 		script.model.metaInfo.soundTable.TryGetValue(key, out text);
-		return text;
+		return text ?? string.Empty;
 	}
 
 	private SoundEffectPlayer MakeSound(string src)

@@ -133,6 +133,11 @@ public class OutterGodMidnight : OutterGodOrdealCreature
         {
             float _angleMin = 25;
             float _angleMax = 155;
+            if (angleMax > 360)
+            {
+                _angleMin += 360;
+                _angleMax += 360;
+            }
 
             // A nonzero angleMin means an x edge already set an arc; a zero means no x arc was
             // set, so the y arc is used alone. For example, right edge plus top edge gives

@@ -358,7 +358,7 @@ public class PianoCreature : CreatureBase
     {
         // The skill hits every hostile unit within 5 in the current passage, in either direction,
         // and rolls damage for each one separately.
-        List<UnitModel> targets = new List<UnitModel>(GetTargets(SKILL_DMG_RANGE));
+        List<UnitModel> targets = new List<UnitModel>(GetTargets(SKILL_DMG_RANGE, false));
         if (targets.Count > 0)
         {
             foreach (UnitModel target in targets)

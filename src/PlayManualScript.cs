@@ -69,14 +69,14 @@ public class PlayManualScript : MonoBehaviour
         heightBoundary = panel.rect.height/2;
 
         if(rect.anchoredPosition.x < -widthBoundary)
-            rect.anchoredPosition = new Vector2(panel.anchoredPosition.x-widthBoundary, rect.anchoredPosition.y);
+            rect.anchoredPosition = new Vector2(-widthBoundary, rect.anchoredPosition.y);
         else if(rect.anchoredPosition.x > widthBoundary)
-            rect.anchoredPosition = new Vector2(panel.anchoredPosition.x+widthBoundary, rect.anchoredPosition.y);
+            rect.anchoredPosition = new Vector2(widthBoundary, rect.anchoredPosition.y);
 
         if(rect.anchoredPosition.y < -heightBoundary)
-            rect.anchoredPosition = new Vector2(rect.anchoredPosition.x, panel.anchoredPosition.y-heightBoundary);
+            rect.anchoredPosition = new Vector2(rect.anchoredPosition.x, -heightBoundary);
         else if(rect.anchoredPosition.y >  heightBoundary)
-            rect.anchoredPosition = new Vector2(rect.anchoredPosition.x, panel.anchoredPosition.y+heightBoundary);
+            rect.anchoredPosition = new Vector2(rect.anchoredPosition.x, heightBoundary);
     
     }
 

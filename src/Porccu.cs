@@ -700,10 +700,11 @@ public class Porccu : CreatureBase
 	public string GetSoundSrc(string key)
 	{
 		string result = string.Empty;
-		// Looks up the key in the creature's sound table, and the result is whatever the lookup
-		// leaves in the out value.
-		if(model.metaInfo.soundTable.TryGetValue(key, out result))
-		{}
+		// Looks up the key in the creature's sound table; a missing key gives an empty string.
+		if(!model.metaInfo.soundTable.TryGetValue(key, out result))
+		{
+			result = string.Empty;
+		}
 		return result;
 	}
 	public override SoundEffectPlayer MakeSound(string src) {

@@ -29,9 +29,11 @@ public class PostEndingCanvas : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // The title scene loads once the video is no longer playing. _end makes sure the load is
+        // The title scene loads once the video has played and is no longer playing. _end makes sure the load is
         // asked for only once, even in the frame it is requested.
-        if (!vp.isPlaying && !_end)
+        if (vp.isPlaying)
+            _playing = true;
+        if (_playing && !vp.isPlaying && !_end)
         {
             SceneManager.LoadScene("AlterTitleScene");
             _end = true;

@@ -34,6 +34,7 @@ public class ProjectileUnit : MonoBehaviour
     public void LoadnInit(string src)
     {
         GameObject newObject = Prefab.LoadPrefab(src);
+        newObject.transform.SetParent(transform, false);
         newObject.transform.localPosition = Vector3.zero;
         newObject.transform.localRotation = Quaternion.identity;
         newObject.transform.localScale = Vector3.one;

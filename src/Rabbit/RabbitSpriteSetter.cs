@@ -26,6 +26,9 @@ namespace Rabbit
 
         [Header("Assigned")]
         public Sprite sprite;
+
+        [NonSerialized]
+        internal Material createdMaterial;
     }
 
     [RequireComponent(typeof(SkeletonAnimator), typeof(Animator))]
@@ -46,6 +49,20 @@ namespace Rabbit
         void Update()
         {
 
+        }
+
+        void OnDestroy()
+        {
+            ReleaseCreated(sword);
+            ReleaseCreated(gauge);
+        }
+
+        private static void ReleaseCreated(SpineChangeData data)
+        {
+            if (data == null || data.createdMaterial == null) return;
+            if (data.createdMaterial.mainTexture != null) Destroy(data.createdMaterial.mainTexture);
+            Destroy(data.createdMaterial);
+            data.createdMaterial = null;
         }
 
         public void Apply(Sprite swordSprite, Sprite gaugeSprite)
@@ -78,6 +95,8 @@ namespace Rabbit
             // Builds a premultiplied-alpha RGBA32 texture copy of the sprite as a region
             // attachment.
             RegionAttachment newRegion = data.sprite.ToRegionAttachmentPMAClone(Shader.Find("Spine/Skeleton"), TextureFormat.RGBA32, true);
+            ReleaseCreated(data);
+            data.createdMaterial = newRegion.GetRegion().page.rendererObject as Material;
             Attachment old = skeleton.GetAttachment(slotIndex, data.attachmentName);
             // A region attachment is replaced outright. Its rotation, offset and scale are copied
             // so the new image sits where the old one did, and UpdateOffset recomputes the corners

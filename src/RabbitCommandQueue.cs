@@ -83,8 +83,13 @@ public class RabbitCommandQueue
     }
     public void AddLast(UnitCommand cmd)
     {
+        bool wasEmpty = queue.Count == 0;
         queue.AddLast(cmd);
-        // No OnStart here. Execute starts this command once everything ahead of it has finished.
+        // OnStart here only if this command is the head. Otherwise Execute starts it once everything ahead of it has finished.
         cmd.OnInit(_actor);
+        if (wasEmpty)
+        {
+            cmd.OnStart();
+        }
     }
 }

@@ -70,10 +70,10 @@ public class RabbitManager {
 		foreach (KeyValuePair<SefiraEnum, RabbitSquad> keyValuePair in this._rabbitSquads)
 		{
 			// flag stays true only if every team in the squad is dead, so a squad with no teams
-			// also counts as wiped out. flag2 is set from each team's IsCleared as the loop
-			// reaches it.
+			// also counts as wiped out. flag2 stays true only if the squad has teams and every
+			// team reports cleared.
 			bool flag = true;
-			bool flag2 = false;
+			bool flag2 = keyValuePair.Value.teams.Count > 0;
 			foreach (RabbitTeam rabbitTeam in keyValuePair.Value.teams)
 			{
 				// A team that throws is skipped for this tick without stopping the other teams or
@@ -85,7 +85,7 @@ public class RabbitManager {
 					{
 						flag = false;
 					}
-					flag2 = rabbitTeam.IsCleared;
+					flag2 = flag2 && rabbitTeam.IsCleared;
 				}
 				catch (Exception)
 				{

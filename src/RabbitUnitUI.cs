@@ -18,6 +18,7 @@ public class RabbitUnitUI
             return;
         }
         Activated = true;
+        Name.gameObject.SetActive(true);
         Name.text = model.name;
     }
 

@@ -61,6 +61,7 @@ public class RabbitSquadDataList
 	{
 		_dic = dic;
 		_dicSefira = dicSefira;
+		_loaded = true;
 	}
 
 	/// <summary>

@@ -35,6 +35,7 @@ public class RandomEventLayer : MonoBehaviour
 
         public List<TypoEvent> fadeIn = new List<TypoEvent>();
         public List<TypoEvent> displayEnd = new List<TypoEvent>();
+        public List<TypoEvent> fadeOut = new List<TypoEvent>();
 
         /// <summary>
         /// Time on the session clock at which fade-out begins; the fade-out rate counts from here.
@@ -43,9 +44,8 @@ public class RandomEventLayer : MonoBehaviour
         
         public void SetRatio(float fadeIn,float fadeOut)
         {
-            // The sum is taken from the ratios held before this call, not from the new arguments,
-            // so the scaling branch depends on the previous values.
-            float t = fadeInRatio + fadeOutRatio;
+            // The sum is taken from the new arguments, so ratios above one in total are scaled down.
+            float t = fadeIn + fadeOut;
             useRatio = true;
             if (t > 1.0f)
             {
@@ -95,7 +95,7 @@ public class RandomEventLayer : MonoBehaviour
 
         public void SetTypoEvent(TypoState state,TypoEvent called)
         {
-            // Callbacks for FADEOUT are accepted but never stored, so they never run.
+            // Callbacks for FADEOUT run once the banner has fully faded out.
             switch (state)
             {
                 case TypoState.FADEIN:
@@ -105,6 +105,7 @@ public class RandomEventLayer : MonoBehaviour
                     displayEnd.Add(called);
                     break;
                 case TypoState.FADEOUT:
+                    fadeOut.Add(called);
                     break;
             }
         }
@@ -390,7 +391,7 @@ public class RandomEventLayer : MonoBehaviour
 
                     // The description is kept hidden during fade-in and fades in on its own once
                     // the banner is fully shown.
-                    this.typoDesc.gameObject.SetActive(true);
+                    this.typoDesc.gameObject.SetActive(currentEventSession.HasDesc);
                     SetColor(typoDesc, 0.0f);
                     // Marks when the description began to appear, so its 0.5-second fade is timed
                     // from here.
@@ -541,8 +542,11 @@ public class RandomEventLayer : MonoBehaviour
     /// <param name="color"></param>
     public void AddTypo(TypoSession session, string color)
     {
-        // The colour string is not applied here; the banner takes its tint from the session colour
-        // in StartTypo.
+        // The colour string is stored as the session colour, which StartTypo applies as the tint.
+        if (ColorUtility.TryParseHtmlString("#" + color, out Color c))
+        {
+            session.color = c;
+        }
         session.SetTime(0.5f, 3.0f, 1.0f);
         if (currentEventSession == null)
         {
@@ -635,6 +639,10 @@ public class RandomEventLayer : MonoBehaviour
 
     private void EndTypo()
     {
+        foreach (TypoEvent f in currentEventSession.fadeOut)
+        {
+            f();
+        }
         foreach(TypoEvent d in typoEndEvent)
         {
             d();
@@ -661,9 +669,14 @@ public class RandomEventLayer : MonoBehaviour
 
     private void EndTime()
     {
+        TypoSession ended = currentTimeSession;
         currentTimeSession = null;
         timeRoot.SetActive(false);
         timeState = TypoState.IDLE;
+        foreach (TypoEvent f in ended.fadeOut)
+        {
+            f();
+        }
     }
     
     public TypoSession MakeDefaultTypoSession(string message)

@@ -241,6 +241,7 @@ public class RandomEventManager : IObserver
 
         temp.Clear();
         enabledEvents.Clear();
+        removedFromEnabled.Clear();
         generatedEvents.Clear();
         checkEvents.Clear();
         checkRemove.Clear();
@@ -622,7 +623,7 @@ public class RandomEventManager : IObserver
                 }
             }
 
-            for (int i = 0; i < midTempList.Count; i++)
+            for (int i = 0; midTempList.Count > 0 && i <= midStartIndex; i++)
             {
                 var timeInfo = randomEventTime[i];
                 if (i == midStartIndex && !flag)
@@ -717,6 +718,7 @@ public class RandomEventManager : IObserver
                 if (Prob(target.condition.Prob))
                 {
                     target.checkEnable = false;
+                    randomEventTime[i] = target;
                     EnableRandomEvent(target.script);
                 }
                 else

@@ -212,6 +212,8 @@ public class RedHoodWeapon : EquipmentScriptBase
         catch(Exception e)
         {
             Debug.LogError(e);
+            if (effect != null)
+                GameObject.Destroy(effect);
             return null;
         }
         return effect;

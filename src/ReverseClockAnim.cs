@@ -31,6 +31,7 @@ public class ReverseClockAnim : CreatureAnimScript
 		}
 		public void TurnOff(SkeletonAnimator skel)
 		{
+			particleObj.SetActive(false);
 			isActivated = false;
 			number.enabled = false;
 			number.sprite = null;

@@ -340,6 +340,8 @@ public class RouletteWindow : MonoBehaviour, IAnimatorEventCalled
             Debug.Log("Tick stop");
             tickSoundTimer.StopTimer();
             y = moveTarget;
+            current.anchoredPosition = new Vector2(panel.anchoredPosition.x, y);
+            spare.anchoredPosition = new Vector2(panel.anchoredPosition.x, y - posy);
             OnRunningEnd();
             return;
         }
@@ -662,7 +664,7 @@ public class RouletteWindow : MonoBehaviour, IAnimatorEventCalled
 
     void OnInvalid()
     {
-        OnInvalidPanel.SetActive(false);
+        OnInvalidPanel.SetActive(true);
         ConfirmButton.interactable = false;
     }
 

@@ -56,6 +56,8 @@ public class Rudolph : CreatureBase
 	{
         sefiraArrived = false;
         currentTargetNode = null;
+        if (audioChange && BgmManager.instance != null)
+            BgmManager.instance.FadeIn();
         audioChange = false;
 
 		// wayPointer is null until OnStageStart has run at least once, so ParamInit must tolerate
@@ -339,10 +341,10 @@ public class Rudolph : CreatureBase
             leftList.Sort((MapNode a, MapNode b) => a.GetPosition().y.CompareTo(b.GetPosition().y));
             rightList.Sort((MapNode a, MapNode b) => b.GetPosition().y.CompareTo(a.GetPosition().y));
 
-            if(firstList)
+            if(rightList.Count == 0 || (firstList && leftList.Count > 0))
             {
-                // Assumes the chosen side is non-empty; leftList[0] or rightList[0] throws if
-                // every point fell on the other side of the sefira node.
+                // The random side is used only when non-empty; otherwise the side holding every
+                // point is taken, so leftList[0] or rightList[0] always exists.
                 wayPoints.Enqueue(leftList[0]);
 
                 for(int i =0; i < rightList.Count; i++)

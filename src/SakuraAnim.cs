@@ -80,8 +80,9 @@ public class SakuraAnim : CreatureAnimEventCalled
         string src = string.Empty;
         if (script == null)
             return src;
-        if (script.model.metaInfo.soundTable.TryGetValue(key, out src))
+        if (!script.model.metaInfo.soundTable.TryGetValue(key, out src))
         {
+            src = string.Empty;
         }
         return src;
     }

@@ -92,8 +92,11 @@ public class SaveUtil {
 		BinaryFormatter bf = new BinaryFormatter();
 		{
 			FileStream file = File.Create(fileName + ".backup");
-			bf.Serialize(file, dic);
-			file.Close();
+			try {
+				bf.Serialize(file, dic);
+			} finally {
+				file.Close();
+			}
 		}
 
 		BinaryFormatter bf2 = new BinaryFormatter();
@@ -360,12 +363,17 @@ public class AutoTimer : Timer, IObserver {
 			} else {
 				if (mode == UpdateMode.UPDATE && notice == NoticeName.Update) Update();
 			}
-		} catch (Exception) {}
+		} catch (Exception e) {
+			Debug.LogError(e);
+		}
 	}
 
 	public static void Destroy(AutoTimer timer) {
+		if (timer != null && timer.isInitialized) {
+			timer.OnDestroy();
+		}
 		timer = null;
-		GC.Collect();
+		GC.Collect(0, GCCollectionMode.Optimized);
 	}
 
 }

@@ -129,6 +129,8 @@ public class ScytheClock : CreatureBase
             _stopAllSoundFadeOut = false;
             // Fade steps: first after 0.2s, then every 0.3s, lowering volume by 0.1 until it is at
             // or below 0.1.
+            if (!_timer.isInitialized)
+                _timer.Init();
             _timer.StartTimer(0.2f, FadeOutSound, false, AutoTimer.UpdateMode.FIXEDUPDATE);
         }
     }

@@ -77,6 +77,7 @@ public class Scarecrow : CreatureBase
         base.ParamInit();
 		
 		motionDelayTimer.StopTimer();
+		deadSceneTimer.StopTimer();
 		
 		animScript.Init();
 		model.ResetQliphothCounter();

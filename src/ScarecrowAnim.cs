@@ -179,7 +179,7 @@ public class ScarecrowAnim : CreatureAnimEventCalled
     SoundEffectPlayer MakeSound(string src)
     {
         string url = GetSoundSrc(src);
-        if (url == string.Empty)
+        if (string.IsNullOrEmpty(url))
             return null;
 
         SoundEffectPlayer ep = SoundEffectPlayer.PlayOnce(url, transform.gameObject.transform.position);

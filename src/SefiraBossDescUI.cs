@@ -127,9 +127,8 @@ public class SefiraBossDescUI : MonoBehaviour
             // Width grows by the x scale and by 1/cos of the tilt, so a glyph of width 20 at scale
             // 1.1 tilted 30 degrees gives about 20 * 1.1 / 0.866 = 25.4.
             var width = text.preferredWidth;
-            // This reads the quaternion's z component, not an angle in degrees, and passes it
-            // through the degree-to-radian factor.
-            var rot = text.transform.localRotation.z;
+            // This reads the tilt in degrees and passes it through the degree-to-radian factor.
+            var rot = text.transform.localRotation.eulerAngles.z;
             var scaleFactor = text.transform.localScale.x;
 
             //rot = radian 변환 이후, b를 구함
@@ -482,9 +481,9 @@ public class SefiraBossDescUI : MonoBehaviour
         for (int i = 0, size = textList.Count; i < size; i++)
         {
             var unit = textList[i];
-            // isSpace is never changed in the loop, so every glyph draws its scale from the big
-            // range.
-            float random = GetRandomScaleFactor(isSpace);
+            // A glyph that followed a space draws its scale from the big range, others from the
+            // small range.
+            float random = GetRandomScaleFactor(unit.prevIsSpace);
 
             unit.text.transform.localScale = new Vector3(random, random, 1);
 

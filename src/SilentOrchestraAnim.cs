@@ -78,6 +78,7 @@ public class SilentOrchestraAnim : CreatureAnimEventCalled
             TypoText.text = string.Empty;
             TypoImage.sprite = typoSprite[index];
             textCanvasGroup.gameObject.SetActive(true);
+            currentTypoState = TypoState.IDLE;
             SetNextType();
         }
         /// <summary>

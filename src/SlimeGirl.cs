@@ -635,8 +635,7 @@ public class SlimeGirl : SlimeCreature
 	}
 
 	/// <summary>
-	/// The pawns list is never cleared here, so suppressed pawns stay listed and are suppressed
-	/// again on a later call.
+	/// Suppresses every listed pawn and then empties the pawns list.
 	/// </summary>
 	void ClearPawns()
 	{
@@ -644,6 +643,7 @@ public class SlimeGirl : SlimeCreature
 		{
 			pawn.Suppressed();
 		}
+		pawns.Clear();
 	}
 
 	public override void OnReturn()

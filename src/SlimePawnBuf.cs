@@ -263,9 +263,9 @@ public class SlimePawnBuf : UnitBuf
         {
             return false;
         }
-        // Returns false when the roll is under 0.25, so infection succeeds on roughly 75% of
-        // rolls, not 25%.
-        if (UnityEngine.Random.value < INFEST_PROB)
+        // Returns false when the roll is at or above 0.25, so infection succeeds on roughly 25%
+        // of rolls.
+        if (UnityEngine.Random.value >= INFEST_PROB)
         {
             return false;
         }

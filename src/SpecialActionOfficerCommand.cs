@@ -201,9 +201,9 @@ public class SpecialActionOfficerCommand : WorkerCommand
         {
             
         }
-        // Position is initialPos plus offset × (cntMax − 1 − cnt) / cntMax; at cnt 10 that is 9/20
+        // Position is initialPos plus offset × (cntMax + 1 − cnt) / cntMax; at cnt 10 that is 11/20
         // of the way.
-        actor.GetMovableNode().EnablePositionSetter(new Vector3(initialPos.x + reference.x / (cntMax)*(cntMax - 1 - cnt), initialPos.y + reference.y / (cntMax) * (cntMax - 1 - cnt), 0));
+        actor.GetMovableNode().EnablePositionSetter(new Vector3(initialPos.x + reference.x / (cntMax)*(cntMax + 1 - cnt), initialPos.y + reference.y / (cntMax) * (cntMax + 1 - cnt), 0));
         cnt--;
     }
 }

@@ -124,6 +124,8 @@ public class SpecialSkillTipLayoutScript : MonoBehaviour
     {
         foreach(SpecialSkillTipLayoutElement n in list)
         {
+            if (n.skillDesc == null)
+                continue;
             if (n.skillDesc.isRevealed)
             {
                 if (!n.revealed)

@@ -133,11 +133,11 @@ public class SpriteLoadScript : MonoBehaviour, IObserver
                 }
             }
 
-            // The language is appended to the stored path, so the path icon/start with language en
+            // The language is appended to the returned path, so the path icon/start with language en
             // becomes icon/start_en.
             if (attachTag)
             {
-                _spriteSrc = _spriteSrc + "_" + GlobalGameManager.instance.GetCurrentLanguage();
+                return _spriteSrc + "_" + GlobalGameManager.instance.GetCurrentLanguage();
             }
 
             return _spriteSrc;
@@ -203,6 +203,11 @@ public class SpriteLoadScript : MonoBehaviour, IObserver
         // Tries every sefira in the manager's list, not just hasSefira, so that ChangeSefira can
         // switch later without reloading. A failure for one sefira is logged and the loop
         // continues.
+        if (sefiraData != null)
+        {
+            sefiraData.list.Clear();
+        }
+
         foreach (Sefira sefira in SefiraManager.instance.sefiraList)
         {
             try
@@ -220,8 +225,8 @@ public class SpriteLoadScript : MonoBehaviour, IObserver
                     }
 
                     SefiraEnum e = SefiraName.GetSefiraEnum(sefira.name);
-                    // Entries are appended on every call, and GetSprite returns the first match in
-                    // insertion order.
+                    // Entries are appended after the list is cleared at the start of each call, and
+                    // GetSprite returns the first match in insertion order.
                     sefiraData.AddSefiraData(e, s);
 
                     // Only the sprite for the current sefira is shown; the others are stored.

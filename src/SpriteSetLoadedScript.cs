@@ -118,6 +118,9 @@ public class SpriteSetLoadedScript : SpriteLoadScript, IObserver
             case SefiraEnum.MALKUT:
             case SefiraEnum.YESOD:
             case SefiraEnum.NETZACH:
+                // A missing set leaves isLoaded unset, so Update tries again next frame.
+                if (src == null)
+                    return;
                 LoadSefiraData();
                 break;
 

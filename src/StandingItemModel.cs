@@ -78,7 +78,9 @@ public class StandingItemModel : UnitModel {
 		this.data = data;
 
 		BuildScript(data.script);
-		this.baseMaxHp = data.maxHp;
+		if(data.maxHp != 0) {
+			this.baseMaxHp = data.maxHp;
+		}
 	}
 
 	public Sefira GetSefira() {

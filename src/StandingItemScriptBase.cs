@@ -162,10 +162,9 @@ public class StandingItemScriptBase {
 	}
 
 	public bool Prob(int value) {
-		// The draw is 0 to 99 and the test is <=, so 30 passes 31 of 100 draws and 0 still passes
-		// 1 in 100.
+		// The draw is 0 to 99 and the test is <, so 30 passes 30 of 100 draws and 0 never passes.
 		int rnd = UnityEngine.Random.Range(0, 100); 
-		return rnd <= value;
+		return rnd < value;
 	}
 
 	public bool CheckCameraRange() {

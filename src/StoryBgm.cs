@@ -82,7 +82,7 @@ public class StoryBgm : MonoBehaviour {
 
     public float GetVolume()
     {
-        return audioSource.volume * this.bgmVolume;
+        return audioSource.volume;
     }
 
     public void SetFadeIn(float time)

@@ -678,7 +678,7 @@ public class StoryDataLoader
         if (node_min != null)
         {
             // A negative or non-numeric value is logged and the command is dropped.
-            if (!int.TryParse(node_min.InnerText, out cmd.max) || cmd.max < 0)
+            if (!int.TryParse(node_min.InnerText, out cmd.min) || cmd.min < 0)
             {
                 Debug.LogError("var_set_random >> min : " + node_min.InnerText + " must be natural number.");
                 return;

@@ -1147,10 +1147,10 @@ public class StoryUI : MonoBehaviour {
     private bool Command_wait(StoryScriptCommandEventEnum e) {
         if (e == StoryScriptCommandEventEnum.EXECUTE) {
             var curCmd = _curCmd as StoryScriptCommand_wait;
-            // Returns false so the run stops here. Update then counts _waitTimer down in seconds
+            // Returns false for a positive time so the run stops here. Update then counts _waitTimer down in seconds
             // and sends TIMER_END.
             _waitTimer = curCmd.time;
-            return false;
+            return _waitTimer <= 0.0f;
         }
         if (e == StoryScriptCommandEventEnum.TIMER_END) {
             return true;

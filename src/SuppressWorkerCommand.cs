@@ -82,6 +82,7 @@ public class SuppressWorkerCommand : WorkerCommand
             if (creature == null || creature.GetMovableNode() == null)
             {
                 Finish();
+                return;
             }
             if (!creature.script.IsAttackTargetable())
             {

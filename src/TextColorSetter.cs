@@ -11,6 +11,8 @@ public class TextColorSetter : MonoBehaviour
 	// Use this for initialization
 	void Start ()
 	{
-		gameObject.GetComponent<Text> ().material.color = textColor;
+		Text text = gameObject.GetComponent<Text> ();
+		text.material = new Material (text.material);
+		text.material.color = textColor;
 	}
 }

@@ -50,13 +50,14 @@ public class TextLoadScript : MonoBehaviour, ILanguageLinkedData, IObserver
     /// <param name="key">텍스트 Data Model의 Key</param>
     public void ReLoadText(string key)
     {
+        this.key = key;
         LoadText();
     }
 
     private void LoadText()
     {
         // The lookup key is domain and key joined by '@', so domain "ui" and key "ok" become
-        // "ui@ok"; the key parameter of ReLoadText is not used.
+        // "ui@ok"; ReLoadText stores its key parameter in the key field before loading.
         text.text =  LocalizeTextDataModel.instance.GetText(string.Format("{0}@{1}", domain, key));
     }
 

@@ -28,10 +28,10 @@ public class TextMessagePart : MonoBehaviour
             new Vector3(screen_left, screen_bottom, 0)
         };
         mesh.uv = new Vector2[] {
-            new Vector2(0, 0), //왼쪽 하단
-            new Vector2(1, 0), //오른쪽 하단
+            new Vector2(0, 1), //왼쪽 위
             new Vector2(1, 1), //오른쪽 위
-            new Vector2(0, 1)  //왼쪽 위
+            new Vector2(1, 0), //오른쪽 하단
+            new Vector2(0, 0)  //왼쪽 하단
         };
         // Two triangles, 0-1-2 and 0-2-3, share the diagonal from top-left to bottom-right to fill
         // the quad.

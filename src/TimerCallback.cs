@@ -16,6 +16,7 @@ public class TimerCallback : MonoBehaviour
         if (this.goalTime <= this.elapsedTime)
         {
             // Callback must not be null; the timer fires once and then destroys its own object.
+            this.enabled = false;
             this.callback();
             Destroy(this.gameObject);
         }

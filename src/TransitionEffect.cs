@@ -35,13 +35,13 @@ public class TransitionEffect
     }
 
     /// <summary>
-    /// Sets the direction only; the timer is started only when a transition is already running.
+    /// Sets the direction; the timer is started only when no transition is already running.
     /// </summary>
     public void StartTransition(bool isBigger)
     {
         IsBigger = isBigger;
 
-        if(IsTrans)
+        if(!IsTrans)
         TransitionTimer.StartTimer(TransitionTime);
     }
 

@@ -102,7 +102,7 @@ public class Uncontrollable_SilentOrchestra : UncontrollableAction
 		}
 		// ViolenceCommand itself refuses to rerun once ReadyForFight is set, so calling it each
 		// frame is harmless.
-		if (currentMovement >= SilentOrchestra.Movement.MOVEMENT3 && ReadyForFight)
+		if (currentMovement >= SilentOrchestra.Movement.MOVEMENT3 && !ReadyForFight)
 		{
 			ViolenceCommand();
 		}

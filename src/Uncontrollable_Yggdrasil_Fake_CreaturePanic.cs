@@ -43,7 +43,8 @@ public class Uncontrollable_Yggdrasil_Fake_PanicReady : UncontrollableAction {
         // Outside a usable passage the worker is sent toward a random node of its current sefira,
         // and the wait timer does not advance.
         if (passage == null || passage.IsIsolate()) {
-            worker.MoveToNode(MapGraph.instance.GetSepiraNodeByRandom(worker.currentSefira));//랜덤한 세피라로 이동
+            if (!worker.GetMovableNode().IsMoving())
+                worker.MoveToNode(MapGraph.instance.GetSepiraNodeByRandom(worker.currentSefira));//랜덤한 세피라로 이동
             return;
         }
 

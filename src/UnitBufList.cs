@@ -270,6 +270,14 @@ public class DeathAngelBetrayerBuf : UnitBuf
         if (model is AgentModel)
         {
             AgentModel agent = model as AgentModel;
+            if (agent.HasUnitBuf(UnitBufType.OTHER_WORLD_PORTRAIT_VICTIM))
+            {
+                CreatureModel portrait = CreatureManager.instance.FindCreature(300104L);
+                if (portrait != null)
+                {
+                    (portrait.script as OtherWorldPortrait).ReleaseVictim(agent);
+                }
+            }
             agent.SetInvincible(true);
             // OnSuppress always answers false, and OnWork answers true only while the command
             // window targets oneBadManyGood.

@@ -182,6 +182,7 @@ public class ViscusSnakeBuf : UnitBuf
         ParticleSystem.MinMaxCurve startSize = main.startSize;
         startSize.constantMin = 0.5f * currentScale;
         startSize.constantMax = 1f * currentScale;
+        main.startSize = startSize;
         Vector3 scale = shape.scale;
         scale.x = 1f * currentScale;
         scale.y = 1f * currentScale;

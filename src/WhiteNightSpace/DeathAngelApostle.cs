@@ -419,9 +419,9 @@ namespace WhiteNightSpace
             float posX;
             posX = movable.GetCurrentViewPosition().x;
             float tarX = target.GetCurrentViewPosition().x;
-            // Gives RIGHT when the target is to the left, matching the direction convention
+            // Gives LEFT when the target is to the left, matching the direction convention
             // SetDirection expects here.
-            return posX > tarX ? UnitDirection.RIGHT : UnitDirection.LEFT;
+            return posX > tarX ? UnitDirection.LEFT : UnitDirection.RIGHT;
         }
 
         public void LookAt(UnitModel target)

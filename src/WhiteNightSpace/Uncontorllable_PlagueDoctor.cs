@@ -57,7 +57,7 @@ namespace WhiteNightSpace
                 }
 
                 // 아직 진료중이 아님
-                if (!_model.GetMovableNode().IsMoving() || _currentDest != _destNode)
+                else if (!_model.GetMovableNode().IsMoving() || _currentDest != _destNode)
                 {
                     // 전투작업일 때는 접근 안함
                     if (_plagueDoctor.model.state != CreatureState.WORKING)

@@ -101,6 +101,12 @@ namespace WorkerSpine
         {
         }
 
+        private void DestroyIfReplaced(UnityEngine.Object previous, UnityEngine.Object current)
+        {
+            if (previous != null && previous != current)
+                Destroy(previous);
+        }
+
         /*
 		 * Init
 		 * 무기 이미지를 토대로 슬롯에 오버라이딩
@@ -195,9 +201,13 @@ namespace WorkerSpine
             ChangeSpineData(skeleton, newSkin, data);
             if (repack)
             {
-                // When repacking, runtimeMaterial and runtimeAtlas are overwritten with a new
-                // 1024-size texture on every call.
+                // When repacking, runtimeMaterial and runtimeAtlas are replaced with a new
+                // 1024-size texture on every call, and the previous ones are destroyed.
+                var oldMaterial = runtimeMaterial;
+                var oldAtlas = runtimeAtlas;
                 newSkin = newSkin.GetRepackedSkin("repacked", repackedShader, out runtimeMaterial, out runtimeAtlas, 1024, 2, TextureFormat.RGBA32);
+                DestroyIfReplaced(oldMaterial, runtimeMaterial);
+                DestroyIfReplaced(oldAtlas, runtimeAtlas);
             }
 
             skeleton.SetSkin(newSkin);
@@ -220,7 +230,11 @@ namespace WorkerSpine
             ChangeSpineData(skeleton, newSkin, data, set);
             if (repack)
             {
+                var oldMaterial = runtimeMaterial;
+                var oldAtlas = runtimeAtlas;
                 newSkin = newSkin.GetRepackedSkin("repacked", repackedShader, out runtimeMaterial, out runtimeAtlas, 1024, 2, TextureFormat.RGBA32);
+                DestroyIfReplaced(oldMaterial, runtimeMaterial);
+                DestroyIfReplaced(oldAtlas, runtimeAtlas);
             }
 
             skeleton.SetSkin(newSkin);
@@ -245,7 +259,11 @@ namespace WorkerSpine
 
             if (repack)
             {
+                var oldMaterial = runtimeMaterial;
+                var oldAtlas = runtimeAtlas;
                 newSkin = newSkin.GetRepackedSkin("repacked", repackedShader, out runtimeMaterial, out runtimeAtlas, 1024, 2, TextureFormat.RGBA32);
+                DestroyIfReplaced(oldMaterial, runtimeMaterial);
+                DestroyIfReplaced(oldAtlas, runtimeAtlas);
             }
             skeleton.SetSkin(newSkin);
 

@@ -8,6 +8,7 @@ using UnityEngine;
 
 namespace WorkerSpine
 {
+    [System.Serializable]
     public class WeaponChangeData
     {
         [Spine.Unity.SpineSlot]                        public string slot;

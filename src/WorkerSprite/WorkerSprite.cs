@@ -38,6 +38,7 @@ namespace WorkerSprite
                 var atlasData = data as AtlasLoadData;
                 try
                 {
+                    var rightHand = atlasData.sprites[13];
                     // Atlas order is fixed: 0 body, 1 coat back, 2 coat right, 3 coat left, 4 to 8
                     // the left limbs and hand, and 9 to 13 the right ones. Coat left and right are
                     // taken in reverse order.
@@ -56,7 +57,7 @@ namespace WorkerSprite
                     this.Arm_Right_Down = atlasData.sprites[10];
                     this.Leg_Right_Up = atlasData.sprites[11];
                     this.Leg_Right_Down = atlasData.sprites[12];
-                    this.Right_Hand = atlasData.sprites[13];
+                    this.Right_Hand = rightHand;
                 }
                 catch (System.Exception e)
                 {

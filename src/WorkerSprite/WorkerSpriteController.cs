@@ -88,8 +88,9 @@ namespace WorkerSprite
             }
 
 
-            // If every entry is filtered out, sumOfCounts is 0 and datas is empty, so indexing
-            // datas[0] throws even though loadedData was not empty.
+            // If every entry is filtered out, there is nothing to pick, so null is returned.
+            if (datas.Count == 0)
+                return null;
             int rand = Random.Range(0, sumOfCounts);
             int top = 0;
             // Subtracts each weight from rand until rand falls inside one. Example: counts 3,1
@@ -131,6 +132,9 @@ namespace WorkerSprite
                 datas.Add(s);
                 sumOfCounts += s.count;
             }
+
+            if (datas.Count == 0)
+                return null;
 
             int rand = Random.Range(0, sumOfCounts);
             int top = 0;

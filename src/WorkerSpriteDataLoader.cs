@@ -13,6 +13,7 @@ using Spine;
 using UnityEngine;
 using WorkerSprite;
 using System.Xml;
+using System.Globalization;
 
 
 public class WorkerSpriteDataLoader
@@ -87,7 +88,7 @@ public class WorkerSpriteDataLoader
             var name = node.Attributes.GetNamedItem("name").InnerText;
             // The id is parsed as a float and truncated toward zero, so "3.0" gives 3 and "3.7"
             // also gives 3.
-            var id = (int)float.Parse(node.Attributes.GetNamedItem("id").InnerText);
+            var id = (int)float.Parse(node.Attributes.GetNamedItem("id").InnerText, CultureInfo.InvariantCulture);
 
             var wc = new WorkerSpine.WorkerColorPreset();
 

@@ -239,7 +239,7 @@ public class Wraith : CreatureBase
             }
         }
 
-        if (!this.IsAttack)
+        if (this.IsAttack || this._readyForAttack)
         {
             MakeMovement();
         }

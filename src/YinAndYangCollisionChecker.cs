@@ -61,7 +61,7 @@ public class YinAndYangCollisionChecker : MonoBehaviour
 			RabbitUnit component2 = target.GetComponent<RabbitUnit>();
 			if (component2.model.IsAttackTargetable())
 			{
-				_script.AddCollisionUnit(component2);
+				_script.AddCollisionUnit(component2.model);
 			}
 		}
 	}

@@ -105,7 +105,7 @@ public class YinAndYangUnion : MonoBehaviour
         {
             // Inside FixedUpdate, Time.deltaTime returns the fixed step, so _dragonSpeed is in
             // units per second.
-            dragon.Translate(_moveDirection * Time.deltaTime * _dragonSpeed);
+            dragon.Translate(_moveDirection * Time.deltaTime * _dragonSpeed, Space.World);
             if(Vector3.Distance(transform.position, dragon.position) <= 5)
             {
                 dragonAnim.SetTrigger("Close");

@@ -130,6 +130,7 @@ public class YinAnim : CreatureAnimEventCalled
         ParticleSystem.MinMaxCurve psMMC = main.startSize;
         psMMC.constantMin = 0.2f * _script.movable.currentScale;
         psMMC.constantMax = 0.3f * _script.movable.currentScale;
+        main.startSize = psMMC;
         _laserDestroyTimer.StartTimer(_DELAY_LASER_EXPLOSION);
     }
 
@@ -272,9 +273,11 @@ public class YinAnim : CreatureAnimEventCalled
 
             ParticleSystem.MinMaxCurve psMMCX = main.startSizeX;
             psMMCX.constantMax = 0.5f * _script.movable.currentScale;
+            main.startSizeX = psMMCX;
             ParticleSystem.MinMaxCurve psMMCY = main.startSizeY;
             psMMCY.constantMin = 3f * _script.movable.currentScale;
             psMMCY.constantMax = 1.5f * _script.movable.currentScale;
+            main.startSizeY = psMMCY;
         }
     }
 }

@@ -46,6 +46,11 @@ public class YinLaserFloorCollider : MonoBehaviour
             // Only entry records the pre-slow value, and each entry adds a new record, even for a
             // worker already in the list.
             if (isEnter) _slowUnitList.Add(new UnitMovement(officer, officer.movementMul));
+            else
+            {
+                int index = _slowUnitList.FindIndex(u => u.wm == officer);
+                if (index >= 0) _slowUnitList.RemoveAt(index);
+            }
             officer.movementMul *= multiplier;
             #endregion
         }
@@ -56,6 +61,11 @@ public class YinLaserFloorCollider : MonoBehaviour
             AgentModel agent = (AgentModel)mono.GetComponent<AgentUnit>().model;
             if (agent.IsDead()) return;
             if (isEnter) _slowUnitList.Add(new UnitMovement(agent, agent.movementMul));
+            else
+            {
+                int index = _slowUnitList.FindIndex(u => u.wm == agent);
+                if (index >= 0) _slowUnitList.RemoveAt(index);
+            }
             agent.movementMul *= multiplier;
             #endregion
         }

@@ -90,6 +90,13 @@ public class ShockwaveEffect : EffectInvoker {
 		}
 	}
 
+	protected override void OnDestroy() {
+		base.OnDestroy();
+		if(material != null) {
+			Destroy(material);
+		}
+	}
+
 	void FixedUpdate()
     {
 		if(lifetimeType == EffectLifetimeType.NORMAL && updateTimer.started)

@@ -1528,7 +1528,7 @@ public class BigBird : BirdCreatureBase, IBirdControl, IObserver
 			//do nothing
 		}
 
-		return src;
+		return src ?? string.Empty;
 	}
 
 	public override SoundEffectPlayer MakeSound(string src, float vol)

@@ -400,7 +400,7 @@ public class BlueStar : CreatureBase, IObserver
     {
         string src = string.Empty;
         model.metaInfo.soundTable.TryGetValue(key, out src);
-        return src;
+        return src ?? string.Empty;
     }
 
     public override SoundEffectPlayer MakeSound(string src)

@@ -647,7 +647,7 @@ public class Censored : CensoredCreatureBase, IRouletteWindowMessage
     {
         string src = string.Empty;
         model.metaInfo.soundTable.TryGetValue(key, out src);
-        return src;
+        return src ?? string.Empty;
     }
 
     public override SoundEffectPlayer MakeSound(string src)

@@ -725,7 +725,7 @@ public class CircusDusk : CircusOrdealCreature
 	{
 		string value = string.Empty;
 		model.metaInfo.soundTable.TryGetValue(key, out value);
-		return value;
+		return value ?? string.Empty;
 	}
 
 	public override SoundEffectPlayer MakeSound(string src)
@@ -1108,7 +1108,7 @@ public class CircusNoon : CircusOrdealCreature
 	{
 		string value = string.Empty;
 		model.metaInfo.soundTable.TryGetValue(key, out value);
-		return value;
+		return value ?? string.Empty;
 	}
 
 	public override SoundEffectPlayer MakeSound(string src)

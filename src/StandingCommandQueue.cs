@@ -123,9 +123,14 @@ public class StandingCommandQueue
     /// <param name="cmd">큐에 적용할 명령</param>
     public void AddLast(StandingCommand cmd)
     {
-        // Started by Execute only after every command ahead of it has finished.
+        // Started here if it is the head, else by Execute after every command ahead of it has finished.
+        bool wasEmpty = queue.Count == 0;
         queue.AddLast(cmd);
         cmd.OnInit(actor);
+        if (wasEmpty)
+        {
+            cmd.OnStart();
+        }
     }
     #endregion
 }

@@ -100,8 +100,13 @@ public class WorkerCommandQueue
 
     public void AddLast(WorkerCommand cmd)
     {
-        // No OnStart is called here; Execute starts the command when it is promoted to head.
+        // OnStart is called here only if the command is the head; otherwise Execute starts it when it is promoted to head.
+        bool wasEmpty = queue.Count == 0;
         queue.AddLast(cmd);
         cmd.OnInit(actor);
+        if (wasEmpty)
+        {
+            cmd.OnStart();
+        }
     }
 }

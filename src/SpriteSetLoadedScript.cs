@@ -171,6 +171,11 @@ public class SpriteSetLoadedScript : SpriteLoadScript, IObserver
     {
         // Every sefira in the list is tried, and an entry is stored even when some of its three
         // sprites did not load, in which case they are null.
+        if (sefiraState != null)
+        {
+            sefiraState.list.Clear();
+        }
+
         foreach (Sefira sefira in SefiraManager.instance.sefiraList)
         {
             try

@@ -41,6 +41,7 @@ public class StoryUI : MonoBehaviour {
     private bool _skipping = false; // 스킵 중이가? -> FixedUpdate에서 체크
     private bool _uiActive = true;
     private bool _isPlayingVideo = false;
+    private bool _videoStarted = false;
 
     // inner variables
     private Dictionary<string, CharacterVar> _characters = new Dictionary<string, CharacterVar>();
@@ -168,7 +169,9 @@ public class StoryUI : MonoBehaviour {
         // ending command has finished, because _curCmd then belongs to another command or is null.
         if (_isPlayingVideo)
         {
-            if (!endingCanvas.vp.isPlaying)
+            if (endingCanvas.vp.isPlaying)
+                _videoStarted = true;
+            else if (_videoStarted)
             {
                 ProcessCommandEvent(StoryScriptCommandEventEnum.VIDEO_END);
             }

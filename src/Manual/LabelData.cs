@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Xml;
 using System.Collections.Generic;
 using UnityEngine;
@@ -88,9 +89,9 @@ namespace Manual
                 XmlNode xnHeight = text.Attributes.GetNamedItem("h");
                 if (xnHeight != null)
                 {
-                    // float.Parse follows the current culture and throws on malformed text, so one
+                    // float.Parse uses the invariant culture and throws on malformed text, so one
                     // bad value aborts the whole label.
-                    slotHeight = float.Parse(xnHeight.InnerText);
+                    slotHeight = float.Parse(xnHeight.InnerText, CultureInfo.InvariantCulture);
                 }
                 ld.list.Add(new LabelUnit
                 {
@@ -99,14 +100,14 @@ namespace Manual
                 });
             }
 
-            if (xnx != null) x = float.Parse(xnx.InnerText);
-            if (xny != null) y = float.Parse(xny.InnerText);
-            if (xnw != null) w = float.Parse(xnw.InnerText);
-            if (xnh != null) h = float.Parse(xnh.InnerText);
+            if (xnx != null) x = float.Parse(xnx.InnerText, CultureInfo.InvariantCulture);
+            if (xny != null) y = float.Parse(xny.InnerText, CultureInfo.InvariantCulture);
+            if (xnw != null) w = float.Parse(xnw.InnerText, CultureInfo.InvariantCulture);
+            if (xnh != null) h = float.Parse(xnh.InnerText, CultureInfo.InvariantCulture);
             // The size is read as a float and truncated, so "12.9" becomes 12.
-            if (xfontSize != null) fontSize = (int)float.Parse(xfontSize.InnerText);
-            if (xspace != null) space = float.Parse(xspace.InnerText);
-            if (xheight != null) height = float.Parse(xheight.InnerText);
+            if (xfontSize != null) fontSize = (int)float.Parse(xfontSize.InnerText, CultureInfo.InvariantCulture);
+            if (xspace != null) space = float.Parse(xspace.InnerText, CultureInfo.InvariantCulture);
+            if (xheight != null) height = float.Parse(xheight.InnerText, CultureInfo.InvariantCulture);
 
             //prefix를 정해줄 수가 있다
             if (xprefix != null)

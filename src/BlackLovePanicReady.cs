@@ -32,11 +32,12 @@ public class BlackLovePanicReady : PanicReady
     public override void Execute()
     {
         PassageObjectModel passage = actor.GetMovableNode().GetPassage();
-        // Otherwise the countdown pauses and the worker is sent toward a random node of its
-        // currentSefira on every tick.
+        // Otherwise the countdown pauses and a worker not already walking is sent toward a random
+        // node of its currentSefira.
         if (passage == null || passage.IsIsolate())
         {
-            actor.MoveToNode(MapGraph.instance.GetSepiraNodeByRandom(actor.currentSefira));
+            if (!actor.GetMovableNode().IsMoving())
+                actor.MoveToNode(MapGraph.instance.GetSepiraNodeByRandom(actor.currentSefira));
             return;
         }
 

@@ -39,7 +39,8 @@ public class PanicReady : PanicAction
 		PassageObjectModel passage = this.actor.GetMovableNode().GetPassage();
 		if (passage == null || passage.IsIsolate())
 		{
-			this.actor.MoveToNode(MapGraph.instance.GetSepiraNodeByRandom(this.actor.currentSefira));
+			if (!this.actor.GetMovableNode().IsMoving())
+				this.actor.MoveToNode(MapGraph.instance.GetSepiraNodeByRandom(this.actor.currentSefira));
 			return;
 		}
 		this.actor.StopAction();

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J5 story archive: the day buttons from the user's clicks.</summary>
+/// <summary>Story archive: the day buttons from the user's clicks.</summary>
 public class ArchiveTests : GameTest
 {
     [Fact]

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J1: the boot scene loads the static data and the map, once.</summary>
+/// <summary>The boot scene loads the static data and the map, once.</summary>
 public class BootTests : GameTest
 {
     [Fact]

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J26 department core suppressions, J27 endings.</summary>
+/// <summary>Department core suppressions, endings.</summary>
 public class CoreSuppressionTests : GameTest
 {
     static void Boot(bool begin = true)

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using Xunit.Abstractions;
 
-/// <summary>J15 the creature scripts of the data, each in a day of the player's Main scene.</summary>
+/// <summary>The creature scripts of the data, each in a day of the player's Main scene.</summary>
 public class CreatureScriptTests : GameTest
 {
     readonly ITestOutputHelper output;

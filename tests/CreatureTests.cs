@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J14 work and energy, J15 a creature's own script (Porccu), J16 escape and suppression (base script), J17 panic, J18 a controlled worker (RedShoes), J19 officers.</summary>
+/// <summary>Work and energy, a creature's own script (Porccu), escape and suppression (base script), panic, a controlled worker (RedShoes), officers.</summary>
 public class CreatureTests : GameTest
 {
     /// <summary>The first day, with the escapable TETH creature run by a real creature script.</summary>

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 17: the day's play from the player (units, suppression, panic, HUD, end of day, sound, camera, map).</summary>
+/// <summary>The day's play from the player (units, suppression, panic, HUD, end of day, sound, camera, map).</summary>
 public class DayPlayTests : GameTest
 {
     static CreatureModel StartDay(long creature = 100002)

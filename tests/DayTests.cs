@@ -4,7 +4,7 @@ using CreatureGenerate;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J8 daily creature, J10 deployment, J31 end of day, J38 save and load: a day run from the boot scene.</summary>
+/// <summary>Daily creature, deployment, end of day, save and load: a day run from the boot scene.</summary>
 public class DayTests : GameTest
 {
     static GameSceneController StartFirstDay()

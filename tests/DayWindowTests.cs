@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J21 info windows, J30 bullets, J36 options, J35 manual: the day's windows from the player's input.</summary>
+/// <summary>Info windows, bullets, options, manual: the day's windows from the player's input.</summary>
 public class DayWindowTests : GameTest
 {
     static void Play(params string[] lines)
@@ -170,7 +170,7 @@ public class DayWindowTests : GameTest
         Assert.Equal("Main", ManualUI.Instance.gameObject.scene.name);
     }
 
-    /// <summary>J12: the weapon and armour the preparation's inventory gives are made from the record, for their cost.</summary>
+    /// <summary>The weapon and armour the preparation's inventory gives are made from the record, for their cost.</summary>
     [Fact]
     public void TheWeaponAndArmourAreMadeFromTheRecordInThePreparationForTheirCost()
     {

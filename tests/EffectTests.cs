@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J15 animation events, J18 controlled states (Sakura, ViscusSnake), J23 ordeal creatures' views, J30 bullet effects, J43 death and effect prefabs.</summary>
+/// <summary>Animation events, controlled states (Sakura, ViscusSnake), ordeal creatures' views, bullet effects, death and effect prefabs.</summary>
 public class EffectTests : GameTest
 {
     /// <summary>The first day from the player's Main scene, its escapable creature run by the script named.</summary>

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static Player.Program;
 
-/// <summary>J24 random events, J25 the boss-bird event.</summary>
+/// <summary>Random events, the boss-bird event.</summary>
 public class EventTests : DayNumberTest
 {
     [Fact]

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
 
-/// <summary>J29 gear from the creature data, J12 requirements.</summary>
+/// <summary>Gear from the creature data, requirements.</summary>
 public class GearScriptTests : GameTest, System.IDisposable
 {
     // Gear made by other tests stays in the stock: each test here starts from an empty one, and

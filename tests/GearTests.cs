@@ -3,7 +3,7 @@ using GlobalBullet;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J30 manager bullets: the dead take none (the bullets' firing and count: DayWindowTests; the gear's scripts: GearScriptTests).</summary>
+/// <summary>Manager bullets: the dead take none (the bullets' firing and count: DayWindowTests; the gear's scripts: GearScriptTests).</summary>
 public class GearTests : GameTest
 {
     static void StartDay()

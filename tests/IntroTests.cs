@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>J2: the intro of the boot scene plays, then the title scene comes.</summary>
+/// <summary>The intro of the boot scene plays, then the title scene comes.</summary>
 public class IntroTests : GameTest
 {
     static void Play(params string[] lines)

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>J3: the loading screen shows while the day's map loads (the panels' tests: TitleTests' continue, StoryTests' credits, DayPlayTests' volume).</summary>
+/// <summary>The loading screen shows while the day's map loads (the panels' tests: TitleTests' continue, StoryTests' credits, DayPlayTests' volume).</summary>
 public class LoadingTests : GameTest
 {
     [Fact]

@@ -1,6 +1,6 @@
 using Xunit;
 
-/// <summary>J39: texts by id in the current language (the fonts by language: DayWindowTests' options).</summary>
+/// <summary>Texts by id in the current language (the fonts by language: DayWindowTests' options).</summary>
 public class LocalizeTests : GameTest
 {
     [Fact]

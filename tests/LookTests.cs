@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J41 screen effects, J42 facility map drawing, J43 worker looks.</summary>
+/// <summary>Screen effects, facility map drawing, worker looks.</summary>
 public class LookTests : GameTest
 {
     /// <summary>The first day from the player's Main scene, a new game's, with the creature given in its room.</summary>

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static Player.Program;
 
-/// <summary>J7 missions, J26 core suppressions started by their boss mission.</summary>
+/// <summary>Missions, core suppressions started by their boss mission.</summary>
 public class MissionTests : GameTest
 {
     static void NewGame()

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J20 maximum observation: the dialogue a creature offers when a work on it ends.</summary>
+/// <summary>Maximum observation: the dialogue a creature offers when a work on it ends.</summary>
 public class ObservationTests : GameTest
 {
     /// <summary>The first day from the Main scene: an agent's work on the lamp ends, yes to the check that opens,

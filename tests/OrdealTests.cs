@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J23 ordeals, J24 random events, J28 rabbit team.</summary>
+/// <summary>Ordeals, random events, rabbit team.</summary>
 public class OrdealTests : DayNumberTest
 {
     /// <summary>The levels (the ends of their names) of the ordeals that start on that day, every ordeal's time set to one second.</summary>

@@ -4,7 +4,7 @@ using UnityEngine.EventSystems;
 using Xunit;
 using static Player.Program;
 
-/// <summary>J10 deployment, J9 hiring, J11 research, J12 inventory: the preparation phase of Main, from the player's input.</summary>
+/// <summary>Deployment, hiring, research, inventory: the preparation phase of Main, from the player's input.</summary>
 public class PreparationTests : GameTest
 {
     /// <summary>A new game's first day, in its preparation phase.</summary>

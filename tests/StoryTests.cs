@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J37 credits, J34 tutorials, J35 manual, J7 missions, J6 department expansion, J32 advisor messages, J4 story scenes (with J40 a click sound, J41 a camera filter), J5 story archive.</summary>
+/// <summary>Credits, tutorials, manual, missions, department expansion, advisor messages, story scenes (with a click sound, a camera filter), story archive.</summary>
 public class StoryTests : GameTest, System.IDisposable
 {
     // The tutorial's gear stays out of the stock the other tests see.
@@ -68,7 +68,7 @@ public class StoryTests : GameTest, System.IDisposable
         Assert.False(GlobalGameManager.instance.loadingScreen.gameObject.activeSelf);
     }
 
-    // J35 manual
+    // Manual
     /// <summary>The day's manual, opened from its escape menu.</summary>
     static ManualUI OpenManual()
     {
@@ -103,7 +103,7 @@ public class StoryTests : GameTest, System.IDisposable
         Assert.Contains("2. Click a containment unit and choose a work.", lines);
     }
 
-    // J32 advisor messages
+    // Advisor messages
     [Fact]
     public void AnAgentsViolentPanicIsToldByTheAdvisorWithTheAgentsName()
     {
@@ -148,7 +148,7 @@ public class StoryTests : GameTest, System.IDisposable
         Assert.Equal(agent.GetUnitName() + " has panicked and is thinking of ending it all.", ui.messageText.text);
     }
 
-    // J7 missions
+    // Missions
     /// <summary>The row of the story's leader list (its leader button) for a game saved with those missions.</summary>
     static StorySefiraInfoItemUI LeaderRow(Dictionary<string, object> missions)
     {
@@ -181,7 +181,7 @@ public class StoryTests : GameTest, System.IDisposable
         Assert.Equal("Finish 20 works.", row.missionContext.text);
     }
 
-    // J4 story scenes
+    // Story scenes
     static string Line(StoryUI story) => story.dialogueUI.dialogueDisplay.GetComponent<UnityEngine.UI.Text>().text.Replace("\n", "");
 
     static void Say(string line) => Player.Program.Command(line);
@@ -326,7 +326,7 @@ public class StoryTests : GameTest, System.IDisposable
         Assert.Equal(1, PlayerModel.instance.GetDay());
     }
 
-    // J5 story archive
+    // Story archive
     [Fact]
     public void TheArchiveOffersTheUnlockedDaysAndAChosenDaysStoryPlaysUntilEscapeBringsTheMenuBack()
     {

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J2, J38, J3: the title's buttons, the continue from the save and the title-end panel.</summary>
+/// <summary>The title's buttons, the continue from the save and the title-end panel.</summary>
 public class TitleTests : GameTest
 {
     static void ToTitle()

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J34 tutorials: the scenes Tutorial_1..3 from the title's button, their steps from the user's input.</summary>
+/// <summary>Tutorials: the scenes Tutorial_1..3 from the title's button, their steps from the user's input.</summary>
 public class TutorialTests : GameTest, System.IDisposable
 {
     // The tutorial's gear is made in a stock of its own, out of the one the other tests see.

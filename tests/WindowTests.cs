@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J11 research, J13 command window: the windows of a running day.</summary>
+/// <summary>Research, command window: the windows of a running day.</summary>
 public class WindowTests : GameTest
 {
     static CreatureModel StartDay()

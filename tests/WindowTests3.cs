@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
 
-/// <summary>J12 gear inventory, J22 sacrifice roulette.</summary>
+/// <summary>Gear inventory, sacrifice roulette.</summary>
 public class WindowTests3 : GameTest
 {
     static CreatureModel StartDay()

@@ -4,7 +4,7 @@ using UnityEngine.EventSystems;
 using Xunit;
 
 /// <summary>Gear inventory, sacrifice roulette.</summary>
-public class WindowTests3 : GameTest
+public class InventoryAndRouletteTests : GameTest
 {
     static CreatureModel StartDay()
     {

@@ -65,15 +65,15 @@ public class RabbitManager {
 
 	public void OnFixedUpdate()
 	{
-		List<SefiraEnum> list = new List<SefiraEnum>();
-		List<SefiraEnum> list2 = new List<SefiraEnum>();
+		List<SefiraEnum> wipedOutSquads = new List<SefiraEnum>();
+		List<SefiraEnum> clearedSquads = new List<SefiraEnum>();
 		foreach (KeyValuePair<SefiraEnum, RabbitSquad> keyValuePair in this._rabbitSquads)
 		{
-			// flag stays true only if every team in the squad is dead, so a squad with no teams
-			// also counts as wiped out. flag2 stays true only if the squad has teams and every
+			// allTeamsDead stays true only if every team in the squad is dead, so a squad with no teams
+			// also counts as wiped out. allTeamsCleared stays true only if the squad has teams and every
 			// team reports cleared.
-			bool flag = true;
-			bool flag2 = keyValuePair.Value.teams.Count > 0;
+			bool allTeamsDead = true;
+			bool allTeamsCleared = keyValuePair.Value.teams.Count > 0;
 			foreach (RabbitTeam rabbitTeam in keyValuePair.Value.teams)
 			{
 				// A team that throws is skipped for this tick without stopping the other teams or
@@ -83,31 +83,31 @@ public class RabbitManager {
 					rabbitTeam.OnFixedUpdate();
 					if (!rabbitTeam.IsDeadAll())
 					{
-						flag = false;
+						allTeamsDead = false;
 					}
-					flag2 = flag2 && rabbitTeam.IsCleared;
+					allTeamsCleared = allTeamsCleared && rabbitTeam.IsCleared;
 				}
 				catch (Exception)
 				{
 				}
 			}
-			if (flag)
+			if (allTeamsDead)
 			{
-				list.Add(keyValuePair.Key);
+				wipedOutSquads.Add(keyValuePair.Key);
 			}
-			if (flag2)
+			if (allTeamsCleared)
 			{
-				list2.Add(keyValuePair.Key);
+				clearedSquads.Add(keyValuePair.Key);
 			}
 		}
 		// Squads are cleared only after enumeration because ClearSquad removes them from the
 		// dictionary. Wiped-out squads are cleared with eliminated set to true, so the ALLDEAD
 		// line is used when the last squad goes.
-		foreach (SefiraEnum sefira in list)
+		foreach (SefiraEnum sefira in wipedOutSquads)
 		{
 			this.ClearSquad(sefira, true);
 		}
-		foreach (SefiraEnum sefira2 in list2)
+		foreach (SefiraEnum sefira2 in clearedSquads)
 		{
 			this.ClearSquad(sefira2, false);
 		}
@@ -164,7 +164,7 @@ public class RabbitManager {
                 nodeById2.SetTeleport(new List<MapNode>(mapNodeList), tnode.dir);
             }
         }
-        List<PassageObjectModel> list = null;
+        List<PassageObjectModel> passages = null;
         string text = string.Empty;
         int num = 0;
         foreach (RabbitTeamData rabbitTeamData in data.teams)
@@ -176,9 +176,9 @@ public class RabbitManager {
             num++;
             // The corridors and the sector come from the first team's group only, and every team
             // gets the same list instance, so all teams of a squad hunt the same corridors.
-            if (list == null)
+            if (passages == null)
             {
-                list = MapGraph.instance.GetPassageListByRabbitGroup(rabbitTeamData.group);
+                passages = MapGraph.instance.GetPassageListByRabbitGroup(rabbitTeamData.group);
             }
             if (text == string.Empty)
             {
@@ -187,16 +187,16 @@ public class RabbitManager {
             }
             RabbitOperationArea rabbitOperationArea = new RabbitOperationArea();
             rabbitOperationArea.summonNode = MapGraph.instance.GetNodeById(rabbitTeamData.summonNode);
-            rabbitOperationArea.passages = list;
+            rabbitOperationArea.passages = passages;
             squad.teams.Add(this.CreateRabbitTeam(sefira, rabbitOperationArea));
         }
-        List<SefiraFilterMgr> list2 = new List<SefiraFilterMgr>();
-        List<WorkerModel> list3 = new List<WorkerModel>();
+        List<SefiraFilterMgr> corridorFilters = new List<SefiraFilterMgr>();
+        List<WorkerModel> panicTargets = new List<WorkerModel>();
         // Collects staff standing in the corridors who are alive, not already panicking, not
         // invincible and without the DEATH_ANGEL_BETRAYER buff, with no duplicates. It also gives
         // each corridor's view an orange tint filter, and these filters are handed to the protocol
         // window under the sector name.
-        foreach (PassageObjectModel model in list)
+        foreach (PassageObjectModel model in passages)
         {
             foreach (MovableObjectNode movableObjectNode in model.GetEnteredTargetsAsArray())
             {
@@ -212,7 +212,7 @@ public class RabbitManager {
                     {
                         continue;
                     }
-                    if (list3.Contains(workerModel))
+                    if (panicTargets.Contains(workerModel))
                     {
                         continue;
                     }
@@ -224,7 +224,7 @@ public class RabbitManager {
                     {
                         continue;
                     }
-                    list3.Add(workerModel);
+                    panicTargets.Add(workerModel);
                 }
             }
             PassageObject passageObject = SefiraMapLayer.instance.GetPassageObject(model);
@@ -232,16 +232,16 @@ public class RabbitManager {
             {
                 SefiraFilterMgr component = passageObject.GenRabbitFilter().GetComponent<SefiraFilterMgr>();
                 component.SetColor(new Color(1f, 0.40784314f, 0.011764706f));
-                list2.Add(component);
+                corridorFilters.Add(component);
             }
         }
-        Rabbit.RabbitProtocolWindow.Window.ApplyFilter(text, list2);
+        Rabbit.RabbitProtocolWindow.Window.ApplyFilter(text, corridorFilters);
         Sefira sefira2 = SefiraManager.instance.GetSefira(sefira);
         // The department's own officers are added wherever they stand, with only the invincible
         // and buff checks, so dead or panicking officers are included too.
         foreach (OfficerModel item in sefira2.officerList)
         {
-            if (!list3.Contains(item))
+            if (!panicTargets.Contains(item))
             {
                 if (item.invincible)
                 {
@@ -251,11 +251,11 @@ public class RabbitManager {
                 {
                     continue;
                 }
-                list3.Add(item);
+                panicTargets.Add(item);
             }
         }
         // Every collected worker has mental set to 0 and is then panicked.
-        foreach (WorkerModel workerModel2 in list3)
+        foreach (WorkerModel workerModel2 in panicTargets)
         {
             if (workerModel2.invincible)
             {

@@ -79,16 +79,16 @@ public class BlueStarDeadEffect : UnityEngine.MonoBehaviour
 			float x = UnityEngine.Mathf.Lerp(start.x, end.x, rate);
 			float y = UnityEngine.Mathf.Lerp(start.y, end.y, rate);
 			unit.transform.position = new UnityEngine.Vector3(x, y, unit.transform.position.z);
-			float x2 = startScale.x;
-			float y2 = startScale.y;
+			float scaleX = startScale.x;
+			float scaleY = startScale.y;
 			// Scale always runs from (1,1), whatever startScale is: width goes from 1 to 0.5 and
 			// height from 1 to 2, so at rate 0.5 the scale is (0.75, 1.5).
-			y2 = UnityEngine.Mathf.Lerp(1f, 2f, rate);
-			x2 = UnityEngine.Mathf.Lerp(1f, 0.5f, rate);
+			scaleY = UnityEngine.Mathf.Lerp(1f, 2f, rate);
+			scaleX = UnityEngine.Mathf.Lerp(1f, 0.5f, rate);
 			// Tilts from 0 to -rotation; rotation is in radians and 57.29578 converts it to
 			// degrees for Euler.
 			unit.transform.localRotation = UnityEngine.Quaternion.Euler(0f, 0f, UnityEngine.Mathf.Lerp(0f, 0f - rotation, rate) * 57.29578f);
-			unit.transform.localScale = new UnityEngine.Vector3(x2, y2, unit.transform.localScale.z);
+			unit.transform.localScale = new UnityEngine.Vector3(scaleX, scaleY, unit.transform.localScale.z);
 			// Finishes at 95% of the timer instead of the full duration: the unit is hidden, the
 			// model dies and the disappear effect is spawned at the unit's last position.
 			if (rate >= 0.95f)
@@ -117,20 +117,20 @@ public class BlueStarDeadEffect : UnityEngine.MonoBehaviour
 
 	private void SetFactor()
 	{
-		float num = 0f;
-		float num2 = 0f;
-		float num3 = 0f;
-		float num4 = 0f;
+		float offsetX = 0f;
+		float offsetY = 0f;
+		float sinAngle = 0f;
+		float cosAngle = 0f;
 		UnityEngine.Vector3 currentViewPosition = model.GetCurrentViewPosition();
 		UnityEngine.Vector3 position = star.AnimScript.head.transform.position;
 		start = currentViewPosition;
 		end = position;
 		startScale = unit.transform.localScale;
 		// Deltas point from the head to the worker (start minus end).
-		num = currentViewPosition.x - position.x;
-		num2 = currentViewPosition.y - position.y;
-		num3 = UnityEngine.Mathf.Sin(UnityEngine.Mathf.Atan2(num2, num));
-		num4 = UnityEngine.Mathf.Cos(UnityEngine.Mathf.Atan2(num2, num));
+		offsetX = currentViewPosition.x - position.x;
+		offsetY = currentViewPosition.y - position.y;
+		sinAngle = UnityEngine.Mathf.Sin(UnityEngine.Mathf.Atan2(offsetY, offsetX));
+		cosAngle = UnityEngine.Mathf.Cos(UnityEngine.Mathf.Atan2(offsetY, offsetX));
 		float magnitude = (start - end).magnitude;
 		// Comparing the distance against moveTime squared caps the duration at the square root of
 		// the distance: with moveTime 4, a distance of 9 gives a time of 3, while 25 keeps 4.
@@ -138,15 +138,15 @@ public class BlueStarDeadEffect : UnityEngine.MonoBehaviour
 		{
 			moveTime = UnityEngine.Mathf.Sqrt(magnitude);
 		}
-		deltaX = num;
-		deltaY = num2;
-		sin = num3;
-		cos = num4;
-		if (num > num2)
+		deltaX = offsetX;
+		deltaY = offsetY;
+		sin = sinAngle;
+		cos = cosAngle;
+		if (offsetX > offsetY)
 		{
 			type = BlueStarDeadEffect.TransType.VERTICAL;
 		}
-		else if (num2 > num)
+		else if (offsetY > offsetX)
 		{
 			type = BlueStarDeadEffect.TransType.HORIZONTAL;
 		}

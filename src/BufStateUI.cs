@@ -27,17 +27,17 @@ public class BufStateUI : MonoBehaviour
 
 	public BufStateUI.BufData AddBuf(UnitBuf buf, Sprite sprite)
 	{
-		BufStateUI.BufData bufData = null;
+		BufStateUI.BufData existingData = null;
 		// Effect types are unique keys, so a second add of the same type is logged and returns the
 		// first entry without making a new icon.
-		if (this.dictionary.TryGetValue(buf.type, out bufData))
+		if (this.dictionary.TryGetValue(buf.type, out existingData))
 		{
 			BufStateUI.Log("Duplicate " + buf.type);
-			return bufData;
+			return existingData;
 		}
-		BufStateUI.BufData bufData2 = new BufStateUI.BufData();
-		bufData2.bufType = buf.type;
-		BufStateUI.BufData bufData3 = bufData2;
+		BufStateUI.BufData createdData = new BufStateUI.BufData();
+		createdData.bufType = buf.type;
+		BufStateUI.BufData newData = createdData;
 		// A new GameObject has no BufRenderer yet, so the first branch runs and adds both
 		// components here.
 		GameObject gameObject = new GameObject("Buf:" + buf.type);
@@ -59,23 +59,23 @@ public class BufStateUI : MonoBehaviour
 		component.transform.localRotation = Quaternion.identity;
 		component.Render.sprite = sprite;
 		component.Render.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
-		bufData3.render = component;
-		this.dictionary.Add(bufData3.bufType, bufData3);
+		newData.render = component;
+		this.dictionary.Add(newData.bufType, newData);
 		this.SetList();
-		return bufData3;
+		return newData;
 	}
 
 	public BufStateUI.BufData AddBuf(UnitBuf buf, BufRenderer renderer, bool shouldCopy = false)
 	{
-		BufStateUI.BufData bufData = null;
-		if (this.dictionary.TryGetValue(buf.type, out bufData))
+		BufStateUI.BufData existingData = null;
+		if (this.dictionary.TryGetValue(buf.type, out existingData))
 		{
 			BufStateUI.Log("Duplicate " + buf.type);
-			return bufData;
+			return existingData;
 		}
-		BufStateUI.BufData bufData2 = new BufStateUI.BufData();
-		bufData2.bufType = buf.type;
-		BufStateUI.BufData bufData3 = bufData2;
+		BufStateUI.BufData createdData = new BufStateUI.BufData();
+		createdData.bufType = buf.type;
+		BufStateUI.BufData newData = createdData;
 		// With shouldCopy set, the passed renderer is cloned, and the clone is the one shown and
 		// stored; the given object is left where it was.
 		if (shouldCopy)
@@ -84,34 +84,34 @@ public class BufStateUI : MonoBehaviour
 			BufRenderer component = gameObject.GetComponent<BufRenderer>();
 			renderer = component;
 		}
-		bufData3.render = renderer;
+		newData.render = renderer;
 		renderer.Render.transform.SetParent(this.parent);
 		renderer.Render.transform.localPosition = Vector3.zero;
 		renderer.Render.transform.localScale = Vector3.one;
 		renderer.Render.transform.localRotation = Quaternion.identity;
 		renderer.Render.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
-		this.dictionary.Add(bufData3.bufType, bufData3);
+		this.dictionary.Add(newData.bufType, newData);
 		this.SetList();
-		return bufData3;
+		return newData;
 	}
 
 	private void SetList()
 	{
-		int num = this.dictionary.Count;
-		if (num == 0)
+		int iconCount = this.dictionary.Count;
+		if (iconCount == 0)
 		{
 			return;
 		}
 		List<BufStateUI.BufData> list = new List<BufStateUI.BufData>(this.dictionary.Values);
-		float num2 = BufStateUI.default_ImageSize;
+		float iconSize = BufStateUI.default_ImageSize;
 		// One or two icons keep a size of 128 each, and two of them fill the 256 range exactly.
 		// From three icons on, the range is split evenly; for example, 4 icons give 256 / 4 = 64
 		// units square.
-		if (num > 2)
+		if (iconCount > 2)
 		{
-			num2 = (float)BufStateUI.default_UIRange / (float)num;
+			iconSize = (float)BufStateUI.default_UIRange / (float)iconCount;
 		}
-		Vector2 sizeDelta = new Vector2(num2, num2);
+		Vector2 sizeDelta = new Vector2(iconSize, iconSize);
 		foreach (BufStateUI.BufData bufData in list)
 		{
 			bufData.render.Render.rectTransform.sizeDelta = sizeDelta;

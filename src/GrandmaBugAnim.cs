@@ -321,23 +321,23 @@ public class GrandmaBugAnim : StandingItemAnim, IAnimatorEventCalled
 		// Token: 0x06002EDB RID: 11995 RVA: 0x002FADFC File Offset: 0x002F8FFC
 		public void FixedExecute(float elap, float yCurveVal, float max)
 		{
-			// num is the share of the throw that has passed, from 0 to 1. x goes straight from the
+			// progress is the share of the throw that has passed, from 0 to 1. x goes straight from the
 			// start to the target, while the height is the linear lift times the curve value. With
-			// distance_y 5, num 0.5 and curve 1.2, the agent is 3 above its start.
-			float num = elap / max;
-			float x = Mathf.Lerp(this.initalPosition.x, this.targetPosition.x, num);
+			// distance_y 5, progress 0.5 and curve 1.2, the agent is 3 above its start.
+			float progress = elap / max;
+			float x = Mathf.Lerp(this.initalPosition.x, this.targetPosition.x, progress);
 			Vector3 position = this.targetWorkerUnit.transform.position;
-			float num2 = Mathf.Lerp(0f, this.distance_y, num);
-			num2 *= yCurveVal;
-			this.targetWorkerUnit.transform.position = new Vector3(x, this.initalPosition.y + num2, position.z);
+			float lift = Mathf.Lerp(0f, this.distance_y, progress);
+			lift *= yCurveVal;
+			this.targetWorkerUnit.transform.position = new Vector3(x, this.initalPosition.y + lift, position.z);
 			// At 70% of the throw the agent moves to a lower sort layer; at 90% it bursts and is
 			// hidden. The flags stop either step from repeating.
-			if (!this.exploded && num >= 0.9f)
+			if (!this.exploded && progress >= 0.9f)
 			{
 				this.exploded = true;
 				this.MakeExplodeEffect();
 			}
-			if (!this.spritechanged && num >= 0.7f)
+			if (!this.spritechanged && progress >= 0.7f)
 			{
 				this.ChangeLayer();
 				this.spritechanged = true;

@@ -49,8 +49,8 @@ public class FreischutzWeapon : EquipmentScriptBase
 			float scaleFactor = currentPassage.scaleFactor;
 			float east = 0f;
 			float west = 0f;
-			float num = 0f;
-			float num2 = 1f;
+			float targetX = 0f;
+			float direction = 1f;
 			currentPassage.GetVerticalRange(ref east, ref west);
 			GameObject gameObject = Prefab.LoadPrefab("Effect/Invoke/DamageInfo/FreischutzWeaponBullet");
 			FreischutzWeaponBullet component = gameObject.GetComponent<FreischutzWeaponBullet>();
@@ -58,21 +58,21 @@ public class FreischutzWeapon : EquipmentScriptBase
 			// otherwise dir is 1 and the aim is the west bound.
 			if (actor.GetMovableNode().GetDirection() == UnitDirection.LEFT)
 			{
-				num2 = -1f;
-				component.dir = num2;
-				num = east;
+				direction = -1f;
+				component.dir = direction;
+				targetX = east;
 			}
 			else
 			{
-				num2 = 1f;
-				component.dir = num2;
-				num = west;
+				direction = 1f;
+				component.dir = direction;
+				targetX = west;
 			}
-			gameObject.transform.position = actor.GetCurrentViewPosition() + new Vector3(fixedPosition.x * num2, fixedPosition.y, fixedPosition.z) * scaleFactor;
+			gameObject.transform.position = actor.GetCurrentViewPosition() + new Vector3(fixedPosition.x * direction, fixedPosition.y, fixedPosition.z) * scaleFactor;
 			// A negative x scale mirrors the bullet for left-facing shots, and the halved
 			// scaleFactor sizes it to the passage.
-			gameObject.transform.localScale = new Vector3(num2 * scaleFactor / 2f, scaleFactor / 2f, scaleFactor / 2f);
-			component.target = new Vector3(num, gameObject.transform.position.y, gameObject.transform.position.z);
+			gameObject.transform.localScale = new Vector3(direction * scaleFactor / 2f, scaleFactor / 2f, scaleFactor / 2f);
+			component.target = new Vector3(targetX, gameObject.transform.position.y, gameObject.transform.position.z);
 			component.Active();
 			init = true;
 		}

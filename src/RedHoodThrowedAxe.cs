@@ -64,9 +64,9 @@ public class RedHoodThrowedAxe : MonoBehaviour
 		// Flight time is the horizontal distance divided by 20 (the same value as standardDist),
 		// capped at 5 s: a 60-unit throw lasts 3 s, while a 150-unit throw would take 7.5 s and is
 		// held at 5.
-		float num = Mathf.Abs(end.x - start.x);
-		float num2 = num / 20f;
-		_lifeTime = (num2);
+		float distanceX = Mathf.Abs(end.x - start.x);
+		float flightTime = distanceX / 20f;
+		_lifeTime = (flightTime);
 		if (_lifeTime >= 5f)
 		{
 			_lifeTime = 5f;
@@ -94,18 +94,18 @@ public class RedHoodThrowedAxe : MonoBehaviour
 		{
 			// The flight aims at the node's y raised by its passage's scaleFactor; x and y follow
 			// the timer's progress while z stays at the start value.
-			float num = destNode.GetPosition().y + destNode.GetAttachedPassage().scaleFactor * 1f;
-			float num2 = Mathf.Lerp(start.x, end.x, _arrivalTimer.Rate);
-			float num3 = Mathf.Lerp(start.y, num, _arrivalTimer.Rate);
+			float targetY = destNode.GetPosition().y + destNode.GetAttachedPassage().scaleFactor * 1f;
+			float currentX = Mathf.Lerp(start.x, end.x, _arrivalTimer.Rate);
+			float currentY = Mathf.Lerp(start.y, targetY, _arrivalTimer.Rate);
 			Vector3 position = start;
-			position.x = num2;
-			position.y = num3;
+			position.x = currentX;
+			position.y = currentY;
 			base.transform.position = position;
 			if (_arrivalTimer.RunTimer())
 			{
 				IsDamageEnabled = false;
 				Animator.SetTrigger("Arrived");
-				base.transform.position = new Vector3(end.x, num, start.z);
+				base.transform.position = new Vector3(end.x, targetY, start.z);
 				_disableTimer.StartTimer(5f);
 			}
 		}
@@ -118,27 +118,27 @@ public class RedHoodThrowedAxe : MonoBehaviour
 			return;
 		}
 		UnitModel u = null;
-		UnitMouseEventTarget component = collision.GetComponent<UnitMouseEventTarget>();
-		if (component == null)
+		UnitMouseEventTarget mouseTarget = collision.GetComponent<UnitMouseEventTarget>();
+		if (mouseTarget == null)
 		{
 			return;
 		}
 		// Later matches overwrite earlier ones, so a target with several of these components is
 		// treated first as a rabbit, then as a worker, then as a creature.
-		CreatureUnit component2 = component.target.GetComponent<CreatureUnit>();
-		if (component2 != null)
+		CreatureUnit creatureUnit = mouseTarget.target.GetComponent<CreatureUnit>();
+		if (creatureUnit != null)
 		{
-			u = component2.model;
+			u = creatureUnit.model;
 		}
-		WorkerUnit component3 = component.target.GetComponent<WorkerUnit>();
-		if (component3 != null)
+		WorkerUnit workerUnit = mouseTarget.target.GetComponent<WorkerUnit>();
+		if (workerUnit != null)
 		{
-			u = component3.workerModel;
+			u = workerUnit.workerModel;
 		}
-		RabbitUnit component4 = component.target.GetComponent<RabbitUnit>();
-		if (component4 != null)
+		RabbitUnit rabbitUnit = mouseTarget.target.GetComponent<RabbitUnit>();
+		if (rabbitUnit != null)
 		{
-			u = component4.model;
+			u = rabbitUnit.model;
 		}
 		if (u == null)
 		{

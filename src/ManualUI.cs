@@ -162,23 +162,23 @@ public class ManualUI : MonoBehaviour
     private NodeTextInfo LoadCategoryTextData(Category node, XmlNode rootNode)
     {
         NodeTextInfo nodeTextInfo = new NodeTextInfo();
-        XmlNodeList xmlNodeList = rootNode.SelectNodes("text");
-        XmlNodeList xmlNodeList2 = rootNode.SelectNodes("list");
+        XmlNodeList textNodes = rootNode.SelectNodes("text");
+        XmlNodeList labelNodes = rootNode.SelectNodes("list");
         // Passed to the TextData and LabelData parsers as the key prefix for this manual's
         // localized strings.
         string endsWith = "Manual_Text_";
-        if (xmlNodeList != null && xmlNodeList.Count > 0)
+        if (textNodes != null && textNodes.Count > 0)
         {
-            foreach (XmlNode item in xmlNodeList)
+            foreach (XmlNode textNode in textNodes)
             {
-                nodeTextInfo.textList.Add(TextData.Parse(endsWith, item));
+                nodeTextInfo.textList.Add(TextData.Parse(endsWith, textNode));
             }
         }
-        if (xmlNodeList2 != null && xmlNodeList2.Count > 0)
+        if (labelNodes != null && labelNodes.Count > 0)
         {
-            foreach (XmlNode item2 in xmlNodeList2)
+            foreach (XmlNode labelNode in labelNodes)
             {
-                nodeTextInfo.labelList.Add(LabelData.Parse(endsWith, item2));
+                nodeTextInfo.labelList.Add(LabelData.Parse(endsWith, labelNode));
             }
         }
         return nodeTextInfo;
@@ -193,20 +193,20 @@ public class ManualUI : MonoBehaviour
         xmlDocument.LoadXml(textAsset.text);
         CategoryTypeInfo categoryTypeInfo = new CategoryTypeInfo();
         List<MainCategory> list = new List<MainCategory>();
-        XmlNodeList xmlNodeList = xmlDocument.SelectNodes("root/main");
+        XmlNodeList mainElements = xmlDocument.SelectNodes("root/main");
         Category prev = null;
         Category category = null;
-        foreach (XmlNode item in xmlNodeList)
+        foreach (XmlNode mainElement in mainElements)
         {
-            int num = 0;
-            XmlNode xmlNode = item.Attributes.GetNamedItem("id");
-            if (xmlNode != null)
+            int mainId = 0;
+            XmlNode mainIdAttribute = mainElement.Attributes.GetNamedItem("id");
+            if (mainIdAttribute != null)
             {
                 // The id is parsed as a float and then truncated, so "2.0" and "2.9" both become
                 // 2. A missing id gives 0, and duplicate ids are not rejected.
-                num = (int)float.Parse(xmlNode.InnerText);
+                mainId = (int)float.Parse(mainIdAttribute.InnerText);
             }
-            MainCategory mainCategory = new MainCategory(num.ToString(), num);
+            MainCategory mainCategory = new MainCategory(mainId.ToString(), mainId);
             // prev is shared across every level, so a main's prev can be the last node of the
             // previous main. This keeps the chain flat for FindPrev and FindNext.
             mainCategory.prev = prev;
@@ -216,18 +216,18 @@ public class ManualUI : MonoBehaviour
                 category.next = mainCategory;
             }
             category = mainCategory;
-            XmlNodeList xmlNodeList2 = item.SelectNodes("sub");
-            List<SubCategory> list2 = new List<SubCategory>();
-            foreach (XmlNode item2 in xmlNodeList2)
+            XmlNodeList subElements = mainElement.SelectNodes("sub");
+            List<SubCategory> subCategories = new List<SubCategory>();
+            foreach (XmlNode subElement in subElements)
             {
-                int num2 = 0;
-                XmlNode xmlNode2 = item2.Attributes.GetNamedItem("id");
-                if (xmlNode2 != null)
+                int subId = 0;
+                XmlNode subIdAttribute = subElement.Attributes.GetNamedItem("id");
+                if (subIdAttribute != null)
                 {
-                    num2 = (int)float.Parse(xmlNode2.InnerText);
+                    subId = (int)float.Parse(subIdAttribute.InnerText);
                 }
-                SubCategory subCategory = new SubCategory(num2.ToString(), num2);
-                XmlNodeList xmlNodeList3 = item2.SelectNodes("node");
+                SubCategory subCategory = new SubCategory(subId.ToString(), subId);
+                XmlNodeList nodeElements = subElement.SelectNodes("node");
                 subCategory.nodeCategories = new List<NodeCategory>();
                 // category always holds the last linked element, so the sub is appended right
                 // after its main or after the previous sub's last node.
@@ -239,17 +239,17 @@ public class ManualUI : MonoBehaviour
                 // A sub with no node children becomes a single page: one NodeCategory built from
                 // the sub's own sprite and text, with IsOnlyOne set so no node slots are created
                 // for it.
-                if (xmlNodeList3 == null || xmlNodeList3.Count == 0)
+                if (nodeElements == null || nodeElements.Count == 0)
                 {
                     string spriteId = string.Empty;
-                    XmlNode xmlNode3 = item2.Attributes.GetNamedItem("sprite");
-                    if (xmlNode3 != null)
+                    XmlNode subSpriteAttribute = subElement.Attributes.GetNamedItem("sprite");
+                    if (subSpriteAttribute != null)
                     {
-                        spriteId = xmlNode3.InnerText.Trim();
+                        spriteId = subSpriteAttribute.InnerText.Trim();
                     }
                     // This NodeCategory constructor takes no int id, unlike the one used for
                     // explicit nodes.
-                    NodeCategory nodeCategory = new NodeCategory(num2.ToString(), spriteId);
+                    NodeCategory nodeCategory = new NodeCategory(subId.ToString(), spriteId);
                     subCategory.nodeCategories.Add(nodeCategory);
                     subCategory.IsOnlyOne = true;
                     nodeCategory.prev = prev;
@@ -257,41 +257,41 @@ public class ManualUI : MonoBehaviour
                     category.next = nodeCategory;
                     category = nodeCategory;
                     nodeCategory.parent = subCategory;
-                    nodeCategory.textInfo = LoadCategoryTextData(nodeCategory, item2);
+                    nodeCategory.textInfo = LoadCategoryTextData(nodeCategory, subElement);
                 }
                 else
                 {
                     List<NodeCategory> list3 = new List<NodeCategory>();
-                    foreach (XmlNode item3 in xmlNodeList3)
+                    foreach (XmlNode nodeElement in nodeElements)
                     {
-                        XmlNode xmlNode4 = item3.Attributes.GetNamedItem("id");
-                        int num3 = 0;
+                        XmlNode nodeIdAttribute = nodeElement.Attributes.GetNamedItem("id");
+                        int nodeId = 0;
                         string text = string.Empty;
-                        if (xmlNode4 != null)
+                        if (nodeIdAttribute != null)
                         {
-                            num3 = (int)float.Parse(xmlNode4.InnerText);
+                            nodeId = (int)float.Parse(nodeIdAttribute.InnerText);
                         }
-                        XmlNode xmlNode5 = item3.Attributes.GetNamedItem("sprite");
-                        if (xmlNode5 != null)
+                        XmlNode nodeSpriteAttribute = nodeElement.Attributes.GetNamedItem("sprite");
+                        if (nodeSpriteAttribute != null)
                         {
-                            text = xmlNode5.InnerText.Trim();
+                            text = nodeSpriteAttribute.InnerText.Trim();
                         }
                         // Node ids get the same float truncation as above. A missing sprite
                         // attribute leaves the text empty.
-                        NodeCategory nodeCategory2 = new NodeCategory(num3.ToString(), num3, text);
+                        NodeCategory nodeCategory2 = new NodeCategory(nodeId.ToString(), nodeId, text);
                         subCategory.nodeCategories.Add(nodeCategory2);
                         nodeCategory2.prev = prev;
                         prev = nodeCategory2;
                         category.next = nodeCategory2;
                         category = nodeCategory2;
                         nodeCategory2.parent = subCategory;
-                        nodeCategory2.textInfo = LoadCategoryTextData(nodeCategory2, item3);
+                        nodeCategory2.textInfo = LoadCategoryTextData(nodeCategory2, nodeElement);
                     }
                     subCategory.IsOnlyOne = false;
                 }
-                list2.Add(subCategory);
+                subCategories.Add(subCategory);
             }
-            mainCategory.subCategories = list2;
+            mainCategory.subCategories = subCategories;
             categoryTypeInfo.list.Add(mainCategory);
         }
         typeInfo = categoryTypeInfo;
@@ -316,21 +316,21 @@ public class ManualUI : MonoBehaviour
     /// </summary>
     private void DestroyOld()
     {
-        foreach (CategorySlot item in mainCategorySlot)
+        foreach (CategorySlot mainSlot in mainCategorySlot)
         {
-            int num = item.childs.Count;
-            for (int num2 = num - 1; num2 > -1; num2--)
+            int subCount = mainSlot.childs.Count;
+            for (int subIndex = subCount - 1; subIndex > -1; subIndex--)
             {
-                CategorySlot categorySlot = item.childs[num2];
-                int num3 = categorySlot.childs.Count;
-                for (int num4 = num3 - 1; num4 > -1; num4--)
+                CategorySlot subSlot = mainSlot.childs[subIndex];
+                int nodeCount = subSlot.childs.Count;
+                for (int nodeIndex = nodeCount - 1; nodeIndex > -1; nodeIndex--)
                 {
-                    CategorySlot categorySlot2 = categorySlot.childs[num4];
-                    categorySlot2.Destory();
+                    CategorySlot nodeSlot = subSlot.childs[nodeIndex];
+                    nodeSlot.Destory();
                 }
-                categorySlot.Destory();
+                subSlot.Destory();
             }
-            item.childs.Clear();
+            mainSlot.childs.Clear();
         }
         foreach (Transform child in dataParent)
         {
@@ -391,32 +391,32 @@ public class ManualUI : MonoBehaviour
             MainCategory mainCategory = typeInfo.list[i];
             // mainCategorySlot must have at least as many entries as there are main elements in
             // the XML, or this throws.
-            CategorySlot categorySlot = mainCategorySlot[i];
-            categorySlot.Init(mainCategory);
+            CategorySlot mainSlot = mainCategorySlot[i];
+            mainSlot.Init(mainCategory);
             foreach (SubCategory subCategory in mainCategory.subCategories)
             {
-                GameObject gameObject = UnityEngine.Object.Instantiate(subOjbect);
-                CategorySlot component = gameObject.GetComponent<CategorySlot>();
-                component.Init(subCategory);
-                component.RectTransform.SetParent(disabledSubCategoryParent);
-                component.RectTransform.localScale = Vector3.one;
-                component.RectTransform.localPosition = Vector3.zero;
-                component.RectTransform.localRotation = Quaternion.Euler(Vector3.zero);
-                categorySlot.childs.Add(component);
+                GameObject subSlotObject = UnityEngine.Object.Instantiate(subOjbect);
+                CategorySlot subSlot = subSlotObject.GetComponent<CategorySlot>();
+                subSlot.Init(subCategory);
+                subSlot.RectTransform.SetParent(disabledSubCategoryParent);
+                subSlot.RectTransform.localScale = Vector3.one;
+                subSlot.RectTransform.localPosition = Vector3.zero;
+                subSlot.RectTransform.localRotation = Quaternion.Euler(Vector3.zero);
+                mainSlot.childs.Add(subSlot);
                 // Single-page subs get no node slots. SetSubCategory renders them straight from
                 // the sub slot.
                 if (!subCategory.IsOnlyOne)
                 {
                     foreach (NodeCategory nodeCategory in subCategory.nodeCategories)
                     {
-                        GameObject gameObject2 = UnityEngine.Object.Instantiate(nodeObject);
-                        NodeCategorySlot component2 = gameObject2.GetComponent<NodeCategorySlot>();
-                        component2.Init(nodeCategory);
-                        component2.RectTransform.SetParent(disabledNodeCategoryParent);
-                        component2.RectTransform.localScale = Vector3.one;
-                        component2.RectTransform.localPosition = Vector3.zero;
-                        component2.RectTransform.localRotation = Quaternion.Euler(Vector3.zero);
-                        component.childs.Add(component2);
+                        GameObject nodeSlotObject = UnityEngine.Object.Instantiate(nodeObject);
+                        NodeCategorySlot nodeSlot = nodeSlotObject.GetComponent<NodeCategorySlot>();
+                        nodeSlot.Init(nodeCategory);
+                        nodeSlot.RectTransform.SetParent(disabledNodeCategoryParent);
+                        nodeSlot.RectTransform.localScale = Vector3.one;
+                        nodeSlot.RectTransform.localPosition = Vector3.zero;
+                        nodeSlot.RectTransform.localRotation = Quaternion.Euler(Vector3.zero);
+                        subSlot.childs.Add(nodeSlot);
                     }
                 }
             }
@@ -490,25 +490,25 @@ public class ManualUI : MonoBehaviour
         {
             NodeParent.gameObject.SetActive(true);
         }
-        // num accumulates the slot heights plus a 4-unit gap between neighbours, not after the
+        // totalHeight accumulates the slot heights plus a 4-unit gap between neighbours, not after the
         // last one. For example, three slots of height 30 give 30*3 + 4*2 = 98.
-        float num = 0f;
-        float num2 = 4f;
+        float totalHeight = 0f;
+        float gap = 4f;
         nodeCategorySlots = slots;
         if (slots.Count != 0)
         {
             int count = slots.Count;
             for (int i = 0; i < count; i++)
             {
-                CategorySlot categorySlot2 = slots[i];
-                categorySlot2.transform.SetParent(NodeParent);
-                num += categorySlot2.RectTransform.sizeDelta.y;
+                CategorySlot nodeSlot = slots[i];
+                nodeSlot.transform.SetParent(NodeParent);
+                totalHeight += nodeSlot.RectTransform.sizeDelta.y;
                 if (i < count - 1)
                 {
-                    num += num2;
+                    totalHeight += gap;
                 }
             }
-            NodeParent.sizeDelta = new Vector2(NodeParent.sizeDelta.x, num);
+            NodeParent.sizeDelta = new Vector2(NodeParent.sizeDelta.x, totalHeight);
             // Moving to last first and then to sub index + 1 places the node list directly under
             // its selected sub in the layout.
             NodeParent.SetAsLastSibling();
@@ -535,25 +535,25 @@ public class ManualUI : MonoBehaviour
         _currentRender = nodeCategory;
     }
 
-    private Sprite LoadSprite(string sprite)
+    private Sprite LoadSprite(string spriteId)
     {
-        Sprite sprite2 = Resources.Load<Sprite>(string.Format("Sprites/UI/Manual/{0}/{1}", CurrentLanguage, sprite));
+        Sprite loadedSprite = Resources.Load<Sprite>(string.Format("Sprites/UI/Manual/{0}/{1}", CurrentLanguage, spriteId));
         // Only languages outside the four supported ones reach this English load. The next check
         // retries English anyway, so every language ends up trying its own folder, then English,
         // then Korean.
-        if (sprite2 == null && CurrentLanguage != "kr" && CurrentLanguage != "en" && CurrentLanguage != "jp" && CurrentLanguage != "cn")
+        if (loadedSprite == null && CurrentLanguage != "kr" && CurrentLanguage != "en" && CurrentLanguage != "jp" && CurrentLanguage != "cn")
         {
-            sprite2 = Resources.Load<Sprite>(string.Format("Sprites/UI/Manual/{0}/{1}", "en", sprite));
+            loadedSprite = Resources.Load<Sprite>(string.Format("Sprites/UI/Manual/{0}/{1}", "en", spriteId));
         }
-        if (sprite2 == null)
+        if (loadedSprite == null)
         {
-            sprite2 = Resources.Load<Sprite>(string.Format("Sprites/UI/Manual/{0}/{1}", "en", sprite));
+            loadedSprite = Resources.Load<Sprite>(string.Format("Sprites/UI/Manual/{0}/{1}", "en", spriteId));
         }
-        if (sprite2 == null)
+        if (loadedSprite == null)
         {
-            sprite2 = Resources.Load<Sprite>(string.Format("Sprites/UI/Manual/{0}/{1}", "kr", sprite));
+            loadedSprite = Resources.Load<Sprite>(string.Format("Sprites/UI/Manual/{0}/{1}", "kr", spriteId));
         }
-        return sprite2;
+        return loadedSprite;
     }
 
     public void SetRender(NodeCategory nodeInfo, CategorySlot slot)
@@ -567,19 +567,19 @@ public class ManualUI : MonoBehaviour
         {
             List<TextData> textList = nodeInfo.textInfo.textList;
             List<LabelData> labelList = nodeInfo.textInfo.labelList;
-            foreach (TextData item in textList)
+            foreach (TextData textData in textList)
             {
-                GameObject gameObject = UnityEngine.Object.Instantiate(textSlot);
-                ManualTextSlot component = gameObject.GetComponent<ManualTextSlot>();
-                component.Init(item);
-                slot.AddText(gameObject);
+                GameObject textObject = UnityEngine.Object.Instantiate(textSlot);
+                ManualTextSlot manualTextSlot = textObject.GetComponent<ManualTextSlot>();
+                manualTextSlot.Init(textData);
+                slot.AddText(textObject);
             }
-            foreach (LabelData item2 in labelList)
+            foreach (LabelData labelData in labelList)
             {
-                GameObject gameObject2 = UnityEngine.Object.Instantiate(labelSlot);
-                ManualLabel component2 = gameObject2.GetComponent<ManualLabel>();
-                component2.Init(item2);
-                slot.AddText(gameObject2);
+                GameObject labelObject = UnityEngine.Object.Instantiate(labelSlot);
+                ManualLabel manualLabel = labelObject.GetComponent<ManualLabel>();
+                manualLabel.Init(labelData);
+                slot.AddText(labelObject);
             }
             slot.ComeleteTextInit();
         }
@@ -644,13 +644,13 @@ public class ManualUI : MonoBehaviour
         category = null;
         // Walks backward past sub and main entries to the nearest page. It returns false at the
         // start of the chain.
-        Category category2 = _currentRender.category;
-        while (category2 != null)
+        Category cursor = _currentRender.category;
+        while (cursor != null)
         {
-            category2 = category2.prev;
-            if (category2 is NodeCategory)
+            cursor = cursor.prev;
+            if (cursor is NodeCategory)
             {
-                category = category2;
+                category = cursor;
                 result = true;
                 break;
             }
@@ -664,37 +664,37 @@ public class ManualUI : MonoBehaviour
         if (FindPrev(out category))
         {
             Category parent = category.parent;
-            Category parent2 = parent.parent;
-            CategorySlot mainSlot = GetMainSlot(parent2);
+            Category mainCategory = parent.parent;
+            CategorySlot mainSlot = GetMainSlot(mainCategory);
             // The slot lookups bail out before any selection changes, so a miss leaves the current
             // view as it is.
             if (mainSlot == null)
             {
                 return;
             }
-            CategorySlot slotInChild = mainSlot.GetSlotInChild(parent);
-            if (slotInChild == null)
+            CategorySlot subSlot = mainSlot.GetSlotInChild(parent);
+            if (subSlot == null)
             {
                 return;
             }
             // SetMainCategory already selects the first sub and its first node, and the calls
             // after it override that with the target.
             SetMainCategory(mainSlot);
-            SetSubCategory(slotInChild);
+            SetSubCategory(subSlot);
             mainSlot.IsSelected = true;
             mainSlot.SetSelected();
-            slotInChild.IsSelected = true;
-            slotInChild.SetSelected();
+            subSlot.IsSelected = true;
+            subSlot.SetSelected();
             SubCategory subCategory = parent as SubCategory;
             if (!subCategory.IsOnlyOne)
             {
-                CategorySlot slotInChild2 = slotInChild.GetSlotInChild(category);
+                CategorySlot nodeSlot = subSlot.GetSlotInChild(category);
                 SubCategory subCategory2 = parent as SubCategory;
                 if (!subCategory2.IsOnlyOne)
                 {
-                    SetNodeCategory(slotInChild2);
-                    slotInChild2.IsSelected = true;
-                    slotInChild2.SetSelected();
+                    SetNodeCategory(nodeSlot);
+                    nodeSlot.IsSelected = true;
+                    nodeSlot.SetSelected();
                 }
             }
         }
@@ -704,19 +704,19 @@ public class ManualUI : MonoBehaviour
     {
         bool result = false;
         category = null;
-        Category category2 = _currentRender.category;
+        Category cursor = _currentRender.category;
         // A single-page render holds the sub, and the sub's next is its own node. That node is
         // skipped here and again in the loop, so paging moves beyond the current page.
-        if (category2 is SubCategory)
+        if (cursor is SubCategory)
         {
-            category2 = category2.next;
+            cursor = cursor.next;
         }
-        while (category2 != null)
+        while (cursor != null)
         {
-            category2 = category2.next;
-            if (category2 is NodeCategory)
+            cursor = cursor.next;
+            if (cursor is NodeCategory)
             {
-                category = category2;
+                category = cursor;
                 result = true;
                 break;
             }
@@ -730,33 +730,33 @@ public class ManualUI : MonoBehaviour
         if (FindNext(out category))
         {
             Category parent = category.parent;
-            Category parent2 = parent.parent;
-            CategorySlot mainSlot = GetMainSlot(parent2);
+            Category mainCategory = parent.parent;
+            CategorySlot mainSlot = GetMainSlot(mainCategory);
             if (mainSlot == null)
             {
                 return;
             }
-            CategorySlot slotInChild = mainSlot.GetSlotInChild(parent);
-            if (slotInChild == null)
+            CategorySlot subSlot = mainSlot.GetSlotInChild(parent);
+            if (subSlot == null)
             {
                 return;
             }
             SetMainCategory(mainSlot);
-            SetSubCategory(slotInChild);
+            SetSubCategory(subSlot);
             mainSlot.IsSelected = true;
             mainSlot.SetSelected();
-            slotInChild.IsSelected = true;
-            slotInChild.SetSelected();
+            subSlot.IsSelected = true;
+            subSlot.SetSelected();
             SubCategory subCategory = parent as SubCategory;
             if (!subCategory.IsOnlyOne)
             {
-                CategorySlot slotInChild2 = slotInChild.GetSlotInChild(category);
+                CategorySlot nodeSlot = subSlot.GetSlotInChild(category);
                 SubCategory subCategory2 = parent as SubCategory;
                 if (!subCategory2.IsOnlyOne)
                 {
-                    SetNodeCategory(slotInChild2);
-                    slotInChild2.IsSelected = true;
-                    slotInChild2.SetSelected();
+                    SetNodeCategory(nodeSlot);
+                    nodeSlot.IsSelected = true;
+                    nodeSlot.SetSelected();
                 }
             }
         }

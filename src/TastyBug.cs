@@ -173,10 +173,10 @@ public class TastyBug : StandingItemScriptBase
 	{
 		Vector3 position = Camera.main.gameObject.transform.position;
 		Vector3 currentViewPosition = base.Movable.GetCurrentViewPosition();
-		float num = position.x - currentViewPosition.x;
-		float num2 = position.y - currentViewPosition.y;
+		float dx = position.x - currentViewPosition.x;
+		float dy = position.y - currentViewPosition.y;
 		// Compares squared distance, so bugs within √30 ≈ 5.48 units of the camera are heard.
-		return num * num + num2 * num2 <= 30f;
+		return dx * dx + dy * dy <= 30f;
 	}
 
 	// Token: 0x06002EE1 RID: 12001 RVA: 0x002FAF48 File Offset: 0x002F9148

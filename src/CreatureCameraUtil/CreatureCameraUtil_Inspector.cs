@@ -30,15 +30,15 @@ public class CreatureCameraUtil_Inspector : MonoBehaviour
 		{
 			return false;
 		}
-		float num = sprite.rect.width;
-		float num2 = sprite.rect.height;
+		float pixelWidth = sprite.rect.width;
+		float pixelHeight = sprite.rect.height;
 		float x = base.transform.localScale.x;
 		float y = base.transform.localScale.y;
 		float pixelsPerUnit = sprite.pixelsPerUnit;
 		// Pixel size times scale, divided by pixels per unit, gives world units: 200 px at scale 1
 		// and 100 ppu is 2 units wide, so Xval is 1.
-		_xVal = num * x / pixelsPerUnit;
-		_yVal = num2 * y / pixelsPerUnit;
+		_xVal = pixelWidth * x / pixelsPerUnit;
+		_yVal = pixelHeight * y / pixelsPerUnit;
 		return true;
 	}
 
@@ -49,13 +49,13 @@ public class CreatureCameraUtil_Inspector : MonoBehaviour
 		{
 			return;
 		}
-		float num = sprite.rect.width;
-		float num2 = sprite.rect.height;
+		float pixelWidth = sprite.rect.width;
+		float pixelHeight = sprite.rect.height;
 		float x = Mathf.Abs(base.transform.lossyScale.x);
 		float y = Mathf.Abs(base.transform.lossyScale.y);
 		float pixelsPerUnit = sprite.pixelsPerUnit;
-		_xVal = num * x / pixelsPerUnit;
-		_yVal = num2 * y / pixelsPerUnit;
+		_xVal = pixelWidth * x / pixelsPerUnit;
+		_yVal = pixelHeight * y / pixelsPerUnit;
 	}
 
 	public bool Check(Camera target)
@@ -64,12 +64,12 @@ public class CreatureCameraUtil_Inspector : MonoBehaviour
 		float orthographicSize = target.orthographicSize;
 		float aspect = target.aspect;
 		Vector2 vector = target.transform.position;
-		float num = orthographicSize * aspect;
-		float num2 = orthographicSize;
+		float halfWidth = orthographicSize * aspect;
+		float halfHeight = orthographicSize;
 		// Camera half-width is orthographicSize times aspect; with size 5 and aspect 2 it is 10,
 		// so a camera at x 0 misses a sprite at x 12 with half-width 1, because 10 <= 11. Touching
 		// edges count as outside.
-		if (vector.x + num <= CurrentPos.x - Xval || vector.x - num >= CurrentPos.x + Xval || vector.y + num2 <= CurrentPos.y - Yval || vector.y - num2 >= CurrentPos.y + Yval)
+		if (vector.x + halfWidth <= CurrentPos.x - Xval || vector.x - halfWidth >= CurrentPos.x + Xval || vector.y + halfHeight <= CurrentPos.y - Yval || vector.y - halfHeight >= CurrentPos.y + Yval)
 		{
 			return false;
 		}

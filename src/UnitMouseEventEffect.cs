@@ -132,18 +132,18 @@ public class UnitMouseEventEffect : MonoBehaviour
 	/// </summary>
 	private void OverlayUpdate(float max, float elap)
 	{
-		float num = max / 2f;
-		float num2 = elap;
-		float num3 = 1f;
-		float num4 = 1f;
-		if (elap > num)
+		float halfPeriod = max / 2f;
+		float foldedElap = elap;
+		float positionFactor = 1f;
+		float scaleFactor = 1f;
+		if (elap > halfPeriod)
 		{
-			num2 = max - elap;
+			foldedElap = max - elap;
 		}
-		num3 = Mathf.Lerp(1f, OverlayEffectFactor_Position, num2 / num);
-		num4 = Mathf.Lerp(1f, OverlayEffectFactor_Scale, num2 / num);
-		base.transform.localPosition = _startPosition * num3;
-		base.transform.localScale = _startScale * num4;
+		positionFactor = Mathf.Lerp(1f, OverlayEffectFactor_Position, foldedElap / halfPeriod);
+		scaleFactor = Mathf.Lerp(1f, OverlayEffectFactor_Scale, foldedElap / halfPeriod);
+		base.transform.localPosition = _startPosition * positionFactor;
+		base.transform.localScale = _startScale * scaleFactor;
 	}
 
 	private void ClickUpdate(float max, float elap)
@@ -165,15 +165,15 @@ public class UnitMouseEventEffect : MonoBehaviour
 		}
 		if (_spriteRenderer != null)
 		{
-			Color color = _spriteRenderer.color;
-			color.a = value;
-			_spriteRenderer.color = color;
+			Color spriteColor = _spriteRenderer.color;
+			spriteColor.a = value;
+			_spriteRenderer.color = spriteColor;
 		}
 		if (_uiRenderer != null)
 		{
-			Color color2 = _uiRenderer.color;
-			color2.a = value;
-			_uiRenderer.color = color2;
+			Color uiColor = _uiRenderer.color;
+			uiColor.a = value;
+			_uiRenderer.color = uiColor;
 		}
 	}
 }

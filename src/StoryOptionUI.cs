@@ -183,18 +183,18 @@ public class StoryOptionUI : MonoBehaviour
 	{
 		// The panel collapses only if no slot in isOpenedPanel is true. Otherwise only the hover
 		// state is cleared, so an open window keeps the panel expanded.
-		bool flag = true;
+		bool allPanelsClosed = true;
 		bool[] array = this.isOpenedPanel;
 		for (int i = 0; i < array.Length; i++)
 		{
-			bool flag2 = array[i];
-			if (flag2)
+			bool panelOpen = array[i];
+			if (panelOpen)
 			{
-				flag = false;
+				allPanelsClosed = false;
 				break;
 			}
 		}
-		if (flag)
+		if (allPanelsClosed)
 		{
 			this.PanelOpened = false;
 			this.LogoButton.interactable = true;

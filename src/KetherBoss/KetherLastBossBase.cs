@@ -169,21 +169,21 @@ namespace KetherBoss
 			this.EffectPivot = EffectLayer.currentLayer.KetherPivot;
 			// A child object is created under the layer's pivot and EffectPivot is rebound to it,
 			// so effects attach to this child rather than to the layer's pivot.
-			GameObject gameObject = new GameObject("KetherEnergyConcentrate");
-			gameObject.transform.SetParent(this.EffectPivot);
-			gameObject.transform.localPosition = Vector3.zero;
-			gameObject.transform.localScale = Vector3.one;
-			gameObject.transform.localRotation = Quaternion.Euler(Vector3.zero);
-			this.EffectPivot = gameObject.transform;
+			GameObject concentratePivot = new GameObject("KetherEnergyConcentrate");
+			concentratePivot.transform.SetParent(this.EffectPivot);
+			concentratePivot.transform.localPosition = Vector3.zero;
+			concentratePivot.transform.localScale = Vector3.one;
+			concentratePivot.transform.localRotation = Quaternion.Euler(Vector3.zero);
+			this.EffectPivot = concentratePivot.transform;
 			BackgroundLayer.CurrentLayer.LoadKetherFrame();
-			GameObject gameObject2 = Prefab.LoadPrefab("Effect/SefiraBoss/Kether/KetherBackgroundMover");
-			this.backgroundMover = gameObject2.GetComponent<KetherBackgroundMover>();
-			gameObject2.transform.SetParent(BackgroundLayer.CurrentLayer.transform);
-			gameObject2.transform.localPosition = new Vector3(0f, -200f, 0f);
-			gameObject2.transform.localScale = Vector3.one;
-			gameObject2.transform.localRotation = Quaternion.Euler(Vector3.zero);
+			GameObject moverObject = Prefab.LoadPrefab("Effect/SefiraBoss/Kether/KetherBackgroundMover");
+			this.backgroundMover = moverObject.GetComponent<KetherBackgroundMover>();
+			moverObject.transform.SetParent(BackgroundLayer.CurrentLayer.transform);
+			moverObject.transform.localPosition = new Vector3(0f, -200f, 0f);
+			moverObject.transform.localScale = Vector3.one;
+			moverObject.transform.localRotation = Quaternion.Euler(Vector3.zero);
 			// The mover stays inactive until level 6 turns it on.
-			gameObject2.SetActive(false);
+			moverObject.SetActive(false);
 			string[] bgmArray = new string[]
 			{
 				KetherLastBossBase.bgm0,
@@ -267,11 +267,11 @@ namespace KetherBoss
 		private void FixEnergy()
 		{
 			float energy = EnergyModel.instance.GetEnergy();
-			float num = this._energyMax * (float)this.CurrentLevel * KetherLastBossBase._energyLevelInv;
-			float num2 = energy - num;
-			if (num2 > 0f)
+			float levelCap = this._energyMax * (float)this.CurrentLevel * KetherLastBossBase._energyLevelInv;
+			float excess = energy - levelCap;
+			if (excess > 0f)
 			{
-				EnergyModel.instance.SubEnergy(num2);
+				EnergyModel.instance.SubEnergy(excess);
 			}
 		}
 
@@ -285,18 +285,18 @@ namespace KetherBoss
 				return;
 			}
 			float energy = EnergyModel.instance.GetEnergy();
-			float num = energy / this._energyMax;
+			float energyRatio = energy / this._energyMax;
 			// At most one threshold is dequeued per frame. A ratio of 0.35 walks through 0, 0.1,
 			// 0.2 and 0.3 over four frames. Each index is removed from the dictionary once it has
 			// been sent.
-			if (!this._startDelayTimer.started && num >= this._currentQueueTop)
+			if (!this._startDelayTimer.started && energyRatio >= this._currentQueueTop)
 			{
 				float key = this.convEnergyQueue.Dequeue();
-				int num2 = -1;
-				if (this.convEnergyDic.TryGetValue(key, out num2))
+				int descIndex = -1;
+				if (this.convEnergyDic.TryGetValue(key, out descIndex))
 				{
 					string str = string.Empty;
-					if (SefiraBossManager.Instance.TryGetBossDesc(SefiraEnum.KETHER, SefiraBossDescType.DEFAULT, num2, out str))
+					if (SefiraBossManager.Instance.TryGetBossDesc(SefiraEnum.KETHER, SefiraBossDescType.DEFAULT, descIndex, out str))
 					{
 						Notice.instance.Send(NoticeName.KetherConversation, new object[]
 						{
@@ -308,8 +308,8 @@ namespace KetherBoss
 			}
 			// Raises the level by at most one per call. With a unit of 100 and energy 250 at level
 			// 0, the level becomes 1, energy is trimmed to 100 and fillBlock is set.
-			int num3 = (int)(energy / this.EnergyUnit);
-			if (num3 >= this.CurrentLevel + 1)
+			int reachedLevel = (int)(energy / this.EnergyUnit);
+			if (reachedLevel >= this.CurrentLevel + 1)
 			{
 				this.CurrentLevel++;
 				this.FixEnergy();
@@ -327,11 +327,11 @@ namespace KetherBoss
 				}
 				if (this._contUpdateTimer.RunTimer())
 				{
-					float num4 = KetherLastBossBase._energyLevelInv * this._energyMax;
-					float num5 = energy - (float)this.CurrentLevel * num4;
-					float num6 = num5 / num4;
+					float levelEnergy = KetherLastBossBase._energyLevelInv * this._energyMax;
+					float energyInLevel = energy - (float)this.CurrentLevel * levelEnergy;
+					float levelProgress = energyInLevel / levelEnergy;
 					EnergyConcentrateEffect energyConcentrateEffect = this.GetEffect(KetherLastEffectType.CONCENTRATION_LIGHT) as EnergyConcentrateEffect;
-					energyConcentrateEffect.SetRate(num6);
+					energyConcentrateEffect.SetRate(levelProgress);
 					this._contUpdateTimer.StartTimer(1f);
 				}
 			}
@@ -440,14 +440,14 @@ namespace KetherBoss
 		public override void OnCleared()
 		{
 			base.OnCleared();
-			int num = -1;
-			float num2 = 1f;
+			int descIndex = -1;
+			float finalThreshold = 1f;
 			// Sends the final line only if the 1.0 threshold has not already been sent and removed
 			// by EnergyUpdate.
-			if (this.convEnergyDic.TryGetValue(num2, out num))
+			if (this.convEnergyDic.TryGetValue(finalThreshold, out descIndex))
 			{
 				string str = string.Empty;
-				if (SefiraBossManager.Instance.TryGetBossDesc(SefiraEnum.KETHER, SefiraBossDescType.DEFAULT, num, out str))
+				if (SefiraBossManager.Instance.TryGetBossDesc(SefiraEnum.KETHER, SefiraBossDescType.DEFAULT, descIndex, out str))
 				{
 					Notice.instance.Send(NoticeName.KetherConversation, new object[]
 					{

@@ -973,7 +973,7 @@ public class StoryDataLoader
 
         string[] fileList = GetStoryList();
 
-        Dictionary<string, StoryScriptScene> dictionary = new Dictionary<string, StoryScriptScene>();
+        Dictionary<string, StoryScriptScene> scenes = new Dictionary<string, StoryScriptScene>();
 
         foreach (string name in fileList)
         {
@@ -988,11 +988,11 @@ public class StoryDataLoader
                 File.WriteAllText(Application.dataPath + "/Managed/BaseMod/StoryData/" + name + ".xml", textAsset.text);
             }
             string str = File.ReadAllText(Application.dataPath + "/Managed/BaseMod/StoryData/" + name + ".xml");
-            LoadData(str, dictionary);
+            LoadData(str, scenes);
         }
 
 
-        Dictionary<string, StoryScriptScene> dictionary2 = new Dictionary<string, StoryScriptScene>();
+        Dictionary<string, StoryScriptScene> addOnScenes = new Dictionary<string, StoryScriptScene>();
         foreach (DirectoryInfo eachDir in Add_On.instance.DirList)
         {
             // Only files directly in StoryData are read. The text subfolder is not scanned here.
@@ -1008,26 +1008,26 @@ public class StoryDataLoader
                         if (filePatch.Extension.Contains("xml")|| filePatch.Extension.Contains("txt"))
                         {
                             string str = File.ReadAllText(filePatch.FullName);
-                            // All add-on folders share dictionary2, and LoadData uses Add. If two
+                            // All add-on folders share addOnScenes, and LoadData uses Add. If two
                             // add-on files define the same scene id, an ArgumentException stops
                             // the rest of the load.
-                            LoadData(str, dictionary2);
+                            LoadData(str, addOnScenes);
                         }
                         else { continue; }
                     }
                 }
             }
         }
-        foreach (KeyValuePair<string, StoryScriptScene> kvp in dictionary2)
+        foreach (KeyValuePair<string, StoryScriptScene> kvp in addOnScenes)
         {
             // An add-on scene replaces a base scene with the same id, and any new ids are added.
             // The whole base set is loaded first, so add-ons win whatever the file order.
-            dictionary[kvp.Key] = kvp.Value;
+            scenes[kvp.Key] = kvp.Value;
         }
 
 
         // The data model receives the merged set, with base scenes overridden by add-on scenes.
-        StoryStaticDataModel.instance.Init(dictionary);
+        StoryStaticDataModel.instance.Init(scenes);
     }
 
     private string[] GetStoryList()

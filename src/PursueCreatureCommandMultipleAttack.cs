@@ -103,15 +103,15 @@ public class PursueCreatureCommandMultipleAttack : CreatureCommand
 		{
 			AgentModel newMainTarget = null;
 			// Ties keep the earlier agent because the comparison is strict.
-			float num = 100000f;
+			float nearestDistance = 100000f;
 			AgentModel[] array = nearAgents;
 			for (int i = 0; i < array.Length; i++)
 			{
 				AgentModel agentModel = array[i];
-				float num2 = (agentModel.GetCurrentViewPosition() - this.actor.GetCurrentViewPosition()).magnitude;
-				if (num > num2)
+				float distance = (agentModel.GetCurrentViewPosition() - this.actor.GetCurrentViewPosition()).magnitude;
+				if (nearestDistance > distance)
 				{
-					num = num2;
+					nearestDistance = distance;
 					newMainTarget = agentModel;
 				}
 			}
@@ -130,46 +130,46 @@ public class PursueCreatureCommandMultipleAttack : CreatureCommand
 		this.waitingTime = 0f;
 		this.canMove = true;
 		UnitDirection direction = this.actor.GetMovableNode().GetDirection();
-		float x = this.actor.GetCurrentViewPosition().x;
+		float actorX = this.actor.GetCurrentViewPosition().x;
 		List<UnitModel> targetsInRange = this.GetTargetsInRange();
 		List<UnitModel> list = new List<UnitModel>();
-		foreach (UnitModel unitModel in targetsInRange)
+		foreach (UnitModel candidate in targetsInRange)
 		{
-			float x2 = unitModel.GetCurrentViewPosition().x;
+			float targetX = candidate.GetCurrentViewPosition().x;
 			if (direction == UnitDirection.RIGHT)
 			{
 				// The strip covers range units ahead of the facing direction; facing RIGHT at x 10
 				// with range 1, it takes units from x 10 to 11.
-				if (x2 < x || x2 > x + this.range)
+				if (targetX < actorX || targetX > actorX + this.range)
 				{
 					continue;
 				}
 			}
-			else if (x2 > x || x2 < x - this.range)
+			else if (targetX > actorX || targetX < actorX - this.range)
 			{
 				continue;
 			}
-			list.Add(unitModel);
+			list.Add(candidate);
 		}
 		if (list.Count != 0)
 		{
 			// Damage is floored at 1 and then truncated, so 0.4 deals 1 and 2.9 deals 2.
-			float num = this.damage;
-			if (num < 1f)
+			float hitDamage = this.damage;
+			if (hitDamage < 1f)
 			{
-				num = 1f;
+				hitDamage = 1f;
 			}
-			foreach (UnitModel unitModel2 in list)
+			foreach (UnitModel target in list)
 			{
-				if (unitModel2 is WorkerModel)
+				if (target is WorkerModel)
 				{
-					WorkerModel workerModel = unitModel2 as WorkerModel;
+					WorkerModel workerModel = target as WorkerModel;
 					workerModel.RecentlyAttackedCreature(this.actor);
 					if (this.actor.script.hasUniqueDeadScene())
 					{
 						workerModel.specialDeadScene = true;
 					}
-					workerModel.TakeDamage(this.actor, new DamageInfo(RwbpType.R, (float)((int)num)));
+					workerModel.TakeDamage(this.actor, new DamageInfo(RwbpType.R, (float)((int)hitDamage)));
 					DamageParticleEffect.Invoker(workerModel, RwbpType.R, this.actor);
 					if (workerModel.IsDead())
 					{
@@ -185,10 +185,10 @@ public class PursueCreatureCommandMultipleAttack : CreatureCommand
 						workerModel.specialDeadScene = false;
 					}
 				}
-				else if (unitModel2 is CreatureModel)
+				else if (target is CreatureModel)
 				{
 					// Escaped creatures in the strip also take the hit, without any kill handling.
-					unitModel2.TakeDamage(this.actor, new DamageInfo(RwbpType.R, (float)((int)num)));
+					target.TakeDamage(this.actor, new DamageInfo(RwbpType.R, (float)((int)hitDamage)));
 				}
 			}
 		}

@@ -116,12 +116,12 @@ public class SefiraBossDesc : MonoBehaviour
 		Vector3 pos = Vector3.zero;
 		// Random ratios are scaled to fixed reference extents; for example, ratio 0.5 gives x 19,
 		// which SetInitialPos then multiplies by CameraRatio.
-		float num = UnityEngine.Random.Range(component.xRatioMin, component.xRatioMax) * 38f;
-		float num2 = UnityEngine.Random.Range(component.yRatioMin, component.yRatioMax) * 21.375f;
+		float offsetX = UnityEngine.Random.Range(component.xRatioMin, component.xRatioMax) * 38f;
+		float offsetY = UnityEngine.Random.Range(component.yRatioMin, component.yRatioMax) * 21.375f;
 		// Positive local z places the text in front of the parent camera.
 		pos.z = 10f;
-		pos.x = num;
-		pos.y = num2;
+		pos.x = offsetX;
+		pos.y = offsetY;
 		component.SetInitialPos(pos);
 		return component;
 	}
@@ -195,13 +195,13 @@ public class SefiraBossDesc : MonoBehaviour
 		this.dummyMesh.font = font;
 		component.material = font.material;
 		this.dummyMesh.text = "a";
-		float x = component.bounds.size.x;
+		float letterWidth = component.bounds.size.x;
 		this.dummyMesh.text = "a a";
 		// The space width is the widened span minus two letters; for example, "a" at 0.4 and "a a"
 		// at 1.0 give 0.2.
-		float num = component.bounds.size.x - 2f * x;
+		float measuredSpaceWidth = component.bounds.size.x - 2f * letterWidth;
 		this.dummyMesh.gameObject.SetActive(false);
-		this.spaceWidth = num;
+		this.spaceWidth = measuredSpaceWidth;
 		Debug.Log(this.spaceWidth);
 	}
 	public Quaternion GetRotation()
@@ -250,74 +250,74 @@ public class SefiraBossDesc : MonoBehaviour
 			}
 			this.textList.Clear();
 		}
-		float num = 0f;
-		float num2 = this.textPivot.lossyScale.x;
-		float num3 = this.textPivot.lossyScale.y;
+		float cursorX = 0f;
+		float pivotScaleX = this.textPivot.lossyScale.x;
+		float pivotScaleY = this.textPivot.lossyScale.y;
 		// A zero lossy scale would make the inverse below divide by zero, so 1 is used instead.
-		if (num2 == 0f)
+		if (pivotScaleX == 0f)
 		{
-			num2 = 1f;
+			pivotScaleX = 1f;
 		}
-		if (num3 == 0f)
+		if (pivotScaleY == 0f)
 		{
-			num3 = 1f;
+			pivotScaleY = 1f;
 		}
-		// num accumulates advance in world units; multiplying by these inverses turns it into
+		// cursorX accumulates advance in world units; multiplying by these inverses turns it into
 		// offsets local to textPivot.
-		float num4 = 1f / num2;
-		float num5 = 1f / num3;
+		float inverseScaleX = 1f / pivotScaleX;
+		float inverseScaleY = 1f / pivotScaleY;
 		// True for the first letter and for each letter after a space, which selects the big scale
 		// range.
-		bool flag = true;
+		bool startsWord = true;
 		foreach (char c in text)
 		{
 			GameObject gameObject = new GameObject(string.Format("SefiraBossText : {0}", c));
 			gameObject.transform.SetParent(this.textPivot);
-			MeshRenderer component = gameObject.AddComponent<MeshRenderer>();
-			TextMesh component2 = gameObject.AddComponent<TextMesh>();
-			TextMeshOutline component3 = gameObject.AddComponent<TextMeshOutline>();
+			MeshRenderer meshRenderer = gameObject.AddComponent<MeshRenderer>();
+			TextMesh textMesh = gameObject.AddComponent<TextMesh>();
+			TextMeshOutline textOutline = gameObject.AddComponent<TextMeshOutline>();
 			SefiraBossDesc.TextUnit item = new SefiraBossDesc.TextUnit
 			{
-				mesh = component,
-				text = component2,
-				outline = component3
+				mesh = meshRenderer,
+				text = textMesh,
+				outline = textOutline
 			};
 			this.textList.Add(item);
-			float randomScale = this.GetRandomScale(flag);
+			float randomScale = this.GetRandomScale(startsWord);
 			gameObject.transform.localScale = Vector3.one * randomScale;
 			gameObject.transform.localRotation = this.GetRotation();
 			// Letters are laid along local x only; the whole line is tilted afterwards by the root
 			// rotation.
-			Vector3 localPosition = new Vector3(num * num4, 0f, 0f);
+			Vector3 localPosition = new Vector3(cursorX * inverseScaleX, 0f, 0f);
 			gameObject.transform.localPosition = localPosition;
-			component2.font = this._font;
-			component2.text = c.ToString();
-			component2.fontSize = this.fontSize;
-			component.material = this._font.material;
-			component2.anchor = this.textAnchor;
-			component2.color = Color.black;
+			textMesh.font = this._font;
+			textMesh.text = c.ToString();
+			textMesh.fontSize = this.fontSize;
+			meshRenderer.material = this._font.material;
+			textMesh.anchor = this.textAnchor;
+			textMesh.color = Color.black;
 			if (c == ' ')
 			{
-				flag = true;
-				num += this.spaceWidth * randomScale * 3f + this.customSpcaing * num2;
+				startsWord = true;
+				cursorX += this.spaceWidth * randomScale * 3f + this.customSpcaing * pivotScaleX;
 			}
-			else if (!flag)
+			else if (!startsWord)
 			{
-				num += component.bounds.size.x * randomScale + this.customSpcaing * num2;
+				cursorX += meshRenderer.bounds.size.x * randomScale + this.customSpcaing * pivotScaleX;
 			}
 			else
 			{
-				flag = false;
+				startsWord = false;
 				// A word's first letter also subtracts smallMaxScale times the pivot scale; for
 				// example, width 0.5, scale 1.4, spacing 3 and scale 1 advance 0.7 + 3 − 0.8 =
 				// 2.9.
-				num += component.bounds.size.x * randomScale + this.customSpcaing * num2 - this.smallMaxScale * num2;
+				cursorX += meshRenderer.bounds.size.x * randomScale + this.customSpcaing * pivotScaleX - this.smallMaxScale * pivotScaleX;
 			}
-			component.sortingLayerID = this.layerSetter.sortingLayerID;
-			component.sortingOrder = this.layerSetter.sortingOrder;
-			component3.outlineColor = this.outlineColor;
+			meshRenderer.sortingLayerID = this.layerSetter.sortingLayerID;
+			meshRenderer.sortingOrder = this.layerSetter.sortingOrder;
+			textOutline.outlineColor = this.outlineColor;
 			// Each letter starts hidden; Update activates it when the reveal reaches its index.
-			component2.gameObject.SetActive(false);
+			textMesh.gameObject.SetActive(false);
 		}
 		base.transform.localRotation = this.GetRootRotation();
 	}

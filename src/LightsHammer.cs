@@ -48,15 +48,15 @@ public class LightsHammer : CreatureBase
 		// Once every fighter is dead the hammer is returned, which also refunds energy.
 		if (this.warriorList.Count > 0)
 		{
-			int num = 0;
+			int aliveCount = 0;
 			foreach (WorkerModel workerModel in this.warriorList)
 			{
 				if (!workerModel.IsDead())
 				{
-					num++;
+					aliveCount++;
 				}
 			}
-			if (num == 0)
+			if (aliveCount == 0)
 			{
 				this.ReturnHammer();
 			}
@@ -213,7 +213,7 @@ public class LightsHammer : CreatureBase
 				this.deadAgentOmitCount++;
 			}
 		}
-		bool flag = false;
+		bool userRecruited = false;
 		foreach (CreatureModel creatureModel in this.GetEscapedCreatureList())
 		{
 			// One recruit per real target of each escaped creature: the first target gets the user
@@ -228,7 +228,7 @@ public class LightsHammer : CreatureBase
 				{
 					break;
 				}
-				if (!flag)
+				if (!userRecruited)
 				{
 					worker.animationMessageRecevied = this;
 					worker.LoseControl();
@@ -245,19 +245,19 @@ public class LightsHammer : CreatureBase
 				{
 					this.CreatreWarrior(worker, unitModel, 2);
 				}
-				flag = true;
+				userRecruited = true;
 			}
 		}
 		this.UpdateFilterImage();
 	}
 
 	/// <summary>
-	/// Creates num officers in the agent's sefira, named after the agent, placed on a random
+	/// Creates count officers in the agent's sefira, named after the agent, placed on a random
 	/// roaming node and set to fight target.
 	/// </summary>
-	private void CreatreWarrior(AgentModel baseWorker, UnitModel target, int num)
+	private void CreatreWarrior(AgentModel baseWorker, UnitModel target, int count)
 	{
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < count; i++)
 		{
 			OfficerModel officerModel = OfficerManager.instance.CreateOfficerModel(baseWorker.currentSefira);
 			officerModel.name = baseWorker.name;
@@ -354,8 +354,8 @@ public class LightsHammer : CreatureBase
 	/// </summary>
 	private int GetConditionScore()
 	{
-		int num = 0;
-		int num2 = 0;
+		int score = 0;
+		int escapedCount = 0;
 		foreach (CreatureModel creatureModel in CreatureManager.instance.GetCreatureList())
 		{
 			if (creatureModel.IsEscaped())
@@ -365,44 +365,44 @@ public class LightsHammer : CreatureBase
 				switch (CreatureTypeInfo.GetRiskLevelStringToEnum(riskLevel))
 				{
 				case RiskLevel.TETH:
-					num += 2;
+					score += 2;
 					break;
 				case RiskLevel.HE:
-					num += 4;
+					score += 4;
 					break;
 				case RiskLevel.WAW:
-					num += 7;
+					score += 7;
 					break;
 				case RiskLevel.ALEPH:
-					num += 10;
+					score += 10;
 					break;
 				}
-				num2++;
+				escapedCount++;
 			}
 		}
 		// With no escaped creature the score is 0, however many agents are dead or panicking.
-		if (num2 == 0)
+		if (escapedCount == 0)
 		{
 			return 0;
 		}
-		int num3 = this.deadAgentOmitCount;
+		int deadToSkip = this.deadAgentOmitCount;
 		foreach (AgentModel agentModel in AgentManager.instance.GetAgentList())
 		{
 			if (agentModel.IsDead())
 			{
 				// The first deadAgentOmitCount dead agents met are skipped; this counts by number,
 				// not by which agent died.
-				if (num3-- <= 0)
+				if (deadToSkip-- <= 0)
 				{
-					num += 2;
+					score += 2;
 				}
 			}
 			else if (agentModel.IsPanic())
 			{
-				num++;
+				score++;
 			}
 		}
-		return num;
+		return score;
 	}
 
 	public void GrabHammer()
@@ -412,22 +412,22 @@ public class LightsHammer : CreatureBase
 
 	public override void RoomSpriteInit()
 	{
-		Sprite renderSprite = Resources.Load<Sprite>("Sprites/CreatureSprite/Isolate/_Special/" + this.model.metadataId + "/LightHammer_Filter_HammerEnable");
-		base.Unit.room.StateFilter.renderSprite = renderSprite;
+		Sprite enabledSprite = Resources.Load<Sprite>("Sprites/CreatureSprite/Isolate/_Special/" + this.model.metadataId + "/LightHammer_Filter_HammerEnable");
+		base.Unit.room.StateFilter.renderSprite = enabledSprite;
 		base.Unit.room.StateFilter.specialAnimKey = "Play";
 		base.Unit.room.StateFilter.hasSpecialAnimKey = true;
 		this.enableFilter = base.Unit.room.StateFilter;
-		Sprite renderSprite2 = Resources.Load<Sprite>("Sprites/CreatureSprite/Isolate/_Special/" + this.model.metadataId + "/LightHammer_Filter_HammerUnable");
+		Sprite unableSprite = Resources.Load<Sprite>("Sprites/CreatureSprite/Isolate/_Special/" + this.model.metadataId + "/LightHammer_Filter_HammerUnable");
 		this.unableFilter = this.unit.room.AddFilter(this.unit.room.StateFilter);
-		this.unableFilter.renderSprite = renderSprite2;
+		this.unableFilter.renderSprite = unableSprite;
 		this.unableFilter.specialAnimKey = "Display";
 		this.unableFilter.hasSpecialAnimKey = true;
 		// Unable and lock filters are copies of the state filter, moved one unit back and one unit
 		// forward in depth.
 		this.unableFilter.transform.parent.localPosition = this.unableFilter.transform.localPosition + new Vector3(0f, 0f, 1f);
-		Sprite renderSprite3 = Resources.Load<Sprite>("Sprites/CreatureSprite/Isolate/_Special/" + this.model.metadataId + "/LightHammer_Filter_Locked");
+		Sprite lockedSprite = Resources.Load<Sprite>("Sprites/CreatureSprite/Isolate/_Special/" + this.model.metadataId + "/LightHammer_Filter_Locked");
 		this.lockFilter = this.unit.room.AddFilter(this.unit.room.StateFilter);
-		this.lockFilter.renderSprite = renderSprite3;
+		this.lockFilter.renderSprite = lockedSprite;
 		this.lockFilter.specialAnimKey = "Display";
 		this.lockFilter.hasSpecialAnimKey = true;
 		this.lockFilter.transform.parent.localPosition = this.lockFilter.transform.localPosition + new Vector3(0f, 0f, -1f);

@@ -31,23 +31,23 @@ public class CreatureSpecialSkillDesc
 		}
 		this.isRevealed = true;
 		string text = this.desc;
-		int num = 0;
+		int placeholderIndex = 0;
 		// Fills "#0", "#1" and so on with fake agent names, stopping at the first missing index.
 		// For example, "#0 met #1" gets two names, then the search for "#2" ends the loop.
 		for (;;)
 		{
-			int num2 = text.IndexOf("#" + num);
+			int placeholderPos = text.IndexOf("#" + placeholderIndex);
 			if (text == string.Empty || text == null)
 			{
 				break;
 			}
-			if (num2 == -1)
+			if (placeholderPos == -1)
 			{
 				break;
 			}
 			AgentName fakeNameByInfo = AgentNameList.instance.GetFakeNameByInfo();
-			text = text.Replace("#" + num, fakeNameByInfo.GetName());
-			num++;
+			text = text.Replace("#" + placeholderIndex, fakeNameByInfo.GetName());
+			placeholderIndex++;
 		}
 		// "$0" becomes the creature's collection name.
 		text = text.Replace("$0", model.metaInfo.collectionName);

@@ -46,19 +46,19 @@ public class MotherBugAnim : StandingItemAnim, IAnimatorEventCalled, IOverlapOnc
 	public void EventHandler(TrackEntry entry, Spine.Event eventData)
 	{
 		string name = eventData.Data.Name;
-		GameObject gameObject = null;
-		Vector3 position = this.center.transform.position;
+		GameObject dirtEffect = null;
+		Vector3 centerPosition = this.center.transform.position;
 		// The effect offset from the centre is (1.3, 1.4). The x is mirrored when the bug faces
 		// left, so dirt comes out on its facing side.
-		float num = 1.3f;
-		float num2 = 1.4f;
-		float num3 = -0.1f;
-		float num4 = 4.8f;
+		float effectOffsetX = 1.3f;
+		float effectOffsetY = 1.4f;
+		float spawnEffectX = -0.1f;
+		float spawnEffectY = 4.8f;
 		if (this.script.Movable.GetDirection() == UnitDirection.LEFT)
 		{
-			num *= -1f;
+			effectOffsetX *= -1f;
 		}
-		Vector3 position2 = new Vector3(position.x + num, position.y + num2, position.z);
+		Vector3 effectPosition = new Vector3(centerPosition.x + effectOffsetX, centerPosition.y + effectOffsetY, centerPosition.z);
 		if (name != null)
 		{
 			if (!(name == "Create"))
@@ -71,18 +71,18 @@ public class MotherBugAnim : StandingItemAnim, IAnimatorEventCalled, IOverlapOnc
 						// that, initEffect is still false.
 						if (name == "Digout" && this.initEffect)
 						{
-							gameObject = Prefab.LoadPrefab("Effect/RandomEvent/HordeOfBugs/GroundExplode_Middle");
-							gameObject.transform.position = position2;
-							gameObject.transform.localScale = Vector3.one;
-							gameObject.transform.localRotation = Quaternion.identity;
+							dirtEffect = Prefab.LoadPrefab("Effect/RandomEvent/HordeOfBugs/GroundExplode_Middle");
+							dirtEffect.transform.position = effectPosition;
+							dirtEffect.transform.localScale = Vector3.one;
+							dirtEffect.transform.localRotation = Quaternion.identity;
 						}
 					}
 					else
 					{
-						gameObject = Prefab.LoadPrefab("Effect/RandomEvent/HordeOfBugs/GroundExplode_Middle");
-						gameObject.transform.position = position2;
-						gameObject.transform.localScale = Vector3.one;
-						gameObject.transform.localRotation = Quaternion.identity;
+						dirtEffect = Prefab.LoadPrefab("Effect/RandomEvent/HordeOfBugs/GroundExplode_Middle");
+						dirtEffect.transform.position = effectPosition;
+						dirtEffect.transform.localScale = Vector3.one;
+						dirtEffect.transform.localRotation = Quaternion.identity;
 					}
 				}
 				else
@@ -99,20 +99,20 @@ public class MotherBugAnim : StandingItemAnim, IAnimatorEventCalled, IOverlapOnc
 					{
 						path = "left";
 					}
-					GameObject gameObject2 = Prefab.LoadPrefab("Effect/RandomEvent/HordeOfBugs/bloodEffect_" + path);
-					gameObject2.transform.SetParent(this.center.transform);
-					gameObject2.transform.localPosition = new Vector3(3.5f, 0.9f, 0f);
-					gameObject2.transform.localScale = Vector3.one;
-					gameObject2.transform.localRotation = Quaternion.identity;
+					GameObject bloodEffect = Prefab.LoadPrefab("Effect/RandomEvent/HordeOfBugs/bloodEffect_" + path);
+					bloodEffect.transform.SetParent(this.center.transform);
+					bloodEffect.transform.localPosition = new Vector3(3.5f, 0.9f, 0f);
+					bloodEffect.transform.localScale = Vector3.one;
+					bloodEffect.transform.localRotation = Quaternion.identity;
 				}
 			}
 			else
 			{
-				GameObject gameObject3 = Prefab.LoadPrefab("Effect/RandomEvent/HordeOfBugs/SpawnEffect");
-				gameObject3.transform.SetParent(this.center.transform);
-				gameObject3.transform.localPosition = new Vector3(num3, num4, 0f);
-				gameObject3.transform.localScale = Vector3.one;
-				gameObject3.transform.localRotation = Quaternion.identity;
+				GameObject spawnEffect = Prefab.LoadPrefab("Effect/RandomEvent/HordeOfBugs/SpawnEffect");
+				spawnEffect.transform.SetParent(this.center.transform);
+				spawnEffect.transform.localPosition = new Vector3(spawnEffectX, spawnEffectY, 0f);
+				spawnEffect.transform.localScale = Vector3.one;
+				spawnEffect.transform.localRotation = Quaternion.identity;
 				// Each Create event passes the next index, 0, 1, 2 and so on, to CreateDaughter.
 				this.script.CreateDaughter(this._spawnCounter++);
 			}
@@ -219,8 +219,8 @@ public class MotherBugAnim : StandingItemAnim, IAnimatorEventCalled, IOverlapOnc
 	// Token: 0x06002EE8 RID: 12008 RVA: 0x002FB7F0 File Offset: 0x002F99F0
 	public void SetAnimation(MotherBug.AnimationState animState)
 	{
-		int num = (int)animState;
-		bool flag = false;
+		int stateIndex = (int)animState;
+		bool loop = false;
 		// Resets the elapsed time and centre offset so the MADE_BY_THIRD hop in Update starts from
 		// rest.
 		this._currentState = animState;
@@ -229,7 +229,7 @@ public class MotherBugAnim : StandingItemAnim, IAnimatorEventCalled, IOverlapOnc
 		switch (animState)
 		{
 		case MotherBug.AnimationState.ATTACK:
-			this.MakeSound(MotherBugAnim.sound_src + MotherBugAnim.soundString[num], MotherBugAnim.volume[num]);
+			this.MakeSound(MotherBugAnim.sound_src + MotherBugAnim.soundString[stateIndex], MotherBugAnim.volume[stateIndex]);
 			break;
 		// MADE_BY_THIRD has no entry of its own in the arrays. It uses index 1, the DigOut sound
 		// and clip, at the SoundMake volume and not at volume[1].
@@ -246,9 +246,9 @@ public class MotherBugAnim : StandingItemAnim, IAnimatorEventCalled, IOverlapOnc
 			// loops.
 			if (this.script.defaultSound == null)
 			{
-				this.script.defaultSound = SoundEffectPlayer.Play(MotherBugAnim.sound_src + MotherBugAnim.soundString[num], this.center.transform, MotherBugAnim.volume[num]);
+				this.script.defaultSound = SoundEffectPlayer.Play(MotherBugAnim.sound_src + MotherBugAnim.soundString[stateIndex], this.center.transform, MotherBugAnim.volume[stateIndex]);
 			}
-			flag = true;
+			loop = true;
 			break;
 		default:
 			if (this.script.defaultSound != null && this.script.defaultSound.src.isPlaying)
@@ -256,16 +256,16 @@ public class MotherBugAnim : StandingItemAnim, IAnimatorEventCalled, IOverlapOnc
 				this.script.defaultSound.Stop();
 				this.script.defaultSound = null;
 			}
-			this.MakeSound(MotherBugAnim.sound_src + MotherBugAnim.soundString[num], MotherBugAnim.volume[num]);
+			this.MakeSound(MotherBugAnim.sound_src + MotherBugAnim.soundString[stateIndex], MotherBugAnim.volume[stateIndex]);
 			break;
 		}
 		// MADE_BY_THIRD is outside animString, so it plays the DigOut clip instead.
 		if (animState == MotherBug.AnimationState.MADE_BY_THIRD)
 		{
-			this.SetAnimation(MotherBugAnim.animString[1], flag);
+			this.SetAnimation(MotherBugAnim.animString[1], loop);
 			return;
 		}
-		this.SetAnimation(MotherBugAnim.animString[num], flag);
+		this.SetAnimation(MotherBugAnim.animString[stateIndex], loop);
 	}
 
 	// Token: 0x06002EE9 RID: 12009 RVA: 0x002FB97F File Offset: 0x002F9B7F

@@ -10,113 +10,113 @@ public class YinAndYangDragonCollider : MonoBehaviour
 {
 	private void OnTriggerEnter2D(Collider2D collision)
 	{
-		UnitMouseEventTarget component = collision.GetComponent<UnitMouseEventTarget>();
-		if (component == null)
+		UnitMouseEventTarget eventTarget = collision.GetComponent<UnitMouseEventTarget>();
+		if (eventTarget == null)
 		{
 			return;
 		}
-		MonoBehaviour target = component.target;
+		MonoBehaviour target = eventTarget.target;
 		if (target == null)
 		{
 			return;
 		}
 		if ((bool)target.GetComponent<OfficerUnit>())
 		{
-			OfficerModel model = target.GetComponent<OfficerUnit>().model;
-			if (model.IsDead() || model.invincible)
+			OfficerModel officer = target.GetComponent<OfficerUnit>().model;
+			if (officer.IsDead() || officer.invincible)
 			{
 				return;
 			}
 			// With maxHp 100, a full-health officer drops to 0 and dies, while one at 30 rises to
 			// 70. Death is checked before panic, so a unit with both values at zero dies.
-			model.hp = model.maxHp - model.hp;
-			model.mental = model.maxMental - model.mental;
-			if (model.hp <= 0f)
+			officer.hp = officer.maxHp - officer.hp;
+			officer.mental = officer.maxMental - officer.mental;
+			if (officer.hp <= 0f)
 			{
-				model.OnDie();
+				officer.OnDie();
 			}
-			else if (model.mental <= 0f)
+			else if (officer.mental <= 0f)
 			{
-				model.Panic();
+				officer.Panic();
 			}
 		}
 		else if ((bool)target.GetComponent<AgentUnit>())
 		{
-			AgentModel model2 = target.GetComponent<AgentUnit>().model;
+			AgentModel agent = target.GetComponent<AgentUnit>().model;
 			// Agents whose current skill targets a Shelter creature are skipped.
-			if (model2.IsDead() || (model2.currentSkill != null && model2.currentSkill.targetCreature.script is Shelter))
+			if (agent.IsDead() || (agent.currentSkill != null && agent.currentSkill.targetCreature.script is Shelter))
 			{
 				return;
 			}
-			if (model2.invincible)
+			if (agent.invincible)
 			{
 				return;
 			}
-			model2.hp = model2.maxHp - model2.hp;
-			model2.mental = model2.maxMental - model2.mental;
-			if (model2.hp <= 0f)
+			agent.hp = agent.maxHp - agent.hp;
+			agent.mental = agent.maxMental - agent.mental;
+			if (agent.hp <= 0f)
 			{
-				model2.OnDie();
+				agent.OnDie();
 			}
-			else if (model2.mental <= 0f && !model2.HasUnitBuf(UnitBufType.DEATH_ANGEL_BETRAYER))
+			else if (agent.mental <= 0f && !agent.HasUnitBuf(UnitBufType.DEATH_ANGEL_BETRAYER))
 			{
-				model2.Panic();
+				agent.Panic();
 			}
 		}
 		else if ((bool)target.GetComponent<CreatureUnit>())
 		{
-			CreatureModel model3 = target.GetComponent<CreatureUnit>().model;
-			if (!(model3.script is BinahCoreScript) && !(model3.script is GeburahCoreScript) && !(model3.script is WhiteNightSpace.DeathAngel) && !(model3.script is BlackSwan) && !(model3.script is BossBird))
+			CreatureModel creature = target.GetComponent<CreatureUnit>().model;
+			if (!(creature.script is BinahCoreScript) && !(creature.script is GeburahCoreScript) && !(creature.script is WhiteNightSpace.DeathAngel) && !(creature.script is BlackSwan) && !(creature.script is BossBird))
 			{
-				if (model3.IsEscaped())
+				if (creature.IsEscaped())
 				{
-					bool flag = model3.script.CanTakeDamage(null, null);
-					if (flag && !(model3.hp <= 0f))
+					bool creatureCanTakeDamage = creature.script.CanTakeDamage(null, null);
+					if (creatureCanTakeDamage && !(creature.hp <= 0f))
 					{
-						model3.hp = model3.maxHp - model3.hp;
-						if (model3.hp <= 0f)
+						creature.hp = creature.maxHp - creature.hp;
+						if (creature.hp <= 0f)
 						{
-							model3.Suppressed();
+							creature.Suppressed();
 						}
 					}
 				}
-				else if (model3.qliphothCounter > 0)
+				else if (creature.qliphothCounter > 0)
 				{
 					// With a maximum of 3, a counter of 3 becomes 0 and a counter of 1 becomes 2;
 					// a counter already at 0 is left as it is.
-					model3.SetQliphothCounter(model3.script.GetQliphothCounterMax() - model3.qliphothCounter);
+					creature.SetQliphothCounter(creature.script.GetQliphothCounterMax() - creature.qliphothCounter);
 				}
 			}
 		}
 		else if ((bool)target.GetComponent<ChildCreatureUnit>())
 		{
-			ChildCreatureModel model4 = target.GetComponent<ChildCreatureUnit>().Model;
+			ChildCreatureModel childCreature = target.GetComponent<ChildCreatureUnit>().Model;
 			// Child creatures are inverted whether or not they have escaped, but only when their
 			// script accepts damage and they are still alive.
-			bool flag2 = model4.script.CanTakeDamage(null, null);
-			if (flag2 && !(model4.hp <= 0f))
+			bool childCanTakeDamage = childCreature.script.CanTakeDamage(null, null);
+			if (childCanTakeDamage && !(childCreature.hp <= 0f))
 			{
-				model4.hp = model4.maxHp - model4.hp;
-				if (model4.hp <= 0f)
+				childCreature.hp = childCreature.maxHp - childCreature.hp;
+				if (childCreature.hp <= 0f)
 				{
-					model4.Suppressed();
+					childCreature.Suppressed();
 				}
 			}
 		}
 		else if ((bool)target.GetComponent<RabbitUnit>())
 		{
-			RabbitUnit component2 = target.GetComponent<RabbitUnit>();
-			if (component2.model.IsAttackTargetable())
+			RabbitUnit rabbit = target.GetComponent<RabbitUnit>();
+			if (rabbit.model.IsAttackTargetable())
 			{
-				component2.model.hp = component2.model.maxHp - component2.model.hp;
-				component2.model.mental = component2.model.maxMental - component2.model.mental;
-				if (component2.model.hp <= 0f)
+				rabbit.model.hp = rabbit.model.maxHp - rabbit.model.hp;
+				rabbit.model.mental = rabbit.model.maxMental - rabbit.model.mental;
+				if (rabbit.model.hp <= 0f)
 				{
-					component2.OnDie();
+					rabbit.OnDie();
 				}
-				else if (component2.model.mental <= 0f)
+				else if (rabbit.model.mental <= 0f)
 				{
-					component2.OnDieByMental();
+					rabbit.OnDieByMental();
 				}
 			}
 		}

@@ -625,21 +625,30 @@ public class AgentNameList : ISerializablePlayData
 			_used.Clear();
 			item.isUsed = false;
 			item.canUse = true;
-			if (item.isCredit)
-			{
-				if (!_creditNameNotUsed.Contains(item))
-				{
-					_creditNameNotUsed.Add(item);
-				}
-			}
-			else if (!_notUsed.Contains(item))
-			{
-				_notUsed.Add(item);
-			}
+			PutBackInFreePool(item);
 		}
 
 		InitializeDefaultPool();
 		InitializeCreditPool();
+	}
+
+	/// <summary>
+	/// Puts a name back in the free list it is drawn from: a credit name in _creditNameNotUsed,
+	/// any other in _notUsed, once.
+	/// </summary>
+	private void PutBackInFreePool(AgentName name)
+	{
+		if (name.isCredit)
+		{
+			if (!_creditNameNotUsed.Contains(name))
+			{
+				_creditNameNotUsed.Add(name);
+			}
+		}
+		else if (!_notUsed.Contains(name))
+		{
+			_notUsed.Add(name);
+		}
 	}
 
 	public void ReturnName(long id)
@@ -662,17 +671,7 @@ public class AgentNameList : ISerializablePlayData
 				_used.Remove(name);
 			}
 
-			if (name.isCredit)
-			{
-				if (!_creditNameNotUsed.Contains(name))
-				{
-					_creditNameNotUsed.Add(name);
-				}
-			}
-			else if (!_notUsed.Contains(name))
-			{
-				_notUsed.Add(name);
-			}
+			PutBackInFreePool(name);
 		}
 		name.isUsed = false;
 	}

@@ -89,8 +89,8 @@ public class BlueStarDeadEffect : UnityEngine.MonoBehaviour
 			// degrees for Euler.
 			unit.transform.localRotation = UnityEngine.Quaternion.Euler(0f, 0f, UnityEngine.Mathf.Lerp(0f, 0f - rotation, rate) * 57.29578f);
 			unit.transform.localScale = new UnityEngine.Vector3(scaleX, scaleY, unit.transform.localScale.z);
-			// Finishes at 95% of the timer instead of the full duration: the unit is hidden, the
-			// model dies and the disappear effect is spawned at the unit's last position.
+			// Finishes at 95% of the timer, or at its end when one frame passes both: the unit is
+			// hidden, the model dies and the disappear effect is spawned at the unit's last position.
 			if (rate >= 0.95f)
 			{
 				_effectTimer.StopTimer();
@@ -101,6 +101,8 @@ public class BlueStarDeadEffect : UnityEngine.MonoBehaviour
 			if (_effectTimer.RunTimer())
 			{
 				unit.gameObject.SetActive(value: false);
+				model.Die();
+				MakeEndEffect();
 			}
 		}
 	}

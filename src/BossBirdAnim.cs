@@ -215,12 +215,11 @@ public class BossBirdAnim : CreatureAnimEventCalled {
                     
                 }
 
-                // currentDisplaying is cleared before the end callback so a callback that adds
-                // narration starts it at once instead of queueing it.
+                // currentDisplaying is cleared after the end callback, so a callback that adds
+                // narration queues it and it starts below.
                 if (narrationTimer.RunTimer())
                 {
                     SetState(false);
-                    currentDisplaying = null;
                     if (endEvent != null)
                     {
                         endEvent();
@@ -236,6 +235,7 @@ public class BossBirdAnim : CreatureAnimEventCalled {
                             endEvent = null;
                         }
                     }
+                    currentDisplaying = null;
 
                     if (waitQueue.Count > 0)
                     {

@@ -89,7 +89,7 @@ public class FireBirdHealBuf : UnitBuf
 			if (model is WorkerModel workerModel)
 			{
 				workerModel.RecoverHP(healValueHp);
-				workerModel.RecoverHP(healValueMp);
+				workerModel.RecoverMental(healValueMp);
 			}
 			else
 			{

@@ -27,18 +27,13 @@ public class PanicOfficer : PanicAction
 
 	public override void Execute()
 	{
-		// The rest runs only when the animator has a UniqueDead parameter and that parameter is
-		// false.
+		// Nothing runs while the animator has a UniqueDead parameter that is set.
 		if (AnimatorUtil.HasParameter(this.actor.workerAnimator, "UniqueDead"))
 		{
 			if (this.actor.workerAnimator.GetBool("UniqueDead"))
 			{
 				return;
 			}
-		}
-		else
-		{
-			return;
 		}
 		this._returnPanicTimer.RunTimer();
 		if (!this._returnPanicTimer.started && SefiraManager.instance.CheckEscapedState() && PlayerModel.emergencyController.currentLevel == 0)

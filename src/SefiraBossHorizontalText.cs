@@ -37,6 +37,6 @@ public class SefiraBossHorizontalText : MonoBehaviour
         // For example, def_width 10 and a text width of 100 give 130.
         float width = def_width + Text.GetComponent<RectTransform>().sizeDelta.x + 20;
         float height = def_height + Text.preferredHeight;
-        rectTransform.sizeDelta = new Vector2(height, width);
+        rectTransform.sizeDelta = new Vector2(width, height);
     }
 }

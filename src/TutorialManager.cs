@@ -355,6 +355,11 @@ public class TutorialManager : MonoBehaviour, IObserver
     {
         if (HasNextTutotiralScene())
         {
+            // A repeated click while the next scene loads advances nothing.
+            if (GlobalGameManager.instance.loadingScreen.isLoading)
+            {
+                return;    
+            }
             GlobalGameManager.instance.tutorialStep++;
             GlobalGameManager.instance.isPlayingTutorial = true;
             CreatureGenerate.CreatureGenerateInfoManager.Instance.Init();
@@ -362,12 +367,6 @@ public class TutorialManager : MonoBehaviour, IObserver
             
             GlobalGameManager.instance.sceneDataSaver.maxObservedCreauture.Clear();
             
-            // Step and game state are already advanced before this check, so a repeated click
-            // while loading would advance them again.
-            if (GlobalGameManager.instance.loadingScreen.isLoading)
-            {
-                return;    
-            }
             // Set before LoadScene, so loading has its target.
             GlobalGameManager.instance.loadingScene = "TitleEndScene";
             GlobalGameManager.instance.loadingScreen.LoadScene(

@@ -95,10 +95,10 @@ namespace WorkerSprite {
 				slot = attach = WorkerBodyRegionKey.L_Arm_Down;
 				return true;
 			case BodySpriteRegion.LEG_LEFT_UP:
-				slot = attach = WorkerBodyRegionKey.L_Leg_Down;
+				slot = attach = WorkerBodyRegionKey.L_Leg_Up;
 				return true;
 			case BodySpriteRegion.LEG_LEFT_DOWN:
-				slot = attach = WorkerBodyRegionKey.L_Leg_Up;
+				slot = attach = WorkerBodyRegionKey.L_Leg_Down;
 				return true;
 			case BodySpriteRegion.ARM_RIGHT_UP:
 				slot = attach = WorkerBodyRegionKey.R_Arm_Up;
@@ -107,10 +107,10 @@ namespace WorkerSprite {
 				slot = attach = WorkerBodyRegionKey.R_Arm_Down;
 				return true;
 			case BodySpriteRegion.LEG_RIGHT_UP:
-				slot = attach = WorkerBodyRegionKey.R_Leg_Down;
+				slot = attach = WorkerBodyRegionKey.R_Leg_Up;
 				return true;
 			case BodySpriteRegion.LEG_RIGHT_DOWN:
-				slot = attach = WorkerBodyRegionKey.R_Leg_Up;
+				slot = attach = WorkerBodyRegionKey.R_Leg_Down;
 				return true;
 			case BodySpriteRegion.BODY:
 				slot = attach = WorkerBodyRegionKey.Body;

@@ -120,7 +120,7 @@ public class UnconAuthorNoteAttackCommand : WorkerCommand,WorkerAttackCommand
             }
             if (actor.remainAttackDelay <= 0)
             {
-
+                actor.SetAttackDelay();
                 workerActor.OnAttackWorker(target);
                 target.UnderAttack(actor);
                 var dmg = (int)actor.damage;

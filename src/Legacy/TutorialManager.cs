@@ -294,14 +294,14 @@ namespace Legacy
                 // 플레이 상태가 유아이 상태일 때,
                 if (state == TutorialState.PLAYING_UI)
                 {
-                    // 플레이 상태를 종료로 만든다.
-                    state = TutorialState.ENDED;
+                    // The manage images come next.
+                    state = TutorialState.PLAYING_MANAGE;
                     // 튜토리얼 종료 시점 확인.
                     GlobalEtcDataModel.instance.tutorialDone = true;
                     // 다음 튜토리얼을 매니징 튜토리얼로 세팅
                     currentList = TutorialManager.instance.manage;
-                    // Switches to the manage list, then hides the images below, so this path ends
-                    // with state ENDED and the manage list loaded.
+                    // Switches to the manage list, then hides the images below; OnStageStart shows
+                    // them again.
                     currentNode = currentList[0];
                 }
                 else if (state == TutorialState.PLAYING_MANAGE)

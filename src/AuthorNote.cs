@@ -413,6 +413,10 @@ public class AuthorNote : CreatureBase
         startedPlay = false;
         unitView.room.StateFilter.renderAnim.enabled = false;
         unitView.room.StateFilter.Activated = false;
+        if (finaleUI != null)
+        {
+            GameObject.Destroy(finaleUI.gameObject);
+        }
         model.state = CreatureState.WAIT;
         specialAbilityStack = 0;
         authorNoteAnim.ShowOtherEndingFinUI();
